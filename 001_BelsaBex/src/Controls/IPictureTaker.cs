@@ -1,0 +1,10 @@
+namespace BelsaBex.Controls
+{
+    /// <summary>
+    /// Returns a stream for a photo taken with the device camera.
+    /// </summary>
+    public interface IPictureTaker
+    {
+        Task<Stream> GetImageStreamAsync();
+    }
+}

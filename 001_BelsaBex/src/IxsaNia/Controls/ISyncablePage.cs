@@ -1,0 +1,9 @@
+namespace IxsaNia.Controls;
+
+/// <summary>
+/// Pages implementing this are told through SyncComplete when a sync has finished.
+/// </summary>
+public interface ISyncablePage
+{
+    void SyncComplete();
+}

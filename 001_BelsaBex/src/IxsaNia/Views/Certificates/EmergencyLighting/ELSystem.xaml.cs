@@ -1,0 +1,27 @@
+using BelsaBex.Controls;
+using BelsaBex.Helpers.Response;
+using BelsaBex.ViewModels.Generic;
+
+namespace IxsaNia.Views.Certificates.EmergencyLighting;
+
+public partial class ELSystem : ContentView, ISliderView
+{
+    /// <summary>
+    /// All fields bind through the inherited CertificateShellViewModel's Certificate, so no
+    /// code-behind setup.
+    /// </summary>
+    public ELSystem()
+	{
+		InitializeComponent();
+	}
+
+    public void Load()
+    {
+
+    }
+
+    public void Save()
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelsaBex.Models
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    internal class CertificateBoard
+    {
+    }
+}

@@ -1,0 +1,35 @@
+using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
+using Microsoft.Maui.Controls.Xaml;
+using BelsaBex.ConstantsCollection;
+using BelsaBex.Interfaces;
+using BelsaBex.Models;
+using BelsaBex.Resources.Strings;
+using BelsaBex.Services;
+using BelsaBex.Services.Operations;
+using BelsaBex.Services.Operations.Repository;
+using BelsaBex.Services.Operations.Sqlite;
+using BelsaBex.ViewModels;
+using BelsaBex.ViewModels.Certificate;
+using BelsaBex.ViewModels.Certificate.BoardTest;
+using Button = Microsoft.Maui.Controls.Button;
+using ContentPage = Microsoft.Maui.Controls.ContentPage;
+
+
+namespace BelsaBex.Views.Certificates.BoardTest;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class CircuitEditor : ContentPage
+{
+    /// <summary>
+    /// The injected view model supplies all field values and visibility rules; this page holds no
+    /// editing logic of its own.
+    /// </summary>
+    public CircuitEditor(IConnectionService connection, CircuitEditorViewModel circuitEditorViewModel)
+    {
+        InitializeComponent();
+        // Set after InitializeComponent so the XAML bindings already exist when the context
+        // arrives and resolve against the view model.
+        BindingContext = circuitEditorViewModel;
+    }
+}

@@ -1,0 +1,33 @@
+namespace BelsaBex.Views.Certificates.EIC;
+
+using Microsoft.Maui.Graphics;
+using BelsaBex.Controls;
+using BelsaBex.Helpers;
+using BelsaBex.Models;
+using BelsaBex.Services.Navigation;
+using BelsaBex.Services.Validation;
+using BelsaBex.ViewModels.Generic;
+using BelsaBex.Views.Popups;
+
+public partial class Construction : ContentView, ISliderView
+{
+	/// <summary>
+	/// Slider page for the builder's declaration; every field is bound in XAML to
+	/// CertificateShellViewModel.Certificate.
+	/// </summary>
+	public Construction()
+	{
+		this.InitializeComponent();
+	}
+
+	/// <summary>
+	/// Left empty because the XAML bindings already read from and write to Certificate.
+	/// </summary>
+	public void Load()
+	{
+	}
+
+	public void Save()
+	{
+	}
+}

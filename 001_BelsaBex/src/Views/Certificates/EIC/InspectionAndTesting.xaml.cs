@@ -1,0 +1,27 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using BelsaBex.Services;
+using BelsaBex.Views.Certificates.EIC;
+
+
+namespace BelsaBex.Views.Certificates.EIC {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class InspectionAndTesting : ContentView, Controls.ISliderView
+    {
+        /// <summary>
+        /// Fields bind straight to the certificate from the XAML, so the constructor only builds
+        /// the layout.
+        /// </summary>
+        public InspectionAndTesting() {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Load and Save are empty because the bindings write through without them.
+        /// </summary>
+        public void Load() { }
+
+        public void Save() {}
+    }
+}

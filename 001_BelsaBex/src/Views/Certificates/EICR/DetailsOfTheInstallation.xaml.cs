@@ -1,0 +1,34 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using BelsaBex.Controls;
+
+namespace BelsaBex.Views.Certificates.EICR;
+
+[XamlCompilation(Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
+public partial class DetailsOfTheInstallation : ContentView, ISliderView
+{
+	/// <summary>
+	/// Form view with no code-behind state; every field binds through the CertificateShellViewModel
+	/// set as BindingContext.
+	/// </summary>
+	public DetailsOfTheInstallation()
+	{
+		InitializeComponent();
+	}
+
+    public void Load()
+    {
+
+    }
+
+    /// <summary>
+    /// Empty because the two-way bindings write edits straight into
+    /// Certificate.certificate_details.
+    /// </summary>
+    public void Save()
+    {
+
+    }
+}

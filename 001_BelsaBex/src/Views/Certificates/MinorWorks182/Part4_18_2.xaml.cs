@@ -1,0 +1,36 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Graphics;
+
+
+using IxsaNia;
+using BelsaBex.Models;
+
+using BelsaBex.ViewModels.Generic;
+using BelsaBex.Controls;
+
+namespace BelsaBex.Views.Certificates.MinorWorks182;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class Part4_18_2 : ContentView, ISliderView
+{
+    public Part4_18_2()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Every field on this page is bound in the XAML to Certificate, so Load and Save do nothing
+    /// here.
+    /// </summary>
+    public void Load()
+    {
+
+    }
+
+    public void Save()
+    {
+
+    }
+}

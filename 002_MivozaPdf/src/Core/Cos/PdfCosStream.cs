@@ -1,0 +1,220 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Pcl;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+
+namespace Mivoza.Pdf.Core.Cos
+{
+	/// <summary>
+	/// A dictionary with a data body; the body is written between "stream" and "endstream".
+	/// </summary>
+	public class PdfCosStream : PdfCosDictionaryContainer
+	{
+		private bool colorSet;
+
+		private bool childName;
+
+		private long previousOptions;
+
+		private PdfStream parentSession;
+
+		internal bool SplitQueue
+		{
+			get
+			{
+				return colorSet;
+			}
+			set
+			{
+				colorSet = value;
+			}
+		}
+
+		internal bool ListStream
+		{
+			get
+			{
+				return childName;
+			}
+			set
+			{
+				childName = value;
+			}
+		}
+
+		internal long GenerateMenu
+		{
+			get
+			{
+				return previousOptions;
+			}
+			set
+			{
+				previousOptions = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public PdfStream InternalStream
+		{
+			get
+			{
+				return parentSession;
+			}
+			set
+			{
+				parentSession = value;
+			}
+		}
+
+		/// <summary>
+		/// Each call decodes a clone, so the stored data is not consumed. A single filter name or
+		/// parameter dictionary is turned into a one-item array.
+		/// </summary>
+		public PdfStream DecodedStream
+		{
+			get
+			{
+				PdfStream pdfStream = parentSession.Clone();
+				if (!childName)
+				{
+					pdfStream.Position = 0L;
+				}
+				PdfCosArray pdfCosArray = this[PdfNames.Filter] as PdfCosArray;
+				if (pdfCosArray == null)
+				{
+					pdfCosArray = new PdfCosArray();
+					PdfCosName pdfCosName = this[PdfNames.Filter] as PdfCosName;
+					if (pdfCosName != null)
+					{
+						pdfCosArray.Add(pdfCosName);
+					}
+				}
+				PdfCosArray pdfCosArray2 = this[PdfNames.DecodeParms] as PdfCosArray;
+				if (pdfCosArray2 == null)
+				{
+					PdfCosDictionary pdfCosDictionary = this[PdfNames.DecodeParms] as PdfCosDictionary;
+					if (pdfCosDictionary != null)
+					{
+						pdfCosArray2 = new PdfCosArray();
+						pdfCosArray2.Add(pdfCosDictionary);
+					}
+				}
+				else
+				{
+					PdfCosArray pdfCosArray3 = new PdfCosArray();
+					for (int i = 0; i < pdfCosArray2.Length; i++)
+					{
+						pdfCosArray3.Add(pdfCosArray2[i]);
+					}
+					pdfCosArray2 = pdfCosArray3;
+				}
+				if (pdfCosArray2 == null)
+				{
+					pdfCosArray2 = new PdfCosArray();
+				}
+				// Null entries are appended so there are at least as many parameter slots as
+				// filters; for a DCT filter, this stream itself is used as its parameters.
+				for (int j = 0; j < pdfCosArray.Length; j++)
+				{
+					pdfCosArray2.Add(PdfCosNull.ExitAddin);
+				}
+				for (int k = 0; k < pdfCosArray.Length; k++)
+				{
+					string value = (pdfCosArray[k] as PdfCosName).Value;
+					if (value == "/DCTDecode" || value == "/DCT")
+					{
+						pdfCosArray2[k] = this;
+					}
+				}
+				// In sequential mode decoding continues from the current position, and the
+				// position reached afterwards is copied back to the stored stream.
+				if (childName)
+				{
+					pdfStream.Position = parentSession.Position;
+				}
+				PdfBlockStream streamOut = new PdfBlockStream();
+				StreamType.RebuildQueue(pdfStream, pdfCosArray, pdfCosArray2, childName, ref streamOut);
+				if (childName)
+				{
+					parentSession.Position = pdfStream.Position;
+				}
+				return streamOut;
+			}
+		}
+
+		/// <summary>
+		/// Returns null when there is no body; the getter assumes the body is a block stream.
+		/// </summary>
+		public byte[] Stream
+		{
+			get
+			{
+				if (parentSession == null)
+				{
+					return null;
+				}
+				return (parentSession as PdfBlockStream).ConnectConnection();
+			}
+			set
+			{
+				if (value != null)
+				{
+					parentSession = new PdfBlockStream();
+					parentSession.Write(value, 0, value.Length);
+				}
+				else
+				{
+					parentSession = null;
+				}
+			}
+		}
+
+		public PdfCosStream()
+		{
+		}
+
+		internal PdfCosStream(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
+			: base(syncObjectAvailable)
+		{
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", PrintCondition, FormatDisk, base.ToString());
+		}
+
+		/// <summary>
+		/// The body is run through the output transform, which is passed the object number, before
+		/// the dictionary is written, so "/Length" gives the size of the transformed bytes.
+		/// </summary>
+		internal override void UncheckConfig(FunctionStream syncObjectAvailable, long outputLength)
+		{
+			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
+			if (syncObjectAvailable.ProcessAspect != saveContextID)
+			{
+				saveContextID = syncObjectAvailable.ProcessAspect;
+				PdfStream pdfStream = parentSession;
+				if (pdfStream != null)
+				{
+					pdfStream.Position = 0L;
+					pdfStream = syncObjectAvailable.TestToolbox.ClearXmlFile(pdfStream, (int)PrintCondition, 0) as PdfStream;
+					this["/Length"] = new PdfCosNumber(pdfStream.Length);
+				}
+				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
+				TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				IncreaseProject(syncObjectAvailable, PrintCondition);
+				if (pdfStream != null)
+				{
+					TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
+					pdfStream.WriteTo(syncObjectAvailable.ListDirectory);
+					TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
+				}
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
+			}
+		}
+	}
+}

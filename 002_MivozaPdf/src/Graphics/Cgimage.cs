@@ -1,0 +1,341 @@
+using System.IO;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// JPEG 2000 image: the data is copied unchanged and decoded with JPXDecode; width, height and
+    /// color space are not read from the data here.
+    /// </summary>
+    public class PdfJpeg2000Image : PdfImage
+    {
+        public PdfJpeg2000Image(System.IO.Stream stream)
+        {
+            LoadImage(stream);
+        }
+
+        private void LoadImage(System.IO.Stream stream)
+        {
+            // Copies the source in 64 KB chunks until Read returns 0; the source stream is not
+            // rewound or disposed.
+            var buffer = new byte[65536];
+
+            ShowFunction.InternalStream = new PdfBlockStream();
+
+            var count = stream.Read(buffer, 0, buffer.Length);
+            while (count > 0)
+            {
+                ShowFunction.InternalStream.Write(buffer, 0, count);
+                count = stream.Read(buffer, 0, buffer.Length);
+            }
+
+            ShowFunction[PdfNames.Filter] = PdfNames.JPXDecode;
+
+            // Random name so several images in one document never clash.
+            var imageName = System.Guid.NewGuid().ToString("N").ToUpper();
+            ShowFunction[PdfNames.Name] = new PdfCosName("/Image_" + imageName);
+        }
+
+        #region Properties
+
+        public override int Width
+        {
+            get
+            {
+                return ShowFunction.JoinAddin(@"/Width", 0);
+            }
+            set
+            {
+                if (value <= 0)
+                {
+                    throw new System.ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
+                }
+
+                ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+            }
+        }
+
+        public override int Height
+        {
+            get
+            {
+                return ShowFunction.JoinAddin(@"/Height", 0);
+            }
+            set
+            {
+                if (value <= 0)
+                {
+                    throw new System.ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
+                }
+
+                ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+            }
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Baseline JPEG image whose size, components and orientation are read from the header.
+    /// </summary>
+    public class PdfJpegImage : PdfImage
+    {
+        public PdfJpegImage(System.IO.Stream stream)
+        {
+            LoadImage(stream);
+        }
+
+        private void LoadImage(System.IO.Stream stream)
+        {
+            ShowFunction = new PdfCosStream();
+
+            ShowFunction[PdfNames.Subtype] = PdfNames.Image;
+
+            // A PdfBlockStream is used as is without copying; any other stream is copied and
+            // rewound so the header parse starts at byte 0.
+            var readStream = stream as PdfBlockStream;
+            if (readStream != null)
+            {
+                ShowFunction.InternalStream = readStream;
+            }
+            else
+            {
+                var buffer = new byte[65536];
+
+                ShowFunction.InternalStream = new PdfBlockStream();
+
+                var count = stream.Read(buffer, 0, buffer.Length);
+                while (count > 0)
+                {
+                    ShowFunction.InternalStream.Write(buffer, 0, count);
+                    count = stream.Read(buffer, 0, buffer.Length);
+                }
+
+                ShowFunction.InternalStream.Position = 0;
+            }
+
+            ShowFunction[PdfNames.Filter] = PdfNames.DCTDecode;
+
+            var jpegImage = new PaneQueue(ShowFunction.InternalStream);
+            jpegImage.UpdateDatabase();
+
+            var decodeValue1 = 0;
+            var decodeValue2 = 1;
+
+            // Flagged four-component data gets an inverted decode range, 1 to 0 per component,
+            // instead of 0 to 1.
+            if (jpegImage.ListStream && jpegImage.OrderRegistry == 4)
+            {
+                decodeValue1 = 1;
+                decodeValue2 = 0;
+            }
+
+            var decodeArray = new PdfCosArray();
+            // Example: three components give [0 1 0 1 0 1].
+            for (var i = 0; i < jpegImage.OrderRegistry; ++i)
+            {
+                decodeArray.Add(new PdfCosNumber(decodeValue1));
+                decodeArray.Add(new PdfCosNumber(decodeValue2));
+            }
+
+            ShowFunction[PdfNames.Decode] = decodeArray;
+
+            ShowWindow = (ControlConverter)jpegImage.SplitQueue;
+
+            // These setters throw if the header parse produced zero or negative dimensions.
+            Width = jpegImage.IncreaseProject;
+            Height = jpegImage.PrintReference;
+
+            ShowFunction[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
+
+            // Any component count other than 1, 3 or 4 leaves the color space unset.
+            switch (jpegImage.OrderRegistry)
+            {
+                case 1:
+                    ColorSpace = new PdfGrayColorSpace();
+                    break;
+                case 4:
+                    ColorSpace = new PdfCmykColorSpace();
+                    break;
+                case 3:
+                    ColorSpace = new PdfRgbColorSpace();
+                    break;
+            }
+        }
+
+        #region Properties
+
+        public override int Width
+        {
+            get
+            {
+                return ShowFunction.JoinAddin(@"/Width", 0);
+            }
+            set
+            {
+                if (value <= 0)
+                {
+                    throw new System.ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
+                }
+
+                ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+            }
+        }
+
+        public override int Height
+        {
+            get
+            {
+                return ShowFunction.JoinAddin(@"/Height", 0);
+            }
+            set
+            {
+                if (value <= 0)
+                {
+                    throw new System.ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
+                }
+
+                ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+            }
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// JPEG image whose data stays in the caller's stream and is copied into the output only when
+    /// it is written.
+    /// </summary>
+    public class PdfXLJpegImage : PdfImage
+    {
+        /// <summary>
+        /// Creates PdfImage object from XL JPEG image source stream.
+        /// </summary>
+        /// <param name="stream">XL JPEG image source stream.</param>
+        public PdfXLJpegImage(Stream stream)
+            : this(stream, false)
+        {
+        }
+
+        /// <summary>
+        /// Creates PdfImage object from XL JPEG image source stream.
+        /// </summary>
+        /// <param name="stream">XL JPEG image source stream.</param>
+        /// <param name="disposeStream">Determines whether source image stream should be disposed.</param>
+        public PdfXLJpegImage(Stream stream, bool disposeStream)
+        {
+            if (stream == null)
+            {
+                throw new System.ArgumentNullException("stream");
+            }
+            LoadImage(stream, disposeStream);
+        }
+
+        private void LoadImage(Stream stream, bool disposeStream)
+        {
+            // The header parse reads the stream, so its position is saved and restored afterwards
+            // for the later write.
+            var streamPosition = stream.Position;
+
+            var nativeStream = new NodeSite(stream, disposeStream);
+            nativeStream.parentMessage += WriteImageData;
+
+            ShowFunction = nativeStream;
+
+            ShowFunction[PdfNames.Subtype] = PdfNames.Image;
+            ShowFunction[PdfNames.Filter] = PdfNames.DCTDecode;
+
+            var jpegImage = new PaneQueue(stream);
+            jpegImage.UpdateDatabase();
+
+            stream.Position = streamPosition;
+
+            var decodeValue1 = 0;
+            var decodeValue2 = 1;
+
+            if (jpegImage.ListStream && jpegImage.OrderRegistry == 4)
+            {
+                decodeValue1 = 1;
+                decodeValue2 = 0;
+            }
+
+            var decodeArray = new PdfCosArray();
+            for (var counter = 0; counter < jpegImage.OrderRegistry; ++counter)
+            {
+                decodeArray.Add(new PdfCosNumber(decodeValue1));
+                decodeArray.Add(new PdfCosNumber(decodeValue2));
+            }
+
+            ShowFunction[PdfNames.Decode] = decodeArray;
+            ShowWindow = (ControlConverter)jpegImage.SplitQueue;
+
+
+            Width = jpegImage.IncreaseProject;
+            Height = jpegImage.PrintReference;
+
+            ShowFunction[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
+
+            switch (jpegImage.OrderRegistry)
+            {
+                case 1:
+                    ColorSpace = new PdfGrayColorSpace();
+                    break;
+                case 4:
+                    ColorSpace = new PdfCmykColorSpace();
+                    break;
+                case 3:
+                    ColorSpace = new PdfRgbColorSpace();
+                    break;
+            }
+        }
+
+        #region Properties
+
+        public override int Width
+        {
+            get
+            {
+                return ShowFunction.JoinAddin(@"/Width", 0);
+            }
+            set
+            {
+                if (value <= 0)
+                {
+                    throw new System.ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
+                }
+
+                ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+            }
+        }
+
+        public override int Height
+        {
+            get
+            {
+                return ShowFunction.JoinAddin(@"/Height", 0);
+            }
+            set
+            {
+                if (value <= 0)
+                {
+                    throw new System.ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
+                }
+
+                ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Callback that copies size bytes of image data from the source stream when the object is
+        /// written.
+        /// </summary>
+        private void WriteImageData(Stream stream, FunctionStream functionStream, long size)
+        {
+            functionStream.TestToolbox.SearchNode(stream, functionStream.ListDirectory, (int) size, 0);
+        }
+    }
+}

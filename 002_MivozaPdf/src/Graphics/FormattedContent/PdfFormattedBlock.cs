@@ -1,0 +1,61 @@
+namespace Mivoza.Pdf.Graphics.FormattedContent
+{
+    public abstract class PdfFormattedBlock
+    {
+        public PdfFormattedBlock()
+        {
+        } // ctor
+
+        internal virtual double ShowWindow
+        {
+            get
+            {
+                return 0;
+            } // get
+        } // ShowWindow
+
+        internal virtual double ReduceConfig
+        {
+            get
+            {
+                return ShowWindow;
+            } // get
+        } // ReduceConfig
+
+        internal virtual double FindTreeNode
+        {
+            get
+            {
+                return 0;
+            } // get
+        } // FindTreeNode
+
+        internal virtual double ClearVector
+        {
+            get
+            {
+                return FindTreeNode;
+            } // get
+            set
+            {
+            } // set
+        } // ClearVector
+
+        internal virtual bool SelectWindow
+        {
+            get
+            {
+                return false;
+            } // get
+        } // SelectWindow
+
+        internal virtual bool ProcessToolbar(PdfFormattedBlock block)
+        {
+            return false;
+        } // ProcessToolbar
+
+        internal virtual void ConnectConnection(PdfFormattedBlock block)
+        {
+        } // ConnectConnection
+    } // PdfFormattedBlock
+} // Mivoza.Pdf.Graphics.FormattedContent

@@ -1,0 +1,114 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+    /// <summary>
+    /// Represents PDF content stream operator (BI) (BeginImageData) and (ID) (ImageData).
+    /// </summary>
+    public class PdfBeginImageDataOperator : PdfContentStreamOperator
+    {
+        /// <summary>
+        /// The dictionary holds inline image parameters and the byte array holds the raw sample
+        /// data between ID and EI.
+        /// </summary>
+        private PdfCosDictionary m_imageDictionary;
+        private byte[] m_imageData;
+
+        /// <summary>
+        /// Creates PdfContentStreamOperator instance.
+        /// </summary>
+        public PdfBeginImageDataOperator()
+            : base(PdfContentStreamOperatorType.BeginImageData)
+        {
+        }
+
+        /// <summary>
+        /// Creates PdfContentStreamOperator instance.
+        /// </summary>
+        public PdfBeginImageDataOperator(PdfCosDictionary imageDictionary, byte[] imageData)
+            : base(PdfContentStreamOperatorType.BeginImageData)
+        {
+            m_imageDictionary = imageDictionary;
+            m_imageData = imageData;
+        }
+
+        /// <summary>
+        /// Gets or sets inline image dictionary.
+        /// </summary>
+        public PdfCosDictionary ImageDictionary
+        {
+            get { return m_imageDictionary; }
+            set
+            {
+                if (value == null)
+                {
+                    throw new ArgumentNullException("ImageDictionary");
+                }
+                m_imageDictionary = value;
+            }
+        }
+        /// <summary>
+        /// Gets or sets inline image data.
+        /// </summary>
+        public byte[] ImageData
+        {
+            get { return m_imageData; }
+            set { m_imageData = value; }
+        }
+
+        /// <summary>
+        /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
+        /// </summary>
+        internal override void CheckPciture(Stream stream)
+        {
+            // With no dictionary nothing is written at all, not even the opcode.
+            if (m_imageDictionary != null)
+            {
+                // Writes BI, ID and EI itself instead of calling the base writer, because an
+                // inline image spans three tokens.
+                TemplateSettings.InsertMethod(stream, "BI\n");
+
+                FunctionStream functionStream = new FunctionStream(0, stream, new ContextCollection(), false);
+
+                // Each entry is written as key, space, value, newline; a reference value is
+                // written as "N 0 R" using only its object number.
+                foreach (KeyValuePair<PdfCosName, PdfCosObject> item in m_imageDictionary.HideOptions)
+                {
+                    TemplateSettings.InsertMethod(stream, item.Key.Value);
+                    stream.WriteByte((byte)' ');
+
+                    PdfCosDictionaryContainer itemObjectReference = item.Value as PdfCosDictionaryContainer;
+                    if (itemObjectReference != null)
+                    {
+                        TemplateSettings.ListDirectory(stream, itemObjectReference.PrintCondition);
+                        TemplateSettings.InsertMethod(stream, "0 R");
+                    }
+                    else
+                    {
+                        // Direct values are serialized through a temporary writer that wraps the
+                        // same stream.
+                        item.Value.UncheckConfig(functionStream, 0);
+                    }
+
+                    stream.WriteByte((byte)'\n');
+                }
+
+                TemplateSettings.InsertMethod(stream, "ID\n");
+
+                // Throws when ImageData is null while the dictionary is set; the setter does not
+                // guard against this.
+                stream.Write(m_imageData, 0, m_imageData.Length);
+
+                // The newline keeps the final data byte apart from the EI token.
+                stream.WriteByte((byte)'\n');
+
+                TemplateSettings.InsertMethod(stream, "EI\n");
+            }
+        }
+    }
+}

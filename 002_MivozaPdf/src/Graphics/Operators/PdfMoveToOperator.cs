@@ -1,0 +1,64 @@
+using Mivoza.Pdf.Pcl;
+using System.IO;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+    /// <summary>
+    /// Represents PDF content stream operator (m) (MoveTo).
+    /// </summary>
+    public class PdfMoveToOperator : PdfContentStreamOperator
+	{
+        /// <summary>
+        /// Starts a new subpath; the point becomes the current point for the path operators that
+        /// follow.
+        /// </summary>
+        private double m_x;
+        private double m_y;
+
+        /// <summary>
+        /// Creates PdfContentStreamOperator instance.
+        /// </summary>
+        public PdfMoveToOperator()
+            : base(PdfContentStreamOperatorType.MoveTo)
+        {
+        }
+
+        /// <summary>
+        /// Creates PdfContentStreamOperator instance.
+        /// </summary>
+        public PdfMoveToOperator(double x, double y)
+            : base(PdfContentStreamOperatorType.MoveTo)
+        {
+            m_x = x;
+            m_y = y;
+        }
+
+        /// <summary>
+        /// Gets or sets X coordinate of the end point.
+        /// </summary>
+        public double X
+        {
+            get { return m_x; }
+            set { m_x = value; }
+        }
+        /// <summary>
+        /// Gets or sets Y coordinate of the end point.
+        /// </summary>
+        public double Y
+        {
+            get { return m_y; }
+            set { m_y = value; }
+        }
+
+        /// <summary>
+        /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
+        /// </summary>
+        internal override void CheckPciture(Stream stream)
+        {
+            // Writes "x y" before the opcode, e.g. "10 10 m".
+            TemplateSettings.ProcessAspect(stream, m_x, m_y);
+
+            base.CheckPciture(stream);
+        }
+	}
+}

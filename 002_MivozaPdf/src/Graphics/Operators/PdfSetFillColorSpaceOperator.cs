@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	/// <summary>
+	/// Represents cs.
+	/// </summary>
+	public class PdfSetFillColorSpaceOperator : PdfContentStreamOperator
+	{
+		private PdfCosName pathLength;
+		private bool captionDisposed;
+		private PdfColorSpace nextUserData;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetFillColorSpaceOperator" /> class.
+		/// </summary>
+		public PdfSetFillColorSpaceOperator()
+			: base(PdfContentStreamOperatorType.SetFillColorSpace)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetFillColorSpaceOperator" /> class.
+		/// </summary>
+		/// <param name="colorSpaceID">The color space resource ID.</param>
+		public PdfSetFillColorSpaceOperator(PdfCosName colorSpaceID)
+			: base(PdfContentStreamOperatorType.SetFillColorSpace)
+		{
+			pathLength = colorSpaceID;
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetFillColorSpaceOperator" /> class.
+		/// </summary>
+		/// <param name="colorSpaceID">The color space resource ID.</param>
+		/// <param name="colorSpace">The color space.</param>
+		internal PdfSetFillColorSpaceOperator(PdfCosName colorSpaceID, PdfColorSpace colorSpace)
+			: this(colorSpaceID)
+		{
+			// Assigning the field directly leaves the registration flag false, so a color space
+			// given here is never written into the resources.
+			nextUserData = colorSpace;
+		}
+
+		/// <summary>
+		/// Gets or sets the color space resource ID.
+		/// </summary>
+		/// <value>The color space resource ID.</value>
+		public PdfCosName ColorSpaceID
+		{
+			get { return pathLength; }
+			set
+			{
+				if (value == null)
+				{
+					throw new ArgumentNullException("ColorSpaceID");
+				}
+
+				pathLength = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the color space.
+		/// </summary>
+		/// <value>The color space.</value>
+		public PdfColorSpace ColorSpace
+		{
+			get { return nextUserData; }
+			set
+			{
+				// Registration is flagged only when a different instance is assigned; assigning
+				// the same instance again leaves the previous flag as it was.
+				captionDisposed = (value != nextUserData);
+				nextUserData = value;
+			}
+		}
+
+
+		/// <summary>
+		/// Nothing is written when there is no ID. Otherwise the name and keyword are emitted, then
+		/// the color space is stored under that ID in the resources.
+		/// </summary>
+		internal override void CheckPciture(Stream syncObjectAvailable)
+		{
+			if (pathLength != null)
+			{
+				TemplateSettings.InsertMethod(syncObjectAvailable, pathLength.Value);
+				syncObjectAvailable.WriteByte(0x20);
+
+				base.CheckPciture(syncObjectAvailable);
+				// A missing Context means there is no container to register into, so in that case
+				// only the operator text is written.
+				if (captionDisposed && (nextUserData != null) && (Context != null))
+				{
+					// Creates the Resources dictionary and its ColorSpace subdictionary when
+					// missing. An entry already stored under the same ID is overwritten.
+					PdfCosDictionary resourcesDictionary = Context.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
+					if (resourcesDictionary == null)
+					{
+						resourcesDictionary = new PdfCosDictionary();
+						Context.ContentStreamContainer[PdfNames.Resources] = resourcesDictionary;
+					}
+
+					PdfCosDictionary colorSpaceResourcesDictionary = resourcesDictionary[PdfNames.ColorSpace] as PdfCosDictionary;
+					if (colorSpaceResourcesDictionary == null)
+					{
+						colorSpaceResourcesDictionary = new PdfCosDictionary();
+						resourcesDictionary[PdfNames.ColorSpace] = colorSpaceResourcesDictionary;
+					}
+
+					colorSpaceResourcesDictionary[pathLength] = nextUserData.ConnectResource;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,74 @@
+using System.IO;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	/// <summary>
+	/// Represents d.
+	/// </summary>
+	public class PdfSetLineDashPatternOperator : PdfContentStreamOperator
+	{
+		private double[] userDataList;
+		private double addressToken;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetLineDashPatternOperator" /> class.
+		/// </summary>
+		public PdfSetLineDashPatternOperator()
+			: base(PdfContentStreamOperatorType.SetLineDashPattern)
+		{
+
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetLineDashPatternOperator" /> class.
+		/// </summary>
+		/// <param name="dashArray">The dash array.</param>
+		/// <param name="dashPhase">The dash phase.</param>
+		public PdfSetLineDashPatternOperator(double[] dashArray, double dashPhase)
+			: base(PdfContentStreamOperatorType.SetLineDashPattern)
+		{
+			userDataList = dashArray;
+			addressToken = dashPhase;
+		}
+
+		/// <summary>
+		/// Gets or sets the dash array.
+		/// </summary>
+		/// <value>The dash array.</value>
+		public double[] DashArray
+		{
+			get { return userDataList; }
+			set { userDataList = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the dash phase.
+		/// </summary>
+		/// <value>The dash phase.</value>
+		public double DashPhase
+		{
+			get { return addressToken; }
+			set { addressToken = value; }
+		}
+
+		internal override void CheckPciture(Stream syncObjectAvailable)
+		{
+			// Brackets are always written, so a null dash array produces an empty array "[]", for
+			// example "[] 0 d".
+			syncObjectAvailable.WriteByte(0x5B);
+			if (userDataList != null)
+			{
+				TemplateSettings.ProcessAspect(syncObjectAvailable, userDataList);
+			}
+
+			syncObjectAvailable.WriteByte(0x5D);
+			syncObjectAvailable.WriteByte(0x20);
+			// The phase follows the closing bracket and a space, ahead of the keyword written by
+			// the base call.
+			TemplateSettings.ProcessAspect(syncObjectAvailable, addressToken);
+			base.CheckPciture(syncObjectAvailable);
+		}
+	}
+}

@@ -1,0 +1,79 @@
+using System.IO;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	/// <summary>
+	/// Represents rg.
+	/// </summary>
+	public class PdfSetRgbFillOperator : PdfContentStreamOperator
+	{
+		private double activeNames;
+		private double activeCaption;
+		private double childPath;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetRgbFillOperator" /> class.
+		/// </summary>
+		public PdfSetRgbFillOperator()
+			: base(PdfContentStreamOperatorType.SetRgbFill)
+		{
+
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetRgbFillOperator" /> class.
+		/// </summary>
+		/// <param name="r">The red component.</param>
+		/// <param name="g">The green component.</param>
+		/// <param name="b">The blue component.</param>
+		public PdfSetRgbFillOperator(double r, double g, double b)
+			: base(PdfContentStreamOperatorType.SetRgbFill)
+		{
+			R = r;
+			G = g;
+			B = b;
+		}
+
+
+		/// <summary>
+		/// Gets or sets the red component.
+		/// </summary>
+		/// <value>The red component.</value>
+		public double R
+		{
+			get { return activeNames; }
+			// Clamps into 0..1, for example 2 becomes 1; the constructor goes through this setter,
+			// so its arguments are clamped too.
+			set { activeNames = value < 0 ? 0 : value > 1 ? 1 : value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the green component.
+		/// </summary>
+		/// <value>The green component.</value>
+		public double G
+		{
+			get { return activeCaption; }
+			set { activeCaption = value < 0 ? 0 : value > 1 ? 1 : value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the blue component.
+		/// </summary>
+		/// <value>The blue component.</value>
+		public double B
+		{
+			get { return childPath; }
+			set { childPath = value < 0 ? 0 : value > 1 ? 1 : value; }
+		}
+
+		internal override void CheckPciture(Stream syncObjectAvailable)
+		{
+			// Writes the operands in R, G, B order ahead of the rg keyword.
+			TemplateSettings.ProcessAspect(syncObjectAvailable, activeNames, activeCaption, childPath);
+			base.CheckPciture(syncObjectAvailable);
+		}
+	}
+}

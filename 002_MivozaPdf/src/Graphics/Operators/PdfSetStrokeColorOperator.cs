@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	/// <summary>
+	/// Represents SC.
+	/// </summary>
+	public class PdfSetStrokeColorOperator : PdfContentStreamOperator
+	{
+		private double[] filterPosition;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetStrokeColorOperator" /> class.
+		/// </summary>
+		public PdfSetStrokeColorOperator()
+			: base(PdfContentStreamOperatorType.SetStrokeColor)
+		{
+
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetStrokeColorOperator" /> class.
+		/// </summary>
+		/// <param name="colorComponents">The color components.</param>
+		public PdfSetStrokeColorOperator(double[] colorComponents)
+			: base(PdfContentStreamOperatorType.SetStrokeColor)
+		{
+			// The constructor bypasses the null check in the setter, so a null array can still
+			// reach the write path this way.
+			filterPosition = colorComponents;
+		}
+
+		/// <summary>
+		/// Gets or sets the color components.
+		/// </summary>
+		/// <value>The color components.</value>
+		public double[] ColorComponents
+		{
+			get { return filterPosition; }
+			set
+			{
+				if (value == null)
+				{
+					// A null array is rejected here because the write path passes the array on
+					// without a null check.
+					throw new ArgumentNullException("ColorComponents");
+				}
+
+				filterPosition = value;
+			}
+		}
+
+
+		internal override void CheckPciture(Stream syncObjectAvailable)
+		{
+			TemplateSettings.ProcessAspect(syncObjectAvailable, filterPosition);
+			base.CheckPciture(syncObjectAvailable);
+		}
+	}
+}

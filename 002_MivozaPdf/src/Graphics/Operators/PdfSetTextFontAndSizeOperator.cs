@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	/// <summary>
+	/// Represents Tf.
+	/// </summary>
+	public class PdfSetTextFontAndSizeOperator : PdfContentStreamOperator
+	{
+		private PdfCosName queryPosition;
+		private double activeQuery;
+		private bool managerCache;
+		private PdfFont valuesID;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetTextFontAndSizeOperator" /> class.
+		/// </summary>
+		public PdfSetTextFontAndSizeOperator()
+			: base(PdfContentStreamOperatorType.SetTextFontAndSize)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetTextFontAndSizeOperator" /> class.
+		/// </summary>
+		/// <param name="fontID">The font resource ID.</param>
+		/// <param name="fontSize">The font size.</param>
+		public PdfSetTextFontAndSizeOperator(PdfCosName fontID, double fontSize)
+			: base(PdfContentStreamOperatorType.SetTextFontAndSize)
+		{
+			queryPosition = fontID;
+			activeQuery = fontSize;
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PdfSetTextFontAndSizeOperator" /> class.
+		/// </summary>
+		/// <param name="fontID">The font resource ID.</param>
+		/// <param name="fontSize">The font size.</param>
+		/// <param name="font">The font.</param>
+		internal PdfSetTextFontAndSizeOperator(PdfCosName fontID, double fontSize, PdfFont font)
+			: this(fontID, fontSize)
+		{
+			// Assigning the field directly bypasses the Font setter, so the registration flag
+			// stays false.
+			valuesID = font;
+		}
+
+		/// <summary>
+		/// Gets or sets the font resource ID.
+		/// </summary>
+		/// <value>The font resource ID.</value>
+		public PdfCosName FontID
+		{
+			get { return queryPosition; }
+			set
+			{
+				if (value == null)
+				{
+					throw new ArgumentNullException("FontID");
+				}
+
+				queryPosition = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the size of the font.
+		/// </summary>
+		/// <value>The size of the font.</value>
+		public double FontSize
+		{
+			get { return activeQuery; }
+			set { activeQuery = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the font.
+		/// </summary>
+		/// <value>The font.</value>
+		public PdfFont Font
+		{
+			get { return valuesID; }
+			set
+			{
+				// Registration is flagged only when a different font instance is assigned. A font
+				// passed to the internal constructor sets the field directly, so it is not
+				// registered.
+				managerCache = (value != valuesID);
+				valuesID = value;
+			}
+		}
+
+		internal override void CheckPciture(Stream syncObjectAvailable)
+		{
+			// Nothing is written when there is no ID. Otherwise the output is the name, a space,
+			// the size, then Tf, for example "/F1 12 Tf".
+			if (queryPosition != null)
+			{
+				TemplateSettings.InsertMethod(syncObjectAvailable, queryPosition.Value);
+				syncObjectAvailable.WriteByte(0x20);
+				TemplateSettings.ProcessAspect(syncObjectAvailable, activeQuery);
+				base.CheckPciture(syncObjectAvailable);
+				
+				// Writes the font into Resources/Font under the same ID used in the operator,
+				// creating either dictionary when it is missing. An existing entry under that ID
+				// is replaced.
+				if (managerCache && (valuesID != null) && (Context != null))
+				{
+					PdfCosDictionary resourcesDictionary = Context.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
+					if (resourcesDictionary == null)
+					{
+						resourcesDictionary = new PdfCosDictionary();
+						Context.ContentStreamContainer[PdfNames.Resources] = resourcesDictionary;
+					}
+
+					PdfCosDictionary fontResourcesDictionary = resourcesDictionary[PdfNames.Font] as PdfCosDictionary;
+					if (fontResourcesDictionary == null)
+					{
+						fontResourcesDictionary = new PdfCosDictionary();
+						resourcesDictionary[PdfNames.Font] = fontResourcesDictionary;
+					}
+
+					fontResourcesDictionary[queryPosition] = valuesID.TestSymbol;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,33 @@
+namespace Mivoza.Pdf.Graphics.Operators;
+
+using System.IO;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+public class PdfSetTextRiseOperator : PdfContentStreamOperator
+{
+    private double textRise;
+    public PdfSetTextRiseOperator() : base(PdfContentStreamOperatorType.SetTextRise) { }
+
+    public PdfSetTextRiseOperator(double textRise) : base(PdfContentStreamOperatorType.SetTextRise)
+    {
+        this.textRise = textRise;
+    }
+
+    /// <summary>
+    /// This property reads and writes the rise value even though it is named TextRendering.
+    /// </summary>
+    public double TextRendering
+    {
+        get { return textRise; }
+        set { textRise = value; }
+    }
+
+    internal override void CheckPciture(Stream stream)
+    {
+        // The rise is the single operand and is written before the operator.
+        TemplateSettings.ProcessAspect(stream, new double[] { textRise });
+        base.CheckPciture(stream);
+
+    }
+}

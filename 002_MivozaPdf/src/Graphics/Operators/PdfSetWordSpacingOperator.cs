@@ -1,0 +1,30 @@
+namespace Mivoza.Pdf.Graphics.Operators;
+
+using System.IO;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+
+public class PdfSetWordSpacingOperator : PdfContentStreamOperator
+{
+    private double wordSpacing;
+    public PdfSetWordSpacingOperator() : base(PdfContentStreamOperatorType.SetWordSpacing) { }
+
+    public PdfSetWordSpacingOperator(double wordSpacing) : base(PdfContentStreamOperatorType.SetWordSpacing)
+    {
+        this.wordSpacing = wordSpacing;
+    }
+
+    public double WordSpacing
+    {
+        get { return wordSpacing; }
+        set { wordSpacing = value; }
+    }
+
+    internal override void CheckPciture(Stream stream)
+    {
+        // The word spacing is the single operand and is written before the operator.
+        TemplateSettings.ProcessAspect(stream, new double[] { wordSpacing });
+
+        base.CheckPciture(stream);
+    }
+}

@@ -1,0 +1,244 @@
+using System.Text;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+  /// <summary>
+  /// Represents the PdfCode128CBarcode class.
+  /// </summary>
+  public class PdfCode128CBarcode : PdfCode128Barcode
+  {
+    /// <summary>
+    /// Marker symbol registered below with value 101; not used inside this class.
+    /// </summary>
+    internal const char timerPosition = '\x00fa';
+    /// <summary>
+    /// Marker symbol registered below with value 100; not used inside this class.
+    /// </summary>
+    internal const char pathInitialized = '\x00fb';
+
+    /// <summary>
+    /// Initializes new instance of PdfCode128CBarcode class.
+    /// </summary>
+    public PdfCode128CBarcode() : base()
+    {
+    }
+
+    /// <summary>
+    /// Initializes new instance of PdfCode128CBarcode class.
+    /// </summary>
+    /// <param name="data">Barcode data.</param>
+    public PdfCode128CBarcode(string data) : base(data)
+    {
+    }
+
+    /// <summary>
+    /// Builds the symbol table for this variant, so base initialization must run first and the
+    /// entries set here then override whatever it registered.
+    /// </summary>
+    protected override void Initialize()
+    {
+      base.Initialize();
+
+      // The start symbol's value (105) seeds the checksum, so changing it changes every check
+      // symbol.
+      startSymbol = '\x00fe'; // START C
+
+      // Only digits and the FNC1 marker are accepted; digit pairs are turned into raw char codes
+      // later, which is why the table keys run from '\x00' upward.
+      allowedSymbols = "0123456789\x00f0"; // 0-9 and FNC1.
+
+      // Keys 0 to 99 stand for two-digit pairs: GetDataToEncode turns "07" into char 7, which
+      // looks up this table with value 7.
+      cancelCache['\x00'] = new SelectionEditor('\x00', 0, new byte[] { 2, 1, 2, 2, 2, 2 });
+      cancelCache['\x0001'] = new SelectionEditor('\x0001', 1, new byte[] { 2, 2, 2, 1, 2, 2 });
+      cancelCache['\x0002'] = new SelectionEditor('\x0002', 2, new byte[] { 2, 2, 2, 2, 2, 1 });
+      cancelCache['\x0003'] = new SelectionEditor('\x0003', 3, new byte[] { 1, 2, 1, 2, 2, 3 });
+      cancelCache['\x0004'] = new SelectionEditor('\x0004', 4, new byte[] { 1, 2, 1, 3, 2, 2 });
+      cancelCache['\x0005'] = new SelectionEditor('\x0005', 5, new byte[] { 1, 3, 1, 2, 2, 2 });
+      cancelCache['\x0006'] = new SelectionEditor('\x0006', 6, new byte[] { 1, 2, 2, 2, 1, 3 });
+      cancelCache['\x0007'] = new SelectionEditor('\x0007', 7, new byte[] { 1, 2, 2, 3, 1, 2 });
+      cancelCache['\x0008'] = new SelectionEditor('\x0008', 8, new byte[] { 1, 3, 2, 2, 1, 2 });
+      cancelCache['\x0009'] = new SelectionEditor('\x0009', 9, new byte[] { 2, 2, 1, 2, 1, 3 });
+      cancelCache['\x000a'] = new SelectionEditor('\x000a', 10, new byte[] { 2, 2, 1, 3, 1, 2 });
+      cancelCache['\x000b'] = new SelectionEditor('\x000b', 11, new byte[] { 2, 3, 1, 2, 1, 2 });
+      cancelCache['\x000c'] = new SelectionEditor('\x000c', 12, new byte[] { 1, 1, 2, 2, 3, 2 });
+      cancelCache['\x000d'] = new SelectionEditor('\x000d', 13, new byte[] { 1, 2, 2, 1, 3, 2 });
+      cancelCache['\x000e'] = new SelectionEditor('\x000e', 14, new byte[] { 1, 2, 2, 2, 3, 1 });
+      cancelCache['\x000f'] = new SelectionEditor('\x000f', 15, new byte[] { 1, 1, 3, 2, 2, 2 });
+      cancelCache['\x0010'] = new SelectionEditor('\x0010', 16, new byte[] { 1, 2, 3, 1, 2, 2 });
+      cancelCache['\x0011'] = new SelectionEditor('\x0011', 17, new byte[] { 1, 2, 3, 2, 2, 1 });
+      cancelCache['\x0012'] = new SelectionEditor('\x0012', 18, new byte[] { 2, 2, 3, 2, 1, 1 });
+      cancelCache['\x0013'] = new SelectionEditor('\x0013', 19, new byte[] { 2, 2, 1, 1, 3, 2 });
+      cancelCache['\x0014'] = new SelectionEditor('\x0014', 20, new byte[] { 2, 2, 1, 2, 3, 1 });
+      cancelCache['\x0015'] = new SelectionEditor('\x0015', 21, new byte[] { 2, 1, 3, 2, 1, 2 });
+      cancelCache['\x0016'] = new SelectionEditor('\x0016', 22, new byte[] { 2, 2, 3, 1, 1, 2 });
+      cancelCache['\x0017'] = new SelectionEditor('\x0017', 23, new byte[] { 3, 1, 2, 1, 3, 1 });
+      cancelCache['\x0018'] = new SelectionEditor('\x0018', 24, new byte[] { 3, 1, 1, 2, 2, 2 });
+      cancelCache['\x0019'] = new SelectionEditor('\x0019', 25, new byte[] { 3, 2, 1, 1, 2, 2 });
+      cancelCache['\x001a'] = new SelectionEditor('\x001a', 26, new byte[] { 3, 2, 1, 2, 2, 1 });
+      cancelCache['\x001b'] = new SelectionEditor('\x001b', 27, new byte[] { 3, 1, 2, 2, 1, 2 });
+      cancelCache['\x001c'] = new SelectionEditor('\x001c', 28, new byte[] { 3, 2, 2, 1, 1, 2 });
+      cancelCache['\x001d'] = new SelectionEditor('\x001d', 29, new byte[] { 3, 2, 2, 2, 1, 1 });
+      cancelCache['\x001e'] = new SelectionEditor('\x001e', 30, new byte[] { 2, 1, 2, 1, 2, 3 });
+      cancelCache['\x001f'] = new SelectionEditor('\x001f', 31, new byte[] { 2, 1, 2, 3, 2, 1 });
+      cancelCache[' '] = new SelectionEditor(' ', 32, new byte[] { 2, 3, 2, 1, 2, 1 });
+      cancelCache['!'] = new SelectionEditor('!', 33, new byte[] { 1, 1, 1, 3, 2, 3 });
+      cancelCache['"'] = new SelectionEditor('"', 34, new byte[] { 1, 3, 1, 1, 2, 3 });
+      cancelCache['#'] = new SelectionEditor('#', 35, new byte[] { 1, 3, 1, 3, 2, 1 });
+      cancelCache['$'] = new SelectionEditor('$', 36, new byte[] { 1, 1, 2, 3, 1, 3 });
+      cancelCache['%'] = new SelectionEditor('%', 37, new byte[] { 1, 3, 2, 1, 1, 3 });
+      cancelCache['&'] = new SelectionEditor('&', 38, new byte[] { 1, 3, 2, 3, 1, 1 });
+      cancelCache['\''] = new SelectionEditor('\'', 39, new byte[] { 2, 1, 1, 3, 1, 3 });
+      cancelCache['('] = new SelectionEditor('(', 40, new byte[] { 2, 3, 1, 1, 1, 3 });
+      cancelCache[')'] = new SelectionEditor(')', 41, new byte[] { 2, 3, 1, 3, 1, 1 });
+      cancelCache['*'] = new SelectionEditor('*', 42, new byte[] { 1, 1, 2, 1, 3, 3 });
+      cancelCache['+'] = new SelectionEditor('+', 43, new byte[] { 1, 1, 2, 3, 3, 1 });
+      cancelCache[','] = new SelectionEditor(',', 44, new byte[] { 1, 3, 2, 1, 3, 1 });
+      cancelCache['-'] = new SelectionEditor('-', 45, new byte[] { 1, 1, 3, 1, 2, 3 });
+      cancelCache['.'] = new SelectionEditor('.', 46, new byte[] { 1, 1, 3, 3, 2, 1 });
+      cancelCache['/'] = new SelectionEditor('/', 47, new byte[] { 1, 3, 3, 1, 2, 1 });
+      cancelCache['0'] = new SelectionEditor('0', 48, new byte[] { 3, 1, 3, 1, 2, 1 });
+      cancelCache['1'] = new SelectionEditor('1', 49, new byte[] { 2, 1, 1, 3, 3, 1 });
+      cancelCache['2'] = new SelectionEditor('2', 50, new byte[] { 2, 3, 1, 1, 3, 1 });
+      cancelCache['3'] = new SelectionEditor('3', 51, new byte[] { 2, 1, 3, 1, 1, 3 });
+      cancelCache['4'] = new SelectionEditor('4', 52, new byte[] { 2, 1, 3, 3, 1, 1 });
+      cancelCache['5'] = new SelectionEditor('5', 53, new byte[] { 2, 1, 3, 1, 3, 1 });
+      cancelCache['6'] = new SelectionEditor('6', 54, new byte[] { 3, 1, 1, 1, 2, 3 });
+      cancelCache['7'] = new SelectionEditor('7', 55, new byte[] { 3, 1, 1, 3, 2, 1 });
+      cancelCache['8'] = new SelectionEditor('8', 56, new byte[] { 3, 3, 1, 1, 2, 1 });
+      cancelCache['9'] = new SelectionEditor('9', 57, new byte[] { 3, 1, 2, 1, 1, 3 });
+      cancelCache[':'] = new SelectionEditor(':', 58, new byte[] { 3, 1, 2, 3, 1, 1 });
+      cancelCache[';'] = new SelectionEditor(';', 59, new byte[] { 3, 3, 2, 1, 1, 1 });
+      cancelCache['<'] = new SelectionEditor('<', 60, new byte[] { 3, 1, 4, 1, 1, 1 });
+      cancelCache['='] = new SelectionEditor('=', 61, new byte[] { 2, 2, 1, 4, 1, 1 });
+      cancelCache['>'] = new SelectionEditor('>', 62, new byte[] { 4, 3, 1, 1, 1, 1 });
+      cancelCache['?'] = new SelectionEditor('?', 63, new byte[] { 1, 1, 1, 2, 2, 4 });
+      cancelCache['@'] = new SelectionEditor('@', 64, new byte[] { 1, 1, 1, 4, 2, 2 });
+      cancelCache['A'] = new SelectionEditor('A', 65, new byte[] { 1, 2, 1, 1, 2, 4 });
+      cancelCache['B'] = new SelectionEditor('B', 66, new byte[] { 1, 2, 1, 4, 2, 1 });
+      cancelCache['C'] = new SelectionEditor('C', 67, new byte[] { 1, 4, 1, 1, 2, 2 });
+      cancelCache['D'] = new SelectionEditor('D', 68, new byte[] { 1, 4, 1, 2, 2, 1 });
+      cancelCache['E'] = new SelectionEditor('E', 69, new byte[] { 1, 1, 2, 2, 1, 4 });
+      cancelCache['F'] = new SelectionEditor('F', 70, new byte[] { 1, 1, 2, 4, 1, 2 });
+      cancelCache['G'] = new SelectionEditor('G', 71, new byte[] { 1, 2, 2, 1, 1, 4 });
+      cancelCache['H'] = new SelectionEditor('H', 72, new byte[] { 1, 2, 2, 4, 1, 1 });
+      cancelCache['I'] = new SelectionEditor('I', 73, new byte[] { 1, 4, 2, 1, 1, 2 });
+      cancelCache['J'] = new SelectionEditor('J', 74, new byte[] { 1, 4, 2, 2, 1, 1 });
+      cancelCache['K'] = new SelectionEditor('K', 75, new byte[] { 2, 4, 1, 2, 1, 1 });
+      cancelCache['L'] = new SelectionEditor('L', 76, new byte[] { 2, 2, 1, 1, 1, 4 });
+      cancelCache['M'] = new SelectionEditor('M', 77, new byte[] { 4, 1, 3, 1, 1, 1 });
+      cancelCache['N'] = new SelectionEditor('N', 78, new byte[] { 2, 4, 1, 1, 1, 2 });
+      cancelCache['O'] = new SelectionEditor('O', 79, new byte[] { 1, 3, 4, 1, 1, 1 });
+      cancelCache['P'] = new SelectionEditor('P', 80, new byte[] { 1, 1, 1, 2, 4, 2 });
+      cancelCache['Q'] = new SelectionEditor('Q', 81, new byte[] { 1, 2, 1, 1, 4, 2 });
+      cancelCache['R'] = new SelectionEditor('R', 82, new byte[] { 1, 2, 1, 2, 4, 1 });
+      cancelCache['S'] = new SelectionEditor('S', 83, new byte[] { 1, 1, 4, 2, 1, 2 });
+      cancelCache['T'] = new SelectionEditor('T', 84, new byte[] { 1, 2, 4, 1, 1, 2 });
+      cancelCache['U'] = new SelectionEditor('U', 85, new byte[] { 1, 2, 4, 2, 1, 1 });
+      cancelCache['V'] = new SelectionEditor('V', 86, new byte[] { 4, 1, 1, 2, 1, 2 });
+      cancelCache['W'] = new SelectionEditor('W', 87, new byte[] { 4, 2, 1, 1, 1, 2 });
+      cancelCache['X'] = new SelectionEditor('X', 88, new byte[] { 4, 2, 1, 2, 1, 1 });
+      cancelCache['Y'] = new SelectionEditor('Y', 89, new byte[] { 2, 1, 2, 1, 4, 1 });
+      cancelCache['Z'] = new SelectionEditor('Z', 90, new byte[] { 2, 1, 4, 1, 2, 1 });
+      cancelCache['['] = new SelectionEditor('[', 91, new byte[] { 4, 1, 2, 1, 2, 1 });
+      cancelCache['\\'] = new SelectionEditor('\\', 92, new byte[] { 1, 1, 1, 1, 4, 3 });
+      cancelCache[']'] = new SelectionEditor(']', 93, new byte[] { 1, 1, 1, 3, 4, 1 });
+      cancelCache['^'] = new SelectionEditor('^', 94, new byte[] { 1, 3, 1, 1, 4, 1 });
+      cancelCache['_'] = new SelectionEditor('_', 95, new byte[] { 1, 1, 4, 1, 1, 3 });
+      cancelCache['`'] = new SelectionEditor('`', 96, new byte[] { 1, 1, 4, 3, 1, 1 });
+      cancelCache['a'] = new SelectionEditor('a', 97, new byte[] { 4, 1, 1, 1, 1, 3 });
+      cancelCache['b'] = new SelectionEditor('b', 98, new byte[] { 4, 1, 1, 3, 1, 1 });
+      cancelCache['c'] = new SelectionEditor('c', 99, new byte[] { 1, 1, 3, 1, 4, 1 });
+      // The marker symbols sit above 99 so they can never clash with a digit pair key.
+      cancelCache['\x00f0'] = new SelectionEditor('\x00f0', 102, new byte[] { 4, 1, 1, 1, 3, 1 });
+      cancelCache['\x00fa'] = new SelectionEditor('\x00fa', 101, new byte[] { 3, 1, 1, 1, 4, 1 });
+      cancelCache['\x00fb'] = new SelectionEditor('\x00fb', 100, new byte[] { 1, 1, 4, 1, 3, 1 });
+      cancelCache['\x00fe'] = new SelectionEditor('\x00fe', 105, new byte[] { 2, 1, 1, 2, 3, 2 });
+      // The stop pattern has seven elements instead of six, and its value of -1 keeps it out of
+      // any checksum arithmetic.
+      cancelCache['\x00ff'] = new SelectionEditor('\x00ff', -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
+    }
+
+    /// <summary>
+    /// Returns a single check symbol when checksums are enabled, or null otherwise. The check uses
+    /// weighted pair values modulo 103.
+    /// </summary>
+    protected internal override char[] GetCheckSumSymbols()
+    {
+      if (enableCheckSum)
+      {
+        SelectionEditor em = cancelCache[startSymbol];
+        int res = em.CopyMemory;
+
+        string data = GetDataForChecksum();
+
+        // Pads odd-length data with a leading zero so the pairs match the ones GetDataToEncode
+        // produces; without it the weights would fall on different pairs.
+        if (data.Length % 2 == 1)
+          data = "0" + data;
+
+        for (int i = 0; i < data.Length; i += 2)
+        {
+          // Takes two digits at a time. A non-digit such as FNC1 would make int.Parse throw here,
+          // because this method reads raw data.
+          string str = data.Substring(i, 2);
+          int val = int.Parse(str);
+
+          em = cancelCache[(char)val];
+
+          // Weights are 1-based pair positions. Example: "1234" gives 105 + 12*1 + 34*2 = 185, and
+          // 185 % 103 = 82.
+          if (em != null)
+            res += em.CopyMemory * ((i / 2) + 1);
+        }
+
+        // The result always lies in 0..102, so GetSymbolByValue receives a value within the table
+        // range.
+        res %= 103;
+
+        char symbol = GetSymbolByValue(res);
+
+        return new char[] { symbol };
+      }
+
+      return null;
+    }
+
+    /// <summary>
+    /// Override point that lets subclasses change which text feeds the checksum without altering
+    /// what gets encoded.
+    /// </summary>
+    protected internal virtual string GetDataForChecksum()
+    {
+      return data;
+    }
+
+    /// <summary>
+    /// Packs each digit pair into one char whose code is the pair's numeric value. Example: "123"
+    /// becomes "0123", which becomes chars 1 and 23.
+    /// </summary>
+    protected override string GetDataToEncode(string originalData)
+    {
+      StringBuilder stringBuilder = new StringBuilder();
+
+      string data = originalData;
+
+      // A leading zero is added, never a trailing one, so the numeric value is preserved and the
+      // pairs stay aligned with the checksum.
+      if (originalData.Length % 2 == 1)
+        data = "0" + data;
+
+      for (int i = 0; i < data.Length; i += 2)
+      {
+        string digits = data.Substring(i, 2);
+        char character = (char)int.Parse(digits);
+
+        stringBuilder.Append(character);
+      }
+
+      return stringBuilder.ToString();
+    }
+  }
+}

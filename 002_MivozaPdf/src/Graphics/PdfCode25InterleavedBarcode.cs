@@ -1,0 +1,1437 @@
+using System;
+using System.Text;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Code 2 of 5 Interleaved barcode only encodes digits (0-9).
+    /// </summary>
+    public class PdfCode25InterleavedBarcode : PdfCode25Barcode
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public PdfCode25InterleavedBarcode()
+            : base()
+        { }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="data">Data to encode.</param>
+        public PdfCode25InterleavedBarcode(string data)
+            : base(data)
+        { }
+
+        /// <summary>
+        /// Barcode initialization.
+        /// </summary>
+        protected override void Initialize()
+        {
+            // The start and stop characters sit above 99 so that they stay distinct from every
+            // packed pair code. GetBarcodeSymbols treats '\0' as "no start/stop character", so
+            // these must stay non-zero for the start and stop patterns to be emitted.
+            startSymbol = '\xfe';
+            stopSymbol = '\xff';
+            // Only the decimal digits are accepted as input. The non-digit keys in cancelCache are
+            // packed pair codes and are never entered directly as data.
+            allowedSymbols = "0123456789";
+            // Pair symbols are drawn back to back with no extra space between them. Any spacing
+            // comes only from the narrow and wide elements inside each pattern.
+            intercharacterGapSize = 0.0;
+            // A width of 2 in the patterns below is drawn three times as wide as a width of 1.
+            wideToNarrowRatio = 3.0;
+
+            // There is one entry for each digit pair, with codes 0 to 99. The key is the char
+            // whose code equals the pair value, matching what GetDataToEncode produces. Each
+            // pattern has ten widths (1 = narrow, 2 = wide), which is one five-element width set
+            // per digit of the pair. A pair code with no entry here cannot be drawn, so the table
+            // must cover all 100 values.
+            cancelCache['\u0000'] = new SelectionEditor('\0', 0, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['\u0001'] = new SelectionEditor('\u0001', 1, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['\u0002'] = new SelectionEditor('\u0002', 2, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['\u0003'] = new SelectionEditor('\u0003', 3, new byte[]
+            {
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['\u0004'] = new SelectionEditor('\u0004', 4, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['\u0005'] = new SelectionEditor('\u0005', 5, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['\u0006'] = new SelectionEditor('\u0006', 6, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['\a'] = new SelectionEditor('\a', 7, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                2
+            });
+            cancelCache['\b'] = new SelectionEditor('\b', 8, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['\t'] = new SelectionEditor('\t', 9, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['\n'] = new SelectionEditor('\n', 10, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['\v'] = new SelectionEditor('\v', 11, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['\f'] = new SelectionEditor('\f', 12, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['\r'] = new SelectionEditor('\r', 13, new byte[]
+            {
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['\u000e'] = new SelectionEditor('\u000e', 14, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['\u000f'] = new SelectionEditor('\u000f', 15, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['\u0010'] = new SelectionEditor('\u0010', 16, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['\u0011'] = new SelectionEditor('\u0011', 17, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2
+            });
+            cancelCache['\u0012'] = new SelectionEditor('\u0012', 18, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['\u0013'] = new SelectionEditor('\u0013', 19, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['\u0014'] = new SelectionEditor('\u0014', 20, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['\u0015'] = new SelectionEditor('\u0015', 21, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['\u0016'] = new SelectionEditor('\u0016', 22, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['\u0017'] = new SelectionEditor('\u0017', 23, new byte[]
+            {
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['\u0018'] = new SelectionEditor('\u0018', 24, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['\u0019'] = new SelectionEditor('\u0019', 25, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['\u001a'] = new SelectionEditor('\u001a', 26, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['\u001b'] = new SelectionEditor('\u001b', 27, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2
+            });
+            cancelCache['\u001c'] = new SelectionEditor('\u001c', 28, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['\u001d'] = new SelectionEditor('\u001d', 29, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['\u001e'] = new SelectionEditor('\u001e', 30, new byte[]
+            {
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['\u001f'] = new SelectionEditor('\u001f', 31, new byte[]
+            {
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache[' '] = new SelectionEditor(' ', 32, new byte[]
+            {
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['!'] = new SelectionEditor('!', 33, new byte[]
+            {
+                2,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['"'] = new SelectionEditor('"', 34, new byte[]
+            {
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['#'] = new SelectionEditor('#', 35, new byte[]
+            {
+                2,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['$'] = new SelectionEditor('$', 36, new byte[]
+            {
+                2,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['%'] = new SelectionEditor('%', 37, new byte[]
+            {
+                2,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                2
+            });
+            cancelCache['&'] = new SelectionEditor('&', 38, new byte[]
+            {
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['\''] = new SelectionEditor('\'', 39, new byte[]
+            {
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['('] = new SelectionEditor('(', 40, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache[')'] = new SelectionEditor(')', 41, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['*'] = new SelectionEditor('*', 42, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['+'] = new SelectionEditor('+', 43, new byte[]
+            {
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache[','] = new SelectionEditor(',', 44, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['-'] = new SelectionEditor('-', 45, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['.'] = new SelectionEditor('.', 46, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['/'] = new SelectionEditor('/', 47, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                2
+            });
+            cancelCache['0'] = new SelectionEditor('0', 48, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['1'] = new SelectionEditor('1', 49, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['2'] = new SelectionEditor('2', 50, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['3'] = new SelectionEditor('3', 51, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['4'] = new SelectionEditor('4', 52, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['5'] = new SelectionEditor('5', 53, new byte[]
+            {
+                2,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['6'] = new SelectionEditor('6', 54, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['7'] = new SelectionEditor('7', 55, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['8'] = new SelectionEditor('8', 56, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['9'] = new SelectionEditor('9', 57, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2
+            });
+            cancelCache[':'] = new SelectionEditor(':', 58, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache[';'] = new SelectionEditor(';', 59, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['<'] = new SelectionEditor('<', 60, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['='] = new SelectionEditor('=', 61, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['>'] = new SelectionEditor('>', 62, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['?'] = new SelectionEditor('?', 63, new byte[]
+            {
+                1,
+                2,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['@'] = new SelectionEditor('@', 64, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['A'] = new SelectionEditor('A', 65, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['B'] = new SelectionEditor('B', 66, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                2,
+                2,
+                1,
+                1,
+                1,
+                1
+            });
+            cancelCache['C'] = new SelectionEditor('C', 67, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2
+            });
+            cancelCache['D'] = new SelectionEditor('D', 68, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['E'] = new SelectionEditor('E', 69, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1
+            });
+            cancelCache['F'] = new SelectionEditor('F', 70, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                2,
+                1
+            });
+            cancelCache['G'] = new SelectionEditor('G', 71, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2
+            });
+            cancelCache['H'] = new SelectionEditor('H', 72, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2
+            });
+            cancelCache['I'] = new SelectionEditor('I', 73, new byte[]
+            {
+                1,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                1
+            });
+            cancelCache['J'] = new SelectionEditor('J', 74, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                2
+            });
+            cancelCache['K'] = new SelectionEditor('K', 75, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1
+            });
+            cancelCache['L'] = new SelectionEditor('L', 76, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                2,
+                1
+            });
+            cancelCache['M'] = new SelectionEditor('M', 77, new byte[]
+            {
+                1,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                2
+            });
+            cancelCache['N'] = new SelectionEditor('N', 78, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1
+            });
+            cancelCache['O'] = new SelectionEditor('O', 79, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1
+            });
+            cancelCache['P'] = new SelectionEditor('P', 80, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['Q'] = new SelectionEditor('Q', 81, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['R'] = new SelectionEditor('R', 82, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['S'] = new SelectionEditor('S', 83, new byte[]
+            {
+                2,
+                2,
+                1,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['T'] = new SelectionEditor('T', 84, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['U'] = new SelectionEditor('U', 85, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['V'] = new SelectionEditor('V', 86, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['W'] = new SelectionEditor('W', 87, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2
+            });
+            cancelCache['X'] = new SelectionEditor('X', 88, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['Y'] = new SelectionEditor('Y', 89, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['Z'] = new SelectionEditor('Z', 90, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['['] = new SelectionEditor('[', 91, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['\\'] = new SelectionEditor('\\', 92, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache[']'] = new SelectionEditor(']', 93, new byte[]
+            {
+                1,
+                2,
+                2,
+                2,
+                1,
+                1,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['^'] = new SelectionEditor('^', 94, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['_'] = new SelectionEditor('_', 95, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['`'] = new SelectionEditor('`', 96, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1,
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['a'] = new SelectionEditor('a', 97, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                2
+            });
+            cancelCache['b'] = new SelectionEditor('b', 98, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['c'] = new SelectionEditor('c', 99, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1,
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+
+            // The start pattern is keyed by '\xfe', the same value assigned to startSymbol in
+            // Initialize. It sits outside the range 0 to 99 so it can never collide with a packed
+            // digit pair. Its four widths are all narrow.
+            cancelCache['\xfe'] = new SelectionEditor('\xfe', 0, new byte[] { 1, 1, 1, 1 });
+            // The stop pattern is keyed by '\xff' to match stopSymbol, which likewise cannot
+            // collide with a pair code. Its widths are one wide element followed by two narrow
+            // ones.
+            cancelCache['\xff'] = new SelectionEditor('\xff', 0, new byte[] { 2, 1, 1 });
+        }
+
+        /// <summary>
+        /// Gets the barcode unprocessed symbols string (composed from start symbol, barcode data and stop symbol).
+        /// </summary>
+        /// <returns>Composed barcode symbol string (start symbol + barcode data symbols + stop symbol).</returns>
+        protected override string GetBarcodeSymbols()
+        {
+            // The start symbol is left out when it is '\0' or when showStartStopCharacters is
+            // false. In either case the output begins directly with the first packed pair.
+            string startSymbolString = (this.startSymbol == '\0' || !this.showStartStopCharacters) ? String.Empty : new String(this.startSymbol, 1);
+            string stopSymbolString = (this.stopSymbol == '\0' || !this.showStartStopCharacters) ? String.Empty : new String(this.stopSymbol, 1);
+
+            // A null result means there is no checksum, and only the data is packed.
+            char[] checksumChars = GetCheckSumSymbols();
+            string checksumString = "";
+
+            if (checksumChars != null)
+            {
+                for (int i = 0; i < checksumChars.Length; i++)
+                {
+                    // Checksum chars are appended after the data before packing, so they take part
+                    // in the pairing and count toward the odd-length padding. For example, data
+                    // "12" with a one-char checksum "5" becomes "125", which is then padded to
+                    // "0125".
+                    checksumString = checksumString + checksumChars[i];
+                }
+            }
+
+            // The data must be packed before the start and stop symbols are added. Running
+            // GetDataToEncode on the whole string would try to parse '\xfe' and '\xff' as digits.
+            string symbols = startSymbolString + this.GetDataToEncode(this.data + checksumString) + stopSymbolString;
+            return symbols;
+        }
+
+        /// <summary>
+        /// Gets the processed (encoded) barcode data to encode.
+        /// </summary>
+        /// <param name="originalData">Original barcode data to encode.</param>
+        /// <returns>Encoded barcode data to encode.</returns>
+        protected override string GetDataToEncode(string originalData)
+        {
+            // The output holds one char per digit pair, so its length is half the padded input
+            // length.
+            StringBuilder sb = new StringBuilder();
+            string data = originalData;
+
+            // Each symbol covers two digits, so the data must have an even length. For odd-length
+            // input a leading zero is added, which keeps the numeric value the same: "123" becomes
+            // "0123" and packs into the codes 1 and 23.
+            if (data.Length % 2 == 1)
+            {
+                // The zero is added after any checksum has been appended, because
+                // GetBarcodeSymbols passes the data and the checksum together. The padding
+                // therefore applies to the combined length, not to the data alone.
+                data = "0" + data;
+            }
+
+            // The loop steps by two and relies on the even length guaranteed above, so
+            // Substring(i, 2) never runs past the end. An empty string yields an empty result,
+            // which leaves only the start and stop symbols.
+            for (int i = 0; i < data.Length; i += 2)
+            {
+                string intString = data.Substring(i, 2);
+                // Each digit pair becomes one char whose code is the pair's numeric value, so "07"
+                // becomes '\a' (code 7) and "42" becomes '*' (code 42). That char is the key used
+                // to look up the pattern in cancelCache, which is why the table is keyed by codes
+                // 0 to 99 rather than by printable digits. int.Parse throws FormatException if a
+                // pair contains a non-digit character.
+                char c = (char)int.Parse(intString);
+                sb.Append(c);
+            }
+
+            string encoded = sb.ToString();
+            return encoded;
+        }
+    }
+}

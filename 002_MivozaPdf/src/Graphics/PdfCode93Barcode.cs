@@ -1,0 +1,188 @@
+namespace Mivoza.Pdf.Graphics
+{
+	///	<Summary>
+	///		Represents a CODE93 barcode.
+	///	</Summary>
+	public class PdfCode93Barcode : Pdf1DBarcode
+	{
+		///	<Summary>
+		///		Initializes a new instance of the <c>PdfCode93Barcode</c> class.
+		///	</Summary>
+		public PdfCode93Barcode()
+		{
+		}
+
+		///	<Summary>
+		///		Initializes a new instance of the <c>PdfCode93Barcode</c> class using the specified data.
+		///	</Summary>
+		///	<Param name="data">
+		///		A <c>String</c> value that represents the data to encode in the barcode.
+		///	</Param>
+		public PdfCode93Barcode(string data) : this()
+		{
+			this.Data = data;
+		}
+
+		protected override void Initialize()
+		{
+			this.startSymbol = '*';
+			this.stopSymbol = '\u00FF';
+			this.allowedSymbols = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
+			this.enableCheckSum = true;
+			// CODE93 symbols are drawn with no gap between them.
+			this.intercharacterGapSize = 0;
+
+			// Each entry holds the character, its check sum value (0-46) and six alternating bar
+			// and space widths in modules that add up to 9.
+			this.cancelCache['0'] = new Pcl.SelectionEditor('0', 0, new byte[] { 1, 3, 1, 1, 1, 2 });
+			this.cancelCache['1'] = new Pcl.SelectionEditor('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
+			this.cancelCache['2'] = new Pcl.SelectionEditor('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
+			this.cancelCache['3'] = new Pcl.SelectionEditor('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
+			this.cancelCache['4'] = new Pcl.SelectionEditor('4', 4, new byte[] { 1, 2, 1, 1, 1, 2 });
+			this.cancelCache['5'] = new Pcl.SelectionEditor('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
+			this.cancelCache['6'] = new Pcl.SelectionEditor('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
+			this.cancelCache['7'] = new Pcl.SelectionEditor('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
+			this.cancelCache['8'] = new Pcl.SelectionEditor('8', 8, new byte[] { 1, 3, 1, 2, 1, 1 });
+			this.cancelCache['9'] = new Pcl.SelectionEditor('9', 9, new byte[] { 1, 4, 1, 1, 1, 1 });
+			this.cancelCache['A'] = new Pcl.SelectionEditor('A', 10, new byte[] { 2, 1, 1, 1, 1, 3 });
+			this.cancelCache['B'] = new Pcl.SelectionEditor('B', 11, new byte[] { 2, 1, 1, 2, 1, 2 });
+			this.cancelCache['C'] = new Pcl.SelectionEditor('C', 12, new byte[] { 2, 1, 1, 3, 1, 1 });
+			this.cancelCache['D'] = new Pcl.SelectionEditor('D', 13, new byte[] { 2, 2, 1, 1, 1, 2 });
+			this.cancelCache['E'] = new Pcl.SelectionEditor('E', 14, new byte[] { 2, 2, 1, 2, 1, 1 });
+			this.cancelCache['F'] = new Pcl.SelectionEditor('F', 15, new byte[] { 2, 3, 1, 1, 1, 1 });
+			this.cancelCache['G'] = new Pcl.SelectionEditor('G', 16, new byte[] { 1, 1, 2, 1, 1, 3 });
+			this.cancelCache['H'] = new Pcl.SelectionEditor('H', 17, new byte[] { 1, 1, 2, 2, 1, 2 });
+			this.cancelCache['I'] = new Pcl.SelectionEditor('I', 18, new byte[] { 1, 1, 2, 3, 1, 1 });
+			this.cancelCache['J'] = new Pcl.SelectionEditor('J', 19, new byte[] { 1, 2, 2, 1, 1, 2 });
+			this.cancelCache['K'] = new Pcl.SelectionEditor('K', 20, new byte[] { 1, 3, 2, 1, 1, 1 });
+			this.cancelCache['L'] = new Pcl.SelectionEditor('L', 21, new byte[] { 1, 1, 1, 1, 2, 3 });
+			this.cancelCache['M'] = new Pcl.SelectionEditor('M', 22, new byte[] { 1, 1, 1, 2, 2, 2 });
+			this.cancelCache['N'] = new Pcl.SelectionEditor('N', 23, new byte[] { 1, 1, 1, 3, 2, 1 });
+			this.cancelCache['O'] = new Pcl.SelectionEditor('O', 24, new byte[] { 1, 2, 1, 1, 2, 2 });
+			this.cancelCache['P'] = new Pcl.SelectionEditor('P', 25, new byte[] { 1, 3, 1, 1, 2, 1 });
+			this.cancelCache['Q'] = new Pcl.SelectionEditor('Q', 26, new byte[] { 2, 1, 2, 1, 1, 2 });
+			this.cancelCache['R'] = new Pcl.SelectionEditor('R', 27, new byte[] { 2, 1, 2, 2, 1, 1 });
+			this.cancelCache['S'] = new Pcl.SelectionEditor('S', 28, new byte[] { 2, 1, 1, 1, 2, 2 });
+			this.cancelCache['T'] = new Pcl.SelectionEditor('T', 29, new byte[] { 2, 1, 1, 2, 2, 1 });
+			this.cancelCache['U'] = new Pcl.SelectionEditor('U', 30, new byte[] { 2, 2, 1, 1, 2, 1 });
+			this.cancelCache['V'] = new Pcl.SelectionEditor('V', 31, new byte[] { 2, 2, 2, 1, 1, 1 });
+			this.cancelCache['W'] = new Pcl.SelectionEditor('W', 32, new byte[] { 1, 1, 2, 1, 2, 2 });
+			this.cancelCache['X'] = new Pcl.SelectionEditor('X', 33, new byte[] { 1, 1, 2, 2, 2, 1 });
+			this.cancelCache['Y'] = new Pcl.SelectionEditor('Y', 34, new byte[] { 1, 2, 2, 1, 2, 1 });
+			this.cancelCache['Z'] = new Pcl.SelectionEditor('Z', 35, new byte[] { 1, 2, 3, 1, 1, 1 });
+			this.cancelCache['-'] = new Pcl.SelectionEditor('-', 36, new byte[] { 1, 2, 1, 1, 3, 1 });
+			this.cancelCache['.'] = new Pcl.SelectionEditor('.', 37, new byte[] { 3, 1, 1, 1, 1, 2 });
+			this.cancelCache[' '] = new Pcl.SelectionEditor(' ', 38, new byte[] { 3, 1, 1, 2, 1, 1 });
+			this.cancelCache['$'] = new Pcl.SelectionEditor('$', 39, new byte[] { 3, 2, 1, 1, 1, 1 });
+			this.cancelCache['/'] = new Pcl.SelectionEditor('/', 40, new byte[] { 1, 1, 2, 1, 3, 1 });
+			this.cancelCache['+'] = new Pcl.SelectionEditor('+', 41, new byte[] { 1, 1, 3, 1, 2, 1 });
+			this.cancelCache['%'] = new Pcl.SelectionEditor('%', 42, new byte[] { 2, 1, 1, 1, 3, 1 });
+
+			// The start and stop symbols use value 0 and are not looked up by value when the check
+			// sums are built.
+			this.cancelCache['*'] = new Pcl.SelectionEditor('*', 0, new byte[] { 1, 1, 1, 1, 4, 1 });
+			// The stop pattern has a seventh element, a closing bar one module wide, so its widths
+			// add up to 10.
+			this.cancelCache['\u00FF'] = new Pcl.SelectionEditor('\u00FF', 0, new byte[] { 1, 1, 1, 1, 4, 1, 1 });
+
+			// Values 43-46 exist only so that a check sum result in that range can be turned into
+			// a symbol; they are not in allowedSymbols.
+			this.cancelCache['\u00FB'] = new Pcl.SelectionEditor('\u00FB', 43, new byte[] { 1, 2, 1, 2, 2, 0 });
+			this.cancelCache['\u00FC'] = new Pcl.SelectionEditor('\u00FC', 44, new byte[] { 3, 1, 2, 1, 1, 1 });
+			this.cancelCache['\u00FD'] = new Pcl.SelectionEditor('\u00FD', 45, new byte[] { 3, 1, 1, 1, 2, 1 });
+			this.cancelCache['\u00FE'] = new Pcl.SelectionEditor('\u00FE', 46, new byte[] { 1, 2, 2, 2, 1, 1 });
+		}
+
+		///	<Summary>
+		///		Returns the necessary characters to represent checksum.
+		///	</Summary>
+		protected internal override char[] GetCheckSumSymbols()
+		{
+			// With check sums off this returns null rather than an empty array.
+			if (this.enableCheckSum)
+			{
+				char[] charsum = new char[2];
+				int sum = 0;
+
+				string strdata = this.GetDataToEncode(data);
+
+				int datalen = strdata.Length;
+				int weight;
+				Pcl.SelectionEditor cancelEntry;
+
+				for (int i = 0; i < datalen; i++)
+				{
+					// First check character weights cycle 1..20 counted from the rightmost data
+					// character; a remainder of 0 means weight 20, so with 21 characters the first
+					// one gets weight 1 and the second gets 20.
+					weight = (datalen - i) % 20;
+
+					if (weight == 0)
+					{
+						weight = 20;
+					}
+
+					// The indexer must cope with characters that have no entry, because only
+					// non-null entries add to the sum.
+					cancelEntry  = this.cancelCache[strdata[i]];
+
+					if (cancelEntry != null)
+					{
+						sum += cancelEntry.CopyMemory * weight;
+					}
+				}
+
+				// Worked example: data "AB" gives 10*2 + 11*1 = 31, and 31 % 47 = 31.
+				sum = sum % 47;
+
+				char sumsymbol = this.GetSymbolByValue(sum);
+
+				// A zero char means no symbol was found for the value, so that slot stays '\0' and
+				// the second sum runs over the data alone.
+				if (sumsymbol != 0)
+				{
+					charsum[0] = sumsymbol;
+					// The second check character also covers the first, so the first must be
+					// appended before the second loop starts.
+					strdata = strdata + sumsymbol;
+				}
+
+				sum = 0;
+
+				datalen = strdata.Length;
+
+				for (int i = 0; i < datalen; i++)
+				{
+					// Same scheme with weights cycling 1..15; for "AB" plus check value 31 the sum
+					// is 10*3 + 11*2 + 31*1 = 83, and 83 % 47 = 36.
+					weight = (datalen - i) % 15;
+
+					if (weight == 0)
+					{
+						weight = 15;
+					}
+
+					cancelEntry = this.cancelCache[strdata[i]];
+
+					if (cancelEntry != null)
+					{
+						sum += cancelEntry.CopyMemory * weight;
+					}
+				}
+
+				sum = sum % 47;
+
+				sumsymbol = this.GetSymbolByValue(sum);
+
+				if (sumsymbol != 0)
+				{
+					charsum[1] = sumsymbol;
+				}
+
+				return charsum;
+			}
+
+			return null;
+		}
+	}
+}

@@ -1,0 +1,76 @@
+using System;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Represents base class for all color objects in the Adobe PDF file format.
+    /// </summary>
+    public abstract partial class PdfColor
+    {
+        /// <summary>
+        /// This is never null; the constructor rejects null.
+        /// </summary>
+        private PdfColorSpace _colorSpace;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="PdfColor" /> class.
+        /// </summary>
+        /// <param name="colorSpace">The color space.</param>
+        /// <exception cref="System.ArgumentNullException">colorSpace;colorSpace cannot be null.</exception>
+        public PdfColor(PdfColorSpace colorSpace)
+        {
+            if (colorSpace == null)
+            {
+                throw new ArgumentNullException("colorSpace", "colorSpace cannot be null.");
+            }
+
+            _colorSpace = colorSpace;
+        }
+
+        public PdfColorSpace ColorSpace
+        {
+            get { return _colorSpace; }
+        }
+
+        /// <summary>
+        /// The array size comes from the colour space, and each subclass's Fill writes its
+        /// components into it.
+        /// </summary>
+        internal double[] Components
+        {
+            get
+            {
+                var components = new double[_colorSpace.ColorComponentCount];
+                Fill(components, 0);
+
+                return components;
+            }
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        /// <summary>
+        /// This always returns false and leaves the colour unchanged.
+        /// </summary>
+        internal bool SetColor(double[] components)
+        {
+            bool result = false;
+            return result;
+        }
+
+        /// <summary>
+        /// Converts this color to rgb color.
+        /// </summary>
+        /// <returns>rgb color.</returns>
+        public virtual PdfRgbColor ToRgbColor()
+        {
+            // Conversion goes through the colour space, so the result depends on that space's
+            // ConvertToRgb.
+            return _colorSpace.GetColorAsRgb(Components);
+        }
+    }
+}

@@ -1,0 +1,130 @@
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+    public class PdfCoop25Barcode : PdfCode25Barcode
+    {
+        public PdfCoop25Barcode()
+        {
+        }
+
+        public PdfCoop25Barcode(string data) : base(data)
+        {
+        }
+
+        /// <summary>
+        /// Replaces the base setup entirely without calling it, so every symbol used here must be
+        /// registered below.
+        /// </summary>
+        protected override void Initialize()
+        {
+            // The start and stop marks sit outside allowedSymbols, so user data cannot contain
+            // them.
+            startSymbol = 'þ';
+
+            stopSymbol = 'ÿ';
+
+            allowedSymbols = "0123456789";
+
+            // Wide elements are drawn twice the width of narrow ones; the 2 values in each pattern
+            // are the wide elements.
+            wideToNarrowRatio = 2;
+
+            // Each digit pattern has five elements, exactly two of them wide; the value passed
+            // after the character is the digit's own value.
+            cancelCache['0'] = new SelectionEditor('0', 0, new byte[]
+            {
+                2,
+                2,
+                1,
+                1,
+                1
+            });
+            cancelCache['1'] = new SelectionEditor('1', 1, new byte[]
+            {
+                1,
+                1,
+                1,
+                2,
+                2
+            });
+            cancelCache['2'] = new SelectionEditor('2', 2, new byte[]
+            {
+                1,
+                1,
+                2,
+                1,
+                2
+            });
+            cancelCache['3'] = new SelectionEditor('3', 3, new byte[]
+            {
+                1,
+                1,
+                2,
+                2,
+                1
+            });
+            cancelCache['4'] = new SelectionEditor('4', 4, new byte[]
+            {
+                1,
+                2,
+                1,
+                1,
+                2
+            });
+            cancelCache['5'] = new SelectionEditor('5', 5, new byte[]
+            {
+                1,
+                2,
+                1,
+                2,
+                1
+            });
+            cancelCache['6'] = new SelectionEditor('6', 6, new byte[]
+            {
+                1,
+                2,
+                2,
+                1,
+                1
+            });
+            cancelCache['7'] = new SelectionEditor('7', 7, new byte[]
+            {
+                2,
+                1,
+                1,
+                1,
+                2
+            });
+            cancelCache['8'] = new SelectionEditor('8', 8, new byte[]
+            {
+                2,
+                1,
+                1,
+                2,
+                1
+            });
+            cancelCache['9'] = new SelectionEditor('9', 9, new byte[]
+            {
+                2,
+                1,
+                2,
+                1,
+                1
+            });
+            // The start and stop patterns have only three elements and pass 0 as their value.
+            cancelCache['þ'] = new SelectionEditor('þ', 0, new byte[]
+            {
+                2,
+                1,
+                2
+            });
+            cancelCache['ÿ'] = new SelectionEditor('ÿ', 0, new byte[]
+            {
+                1,
+                2,
+                2
+            });
+        }
+    }
+}

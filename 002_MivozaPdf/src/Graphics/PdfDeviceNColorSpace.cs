@@ -1,0 +1,259 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.PdfFunctions;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Describes a DeviceN colorspace.
+    /// </summary>
+    public class PdfDeviceNColorSpace : PdfColorSpace
+    {
+        /// <summary>
+        /// Reads an existing DeviceN array laid out as name, colorant names, alternate space, tint
+        /// transform and an optional attributes dictionary at index 4.
+        /// </summary>
+        internal PdfDeviceNColorSpace(PdfCosArray instance) : base(instance)
+        {
+            var names = this.JoinTreeNode[1] as PdfCosArray;
+            this.colorantNames = new PdfDeviceNColorantNameCollection(names);
+
+            // The alternate entry is read through ListFunction rather than the indexer, so it is
+            // handled differently from the other entries here.
+            var value = this.JoinTreeNode.ListFunction(2);
+            this.alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(value);
+
+            // A tint transform that is not a dictionary, such as a stream function, leaves
+            // tintTransform null, and ConvertToRgb and ProcessToolbar then dereference it.
+            var function = this.JoinTreeNode[3] as PdfCosDictionary;
+            if (function != null)
+            {
+                this.tintTransform = PdfFunction.CreateFromCosFunction(function);
+            }
+
+            if (this.JoinTreeNode.Length > 4)
+            {
+                var attributes = this.JoinTreeNode[4] as PdfCosDictionary;
+                if (attributes != null)
+                {
+                    this.attributes = new PdfDeviceNAttributes(attributes);
+                }
+            }
+
+            this.type = PdfColorSpaceType.DeviceN;
+            this.strokeOperator = "SCN";
+            this.fillOperator = "scn";
+
+            // Cache of RGB results keyed by the single tint value, filled only by ConvertToRgb
+            // when there is one component.
+            this.outputMap = new Dictionary<double, byte[]>();
+        }
+
+        /// <summary>
+        /// Creates new instance of PdfDeviceNColorSpace.
+        /// </summary>
+        public PdfDeviceNColorSpace() : base(new PdfCosArray())
+        {
+            // The entries are added in array order, so index 1 is the names, 2 the alternate and 3
+            // the function, which the setters below write by index.
+            this.JoinTreeNode.Add(new PdfCosName(@"/DeviceN"));
+
+            var names = new PdfCosArray();
+            this.JoinTreeNode.Add(names);
+            this.colorantNames = new PdfDeviceNColorantNameCollection(names);
+
+            // The default alternate is CMYK, so the tint transform must produce four outputs,
+            // which matches the four pairs in Range.
+            this.alternateColorSpace = new PdfCmykColorSpace();
+            this.JoinTreeNode.Add(this.alternateColorSpace.ConnectResource);
+
+            this.tintTransform = new PdfPostScriptFunction();
+            this.tintTransform.Domain = new double[] { 0, 1 };
+            this.tintTransform.Range = new double[] { 0, 1, 0, 1, 0, 1, 0, 1 };
+
+            (this.tintTransform as PdfPostScriptFunction).PostScript = new byte[] { 0x7B, 0x64, 0x75, 0x70, 0x20, 0x64, 0x75, 0x70, 0x20, 0x64, 0x75, 0x70, 0x7D };
+            // The function goes into the array as CopyMemory, so later changes to tintTransform
+            // itself may not reach the array.
+            this.JoinTreeNode.Add(this.tintTransform.CopyMemory);
+
+            this.type = PdfColorSpaceType.DeviceN;
+            this.strokeOperator = "SCN";
+            this.fillOperator = "scn";
+
+            this.outputMap = new Dictionary<double, byte[]>();
+        }
+
+        internal PdfCosArray JoinTreeNode
+        {
+            get
+            {
+                return this.ConnectResource as PdfCosArray;
+            }
+        }
+
+        /// <summary>
+        /// Function.
+        /// </summary>
+        public PdfFunction TintTransform
+        {
+            get
+            {
+                return this.tintTransform;
+            }
+            set
+            {
+                if (value == null)
+                {
+                    throw new ArgumentNullException("TintTransform", "TintTransform cannot be null");
+                }
+                this.tintTransform = value;
+                // The setter replaces index 3 in place, so the array must already hold at least
+                // four entries.
+                this.JoinTreeNode[3] = this.tintTransform.CopyMemory;
+            }
+        }
+
+        /// <summary>
+        /// Named color components.
+        /// </summary>
+        public PdfDeviceNColorantNameCollection ColorantNames
+        {
+            get
+            {
+                return colorantNames;
+            }
+        }
+
+        /// <summary>
+        /// Alternative color space.
+        /// </summary>
+        public PdfColorSpace AlternateColorSpace
+        {
+            get
+            {
+                return alternateColorSpace;
+            }
+            set
+            {
+                if (value == null)
+                {
+                    throw new ArgumentNullException("AlternateColorSpace", "AlternateColorSpace cannot be null");
+                }
+                this.alternateColorSpace = value;
+                this.JoinTreeNode[2] = alternateColorSpace.ConnectResource;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets DeviceN attributes.
+        /// </summary>
+        public PdfDeviceNAttributes Attributes
+        {
+            get
+            {
+                return this.attributes;
+            }
+            set
+            {
+                // Index 4 is dropped only when the array has exactly five entries. Setting null on
+                // a shorter array just clears the field.
+                if (value == null && this.JoinTreeNode.Length == 5)
+                {
+                    this.JoinTreeNode.RemoveAt(4);
+                }
+                this.attributes = value;
+                if (this.attributes != null)
+                {
+                    // Index 4 is assigned by index, so the array needs a fourth entry before an
+                    // attributes object can be set.
+                    this.JoinTreeNode[4] = this.attributes.DisconnectWindow;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the number of color components.
+        /// </summary>
+        public override int ColorComponentCount
+        {
+            get
+            {
+                // The component count comes from the colorant names, not from the domain of the
+                // tint transform.
+                return this.colorantNames.Count;
+            }
+        }
+
+        internal override PdfColorSpaceType ClearVector
+        {
+            get
+            {
+                return this.alternateColorSpace.ClearVector;
+            }
+        }
+
+        [EditorBrowsableAttribute(EditorBrowsableState.Never)]
+        public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
+        {
+            // Several components skip the cache because the cache key is only color[0].
+            // colorOffset is ignored and the whole color array goes to the function.
+            if (color.Length > 1)
+            {
+                var names = this.tintTransform.Calculate(color);
+                this.alternateColorSpace.ConvertToRgb(names, 0, rgb, rgbOffset);
+            }
+            else
+            {
+                // With one component the same tint always gives the same RGB, so a cached triple
+                // is copied instead of calling the function again.
+                if (this.outputMap.ContainsKey(color[0]))
+                {
+                    var prev = this.outputMap[color[0]];
+                    for (int i = 0; i < 3; i++)
+                    {
+                        rgb[rgbOffset + i] = prev[i];
+                    }               
+                }
+                else
+                {
+                    var output = this.tintTransform.Calculate(color);
+                    this.alternateColorSpace.ConvertToRgb(output, 0, rgb, rgbOffset);
+
+                    byte[] prev = new byte[3];
+                    for (int i = 0; i < 3; i++)
+                    {
+                        prev[i] = rgb[rgbOffset + i];
+                    }
+                    // This stores a copy of the three bytes, so later writes to rgb do not change
+                    // the cached entry.
+                    this.outputMap[color[0]] = prev;
+                }
+            }
+        }
+
+        internal override void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        {
+            // Gives the colour in the alternate space's components, not in DeviceN tints.
+            var names = this.tintTransform.Calculate(input);
+            this.alternateColorSpace.ProcessToolbar(names, 0, output, outputOffset);
+        }
+
+        internal override PdfColor ConnectConnection(double[] components)
+        {
+            var color = new PdfDeviceNColor(this);
+            color.ColorComponents = new double[ColorComponentCount];
+            Array.Copy(components, color.ColorComponents, color.ColorComponents.Length);
+
+            return color;
+        }
+
+        private PdfFunction tintTransform;
+        private PdfDeviceNColorantNameCollection colorantNames;
+        private PdfColorSpace alternateColorSpace;
+        private PdfDeviceNAttributes attributes;
+        private Dictionary<double, byte[]> outputMap;
+    }
+}

@@ -1,0 +1,236 @@
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Creates the EAN128 barcode in Content Stream.
+    /// </summary>
+    public class PdfEan128Barcode : PdfCode128Barcode
+    {
+        /// <summary>
+        /// This holds the application identifier exposed by ApplicationIdentifier; it stays null
+        /// until that property is set.
+        /// </summary>
+        private string userDataList;
+        /// <summary>
+        /// Creates instance of the EAN128 barcode.
+        /// </summary>
+        public PdfEan128Barcode()
+        {
+            // Setting isMixedBarcode to false is repeated in both constructors so the flag is the
+            // same however the instance is created.
+            this.isMixedBarcode = false;
+        }
+
+        /// <summary>
+        /// Creates instance of the EAN128 barcode with specified barcode data.
+        /// </summary>
+        /// <param name="data">The barcode data.</param>
+        public PdfEan128Barcode(string data)
+            : base(data)
+        {
+            this.isMixedBarcode = false;
+        }
+
+        /// <summary>
+        /// The identifier is added in brackets to the printed text and without brackets to the
+        /// encoded data. It is not checked for allowed symbols when it is set.
+        /// </summary>
+        public string ApplicationIdentifier
+        {
+            get
+            {
+                return this.userDataList;
+            }
+            set
+            {
+                this.userDataList = value;
+            }
+        }
+        /// <summary>
+        /// Initialize EAN128 barcode.
+        /// </summary>
+        protected override void Initialize()
+        {
+            // The base table is built first so the entries below replace base entries that use the
+            // same char keys.
+            base.Initialize();
+            // The start symbol must be a key in cancelCache; (char)253 is defined further down
+            // with value 104.
+            startSymbol = (char)253;
+            // Every symbol used in the data must appear in this string. It covers the printable
+            // characters from space to '~', (char)127, and (char)240 to (char)244. The table below
+            // also defines (char)245, (char)246, (char)253 and (char)255, which are not listed
+            // here.
+            allowedSymbols = " !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~" + (char)127 + (char)240 + (char)241 + (char)242 + (char)243 + (char)244;
+            // Each entry maps a char to its symbol value and its bar and space widths. Each
+            // six-width pattern adds up to 11; for ' ', 2+1+2+2+2+2 = 11. The values for ' '
+            // through (char)127 run in order from 0 to 95.
+            cancelCache[' '] = new SelectionEditor(' ', 0, new byte[] { 2, 1, 2, 2, 2, 2 });
+            cancelCache['!'] = new SelectionEditor('!', 1, new byte[] { 2, 2, 2, 1, 2, 2 });
+            cancelCache['"'] = new SelectionEditor('"', 2, new byte[] { 2, 2, 2, 2, 2, 1 });
+            cancelCache['#'] = new SelectionEditor('#', 3, new byte[] { 1, 2, 1, 2, 2, 3 });
+            cancelCache['$'] = new SelectionEditor('$', 4, new byte[] { 1, 2, 1, 3, 2, 2 });
+            cancelCache['%'] = new SelectionEditor('%', 5, new byte[] { 1, 3, 1, 2, 2, 2 });
+            cancelCache['&'] = new SelectionEditor('&', 6, new byte[] { 1, 2, 2, 2, 1, 3 });
+            cancelCache['\''] = new SelectionEditor('\'', 7, new byte[] { 1, 2, 2, 3, 1, 2 });
+            cancelCache['('] = new SelectionEditor('(', 8, new byte[] { 1, 3, 2, 2, 1, 2 });
+            cancelCache[')'] = new SelectionEditor(')', 9, new byte[] { 2, 2, 1, 2, 1, 3 });
+            cancelCache['*'] = new SelectionEditor('*', 10, new byte[] { 2, 2, 1, 3, 1, 2 });
+            cancelCache['+'] = new SelectionEditor('+', 11, new byte[] { 2, 3, 1, 2, 1, 2 });
+            cancelCache[','] = new SelectionEditor(',', 12, new byte[] { 1, 1, 2, 2, 3, 2 });
+            cancelCache['-'] = new SelectionEditor('-', 13, new byte[] { 1, 2, 2, 1, 3, 2 });
+            cancelCache['.'] = new SelectionEditor('.', 14, new byte[] { 1, 2, 2, 2, 3, 1 });
+            cancelCache['/'] = new SelectionEditor('/', 15, new byte[] { 1, 1, 3, 2, 2, 2 });
+            cancelCache['0'] = new SelectionEditor('0', 16, new byte[] { 1, 2, 3, 1, 2, 2 });
+            cancelCache['1'] = new SelectionEditor('1', 17, new byte[] { 1, 2, 3, 2, 2, 1 });
+            cancelCache['2'] = new SelectionEditor('2', 18, new byte[] { 2, 2, 3, 2, 1, 1 });
+            cancelCache['3'] = new SelectionEditor('3', 19, new byte[] { 2, 2, 1, 1, 3, 2 });
+            cancelCache['4'] = new SelectionEditor('4', 20, new byte[] { 2, 2, 1, 2, 3, 1 });
+            cancelCache['5'] = new SelectionEditor('5', 21, new byte[] { 2, 1, 3, 2, 1, 2 });
+            cancelCache['6'] = new SelectionEditor('6', 22, new byte[] { 2, 2, 3, 1, 1, 2 });
+            cancelCache['7'] = new SelectionEditor('7', 23, new byte[] { 3, 1, 2, 1, 3, 1 });
+            cancelCache['8'] = new SelectionEditor('8', 24, new byte[] { 3, 1, 1, 2, 2, 2 });
+            cancelCache['9'] = new SelectionEditor('9', 25, new byte[] { 3, 2, 1, 1, 2, 2 });
+            cancelCache[':'] = new SelectionEditor(':', 26, new byte[] { 3, 2, 1, 2, 2, 1 });
+            cancelCache[';'] = new SelectionEditor(';', 27, new byte[] { 3, 1, 2, 2, 1, 2 });
+            cancelCache['<'] = new SelectionEditor('<', 28, new byte[] { 3, 2, 2, 1, 1, 2 });
+            cancelCache['='] = new SelectionEditor('=', 29, new byte[] { 3, 2, 2, 2, 1, 1 });
+            cancelCache['>'] = new SelectionEditor('>', 30, new byte[] { 2, 1, 2, 1, 2, 3 });
+            cancelCache['?'] = new SelectionEditor('?', 31, new byte[] { 2, 1, 2, 3, 2, 1 });
+            cancelCache['@'] = new SelectionEditor('@', 32, new byte[] { 2, 3, 2, 1, 2, 1 });
+            cancelCache['A'] = new SelectionEditor('A', 33, new byte[] { 1, 1, 1, 3, 2, 3 });
+            cancelCache['B'] = new SelectionEditor('B', 34, new byte[] { 1, 3, 1, 1, 2, 3 });
+            cancelCache['C'] = new SelectionEditor('C', 35, new byte[] { 1, 3, 1, 3, 2, 1 });
+            cancelCache['D'] = new SelectionEditor('D', 36, new byte[] { 1, 1, 2, 3, 1, 3 });
+            cancelCache['E'] = new SelectionEditor('E', 37, new byte[] { 1, 3, 2, 1, 1, 3 });
+            cancelCache['F'] = new SelectionEditor('F', 38, new byte[] { 1, 3, 2, 3, 1, 1 });
+            cancelCache['G'] = new SelectionEditor('G', 39, new byte[] { 2, 1, 1, 3, 1, 3 });
+            cancelCache['H'] = new SelectionEditor('H', 40, new byte[] { 2, 3, 1, 1, 1, 3 });
+            cancelCache['I'] = new SelectionEditor('I', 41, new byte[] { 2, 3, 1, 3, 1, 1 });
+            cancelCache['J'] = new SelectionEditor('J', 42, new byte[] { 1, 1, 2, 1, 3, 3 });
+            cancelCache['K'] = new SelectionEditor('K', 43, new byte[] { 1, 1, 2, 3, 3, 1 });
+            cancelCache['L'] = new SelectionEditor('L', 44, new byte[] { 1, 3, 2, 1, 3, 1 });
+            cancelCache['M'] = new SelectionEditor('M', 45, new byte[] { 1, 1, 3, 1, 2, 3 });
+            cancelCache['N'] = new SelectionEditor('N', 46, new byte[] { 1, 1, 3, 3, 2, 1 });
+            cancelCache['O'] = new SelectionEditor('O', 47, new byte[] { 1, 3, 3, 1, 2, 1 });
+            cancelCache['P'] = new SelectionEditor('P', 48, new byte[] { 3, 1, 3, 1, 2, 1 });
+            cancelCache['Q'] = new SelectionEditor('Q', 49, new byte[] { 2, 1, 1, 3, 3, 1 });
+            cancelCache['R'] = new SelectionEditor('R', 50, new byte[] { 2, 3, 1, 1, 3, 1 });
+            cancelCache['S'] = new SelectionEditor('S', 51, new byte[] { 2, 1, 3, 1, 1, 3 });
+            cancelCache['T'] = new SelectionEditor('T', 52, new byte[] { 2, 1, 3, 3, 1, 1 });
+            cancelCache['U'] = new SelectionEditor('U', 53, new byte[] { 2, 1, 3, 1, 3, 1 });
+            cancelCache['V'] = new SelectionEditor('V', 54, new byte[] { 3, 1, 1, 1, 2, 3 });
+            cancelCache['W'] = new SelectionEditor('W', 55, new byte[] { 3, 1, 1, 3, 2, 1 });
+            cancelCache['X'] = new SelectionEditor('X', 56, new byte[] { 3, 3, 1, 1, 2, 1 });
+            cancelCache['Y'] = new SelectionEditor('Y', 57, new byte[] { 3, 1, 2, 1, 1, 3 });
+            cancelCache['Z'] = new SelectionEditor('Z', 58, new byte[] { 3, 1, 2, 3, 1, 1 });
+            cancelCache['['] = new SelectionEditor('[', 59, new byte[] { 3, 3, 2, 1, 1, 1 });
+            cancelCache['\\'] = new SelectionEditor('\\', 60, new byte[] { 3, 1, 4, 1, 1, 1 });
+            cancelCache[']'] = new SelectionEditor(']', 61, new byte[] { 2, 2, 1, 4, 1, 1 });
+            cancelCache['^'] = new SelectionEditor('^', 62, new byte[] { 4, 3, 1, 1, 1, 1 });
+            cancelCache['_'] = new SelectionEditor('_', 63, new byte[] { 1, 1, 1, 2, 2, 4 });
+            cancelCache['`'] = new SelectionEditor('`', 64, new byte[] { 1, 1, 1, 4, 2, 2 });
+            cancelCache['a'] = new SelectionEditor('a', 65, new byte[] { 1, 2, 1, 1, 2, 4 });
+            cancelCache['b'] = new SelectionEditor('b', 66, new byte[] { 1, 2, 1, 4, 2, 1 });
+            cancelCache['c'] = new SelectionEditor('c', 67, new byte[] { 1, 4, 1, 1, 2, 2 });
+            cancelCache['d'] = new SelectionEditor('d', 68, new byte[] { 1, 4, 1, 2, 2, 1 });
+            cancelCache['e'] = new SelectionEditor('e', 69, new byte[] { 1, 1, 2, 2, 1, 4 });
+            cancelCache['f'] = new SelectionEditor('f', 70, new byte[] { 1, 1, 2, 4, 1, 2 });
+            cancelCache['g'] = new SelectionEditor('g', 71, new byte[] { 1, 2, 2, 1, 1, 4 });
+            cancelCache['h'] = new SelectionEditor('h', 72, new byte[] { 1, 2, 2, 4, 1, 1 });
+            cancelCache['i'] = new SelectionEditor('i', 73, new byte[] { 1, 4, 2, 1, 1, 2 });
+            cancelCache['j'] = new SelectionEditor('j', 74, new byte[] { 1, 4, 2, 2, 1, 1 });
+            cancelCache['k'] = new SelectionEditor('k', 75, new byte[] { 2, 4, 1, 2, 1, 1 });
+            cancelCache['l'] = new SelectionEditor('l', 76, new byte[] { 2, 2, 1, 1, 1, 4 });
+            cancelCache['m'] = new SelectionEditor('m', 77, new byte[] { 4, 1, 3, 1, 1, 1 });
+            cancelCache['n'] = new SelectionEditor('n', 78, new byte[] { 2, 4, 1, 1, 1, 2 });
+            cancelCache['o'] = new SelectionEditor('o', 79, new byte[] { 1, 3, 4, 1, 1, 1 });
+            cancelCache['p'] = new SelectionEditor('p', 80, new byte[] { 1, 1, 1, 2, 4, 2 });
+            cancelCache['q'] = new SelectionEditor('q', 81, new byte[] { 1, 2, 1, 1, 4, 2 });
+            cancelCache['r'] = new SelectionEditor('r', 82, new byte[] { 1, 2, 1, 2, 4, 1 });
+            cancelCache['s'] = new SelectionEditor('s', 83, new byte[] { 1, 1, 4, 2, 1, 2 });
+            cancelCache['t'] = new SelectionEditor('t', 84, new byte[] { 1, 2, 4, 1, 1, 2 });
+            cancelCache['u'] = new SelectionEditor('u', 85, new byte[] { 1, 2, 4, 2, 1, 1 });
+            cancelCache['v'] = new SelectionEditor('v', 86, new byte[] { 4, 1, 1, 2, 1, 2 });
+            cancelCache['w'] = new SelectionEditor('w', 87, new byte[] { 4, 2, 1, 1, 1, 2 });
+            cancelCache['x'] = new SelectionEditor('x', 88, new byte[] { 4, 2, 1, 2, 1, 1 });
+            cancelCache['y'] = new SelectionEditor('y', 89, new byte[] { 2, 1, 2, 1, 4, 1 });
+            cancelCache['z'] = new SelectionEditor('z', 90, new byte[] { 2, 1, 4, 1, 2, 1 });
+            cancelCache['{'] = new SelectionEditor('{', 91, new byte[] { 4, 1, 2, 1, 2, 1 });
+            cancelCache['|'] = new SelectionEditor('|', 92, new byte[] { 1, 1, 1, 1, 4, 3 });
+            cancelCache['}'] = new SelectionEditor('}', 93, new byte[] { 1, 1, 1, 3, 4, 1 });
+            cancelCache['~'] = new SelectionEditor('~', 94, new byte[] { 1, 3, 1, 1, 4, 1 });
+            cancelCache[(char)127] = new SelectionEditor((char)127, 95, new byte[] { 1, 1, 4, 1, 1, 3 });
+            // The control chars from (char)240 upward do not take their values in char order; for
+            // example (char)240 is 102 and (char)242 is 96. Keep each value with its own pattern.
+            cancelCache[(char)240] = new SelectionEditor((char)240, 102, new byte[] { 4, 1, 1, 1, 3, 1 });
+            cancelCache[(char)241] = new SelectionEditor((char)241, 97, new byte[] { 4, 1, 1, 1, 1, 3 });
+            cancelCache[(char)242] = new SelectionEditor((char)242, 96, new byte[] { 1, 1, 4, 3, 1, 1 });
+            cancelCache[(char)243] = new SelectionEditor((char)243, 100, new byte[] { 1, 1, 4, 1, 3, 1 });
+            cancelCache[(char)244] = new SelectionEditor((char)244, 98, new byte[] { 4, 1, 1, 3, 1, 1 });
+            cancelCache[(char)245] = new SelectionEditor((char)245, 99, new byte[] { 1, 1, 3, 1, 4, 1 });
+            cancelCache[(char)246] = new SelectionEditor((char)246, 101, new byte[] { 3, 1, 1, 1, 4, 1 });
+            cancelCache[(char)253] = new SelectionEditor((char)253, 104, new byte[] { 2, 1, 1, 2, 1, 4 });
+            // This entry has seven widths, which add up to 13, and the value -1, unlike every
+            // other entry.
+            cancelCache[(char)255] = new SelectionEditor((char)255, -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
+        }
+
+        protected override string GetDataToEncode(string originalData)
+        {
+            // Every encoded string begins with (char)240, whose table entry carries value 102,
+            // ahead of the application identifier and the data. A null identifier concatenates as
+            // nothing, so the data then follows (char)240 directly.
+            return ((char)240).ToString() + this.userDataList + originalData;
+        }
+
+        /// <summary>
+        /// Get the text string that will be drawn as a barcode text.
+        /// </summary>
+        /// <returns>The barcode text.</returns>
+        protected override string GetBarcodeText()
+        {
+            string checkSumSymbol = "";
+            if (showCheckSum)
+            {
+                char[] checkSymbols = GetCheckSumSymbols();
+                // When no check symbols come back, the text is shown without a check symbol.
+                if (checkSymbols != null)
+                {
+                    // Only the first check symbol is shown, even if GetCheckSumSymbols returns
+                    // more than one.
+                    checkSumSymbol = new string(checkSymbols[0], 1);
+                }
+            }
+            // The identifier is printed in brackets before the data, while GetDataToEncode puts it
+            // into the bars without brackets. For identifier "01" and data "123" the text reads
+            // "(01)123", followed by the check symbol when showCheckSum is set.
+            return "(" + this.userDataList + ")" + data + checkSumSymbol;
+        }
+
+        /// <summary>
+        /// Get the symbols that need to be used to draw Barcode.
+        /// </summary>
+        /// <returns>The barcode symbols.</returns>
+        protected override string GetBarcodeSymbols()
+        {
+            // The start and stop symbols are added only when they are set to a non-zero char and
+            // showStartStopCharacters is true.
+            string startSymbolString = (startSymbol != '\0' && showStartStopCharacters) ? new string(startSymbol, 1) : "";
+            string stopSymbolString = (stopSymbol != '\0' && showStartStopCharacters) ? new string(stopSymbol, 1) : "";
+
+            char[] checkSymbol = GetCheckSumSymbols();
+            // This indexes checkSymbol[0] without a null test, unlike GetBarcodeText, so
+            // GetCheckSumSymbols must return a non-empty array here.
+            string checkSymbolString = new string(checkSymbol[0], 1);
+            // The check symbol is passed in as part of the data, so GetDataToEncode places it
+            // after the leading (char)240 and the application identifier rather than after them
+            // separately; the final order is start, (char)240, identifier, data, check symbol,
+            // stop.
+            string symbols = startSymbolString + GetDataToEncode(data + checkSymbolString) + stopSymbolString;
+
+            return symbols;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+	/// <summary>
+	/// Describes matrix 2 of 5 barcode type.
+	/// </summary>
+	public class PdfMatrix25Barcode : PdfCode25Barcode
+	{
+		/// <summary>
+		/// Initializes a new instance of the PdfMatrix25Barcode class.
+		/// </summary>
+		public PdfMatrix25Barcode()
+			: base()
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the PdfMatrix25Barcode class.
+		/// </summary>
+		/// <param name="data">The data.</param>
+		public PdfMatrix25Barcode(string data)
+			: base(data)
+		{
+		}
+
+		/// <summary>
+		/// Initializes barcode type.
+		/// </summary>
+		protected override void Initialize()
+		{
+			// The same symbol serves as both start and stop, so one table entry covers both ends.
+			startSymbol = stopSymbol = (char)255;
+			allowedSymbols = "0123456789";
+
+			// A wide element is drawn at twice the narrow width.
+			wideToNarrowRatio = 2.0;
+
+			// Five element widths per digit, where 2 is wide and 1 is narrow.
+			cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 1, 2, 2, 1 });
+			cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 2, 1, 1, 1, 2 });
+			cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 2, 1, 1, 2 });
+			cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 2, 2, 1, 1, 1 });
+			cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 1, 2, 1, 2 });
+			cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 2, 1, 2, 1, 1 });
+			cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+			cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 1, 1, 2, 2 });
+			cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+			cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 1, 2, 1, 2, 1 });
+
+			// The start/stop entry has value 0 and is never counted as data.
+			cancelCache[(char)255] = new SelectionEditor((char)255, 0, new byte[] { 2, 1, 1, 1, 1 });
+		}
+	}
+}

@@ -1,0 +1,95 @@
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+	/// <summary>
+	/// Describes MSI/Plessey barcode type.
+	/// </summary>
+	public class PdfMsiPlesseyBarcode : Pdf1DBarcode
+	{
+		/// <summary>
+		/// Initializes a new instance of the PdfMsiPlesseyBarcode class.
+		/// </summary>
+		public PdfMsiPlesseyBarcode()
+			: base()
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the PdfMsiPlesseyBarcode class.
+		/// </summary>
+		/// <param name="data">The data.</param>
+		public PdfMsiPlesseyBarcode(string data)
+			: base(data)
+		{
+		}
+
+		/// <summary>
+		/// Initializes barcode type.
+		/// </summary>
+		protected override void Initialize()
+		{
+			startSymbol = (char)254;
+			stopSymbol = (char)255;
+			enableCheckSum = true;
+
+			allowedSymbols = "0123456789";
+
+			// A zero gap places symbols back to back, so the start, data and stop patterns form
+			// one continuous run.
+			intercharacterGapSize = 0.0;
+
+			// Each digit is four bits read from the most significant bit, written as pairs: 1,2 is
+			// a 0 bit and 2,1 is a 1 bit.
+			cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
+			cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
+			cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
+			cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
+			cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
+			cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
+			cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
+			cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
+			cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
+			cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
+
+			cancelCache[(char)254] = new SelectionEditor((char)254, 0, new byte[] { 2, 1 });
+			cancelCache[(char)255] = new SelectionEditor((char)255, 0, new byte[] { 1, 2, 1 });
+		}
+
+		/// <summary>
+		/// Calculates and returns barcode check sum.
+		/// </summary>
+		/// <returns>Barcode check sum. Empty array if barcode does not include check sum symbol.</returns>
+		protected internal override char[] GetCheckSumSymbols()
+		{
+			if (enableCheckSum == true)
+			{
+				char[] result = new char[1];
+
+				int sum = 0;
+				int multiplierLength = 2;
+
+				// Digits are weighted from the rightmost, with weights 2 to 7 repeating; "123"
+				// gives 3*2+2*3+1*4 = 16, so 11-5 gives check digit 6.
+				for (int i = data.Length - 1; i >= 0; i--)
+				{
+					int temp = data[i] - '0';
+					sum = sum + temp * multiplierLength++;
+					if (multiplierLength > 7)
+						multiplierLength = 2;
+				}
+
+				// A remainder of 1 makes 11-1 = 10, and '0'+10 is ':', which lies outside the
+				// digit range.
+				if (sum % 11 == 0)
+					result[0] = '0';
+				else
+					result[0] = (char)(((11 - (sum % 11))) + '0');
+
+				return result;
+			}
+
+			return null;
+		}
+	}
+}

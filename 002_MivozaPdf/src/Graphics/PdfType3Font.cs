@@ -1,0 +1,213 @@
+using System;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Represents a Type 3 font dictionary.
+    /// </summary>
+    public class PdfType3Font : PdfFont
+    {
+        private PdfType3GlyphCollection _glyphs;
+
+        public PdfType3Font() : this("Unknown")
+        {
+        } // ctor
+
+        public PdfType3Font(string name)
+        {
+            if (String.IsNullOrEmpty(name.Trim()))
+                name = "Unknown";
+
+            TestSymbol = new PdfCosDictionaryContainer();
+            TestSymbol[PdfNames.Name] = new PdfCosName("/" + name);
+            TestSymbol[PdfNames.Type] = PdfNames.Font;
+            TestSymbol[PdfNames.Subtype] = PdfNames.Type3;
+            TestSymbol[PdfNames.FirstChar] = new PdfCosNumber(0);
+            TestSymbol[PdfNames.LastChar] = new PdfCosNumber(255);
+            TestSymbol[PdfNames.Widths] = new PdfCosArray(new double[256]);
+            this.FontBBox = new PdfStandardRectangle(0, 0, 0, 0);
+            this.FontMatrix = new PdfMatrix(1, 0, 0, 1, 0, 0);
+            TestSymbol[PdfNames.Encoding] = CreateEncoding();
+            TestSymbol[PdfNames.CharProcs] = new PdfCosDictionaryContainer();
+            _glyphs = new PdfType3GlyphCollection(this);
+        } // ctor
+
+        public PdfType3GlyphCollection Glyphs
+        {
+            get
+            {
+                return _glyphs;
+            }
+        } // Glyphs
+
+        public byte FirstChar
+        {
+            get
+            {
+                return (byte)TestSymbol.JoinAddin(PdfNames.FirstChar, 0);
+            } // get
+            set
+            {
+                TestSymbol[PdfNames.FirstChar] = new PdfCosNumber(value);
+            } // set
+        } // FirstChar
+
+        public byte LastChar
+        {
+            get
+            {
+                return (byte)TestSymbol.JoinAddin(PdfNames.LastChar, 255);
+            } // get
+            set
+            {
+                TestSymbol[PdfNames.LastChar] = new PdfCosNumber(value);
+            } // set
+        } // LastChar
+
+        public double[] Widths
+        {
+            get
+            {
+                double[] widths = null;
+
+                PdfCosArray cosArray = TestSymbol[PdfNames.Widths] as PdfCosArray;
+
+                if (cosArray != null)
+                    widths = cosArray.OrderPartition();
+
+                return widths;
+            } // get
+            set
+            {
+                if (value == null)
+                    throw new ArgumentNullException("Widths");
+
+                TestSymbol[PdfNames.Widths] = new PdfCosArray(value);
+            } // set
+        } // Widths
+
+        public PdfStandardRectangle FontBBox
+        {
+            get
+            {
+                PdfStandardRectangle bbox = null;
+
+                PdfCosArray cosArray = TestSymbol[PdfNames.FontBBox] as PdfCosArray;
+
+                if (cosArray != null)
+                {
+                    if (cosArray.Length >= 4)
+                    {
+                        bbox = new PdfStandardRectangle(cosArray);
+                    } // if
+                } // if
+
+                return bbox;
+            } // get
+            set
+            {
+                if (value == null)
+                    throw new ArgumentNullException("FontBBox");
+
+                TestSymbol[PdfNames.FontBBox] = value.DisconnectWindow;
+            } // set
+        } // FontBBox
+
+        public PdfMatrix FontMatrix
+        {
+            get
+            {
+                PdfMatrix mx = null;
+
+                PdfCosArray cosArray = TestSymbol[PdfNames.FontMatrix] as PdfCosArray;
+
+                if (cosArray != null)
+                {
+                    if (cosArray.Length >= 6)
+                    {
+                        mx = new PdfMatrix(cosArray.OrderPartition());
+                    } // if
+                } // if
+
+                return mx;
+            } // get
+            set
+            {
+                if (value == null)
+                    throw new ArgumentNullException("FontMatrix");
+
+                TestSymbol[PdfNames.FontMatrix] = new PdfCosArray(new double[] { value.M11, value.M12, value.M21, value.M22, value.TX, value.TY });
+            } // set
+        } // FontMatrix
+
+        private PdfCosDictionaryContainer CreateEncoding()
+        {
+            PdfCosDictionaryContainer dict = new PdfCosDictionaryContainer();
+
+            dict[PdfNames.Type] = PdfNames.Encoding;
+
+            PdfCosArray array = new PdfCosArray();
+            array.Add(new PdfCosNumber(0));
+
+            for (int i = 0; i < 256; i++)
+            {
+                string n = i.ToString("x02");
+                array.Add(new PdfCosName("/" + n));
+            } // for i
+            dict[PdfNames.Differences] = array;
+            return dict;
+        } // CreateEncoding
+
+        internal override bool ConnectResource
+        {
+            get
+            {
+                return true;
+            } // get
+        } // ConnectResource
+
+        internal override double BuildOutline
+        {
+            get
+            {
+                return Size;
+            }
+        } // BuildOutline
+
+        internal override double QuoteOptions
+        {
+            get
+            {
+                return Size;
+            }
+        } // QuoteOptions
+
+        internal override byte[] LoadDrive(string theValueList)
+        {
+            theValueList = "(" + JoinTreeNode(theValueList) + ")";
+            return Pcl.CommandList.ProcessToolbar.TestToolbox(theValueList);
+        } // LoadDrive
+
+        internal override double EnableClient(char ch)
+        {
+            double w = 0;
+            int c = (int)((byte)ch - this.FirstChar);
+
+            if (c >= 0 && (byte)ch <= this.LastChar)
+            {
+                double[] widths = this.Widths;
+
+                if (c < widths.Length)
+                {
+                    w = widths[c];
+                }
+            }
+
+            PdfPoint point = this.FontMatrix.ShowWindow();
+
+            return w * point.X * 1000;
+        } // EnableClient
+    } // PdfType3Font
+} // Mivoza.Pdf.Graphics

@@ -1,0 +1,11 @@
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Sequential values 0 to 5.
+    /// </summary>
+    internal enum ActivatorEditor
+    {
+        syncObjectAvailable, outputLength, namesEnabled, parentFilter, values,
+        previousVariable
+    }
+}

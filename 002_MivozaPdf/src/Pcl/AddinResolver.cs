@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.DigitalSignatures;
+
+namespace Mivoza.Pdf.Pcl {
+	/// <summary>
+	/// Represents signature dictionary.
+	/// </summary>
+	internal class AddinResolver : PdfCosDictionaryContainer
+    {
+        
+        private PdfDigitalSignature signature;
+        
+        private long contentsStart;
+
+        private long contentsEnd;
+
+        private long byteRangeStart;
+
+        /// <summary>
+        /// The dictionary entries are filled in later, when the signature is being prepared.
+        /// </summary>
+        internal AddinResolver(PdfDigitalSignature digitalSignature)
+        {
+            signature = digitalSignature;
+        }
+
+        internal AddinResolver(PdfCosDictionary dictionary)
+        {
+            string[] keys = dictionary.Keys;
+            foreach (string key in keys)
+            {
+                // Deep-copies every entry, so later edits to this object leave the source
+                // dictionary unchanged.
+                this[key] = dictionary[key].ProcessComponent();
+            }
+          
+            {
+                PdfCosString contents = dictionary[PdfNames.Contents] as PdfCosString;
+               
+                {
+                    string hexContents;
+
+                    if (contents != null)
+                    {
+                        // An existing Contents entry is re-encoded as hex and stored as a raw
+                        // value, so its length stays fixed.
+                        hexContents = AspectEditor.RebuildBookmark(contents.BinaryValue);
+                        this[PdfNames.Contents] = new SolutionStack(hexContents);
+                    }
+                    
+                    // ByteRange gets a fixed-width blank placeholder of 32 spaces inside brackets,
+                    // so real offsets can be patched in later without moving any bytes.
+                    this[PdfNames.ByteRange] = new SolutionStack("[                                ]");
+                }
+            }
+        }
+
+		#region Properties
+
+        /// <summary>
+        /// Stream position where the Contents value begins, recorded during UncheckConfig.
+        /// </summary>
+        internal long RegisterVector
+        {
+            get
+            {
+                return contentsStart;
+            }
+
+            set
+            {
+                contentsStart = value;
+            }
+        }
+
+        /// <summary>
+        /// Stream position just after the Contents value.
+        /// </summary>
+        internal long LoadDirectory
+        {
+            get
+            {
+                return contentsEnd;
+            }
+
+            set
+            {
+                contentsEnd = value;
+            }
+        }
+
+        /// <summary>
+        /// Stream position where the ByteRange value begins.
+        /// </summary>
+        internal long RegisterServer
+        {
+            get
+            {
+                return byteRangeStart;
+            }
+
+            set
+            {
+                byteRangeStart = value;
+            }
+        }
+
+		#endregion Properties
+
+		#region PdfCosObject members
+
+		internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+		{
+			const int contentsSize = 4096;
+
+			// Reserves space for 4096 signature bytes whatever Contents held before. This
+			// overwrites any Contents copied in the constructor.
+			string placeholder = AspectEditor.RebuildBookmark(new byte[contentsSize]);
+
+			this[PdfNames.Contents] = new SolutionStack(placeholder);
+
+			// Records this object's offset in the cross-reference table before writing its header.
+			writer.ShowFunction[PrintCondition] = writer.ListDirectory.Position;
+
+            TemplateSettings.ListDirectory(writer.ListDirectory, PrintCondition);
+            TemplateSettings.InsertMethod(writer.ListDirectory, "0 obj\n");
+
+            TemplateSettings.InsertMethod(writer.ListDirectory, "<<\n");
+
+			foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in HideOptions)
+			{
+                PdfCosDictionaryContainer container = entry.Value as PdfCosDictionaryContainer;
+				if (container != null)
+				{
+                    TemplateSettings.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
+                    TemplateSettings.ListDirectory(writer.ListDirectory, container.PrintCondition);
+                    TemplateSettings.InsertMethod(writer.ListDirectory, "0 R\n");
+				}
+				else
+				{
+                    TemplateSettings.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
+
+					// Offsets are taken after the key and its space have been written, so they
+					// point exactly at the value.
+					if (entry.Key.Equals(PdfNames.ByteRange))
+					{
+						byteRangeStart = writer.ListDirectory.Position;
+					}
+					
+					if (entry.Key.Equals(PdfNames.Contents))
+					{
+						contentsStart = writer.ListDirectory.Position;
+					}
+
+					entry.Value.UncheckConfig (writer, objectNumber);
+
+					// contentsEnd minus contentsStart gives the reserved gap that the signature
+					// must later fill exactly.
+					if (entry.Key.Equals(PdfNames.Contents))
+					{
+						contentsEnd = writer.ListDirectory.Position;
+					}
+				} 
+			}
+
+            TemplateSettings.InsertMethod(writer.ListDirectory, ">>");
+            TemplateSettings.InsertMethod(writer.ListDirectory, "\nendobj\r\n");
+		}
+		#endregion PdfCosObject members
+    }
+}

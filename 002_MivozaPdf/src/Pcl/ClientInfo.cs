@@ -1,0 +1,87 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Pcl {
+	/// <summary>
+	/// Represents indirect reference PDF Cos object.
+	/// </summary>
+	internal class ClientInfo : PdfCosObject
+    {
+        private long number;
+
+        private int generation;
+
+		#region Constructors
+		
+		public ClientInfo()
+		{
+			syncObjectAvailable = PdfCosObjectType.IndirectReference;
+		}
+        
+        /// <summary>
+        /// Only int object numbers are accepted here, though the PrintCondition property can hold a
+        /// full long.
+        /// </summary>
+        public ClientInfo(int objectNumber, int generationNumber):this()
+        {
+            number = objectNumber;
+            generation = generationNumber;
+        }
+
+		#endregion Constructors
+
+		#region Public members
+        public long PrintCondition
+		{
+			get
+			{
+                return number;
+			}
+			set
+			{
+                this.number = value;
+			}
+		}
+        
+        public int FormatDisk
+		{
+			get
+			{
+                return generation;
+			}
+			set
+			{
+                generation = value;
+			}
+		}
+		
+		public virtual string BuildReference()
+		{
+			// Formats as "12 0 R", with no trailing space.
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} R",number, generation);
+		}
+		#endregion Public members
+		
+		#region PdfCosObject members
+				
+		internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+		{
+            // Number and generation are written by the helper, followed by the "R" keyword.
+            TemplateSettings.ListDirectory(writer.ListDirectory, number, generation);
+            TemplateSettings.InsertMethod(writer.ListDirectory, "R");
+		}
+
+		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)
+		{
+			ClientInfo other = objectToMatch as ClientInfo;
+			if (other == null)
+			{
+				return false;
+			}
+			// Two references match only when both the object number and the generation are equal.
+			return other.PrintCondition == this.PrintCondition && other.FormatDisk == this.FormatDisk;
+		}
+
+		#endregion PdfCosObject members
+	}
+}

@@ -1,0 +1,61 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Pcl
+{
+	/// <summary>
+	/// Wraps a media clip dictionary whose subtype is MCD, exposed through RebuildBookmark.
+	/// </summary>
+	internal class ComponentContext
+	{
+        internal ComponentContext()
+        {
+            syncObjectAvailable = new PdfCosDictionaryContainer();
+            syncObjectAvailable[PdfNames.S] = PdfNames.MCD;
+            // Seeds the clip's P dictionary with a TF string so a new clip carries that entry from
+            // the start.
+            PdfCosDictionary p = new PdfCosDictionary();
+            p[PdfNames.TF] = new PdfCosString("TEMPACCESS");
+            syncObjectAvailable[PdfNames.P] = p;
+        }
+        
+        internal PdfCosDictionaryContainer RebuildBookmark
+        {
+			get{return(syncObjectAvailable);}
+			set{syncObjectAvailable = value;}
+		}
+		private PdfCosDictionaryContainer syncObjectAvailable;
+
+		internal string InsertMethod
+		{
+			// Reads as an empty string when N is absent, so callers cannot tell missing from
+			// empty.
+			get{return(syncObjectAvailable.DetachAction("/N", ""));}
+			set{syncObjectAvailable[PdfNames.N] = new PdfCosString(value);}
+		}
+		
+		public string UncheckDirectory
+        {
+			get{return(syncObjectAvailable.DetachAction("/CT", ""));}
+			set{syncObjectAvailable[PdfNames.CT] = new PdfCosString(value);}
+		}
+		
+		/// <summary>
+		/// Keeps the wrapper and its dictionary under D in step; setting null also writes null to
+		/// D.
+		/// </summary>
+		internal DirectoryProvider CopyMemory
+        {
+			get{return(outputLength);}
+			set
+            {
+				outputLength = value;
+				if(outputLength != null)
+					syncObjectAvailable[PdfNames.D] = outputLength.RebuildBookmark;
+				else
+					syncObjectAvailable[PdfNames.D] = null;
+			}
+		}
+		private DirectoryProvider outputLength;
+    }
+}

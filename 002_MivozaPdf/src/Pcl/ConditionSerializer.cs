@@ -1,0 +1,584 @@
+namespace Mivoza.Pdf.Pcl
+{
+    using System.Collections.Generic;
+    using Mivoza.Pdf.Core;
+    using Mivoza.Pdf.Core.Cos;
+    using Mivoza.Pdf.Core.Security;
+
+    internal class ConditionSerializer
+    {
+        private PdfStream syncObjectAvailable;
+        private DomainFactory outputLength;
+        private PdfSecurityHandler namesEnabled;
+
+        internal ConditionSerializer(PdfStream syncObjectAvailable)
+        {
+            this.syncObjectAvailable = syncObjectAvailable;
+            outputLength = new DomainFactory(syncObjectAvailable);
+            namesEnabled = new ContextCollection();
+        }
+
+        internal PdfStream InsertMethod { get { return syncObjectAvailable; } }
+        internal DomainFactory UncheckDirectory { get { return outputLength; } }
+        internal PdfSecurityHandler CopyMemory { get { return namesEnabled; } set { namesEnabled = value; } }
+
+        internal PdfCosArray ProcessAspect(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
+        {
+            int x = 0;
+            int t1 = 0;
+            int xy = 0;
+            BuilderOptions obj;
+            int len;
+            PdfCosArray array = new PdfCosArray();
+
+            while (true)
+            {
+                if ((len = this.outputLength.ShowWindow(syncObjectAvailable, out obj)) < 0)
+                {
+                    return null;
+                }
+
+                switch (obj)
+                {
+                    case BuilderOptions.syncObjectAvailable:
+                    case BuilderOptions.namesEnabled:
+                        break;
+                    default:
+                        if (xy > 0)
+                        {
+                            array.Add(new PdfCosNumber(x));
+                        }
+                        if (xy > 1)
+                        {
+                            array.Add(new PdfCosNumber(t1));
+                        }
+                        xy = 0;
+                        break;
+
+                }
+
+                if (obj == BuilderOptions.syncObjectAvailable && xy == 2)
+                {
+                    array.Add(new PdfCosNumber(x));
+                    x = t1;
+                    xy--;
+                }
+
+                switch (obj)
+                {
+                    case BuilderOptions.previousVariable:
+                    case BuilderOptions.outputMap:
+                    case BuilderOptions.idHandle:
+                    case BuilderOptions.nextNode:
+                    case BuilderOptions.pathInitialized:
+                    case BuilderOptions.timerPosition:
+                        return null;
+
+                    case BuilderOptions.idCache: // unknown item reached,ignore
+                        array.FindMenu = false; return array;
+
+                    case BuilderOptions.syncObjectAvailable: // validated number, obj filled
+                        if (xy == 0)
+                        {
+                            x = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                        }
+                        if (xy == 1)
+                        {
+                            t1 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                        }
+                        xy++;
+                        break;
+                    case BuilderOptions.namesEnabled: // validated object is reference
+
+                        if (xy != 2)
+                        {
+                            return null;
+                        }
+
+                        array.Add(new ClientInfo(x, t1));
+
+                        xy = 0;
+                        break;
+                    case BuilderOptions.firstWrapper: // array
+                        PdfCosArray inArray = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
+                        if (inArray == null)
+                        {
+                            return null;
+                        }
+
+                        array.Add(inArray);
+                        break;
+                    case BuilderOptions.cancelSet: // dictionary        
+                        PdfCosDictionary dic = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
+                        if (dic == null)
+                        {
+                            return null;
+                        }
+                        array.Add(dic);
+                        break;
+                    case BuilderOptions.activeData: // name
+                        array.Add(PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
+                        break;
+                    case BuilderOptions.outputLength: // number
+                        array.Add(new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, len)));
+                        break;
+                    case BuilderOptions.nextNames: // string
+                        byte[] val = new byte[len];
+                        System.Array.Copy(syncObjectAvailable, val, len);
+                        val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
+                        if (val == null)
+                        {
+                            val = new byte[0];
+                        }
+                        PdfCosString strobj = new PdfCosString(AspectEditor.DisconnectWindow(val, 0, val.Length));
+                        strobj.BinaryValue = val;
+                        array.Add(strobj);
+                        break;
+                    case BuilderOptions.parentFilter:
+                        array.Add(new PdfCosBoolean(true));
+                        break;
+                    case BuilderOptions.values:
+                        array.Add(new PdfCosBoolean(false));
+                        break;
+                    case BuilderOptions.versionInstance:
+                        array.Add(PdfCosNull.ExitAddin);
+                        break;
+                    default: // badly formedobj, exit
+                        return null;
+                }
+            }
+        }
+
+        internal PdfCosDictionary ListDirectory(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
+        {
+            Dictionary<PdfCosName, PdfCosObject> map = TestToolbox(syncObjectAvailable, outputLength, namesEnabled);
+
+            return new PdfCosDictionary(map);
+        }
+
+        internal Dictionary<PdfCosName, PdfCosObject> TestToolbox(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
+        {
+            BuilderOptions obj;
+            string ckey = null;
+            PdfCosObject cobj;
+            int len;
+            long objn;
+            long f;
+
+            bool swt = true;
+
+            Dictionary<PdfCosName, PdfCosObject> dic = new Dictionary<PdfCosName, PdfCosObject>();
+
+            while (true)
+            {
+                if ((len = this.outputLength.ShowWindow(syncObjectAvailable, out obj)) < 0)
+                {
+                    return null;
+                }
+
+                swt = true;
+                while (swt)
+                {
+                    swt = false;
+                    if (obj == BuilderOptions.nextNode)
+                    {
+                        return dic;
+                    }
+                    else if (obj == BuilderOptions.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D'))
+                    {
+                        return dic;
+                    }
+                    else if (obj != BuilderOptions.activeData)
+                    {
+                        return null;
+                    }
+
+                    ckey = CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len);
+                    len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+                    if (len < 0)
+                    {
+                        return null;
+                    }
+
+                    switch (obj)
+                    {
+                        case BuilderOptions.firstWrapper: // array
+                            cobj = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
+                            if (cobj == null)
+                            {
+                                return null;
+                            }
+
+                            break;
+                        case BuilderOptions.cancelSet: // dictionary
+                            cobj = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
+                            if (cobj == null)
+                            {
+                                return null;
+                            }
+
+                            break;
+                        case BuilderOptions.activeData: // name
+                            cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
+                            break;
+                        case BuilderOptions.outputLength: // number
+                            cobj = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, len));
+                            break;
+                        case BuilderOptions.nextNames: // string
+                            byte[] val = new byte[len];
+                            System.Array.Copy(syncObjectAvailable, val, len);
+                            val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
+                            if (val != null)
+                            {
+                                cobj = new PdfCosString(AspectEditor.DisconnectWindow(val, 0, val.Length));
+                                (cobj as PdfCosString).BinaryValue = val;
+                            }
+                            else
+                            {
+                                cobj = new PdfCosString();
+                            }
+
+                            break;
+                        case BuilderOptions.parentFilter:
+                            cobj = new PdfCosBoolean(true);
+                            break;
+                        case BuilderOptions.values:
+                            cobj = new PdfCosBoolean(false);
+                            break;
+                        case BuilderOptions.versionInstance:
+                            cobj = PdfCosNull.ExitAddin;
+                            break;
+                        case BuilderOptions.syncObjectAvailable: // number or reference
+                           objn = AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                            len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+                            if (len < 0)
+                            {
+                                return null;
+                            }
+                            if ((obj == BuilderOptions.nextNode || obj == BuilderOptions.activeData) || (obj == BuilderOptions.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D')))
+                            {
+                                PdfCosName key;
+                                key = PdfNames.GetMatchingName("/" + ckey);
+                                dic[key] = new PdfCosNumber(objn);
+                                swt = true;
+                                continue;
+                            }
+                            else if (obj == BuilderOptions.syncObjectAvailable)
+                            {    
+                                f = AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                                len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+                                if (len < 0)
+                                {
+                                    return null;
+                                }
+                                if (obj == BuilderOptions.namesEnabled)
+                                {
+                                    cobj = new ClientInfo((int)objn, (int)f);
+                                    break;
+                                }
+                            }
+                            return null;
+                        default:
+                            return null;
+                    }
+
+                    if (ckey != null && ckey.Length > 0)
+                    {
+                        PdfCosName key;
+
+                        key = PdfNames.GetMatchingName("/" + ckey);
+                        dic[key] = cobj;
+                    }
+
+                    ckey = null;
+                    cobj = null;
+                }
+            }
+        }
+
+        internal PdfCosObject ShowFunction(byte[] syncObjectAvailable, int outputLength)
+        {
+            BuilderOptions obj;
+            PdfCosObject resultToken = null;
+            int num = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+            if (num < 0)
+            {
+                return null;
+            }
+
+            switch (obj)
+            {
+                case BuilderOptions.firstWrapper:
+                    resultToken = ProcessAspect(syncObjectAvailable, 0, 0);
+                    if (resultToken == null)
+                    {
+                        return null;
+                    }
+
+                    break;
+                case BuilderOptions.cancelSet:
+                    var valueDictionary = TestToolbox(syncObjectAvailable, 0, 0);
+                    if (valueDictionary == null)
+                    {
+                        return null;
+                    }
+
+                    resultToken = new PdfCosDictionaryContainer(valueDictionary);
+                    (resultToken as PdfCosDictionaryContainer).OrderRegistry = outputLength;
+                    (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = outputLength;
+                    break;
+                case BuilderOptions.activeData:
+                    resultToken = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
+                    break;
+                case BuilderOptions.syncObjectAvailable:
+                case BuilderOptions.outputLength:
+                    resultToken = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, num));
+                    break;
+                case BuilderOptions.nextNames:
+                    resultToken = new PdfCosString(AspectEditor.DisconnectWindow(syncObjectAvailable, 0, num));
+                    break;
+                case BuilderOptions.parentFilter:
+                    resultToken = new PdfCosBoolean(true);
+                    break;
+                case BuilderOptions.values:
+                    resultToken = new PdfCosBoolean(false);
+                    break;
+                case BuilderOptions.versionInstance:
+                    resultToken = new PdfCosNull();
+                    break;
+                default:
+                    return null;
+
+            }
+
+            return resultToken;
+        }
+
+        internal PdfCosObject ShowWindow(byte[] syncObjectAvailable)
+        {
+            PdfCosObject cobj = null;
+            long framenum = 0;
+            int genNum = 0;
+            long fpos = 0;
+            PdfBlockStream h = null;
+
+            BuilderOptions obj;
+            int num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            if (num < 0)
+            {
+                return null;
+            }
+            if (obj != BuilderOptions.syncObjectAvailable)
+            {
+                return null;
+            }
+            framenum = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+
+            num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            if (num < 0)
+            {
+                return null;
+            }
+            if (obj != BuilderOptions.syncObjectAvailable)
+            {
+                return null;
+            }
+            genNum = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+
+            num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            if (num < 0)
+            {
+                return null;
+            }
+          
+            if (obj != BuilderOptions.outputMap )
+            {
+                return null;
+            }
+
+            num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            if (num < 0)
+            {
+                return null;
+            }
+
+            bool invalidToken = false;
+            switch (obj)
+            {
+                case BuilderOptions.firstWrapper:
+                    cobj = ProcessAspect(syncObjectAvailable, framenum, genNum);
+                    if (cobj == null)
+                    {
+                        return null;
+                    }
+
+                    break;
+                case BuilderOptions.cancelSet:
+                    cobj = ListDirectory(syncObjectAvailable, framenum, genNum);
+                    if (cobj == null)
+                    {
+                        return null;
+                    }
+
+                    break;
+                case BuilderOptions.activeData:
+                    cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
+                    break;
+                case BuilderOptions.outputLength:
+                    cobj = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, num));
+                    break;
+                case BuilderOptions.nextNames:
+                    byte[] val = new byte[num];
+                    System.Array.Copy(syncObjectAvailable, val, num);
+                    val = namesEnabled.TestSymbol(val, (int)framenum, genNum);
+                    if (val != null)
+                    {
+                        cobj = new PdfCosString(AspectEditor.DisconnectWindow(val, 0, val.Length));
+                    }
+                    else
+                    {
+                        cobj = PdfCosNull.ExitAddin;
+                    }
+
+                    break;
+                case BuilderOptions.parentFilter:
+                    cobj = new PdfCosBoolean(true);
+                    break;
+                case BuilderOptions.values:
+                    cobj = new PdfCosBoolean(false); 
+                    break;
+                case BuilderOptions.versionInstance:
+                    cobj = PdfCosNull.ExitAddin;
+                    break;
+                case BuilderOptions.syncObjectAvailable: // number or reference
+                     int len1 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+                    num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+                    if (num < 0)
+                    {
+                        return null;
+                    }
+                    if (obj == BuilderOptions.colorSet || obj == BuilderOptions.idHandle)
+                    {
+                        cobj = new PdfCosNumber(len1);
+                        invalidToken = true;
+                        break;
+                    }
+                    else if (obj == BuilderOptions.syncObjectAvailable)
+                    {
+                        int len2 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+                        num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+                        if (num < 0)
+                        {
+                            return null;
+                        }
+                        if (obj == BuilderOptions.namesEnabled)
+                        {
+                            cobj = new ClientInfo(len1, len2);
+                            break;
+                        }
+                        
+                    }
+                    return null;
+                case BuilderOptions.idHandle:
+                    cobj = PdfCosNull.ExitAddin;
+                    invalidToken = true;
+                    break;
+                default:
+                    return null;
+
+            }
+
+            if (!invalidToken)
+            {
+                num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+                if (num < 0)
+                {
+                    return null;
+                }
+            }
+
+            if (obj == BuilderOptions.colorSet)
+            {
+                int ch; // skip EOL since this marks stream begin
+                ch = this.syncObjectAvailable.ReadByte();
+                while (ch == 32)
+                {
+                    ch = this.syncObjectAvailable.ReadByte();
+                }
+                if (ch == 13)
+                {
+                    ch = this.syncObjectAvailable.Peek();
+                    if (ch == 10)
+                    {
+                        ch = this.syncObjectAvailable.ReadByte(); // read EOL
+                    }
+                }
+
+                fpos = this.syncObjectAvailable.Position; // remember stream position for future reference
+                int len;
+                len = ((cobj as PdfCosDictionary)).JoinAddin("/Length", -1);
+                if (len >= 0)
+                {
+                    h = ReduceConfig(len, (int)framenum, genNum, namesEnabled, syncObjectAvailable);
+                }
+            }
+            else if (obj == BuilderOptions.idHandle)
+            {
+                fpos = 0;
+            }
+            else
+            {
+                fpos = 0;
+            }
+
+            if (cobj.Type == PdfCosObjectType.Dictionary)
+            {
+                PdfCosDictionaryContainer dc = null;
+                if (fpos > 0)
+                {
+                    dc = (cobj as PdfCosDictionary).EditAction();
+                    (dc as PdfCosStream).InternalStream = h;
+                    (dc as PdfCosStream).GenerateMenu = fpos;
+                }
+                else
+                {
+                    dc = (cobj as PdfCosDictionary).LoadTreeNode();
+                }
+
+                // add object number
+                dc.OrderRegistry = framenum;
+
+                dc.OriginalObjectNumber = framenum;
+
+                dc.FormatDisk = genNum;
+
+                cobj = dc;
+            }
+
+            return cobj;
+        }
+
+        internal PdfBlockStream ReduceConfig(int syncObjectAvailable, int outputLength, int namesEnabled, PdfSecurityHandler parentFilter, byte[] values)
+        {
+            int rdlen = 0;
+            int len = 0;
+            PdfBlockStream sbmp = new PdfBlockStream();
+            do
+            {
+                rdlen = values.Length < syncObjectAvailable ? values.Length : syncObjectAvailable;
+                len = (int)this.syncObjectAvailable.Read(values, 0, rdlen);
+                sbmp.Write(values, 0, len);
+                syncObjectAvailable -= len;
+            }
+            while (syncObjectAvailable > 0 && rdlen == len);
+
+            sbmp.Position = 0;
+            sbmp = parentFilter.TestSymbol(sbmp, outputLength, namesEnabled) as PdfBlockStream;
+
+            return sbmp;
+        }
+
+    }
+
+
+}

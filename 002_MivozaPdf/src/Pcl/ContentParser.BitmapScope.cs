@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core.Encodings;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Redaction;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Carries the areas and content types for one redaction pass to the content parser, kept in
+    /// the same order so index i of each list describes the same area.
+    /// </summary>
+    internal class BitmapScope : PaneToken
+    {
+        private List<PdfStandardRectangle> redactionRectangles;
+        private List<PdfContentRedactType> redactionTypes;
+
+        internal BitmapScope(PdfCosDictionary contentStreamContainer): base(contentStreamContainer)
+        {
+            redactionRectangles = new List<PdfStandardRectangle>();
+            FindTreeNode = new PdfEncodingCollection();
+            redactionTypes = new List<PdfContentRedactType>();
+        }
+
+        /// <summary>
+        /// Index i pairs with index i of BuildOutline; both are filled together from the redactor's
+        /// parallel lists.
+        /// </summary>
+        internal List<PdfStandardRectangle> ConnectConnection
+        {
+            get { return redactionRectangles; }
+        }
+
+        internal List<PdfContentRedactType> BuildOutline
+        {
+            get { return redactionTypes; }
+        }
+    }
+}

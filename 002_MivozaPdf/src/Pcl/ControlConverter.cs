@@ -1,0 +1,14 @@
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Starts at 1, so namesEnabled is 3, parentFilter 4 and values 5. ControlInfo subtracts 3 from
+    /// these.
+    /// </summary>
+    internal enum ControlConverter
+    {
+        syncObjectAvailable = 1,
+        outputLength,
+        namesEnabled, parentFilter, values,
+        previousVariable, outputMap, idHandle
+    }
+}

@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using System.Text;
+namespace Mivoza.Pdf.Pcl
+{
+	internal class DialogSite
+	{
+		public DialogSite()
+		{
+		}
+		/// <summary>
+		/// Parses an AFM stream in three phases: header keys up to StartCharMetrics, per-character
+		/// widths up to EndCharMetrics, then a scan for EndFontMetrics. A missing section throws.
+		/// </summary>
+		internal static AssemblyEventArgs RebuildQueue(Stream stream)
+		{
+			StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+			string line = reader.ReadLine();
+			if (line == null)
+			{
+				throw new Exception("The AFM stream is empty.");
+			}
+			if (!line.StartsWith("StartFontMetrics"))
+			{
+				throw new Exception("The AFM Stream is not valid because it does not starts with StartFontMetrics tag.");
+			}
+			AssemblyEventArgs metrics = new AssemblyEventArgs();
+			bool startFound = false;
+			do
+			{
+				line = reader.ReadLine();
+				if (line == null)
+				{
+					break;
+				}
+				// Values are taken as the first token only, so a FullName with spaces keeps just
+				// its first word.
+				string[] tokens = line.Split(new char[]
+				{
+					' '
+				}, StringSplitOptions.RemoveEmptyEntries);
+				// Lines with only a key are skipped. FontBBox needs five tokens, or indexing
+				// throws.
+				if (tokens.Length > 1)
+				{
+					switch (tokens[0])
+					{
+					case "FontName":
+						metrics.JoinTreeNode = tokens[1];
+						break;
+					case "FullName":
+						metrics.CleanIcon = tokens[1];
+						break;
+					case "FamilyName":
+						metrics.HideAssembly = tokens[1];
+						break;
+					case "Weight":
+						metrics.EnableClient = tokens[1];
+						break;
+					case "FontBBox":
+						metrics.LoadRegistry = new double[]
+						{
+							double.Parse(tokens[1]),
+							double.Parse(tokens[2]),
+							double.Parse(tokens[3]),
+							double.Parse(tokens[4])
+						};
+						break;
+					case "EncodingScheme":
+						metrics.ProcessComponent = tokens[1];
+						break;
+					case "CharacterSet":
+						metrics.AddForm = tokens[1];
+						break;
+					case "CapHeight":
+						metrics.NavigateEmulator = double.Parse(tokens[1]);
+						break;
+					case "XHeight":
+						metrics.BuildReference = double.Parse(tokens[1]);
+						break;
+					case "Ascender":
+						metrics.ProcessNetwork = double.Parse(tokens[1]);
+						break;
+					case "Descender":
+						metrics.PrintCondition = double.Parse(tokens[1]);
+						break;
+					case "StdHW":
+						metrics.FormatDisk = double.Parse(tokens[1]);
+						break;
+					case "StdVW":
+						metrics.SearchNetwork = double.Parse(tokens[1]);
+						break;
+					case "UnderlinePosition":
+						metrics.UncheckConfig = double.Parse(tokens[1]);
+						break;
+					case "UnderlineThickness":
+						metrics.SearchNode = double.Parse(tokens[1]);
+						break;
+					case "ItalicAngle":
+						metrics.ClearXmlFile = double.Parse(tokens[1]);
+						break;
+					case "IsFixedPitch":
+						metrics.TestSymbol = (tokens[1] == "true");
+						break;
+					case "StartCharMetrics":
+						startFound = true;
+						break;
+					}
+				}
+			}
+			while (!startFound);
+			// Reached only when the stream ends first, because the loop exits on startFound.
+			if (!startFound)
+			{
+				throw new Exception("The StartCharMetrics section is missing in AFM stream.");
+			}
+			bool endCharFound = false;
+			double spaceWidth = 0.0;
+			double maxWidth = 0.0;
+			// Starts at 999 and 0 so the first charted code sets both bounds.
+			int firstChar = 999;
+			int lastChar = 0;
+			while (true)
+			{
+				line = reader.ReadLine();
+				if (line == null)
+				{
+					break;
+				}
+				if (line.StartsWith("EndCharMetrics"))
+				{
+					endCharFound = true;
+					break;
+				}
+				string[] parts = line.Split(new char[]
+				{
+					' ',
+					';'
+				}, StringSplitOptions.RemoveEmptyEntries);
+				int code = 0;
+				for (int i = 0; i < parts.Length; i++)
+				{
+					if (parts[i] == "C")
+					{
+						// A "C" with no following token throws IndexOutOfRangeException.
+						code = int.Parse(parts[i + 1]);
+					}
+					else if (parts[i] == "WX")
+					{
+						metrics.UnregisterQueue[code] = double.Parse(parts[i + 1]);
+						// Stops at WX so later fields such as N or B are not scanned.
+						break;
+					}
+				}
+				// Code -1 marks an unencoded glyph. It is left out of the bounds, but its WX is
+				// still stored under -1.
+				if (code != -1)
+				{
+					if (code == 32)
+					{
+						// A line with C but no WX throws KeyNotFoundException on this lookup.
+						spaceWidth = metrics.UnregisterQueue[code];
+					}
+					if (code < firstChar)
+					{
+						firstChar = code;
+					}
+					if (code > lastChar)
+					{
+						lastChar = code;
+					}
+					if (metrics.UnregisterQueue[code] > maxWidth)
+					{
+						maxWidth = metrics.UnregisterQueue[code];
+					}
+				}
+			}
+			// Stored before the EndCharMetrics check, but the method throws anyway if the section
+			// is missing.
+			metrics.ChangeAssembly = spaceWidth;
+			metrics.JoinAddin = firstChar;
+			metrics.DetachAction = lastChar;
+			metrics.AddDatabase = maxWidth;
+			if (!endCharFound)
+			{
+				throw new Exception("The EndCharMetrics section is missing in AFM stream.");
+			}
+			bool endFontFound = false;
+			while (true)
+			{
+				line = reader.ReadLine();
+				if (line == null)
+				{
+					break;
+				}
+				if (line.StartsWith("EndFontMetrics"))
+				{
+					endFontFound = true;
+					break;
+				}
+			}
+			if (!endFontFound)
+			{
+				throw new Exception("The EndFontMetrics section is missing in AFM stream.");
+			}
+			return metrics;
+		}
+	}
+}

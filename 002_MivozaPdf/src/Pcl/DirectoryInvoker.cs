@@ -1,0 +1,79 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Pcl
+{
+	/// <summary>
+	/// Represents the embedded file dictionary of a file specification.
+	/// </summary>
+	internal class DirectoryInvoker
+	{
+        /// <summary>
+        /// The embedded file dictionary; its /F entry holds the file stream.
+        /// </summary>
+        private PdfCosDictionary m_params;
+        private FunctionAttribute m_stream;
+
+        #region constructors
+
+        /// <summary>
+        /// Creates new instance of the DirectoryInvoker class.
+        /// </summary>
+        internal DirectoryInvoker()
+        {
+            m_params = new PdfCosDictionary();
+        }
+
+        /// <summary>
+        /// Creates new instance of the DirectoryInvoker class.
+        /// </summary>
+        internal DirectoryInvoker(PdfCosDictionary filespec)
+        {
+            m_params = filespec;
+            PdfCosStream fileData = filespec[PdfNames.F] as PdfCosStream;
+            // With no /F stream, Stream stays null until one is assigned.
+            if (fileData != null)
+            {
+                m_stream = new FunctionAttribute(fileData);
+            }
+        }
+
+        #endregion
+
+
+        #region properties
+
+        internal PdfCosDictionary CosDictionary
+        {
+            get
+            {
+                return m_params;
+            }
+        }
+
+        internal FunctionAttribute Stream
+        {
+            get
+            {
+                return m_stream;
+            }
+            // Setting also writes /F, so the wrapper and the dictionary always point to the same
+            // stream; null removes the entry.
+            set
+            {
+                m_stream = value;
+
+                if (m_stream != null)
+                {
+                    m_params[PdfNames.F] = m_stream.CosStream;
+                }
+                else
+                {
+                    m_params[PdfNames.F] = null;
+                }
+            }
+        }
+
+		#endregion
+	}
+}

@@ -1,0 +1,280 @@
+using System.Collections.Generic;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core.Security;
+using System.IO;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Form field information.
+    /// </summary>
+    internal class BuilderSet
+    {
+        private string fieldName;
+        private string fieldValue = "";
+        /// <summary>
+        /// long.MaxValue means the flag key was absent from the FDF field dictionary, so callers
+        /// can tell "not given" apart from 0.
+        /// </summary>
+        private long fieldFlags = long.MaxValue;
+        private long setFieldFlags = long.MaxValue;
+        private long clearFieldFlags = long.MaxValue;
+        private long annotationFlags = long.MaxValue;
+        private long setAnnotationFlags = long.MaxValue;
+        private long clearAnnotationFlags = long.MaxValue;
+        private PdfCosArray widgets;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        internal BuilderSet() { }
+
+        /// <summary>
+        /// Field name.
+        /// </summary>
+        public string ShowFunction
+        {
+            get { return fieldName; }
+            internal set { fieldName = value; }
+        }
+
+        /// <summary>
+        /// Field value.
+        /// </summary>
+        public string ShowWindow
+        {
+            get { return fieldValue; }
+            internal set { fieldValue = value; }
+        }
+
+        /// <summary>
+        /// Ff flags value
+        /// </summary>
+        internal long ReduceConfig
+        {
+            get { return fieldFlags; }
+            set { fieldFlags = value; }
+        }
+
+        /// <summary>
+        /// SetFf flags value
+        /// </summary>
+        internal long FindTreeNode
+        {
+            get { return setFieldFlags; }
+            set { setFieldFlags = value; }
+        }
+
+        /// <summary>
+        /// ClrFf flags value
+        /// </summary>
+        internal long ClearVector
+        {
+            get { return clearFieldFlags; }
+            set { clearFieldFlags = value; }
+        }
+
+        /// <summary>
+        /// F flags value
+        /// </summary>
+        internal long SelectWindow
+        {
+            get { return annotationFlags; }
+            set { annotationFlags = value; }
+        }
+
+        /// <summary>
+        /// SetF flags value
+        /// </summary>
+        internal long ProcessToolbar
+        {
+            get { return setAnnotationFlags; }
+            set { setAnnotationFlags = value; }
+        }
+
+        /// <summary>
+        /// ClrF flags value
+        /// </summary>
+        internal long ConnectConnection
+        {
+            get { return clearAnnotationFlags; }
+            set { clearAnnotationFlags = value; }
+        }
+
+        /// <summary>
+        /// Field widgets list.
+        /// </summary>
+        internal PdfCosArray BuildOutline
+        {
+            get { return widgets; }
+            set { widgets = value; }
+        }
+    }
+
+    /// <summary>
+    /// Flat list of terminal fields in the order they are read from the FDF.
+    /// </summary>
+    internal class TreeNodeManager : List<BuilderSet>
+    {
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        internal TreeNodeManager() { }
+    }
+
+    internal class DirectoryTree
+    {
+        private string documentFile;
+        private TreeNodeManager fields;
+        private string fileSpec;
+
+        protected DirectoryTree()
+        {
+            documentFile = "";
+            fields = new TreeNodeManager();
+        }
+
+        internal string InsertMethod
+        {
+            get { return documentFile; }
+            set { documentFile = value; }
+        }
+
+        public TreeNodeManager UncheckDirectory
+        {
+            get
+            {
+                return fields;
+            }
+        }
+        internal string CopyMemory { get { return fileSpec; } }
+
+        internal static DirectoryTree ProcessAspect(Stream handle)
+        {
+            return DirectoryTree.ProcessAspect("", handle);
+        }
+
+        /// <summary>
+        /// A null documentFile skips ListDirectory. It also makes the later `documentFile != ""`
+        /// check true, so the stream is disposed.
+        /// </summary>
+        internal static DirectoryTree ProcessAspect(string documentFile, Stream handle)
+        {
+            DirectoryTree result = new DirectoryTree();
+            result.InsertMethod = documentFile;
+
+            try
+            {
+                result.TestToolbox(handle);
+            }
+            catch
+            {
+                throw;
+            }
+            finally
+            {
+                if (documentFile != null)
+                {
+                    result.ListDirectory();
+                }
+            }
+
+            return result;
+        }
+
+        internal void ListDirectory()
+        {
+
+        }
+
+        /// <summary>
+        /// Parses FDF data and fills the fields list with read values.
+        /// </summary>
+        /// <param name="handle">Stream holding the FDF data.</param>
+        private void TestToolbox(Stream handle)
+        {
+            // The current position is taken as the start of the FDF data, so the data can sit at
+            // an offset within a larger stream.
+            long pos = handle.Position;
+
+            AddinTable doc = new AddinTable(handle);
+            doc.LoadDirectory(pos);
+
+            // These three steps run in this order after LoadDirectory and before the root
+            // dictionary is read.
+            doc.EnableClient();
+            doc.ListFunction();
+            doc.ProcessActivity();
+
+            PdfCosDictionary rootDict = doc.ChangeAssembly[PdfNames.FDF] as PdfCosDictionary;
+            if (rootDict != null)
+            {
+                PdfCosArray fieldsArray = rootDict[PdfNames.Fields] as PdfCosArray;
+                if (fieldsArray != null)
+                {
+                    ShowFunction(fieldsArray, "", fields);
+                }
+            }
+            // The /F file spec is read even when there is no /Fields array, and defaults to an
+            // empty string.
+            if (rootDict != null)
+                fileSpec = rootDict.DetachAction("/F", "");
+
+            // An empty documentFile means the caller owns the stream, which stays open. Otherwise
+            // this method disposes it, and it is unusable afterward.
+            if (documentFile != "")
+                handle.Dispose();
+        }
+
+        /// <summary>
+        /// Recursive helper method for reading all fields from FDF file.
+        /// </summary>
+        /// <param name="fieldsArray"></param>
+        /// <param name="parentFieldName"></param>
+        /// <param name="fieldsList"></param>
+        internal void ShowFunction(PdfCosArray fieldsArray, string parentFieldName, TreeNodeManager fieldsList)
+        {
+            // Walks the tree depth first. Only leaves become entries, and their full names are
+            // parent names joined with '.', for example "a.b.c".
+            for (int i = 0; i < fieldsArray.Length; i++)
+            {
+                // An array element that is not a dictionary gives null here and throws on the next
+                // line.
+                PdfCosDictionary fieldDict = fieldsArray[i] as PdfCosDictionary;
+                var fieldName = fieldDict.DetachAction("/T", "");
+
+                if (parentFieldName != "")
+                    fieldName = parentFieldName + "." + fieldName;
+
+                PdfCosArray kidsArray = fieldDict[PdfNames.Kids] as PdfCosArray;
+
+                // A field with an empty /Kids array is treated as a leaf.
+                bool isParent = (kidsArray != null) && (kidsArray.Length > 0);
+
+                if (isParent)
+                {
+                    ShowFunction(kidsArray, fieldName, fieldsList);
+                }
+                else
+                {
+                    BuilderSet set = new BuilderSet();
+                    set.ShowFunction = fieldName;
+                    set.ShowWindow = fieldDict.DetachAction("/V", "");
+
+                    // process flags
+                    set.ReduceConfig = (long)fieldDict.AddDatabase("/Ff", long.MaxValue);
+                    // Each absent key keeps the long.MaxValue sentinel. The cast assumes numbers
+                    // read here fit in a long.
+                    set.FindTreeNode = (long)fieldDict.AddDatabase("/SetFf", long.MaxValue);
+                    set.ClearVector = (long)fieldDict.AddDatabase("/ClrFf", long.MaxValue);
+                    set.SelectWindow = (long)fieldDict.AddDatabase("/F", long.MaxValue);
+                    set.ProcessToolbar = (long)fieldDict.AddDatabase("/SetF", long.MaxValue);
+                    set.ConnectConnection = (long)fieldDict.AddDatabase("/ClrF", long.MaxValue);
+
+                    fieldsList.Add(set);
+                }
+            }
+        }
+    }
+}

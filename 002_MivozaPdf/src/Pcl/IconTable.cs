@@ -1,0 +1,10 @@
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Values 0, 1 and 2.
+    /// </summary>
+    internal enum IconTable
+    {
+        syncObjectAvailable, outputLength, namesEnabled
+    }
+}

@@ -1,0 +1,49 @@
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Pcl {
+	/// <summary>
+	/// Represents null  object.
+	/// </summary>
+	internal class MemoryProvider : PdfCosObject
+    {
+        /// <summary>
+        /// Carried along with the object and never written out, since the output is always "null".
+        /// </summary>
+        private object attachedObject;
+
+		internal MemoryProvider() { }
+
+        internal MemoryProvider(object attached)
+        {
+            attachedObject = attached;
+        }
+		
+		#region PdfCosObject members
+				
+		internal object AttachForm 
+		{
+			get
+			{
+				return attachedObject;
+			}
+			set
+			{
+				this.attachedObject = value;
+			}
+		}
+		
+		public virtual string BuildReference()
+		{
+			return "null";
+		}
+		
+		/// <summary>
+		/// Always writes the null keyword, whatever object is attached.
+		/// </summary>
+		internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+		{
+			TemplateSettings.InsertMethod(writer.ListDirectory, "null");
+		}
+		#endregion PdfCosObject members
+    }
+}

@@ -1,0 +1,285 @@
+using System.Collections.Generic;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Imaging;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Collects images from one content stream, descending into form XObjects with a child parser
+    /// that shares this parser's list of active forms.
+    /// </summary>
+    internal class MenuAttribute : PdfContentParser
+    {
+        bool childName;
+        List<PdfVisualImage> previousOptions;
+        /// <summary>
+        /// Forms currently being parsed, innermost last. It is one list shared with every nested
+        /// parser, so a form that draws itself, directly or through other forms, is skipped instead
+        /// of recursing forever.
+        /// </summary>
+        List<PdfCosStream> activeForms;
+
+        internal MenuAttribute()
+        {
+            this.previousOptions = new List<PdfVisualImage>();
+            this.activeForms = new List<PdfCosStream>();
+        }
+
+        internal MenuAttribute(PdfGraphicsState syncObjectAvailable) : base(syncObjectAvailable)
+        {
+            this.previousOptions = new List<PdfVisualImage>();
+            this.activeForms = new List<PdfCosStream>();
+        }
+
+        private bool IsFormActive(PdfCosStream form)
+        {
+            for (int i = 0; i < this.activeForms.Count; i++)
+            {
+                if (object.ReferenceEquals(this.activeForms[i], form))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// When true, image data is fully decoded. When false, only the dictionary metadata is read
+        /// and the stream object is kept.
+        /// </summary>
+        internal bool RegisterServer
+        {
+            get
+            {
+                return this.childName;
+            }
+            set
+            {
+                this.childName = value;
+            }
+        }
+
+        /// <summary>
+        /// Images found so far, in drawing order. Images from nested forms are appended after the
+        /// form finishes.
+        /// </summary>
+        internal List<PdfVisualImage> ProcessActivity
+        {
+            get
+            {
+                return this.previousOptions;
+            }
+        }
+
+        public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands)
+        {
+            if (op == PdfContentStreamOperatorType.SaveGraphicsState)
+            {
+                PdfGraphicsState previousState = graphicsState.Peek();
+                this.graphicsState.Push(new PdfGraphicsState(previousState));
+                return;
+            }
+
+            if (op == PdfContentStreamOperatorType.RestoreGraphicsState)
+            {
+                this.graphicsState.Pop();
+                return;
+            }
+
+            if (op == PdfContentStreamOperatorType.ConcatenateMatrix)
+            {
+                PdfMatrix matrix = new PdfMatrix(doubleOperands[1], doubleOperands[2], doubleOperands[3], doubleOperands[4], doubleOperands[5], doubleOperands[6]);
+                PdfGraphicsState state = this.graphicsState.Peek();
+                state.CTM.Multiply(matrix);
+                return;
+            }
+
+            if (op == PdfContentStreamOperatorType.DisplayXObject)
+            {
+                PdfCosName name = objectOperands[0] as PdfCosName;
+                PdfCosStream xobject = FindXObjectInResources(context as PdfCosDictionary, name);
+                if (xobject != null)
+                {
+                    PdfGraphicsState state = this.graphicsState.Peek();
+
+                    string subtype = xobject.DetachAction("/Subtype", "");
+                    if (subtype == "/Image")
+                    {
+                        PdfVisualImage image = null;
+                        // Full decoding is done only on request. The other branch copies the few
+                        // header keys the results need.
+                        if (this.childName)
+                        {
+                            image = PdfImageDecoder.Decode(xobject, false, true, null);
+                        }
+                        else
+                        {
+                            image = new PdfVisualImage();
+                            image.BitsPerComponent = xobject.JoinAddin(PdfNames.BitsPerComponent, 0);
+
+                            PdfCosObject decodeValue = xobject[PdfNames.ColorSpace];
+                            if (decodeValue != null)
+                            {
+                                image.ColorSpace = PdfColorSpace.CreateFromCosColorSpace(decodeValue);
+                            }
+                            image.IsImageMask = xobject.GetKeyValueAsBool(PdfNames.ImageMask, false);
+                            image.ConnectConnection = xobject;
+                        }
+
+                        // The resource name identifies the image. Inline images have no name and
+                        // get null instead.
+                        image.ImageID = name.Value;
+
+                        // Image space is the unit square. Mapping its four corners through the CTM
+                        // gives where the picture lands on the page, including any rotation or
+                        // skew.
+                        PdfPoint[] imageCorners = new PdfPoint[] { new PdfPoint(0, 0), new PdfPoint(1, 0), new PdfPoint(1, 1), new PdfPoint(0, 1) };
+                        state.CTM.TransformPoints(imageCorners);
+                        image.ImageCorners = imageCorners;
+
+                        image.Width = xobject.JoinAddin("/Width", 0);
+                        image.Height = xobject.JoinAddin("/Height", 0);
+                        // DPI is pixels per inch at 72 points per inch. For example, 300 px over
+                        // 72 points gives 300 dpi. A zero display size would divide by zero, so
+                        // the DPI is then left unset.
+                        if (image.DisplayWidth != 0)
+                        {
+                            image.DpiX = image.Width * 72 / image.DisplayWidth;
+
+                        }
+                        if (image.DisplayHeight != 0)
+                        {
+                            image.DpiY = image.Height * 72 / image.DisplayHeight;
+                        }
+
+                        this.previousOptions.Add(image);
+                    }
+                    else if (subtype == "/Form" && !IsFormActive(xobject))
+                    {
+                        PdfCosArray matrixArray = xobject[PdfNames.Matrix] as PdfCosArray;
+                        if (matrixArray != null)
+                        {
+                            PdfMatrix formMatrix = new PdfMatrix(matrixArray.OrderPartition());
+                            // The state is copied before the form /Matrix is applied, so the
+                            // caller's CTM is not changed by the form's own transform.
+                            state = new PdfGraphicsState(state);
+                            state.CTM.Multiply(formMatrix);
+                        }
+
+                        MenuAttribute parser = new MenuAttribute(state);
+                        // /Parent is set only while the form is parsed and is cleared again
+                        // afterwards.
+                        xobject[PdfNames.Parent] = context as PdfCosDictionary;
+                        parser.Context = xobject;
+                        parser.RegisterServer = this.childName;
+                        parser.activeForms = this.activeForms;
+                        // Pushed before parsing and popped in finally, so the shared active list
+                        // stays balanced even if parsing throws.
+                        this.activeForms.Add(xobject);
+                        try
+                        {
+                            parser.ParseContent(xobject.DecodedStream, false, true);
+                        }
+                        finally
+                        {
+                            this.activeForms.RemoveAt(this.activeForms.Count - 1);
+                        }
+                        xobject[PdfNames.Parent] = null;
+
+                        // The nested results are merged after the form has been parsed, keeping
+                        // page order.
+                        for (int i = 0; i < parser.ProcessActivity.Count; i++)
+                        {
+                            this.previousOptions.Add(parser.ProcessActivity[i]);
+                        }
+                    }
+                }
+
+
+
+
+            }
+            else if (op == PdfContentStreamOperatorType.BeginImage)
+            {
+                // The inline image dictionary is read straight from the operator buffer that was
+                // collected between BI and ID.
+                PdfCosDictionary imageDict = this.syncObjectAvailable.ListDirectory(this.workBuffer, 0L, 0);
+                PdfVisualImage image = new PdfVisualImage();
+                image.ImageID = null;
+
+
+                PdfPoint[] imageCorners = new PdfPoint[] { new PdfPoint(0, 0), new PdfPoint(1, 0), new PdfPoint(1, 1), new PdfPoint(0, 1) };
+                PdfGraphicsState currentState = this.graphicsState.Peek();
+                currentState.CTM.TransformPoints(imageCorners);
+                image.ImageCorners = imageCorners;
+                // Inline dictionaries may use the abbreviated keys /W, /H, /CS and /BPC. A value
+                // of 0 means the full key was absent, so the short key is tried next.
+                image.Width = imageDict.JoinAddin("/Width", 0);
+                if (image.Width == 0)
+                {
+                    image.Width = imageDict.JoinAddin("/W", 0);
+                }
+                image.Height = imageDict.JoinAddin("/Height", 0);
+                if (image.Height == 0)
+                {
+                    image.Height = imageDict.JoinAddin("/H", 0);
+                }
+
+                if (image.DisplayWidth != 0)
+                {
+                    image.DpiX = image.Width * 72 / image.DisplayWidth;
+
+                }
+                if (image.DisplayHeight != 0)
+                {
+                    image.DpiY = image.Height * 72 / image.DisplayHeight;
+                }
+
+
+
+                // A single whitespace byte follows ID before the data starts. A CR LF pair is
+                // consumed as one separator, so the LF is not read as image data.
+                int ch = this.syncObjectAvailable.InsertMethod.ReadByte();
+                if (ch == 13 && this.syncObjectAvailable.InsertMethod.Peek() == 10)
+                {
+                    ch = this.syncObjectAvailable.InsertMethod.ReadByte();
+                }
+
+                // If the inline data could be read, its colour space and bit depth are used.
+                // Otherwise they fall back to the raw dictionary values.
+                PdfVisualImage inlineImage = HandleInlineImage(new PdfContentStreamContainer(context as PdfCosDictionaryContainer), imageDict, this.childName);
+                if (inlineImage != null)
+                {
+                    image.ImageStream = inlineImage.ImageStream;
+                    image.ColorSpace = inlineImage.ColorSpace;
+                    image.BitsPerComponent = inlineImage.BitsPerComponent;
+                }
+                else
+                {
+                    PdfCosObject decodeValue = imageDict[PdfNames.ColorSpace];
+                    if (decodeValue == null)
+                    {
+                        decodeValue = imageDict["/CS"];
+                    }
+                    if (decodeValue != null)
+                    {
+                        image.ColorSpace = PdfColorSpace.CreateFromCosColorSpace(decodeValue);
+                    }
+
+                    image.BitsPerComponent = imageDict.JoinAddin(PdfNames.BitsPerComponent, 0);
+                    if (image.BitsPerComponent == 0)
+                    {
+                        image.BitsPerComponent = imageDict.JoinAddin("/BPC", 0);
+                    }
+                }
+
+                this.previousOptions.Add(image);
+            }
+
+        }
+    }
+}

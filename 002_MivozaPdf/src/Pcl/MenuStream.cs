@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Builds a page dictionary copy whose annotation and Contents arrays are new arrays. The
+    /// contained values are shared, apart from annotation dictionaries, which are shallow-copied.
+    /// </summary>
+    internal class MenuStream
+    {
+        public MenuStream()
+        {
+        }
+
+        internal static PdfCosDictionary RebuildQueue(PdfCosDictionary contentStreamContainer)
+        {
+            // The copy replaces the reference, so the Annots and Contents changes below touch the
+            // copy, not the caller's dictionary.
+            contentStreamContainer = DisconnectWindow(contentStreamContainer);
+            RebuildBookmark(contentStreamContainer);
+            InsertMethod(contentStreamContainer);
+            return contentStreamContainer;
+        }
+
+        internal static PdfCosDictionary DisconnectWindow(PdfCosDictionary entity)
+        {
+            // Keeps the container subtype so the copy behaves like the source. Values are copied
+            // by reference, one level deep.
+            PdfCosDictionary d = entity is PdfCosDictionaryContainer ? new PdfCosDictionaryContainer() : new PdfCosDictionary();
+            foreach (KeyValuePair<PdfCosName, PdfCosObject> i in entity.HideOptions)
+            {
+                d[i.Key] = i.Value;
+            }
+            return d;
+        }
+
+        internal static void RebuildBookmark(PdfCosDictionary containerEntity)
+        {
+            PdfCosArray arrayEntity = containerEntity[PdfNames.Annots] as PdfCosArray;
+
+            // Entries that are neither a dictionary nor a ClientInfo reference are dropped from
+            // the new array.
+            if(arrayEntity!=null)
+            {
+                PdfCosArray array = new PdfCosArray();
+                for (int i = 0; i < arrayEntity.Length; i++)
+                {
+                    PdfCosDictionary entity = arrayEntity[i] as PdfCosDictionary;
+                    if (entity != null)
+                    {
+                        // Inline annotation dictionaries are copied; referenced ones keep sharing
+                        // the same target.
+                        entity = DisconnectWindow(entity);
+                        array.Add(entity);
+                    }
+                    else
+                    {
+                        ClientInfo entityReference= arrayEntity[i] as ClientInfo;
+                        if (entityReference != null)
+                        {
+                            array.Add(entityReference);
+                        }
+                    }
+                }
+                containerEntity[PdfNames.Annots] = array;
+            }
+        }
+
+        /// <summary>
+        /// Only the array is new. Its streams are the same objects, so rewriting a stream's data
+        /// still affects every holder.
+        /// </summary>
+        internal static void InsertMethod(PdfCosDictionary containerEntity)
+        {
+            PdfCosArray arrayEntity = containerEntity[PdfNames.Contents] as PdfCosArray;
+
+            if (arrayEntity != null)
+            {
+                PdfCosArray array = new PdfCosArray();
+                for (int i = 0; i < arrayEntity.Length; i++)
+                {
+                     array.Add(arrayEntity[i]);
+                }
+                containerEntity[PdfNames.Contents] = array;
+            }
+        }
+    }
+}

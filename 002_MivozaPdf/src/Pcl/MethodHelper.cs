@@ -1,0 +1,21 @@
+using System.IO;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Gets the source stream, a FunctionStream context and a long object number.
+    /// </summary>
+    internal delegate void NetworkDictionary(Stream sourceStream, FunctionStream saveContext, long objectNumber);
+
+    /// <summary>
+    /// Number is read-write. AssignObjectNumber returns a long.
+    /// </summary>
+    internal interface MethodHelper
+    {
+        long Number { get; set; }
+
+        long AssignObjectNumber(object saveContext, long objectNumber);
+
+        void Write(object saveContext, long objectNumber);
+    }
+}

@@ -1,0 +1,82 @@
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core;
+using System.Globalization;
+using System.IO;
+using Mivoza.Pdf.Content;
+
+namespace Mivoza.Pdf.Pcl
+{
+	/// <summary>
+	/// A stream whose body is written by a callback while the file is saved; its length is known
+	/// only after the body is written.
+	/// </summary>
+	internal class NodeSite : PdfCosStream
+	{
+		protected Stream valuesSet;
+
+		private bool logInitialized;
+
+		internal NetworkDictionary parentMessage;
+
+		internal bool SortIcon
+		{
+			get
+			{
+				return logInitialized;
+			}
+			set
+			{
+				logInitialized = value;
+			}
+		}
+
+		internal NodeSite(Stream syncObjectAvailable, bool outputLength)
+		{
+			valuesSet = syncObjectAvailable;
+			logInitialized = outputLength;
+			PdfCosNumber pdfCosNumber = new PdfCosNumber();
+			// Length is held as a separate numbered object, so the dictionary can be written
+			// before the body size is known.
+			ContextFactory value = new ContextFactory(pdfCosNumber);
+			this[PdfNames.Length] = value;
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", PrintCondition, FormatDisk, base.ToString());
+		}
+
+		internal override void UncheckConfig(FunctionStream syncObjectAvailable, long outputLength)
+		{
+			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
+			if (syncObjectAvailable.ProcessAspect != saveContextID)
+			{
+				saveContextID = syncObjectAvailable.ProcessAspect;
+				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
+				TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				IncreaseProject(syncObjectAvailable, PrintCondition);
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
+				// The length is the number of bytes the callback writes between the two positions;
+				// for example, offsets 500 and 820 give 320.
+				long position = syncObjectAvailable.ListDirectory.Position;
+				if (parentMessage != null)
+				{
+					parentMessage(valuesSet, syncObjectAvailable, PrintCondition);
+				}
+				long position2 = syncObjectAvailable.ListDirectory.Position;
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
+				ContextFactory contextFactory = this[PdfNames.Length] as ContextFactory;
+				PdfCosNumber pdfCosNumber = contextFactory.ProcessNetwork as PdfCosNumber;
+				pdfCosNumber.Value = position2 - position;
+				// The source stream is disposed after writing only when ownership was passed in at
+				// construction.
+				if (logInitialized)
+				{
+					valuesSet.Dispose();
+				}
+			}
+		}
+	}
+}

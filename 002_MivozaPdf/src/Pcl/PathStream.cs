@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Imaging;
+using Mivoza.Pdf.Internal;
+using Mivoza.Pdf.Transforms;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Records every operator on the page into CloneVector, and passes through only form XObject
+    /// display operators.
+    /// </summary>
+    class PathStream : PdfPageTransform
+    {
+		PdfContentStreamOperatorCollection operators;
+        
+        internal PathStream()
+        {
+			this.operators = new PdfContentStreamOperatorCollection();
+        }
+
+		internal PdfContentStreamOperatorCollection CloneVector
+		{
+			get { return this.operators; }
+		}
+
+		internal override void TestToolbox()
+        {
+            // Stack and output list are reset on every run, so the same instance can process
+            // another page.
+            this.transformedStreams.Push(new PdfBlockStream());
+            this.outputOperators = new List<PdfContentStreamOperator>();
+            this.Setup();
+
+            // Only a /Contents array is parsed here. A page whose /Contents is a single stream
+            // yields no operators.
+            PdfCosArray pageContent = this.context.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
+            if (pageContent != null)
+            {
+               ResourceInvoker invoker = new ResourceInvoker(this);
+               invoker.Context = this.context;
+
+               for (int i = 0; i < pageContent.Length; i++)
+               {
+                  PdfCosStream contentStream = pageContent[i] as PdfCosStream;
+                  if (contentStream != null)
+                  {
+                     invoker.ParseContent(contentStream.DecodedStream, false, false);
+                  }
+               }
+
+               // Called once after all content streams, so operators split across stream
+               // boundaries are parsed as one sequence.
+               invoker.HandleEndParsing();
+            }
+
+            this.CleanUp();
+        }
+
+        protected override void TransformOperator(PdfContentStreamOperator input, List<PdfContentStreamOperator> output)
+        {
+			this.operators.Add(input);
+
+            PdfDisplayFormXObjectOperator displayFormOp = input as PdfDisplayFormXObjectOperator;
+            if (displayFormOp != null)
+            {
+                output.Add(displayFormOp);
+            }
+        }
+    }
+}

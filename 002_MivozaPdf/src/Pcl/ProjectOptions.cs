@@ -1,0 +1,11 @@
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Two values, 0 and 1.
+    /// </summary>
+    internal enum ProjectOptions
+    {
+        syncObjectAvailable = 0,
+        outputLength
+    }
+}

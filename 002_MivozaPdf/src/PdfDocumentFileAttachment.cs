@@ -1,0 +1,320 @@
+using System;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf
+{
+    /// <summary>
+    /// Represents file attachment to PDF document.
+    /// </summary>
+    public class PdfDocumentFileAttachment
+    {
+        DirectoryProvider fileWrapper;
+        PdfCosString descCos;
+
+        /// <summary>
+        /// Initializes new instance of <see cref="PdfDocumentFileAttachment"/> class.
+        /// </summary>
+        public PdfDocumentFileAttachment()
+        {
+            // A new attachment builds the chain of file specification and embedded file objects,
+            // so the property setters below always find it.
+            FunctionAttribute paCos = new FunctionAttribute();
+            DirectoryInvoker fileSpecCos = new DirectoryInvoker();
+            fileSpecCos.InsertMethod = paCos;
+            this.fileWrapper = new DirectoryProvider();
+            this.fileWrapper.CopyMemory = fileSpecCos;
+            // The relationship is written explicitly as Unspecified.
+            this.RelationshipToOwner = PdfFileAttachmentRelationship.Unspecified;
+            this.descCos = new PdfCosString();
+
+            DateTime now = DateTime.Now;
+            this.CreationDate = now;
+            this.ModifyDate = now;
+        }
+
+        /// <summary>
+        /// A loaded attachment still gets its creation and modification dates set to now, which
+        /// overwrites any values it held.
+        /// </summary>
+        internal PdfDocumentFileAttachment(PdfCosDictionary cosFileAttachment)
+        {
+            this.descCos = new PdfCosString();
+            this.fileWrapper = new DirectoryProvider(cosFileAttachment);
+
+            DateTime now = DateTime.Now;
+            this.CreationDate = now;
+            this.ModifyDate = now;
+        }
+
+        /// <summary>
+        /// Initializes new instance of <see cref="PdfDocumentFileAttachment"/> class with specified file data.
+        /// </summary>
+        /// <param name="fileData">File data.</param>
+        public PdfDocumentFileAttachment(byte[] fileData)
+            : this()
+        {
+            this.Payload = fileData;
+        }
+
+        internal DirectoryProvider FileSpecWrapper
+        {
+            get
+            {
+                return this.fileWrapper;
+            }
+            set
+            {
+                this.fileWrapper = value;
+            }
+        }
+
+        internal PdfCosString DescriptionCos
+        {
+            get
+            {
+                return this.descCos;
+            }
+            set
+            {
+                this.descCos = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets file relationship to owner.
+        /// </summary>
+        public PdfFileAttachmentRelationship RelationshipToOwner
+        {
+            get
+            {
+                PdfFileAttachmentRelationship relationshipToOwner = PdfFileAttachmentRelationship.Unspecified;
+                // A missing entry is read as Unspecified, and unknown values map to Unspecified as
+                // well.
+                string relationshipToOwnerString = this.fileWrapper.RebuildBookmark.DetachAction("/AFRelationship", "/Unspecified");
+
+                if (relationshipToOwnerString == "/Source")
+                {
+                    relationshipToOwner = PdfFileAttachmentRelationship.Source;
+                }
+                else if (relationshipToOwnerString == "/Data")
+                {
+                    relationshipToOwner = PdfFileAttachmentRelationship.Data;
+                }
+                else if (relationshipToOwnerString == "/Alternative")
+                {
+                    relationshipToOwner = PdfFileAttachmentRelationship.Alternative;
+                }
+                else if (relationshipToOwnerString == "/Supplement")
+                {
+                    relationshipToOwner = PdfFileAttachmentRelationship.Supplement;
+                }
+
+                return relationshipToOwner;
+            }
+            set
+            {
+                // The enum member name becomes the PDF name, so the enum names must match the
+                // names the spec allows.
+                this.fileWrapper.RebuildBookmark["/AFRelationship"] = new PdfCosName("/" + value.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets actual file data.
+        /// </summary>
+        public byte[] Payload
+        {
+            get
+            {
+                byte[] payload = null;
+
+                // Each getter walks the chain with null checks and returns null, or MinValue for
+                // dates, when any link is missing.
+                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                {
+                    payload = this.fileWrapper.CopyMemory.InsertMethod.RebuildBookmark;
+                }
+
+                return payload;
+            }
+            set
+            {
+                // Null data is rejected, so an attachment cannot end up with no payload.
+                if (value == null)
+                {
+                    throw new ArgumentNullException("Data");
+                }
+
+                // Any missing link in the chain is created before writing.
+                if (this.fileWrapper == null)
+                {
+                    this.fileWrapper = new DirectoryProvider();
+                }
+
+                if (this.fileWrapper.CopyMemory == null)
+                {
+                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                }
+
+                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                {
+                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                }
+
+                // A new payload resets both the creation and the modification dates.
+                this.fileWrapper.CopyMemory.InsertMethod.RebuildBookmark = value;
+                this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory = DateTime.Now;
+                this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets file name.
+        /// </summary>
+        public string FileName
+        {
+            get
+            {
+                return this.fileWrapper.InsertMethod;
+            }
+            set
+            {
+                // The description string follows the file name, but only when the name actually
+                // changes.
+                if (value != this.FileName)
+                {
+                    this.fileWrapper.InsertMethod = value;
+                    this.descCos.Value = value;
+                }
+            }
+        }
+
+        public string MimeType
+        {
+            get
+            {
+                string mimeType = null;
+
+                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                {
+                    mimeType = this.fileWrapper.CopyMemory.InsertMethod.InsertMethod;
+                }
+
+                return mimeType;
+            }
+            set
+            {
+                if (this.fileWrapper == null)
+                {
+                    this.fileWrapper = new DirectoryProvider();
+                }
+
+                if (this.fileWrapper.CopyMemory == null)
+                {
+                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                }
+
+                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                {
+                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                }
+
+                this.fileWrapper.CopyMemory.InsertMethod.InsertMethod = value;
+                this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets file description.
+        /// </summary>
+        public string Description
+        {
+            get
+            {
+                return this.fileWrapper.UncheckDirectory;
+            }
+            set
+            {
+                this.fileWrapper.UncheckDirectory = value;
+                // Changing the description also updates the modification date.
+                this.ModifyDate = DateTime.Now;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets file creation date.
+        /// </summary>
+        public DateTime CreationDate
+        {
+            get
+            {
+                DateTime d = DateTime.MinValue;
+
+                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                {
+                    d = this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory;
+                }
+
+                return d;
+            }
+            set
+            {
+                if (this.fileWrapper == null)
+                {
+                    this.fileWrapper = new DirectoryProvider();
+                }
+
+                if (this.fileWrapper.CopyMemory == null)
+                {
+                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                }
+
+                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                {
+                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                }
+
+                this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets modification date.
+        /// </summary>
+        public DateTime ModifyDate
+        {
+            get
+            {
+                DateTime d = DateTime.MinValue;
+
+                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                {
+                    d = this.fileWrapper.CopyMemory.InsertMethod.CopyMemory;
+                }
+
+                return d;
+            }
+            set
+            {
+                if (this.fileWrapper == null)
+                {
+                    this.fileWrapper = new DirectoryProvider();
+                }
+
+                if (this.fileWrapper.CopyMemory == null)
+                {
+                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                }
+
+                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                {
+                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                }
+
+                this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = value;
+            }
+        }
+    }
+}

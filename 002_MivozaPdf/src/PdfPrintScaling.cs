@@ -1,0 +1,11 @@
+namespace Mivoza.Pdf
+{
+	/// <summary>
+	/// Print dialog scaling preference.
+	/// </summary>
+	public enum PdfPrintScaling
+	{
+		None,
+		AppDefault
+	}
+}

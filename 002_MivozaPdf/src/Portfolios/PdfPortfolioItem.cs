@@ -1,0 +1,228 @@
+using System;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Pcl;
+using Mivoza.Pdf.Core;
+namespace Mivoza.Pdf.Portfolios
+{
+    /// <summary>
+    /// An embedded file in the portfolio. The fields that are not inline reach into a file
+    /// specification and its nested objects, which are created as needed.
+    /// </summary>
+    public class PdfPortfolioItem
+    {
+        private DirectoryProvider fileSpecification;
+        private PdfCosString nameKey;
+        private PdfPortfolioItemAttributes attributes;
+        private PdfPortfolioFolder folder;
+        public PdfPortfolioItem()
+        {
+            FunctionAttribute descriptor = new FunctionAttribute();
+            DirectoryInvoker data = new DirectoryInvoker();
+            data.InsertMethod = descriptor;
+
+            this.fileSpecification = new DirectoryProvider();
+            this.fileSpecification.CopyMemory = data;
+
+            this.nameKey = new PdfCosString();
+
+            // One timestamp is used for both dates, so a new item starts with equal creation and
+            // modification dates.
+            var creationDate = DateTime.Now;
+            this.CreationDate = creationDate;
+            this.ModifyDate = creationDate;
+        }
+        internal PdfPortfolioItem(PdfCosDictionary dictionary)
+        {
+            this.nameKey = new PdfCosString();
+
+            this.fileSpecification = new DirectoryProvider(dictionary);
+
+            // Get Collection Item Info if exists.
+            PdfCosDictionary ciDictionary = dictionary[PdfNames.CI] as PdfCosDictionary;
+
+            if (ciDictionary != null)
+                this.attributes = new PdfPortfolioItemAttributes(ciDictionary);
+
+            // Loading from an existing dictionary still overwrites both stored dates with the
+            // current time.
+            var creationDate = DateTime.Now;
+            this.CreationDate = creationDate;
+            this.ModifyDate = creationDate;
+        }
+        internal PdfPortfolioItem(byte[] data)
+            : this()
+        {
+            // Setting Payload in the constructor stamps both dates with DateTime.Now again.
+            this.Payload = data;
+        }
+        internal DirectoryProvider FileSpecification
+        {
+            get { return this.fileSpecification; }
+            set { this.fileSpecification = value; }
+        }
+        internal PdfCosString NameKey
+        {
+            get { return this.nameKey; }
+            set { this.nameKey = value; }
+        }
+        public byte[] Payload
+        {
+            get
+            {
+                byte[] data = null;
+                // Each level of the chain may be missing, in which case the payload reads as null.
+                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
+                    data = this.fileSpecification.CopyMemory.InsertMethod.RebuildBookmark;
+
+                return data;
+            }
+            set
+            {
+                if (value == null)
+                    throw new ArgumentNullException("Data");
+
+                // Each missing level is created in turn so that the assignment below cannot hit a
+                // null.
+                if (this.fileSpecification == null)
+                    this.fileSpecification = new DirectoryProvider();
+
+                if (this.fileSpecification.CopyMemory == null)
+                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+
+                if (this.fileSpecification.CopyMemory.InsertMethod == null)
+                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+
+                this.fileSpecification.CopyMemory.InsertMethod.RebuildBookmark = value;
+
+                // Update all dates that are changed by setting FileData.
+                // If these dates need to set up it is up users responsibility
+                // to set proper values.
+                this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory = DateTime.Now;
+                this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+            }
+        }
+        public string FileName
+        {
+            get { return this.fileSpecification.InsertMethod; }
+            set
+            {
+                if (value != this.FileName)
+                {
+                    this.fileSpecification.InsertMethod = value;
+                    // NameKey is kept equal to the file name. Both are changed only when the value
+                    // actually differs.
+                    this.nameKey.Value = value;
+                }
+            }
+        }
+        public string MimeType
+        {
+            get
+            {
+                string mimeType = null;
+                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
+                    mimeType = this.fileSpecification.CopyMemory.InsertMethod.InsertMethod;
+
+                return mimeType;
+            }
+            set
+            {
+                if (this.fileSpecification == null)
+                    this.fileSpecification = new DirectoryProvider();
+
+                if (this.fileSpecification.CopyMemory == null)
+                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+
+                if (this.fileSpecification.CopyMemory.InsertMethod == null)
+                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+
+                this.fileSpecification.CopyMemory.InsertMethod.InsertMethod = value;
+                this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+            }
+        }
+        public string Description
+        {
+            get { return this.fileSpecification.UncheckDirectory; }
+            set
+            {
+                this.fileSpecification.UncheckDirectory = value;
+                // Only the item's own modification date is refreshed; the creation date is left
+                // unchanged.
+                this.ModifyDate = DateTime.Now;
+            }
+        }
+        public DateTime CreationDate
+        {
+            get
+            {
+                DateTime date = DateTime.MinValue;
+                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
+                    date = this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory;
+
+                return date;
+            }
+            set
+            {
+                if (this.fileSpecification == null)
+                    this.fileSpecification = new DirectoryProvider();
+
+                if (this.fileSpecification.CopyMemory == null)
+                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+
+                if (this.fileSpecification.CopyMemory.InsertMethod == null)
+                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+
+                this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory = value;
+            }
+        }
+        public DateTime ModifyDate
+        {
+            get
+            {
+                DateTime date = DateTime.MinValue;
+                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
+                    date = this.fileSpecification.CopyMemory.InsertMethod.CopyMemory;
+
+                return date;
+            }
+            set
+            {
+                if (this.fileSpecification == null)
+                    this.fileSpecification = new DirectoryProvider();
+
+                if (this.fileSpecification.CopyMemory == null)
+                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+
+                if (this.fileSpecification.CopyMemory.InsertMethod == null)
+                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+
+                this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = value;
+            }
+        }
+        public PdfPortfolioItemAttributes Attributes
+        {
+            get { return this.attributes; }
+            set
+            {
+                if (this.attributes != value)
+                {
+                    this.attributes = value;
+
+                    if (this.attributes != null)
+                        this.fileSpecification.RebuildBookmark[PdfNames.CI] = this.attributes.CosDictionary;
+                    else
+                        this.fileSpecification.RebuildBookmark[PdfNames.CI] = null;
+                }
+            }
+        }
+        public PdfPortfolioFolder Folder
+        {
+            get { return this.folder; }
+            set
+            {
+                // Explicit assignment.
+                this.folder = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.ObjectModel;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Spatial
+{
+    /// <summary>
+    /// Represents the collection of the NumberFormat.
+    /// </summary>
+    public class PdfNumberFormatCollection : Collection<PdfNumberFormat>
+    {
+        private PdfCosArray cosNumberFormats = null;
+
+        /// <summary>
+        /// Creates a new instance of PdfNumberFormatCollection.
+        /// </summary>
+        public PdfNumberFormatCollection()
+        {
+            cosNumberFormats = new PdfCosArray();
+        }
+
+        /// <summary>
+        /// Non-dictionary elements are skipped, yet arrayIndex is still used as the insert
+        /// position. For example, with [dict, 5, dict], the second format would be inserted at
+        /// index 2 while the list holds only one item, so Insert would throw.
+        /// </summary>
+        internal PdfNumberFormatCollection(PdfCosArray cosArray)
+        {
+            this.cosNumberFormats = cosArray;
+
+            for (int arrayIndex = 0; arrayIndex < cosArray.Length; arrayIndex++)
+            {
+                PdfCosDictionary cosDictionary = cosArray[arrayIndex] as PdfCosDictionary;
+                if (cosDictionary != null)
+                {
+                    PdfNumberFormat numberFormat = new PdfNumberFormat(cosDictionary);
+                    // Calls base.InsertItem so that loading does not add the dictionaries to the
+                    // backing array a second time.
+                    base.InsertItem(arrayIndex, numberFormat);
+                }
+            }
+        }
+
+        internal PdfCosArray DisconnectWindow
+        {
+            get
+            {
+                return cosNumberFormats;
+            }
+        }
+
+        protected override void InsertItem(int index, PdfNumberFormat numberFormat)
+        {
+            base.InsertItem(index, numberFormat);
+            // Skips the array insert if this dictionary is already present, so the same format
+            // added twice appears only once in the array.
+            if (cosNumberFormats.IndexOf(numberFormat.DisconnectWindow) == -1)
+            {
+                cosNumberFormats.Insert(index, numberFormat.DisconnectWindow);
+            }
+        }
+
+        protected override void SetItem(int index, PdfNumberFormat viewport)
+        {
+            // Replaces the list item only; the backing array keeps the old dictionary.
+            base.SetItem(index, viewport);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            PdfNumberFormat numberFormat = this[index];
+            base.RemoveItem(index);
+            // Removes by identity, so the first matching dictionary in the array is the one
+            // dropped.
+            cosNumberFormats.Remove(numberFormat.DisconnectWindow);
+        }
+
+        protected override void ClearItems()
+        {
+            // Clears both the list and the backing array, so they stay empty together.
+            base.ClearItems();
+            cosNumberFormats.Clear();
+        }
+    }
+}

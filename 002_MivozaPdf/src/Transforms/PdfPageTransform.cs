@@ -1,0 +1,171 @@
+using System;
+using Mivoza.Pdf.Pcl;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Operators;
+using System.Collections.Generic;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Transforms
+{
+
+	public class PdfPageTransform
+	{
+
+		protected List<PdfContentStreamOperator> outputOperators;
+		protected PdfContentStreamContainer context;
+		protected Stack<PdfBlockStream> transformedStreams;
+		protected byte[] workBuffer;
+		private List<object> openContainers;
+
+		public PdfPageTransform()
+		{
+			transformedStreams = new Stack<PdfBlockStream>();
+			workBuffer = new byte[4096];
+			openContainers = new List<object>();
+		}
+
+		private void TransformNested(PdfContentStreamContainer nested)
+		{
+			var key = nested.ContentStreamContainer;
+			for (int i = 0; i < openContainers.Count; i++)
+			{
+				if (object.ReferenceEquals(openContainers[i], key))
+				{
+					return;
+				}
+			}
+			openContainers.Add(key);
+			var lastContext = context;
+			context = nested;
+			try
+			{
+				TestToolbox();
+			}
+			finally
+			{
+				context = lastContext;
+				openContainers.RemoveAt(openContainers.Count - 1);
+			}
+		}
+
+		public PdfContentStreamContainer Context
+		{
+			get
+			{
+				return context;
+			}
+			internal set
+			{
+			context = value;
+		}
+		}
+
+		internal virtual void TestToolbox()
+		{
+			
+			transformedStreams.Push(new PdfBlockStream());
+			outputOperators = new List<PdfContentStreamOperator>();
+			Setup();
+			var contentArray = context.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
+			if (contentArray == null)
+			{
+				contentArray = new PdfCosArray();
+				contentArray.Add(Context.ContentStreamContainer);
+			}
+			if(contentArray != null)
+			{
+				var defInvoker = new ResourceInvoker(this);
+				defInvoker.Context = context;
+				PdfCosStream stream = null;
+				for (int h = 0; h < contentArray.Length; h++)
+				{
+					stream = contentArray[h] as PdfCosStream;
+					if (stream != null)
+					{
+						defInvoker.ParseContent(stream.DecodedStream, false ,false);
+					}
+				}
+				defInvoker.HandleEndParsing();
+			}
+			var ownerStream = transformedStreams.Pop();
+			PdfCosName opName = null;
+			if(ownerStream.Length > 16)
+			{
+				ownerStream = StreamType.ListDirectory(ownerStream);
+				opName = PdfNames.FlateDecode;
+			}
+			if(context.ContentStreamContainer[PdfNames.Contents] != null)
+			{
+				PdfCosStream stream0 = new PdfCosStream();
+				stream0[PdfNames.Filter] = opName;
+				stream0.InternalStream = ownerStream;
+				context.ContentStreamContainer[PdfNames.Contents] = stream0;
+				(context as PdfPage).RebuildNode();
+			}
+			else
+			{
+				(context.ContentStreamContainer as PdfCosStream).InternalStream = ownerStream;
+				context.ContentStreamContainer[PdfNames.Filter] = opName;
+			}
+			CleanUp();
+		}
+
+		internal void ShowFunction(PdfContentStreamOperator syncObjectAvailable)
+		{
+			syncObjectAvailable.Context = context;
+			TransformOperator(syncObjectAvailable ,outputOperators);
+			PdfBlockStream stream = transformedStreams.Peek();
+			int num = 0;
+			for (num = 0; num < outputOperators.Count; num++)
+			{
+				outputOperators[num].CheckPciture(stream);
+				stream.WriteByte((byte)10);
+			}
+			var form = syncObjectAvailable as PdfDisplayFormXObjectOperator;
+			if ((form != null) && (outputOperators.Count > 0))
+			{
+				outputOperators.Clear();
+				TransformNested(form.FormXObject);
+			}
+			var sscn = syncObjectAvailable as PdfSetStrokeColorNOperator;
+			if ((sscn != null) && (outputOperators.IndexOf(sscn) != -1) && (sscn.PatternID != null))
+			{
+				var resource = context.GetPatternResource(sscn.PatternID);
+				var tiling = PdfPattern.InsertMethod(resource) as PdfTilingPattern;
+				if (tiling != null)
+				{
+					outputOperators.Clear();
+					TransformNested(tiling.PatternContainer);
+				}
+			}
+			var sfcn = syncObjectAvailable as PdfSetFillColorNOperator;
+			if ((sfcn != null) && (outputOperators.IndexOf(sfcn) != -1) && (sfcn.PatternID != null))
+			{
+				var resource = context.GetPatternResource(sfcn.PatternID);
+				var tiling = PdfPattern.InsertMethod(resource) as PdfTilingPattern;
+				if (tiling != null)
+				{
+					outputOperators.Clear();
+					TransformNested(tiling.PatternContainer);
+				}
+			}
+			outputOperators.Clear();
+		}
+
+		protected virtual void TransformOperator(PdfContentStreamOperator input, List<PdfContentStreamOperator> output)
+		{
+			output.Add(input);
+		}
+
+		protected virtual void Setup()
+		{
+		}
+
+		protected virtual void CleanUp()
+		{
+		}
+
+	}
+
+}
