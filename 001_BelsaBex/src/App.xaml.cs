@@ -7,7 +7,6 @@ using BelsaBex.Views.Generic;
 using System.Globalization;
 using Microsoft.Maui.Storage;
 using BelsaBex.Views.Generic.Modal;
-using BelsaBex.Views.Generic.Sync;
 using Microsoft.Maui.Devices;
 using System.Data.Common;
 using Mivoza.Pdf;

@@ -2,9 +2,6 @@ using Microsoft.Maui.Graphics;
 using Plugin.SimpleAudioPlayer;
 using IxsaNia.Models;
 using BelsaBex.Helpers;
-using BelsaBex.Page_Models;
-using BelsaBex.ResWrapper;
-using BelsaBex.Services;
 
 
 namespace BelsaBex

@@ -108,7 +108,7 @@ public class MainActivity : Microsoft.Maui.MauiAppCompatActivity
 
         public void OnGlobalLayout()
         {
-            var r = new Rect();
+            var r = new graphics.Rect();
 
             MainActivity.Instance.rootLayout.GetWindowVisibleDisplayFrame(r);
 

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf
             this.Payload = fileData;
         }
 
-        internal DirectoryProvider FileSpecWrapper
+        internal DirectoryProvider FileSpec
         {
             get
             {
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf
             }
         }
 
-        internal PdfCosString DescriptionCos
+        internal PdfCosString Name
         {
             get
             {

@@ -70,7 +70,7 @@ namespace Mivoza.Pdf
 
         #region properties
 
-        internal PdfCosArray Names
+        internal PdfCosArray RebuildBookmark
         {
             get
             {
@@ -142,11 +142,11 @@ namespace Mivoza.Pdf
                 // The name goes in before the file specification so the pair order in m_names is
                 // kept.
                 m_names.Insert(index * 2, newItem.Name);
-                m_names.Insert((index * 2) + 1, newItem.FileSpec.CosFileSpec);
+                m_names.Insert((index * 2) + 1, newItem.FileSpec.RebuildBookmark);
 
-                if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.CosFileSpec) == -1))
+                if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.RebuildBookmark) == -1))
                 {
-                    m_filespecs.Add(newItem.FileSpec.CosFileSpec);
+                    m_filespecs.Add(newItem.FileSpec.RebuildBookmark);
                 }
             }
         }
@@ -157,11 +157,11 @@ namespace Mivoza.Pdf
             // Replaces both halves of the pair at 2 * index so the array stays in step with the
             // list.
             m_names[index * 2] = newItem.Name;
-            m_names[(index * 2) + 1] = newItem.FileSpec.CosFileSpec;
+            m_names[(index * 2) + 1] = newItem.FileSpec.RebuildBookmark;
 
-            if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.CosFileSpec) == -1))
+            if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.RebuildBookmark) == -1))
             {
-                m_filespecs.Add(newItem.FileSpec.CosFileSpec);
+                m_filespecs.Add(newItem.FileSpec.RebuildBookmark);
             }
         }
 
@@ -177,9 +177,9 @@ namespace Mivoza.Pdf
             m_names.RemoveAt((index * 2) + 1);
             m_names.RemoveAt(index * 2);
 
-            if ((m_filespecs != null) && (m_filespecs.IndexOf(filespec.FileSpec.CosFileSpec) != -1))
+            if ((m_filespecs != null) && (m_filespecs.IndexOf(filespec.FileSpec.RebuildBookmark) != -1))
             {
-                m_filespecs.Remove(filespec.FileSpec.CosFileSpec);
+                m_filespecs.Remove(filespec.FileSpec.RebuildBookmark);
             }
         }
 
@@ -200,14 +200,15 @@ namespace Mivoza.Pdf
         /// Re-encodes every name, then bubble-sorts the items by ordinal name comparison. Each swap
         /// goes through SetItem, so m_names is reordered along with the list.
         /// </summary>
-        internal void Encrypt()
+        internal void CopyMemory()
         {
             bool sorted = false;
             CommandList encoder = CommandList.ProcessToolbar;
 
             for (int i = 0; i < this.Count; i++)
             {
-                this[i].Name.Value = encoder.ShowFunction(encoder.TestToolbox(this[i].Name.Value));
+                byte[] nameBytes = encoder.TestToolbox(this[i].Name.Value);
+                this[i].Name.Value = encoder.ShowFunction(nameBytes, 0, nameBytes.Length);
             }
 
             while (sorted == false)

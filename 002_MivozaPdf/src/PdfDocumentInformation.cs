@@ -41,7 +41,7 @@ namespace Mivoza.Pdf
 
         #region properties
 
-        internal PdfCosDictionaryContainer Information
+        internal PdfCosDictionaryContainer DisconnectWindow
         {
             get
             {
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf
             get
             {
                 // A missing entry reads as an empty string, never null.
-                return m_information.RetrieveString("/Title", "");
+                return m_information.DetachAction("/Title", "");
             }
             set
             {
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.RetrieveString("/Author", "");
+                return m_information.DetachAction("/Author", "");
             }
             set
             {
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.RetrieveString("/Subject", "");
+                return m_information.DetachAction("/Subject", "");
             }
             set
             {
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.RetrieveString("/Keywords", "");
+                return m_information.DetachAction("/Keywords", "");
             }
             set
             {
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.RetrieveString("/Creator", "");
+                return m_information.DetachAction("/Creator", "");
             }
             set
             {
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.RetrieveString("/Producer", "");
+                return m_information.DetachAction("/Producer", "");
             }
             set
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                string date = m_information.RetrieveString("/CreationDate", "");
+                string date = m_information.DetachAction("/CreationDate", "");
 
                 // A missing or empty date entry reads as DateTime.MinValue.
                 if (date.Length == 0)
@@ -164,14 +164,14 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    return AspectEditor.RemoveAspect(date);
+                    return AspectEditor.ProcessAspect(date);
                 }
             }
             set
             {
                 // Setting DateTime.MinValue removes the entry, so it reads back as
                 // DateTime.MinValue, matching the getter.
-                string val = (value == DateTime.MinValue) ? (null) : (AspectEditor.AddAspect(value));
+                string val = (value == DateTime.MinValue) ? (null) : (AspectEditor.CopyMemory(value));
                 SetStringValue(PdfNames.CreationDate, val);
             }
         }
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                string date = m_information.RetrieveString("/ModDate", "");
+                string date = m_information.DetachAction("/ModDate", "");
 
                 if (date.Length == 0)
                 {
@@ -191,14 +191,14 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    return AspectEditor.RemoveAspect(date);
+                    return AspectEditor.ProcessAspect(date);
                 }
             }
             set
             {
                 // As with CreationDate, DateTime.MinValue removes /ModDate instead of writing a
                 // date.
-                string val = (value == DateTime.MinValue) ? (null) : (AspectEditor.AddAspect(value));
+                string val = (value == DateTime.MinValue) ? (null) : (AspectEditor.CopyMemory(value));
                 SetStringValue(PdfNames.ModDate, val);
             }
         }

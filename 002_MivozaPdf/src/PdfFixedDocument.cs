@@ -202,14 +202,14 @@ namespace Mivoza.Pdf
                 counter = 0;
                 // Attachments are keyed the same way as JavaScript blocks and are renamed on
                 // collision by the same suffix loop.
-                if (this.FileAttachments[fileAttachments[i].InsertMethod.Value] != null)
+                if (this.FileAttachments[fileAttachments[i].Name.Value] != null)
                 {
-                    fileAttachments[i].InsertMethod.Value = fileAttachments[i].InsertMethod.Value + "_" + counter;
+                    fileAttachments[i].Name.Value = fileAttachments[i].Name.Value + "_" + counter;
 
-                    while (this.FileAttachments[fileAttachments[i].InsertMethod.Value] != null)
+                    while (this.FileAttachments[fileAttachments[i].Name.Value] != null)
                     {
                         counter++;
-                        fileAttachments[i].InsertMethod.Value = fileAttachments[i].InsertMethod.Value + "_" + counter;
+                        fileAttachments[i].Name.Value = fileAttachments[i].Name.Value + "_" + counter;
                     }
                 }
 
@@ -1649,7 +1649,7 @@ namespace Mivoza.Pdf
 
                 if (items.InsertMethod != null)
                 {
-                    items.InsertMethod.CopyMemory.FindMenu = false;
+                    items.InsertMethod.Dictionary.FindMenu = false;
                 }
 
                 // resolve page reference
@@ -1705,7 +1705,7 @@ namespace Mivoza.Pdf
 
                 node = next;
 
-                item.CopyMemory.FindMenu = false;
+                item.Dictionary.FindMenu = false;
             }
 
             items.CopyMemory = false;

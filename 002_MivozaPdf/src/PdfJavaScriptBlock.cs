@@ -131,8 +131,8 @@ namespace Mivoza.Pdf
                 string script = "";
                 PdfCosStream stream = m_javaScript[PdfNames.JS] as PdfCosStream;
                 // The stream is decoded before the bytes are turned back into text.
-                byte[] data = (stream.DecodedStream as PdfBlockStream).ToWhiteArray();
-                script = AspectEditor.ToWhiteString(data, 0, data.Length);
+                byte[] data = (stream.DecodedStream as PdfBlockStream).ConnectConnection();
+                script = AspectEditor.DisconnectWindow(data, 0, data.Length);
                 return script;
             }
             set
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf
                 // shorter ones are stored as they are.
                 if (ms.Length > 32)
                 {
-                    ms = StreamType.Compress(ms);
+                    ms = StreamType.ListDirectory(ms);
                     stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 }
 

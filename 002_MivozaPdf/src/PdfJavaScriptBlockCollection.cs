@@ -55,7 +55,7 @@ namespace Mivoza.Pdf
 
 		#region properties
 
-		internal PdfCosArray CosNames
+		internal PdfCosArray DisconnectWindow
 		{
 			get
 			{
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf
         /// Bubble-sorts blocks by name using culture-aware CompareTo; each swap goes through
         /// SetItem so m_names follows.
         /// </summary>
-        internal void Encrypt()
+        internal void UncheckDirectory()
         {
             bool sorted = false;
 

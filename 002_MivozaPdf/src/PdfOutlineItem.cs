@@ -68,7 +68,7 @@ namespace Mivoza.Pdf
 					if (cs != null)
 					{
 						m_destination = new PdfNamedDestination();
-						(m_destination as PdfNamedDestination).Directory = cs;
+						(m_destination as PdfNamedDestination).ListDirectory = cs;
 					}
 					else
 					{
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf
 						if (cn != null)
 						{
 							m_destination = new PdfNamedDestination();
-							(m_destination as PdfNamedDestination).Directory = new PdfCosString(cn.Value);
+							(m_destination as PdfNamedDestination).ListDirectory = new PdfCosString(cn.Value);
 						}
 					}
 				}
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf
 			get
 			{
 				// Returns null when the item has no title, so ToString can also return null.
-				return m_dictionary.GetString("/Title", null);
+				return m_dictionary.DetachAction("/Title", null);
 			}
 			set
 			{
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf
 				// black.
 				if (color != null && color.Length == 3)
 				{
-					double[] cl = color.ToRealNumberArray();
+					double[] cl = color.OrderPartition();
 					// Components are scaled from 0..1 to 0..255 and rounded, e.g. 0.5 * 255 + 0.5
 					// = 128.
 					return new PdfRgbColor((byte)(cl[0] * 255 + 0.5), (byte)(cl[1] * 255 + 0.5), (byte)(cl[2] * 255 + 0.5));
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{				
-				int style = m_dictionary.GetInteger("/F", 0);
+				int style = m_dictionary.JoinAddin("/F", 0);
 
 				// Values above 3 are treated as the plain style; a negative /F value is not
 				// filtered here.
@@ -299,11 +299,11 @@ namespace Mivoza.Pdf
 						{
 							// A named destination is stored as its name string rather than as a
 							// dictionary.
-							m_dictionary[PdfNames.Dest] = nd.Directory;
+							m_dictionary[PdfNames.Dest] = nd.ListDirectory;
 						}
 						else
 						{
-							m_dictionary[PdfNames.Dest] = m_destination.Dictionary;
+							m_dictionary[PdfNames.Dest] = m_destination.CopyMemory;
 						}
 						m_dictionary[PdfNames.A] = null;
 						m_action = null;
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.GetInteger("/Count", 0);
+				return m_dictionary.JoinAddin("/Count", 0);
 			}
 			set
 			{

@@ -28,7 +28,7 @@ namespace Mivoza.Pdf
 
 		#region Internal properties
 
-		internal PdfOutlineItem Parent
+		internal PdfOutlineItem InsertMethod
 		{
 			get
 			{
@@ -40,7 +40,7 @@ namespace Mivoza.Pdf
 			}
 		}
 
-		internal PdfFixedDocument Document
+		internal PdfFixedDocument UncheckDirectory
 		{
 			get
 			{
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf
 		/// <summary>
 		/// When true, inserts do not update the parent's /Count.
 		/// </summary>
-		internal bool DisableEvents
+		internal bool CopyMemory
 		{
 			get
 			{
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf
 
 			if (m_parent == null)
 			{
-				PdfCosDictionary dictionary = m_document.AcroForm.Root[PdfNames.Outlines] as PdfCosDictionary;
+				PdfCosDictionary dictionary = m_document.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
 
 				if (dictionary != null)
 				{
@@ -105,12 +105,12 @@ namespace Mivoza.Pdf
 			}
 			else
 			{
-				dstDictionary = m_document.AcroForm.Root[PdfNames.Outlines] as PdfCosDictionary;
+				dstDictionary = m_document.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
 			}
 
 			if (!m_disableEvents)
 			{
-				int vcount = dstDictionary.GetInteger("/Count", 0);
+				int vcount = dstDictionary.JoinAddin("/Count", 0);
 
 				// The count keeps its sign: a positive (open) count grows, a zero or negative
 				// (closed) one grows in magnitude, e.g. 0 becomes -1.
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf
 			}
 			else
 			{
-				dstDictionary = m_document.AcroForm.Root[PdfNames.Outlines] as PdfCosDictionary;
+				dstDictionary = m_document.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
 			}
 
 			// Removing the first item moves /First to the new head, or clears it when the
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf
 			}
 
 			// Decreases the magnitude of the count while keeping its sign, e.g. -2 becomes -1.
-			int vcount = dstDictionary.GetInteger("/Count", 0);
+			int vcount = dstDictionary.JoinAddin("/Count", 0);
 
 			if (vcount > 0)
 			{
@@ -236,7 +236,7 @@ namespace Mivoza.Pdf
 			}
 			else
 			{
-				dstDictionary = m_document.AcroForm.Root[PdfNames.Outlines] as PdfCosDictionary;
+				dstDictionary = m_document.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
 			}
 
 			dstDictionary[PdfNames.First] = null;
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf
 
 					// The neighbour is marked unchanged after relinking; the new item's dictionary
 					// keeps its changed state.
-					Items[1].Dictionary.Changed = false;
+					Items[1].Dictionary.FindMenu = false;
 				}
 				else
 				{
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf
 				}
 				else
 				{
-					dstDictionary = m_document.AcroForm.Root[PdfNames.Outlines] as PdfCosDictionary;
+					dstDictionary = m_document.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
 				}
 
 				dstDictionary[PdfNames.First] = pdfOutlineItem.Dictionary;
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf
 					pdfOutlineItem.Dictionary[PdfNames.Prev] = Items[index - 1].Dictionary;
 					Items[index - 1].Dictionary[PdfNames.Next] = pdfOutlineItem.Dictionary;
 
-					Items[index - 1].Dictionary.Changed = false;
+					Items[index - 1].Dictionary.FindMenu = false;
 				}
 				else
 				{
@@ -317,7 +317,7 @@ namespace Mivoza.Pdf
 				}
 				else
 				{
-					dstDictionary = m_document.AcroForm.Root[PdfNames.Outlines] as PdfCosDictionary;
+					dstDictionary = m_document.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
 				}
 
 				dstDictionary[PdfNames.Last] = pdfOutlineItem.Dictionary;
@@ -328,12 +328,12 @@ namespace Mivoza.Pdf
 				pdfOutlineItem.Dictionary[PdfNames.Prev] = Items[index - 1].Dictionary;
 				Items[index - 1].Dictionary[PdfNames.Next] = pdfOutlineItem.Dictionary;
 
-				Items[index - 1].Dictionary.Changed = false;
+				Items[index - 1].Dictionary.FindMenu = false;
 
 				pdfOutlineItem.Dictionary[PdfNames.Next] = Items[index + 1].Dictionary;
 				Items[index + 1].Dictionary[PdfNames.Prev] = pdfOutlineItem.Dictionary;
 
-				Items[index + 1].Dictionary.Changed = false;
+				Items[index + 1].Dictionary.FindMenu = false;
 			}
 		}
 

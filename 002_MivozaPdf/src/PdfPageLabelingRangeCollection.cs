@@ -120,7 +120,7 @@ namespace Mivoza.Pdf
 
             PdfCosArray nums = GetNumsArray(true);
             nums.Insert(2 * index, new PdfCosNumber(newItem.DocumentPageNumber));
-            nums.Insert(2 * index + 1, newItem.RebuildBookmark);
+            nums.Insert(2 * index + 1, newItem.Dictionary);
         }
 
         protected override void SetItem(int index, PdfPageLabelingRange newItem)
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf
             // Overwrites the existing pair in place, which assumes Nums already holds at least 2 *
             // index + 2 entries.
             nums[2 * index] = new PdfCosNumber(newItem.DocumentPageNumber);
-            nums[2 * index + 1] = newItem.RebuildBookmark;
+            nums[2 * index + 1] = newItem.Dictionary;
         }
 
         protected override void RemoveItem(int index)

@@ -226,7 +226,7 @@ public class IxsaNiaAutoEntry : Grid
         if (UnitLabel == null)
             UnitLabel = new IxsaNiaUnitLabel();
         UnitLabel.Text = Unit;
-        Add(UnitLabel, 1, 0);
+        this.Add(UnitLabel, 1, 0);
     }
     /// <summary>
     /// Entry text flows into the bindable Text; HandleTextChanged then writes it back only if it

@@ -220,6 +220,15 @@ namespace BelsaBex.Controls
             }
         }
 
+        /// <summary>
+        /// The serial number shown, the same as Text.
+        /// </summary>
+        public string Value
+        {
+            get => Text;
+            set => Text = value;
+        }
+
         public IxsaNiaSerialAutoEntry()
         {
             // Caps typed serial numbers at 25 characters; suggestions from the database are not

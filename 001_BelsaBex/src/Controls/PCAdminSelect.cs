@@ -58,13 +58,13 @@ public class PCAdminSelect : Grid
 		GestureRecognizers.Add(tapGestureRecognizer);
 		Add(SelectedLabel);
 		Add(TapBox);
-		SetColumnSpan(SelectedLabel, 2);
+		SetColumnSpan((IView)SelectedLabel, 2);
 		
 		// Sits in the third column; the clear button takes the second, under the label's
 		// two-column span.
 		ArrowLabel = new PickerArrowLabel(true);
 		ArrowLabel.GestureRecognizers.Add(tapGestureRecognizer);
-		Add(ArrowLabel, 2, 0);
+		this.Add(ArrowLabel, 2, 0);
 		
 		PropertyChanged += PCAdminSelect_PropertyChanged;
 
@@ -75,7 +75,7 @@ public class PCAdminSelect : Grid
 			var removeTaprecognizer = new TapGestureRecognizer();
 			removeTaprecognizer.Tapped += Remove_Tapped;
 			RemoveBtn.GestureRecognizers.Add(removeTaprecognizer);
-			Add(RemoveBtn, 1, 0);
+			this.Add(RemoveBtn, 1, 0);
 	}
 
 	private void PCAdminSelect_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)

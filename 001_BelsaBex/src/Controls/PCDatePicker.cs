@@ -33,10 +33,10 @@ public class PCDatePicker : Grid
 		
 		DatePicker.WidthRequest = 150;
 		
-		Add(ArrowLabel, 1, 0);
+		this.Add(ArrowLabel, 1, 0);
 		
-		Add(DatePicker, 0, 0);
-		SetColumnSpan(DatePicker, 2);
+		this.Add(DatePicker, 0, 0);
+		SetColumnSpan((IView)DatePicker, 2);
 		// The arrow does not block taps meant for the picker underneath; it spans both columns.
 		ArrowLabel.InputTransparent = true;
 		
@@ -61,9 +61,9 @@ public class PCDatePicker : Grid
 	{
 		// Pushing the picker's date into the bound property only when it differs keeps the
 		// picker-to-property-to-picker round trip from repeating.
-		if (Date != e.NewDate)
+		if (e.NewDate.HasValue && Date != e.NewDate.Value)
 		{
-			Date = e.NewDate;
+			Date = e.NewDate.Value;
 		}
 	}
 

@@ -173,7 +173,7 @@ namespace BelsaBex.Helpers
 
                             });
                             var mapper = config.CreateMapper();
-                            var updated = await UpdateManager.UpdateCertData(certDataResp.Certificate, mapper);
+                            var updated = await UpdateManager.UpdateCertData(certDataResp.Certificate, mapper, null);
                             // The copy is confirmed only when the local save succeeded. If it is
                             // not confirmed, the copy stays unconfirmed on the server.
                             if (updated)
@@ -983,7 +983,7 @@ namespace BelsaBex.Helpers
                             }
                         }
                         //updated cert save after as it will look to local circuits etc
-                        cert.Save(false, false, true);
+                        cert.Save(false, false);
                     }
                 }
 
@@ -1213,7 +1213,7 @@ namespace BelsaBex.Helpers
                 foreach (var cert in certs)
                 {
                     
-                    cert.Save(false, false, true);
+                    cert.Save(false, false);
                 }
                 AppSettings.Database.Commit();
 
@@ -1322,7 +1322,7 @@ namespace BelsaBex.Helpers
                                     // uses the current culture, unlike the fixed-format parses
                                     // elsewhere.
                                     certificate.LastSyncDate = DateTime.Parse(de.ServerTimeStamp);
-                                    certificate.Save(false, false, true);
+                                    certificate.Save(false, false);
                                 }
                             }
                         }

@@ -2,7 +2,6 @@ using Mivoza.Pdf;
 using BelsaBex;
 using BelsaBex.Models;
 using BelsaBex.TransferModels;
-using BelsaBex.UserControls;
 using Mivoza.Pdf.Graphics;
 using CommunityToolkit.Maui.Converters;
 using Mivoza.Pdf.Resources;

@@ -1,6 +1,3 @@
-using BelsaBex.Helpers.Calculator;
-using BelsaBex.Helpers.Calculator.Calculator;
-using BelsaBex.Main.ScheduleSelectorPage.DataProvider;
 using BelsaBex.Models;
 using BelsaBex.TransferModels;
 using System.Collections.Generic;

@@ -1147,10 +1147,10 @@ namespace BelsaBex.Helpers{
                         }
 
                         Results += ". 12";
-                        // modified is set from the server time. The three-argument Save presumably
-                        // avoids marking the certificate unsynced again.
+                        // modified is set from the server time. Saving as not sent by the app
+                        // keeps the certificate marked synced and leaves modified as set.
                         cert.modified = DateTime.ParseExact(certificate.last_updated_string, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-                        cert.Save(false, false, false);
+                        cert.Save(false, false);
                         Results += ". 13";
 
                     }
@@ -1415,6 +1415,29 @@ namespace BelsaBex.Helpers{
 
 
             return syncResult;
+        }
+
+        /// <summary>
+        /// The certificate mappings used when downloading certificates: the reverse maps read the
+        /// "dd/MM/yyyy HH:mm:ss" date strings of the DTOs with the invariant culture.
+        /// </summary>
+        public static void InitialiseMapperConfig(IMapperConfigurationExpression cfg)
+        {
+            cfg.CreateMap<certificate, CertificateDto>().ReverseMap();
+            cfg.CreateMap<certificate_details, CertificateDetailsDto>()
+                .ReverseMap()
+                .ForMember(e => e.schedule_date, opt => opt.MapFrom(src => DateTime.ParseExact(src.schedule_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)))
+                .ForMember(e => e.inspection_date, opt => opt.MapFrom(src => DateTime.ParseExact(src.inspection_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
+            cfg.CreateMap<minor_works, MinorWorksDto>()
+                .ReverseMap()
+                .ForMember(e => e.completed, opt => opt.MapFrom(src => DateTime.ParseExact(src.completed, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)))
+                .ForMember(e => e.next_inspection, opt => opt.MapFrom(src => DateTime.ParseExact(src.next_inspection, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
+            cfg.CreateMap<supply, SupplyDto>().ReverseMap();
+            cfg.CreateMap<board, BoardDto>().ReverseMap().ForMember(e => e.signed_date, opt => opt.MapFrom(src => DateTime.ParseExact(src.signed_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
+            cfg.CreateMap<observation, ObservationDto>().ReverseMap();
+            cfg.CreateMap<circuit, CircuitDto>().ReverseMap();
+            cfg.CreateMap<AssociatedImage, AssociatedImageDto>().ReverseMap();
+            cfg.CreateMap<EmergencyLightingDeviation, EmergencyLightingDeviationsDto>().ReverseMap();
         }
 
         public static void FinishSync()
@@ -1950,7 +1973,7 @@ namespace BelsaBex.Helpers{
                 cert.SyncError = false;
                 cert.SyncErrorMessage = "";
                 cert.LastSyncDate = DateTime.ParseExact(certificate.last_updated_string, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-                cert.Save(false, false, false);
+                cert.Save(false, false);
                 return true;
 
             }
@@ -2018,9 +2041,9 @@ namespace BelsaBex.Helpers{
                         if (string.IsNullOrEmpty(certificate.ExternalReference))
                         {
                             certificate.ExternalReference = Guid.NewGuid().ToString();
-                            // The three-argument Save is used when assigning the reference, which
-                            // presumably keeps it from counting as a new local edit.
-                            certificate.Save(false, true, true);
+                            // Saving as not sent by the app stores the new reference without
+                            // counting it as a local edit.
+                            certificate.Save(false, true);
                         }
                         var cd = new CertificateDto(certificate);
 
@@ -2315,7 +2338,7 @@ namespace BelsaBex.Helpers{
                 if (string.IsNullOrEmpty(certificate.ExternalReference))
                 {
                     certificate.ExternalReference = Guid.NewGuid().ToString();
-                    certificate.Save(false, true, true);
+                    certificate.Save(false, true);
                 }
                 cd = new CertificateDto(certificate);
                     step += " Casted to DTO.";

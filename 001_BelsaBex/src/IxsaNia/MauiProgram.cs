@@ -22,7 +22,10 @@ namespace IxsaNia
                 .UseMauiCommunityToolkit()
                 .UseMauiCompatibility()
                 .UseMauiPdfView();
+#if ANDROID
+            // The handler mappings style Android views; MAUI's net10.0 build has none, so they stay out there.
             Handlers.HandlerManager.Initialise();
+#endif
 
 
 

@@ -1,4 +1,3 @@
-using BelsaBex.Interfaces.IServices;
 using System.ComponentModel;
 
 namespace BelsaBex.Models;

@@ -16,5 +16,13 @@ public enum ScheduleResult
     Fail,
     LIM,
     X,
-    Note
+    Note,
+
+    /// <summary>
+    /// Other names the code uses for the default value: no code chosen yet (None, NotSet), which is
+    /// drawn on the PDFs as not applicable (NotApplicable).
+    /// </summary>
+    None = Blank,
+    NotSet = Blank,
+    NotApplicable = Blank
 }

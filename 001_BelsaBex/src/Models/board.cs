@@ -7,7 +7,6 @@ using SQLite;
 
 using BelsaBex.Helpers;
 using System.Collections.ObjectModel;
-using BelsaBex.View_Models;
 using BelsaBex.TransferModels;
 
 namespace BelsaBex.Models

@@ -9,7 +9,7 @@ using System.Data;
 
 namespace BelsaBex.Models;
 
-public class certificate : base_model, INotifyPropertyChanged
+public partial class certificate : base_model, INotifyPropertyChanged
 {
     public certificate()
     {

@@ -2,7 +2,6 @@ using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Graphics;
 using Plugin.SimpleAudioPlayer;
-using BelsaBex.Data;
 using BelsaBex.Enums;
 using System.ComponentModel;
 

@@ -183,7 +183,7 @@ namespace BelsaBex.Models
             this.contractor = AppSettings.Database.Table<contractor>().Where(e => e.id == this.contractor_id || e.ExternalReference == this.RelatedCompanyExternalReference).FirstOrDefault();
         }
 
-        public static List<engineer> GetEngineers(string engineerEmail)
+        public static List<engineer> GetEngineers(string engineerEmail = "")
         {
             // Only the signed-in user's rows are queried. Deleted rows are dropped after loading,
             // and the list is then ordered by name.

@@ -220,9 +220,9 @@ namespace Mivoza.Pdf.Actions
 
                         for (int i = 0; i < this.fields.Count; i++)
                         {
-                            var field = new PdfCosString(this.fields[i]);
+                            var cosField = new PdfCosString(this.fields[i]);
 
-                            fieldsCosArray.Add(field);
+                            fieldsCosArray.Add(cosField);
                         }
                     }
                 }

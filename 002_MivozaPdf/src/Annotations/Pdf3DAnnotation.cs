@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Annotations
                 activation = value;
                 if (activation != null)
                 {
-                    ProcessActivity[PdfNames._3DA] = activation.DisconnectWindow;
+                    ProcessActivity[PdfNames._3DA] = activation.CosEntityDictionary;
                 }
                 else
                 {

@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // Only the dictionary under the script's JS key is stored, not the script's
                     // own dictionary.
-                    PdfCosDictionary tempDictionary = onInstantiate.RebuildBookmark[PdfNames.JS] as PdfCosDictionary;
+                    PdfCosDictionary tempDictionary = onInstantiate.CosDictionary[PdfNames.JS] as PdfCosDictionary;
                     dictionary[PdfNames.OnInstantiate] = tempDictionary;
                 }
                 else
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Annotations
                 animation = value;
                 if (animation != null)
                 {
-                    dictionary[PdfNames.AN] = animation.DisconnectWindow;
+                    dictionary[PdfNames.AN] = animation.CosAnimationDictionary;
                 }
                 else
                 {

@@ -348,14 +348,14 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 string valuePart = annotationDictionary.DetachAction("/CreationDate", "");
-                return valuePart.ProcessAspect();
+                return AspectEditor.ProcessAspect(valuePart);
 
             }
             set
             {
                 if (value != CreationDate)
                 {
-                    annotationDictionary[PdfNames.CreationDate] = new PdfCosString(value.CopyMemory());
+                    annotationDictionary[PdfNames.CreationDate] = new PdfCosString(AspectEditor.CopyMemory(value));
                 }
             }
         }
@@ -368,13 +368,13 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 string dateTimeValue = annotationDictionary.DetachAction("/M", "");
-                return dateTimeValue.ProcessAspect();
+                return AspectEditor.ProcessAspect(dateTimeValue);
             }
             set
             {
                 if (value != ModifiedDate)
                 {
-                    annotationDictionary[PdfNames.M] = new PdfCosString(value.CopyMemory());
+                    annotationDictionary[PdfNames.M] = new PdfCosString(AspectEditor.CopyMemory(value));
                 }
             }
         }
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Annotations
                 }
                 else
                 {
-                    return this.ListFunction.RebuildBookmark(this.Page);
+                    return StreamDictionary.RebuildBookmark(this.ListFunction, this.Page);
                 }
 
             }
@@ -983,13 +983,13 @@ namespace Mivoza.Pdf.Annotations
                 // it, later content would inherit the clip and transform.
                 stream.InsertMethod(" q\n");
 
-                stream.ProcessAspect(new double[] { xOffset, yOffset, width, height });
+                TemplateSettings.ProcessAspect(stream, new double[] { xOffset, yOffset, width, height });
 
                 // Clips to the annotation rectangle so appearance content outside its box is not
                 // painted onto the page.
                 stream.InsertMethod(" re W n\n");
 
-                stream.ProcessAspect(new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
+                TemplateSettings.ProcessAspect(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
 
                 stream.InsertMethod(" cm\n");
 
@@ -1086,7 +1086,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosDictionary swResources = dictionary[PdfNames.Resources] as PdfCosDictionary;
                 if (swResources != null)
                 {
-                    swResources.UncheckDirectory();
+                    StreamDictionary.UncheckDirectory(swResources);
                 }
             }
             else
@@ -1101,7 +1101,7 @@ namespace Mivoza.Pdf.Annotations
                         PdfCosDictionary swResources = wrnDictionary[PdfNames.Resources] as PdfCosDictionary;
                         if (swResources != null)
                         {
-                            swResources.UncheckDirectory();
+                            StreamDictionary.UncheckDirectory(swResources);
                         }
                     }
                 }

@@ -487,9 +487,9 @@ namespace Mivoza.Pdf.Annotations
         // Generates appearance content for Free Text Annotation.
         internal override void InsertDomain()
         {
-            // Returns without drawing anything when the rectangle's InsertMethod flag is set, so
+            // Returns without drawing anything when the rectangle is empty, so
             // the existing appearance stays as it is.
-            if(this.ListFunction.InsertMethod)
+            if(this.ListFunction.IsEmptyRectangle)
             {
                 return;
             }

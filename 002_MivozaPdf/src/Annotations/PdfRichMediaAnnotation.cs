@@ -5,7 +5,7 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Annotations
 {
-	public class PdfRichMediaAnnotation : PdfAnnotation
+	public partial class PdfRichMediaAnnotation : PdfAnnotation
 	{
 		private PdfRichMediaSettings settings;
 		private PdfRichMediaContent content;
@@ -16,10 +16,10 @@ namespace Mivoza.Pdf.Annotations
 			this.annotationType = PdfAnnotationType.RichMedia;
 
 			content = new PdfRichMediaContent();
-			this.ProcessActivity[PdfNames.RichMediaContent] = content.InsertMethod;
+			this.ProcessActivity[PdfNames.RichMediaContent] = content.CoreObject;
 
 			settings = new PdfRichMediaSettings();
-			this.ProcessActivity[PdfNames.RichMediaSettings] = settings.InsertMethod;
+			this.ProcessActivity[PdfNames.RichMediaSettings] = settings.CoreObject;
 
 		}
 
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Annotations
 			else
 			{
 				settings = new PdfRichMediaSettings();
-				this.ProcessActivity[PdfNames.RichMediaSettings] = settings.InsertMethod;
+				this.ProcessActivity[PdfNames.RichMediaSettings] = settings.CoreObject;
 			}
 
 			PdfCosDictionary rmContent = this.ProcessActivity[PdfNames.RichMediaContent] as PdfCosDictionary;
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Annotations
 			internal set
 			{
 				settings = value;
-				this.ProcessActivity[PdfNames.RichMediaSettings] = settings != null ? settings.InsertMethod : null;
+				this.ProcessActivity[PdfNames.RichMediaSettings] = settings != null ? settings.CoreObject : null;
 			}
 		}
 
@@ -99,9 +99,9 @@ namespace Mivoza.Pdf.Annotations
 			{
 				byte[] flash = null;
 
-				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].DisconnectWindow.CopyMemory != null)
+				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].CoreObject.CopyMemory != null)
 				{
-					flash = content.Assets[0].DisconnectWindow.CopyMemory.InsertMethod.RebuildBookmark;
+					flash = content.Assets[0].CoreObject.CopyMemory.InsertMethod.RebuildBookmark;
 				}
 
 				return flash;
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Annotations
 				if (content == null)
 				{
 					content = new PdfRichMediaContent();
-					this.ProcessActivity[PdfNames.RichMediaContent] = content.InsertMethod;
+					this.ProcessActivity[PdfNames.RichMediaContent] = content.CoreObject;
 				}
 
 				// The payload always goes into the first asset under the name FlashData, replacing
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Annotations
 				if (settings == null)
 				{
 					settings = new PdfRichMediaSettings();
-					this.ProcessActivity[PdfNames.RichMediaSettings] = settings.InsertMethod;
+					this.ProcessActivity[PdfNames.RichMediaSettings] = settings.CoreObject;
 				}
 
 				settings.MediaActivation.ActivationCondition = value;
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Annotations
 				if (settings == null)
 				{
 					settings = new PdfRichMediaSettings();
-					this.ProcessActivity[PdfNames.RichMediaSettings] = settings.InsertMethod;
+					this.ProcessActivity[PdfNames.RichMediaSettings] = settings.CoreObject;
 				}
 
 				settings.MediaDeactivation.DeactivationCondition = value;
@@ -286,10 +286,10 @@ namespace Mivoza.Pdf.Annotations
 				string file = "";
 
 				// Returns an empty string, not null, when there is no first asset with data.
-				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].DisconnectWindow != null 
-					&& content.Assets[0].DisconnectWindow.CopyMemory != null)
+				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].CoreObject != null 
+					&& content.Assets[0].CoreObject.CopyMemory != null)
 				{
-					file = content.Assets[0].DisconnectWindow.InsertMethod;
+					file = content.Assets[0].CoreObject.InsertMethod;
 				}
 
 				return file;
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf.Annotations
 
 				// Writes both the file name and the asset name of the first asset, so a payload
 				// must be set first.
-				content.Assets[0].DisconnectWindow.InsertMethod = value;
+				content.Assets[0].CoreObject.InsertMethod = value;
 				content.Assets[0].AssetName = value;
 			}
 		}

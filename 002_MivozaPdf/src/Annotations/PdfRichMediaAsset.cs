@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Annotations
 	/// </summary>
 	public class PdfRichMediaAsset
 	{
-		private PdfRichMediaAssetCore _coreObject;
+		private DirectoryProvider _coreObject;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfRichMediaAsset"/> class.
@@ -19,9 +19,9 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// The wrapper chain is built up front so AssetData and MimeType can dereference
 			// EmbeddedFile.EmbeddedStream without null checks.
-			_coreObject = new PdfRichMediaAssetCore();
-			_coreObject.EmbeddedFile = new PdfEmbeddedFileSpecCore();
-			_coreObject.EmbeddedFile.EmbeddedStream = new PdfEmbeddedFileStreamCore();
+			_coreObject = new DirectoryProvider();
+			_coreObject.CopyMemory = new DirectoryInvoker();
+			_coreObject.CopyMemory.InsertMethod = new FunctionAttribute();
 		}
 
 		/// <summary>
@@ -42,11 +42,11 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		internal PdfRichMediaAsset(string assetName, PdfCosDictionary streamDict)
 		{
-			_coreObject = new PdfRichMediaAssetCore(streamDict);
+			_coreObject = new DirectoryProvider(streamDict);
 			this.AssetName = assetName;
 		}
 
-		internal PdfRichMediaAssetCore CoreObject
+		internal DirectoryProvider CoreObject
 		{
 			get { return _coreObject; }
 			set { _coreObject = value; }
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public string AssetName
 		{
-			get { return _coreObject.AssetName; }
+			get { return _coreObject.InsertMethod; }
 			set 
 			{
 				// Null and empty names are both rejected, because a name tree entry needs a
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Annotations
 				{
                     throw new ArgumentNullException("AssetName cannot be empty.");
 				}
-				_coreObject.AssetName = value; 
+				_coreObject.InsertMethod = value; 
 			}
 		}
 
@@ -75,13 +75,13 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public byte[] AssetData
 		{
-			get { return _coreObject.EmbeddedFile.EmbeddedStream.Data; }
+			get { return _coreObject.CopyMemory.InsertMethod.RebuildBookmark; }
 			set 
 			{
 				if (value == null) { throw new ArgumentNullException(); }
 				// The byte array is handed to the stream as given; callers should not reuse it
 				// after assigning.
-				_coreObject.EmbeddedFile.EmbeddedStream.Data = value; 
+				_coreObject.CopyMemory.InsertMethod.RebuildBookmark = value; 
 			}
 		}
 
@@ -90,11 +90,11 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public string MimeType
 		{
-			get { return _coreObject.EmbeddedFile.EmbeddedStream.MimeType; }
+			get { return _coreObject.CopyMemory.InsertMethod.InsertMethod; }
 			set 
 			{
 				if (string.IsNullOrEmpty(value)) { throw new ArgumentNullException("MimeType", "MimeType cannot be null or empty."); }
-				_coreObject.EmbeddedFile.EmbeddedStream.MimeType = value;
+				_coreObject.CopyMemory.InsertMethod.InsertMethod = value;
 			}
 		}
 	}

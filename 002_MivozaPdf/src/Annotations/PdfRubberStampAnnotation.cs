@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Annotations
 			TemplateSettings.InsertMethod(form.InternalStream, opacityCommand);
 
 			// calculate attributes for box array
-			double[] bookmarkList = this.ListFunction.RebuildBookmark();
+			double[] bookmarkList = this.ListFunction.ConvertToDoubleArray();
 			// The box always starts at the origin and uses absolute sizes, so a rectangle stored
 			// with reversed corners still gives a positive width and height.
 			double[] boxArray = new double[] { 0, 0, System.Math.Abs(bookmarkList[2] - bookmarkList[0]), System.Math.Abs(bookmarkList[3] - bookmarkList[1]) };

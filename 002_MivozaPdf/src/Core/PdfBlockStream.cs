@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Core
 			_length = 0;
 		}
 
-		internal List<byte[]> Data
+		internal List<byte[]> ProcessToolbar
 		{
 			get
 			{

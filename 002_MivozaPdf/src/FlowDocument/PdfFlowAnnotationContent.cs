@@ -351,12 +351,12 @@ namespace Mivoza.Pdf.FlowDocument
 		/// The annotation is attached only when the graphics belongs to a page; otherwise only the
 		/// background is drawn.
 		/// </summary>
-		internal override void Draw(PdfGraphics graphics, double x, double y, double availableWidth, double availableHeight, double lastY, PdfVisualRectangle[] contentBounds)
+		internal override void Draw(PdfGraphics graphics, double x, double y, double availableWidth, double availableHeight, PdfVisualRectangle[] contentBounds)
 		{
 			if (Background != null)
 				graphics.DrawRectangle(Background, contentBounds[1].Left, contentBounds[1].Top, contentBounds[1].Width, contentBounds[1].Height);
 
-			var page = graphics.Owner as PdfPage;
+			var page = graphics.CopyMemory as PdfPage;
 
 			if (page != null)
 			{

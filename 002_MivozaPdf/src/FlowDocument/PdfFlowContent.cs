@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.FlowDocument
 			return 1;
 		}
 
-		internal virtual void Draw(PdfGraphics graphics, double x, double y, double availableWidth, double availableHeight, double lastY, PdfVisualRectangle[] contentBounds)
+		internal virtual void Draw(PdfGraphics graphics, double x, double y, double availableWidth, double availableHeight, PdfVisualRectangle[] contentBounds)
 		{
 		}
 

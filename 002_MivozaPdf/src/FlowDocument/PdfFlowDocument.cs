@@ -669,7 +669,7 @@ namespace Mivoza.Pdf.FlowDocument
 			bool isFirstPage = _fixedDocument.Pages.IndexOf(page) == 0;
 			bool isEvenPage = _fixedDocument.Pages.IndexOf(page) % 2 == 1;
 
-			PdfFlowDocumentFooter footer = _headersFooters.GetFooter(isFirstPage, isEvenPage);
+			PdfFlowDocumentFooter footer = _headersFooters.ListDirectory(isFirstPage, isEvenPage);
 
 			if (footer != null)
 			{
@@ -701,7 +701,7 @@ namespace Mivoza.Pdf.FlowDocument
 				_currentVerticalOffset = _pageDefaults.Margins.Top;
 			}
 
-			PdfFlowDocumentHeader header = _headersFooters.GetHeader(isFirstPage, isEvenPage);
+			PdfFlowDocumentHeader header = _headersFooters.ProcessAspect(isFirstPage, isEvenPage);
 
 			if (header != null)
 			{
@@ -1148,14 +1148,14 @@ namespace Mivoza.Pdf.FlowDocument
 
 			// Reset is called so that content added before starts laying out again from its
 			// beginning.
-			flowContent.Reset();
+			flowContent.InitializeArrange();
 
 			// Each pass measures first and then draws what fits. Return code 0 means the content
 			// continues on a new page; the loop ends only when Draw reports that everything was
 			// drawn.
 			do
 			{
-				returnCode = flowContent.Draw(_pageDefaults.Margins.Left, _currentVerticalOffset, WidthWithMarginsSubstracted, HeightWithMarginsSubstracted, xlsRectangleList, ref boundsHeight);
+				returnCode = flowContent.Arrange(_pageDefaults.Margins.Left, _currentVerticalOffset, WidthWithMarginsSubstracted, HeightWithMarginsSubstracted, xlsRectangleList, ref boundsHeight);
 
 				// 1: everything drawn, 0: partially drawn, -1: nothing drawn
 				if (returnCode == 0 || returnCode == 1)

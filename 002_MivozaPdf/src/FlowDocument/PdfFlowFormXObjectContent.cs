@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.FlowDocument
 			return _arrangeResult;
 		}
 
-		internal override void Draw(PdfGraphics graphics, double x, double y, double availableWidth, double availableHeight, double lastY, PdfVisualRectangle[] contentBounds)
+		internal override void Draw(PdfGraphics graphics, double x, double y, double availableWidth, double availableHeight, PdfVisualRectangle[] contentBounds)
 		{
 			if (Background != null)
 				graphics.DrawRectangle(Background, contentBounds[1].Left, contentBounds[1].Top, contentBounds[1].Width, contentBounds[1].Height);

@@ -25,9 +25,9 @@ namespace Mivoza.Pdf.FlowDocument
             }
 
             this.HorizontalAlign = source.HorizontalAlign;
-            this.BuildReference = false;
+            this.ShowAlways = false;
             this.VerticalAlign = source.VerticalAlign;
-            this.ProcessNetwork = false;
+            this.Visible = false;
             this.ColSpan = source.ColSpan;
             this.RowSpan = source.RowSpan;
 
@@ -38,21 +38,21 @@ namespace Mivoza.Pdf.FlowDocument
 
         public PdfFlowContentCollection Content => parentSession;
 
-        internal override PdfFlowTableCell LoadRegistry()
+        internal override PdfFlowTableCell CloneCell()
         {
             return new PdfFlowTableCompositeCell(this);
         }
 
-        internal override PdfFlowTableCell UncheckConfig()
+        internal override PdfFlowTableCell CloneCellWithoutContent()
         {
-            PdfFlowTableCompositeCell cell = LoadRegistry() as PdfFlowTableCompositeCell;
+            PdfFlowTableCompositeCell cell = CloneCell() as PdfFlowTableCompositeCell;
             // This gives a copy with the same formatting and no content. It is used to build the
             // parts of a split.
             cell.parentSession.Clear();
             return cell;
         }
 
-        internal override double SearchNode(double syncObjectAvailable)
+        internal override double GetCellHeight(double syncObjectAvailable)
         {
             // The height is cached per width, so repeated calls with the same width skip
             // remeasuring. Any change to content or margins after a measurement is not seen until
@@ -62,16 +62,16 @@ namespace Mivoza.Pdf.FlowDocument
                 widthForCellHeight = syncObjectAvailable;
                 cellHeight = 0;
 
-                PdfPen leftBorder = ChangeAssembly();
+                PdfPen leftBorder = GetTopBorder();
                 double leftBorderHeight = leftBorder != null ? leftBorder.Width / 2 : 0;
 
-                PdfPen rightBorder = AddDatabase();
+                PdfPen rightBorder = GetRightBorder();
                 double rightBorderHeight = rightBorder != null ? rightBorder.Width / 2 : 0;
 
-                PdfPen topBorder = JoinAddin();
+                PdfPen topBorder = GetBottomBorder();
                 double topBorderHeight = topBorder != null ? topBorder.Width / 2 : 0;
 
-                PdfPen bottomBorder = DetachAction();
+                PdfPen bottomBorder = GetLeftBorder();
                 double bottomBorderHeight = bottomBorder != null ? bottomBorder.Width / 2 : 0;
 
                 // Each pen contributes half its width, because a stroke is centred on the cell
@@ -81,9 +81,9 @@ namespace Mivoza.Pdf.FlowDocument
 
                 for (int i = 0; i < parentSession.Count; i++)
                 {
-                    // AddDatabase is called on each item before it is measured, and again in the
+                    // InitializeArrange is called on each item before it is measured, and again in the
                     // drawing loop before layout. Keep that order if either loop is changed.
-                    parentSession[i].AddDatabase();
+                    parentSession[i].InitializeArrange();
                     cellHeight += parentSession[i].GetContentHeight(availableWidthLocal);
                 }
             }
@@ -91,21 +91,21 @@ namespace Mivoza.Pdf.FlowDocument
             return cellHeight;
         }
 
-        internal override PdfFlowTableCell[] ProcessComponent(double syncObjectAvailable, double outputLength)
+        internal override PdfFlowTableCell[] GetCellParts(double syncObjectAvailable, double outputLength)
         {
             PdfFlowTableCompositeCell cell0 = null;
             PdfFlowTableCompositeCell cell1 = this;
 
-            PdfPen leftBorder = ChangeAssembly();
+            PdfPen leftBorder = GetTopBorder();
             double leftBorderHeight = leftBorder != null ? leftBorder.Width / 2 : 0;
 
-            PdfPen topBorder = JoinAddin();
+            PdfPen topBorder = GetBottomBorder();
             double topBorderHeight = topBorder != null ? topBorder.Width / 2 : 0;
 
-            PdfPen bottomBorder = DetachAction();
+            PdfPen bottomBorder = GetLeftBorder();
             double bottomBorderHeight = bottomBorder != null ? bottomBorder.Width / 2 : 0;
 
-            PdfPen rightBorder = AddDatabase();
+            PdfPen rightBorder = GetRightBorder();
             double rightBorderHeight = rightBorder != null ? rightBorder.Width / 2 : 0;
 
             double availableWidthLocal = syncObjectAvailable - InnerMargins.Left - InnerMargins.Right - bottomBorderHeight - rightBorderHeight;
@@ -130,34 +130,34 @@ namespace Mivoza.Pdf.FlowDocument
             // back empty and flagged, and this whole cell moves on to the next page unchanged.
             if (availableHeightLocal < 0)
             {
-                cell0 = (PdfFlowTableCompositeCell)UncheckConfig();
-                cell0.FormatDisk = true;
+                cell0 = (PdfFlowTableCompositeCell)CloneCellWithoutContent();
+                cell0.IsInSplitMode = true;
 
                 cell1 = this;
             }
             else if (elemIndex < parentSession.Count)
             {
-                // SplitStub returns two portions. Index 0 is what fits in the leftover height and
+                // Split returns two portions. Index 0 is what fits in the leftover height and
                 // index 1 is the remainder, and either may be null.
-                PdfFlowContent[] contentPortions = parentSession[elemIndex].SplitStub(availableWidthLocal, availableHeightLocal - heightSum);
+                PdfFlowContent[] contentPortions = parentSession[elemIndex].Split(availableWidthLocal, availableHeightLocal - heightSum);
 
                 // Nothing of the first item fits, so nothing fits at all. This is handled the same
                 // way as a negative height, to avoid leaving an empty fragment behind.
                 if (contentPortions[0] == null && elemIndex == 0)
                 {
-                    cell0 = (PdfFlowTableCompositeCell)UncheckConfig();
-                    cell0.FormatDisk = true;
+                    cell0 = (PdfFlowTableCompositeCell)CloneCellWithoutContent();
+                    cell0.IsInSplitMode = true;
 
                     cell1 = this;
                 }
                 else
                 {
-                    cell0 = (PdfFlowTableCompositeCell)UncheckConfig();
+                    cell0 = (PdfFlowTableCompositeCell)CloneCellWithoutContent();
                     // The split edge gets no margin. The bottom margin stays only on the final
                     // part and the top margin only on the first part.
                     cell0.InnerMargins.Bottom = 0;
 
-                    cell1 = (PdfFlowTableCompositeCell)UncheckConfig();
+                    cell1 = (PdfFlowTableCompositeCell)CloneCellWithoutContent();
                     cell1.InnerMargins.Top = 0;
 
                     // Items before the split item stay in the first part, and items after it move
@@ -179,35 +179,35 @@ namespace Mivoza.Pdf.FlowDocument
             {
                 // Everything fits. The first part is a full copy, and the second part is empty,
                 // though it still has this cell's formatting.
-                cell0 = (PdfFlowTableCompositeCell)LoadRegistry();
+                cell0 = (PdfFlowTableCompositeCell)CloneCell();
                 cell0.InnerMargins.Bottom = 0;
 
-                cell1 = (PdfFlowTableCompositeCell)UncheckConfig();
+                cell1 = (PdfFlowTableCompositeCell)CloneCellWithoutContent();
             }
 
             return new PdfFlowTableCell[2] { cell0, cell1 };
         }
 
-        internal override void NavigateEmulator(PdfGraphics syncObjectAvailable, int outputLength, double namesEnabled, double parentFilter, double values, double previousVariable)
+        internal override void DrawCell(PdfGraphics syncObjectAvailable, int outputLength, double namesEnabled, double parentFilter, double values, double previousVariable)
         {
-            SearchNetwork(syncObjectAvailable, outputLength, namesEnabled, parentFilter, values, previousVariable);
+            AddRealTimeStroke(syncObjectAvailable, outputLength, namesEnabled, parentFilter, values, previousVariable);
 
-            PdfPen leftBorder = ChangeAssembly();
+            PdfPen leftBorder = GetTopBorder();
             double leftBorderHeight = leftBorder != null ? leftBorder.Width / 2 : 0;
 
-            PdfPen rightBorder = AddDatabase();
+            PdfPen rightBorder = GetRightBorder();
             double rightBorderHeight = rightBorder != null ? rightBorder.Width / 2 : 0;
 
-            PdfPen topBorder = JoinAddin();
+            PdfPen topBorder = GetBottomBorder();
             double topBorderHeight = topBorder != null ? topBorder.Width / 2 : 0;
 
-            PdfPen bottomBorder = DetachAction();
+            PdfPen bottomBorder = GetLeftBorder();
             double bottomBorderHeight = bottomBorder != null ? bottomBorder.Width / 2 : 0;
 
             double availableWidthLocal = values - InnerMargins.Left - InnerMargins.Right - bottomBorderHeight - rightBorderHeight;
             double availableHeightLocal = previousVariable - InnerMargins.Top - InnerMargins.Bottom - leftBorderHeight - topBorderHeight;
 
-            UnregisterQueue(syncObjectAvailable, leftBorder, rightBorder, topBorder, bottomBorder, namesEnabled, parentFilter, values, previousVariable);
+            DrawCellBrushAndBorders(syncObjectAvailable, leftBorder, rightBorder, topBorder, bottomBorder, namesEnabled, parentFilter, values, previousVariable);
 
             double left = namesEnabled + InnerMargins.Left + bottomBorderHeight;
             double top = parentFilter + InnerMargins.Top + leftBorderHeight;
@@ -217,10 +217,10 @@ namespace Mivoza.Pdf.FlowDocument
                 case PdfGraphicAlign.Center:
                     // Centring uses the measured content height for the full width. For example, a
                     // 100-point slot holding 60 points of content starts 20 points lower.
-                    top = parentFilter + (previousVariable - SearchNode(values)) / 2 + InnerMargins.Top + leftBorderHeight;
+                    top = parentFilter + (previousVariable - GetCellHeight(values)) / 2 + InnerMargins.Top + leftBorderHeight;
                     break;
                 case PdfGraphicAlign.Far:
-                    top = parentFilter + previousVariable - SearchNode(values) + InnerMargins.Top + leftBorderHeight;
+                    top = parentFilter + previousVariable - GetCellHeight(values) + InnerMargins.Top + leftBorderHeight;
                     break;
             }
 
@@ -234,18 +234,18 @@ namespace Mivoza.Pdf.FlowDocument
             {
                 left = namesEnabled + InnerMargins.Left + bottomBorderHeight;
 
-                parentSession[i].AddDatabase();
-                parentSession[i].JoinAddin(left, top, availableWidthLocal, availableHeightLocal, prevBounds, ref nextPosition);
+                parentSession[i].InitializeArrange();
+                parentSession[i].Arrange(left, top, availableWidthLocal, availableHeightLocal, prevBounds, ref nextPosition);
 
                 // Only items that report Near alignment are moved by the cell's horizontal
-                // alignment. Other items keep the position set by JoinAddin.
-                if (parentSession[i].ChangeAssembly() == PdfGraphicAlign.Near)
+                // alignment. Other items keep the position set by Arrange.
+                if (parentSession[i].GetGraphicAlign() == PdfGraphicAlign.Near)
                 {
                     switch (HorizontalAlign)
                     {
                         case PdfGraphicAlign.Center:
                             // The shift uses the width of the previous bounds at index 2, which
-                            // JoinAddin has just filled for this item.
+                            // Arrange has just filled for this item.
                             left = namesEnabled + (values - prevBounds[2].Width) / 2;
                             break;
                         case PdfGraphicAlign.Far:
@@ -260,9 +260,9 @@ namespace Mivoza.Pdf.FlowDocument
                     prevBounds[2].Left = left;
                 }
 
-                parentSession[i].DetachAction(syncObjectAvailable, left, top, availableWidthLocal, availableHeightLocal, prevBounds);
+                parentSession[i].Draw(syncObjectAvailable, left, top, availableWidthLocal, availableHeightLocal, prevBounds);
 
-                // nextPosition, set by JoinAddin through ref, moves the next item down. Items are
+                // nextPosition, set by Arrange through ref, moves the next item down. Items are
                 // therefore stacked vertically in collection order.
                 top += nextPosition;
             }

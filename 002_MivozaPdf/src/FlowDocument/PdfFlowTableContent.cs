@@ -242,9 +242,9 @@ namespace Mivoza.Pdf.FlowDocument {
 				newTextCell.Content = textCell.Content;
 				newTextCell.Font = textCell.Font;
 				newTextCell.HorizontalAlign = textCell.HorizontalAlign;
-				newTextCell.BuildReference = textCell.BuildReference;
+				newTextCell.ShowAlways = textCell.ShowAlways;
 				newTextCell.VerticalAlign = textCell.VerticalAlign;
-				newTextCell.ProcessNetwork = textCell.ProcessNetwork;
+				newTextCell.Visible = textCell.Visible;
 				// The margins are copied into a new object, so changing the new cell's margins
 				// leaves DefaultCell untouched.
 				newTextCell.InnerMargins = new PdfFlowContentMargins(textCell.InnerMargins);
@@ -298,13 +298,13 @@ namespace Mivoza.Pdf.FlowDocument {
 				// change DefaultCell.
 				newCell.Borders = new PdfFlowContentBorders();
 				newCell.Borders.Top = this.defaultCell.Borders.Top;
-				newCell.Borders.TestToolbox = this.defaultCell.Borders.TestToolbox;
+				newCell.Borders.DrawTop = this.defaultCell.Borders.DrawTop;
 				newCell.Borders.Bottom = this.defaultCell.Borders.Bottom;
-				newCell.Borders.ShowWindow = this.defaultCell.Borders.ShowWindow;
+				newCell.Borders.DrawBottom = this.defaultCell.Borders.DrawBottom;
 				newCell.Borders.Left = this.defaultCell.Borders.Left;
-				newCell.Borders.ReduceConfig = this.defaultCell.Borders.ReduceConfig;
+				newCell.Borders.DrawLeft = this.defaultCell.Borders.DrawLeft;
 				newCell.Borders.Right = this.defaultCell.Borders.Right;
-				newCell.Borders.ShowFunction = this.defaultCell.Borders.ShowFunction;
+				newCell.Borders.DrawRight = this.defaultCell.Borders.DrawRight;
 			}
 
 			return newCell;
@@ -326,8 +326,8 @@ namespace Mivoza.Pdf.FlowDocument {
 				// The state is reset first, then the layout runs against an effectively unlimited
 				// height so that every row lands in a single part. Index 2 holds the outer
 				// rectangle.
-				this.AddDatabase();
-				this.JoinAddin(0d, 0d, width, 999999999d, rectangles, ref tempHeight);
+				this.InitializeArrange();
+				this.Arrange(0d, 0d, width, 999999999d, rectangles, ref tempHeight);
 
 				this.contentHeight = rectangles[2].Height;
 			}
@@ -339,13 +339,13 @@ namespace Mivoza.Pdf.FlowDocument {
 		/// Returns {null, this} when nothing fits, {this, null} when everything fits, and two new
 		/// tables when the rows have to be split.
 		/// </summary>
-		internal override PdfFlowContent[] SplitStub(double width, double height)
+		internal override PdfFlowContent[] Split(double width, double height)
 		{
 			PdfFlowContent[] parts = new PdfFlowContent[2];
 			double tempHeight = 0d;
 			PdfVisualRectangle[] rectangles = { new PdfVisualRectangle(), new PdfVisualRectangle(), new PdfVisualRectangle() };
-			this.AddDatabase();
-			int fitResult = this.JoinAddin(0d, 0d, width, height, rectangles, ref tempHeight);
+			this.InitializeArrange();
+			int fitResult = this.Arrange(0d, 0d, width, height, rectangles, ref tempHeight);
 
 			if (fitResult == -1)
 			{
@@ -374,7 +374,7 @@ namespace Mivoza.Pdf.FlowDocument {
 				{
 					// The copies come from virtualRows, not rows, so any row that was split by the
 					// layout above carries over as its two parts.
-					tablePart1.Rows.Add(this.virtualRows[index].CopyMemory());
+					tablePart1.Rows.Add(this.virtualRows[index].CloneRow());
 				}
 
 				// The second part takes the remaining virtual rows. Its top margins are zeroed.
@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.FlowDocument {
 				}
 				for (int index = this.lastRowIndex + 1; index < this.virtualRows.Count; ++index)
 				{
-					tablePart2.Rows.Add(this.virtualRows[index].CopyMemory());
+					tablePart2.Rows.Add(this.virtualRows[index].CloneRow());
 				}
 
 				parts[0] = tablePart1;
@@ -415,13 +415,13 @@ namespace Mivoza.Pdf.FlowDocument {
 		/// Resets all layout state before a fresh pass. The header gets the same background and
 		/// border so it draws as part of the table.
 		/// </summary>
-		internal override void AddDatabase()
+		internal override void InitializeArrange()
 		{
 			if ((this.headerTable != null) && (this.headerTable.Rows.Count > 0))
 			{
 				this.headerTable.Background = this.Background;
 				this.headerTable.Border = this.border;
-				this.headerTable.AddDatabase();
+				this.headerTable.InitializeArrange();
 			}
 
 			this.pageCount = 0;
@@ -452,7 +452,7 @@ namespace Mivoza.Pdf.FlowDocument {
 		/// rows fit, 0 when some rows are left over, and -1 when none fit. rectangles holds [0] the
 		/// content area, [1] the area inside the outer margins and [2] the full area.
 		/// </summary>
-		internal override int JoinAddin(double x, double y, double availableWidth, double availableHeight, PdfVisualRectangle[] rectangles, ref double finalHeight)
+		internal override int Arrange(double x, double y, double availableWidth, double availableHeight, PdfVisualRectangle[] rectangles, ref double finalHeight)
 		{
 			double headerHeight = 0d, actualAvailableHeight = availableHeight;
 
@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.FlowDocument {
 			{
 				// The header is laid out afresh on every part. Its bottom margins are zeroed so it
 				// joins onto the body, and after the first part its top margins are zeroed too.
-				this.headerTable.AddDatabase();
+				this.headerTable.InitializeArrange();
 				this.headerTable.OuterMargins = new PdfFlowContentMargins(this.OuterMargins);
 				this.headerTable.OuterMargins.Bottom = 0;
 				this.headerTable.InnerMargins = new PdfFlowContentMargins(this.InnerMargins);
@@ -471,7 +471,7 @@ namespace Mivoza.Pdf.FlowDocument {
 					this.headerTable.InnerMargins.Top = 0;
 				}
 
-				this.headerTable.JoinAddin(x, y, availableWidth, availableHeight, rectangles, ref finalHeight);
+				this.headerTable.Arrange(x, y, availableWidth, availableHeight, rectangles, ref finalHeight);
 				// Whatever height the header takes is removed from the height available to the
 				// body.
 				actualAvailableHeight -= rectangles[2].Height;
@@ -507,7 +507,7 @@ namespace Mivoza.Pdf.FlowDocument {
 						// A first row that cannot be split is tolerated only on the first part and
 						// for up to 3 calls with nothing placed. After that the layout throws
 						// instead of pushing the row to a new area forever.
-						if ((this.virtualRows[rowIndex].ProcessAspect == false) || (this.virtualRows[rowIndex].EnableRowSplit == false))
+						if ((this.virtualRows[rowIndex].ContainsFormXObjects == true) || (this.virtualRows[rowIndex].EnableRowSplit == false))
 						{
 							if ((this.pageCount > 0) || (this.pageNonFittableCount > 2))
 							{
@@ -629,7 +629,7 @@ namespace Mivoza.Pdf.FlowDocument {
 			return result;
 		}
 
-		internal override void DetachAction(PdfGraphics graphics, double availableHeight, double availableWidth, double xOffset, double yOffset, PdfVisualRectangle[] rectangles)
+		internal override void Draw(PdfGraphics graphics, double availableHeight, double availableWidth, double xOffset, double yOffset, PdfVisualRectangle[] rectangles)
 		{
 			if (this.Background != null)
 			{
@@ -643,10 +643,10 @@ namespace Mivoza.Pdf.FlowDocument {
 
 			if ((this.headerTable != null) && (this.headerTable.Rows.Count > 0))
 			{
-				this.headerTable.DetachAction(graphics, availableHeight, availableWidth, xOffset, yOffset, rectangles);
+				this.headerTable.Draw(graphics, availableHeight, availableWidth, xOffset, yOffset, rectangles);
 				// The header's drawn height minus its margins gives the offset where body rows
 				// begin.
-				headerHeight = this.headerTable.CopyEmulator(xOffset);
+				headerHeight = this.headerTable.GetContentHeight(xOffset);
 				headerHeight = headerHeight - this.headerTable.OuterMargins.Top - this.headerTable.OuterMargins.Bottom - this.headerTable.InnerMargins.Top - this.headerTable.InnerMargins.Bottom;
 			}
 
@@ -679,7 +679,7 @@ namespace Mivoza.Pdf.FlowDocument {
 							partRowHeight = cellInfo.finalRowHeight;
 						}
 
-						cell.NavigateEmulator(graphics, index, width, height, partcellWidth, partRowHeight);
+						cell.DrawCell(graphics, index, width, height, partcellWidth, partRowHeight);
 					}
 
 					// The x position moves on for every column, including covered ones, so that
@@ -886,7 +886,7 @@ namespace Mivoza.Pdf.FlowDocument {
 						}
 
 						// A cell is measured at the combined width of every column it spans.
-						cellHeight = cell.SearchNode(cellWidth);
+						cellHeight = cell.GetCellHeight(cellWidth);
 
 						if (this.spanMap.TryGetValue(cell, out cellInfo) == true)
 						{
@@ -1053,10 +1053,10 @@ namespace Mivoza.Pdf.FlowDocument {
 						rowHeight += this.virtualRowHeights[r];
 					}
 
-					PdfFlowTableCell[] newCells = info.cell.ProcessComponent(info.finalCellWidth, rowHeight);
+					PdfFlowTableCell[] newCells = info.cell.GetCellParts(info.finalCellWidth, rowHeight);
 					if (newCells[0] == null)
 					{
-						newCells[0] = info.cell.UncheckConfig();
+						newCells[0] = info.cell.CloneCellWithoutContent();
 					}
 
 					CellSpanInfo newInfo = new CellSpanInfo();
@@ -1133,7 +1133,7 @@ namespace Mivoza.Pdf.FlowDocument {
 					{
 						// The anchor row is copied before the cell is replaced, so any row still
 						// shared with Rows is left unchanged.
-						PdfFlowTableRow newRow = this.virtualRows[info.rowIndex].CopyMemory();
+						PdfFlowTableRow newRow = this.virtualRows[info.rowIndex].CloneRow();
 						int cellFinalIndex = this.virtualRows[info.rowIndex].Cells.IndexOf(info.cell);
 						this.virtualRows[info.rowIndex] = newRow;
 						newRow.Cells[cellFinalIndex] = newInfo.cell;
@@ -1272,7 +1272,7 @@ namespace Mivoza.Pdf.FlowDocument {
 
 					if ((row.Cells[actualCellIndex] != null) && (cellInfo == null))
 					{
-						newCells = row.Cells[actualCellIndex].ProcessComponent(width, partHeight);
+						newCells = row.Cells[actualCellIndex].GetCellParts(width, partHeight);
 					}
 					else
 					{
@@ -1282,18 +1282,18 @@ namespace Mivoza.Pdf.FlowDocument {
 					if ((newCells[0] != null) && (newCells[0].Borders != null) && (newCells[0].Borders.Bottom != null))
 					{
 						newCells[0].Borders.Bottom = null;
-						newCells[0].Borders.ShowWindow = false;
+						newCells[0].Borders.DrawBottom = false;
 					}
 
 					if ((newCells[1] != null) && (newCells[1].Borders != null) && (newCells[1].Borders.Top != null))
 					{
 						newCells[1].Borders.Top = null;
-						newCells[1].Borders.TestToolbox = false;
+						newCells[1].Borders.DrawTop = false;
 					}
 
 					if (newCells[0] != null)
 					{
-						rowIsEmpty = rowIsEmpty || (newCells[0].FormatDisk == false);
+						rowIsEmpty = rowIsEmpty || (newCells[0].IsInSplitMode == false);
 					}
 
 					if (cellInfo != null)
@@ -1311,7 +1311,7 @@ namespace Mivoza.Pdf.FlowDocument {
 			}
 
 			PdfFlowTableRow[] parts = new PdfFlowTableRow[2];
-			// If no first-part cell has FormatDisk false, no split is made. The original row is
+			// If no first-part cell has IsInSplitMode false, no split is made. The original row is
 			// returned whole and its cells are pointed back at it.
 			if (rowIsEmpty)
 			{

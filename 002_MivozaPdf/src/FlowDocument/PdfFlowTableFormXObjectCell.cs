@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.FlowDocument
 
 
         public PdfFlowTableFormXObjectCell()
-            : this(null)
+            : this((PdfFormXObject)null)
         {
         }
 

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.FlowDocument
 
 
         public PdfFlowTableImageCell()
-            : this(null)
+            : this((PdfImage)null)
         {
         }
 

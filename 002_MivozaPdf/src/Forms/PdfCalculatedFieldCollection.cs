@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Forms
                     m_form.TestToolbox[Core.PdfNames.CO] = calcOrderArray;
                 }
                 base.InsertItem(index, newItem);
-                calcOrderArray.Insert(index, newItem.ProcessToolbar);
+                calcOrderArray.Insert(index, newItem.FieldDictionary);
             }
         }
 
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Forms
                 calcOrderArray = new PdfCosArray();
                 m_form.TestToolbox[Core.PdfNames.CO] = calcOrderArray;
             }
-            calcOrderArray[index] = newItem.ProcessToolbar;
+            calcOrderArray[index] = newItem.FieldDictionary;
         }
 
         protected override void RemoveItem(int index)

@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Forms
 			set
 			{
 				
-				PdfCosDictionary fieldDictionary = Field.ProcessToolbar;
+				PdfCosDictionary fieldDictionary = Field.FieldDictionary;
 				
 				// A widget dictionary with no /T is a kid of the field, so the value is written on
 				// its parent field dictionary.
@@ -807,8 +807,8 @@ namespace Mivoza.Pdf.Forms
 		internal override void InsertDomain()
 		{
 			
-			// When the rectangle reports InsertMethod, no appearances are generated.
-			if ( base.ListFunction.InsertMethod )
+			// When the rectangle is empty, no appearances are generated.
+			if ( base.ListFunction.IsEmptyRectangle )
 				return;
 			
 			
@@ -871,7 +871,7 @@ namespace Mivoza.Pdf.Forms
 			
 			// Margins come back as left, bottom, right and top insets, used that way by
 			// DrawCheckMark.
-			double[] margins = RegisterServer( stateAppearance, appearanceType == "/D" );
+			double[] margins = UpdateEventHandler( stateAppearance, appearanceType == "/D" );
 			
 			if ( drawCheckMark )
 			{

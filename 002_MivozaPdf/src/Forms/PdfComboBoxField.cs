@@ -19,33 +19,33 @@ namespace Mivoza.Pdf.Forms
         public PdfComboBoxField(string name)
             : base(name)
         {
-            CloneVector(name);
+            ValidateFieldNameFlat(name);
             Type = PdfFieldType.ComboBox;
 
-            ProcessToolbar[PdfNames.FT] = PdfNames.Ch;
+            FieldDictionary[PdfNames.FT] = PdfNames.Ch;
             // Bit 17 of /Ff marks this choice field as a combo box rather than a list box.
-            ProcessToolbar[PdfNames.Ff] = new PdfCosNumber(1 << 17);
+            FieldDictionary[PdfNames.Ff] = new PdfCosNumber(1 << 17);
             // The field dictionary also serves as its single widget annotation, so the annotation
             // entries go into the same dictionary.
-            ProcessToolbar[PdfNames.Type] = PdfNames.Annot;
-            ProcessToolbar[PdfNames.Subtype] = PdfNames.Widget;
+            FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
             // Placeholder rectangle of 1 by 1 at the origin.
-            ProcessToolbar[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // Annotation flag 4 makes the widget print.
-            ProcessToolbar[PdfNames.F] = new PdfCosNumber(4);
-            ProcessToolbar[PdfNames.T] = new PdfCosString(name);
-            ProcessToolbar[PdfNames.Opt] = new PdfCosArray();
+            FieldDictionary[PdfNames.F] = new PdfCosNumber(4);
+            FieldDictionary[PdfNames.T] = new PdfCosString(name);
+            FieldDictionary[PdfNames.Opt] = new PdfCosArray();
 
             var border = new PdfCosDictionary();
             // Solid border with a width of 1.
             border[PdfNames.S] = PdfNames.S;
             border[PdfNames.W] = new PdfCosNumber(1);
 
-            ProcessToolbar[PdfNames.BS] = border;
+            FieldDictionary[PdfNames.BS] = border;
 
-            ConnectConnection = MenuItemDesigner.ProcessAspect(ProcessToolbar);
+            ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
 
-            JoinTreeNode();
+            LoadField();
 
             // A newly created field has exactly one widget here. It gets 10-point Helvetica in
             // black by default.
@@ -72,15 +72,15 @@ namespace Mivoza.Pdf.Forms
                 dictionary[PdfNames.Opt] = optValue;
             }
 
-            ProcessToolbar = dictionary;
+            FieldDictionary = dictionary;
 
             if (namesEnabled)
             {
                 this.name = name;
-                ConnectConnection = MenuItemDesigner.ProcessAspect(ProcessToolbar);
+                ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
             }
 
-            JoinTreeNode();
+            LoadField();
 
             // This runs last, after the dictionary is attached, because PopulateField reads the
             // attached dictionary.
@@ -98,12 +98,12 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 return (options & (1 << 18)) == (1 << 18);
             }
             set
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 if (value)
                 {
                     options |= 1 << 18;
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Forms
                     options &= ~(1 << 18);
                 }
 
-                QuoteOptions = options;
+                FieldFlags = options;
 
                 // Keeps the cached edit flag in step with bit 18, which decides whether TestSymbol
                 // accepts unlisted values.
@@ -128,13 +128,13 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 // Bit 22 is the do-not-spell-check flag, so this property is its inverse.
                 return !((options & (1 << 22)) == (1 << 22));
             }
             set
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 if (value)
                 {
                     options &= ~(1 << 22);
@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Forms
                     options |= 1 << 22;
                 }
 
-                QuoteOptions = options;
+                FieldFlags = options;
             }
         }
 
@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Forms
         /// Applies imported form data to the field.
         /// </summary>
         /// <param name="flags">Flags</param>
-        internal override void FindTreeNode(BuilderSet flags)
+        internal override void SetFlags(BuilderSet flags)
         {
             // The imported value is applied with ReadOnly lifted, and the original setting is then
             // restored.
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Forms
             TestSymbol = flags.ShowWindow;
             ReadOnly = ro;
 
-            base.FindTreeNode(flags);
+            base.SetFlags(flags);
 
             // long.MaxValue marks an absent entry. The first present entry sets the flags, and the
             // return skips the rest.

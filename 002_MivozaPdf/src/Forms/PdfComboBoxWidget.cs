@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         internal override void InsertDomain()
         {
-            if (ListFunction.InsertMethod)
+            if (ListFunction.IsEmptyRectangle)
             {
                 return;
             }
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Forms
             appearance.ContentStreamContainer[PdfNames.Matrix] = m;
             LoadDirectory(appearance);
 
-            double[] borders = RegisterServer(appearance, false);
+            double[] borders = UpdateEventHandler(appearance, false);
 
             // The inner area is the box minus the borders on each side, e.g. width 100 with left
             // and right borders of 1 gives 98.

@@ -133,8 +133,8 @@ namespace Mivoza.Pdf.Forms
             // still belong to a field.
             if (this[newItem.Name] != null)
             {
-                newItem.LoadDrive();
-                this[newItem.Name].LoadDrive();
+                newItem.LoadFieldWidgets();
+                this[newItem.Name].LoadFieldWidgets();
 
                 for (int j = 0; j < newItem.Widgets.Count; j++)
                 {
@@ -153,8 +153,8 @@ namespace Mivoza.Pdf.Forms
 
                 if (field != null)
                 {
-                    newItem.LoadDrive();
-                    field.LoadDrive();
+                    newItem.LoadFieldWidgets();
+                    field.LoadFieldWidgets();
 
                     for (int j = 0; j < newItem.Widgets.Count; j++)
                     {

@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Forms
                     throw new System.ArgumentException("A PdfRadioButtonItem can be added only to a PdfRadioButtonListField.");
                 }
 
-                var kids = ownerField.ProcessToolbar[PdfNames.Kids] as PdfCosArray;
+                var kids = ownerField.FieldDictionary[PdfNames.Kids] as PdfCosArray;
 
                 // The radio widget is linked to the field both ways, once, when the field already
                 // has a /Kids array.
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Forms
                     if (kids.IndexOf(newItem.ProcessActivity) == -1)
                     {
                         kids.Add(newItem.ProcessActivity);
-                        newItem.ProcessActivity[PdfNames.Parent] = ownerField.ProcessToolbar;
+                        newItem.ProcessActivity[PdfNames.Parent] = ownerField.FieldDictionary;
                     }
                 }
             }
@@ -99,17 +99,17 @@ namespace Mivoza.Pdf.Forms
             {
                 // A widget that shares its dictionary with the field is not added as a kid of
                 // itself.
-                if (newItem.ProcessActivity != ownerField.ProcessToolbar)
+                if (newItem.ProcessActivity != ownerField.FieldDictionary)
                 {
                     // Must run before /Kids is read on the next line.
-                    ownerField.LoadDrive();
+                    ownerField.LoadFieldWidgets();
 
-                    var kids = ownerField.ProcessToolbar[PdfNames.Kids] as PdfCosArray;
+                    var kids = ownerField.FieldDictionary[PdfNames.Kids] as PdfCosArray;
 
                     if (kids.IndexOf(newItem.ProcessActivity) == -1)
                     {
                         kids.Add(newItem.ProcessActivity);
-                        newItem.ProcessActivity[PdfNames.Parent] = ownerField.ProcessToolbar;
+                        newItem.ProcessActivity[PdfNames.Parent] = ownerField.FieldDictionary;
                     }
                 }
 
@@ -150,10 +150,10 @@ namespace Mivoza.Pdf.Forms
 
             // This runs while widget.Field is still set, since it is reached through that
             // property.
-            widget.Field.LoadDrive();
+            widget.Field.LoadFieldWidgets();
             widget.Field = null;
 
-            var kids = ownerField.ProcessToolbar[PdfNames.Kids] as PdfCosArray;
+            var kids = ownerField.FieldDictionary[PdfNames.Kids] as PdfCosArray;
 
             // Unlinks the widget both ways, from the field's /Kids and from its own /Parent entry.
             kids.Remove(widget.ProcessActivity);

@@ -212,8 +212,8 @@ namespace Mivoza.Pdf.Forms
                 // A duplicate full name adds no dictionary to the tree. The new field's widgets
                 // move to the existing field, and each one is detached from the new field first.
                 PdfField existingField = this.formFields[fullFieldName];
-                existingField.LoadDrive();
-                field.LoadDrive();
+                existingField.LoadFieldWidgets();
+                field.LoadFieldWidgets();
 
                 for (int i = 0; i < field.Widgets.Count; i++)
                 {
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Forms
             // their /Kids, and links the first unmatched level under the last match. For "a.b.c"
             // when only "a" exists, level 0 matches "a" and level 1 finds no "b" among a's kids.
             // So b's dictionary gets /Parent a, is appended to a's /Kids, and the loop stops.
-            List<PdfCosDictionary> fieldDictionaries = field.BuildOutline;
+            List<PdfCosDictionary> fieldDictionaries = field.FieldHierarchy;
 
             // When the first outline dictionary is already a top-level entry, the tree is left
             // untouched.
@@ -311,7 +311,7 @@ namespace Mivoza.Pdf.Forms
         internal void ReduceConfig(PdfField field)
         {
             // start from the deepest possible kid.
-            PdfCosDictionary kid = field.ProcessToolbar;
+            PdfCosDictionary kid = field.FieldDictionary;
             // Walks upward, removing the node from its parent's /Kids and then removing every
             // ancestor left with no kids. A parent without /Kids ends the walk with the current
             // node still pending removal from /Fields. The AcroForm dictionary, which FindTreeNode
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     try
                     {
-                        field.FindTreeNode(fdfField);
+                        field.SetFlags(fdfField);
                     }
                     catch
                     {
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.Forms
                     {
                         try
                         {
-                            field.ClearVector(fields[i]);
+                            field.SetNonEmptyFlags(fields[i]);
                         }
                         catch
                         {
@@ -643,7 +643,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     try
                     {
-                        field.SelectWindow(fieldValue);
+                        field.UpdateValue(fieldValue);
                     }
                     catch
                     {

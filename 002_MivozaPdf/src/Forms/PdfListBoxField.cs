@@ -17,26 +17,26 @@ namespace Mivoza.Pdf.Forms
         public PdfListBoxField(string name)
             : base(name)
         {
-            this.CloneVector(name);
+            this.ValidateFieldNameFlat(name);
 
             this.Type = PdfFieldType.ListBox;
 
-            this.ProcessToolbar[PdfNames.FT] = PdfNames.Ch;
-            this.ProcessToolbar[PdfNames.Type] = PdfNames.Annot;
-            this.ProcessToolbar[PdfNames.Subtype] = PdfNames.Widget;
-            this.ProcessToolbar[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.FieldDictionary[PdfNames.FT] = PdfNames.Ch;
+            this.FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // Annotation flag 4 is the Print bit, so the widget is printed.
-            this.ProcessToolbar[PdfNames.F] = new PdfCosNumber(4);
-            this.ProcessToolbar[PdfNames.T] = new PdfCosString(name);
+            this.FieldDictionary[PdfNames.F] = new PdfCosNumber(4);
+            this.FieldDictionary[PdfNames.T] = new PdfCosString(name);
 
-            this.ProcessToolbar[PdfNames.Opt] = new PdfCosArray();
+            this.FieldDictionary[PdfNames.Opt] = new PdfCosArray();
             PdfCosDictionary borderStyle = new PdfCosDictionary();
             borderStyle[PdfNames.S] = PdfNames.S;
             borderStyle[PdfNames.W] = new PdfCosNumber(1);
-            this.ProcessToolbar[PdfNames.BS] = borderStyle;
+            this.FieldDictionary[PdfNames.BS] = borderStyle;
 
-            this.ConnectConnection = MenuItemDesigner.ProcessAspect(this.ProcessToolbar);
-            this.JoinTreeNode();
+            this.ParentFieldDictionary = MenuItemDesigner.ProcessAspect(this.FieldDictionary);
+            this.LoadField();
 
             // Default font and black text for the first widget; these lines rely on Widgets[0]
             // existing once JoinTreeNode has run.
@@ -61,21 +61,21 @@ namespace Mivoza.Pdf.Forms
                 field[PdfNames.Opt] = options;
             }
 
-            this.ProcessToolbar = field;
+            this.FieldDictionary = field;
 
             if (createId)
             {
                 this.name = fieldName;
-                this.ConnectConnection = MenuItemDesigner.ProcessAspect(this.ProcessToolbar);
+                this.ParentFieldDictionary = MenuItemDesigner.ProcessAspect(this.FieldDictionary);
             }
             
-            this.JoinTreeNode();
+            this.LoadField();
             this.PopulateField();
         }
 
-        internal override void FindTreeNode(BuilderSet fdfField)
+        internal override void SetFlags(BuilderSet fdfField)
         {
-            // ReadOnly is lifted only for the value update and restored before base.FindTreeNode
+            // ReadOnly is lifted only for the value update and restored before base.SetFlags
             // runs.
             bool hiddenSetting = this.ReadOnly;
             this.ReadOnly = false;
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Forms
 
             this.ReadOnly = hiddenSetting;
 
-            base.FindTreeNode(fdfField);
+            base.SetFlags(fdfField);
 
             // long.MaxValue is treated as no value. 524288 is 1 << 19 and 67108864 is 1 << 26,
             // read as Sort and CommitOnSelectionChange. A value in ReduceConfig wins and ends the

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Forms
         internal override void InsertDomain()
         {
             // Nothing is drawn when InsertMethod is set on the rectangle.
-            if (ListFunction.InsertMethod) return;
+            if (ListFunction.IsEmptyRectangle) return;
 
             var rect = ListFunction;
 
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Forms
 
             // padding holds left, bottom, right and top insets, in that index order, as used by
             // the clip below.
-            double[] padding = RegisterServer(appearance, false);
+            double[] padding = UpdateEventHandler(appearance, false);
 
             // This clips the drawing to the box inside the padding.
             Pcl.EmulatorFactory.SplitStub(appearance.Graphics.ProcessAspect.InternalStream,

@@ -60,14 +60,14 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 // Bit 19 of the field flags is the sort flag. Both the getter and the setter leave
                 // every other bit unchanged.
                 return (options & (1 << 19)) == (1 << 19);
             }
             set
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 if (value)
                 {
                     options |= 1 << 19;
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Forms
                     options &= ~(1 << 19);
                 }
 
-                QuoteOptions = options;
+                FieldFlags = options;
             }
         }
 
@@ -88,14 +88,14 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 // Bit 26 of the field flags is the commit-on-selection-change flag. As with Sort,
                 // only this one bit is changed.
                 return (options & (1 << 26)) == (1 << 26);
             }
             set
             {
-                var options = QuoteOptions;
+                var options = FieldFlags;
                 if (value)
                 {
                     options |= 1 << 26;
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Forms
                     options &= ~(1 << 26);
                 }
 
-                QuoteOptions = options;
+                FieldFlags = options;
             }
         }
 
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Forms
                     idx = new PdfCosArray(new double[] { selectedIndex });
                 }
 
-                ProcessToolbar[PdfNames.I] = idx;
+                FieldDictionary[PdfNames.I] = idx;
             }
         }
 
@@ -287,15 +287,15 @@ namespace Mivoza.Pdf.Forms
         {
             // The stored value is read before the items are built, so the matching item can be
             // preselected while loading.
-            string val = ProcessToolbar.DetachAction("/V", null);
+            string val = FieldDictionary.DetachAction("/V", null);
 
             // Bit 18 is the same edit flag that Editable exposes.
-            edit = (QuoteOptions & (1 << 18)) == (1 << 18);
+            edit = (FieldFlags & (1 << 18)) == (1 << 18);
             // RebuildBookmark stays true while items are added from the document and is reset at
             // the end.
             colorSet.RebuildBookmark = true;
 
-            var optArray = this.ProcessToolbar[PdfNames.Opt] as PdfCosArray;
+            var optArray = this.FieldDictionary[PdfNames.Opt] as PdfCosArray;
 
             if (optArray != null)
             {
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Forms
         /// Clears the form field.
         /// </summary>
         /// <param name="flags">Flags</param>
-        internal override void ClearVector(AssemblyInfo flags)
+        internal override void SetNonEmptyFlags(AssemblyInfo flags)
         {
             // ReadOnly is lifted only for the reset and then restored, so clearing also works on
             // read-only fields.

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Forms
             {
                 // This assumes the field already holds an Opt array; if it is missing, the line
                 // below throws NullReferenceException.
-                var optArray = owningField.ProcessToolbar[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
+                var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
 
                 var optItemArray = new Core.Cos.PdfCosArray();
 
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Forms
         {
             if (!this.skipOpt)
             {
-                var optArray = owningField.ProcessToolbar[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
+                var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
 
                 var optItemArray = new Core.Cos.PdfCosArray();
 
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Forms
         {
             if (!this.skipOpt)
             {
-                var optArray = owningField.ProcessToolbar[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
+                var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
 
                 optArray.RemoveAt(index);
             }
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Forms
         protected override void ClearItems()
         {
             // Clearing ignores RebuildBookmark and always empties Opt as well.
-            var optArray = owningField.ProcessToolbar[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
+            var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
 
             optArray.Clear();
 

@@ -14,34 +14,34 @@ namespace Mivoza.Pdf.Forms
         public PdfPushButtonField(string name)
             : base(name)
         {
-            CloneVector(name);
+            ValidateFieldNameFlat(name);
 
             Type = PdfFieldType.PushButton;
 
 
-            ProcessToolbar[Core.PdfNames.FT] = Core.PdfNames.Btn;
+            FieldDictionary[Core.PdfNames.FT] = Core.PdfNames.Btn;
 
             // field flags 
-            ProcessToolbar[Core.PdfNames.Ff] = new Core.Cos.PdfCosNumber(0x00010000);
+            FieldDictionary[Core.PdfNames.Ff] = new Core.Cos.PdfCosNumber(0x00010000);
 
 
             // set type and subtype
-            ProcessToolbar[Core.PdfNames.Type] = Core.PdfNames.Annot;
-            ProcessToolbar[Core.PdfNames.Subtype] = Core.PdfNames.Widget;
+            FieldDictionary[Core.PdfNames.Type] = Core.PdfNames.Annot;
+            FieldDictionary[Core.PdfNames.Subtype] = Core.PdfNames.Widget;
 
 
             // set default highlighting mode - invert
-            ProcessToolbar[Core.PdfNames.H] = Core.PdfNames.I;
+            FieldDictionary[Core.PdfNames.H] = Core.PdfNames.I;
 
 
             // widget properties
-            ProcessToolbar[Core.PdfNames.Rect] = new Core.Cos.PdfCosArray(0, 0, 1, 1);
+            FieldDictionary[Core.PdfNames.Rect] = new Core.Cos.PdfCosArray(new double[] { 0, 0, 1, 1 });
 
             // set annotation flags
-            ProcessToolbar[Core.PdfNames.F] = new Core.Cos.PdfCosNumber(4);
+            FieldDictionary[Core.PdfNames.F] = new Core.Cos.PdfCosNumber(4);
 
             // set partial name
-            ProcessToolbar[Core.PdfNames.T] = new Core.Cos.PdfCosString(name);
+            FieldDictionary[Core.PdfNames.T] = new Core.Cos.PdfCosString(name);
 
             // set border style properties
             var borderStyleDict = new Core.Cos.PdfCosDictionary();
@@ -50,15 +50,15 @@ namespace Mivoza.Pdf.Forms
             borderStyleDict[Core.PdfNames.S] = Core.PdfNames.S;
             borderStyleDict[Core.PdfNames.W] = new Core.Cos.PdfCosNumber(1);
 
-            ProcessToolbar[Core.PdfNames.BS] = borderStyleDict;
+            FieldDictionary[Core.PdfNames.BS] = borderStyleDict;
 
 
             // The field and its widget share this one dictionary, so the widget keys above live in
             // the field.
-            ConnectConnection = Pcl.MenuItemDesigner.ProcessAspect(ProcessToolbar);
+            ParentFieldDictionary = Pcl.MenuItemDesigner.ProcessAspect(FieldDictionary);
 
             // Widgets[0] is used right after this, so the tree must be joined first.
-            JoinTreeNode();
+            LoadField();
 
             Widgets[0].Font = new Graphics.PdfStandardFont(Graphics.PdfStandardFontFace.Helvetica, 10);
 
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Forms
             Type = PdfFieldType.PushButton;
 
 
-            ProcessToolbar = vDict;
+            FieldDictionary = vDict;
 
             // Only when it is added to a document does the wrapped dictionary get a name and a
             // connection.
@@ -79,10 +79,10 @@ namespace Mivoza.Pdf.Forms
             {
                 this.name = name;
 
-                ConnectConnection = Pcl.MenuItemDesigner.ProcessAspect(ProcessToolbar);
+                ParentFieldDictionary = Pcl.MenuItemDesigner.ProcessAspect(FieldDictionary);
             }
 
-            JoinTreeNode();
+            LoadField();
         }
 
         /// <summary>

@@ -21,28 +21,28 @@ namespace Mivoza.Pdf.Forms
         public PdfRadioButtonField(string name)
             : base(name)
         {
-            ValidateNameArgument(name);
+            ValidateFieldNameFlat(name);
             
             Type = PdfFieldType.RadioButton;
 
-            Dictionary[PdfNames.FT] = PdfNames.Btn;
-            Dictionary[PdfNames.T] = new PdfCosString(name);
+            FieldDictionary[PdfNames.FT] = PdfNames.Btn;
+            FieldDictionary[PdfNames.T] = new PdfCosString(name);
             // A new group starts with no button on, since /V is Off.
-            Dictionary[PdfNames.V] = PdfNames.Off;
-            Dictionary[PdfNames.Kids] = new PdfCosArray();
-            Dictionary[PdfNames.Ff] = new PdfCosNumber((double)PdfRadioButtonFlags.Radio);
+            FieldDictionary[PdfNames.V] = PdfNames.Off;
+            FieldDictionary[PdfNames.Kids] = new PdfCosArray();
+            FieldDictionary[PdfNames.Ff] = new PdfCosNumber((double)PdfRadioButtonFlags.Radio);
            
-            FlagsDictionary = PdfFlagsResolver.CreateFlagsDictionary(Dictionary);
+            ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
         }
 
         internal PdfRadioButtonField(string name, PdfCosDictionary dictionary, bool nameProvided)
             : base(name)
         {
-            ValidateNameArgument(name);
+            ValidateFieldNameFlat(name);
 
             Type = PdfFieldType.RadioButton;
 
-            Dictionary = dictionary;
+            FieldDictionary = dictionary;
 
             // The name and the flags dictionary are applied only when the caller supplied a name.
             // Otherwise the loaded dictionary is used as it is.
@@ -50,10 +50,10 @@ namespace Mivoza.Pdf.Forms
             {
                 this.name = name;
 
-                FlagsDictionary = PdfFlagsResolver.CreateFlagsDictionary(Dictionary);
+                ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
             }
 
-            LoadData();
+            LoadField();
         }
 
         /// <summary>
@@ -312,11 +312,11 @@ namespace Mivoza.Pdf.Forms
 
                 encodedValue = (value != null) ? value.ToString() : "";
                 
-                Dictionary[PdfNames.DV] = new PdfCosName(encodedValue);
+                FieldDictionary[PdfNames.DV] = new PdfCosName(encodedValue);
             }
         }
 
-        internal override void LoadFrom(PdfDocumentDataReader reader)
+        internal override void SetFlags(BuilderSet reader)
         {
             var readOnly = this.ReadOnly;
 
@@ -324,45 +324,45 @@ namespace Mivoza.Pdf.Forms
             // read-only fields can still be loaded.
             this.ReadOnly = false;
 
-            if (reader.Value.Length > 0)
+            if (reader.ShowWindow.Length > 0)
             {
                 // A leading slash, as in a PDF name, is removed before the export value is
                 // matched.
-                int sourcePos = reader.Value.StartsWith("/") ? 1 : 0;
+                int sourcePos = reader.ShowWindow.StartsWith("/") ? 1 : 0;
 
-                SelectedValue = reader.Value.Substring(sourcePos);
+                SelectedValue = reader.ShowWindow.Substring(sourcePos);
             }
 
             this.ReadOnly = readOnly;
 
-            base.LoadFrom(reader);
+            base.SetFlags(reader);
 
             // long.MaxValue means not provided. Full flags win over set and clear masks; when both
             // masks are given, the clear mask is applied last and wins.
-            if (reader.Flags != long.MaxValue)
+            if (reader.ReduceConfig != long.MaxValue)
             {
-                this.NoToggleToOff = ((reader.Flags & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
+                this.NoToggleToOff = ((reader.ReduceConfig & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
             }
             else
             {
-                if (reader.SetFlags != long.MaxValue)
+                if (reader.FindTreeNode != long.MaxValue)
                 {
-                    this.NoToggleToOff = ((reader.SetFlags & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
+                    this.NoToggleToOff = ((reader.FindTreeNode & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
                 }
 
-                if (reader.ClearFlags != long.MaxValue)
+                if (reader.ClearVector != long.MaxValue)
                 {
-                    this.NoToggleToOff = ((reader.ClearFlags & (long)PdfRadioButtonFlags.NoToggleToOff) != (long)PdfRadioButtonFlags.NoToggleToOff);
+                    this.NoToggleToOff = ((reader.ClearVector & (long)PdfRadioButtonFlags.NoToggleToOff) != (long)PdfRadioButtonFlags.NoToggleToOff);
                 }
             }
         }
         
-        internal override void ImportFrom(PdfDocumentDataWriter writer)
+        internal override void SetNonEmptyFlags(AssemblyInfo writer)
         {
             bool readOnly = this.ReadOnly;
             this.ReadOnly = false;
 
-            this.SelectedValue = writer.Value;
+            this.SelectedValue = writer.UncheckDirectory;
             
             this.ReadOnly = readOnly;
         }

@@ -17,21 +17,21 @@ namespace Mivoza.Pdf.Forms
         {
             // New radio buttons start as page annotations of the widget subtype, with a 1x1
             // rectangle that callers are expected to resize.
-            cosDictionary[PdfNames.Type] = PdfNames.Annot;
-            cosDictionary[PdfNames.Subtype] = PdfNames.Widget;
-            cosDictionary[PdfNames.H] = PdfNames.I;
+            ProcessActivity[PdfNames.Type] = PdfNames.Annot;
+            ProcessActivity[PdfNames.Subtype] = PdfNames.Widget;
+            ProcessActivity[PdfNames.H] = PdfNames.I;
             // The appearance state starts at Off, so a new button is unchecked until a checked
             // state is chosen.
-            cosDictionary[PdfNames.AS] = PdfNames.Off;
-            cosDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            cosDictionary[PdfNames.F] = new PdfCosNumber(4);
+            ProcessActivity[PdfNames.AS] = PdfNames.Off;
+            ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            ProcessActivity[PdfNames.F] = new PdfCosNumber(4);
             // The normal appearance dictionary holds a Yes entry set to null; the checked and
             // unchecked appearances assigned below supply the real drawings.
             var dAPCosDictionary = new PdfCosDictionary();
             dAPCosDictionary[PdfNames.Yes] = PdfCosNull.Value;
             var nCosDictionary = new PdfCosDictionary();
             nCosDictionary[PdfNames.N] = dAPCosDictionary;
-            cosDictionary[PdfNames.AP] = nCosDictionary;
+            ProcessActivity[PdfNames.AP] = nCosDictionary;
 
             // The check glyph is drawn from ZapfDingbats at size 1 in black; both state
             // appearances start at 1x1 to match the placeholder rectangle.
@@ -44,12 +44,12 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Wraps an existing widget dictionary as read, without writing any defaults into it.
         /// </summary>
-        internal PdfRadioButtonWidget(PdfCosDictionary cosDictionary)
-            : base(cosDictionary)
+        internal PdfRadioButtonWidget(PdfCosDictionary ProcessActivity)
+            : base(ProcessActivity)
         {
         }
 
-        internal override void DrawBackground(PdfAnnotationAppearance appearance)
+        internal override void LoadDirectory(PdfAnnotationAppearance appearance)
         {
             var backgroundColor = BackgroundColor;
 
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Forms
         /// Returns the inner margins as {left, top, right, bottom}, each equal to the border width
         /// when a border is drawn and 0 otherwise.
         /// </summary>
-        internal override double[] DrawBorder(PdfAnnotationAppearance appearance, bool checkedState)
+        internal override double[] UpdateEventHandler(PdfAnnotationAppearance appearance, bool checkedState)
         {
             var borderColor = BorderColor;
             var borderWidth = BorderWidth;

@@ -25,53 +25,53 @@ namespace Mivoza.Pdf.Forms
         {
             // The public constructor builds a new dictionary, while the internal one reuses a
             // dictionary read from a document.
-            InitializeField(name);
+            ValidateFieldNameFlat(name);
 
             Type = PdfFieldType.Signature;
 
-            cosDictionary[PdfNames.FT] = PdfNames.Sig;
-            cosDictionary[PdfNames.T] = new PdfCosString(name);
-            cosDictionary[PdfNames.Type] = PdfNames.Annot;
-            cosDictionary[PdfNames.Subtype] = PdfNames.Widget;
-            cosDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            cosDictionary[PdfNames.F] = new PdfCosNumber(4);
+            FieldDictionary[PdfNames.FT] = PdfNames.Sig;
+            FieldDictionary[PdfNames.T] = new PdfCosString(name);
+            FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            FieldDictionary[PdfNames.F] = new PdfCosNumber(4);
             var bsCosDictionary = new PdfCosDictionary();
             // The border style is solid (S) with width 1.
             bsCosDictionary[PdfNames.S] = PdfNames.S;
             bsCosDictionary[PdfNames.W] = new PdfCosNumber(1);
-            cosDictionary[PdfNames.BS] = bsCosDictionary;
+            FieldDictionary[PdfNames.BS] = bsCosDictionary;
 
             // The name info is read only after /T has been written above, because it is taken from
             // this dictionary.
-            nameInfo = PdfFieldNameReader.Read(cosDictionary);
-            LoadWidgets();
+            ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
+            LoadField();
         }
 
         /// <summary>
-        /// When names are not enabled, nameInfo is left unset. /Lock and /V are wrapped only when
+        /// When names are not enabled, ParentFieldDictionary is left unset. /Lock and /V are wrapped only when
         /// they are dictionaries; otherwise the matching property stays null.
         /// </summary>
-        internal PdfSignatureField(string name, PdfCosDictionary cosDictionary, bool namesEnabled)
+        internal PdfSignatureField(string name, PdfCosDictionary FieldDictionary, bool namesEnabled)
             : base(name)
         {
             Type = PdfFieldType.Signature;
 
-            this.cosDictionary = cosDictionary;
+            this.FieldDictionary = FieldDictionary;
 
-            var lockCosDictionary = cosDictionary[PdfNames.Lock] as PdfCosDictionary;
+            var lockCosDictionary = FieldDictionary[PdfNames.Lock] as PdfCosDictionary;
 
             if (lockCosDictionary != null)
                 lockFieldAction = new PdfSignatureLockFieldAction(lockCosDictionary);
 
             if (namesEnabled)
-                nameInfo = PdfFieldNameReader.Read(cosDictionary);
+                ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
 
-            var vCosDictionary = cosDictionary[PdfNames.V] as PdfCosDictionary;
+            var vCosDictionary = FieldDictionary[PdfNames.V] as PdfCosDictionary;
 
             if (vCosDictionary != null)
                 digitalSignature = new PdfDigitalSignature(vCosDictionary);
 
-            LoadWidgets();
+            LoadField();
         }
 
         /// <summary>
@@ -88,9 +88,9 @@ namespace Mivoza.Pdf.Forms
                 digitalSignature = value;
 
                 if (digitalSignature == null)
-                    cosDictionary[PdfNames.V] = null;
+                    FieldDictionary[PdfNames.V] = null;
                 else
-                    cosDictionary[PdfNames.V] = digitalSignature.CosObject;
+                    FieldDictionary[PdfNames.V] = digitalSignature.DictionaryWrapper;
 
                 CreateAppearance();
             }
@@ -109,9 +109,9 @@ namespace Mivoza.Pdf.Forms
             {
                 lockFieldAction = value;
                 if (lockFieldAction == null)
-                    cosDictionary[PdfNames.Lock] = null;
+                    FieldDictionary[PdfNames.Lock] = null;
                 else
-                    cosDictionary[PdfNames.Lock] = lockFieldAction.CosDictionary;
+                    FieldDictionary[PdfNames.Lock] = lockFieldAction.CosDictionary;
             }
         }
 
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Forms
                 return;
             }
 
-            widget.UpdateAppearance();
+            widget.InsertDomain();
         }
     }
 }

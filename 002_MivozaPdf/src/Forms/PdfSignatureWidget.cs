@@ -29,12 +29,12 @@ namespace Mivoza.Pdf.Forms
         /// and date are drawn as stacked lines of 10-point Helvetica, and the whole block is scaled
         /// into the widget rectangle.
         /// </summary>
-        internal override void UpdateAppearance()
+        internal override void InsertDomain()
         {
             if (SignatureField.Signature == null)
                 return;
 
-            var rect = WindowRectangle;
+            var rect = ListFunction;
             var rotation = Rotation;
             var rectWidth = rect.Width;
             var rectHeight = rect.Height;
@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             NormalAppearance = new PdfAnnotationAppearance(rectWidth, rectHeight);
-            var corsArray = GetRotationMatrix();
+            var corsArray = HideReference();
             appearance.ContentStreamContainer[PdfNames.Matrix] = corsArray;
 
             var font = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10);
@@ -63,15 +63,15 @@ namespace Mivoza.Pdf.Forms
             var locationString = string.IsNullOrEmpty(SignatureField.Signature.Location) ? "" : "Location: " + SignatureField.Signature.Location;
             var dateString = "";
             
-            var dateCosObject = SignatureField.Signature.CosObject[PdfNames.M] as PdfCosString;
+            var dateCosObject = SignatureField.Signature.DictionaryWrapper[PdfNames.M] as PdfCosString;
 
             if (dateCosObject != null)
-                dateString = string.Format(CultureInfo.InvariantCulture, "{0}", PdfUtils.ParsePdfDateString(dateCosObject.Value));
+                dateString = string.Format(CultureInfo.InvariantCulture, "{0}", AspectEditor.ProcessAspect(dateCosObject.Value));
 
-            var subjectStringLength = font.GetStringLength(subjectString);
-            var reasonStringLength = font.GetStringLength(reasonString);
-            var locationStringLength = font.GetStringLength(locationString);
-            var dateStringLength = font.GetStringLength(dateString);
+            var subjectStringLength = font.HideAssembly(subjectString);
+            var reasonStringLength = font.HideAssembly(reasonString);
+            var locationStringLength = font.HideAssembly(locationString);
+            var dateStringLength = font.HideAssembly(dateString);
 
             // The text block is as wide as the longest line plus 2, leaving a 1-unit margin on
             // each side of text drawn at x = 1.

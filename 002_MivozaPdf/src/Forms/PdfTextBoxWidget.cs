@@ -61,21 +61,21 @@ namespace Mivoza.Pdf.Forms
                 if (value != this.Align)
                 {
                     CosDictionary[PdfNames.Q] = new PdfCosNumber((int)value);
-                    ContentChanged();
+                    InsertDomain();
                 }
             }
         }
 
-        internal override void ContentChanged()
+        internal override void InsertDomain()
         {
-            // When the appearance rectangle reports InsertMethod, the existing appearance is kept
+            // When the appearance rectangle is empty, the existing appearance is kept
             // and nothing is regenerated.
-            if (AppearanceRectangle.InsertMethod)
+            if (ListFunction.IsEmptyRectangle)
             {
                 return;
             }
 
-            PdfStandardRectangle rect = AppearanceRectangle;
+            PdfStandardRectangle rect = ListFunction;
 
             int rotation = Rotation;
 
@@ -92,21 +92,21 @@ namespace Mivoza.Pdf.Forms
             }
 
             this.NormalAppearance = new PdfAnnotationAppearance(width, heigth);
-            this.NormalAppearance.Graphics.SetGrayColorSpace();
+            this.NormalAppearance.Graphics.UncheckDirectory();
 
-            PdfCosArray appearanceMatrix = GetAppearanceMatrix();
+            PdfCosArray appearanceMatrix = HideReference();
 
             // The matrix maps the unrotated appearance back onto the rotated widget rectangle.
             this.appearance.ContentStreamContainer[PdfNames.Matrix] = appearanceMatrix;
 
-            SetBorder(this.appearance);
+            LoadDirectory(this.appearance);
 
-            double[] insets = GetAppearanceInsets(this.appearance, false);
+            double[] insets = UpdateEventHandler(this.appearance, false);
 
             // The inset rectangle is passed down before any text is written, so its content comes
             // ahead of the text block.
-            Pcl.EmulatorFactory.SplitStub(this.appearance.Graphics.Layer.InternalStream, insets[0], insets[1], width - insets[0] - insets[2], heigth - insets[1] - insets[3], 0);
-            Pcl.EmulatorFactory.CleanIcon(this.appearance.Graphics.Layer.InternalStream);
+            Pcl.EmulatorFactory.SplitStub(this.appearance.Graphics.ProcessAspect.InternalStream, insets[0], insets[1], width - insets[0] - insets[2], heigth - insets[1] - insets[3], 0);
+            Pcl.EmulatorFactory.CleanIcon(this.appearance.Graphics.ProcessAspect.InternalStream);
 
             double charSpace = 0;
 
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Forms
                 charSpace = width / TextBoxField.MaxLength;
                 // Divider lines are drawn only with an /XFld entry and a nonzero left inset, one
                 // per inner boundary, so MaxLength 5 gives 4 lines.
-                if (this.TextBoxField.CosDictionary["/XFld"] != null && insets[0] > 0)
+                if (this.TextBoxField.FieldDictionary["/XFld"] != null && insets[0] > 0)
                 {
                     PdfPen pen = new PdfPen(this.BorderColor, 1);
 
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Forms
 
             drFont[Font.AddForm] = Font.TestSymbol;
 
-            string drfont = AddFontResource(this.Font, this.TextColor);
+            string drfont = RegisterVector(this.Font, this.TextColor);
 
             this.CosDictionary[PdfNames.DA] = new PdfCosString(drfont);
 
@@ -218,9 +218,9 @@ namespace Mivoza.Pdf.Forms
 
             asResources[PdfNames.ProcSet] = procset;
 
-            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, "/Tx BMC\nBT\n");
+            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
 
-            string drFontAndSize = AddFontResource(fontToUse, this.TextColor);
+            string drFontAndSize = RegisterVector(fontToUse, this.TextColor);
 
             // A font size of 0 means auto-size; the size is set temporarily for measuring and
             // reset to 0 at the end.
@@ -258,13 +258,13 @@ namespace Mivoza.Pdf.Forms
                 }
 
                 // The DA string is built again so it carries the computed size, not the first one.
-                drFontAndSize = AddFontResource(fontToUse, this.TextColor);
+                drFontAndSize = RegisterVector(fontToUse, this.TextColor);
             }
 
-            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, drFontAndSize);
-            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, "\n");
+            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, drFontAndSize);
+            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "\n");
 
-            bool xfa = this.Field.Form != null ? !(this.Field.Form.CosDictionary[PdfNames.XFA] == null) : false;
+            bool xfa = this.Field.Form != null ? !(this.Field.Form.TestToolbox[PdfNames.XFA] == null) : false;
 
             List<string> linesToShow = null;
 
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Forms
                 }
                 else
                 {
-                    y = (heigth - 1) - fontToUse.Top;
+                    y = (heigth - 1) - fontToUse.BuildOutline;
                 }
             }
             else
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Forms
 
                 // Single-line text is centred vertically: a box 20 high with Top 8 puts the
                 // baseline at 6.
-                y = (heigth - fontToUse.Top) / 2;
+                y = (heigth - fontToUse.BuildOutline) / 2;
             }
 
             // A negative start is replaced by 1 so the baseline stays inside the box.
@@ -332,13 +332,13 @@ namespace Mivoza.Pdf.Forms
 
                     // Td moves relative to the previous line start, so the x offset subtracts the
                     // last pen position; after the first line y holds only the downward step.
-                    Pcl.TemplateSettings.ProcessAspect(this.appearance.Graphics.Layer.InternalStream, new double[] { tx - lastPenPosition, y });
-                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, "Td\n");
+                    Pcl.TemplateSettings.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { tx - lastPenPosition, y });
+                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.LoadDrive(linesToShow[i].TrimEnd('\r', '\n'));
-                    this.appearance.Graphics.Layer.InternalStream.Write(contents, 0, contents.Length);
+                    this.appearance.Graphics.ProcessAspect.InternalStream.Write(contents, 0, contents.Length);
 
-                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, " Tj\n");
+                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
 
                     lastPenPosition = tx;
 
@@ -375,13 +375,13 @@ namespace Mivoza.Pdf.Forms
                     double newCharPos = (startIndex + i) * charSpace + ((charSpace - charWidth) / 2);
                     double charX = newCharPos - lastCharWidth;
 
-                    Pcl.TemplateSettings.ProcessAspect(this.appearance.Graphics.Layer.InternalStream, new double[] { charX, y });
-                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, "Td\n");
+                    Pcl.TemplateSettings.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { charX, y });
+                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.LoadDrive(value.Substring(i, 1));
-                    this.appearance.Graphics.Layer.InternalStream.Write(contents, 0, contents.Length);
+                    this.appearance.Graphics.ProcessAspect.InternalStream.Write(contents, 0, contents.Length);
 
-                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, " Tj\n");
+                    Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
 
                     lastCharWidth = newCharPos;
                     y = 0;
@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Forms
                 this.Font.Size = 0;
             }
 
-            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.Layer.InternalStream, "ET\nEMC\n");
+            Pcl.TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
 
             this.appearance.Graphics.CompressAndClose();
         }

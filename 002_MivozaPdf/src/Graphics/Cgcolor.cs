@@ -1,4 +1,5 @@
 using System;
+using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 
 namespace Mivoza.Pdf.Graphics

@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Bar height plus the two vertical quiet zones, which are measured in bar-width units
             // and so are scaled by xDimension.
-            double actualHeight = this.yDimension + (this.ListFunction + this.Disable) * this.xDimension;
+            double actualHeight = this.yDimension + (this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension;
 
             // Only a text line outside the bars adds to the height; embedded text is drawn over
             // the bar area.
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Graphics
             double height = this.Height;
             double width = this.Width;
 
-            double y1 = this.outputLength + this.ListFunction * this.xDimension;
+            double y1 = this.outputLength + this.QuietZoneTop * this.xDimension;
             string barcodeText = this.GetBarcodeText();
 
             if (this.barcodeTextPosition != PdfBarcodeTextPosition.None)
@@ -226,10 +226,10 @@ namespace Mivoza.Pdf.Graphics
             }
 
             if (this.backgroundColor != null)
-                this.syncObjectAvailable.InsertMethod(this.left, this.outputLength, width, height, this.backgroundColor);
+                this.renderer.InsertMethod(this.left, this.outputLength, width, height, this.backgroundColor);
 
             // From here on, height is the area left after removing the vertical quiet zones.
-            height -= (this.ListFunction + this.Disable) * this.xDimension;
+            height -= (this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension;
 
             double y2 = height;
 
@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Drawing starts after the left quiet zone; each step then adds the symbol width plus
             // the gap between characters.
-            double x = this.GenerateMenu * this.xDimension;
+            double x = this.QuietZoneLeft * this.xDimension;
 
             for (int i = 0; i < barcodeSymbols.Length; i++)
             {
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfStringVerticalAlign verticalAlign =
                     (this.barcodeTextPosition == PdfBarcodeTextPosition.Top || this.barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 
-                this.syncObjectAvailable.UncheckDirectory(barcodeText, this.font, this.left, this.outputLength + this.ListFunction * this.xDimension,
+                this.renderer.UncheckDirectory(barcodeText, this.font, this.left, this.outputLength + this.QuietZoneTop * this.xDimension,
                     barcodeWidth, height, textWidth, verticalAlign, this.textColor, this.backgroundColor);
             }
         }
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Graphics
                     // but the position still advances by its full width.
                     if (i % 2 == 0 && ((code128.ProcessAspect[i] * values) - this.barWidthReduction) > 0)
                     {
-                        this.syncObjectAvailable.InsertMethod(outputLength + this.barWidthReduction / 2,
+                        this.renderer.InsertMethod(outputLength + this.barWidthReduction / 2,
                             namesEnabled, ((code128.ProcessAspect[i] * values) - this.barWidthReduction), parentFilter, this.barColor);
                     }
                     outputLength += (code128.ProcessAspect[i] * values);
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Graphics
             // Width = left quiet zone + all symbol widths + one gap between each pair of
             // neighbouring symbols + right quiet zone. Example: 3 symbols of 7 units with a gap of
             // 1 and quiet zones of 2 give 2 + 21 + 2 + 2 = 27.
-            double barcodeWidth = this.GenerateMenu;
+            double barcodeWidth = this.QuietZoneLeft;
             string barcodeSymbols = this.GetBarcodeSymbols();
 
             for (int i = 0; i < barcodeSymbols.Length; i++)
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Graphics
                 if (i != barcodeSymbols.Length - 1)
                     barcodeWidth += this.intercharacterGapSize;
             }
-            barcodeWidth += this.SortIcon;
+            barcodeWidth += this.QuietZoneRight;
             return barcodeWidth;
         }
 

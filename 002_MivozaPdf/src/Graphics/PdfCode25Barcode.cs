@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Graphics
 
               // Each bar is narrowed by barWidthReduction and centred, but x still advances by the
               // full width so spacing is unaffected.
-              this.syncObjectAvailable.InsertMethod(x + barWidthReduction / 2, y,
+              this.renderer.InsertMethod(x + barWidthReduction / 2, y,
                 value - barWidthReduction, height, barColor);
 
               x += value;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Graphics
             {
               double value = narrowWidth;
 
-              this.syncObjectAvailable.InsertMethod(x + barWidthReduction / 2, y,
+              this.renderer.InsertMethod(x + barWidthReduction / 2, y,
                 value - barWidthReduction, height, barColor);
 
               x += value;

@@ -37,12 +37,12 @@ namespace Mivoza.Pdf.Graphics
         /// The array size comes from the colour space, and each subclass's Fill writes its
         /// components into it.
         /// </summary>
-        internal double[] Components
+        internal double[] QuoteOptions
         {
             get
             {
                 var components = new double[_colorSpace.ColorComponentCount];
-                Fill(components, 0);
+                BuildOutline(components, 0);
 
                 return components;
             }
@@ -51,6 +51,40 @@ namespace Mivoza.Pdf.Graphics
         public override int GetHashCode()
         {
             return base.GetHashCode();
+        }
+
+        /// <summary>
+        /// Creates a new colour with the same components in the same colour space.
+        /// </summary>
+        public abstract PdfColor Copy();
+
+        /// <summary>
+        /// Writes the colour's components, each 0..1 where the space is so scaled, into result
+        /// from resultOffset, and returns how many were written.
+        /// </summary>
+        internal abstract int BuildOutline(double[] result, int resultOffset);
+
+        /// <summary>
+        /// Tells whether components, such as the graphics state's current colour, hold the same
+        /// values as this colour.
+        /// </summary>
+        internal bool ConnectResource(double[] components)
+        {
+            double[] own = QuoteOptions;
+            if (components == null || components.Length != own.Length)
+            {
+                return false;
+            }
+
+            for (int i = 0; i < own.Length; i++)
+            {
+                if (own[i] != components[i])
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         /// <summary>
@@ -70,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Conversion goes through the colour space, so the result depends on that space's
             // ConvertToRgb.
-            return _colorSpace.GetColorAsRgb(Components);
+            return _colorSpace.GetColorAsRgb(QuoteOptions);
         }
     }
 }

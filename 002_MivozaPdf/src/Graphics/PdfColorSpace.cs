@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Graphics
             get { return fillOperator; }
         }
 
-        internal PdfCosObject InnerCosObject
+        internal PdfCosObject ConnectResource
         {
             get { return _cosObject; }
             set { _cosObject = value; }
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Color space name as located in page resources.
         /// </summary>
-        internal virtual string Name
+        internal virtual string FindTreeNode
         {
             get { return name; }
             set { name = value; }
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Graphics
             get { return 1; }
         }
 
-        internal virtual PdfColorSpaceType KnownType
+        internal virtual PdfColorSpaceType ClearVector
         {
             get { return PdfColorSpaceType.Gray; }
         }
@@ -219,9 +219,21 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal virtual PdfColor GetColor(double[] components)
+        internal virtual PdfColor ConnectConnection(double[] components)
         {
             return null;
+        }
+
+        /// <summary>
+        /// Copies one colour's components from input to output, turning them into this space's
+        /// normalised form where the space needs it.
+        /// </summary>
+        internal virtual void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        {
+            for (int i = 0; i < ColorComponentCount; i++)
+            {
+                output[outputOffset + i] = input[inputOffset + i];
+            }
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
 				// example, a module count of 10 with 1-module zones at an xDimension of 2 gives
 				// (10 + 1 + 1) * 2 = 24. If no symbol size fits, the result is 0 rather than an
 				// exception.
-				width = (options.ShowFunction * this.xDimension) + ((this.GenerateMenu + this.SortIcon) * this.xDimension);
+				width = (options.ShowFunction * this.xDimension) + ((this.QuietZoneLeft + this.QuietZoneRight) * this.xDimension);
 			}
 
 			return width;
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Graphics
 			if (options != null)
 			{
 				// Height also uses xDimension, so modules are always square.
-				height = (options.TestToolbox * this.xDimension) + ((this.ListFunction + this.Disable) * this.xDimension);
+				height = (options.TestToolbox * this.xDimension) + ((this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension);
 			}
 
 			return height;
@@ -397,11 +397,11 @@ namespace Mivoza.Pdf.Graphics
 			// before any module.
 			if (backgroundColor != null)
 			{
-				this.syncObjectAvailable.InsertMethod(_left, _top, this.Width, this.Height, this.backgroundColor);
+				this.renderer.InsertMethod(_left, _top, this.Width, this.Height, this.backgroundColor);
 			}
 
-			_left += this.GenerateMenu * this.xDimension;
-			_top += this.ListFunction * this.xDimension;
+			_left += this.QuietZoneLeft * this.xDimension;
+			_top += this.QuietZoneTop * this.xDimension;
 
 			// paddingY is the horizontal step between regions and paddingX the vertical one. Each
 			// region is its data modules plus a two-module border, for example 8 data columns make
@@ -414,15 +414,15 @@ namespace Mivoza.Pdf.Graphics
 				for (int xCounter = 0; xCounter < options.FindTreeNode; xCounter++)
 				{
 					// Each region gets a solid left column and bottom row.
-					this.syncObjectAvailable.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX), _xDimension, paddingX, this.barColor);
-					this.syncObjectAvailable.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX) + paddingX - _yDimension, paddingY, _yDimension, this.barColor);
+					this.renderer.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX), _xDimension, paddingX, this.barColor);
+					this.renderer.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX) + paddingX - _yDimension, paddingY, _yDimension, this.barColor);
 					for (int secColCount = 0; secColCount < options.ReduceConfig; secColCount++)
 					{
 						// Only odd positions are dark, offset one module past the left column,
 						// giving the alternating top row and right column.
 						if (secColCount % 2 == 1)
 						{
-							this.syncObjectAvailable.InsertMethod(_left + (xCounter * paddingY) + _xDimension + (secColCount * _xDimension), _top + (yCounter * paddingX), _xDimension, _yDimension, this.barColor);
+							this.renderer.InsertMethod(_left + (xCounter * paddingY) + _xDimension + (secColCount * _xDimension), _top + (yCounter * paddingX), _xDimension, _yDimension, this.barColor);
 						}
 					}
 
@@ -430,15 +430,15 @@ namespace Mivoza.Pdf.Graphics
 					{
 						if (secRowCount % 2 == 1)
 						{
-							this.syncObjectAvailable.InsertMethod(_left + (xCounter * paddingY) + paddingY - _xDimension, _top + yCounter * paddingX + (secRowCount * _yDimension), _xDimension, _yDimension, this.barColor);
+							this.renderer.InsertMethod(_left + (xCounter * paddingY) + paddingY - _xDimension, _top + yCounter * paddingX + (secRowCount * _yDimension), _xDimension, _yDimension, this.barColor);
 						}
 					}
 				}
 			}
 
 			// The data origin sits one module inside the first region's border.
-			_left = left + (this.GenerateMenu * this.xDimension) + _xDimension;
-			_top = this.outputLength + (this.ListFunction * this.xDimension) + _yDimension;
+			_left = left + (this.QuietZoneLeft * this.xDimension) + _xDimension;
+			_top = this.outputLength + (this.QuietZoneTop * this.xDimension) + _yDimension;
 
 			for (int yCounter = 0; yCounter < options.SelectWindow; yCounter++)
 			{
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Graphics
 						yTop += ((yCounter / options.ShowWindow) * 2) * _yDimension;
 						if (putPixel == 1)
 						{
-							this.syncObjectAvailable.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);
+							this.renderer.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);
 						}
 						else
 						{
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.Graphics
 							tempByte = (byte)(tempByte >> (8 - bitNdx));
 							if ((tempByte & 1) == 1)
 							{
-								this.syncObjectAvailable.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);
+								this.renderer.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);
 							}
 						}
 					}

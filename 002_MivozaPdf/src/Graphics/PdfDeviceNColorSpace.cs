@@ -75,9 +75,9 @@ namespace Mivoza.Pdf.Graphics
             this.tintTransform.Range = new double[] { 0, 1, 0, 1, 0, 1, 0, 1 };
 
             (this.tintTransform as PdfPostScriptFunction).PostScript = new byte[] { 0x7B, 0x64, 0x75, 0x70, 0x20, 0x64, 0x75, 0x70, 0x20, 0x64, 0x75, 0x70, 0x7D };
-            // The function goes into the array as CopyMemory, so later changes to tintTransform
+            // The function goes into the array as CosDictionary, so later changes to tintTransform
             // itself may not reach the array.
-            this.JoinTreeNode.Add(this.tintTransform.CopyMemory);
+            this.JoinTreeNode.Add(this.tintTransform.CosDictionary);
 
             this.type = PdfColorSpaceType.DeviceN;
             this.strokeOperator = "SCN";
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Graphics
                 this.tintTransform = value;
                 // The setter replaces index 3 in place, so the array must already hold at least
                 // four entries.
-                this.JoinTreeNode[3] = this.tintTransform.CopyMemory;
+                this.JoinTreeNode[3] = this.tintTransform.CosDictionary;
             }
         }
 
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Index 4 is assigned by index, so the array needs a fourth entry before an
                     // attributes object can be set.
-                    this.JoinTreeNode[4] = this.attributes.DisconnectWindow;
+                    this.JoinTreeNode[4] = this.attributes.Dictionary;
                 }
             }
         }

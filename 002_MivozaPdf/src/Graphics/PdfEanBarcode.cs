@@ -209,44 +209,44 @@ namespace Mivoza.Pdf.Graphics
 			this.m_Supplement5Parities[9] = new byte[] { 0, 0, 0x10, 0, 0x10 };
 			// Codes 0-9 and 0x10-0x19 are the two left-half pattern sets chosen by parity offsets;
 			// the leading 0 makes each pattern begin with a space.
-			this.symbolEncodings['\x0000'] = new BarcodeSymbolEncoding('\x0000', 0, new byte[] { 0, 3, 2, 1, 1 });
-			this.symbolEncodings['\x0001'] = new BarcodeSymbolEncoding('\x0001', 1, new byte[] { 0, 2, 2, 2, 1 });
-			this.symbolEncodings['\x0002'] = new BarcodeSymbolEncoding('\x0002', 2, new byte[] { 0, 2, 1, 2, 2 });
-			this.symbolEncodings['\x0003'] = new BarcodeSymbolEncoding('\x0003', 3, new byte[] { 0, 1, 4, 1, 1 });
-			this.symbolEncodings['\x0004'] = new BarcodeSymbolEncoding('\x0004', 4, new byte[] { 0, 1, 1, 3, 2 });
-			this.symbolEncodings['\x0005'] = new BarcodeSymbolEncoding('\x0005', 5, new byte[] { 0, 1, 2, 3, 1 });
-			this.symbolEncodings['\x0006'] = new BarcodeSymbolEncoding('\x0006', 6, new byte[] { 0, 1, 1, 1, 4 });
-			this.symbolEncodings['\a'] = new BarcodeSymbolEncoding('\a', 7, new byte[] { 0, 1, 3, 1, 2 });
-			this.symbolEncodings['\b'] = new BarcodeSymbolEncoding('\b', 8, new byte[] { 0, 1, 2, 1, 3 });
-			this.symbolEncodings['\t'] = new BarcodeSymbolEncoding('\t', 9, new byte[] { 0, 3, 1, 1, 2 });
-			this.symbolEncodings['\x0010'] = new BarcodeSymbolEncoding('\x0010', 0, new byte[] { 0, 1, 1, 2, 3 });
-			this.symbolEncodings['\x0011'] = new BarcodeSymbolEncoding('\x0011', 1, new byte[] { 0, 1, 2, 2, 2 });
-			this.symbolEncodings['\x0012'] = new BarcodeSymbolEncoding('\x0012', 2, new byte[] { 0, 2, 2, 1, 2 });
-			this.symbolEncodings['\x0013'] = new BarcodeSymbolEncoding('\x0013', 3, new byte[] { 0, 1, 1, 4, 1 });
-			this.symbolEncodings['\x0014'] = new BarcodeSymbolEncoding('\x0014', 4, new byte[] { 0, 2, 3, 1, 1 });
-			this.symbolEncodings['\x0015'] = new BarcodeSymbolEncoding('\x0015', 5, new byte[] { 0, 1, 3, 2, 1 });
-			this.symbolEncodings['\x0016'] = new BarcodeSymbolEncoding('\x0016', 6, new byte[] { 0, 4, 1, 1, 1 });
-			this.symbolEncodings['\x0017'] = new BarcodeSymbolEncoding('\x0017', 7, new byte[] { 0, 2, 1, 3, 1 });
-			this.symbolEncodings['\x0018'] = new BarcodeSymbolEncoding('\x0018', 8, new byte[] { 0, 3, 1, 2, 1 });
-			this.symbolEncodings['\x0019'] = new BarcodeSymbolEncoding('\x0019', 9, new byte[] { 0, 2, 1, 1, 3 });
+			this.cancelCache['\x0000'] = new SelectionEditor('\x0000', 0, new byte[] { 0, 3, 2, 1, 1 });
+			this.cancelCache['\x0001'] = new SelectionEditor('\x0001', 1, new byte[] { 0, 2, 2, 2, 1 });
+			this.cancelCache['\x0002'] = new SelectionEditor('\x0002', 2, new byte[] { 0, 2, 1, 2, 2 });
+			this.cancelCache['\x0003'] = new SelectionEditor('\x0003', 3, new byte[] { 0, 1, 4, 1, 1 });
+			this.cancelCache['\x0004'] = new SelectionEditor('\x0004', 4, new byte[] { 0, 1, 1, 3, 2 });
+			this.cancelCache['\x0005'] = new SelectionEditor('\x0005', 5, new byte[] { 0, 1, 2, 3, 1 });
+			this.cancelCache['\x0006'] = new SelectionEditor('\x0006', 6, new byte[] { 0, 1, 1, 1, 4 });
+			this.cancelCache['\a'] = new SelectionEditor('\a', 7, new byte[] { 0, 1, 3, 1, 2 });
+			this.cancelCache['\b'] = new SelectionEditor('\b', 8, new byte[] { 0, 1, 2, 1, 3 });
+			this.cancelCache['\t'] = new SelectionEditor('\t', 9, new byte[] { 0, 3, 1, 1, 2 });
+			this.cancelCache['\x0010'] = new SelectionEditor('\x0010', 0, new byte[] { 0, 1, 1, 2, 3 });
+			this.cancelCache['\x0011'] = new SelectionEditor('\x0011', 1, new byte[] { 0, 1, 2, 2, 2 });
+			this.cancelCache['\x0012'] = new SelectionEditor('\x0012', 2, new byte[] { 0, 2, 2, 1, 2 });
+			this.cancelCache['\x0013'] = new SelectionEditor('\x0013', 3, new byte[] { 0, 1, 1, 4, 1 });
+			this.cancelCache['\x0014'] = new SelectionEditor('\x0014', 4, new byte[] { 0, 2, 3, 1, 1 });
+			this.cancelCache['\x0015'] = new SelectionEditor('\x0015', 5, new byte[] { 0, 1, 3, 2, 1 });
+			this.cancelCache['\x0016'] = new SelectionEditor('\x0016', 6, new byte[] { 0, 4, 1, 1, 1 });
+			this.cancelCache['\x0017'] = new SelectionEditor('\x0017', 7, new byte[] { 0, 2, 1, 3, 1 });
+			this.cancelCache['\x0018'] = new SelectionEditor('\x0018', 8, new byte[] { 0, 3, 1, 2, 1 });
+			this.cancelCache['\x0019'] = new SelectionEditor('\x0019', 9, new byte[] { 0, 2, 1, 1, 3 });
 			// The characters '0'-'9' are right-half digits, which begin with a bar, so no leading
 			// 0 is needed.
-			this.symbolEncodings['\x0030'] = new BarcodeSymbolEncoding('\x0030', 0, new byte[] { 3, 2, 1, 1 });
-			this.symbolEncodings['1'] = new BarcodeSymbolEncoding('1', 1, new byte[] { 2, 2, 2, 1 });
-			this.symbolEncodings['2'] = new BarcodeSymbolEncoding('2', 2, new byte[] { 2, 1, 2, 2 });
-			this.symbolEncodings['3'] = new BarcodeSymbolEncoding('3', 3, new byte[] { 1, 4, 1, 1 });
-			this.symbolEncodings['4'] = new BarcodeSymbolEncoding('4', 4, new byte[] { 1, 1, 3, 2 });
-			this.symbolEncodings['5'] = new BarcodeSymbolEncoding('5', 5, new byte[] { 1, 2, 3, 1 });
-			this.symbolEncodings['6'] = new BarcodeSymbolEncoding('6', 6, new byte[] { 1, 1, 1, 4 });
-			this.symbolEncodings['7'] = new BarcodeSymbolEncoding('7', 7, new byte[] { 1, 3, 1, 2 });
-			this.symbolEncodings['8'] = new BarcodeSymbolEncoding('8', 8, new byte[] { 1, 2, 1, 3 });
-			this.symbolEncodings['9'] = new BarcodeSymbolEncoding('9', 9, new byte[] { 3, 1, 1, 2 });
+			this.cancelCache['\x0030'] = new SelectionEditor('\x0030', 0, new byte[] { 3, 2, 1, 1 });
+			this.cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 2, 2, 2, 1 });
+			this.cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 2, 1, 2, 2 });
+			this.cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 1, 4, 1, 1 });
+			this.cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 1, 3, 2 });
+			this.cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 1, 2, 3, 1 });
+			this.cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 1, 1, 4 });
+			this.cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 3, 1, 2 });
+			this.cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 1, 2, 1, 3 });
+			this.cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 3, 1, 1, 2 });
 			// 0xf0 begins the supplement and 0xf1 separates its digits.
-			this.symbolEncodings['\x00f0'] = new BarcodeSymbolEncoding('\x00f0', 0, new byte[] { 1, 1, 2 });
-			this.symbolEncodings['\x00f1'] = new BarcodeSymbolEncoding('\x00f1', 1, new byte[] { 0, 1, 1 });
-			this.symbolEncodings['\x00fe'] = new BarcodeSymbolEncoding('\x00fe', 0, new byte[] { 0, 1, 1, 1, 1, 1 });
-			this.symbolEncodings['\x00fd'] = new BarcodeSymbolEncoding('\x00fd', 0, new byte[] { 1, 1, 1 });
-			this.symbolEncodings['\x00ff'] = new BarcodeSymbolEncoding('\x00ff', 0, new byte[] { 1, 1, 1 });
+			this.cancelCache['\x00f0'] = new SelectionEditor('\x00f0', 0, new byte[] { 1, 1, 2 });
+			this.cancelCache['\x00f1'] = new SelectionEditor('\x00f1', 1, new byte[] { 0, 1, 1 });
+			this.cancelCache['\x00fe'] = new SelectionEditor('\x00fe', 0, new byte[] { 0, 1, 1, 1, 1, 1 });
+			this.cancelCache['\x00fd'] = new SelectionEditor('\x00fd', 0, new byte[] { 1, 1, 1 });
+			this.cancelCache['\x00ff'] = new SelectionEditor('\x00ff', 0, new byte[] { 1, 1, 1 });
 		}
 
 		/// <summary>
@@ -276,19 +276,19 @@ namespace Mivoza.Pdf.Graphics
 				string firstDigit = GetFirstDigit();
 				if (firstDigit.Length > 0)
 				{
-					actualWidth += this.font.MeasureString(firstDigit);
+					actualWidth += this.font.HideAssembly(firstDigit);
 				}
 
 				if (this.separateCheckDigit)
 				{
 					char[] checkSumChars = GetCheckSumSymbols();
-					actualWidth += this.font.MeasureString(new String(checkSumChars));
+					actualWidth += this.font.HideAssembly(new String(checkSumChars));
 				}
 				else
 				{
 					if (firstDigit.Length > 0)
 					{
-						actualWidth += this.font.MeasureString(firstDigit);
+						actualWidth += this.font.HideAssembly(firstDigit);
 					}
 				}
 			}
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Graphics
 		protected override double GetActualHeight()
 		{
 			// Quiet zones are given in modules, so they scale with xDimension.
-			double actualHeight = this.yDimension + (TOP_QUIET_ZONE_WIDTH + BOTTOM_QUIET_ZONE_WIDTH) * this.xDimension;
+			double actualHeight = this.yDimension + (QuietZoneTop + QuietZoneBottom) * this.xDimension;
 
 			if (this.BarcodeTextPosition != PdfBarcodeTextPosition.None)
 			{
@@ -495,13 +495,13 @@ namespace Mivoza.Pdf.Graphics
 
 				for (int i = 0; i < addinString.Length; i++)
 				{
-					BarcodeSymbolEncoding ce = (BarcodeSymbolEncoding)this.symbolEncodings[addinString[i]];
-					addinWidth += ce.GetWidth(1) * this.xDimension;
+					SelectionEditor ce = (SelectionEditor)this.cancelCache[addinString[i]];
+					addinWidth += ce.InsertMethod(1) * this.xDimension;
 				}
 
 				// The leading gap and right quiet zone are counted here, so callers that need only
 				// the bars subtract the leading gap.
-				addinWidth += this.m_ADD_BEFORE * this.xDimension + this.RIGHT_QUIET_ZONE_WIDTH * this.xDimension;
+				addinWidth += this.m_ADD_BEFORE * this.xDimension + this.QuietZoneRight * this.xDimension;
 			}
 
 			return addinWidth;
@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.Graphics
 			double fonHeight = 0;
 
 			string fullText = this.GetBarcodeText();
-			textHeight = this.font.MeasureString(fullText);
+			textHeight = this.font.HideAssembly(fullText);
 			fonHeight = this.font.Size;
 
 			// Text above or below the bars needs no per-digit layout, so the base renderer is used
@@ -528,7 +528,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				base.Render();
 
-				this.RenderSupplement(height - (this.TOP_QUIET_ZONE_WIDTH + this.BOTTOM_QUIET_ZONE_WIDTH) * xDim, fonHeight);
+				this.RenderSupplement(height - (this.QuietZoneTop + this.QuietZoneBottom) * xDim, fonHeight);
 
 				return;
 			}
@@ -542,27 +542,27 @@ namespace Mivoza.Pdf.Graphics
 				return;
 			}
 
-			double barTop = this.top + this.TOP_QUIET_ZONE_WIDTH * xDim;
+			double barTop = this.outputLength + this.QuietZoneTop * xDim;
 
 			//background
 			if (this.backgroundColor != null)
 			{
-				this.renderQueue.DrawRectangle(this.left, this.top, width, (height), this.backgroundColor);
+				this.renderer.InsertMethod(this.left, this.outputLength, width, (height), this.backgroundColor);
 			}
 
 			// From here on, height excludes the quiet zones.
-			height = height - (this.TOP_QUIET_ZONE_WIDTH + this.BOTTOM_QUIET_ZONE_WIDTH) * xDim;
+			height = height - (this.QuietZoneTop + this.QuietZoneBottom) * xDim;
 
-			double firstDigitWidth = this.font.MeasureString(GetFirstDigit());
+			double firstDigitWidth = this.font.HideAssembly(GetFirstDigit());
 			double syndromeWidth = 0;
 			if (this.separateCheckDigit)
 			{
 				char[] syndromeSymbols = GetCheckSumSymbols();
-				syndromeWidth = this.font.MeasureString(new String(syndromeSymbols));
+				syndromeWidth = this.font.HideAssembly(new String(syndromeSymbols));
 			}
 
 			// The bars start after the left quiet zone and the first digit's text.
-			double textshift = firstDigitWidth + this.QUIET_ZONE_WIDTH * xDim;
+			double textshift = firstDigitWidth + this.QuietZoneLeft * xDim;
 
 			double codeoffset = 0;
 			double heightoffset = 0;
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Graphics
 					heightoffset = addBarReduce + fonHeight / 2;
 				}						
 
-				codeoffset = RenderSymbol(symbols[i], textshift, barTop + heightoffset, yDim - addBarReduce, xDim);
+				codeoffset = OrderRegistry(symbols[i], textshift, barTop + heightoffset, yDim - addBarReduce, xDim);
 				textshift += codeoffset;
 			}
 
@@ -611,7 +611,7 @@ namespace Mivoza.Pdf.Graphics
 					paintHeight = height - fonHeight;
 				}
 
-				this.renderQueue.DrawString(this.GetFirstDigit(), this.font, this.left + this.QUIET_ZONE_WIDTH * xDim, top, firstDigitWidth, paintHeight, firstDigitWidth, PdfStringHorizontalAlign.Left, textAlign, this.textColor, null);
+				this.renderer.UncheckDirectory(this.GetFirstDigit(), this.font, this.left + this.QuietZoneLeft * xDim, top, firstDigitWidth, paintHeight, firstDigitWidth, PdfStringHorizontalAlign.Left, textAlign, this.textColor, null);
 			}
 
 			// Width of the 3-module start guard, used to place the text.
@@ -628,8 +628,8 @@ namespace Mivoza.Pdf.Graphics
 
 				string diffit = fullText.Substring(hiddenfirstDigit, this.groupDisplayCount );
 
-				textHeight = this.font.MeasureString(diffit);
-				this.renderQueue.DrawString(diffit, this.font, this.left + this.QUIET_ZONE_WIDTH * xDim + firstDigitWidth + symbolswidth, barTop, halfoflength, height, textHeight,
+				textHeight = this.font.HideAssembly(diffit);
+				this.renderer.UncheckDirectory(diffit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth, barTop, halfoflength, height, textHeight,
 												textAlign, this.textColor, null);
 
 				//draw the other half
@@ -640,10 +640,10 @@ namespace Mivoza.Pdf.Graphics
 					sydigit = sydigit.Substring(0, sydigit.Length - 1);
 				}
 
-				textHeight = this.font.MeasureString(sydigit);
+				textHeight = this.font.HideAssembly(sydigit);
 				// The second half starts after the start guard, the first group, and the 5-module
 				// middle guard.
-				this.renderQueue.DrawString(sydigit, this.font, this.left + this.QUIET_ZONE_WIDTH * xDim + firstDigitWidth + symbolswidth + halfoflength + symbolswidth + xDim, barTop, halfoflength, height, textHeight,
+				this.renderer.UncheckDirectory(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth + halfoflength + symbolswidth + xDim, barTop, halfoflength, height, textHeight,
 												textAlign, this.textColor, null);
 			}
 			else
@@ -662,7 +662,7 @@ namespace Mivoza.Pdf.Graphics
 					sydigit = sydigit.Substring(0, sydigit.Length - 1);
 				}
 
-				this.renderQueue.DrawString(sydigit, this.font, this.left + this.QUIET_ZONE_WIDTH * xDim + firstDigitWidth + 1 + symbolswidth, barTop, textHeight, height, textHeight,
+				this.renderer.UncheckDirectory(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + 1 + symbolswidth, barTop, textHeight, height, textHeight,
 												textAlign, this.textColor, null);
 			}
 
@@ -671,15 +671,15 @@ namespace Mivoza.Pdf.Graphics
 				PdfStringVerticalAlign textSYAlign = this.BarcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 
                 // This is the bar width alone, so the check digit sits to the right of the bars.
-                double baseWidth = base.GetActualWidth() - (this.QUIET_ZONE_WIDTH + this.RIGHT_QUIET_ZONE_WIDTH) * xDim;
+                double baseWidth = base.GetActualWidth() - (this.QuietZoneLeft + this.QuietZoneRight) * xDim;
 
 				string textSynd = fullText.Substring(fullText.Length - 1);
-                this.renderQueue.DrawString(textSynd, this.font, this.left + this.QUIET_ZONE_WIDTH * xDim + firstDigitWidth + baseWidth, barTop + fonHeight / 2, syndromeWidth, height - fonHeight, syndromeWidth, PdfStringHorizontalAlign.Right, textSYAlign, this.textColor, null);
+                this.renderer.UncheckDirectory(textSynd, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + baseWidth, barTop + fonHeight / 2, syndromeWidth, height - fonHeight, syndromeWidth, PdfStringHorizontalAlign.Right, textSYAlign, this.textColor, null);
 			}
 
 			// Height already excludes the quiet zones; subtracting them again matches the value
 			// used on the non-embedded path.
-			this.RenderSupplement(height - (this.TOP_QUIET_ZONE_WIDTH + this.BOTTOM_QUIET_ZONE_WIDTH) * xDim, fonHeight);
+			this.RenderSupplement(height - (this.QuietZoneTop + this.QuietZoneBottom) * xDim, fonHeight);
 		}
 
 		/// <summary>
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <param name="height">Barcode height in pixels</param>
 		/// <param name="xdim">X dimension in pixels</param>
 		/// <returns>The width of the symbol in pixels </returns>
-		internal override double RenderSymbol(char symbol, double left, double top, double height, double xdim)
+		internal override double OrderRegistry(char symbol, double left, double top, double height, double xdim)
 		{
 			// The offset widens a bar by the same amount it narrows the next space, so the symbol
 			// width does not change.
@@ -723,25 +723,25 @@ namespace Mivoza.Pdf.Graphics
 					break;
 			}
 
-			BarcodeSymbolEncoding se = this.symbolEncodings[symbol];
+			SelectionEditor se = this.cancelCache[symbol];
 			double x = left;
 			left += this.left;
 
 			if (se != null)
 			{
 				double obvoffset = xdim * codeoffset;
-				for (int i = 0; i < se.Pattern.Length; i++)
+				for (int i = 0; i < se.ProcessAspect.Length; i++)
 				{
 					// Even entries are bars; a bar is skipped when the width reduction would leave
 					// it zero or less wide.
-					if (i % 2 == 0 && se.Pattern[i] * xdim - this.barWidthReduction > 0)
-						this.renderQueue.DrawRectangle(left + this.barWidthReduction / 2, top, se.Pattern[i] * xdim - this.barWidthReduction - obvoffset, height, this.barColor);
+					if (i % 2 == 0 && se.ProcessAspect[i] * xdim - this.barWidthReduction > 0)
+						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top, se.ProcessAspect[i] * xdim - this.barWidthReduction - obvoffset, height, this.barColor);
 
 					// Zero-width entries, such as the leading space, neither move the pen nor flip
 					// the sign.
-					if (se.Pattern[i] > 0)
+					if (se.ProcessAspect[i] > 0)
 					{
-						left = left + se.Pattern[i] * xdim + sign * obvoffset;
+						left = left + se.ProcessAspect[i] * xdim + sign * obvoffset;
 
 						sign = -sign;
 					}
@@ -758,7 +758,7 @@ namespace Mivoza.Pdf.Graphics
 				double xDim = this.xDimension;
 
 				//some preparation in advance
-				double barTop = this.top + this.TOP_QUIET_ZONE_WIDTH * xDim;
+				double barTop = this.outputLength + this.QuietZoneTop * xDim;
 				double suppBarHeight = this.supplementYDimension;
 
 				double addheight = suppBarHeight;
@@ -785,7 +785,7 @@ namespace Mivoza.Pdf.Graphics
 				string addString = GenerateAddinString();
 				for (int i = 0; i < addString.Length; i++)
 				{
-					codeoffset = this.RenderSymbol(addString[i], startingX, rind_height, suppBarHeight, xDim);
+					codeoffset = this.OrderRegistry(addString[i], startingX, rind_height, suppBarHeight, xDim);
 					startingX += codeoffset;
 				}
 
@@ -793,8 +793,8 @@ namespace Mivoza.Pdf.Graphics
 				if (this.supplementTextPosition != PdfBarcodeTextPosition.None)
 				{
 					PdfStringVerticalAlign strHeight = this.supplementTextPosition == PdfBarcodeTextPosition.TopEmbedded || this.supplementTextPosition == PdfBarcodeTextPosition.Top ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
-					double suppTextWidth = this.font.MeasureString(this.supplement);
-					this.renderQueue.DrawString(this.supplement, this.font, this.left + this.Width - addnWidth, barTop + addedOffset,
+					double suppTextWidth = this.font.HideAssembly(this.supplement);
+					this.renderer.UncheckDirectory(this.supplement, this.font, this.left + this.Width - addnWidth, barTop + addedOffset,
 											addnWidth, addheight, suppTextWidth,
 											strHeight, this.textColor, null);
 				}

@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics
 					drawFlow.DrawImage( image, 0.0, 0.0, width, height );
 					break;
 				case ControlConverter.outputLength:
-					drawFlow.DrawImage( image, 0.0, 0.0, width, height, 0.0, Mivoza.Pdf.Pcl.PdfFlipDirection.HorizontalFlip );
+					drawFlow.DrawImage( image, 0.0, 0.0, width, height, 0.0, PdfFlipDirection.HorizontalFlip );
 					break;
 				case ControlConverter.namesEnabled:
 					// A 180 degree turn about the far corner (width, height) keeps the image
@@ -121,12 +121,12 @@ namespace Mivoza.Pdf.Graphics
 					drawFlow.DrawImage( image, width, height, width, height, 180.0 );
 					break;
 				case ControlConverter.parentFilter:
-					drawFlow.DrawImage( image, 0.0, 0.0, width, height, 0.0, Mivoza.Pdf.Pcl.PdfFlipDirection.HorizontalFlip );
+					drawFlow.DrawImage( image, 0.0, 0.0, width, height, 0.0, PdfFlipDirection.HorizontalFlip );
 					break;
 				case ControlConverter.values:
 					// For -90 and 90 degree turns the anchor moves to the opposite edge so the
 					// rotated image stays inside the bounding box.
-					drawFlow.DrawImage( image, width, 0.0, width, height, -90.0, Mivoza.Pdf.Pcl.PdfFlipDirection.HorizontalFlip );
+					drawFlow.DrawImage( image, width, 0.0, width, height, -90.0, PdfFlipDirection.HorizontalFlip );
 					break;
 				case ControlConverter.previousVariable:
 					// Width and height are swapped here, so the drawn size is height by width
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
 					drawFlow.DrawImage( image, width, 0.0, height, width, -90.0 );
 					break;
 				case ControlConverter.outputMap:
-					drawFlow.DrawImage( image, 0.0, height, width, height, 90.0, Mivoza.Pdf.Pcl.PdfFlipDirection.HorizontalFlip );
+					drawFlow.DrawImage( image, 0.0, height, width, height, 90.0, PdfFlipDirection.HorizontalFlip );
 					break;
 				case ControlConverter.idHandle:
 					drawFlow.DrawImage( image, 0.0, height, width, height, 90.0 );

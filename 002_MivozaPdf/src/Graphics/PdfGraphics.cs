@@ -7,6 +7,7 @@ using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics.FormattedContent;
 using Mivoza.Pdf.Graphics.Svg;
+using Mivoza.Pdf.Graphics.Text;
 using Mivoza.Pdf.Pcl;
 
 namespace Mivoza.Pdf.Graphics
@@ -1232,7 +1233,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Automatic rendering mode is resolved from which of pen and brush is present, so a
             // font left on Automatic follows the colours passed in.
-            if (renderMode == (int)PdfTextRenderingMode.Automatic)
+            if (renderMode == (int)PdfTextRenderingMode.Default)
                 renderMode = SymbolEventArgs.DisconnectWindow(pen, brush);
 
             byte[] fontGlyphs = font.LoadDrive(text);
@@ -1348,7 +1349,7 @@ namespace Mivoza.Pdf.Graphics
 
             int renderMode = (int)appearanceOptions.Font.TextRenderingMode;
 
-            if (renderMode == (int)PdfTextRenderingMode.Automatic)
+            if (renderMode == (int)PdfTextRenderingMode.Default)
                 renderMode = SymbolEventArgs.DisconnectWindow(appearanceOptions.Pen, appearanceOptions.Brush);
 
             // The text is split into lines for the layout width, then trimmed to what fits.
@@ -1492,8 +1493,8 @@ namespace Mivoza.Pdf.Graphics
         }
         private void DrawFormattedContentCore(PdfFormattedContent content, double x, double y, double width, double height, double rotation)
         {
-            DeploymentConverter textBlocks = content.ShowFunction(width);
-            double contentHeight = textBlocks.RebuildQueue;
+            DeploymentConverter textBlocks = content.BuildWrappedLines(width);
+            double contentHeight = textBlocks.TotalHeight;
 
             // Empty content returns before any state is pushed or written. This keeps the stack
             // and the stream balanced, and guarantees textBlocks[0] below exists.
@@ -1502,7 +1503,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Space the first line needs above it. It is read only after the height check has
             // shown there is at least one line.
-            double firstLineRequiredPlaceBefore = textBlocks[0].ShowFunction;
+            double firstLineRequiredPlaceBefore = textBlocks[0].Height;
 
             PdfCosDictionary resources = graphicsContainer.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
 
@@ -1543,7 +1544,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The int returned for this height is passed on as the line count to every pass below.
             // Lines past it are laid out but never drawn, decorated or linked.
-            int textRenderingMode = content.ShowWindow(height);
+            int textRenderingMode = content.GetMaxLines(height);
 
             //step 1. handle spacing before and top space on first TPL and final spacing and bottom space on last TPL.
             DrawParagraphBackgrounds(textBlocks, textRenderingMode, width);
@@ -1552,7 +1553,7 @@ namespace Mivoza.Pdf.Graphics
             DrawTextBlockBackgrounds(textBlocks, textRenderingMode);
 
             //step 3. render text.
-            DrawTextLines(textBlocks, textRenderingMode, content.CopyMemory);
+            DrawTextLines(textBlocks, textRenderingMode, content.WrapWidth);
 
             //step 4. render underline and strikethrough decorations.
             DrawTextDecorations(textBlocks, textRenderingMode);
@@ -1564,7 +1565,7 @@ namespace Mivoza.Pdf.Graphics
             this.graphicsStates.Pop();
 
             //step 5. register link annotations.
-            AddLinkAnnotations(textBlocks, x, y + firstLineRequiredPlaceBefore, textRenderingMode, content.CopyMemory);
+            AddLinkAnnotations(textBlocks, x, y + firstLineRequiredPlaceBefore, textRenderingMode, content.WrapWidth);
         }
 
         /// <summary>
@@ -1581,24 +1582,24 @@ namespace Mivoza.Pdf.Graphics
             {
                 // A paragraph's first line adds its SpacingBefore. The first line of the content
                 // also keeps its height as top spacing, so the first background reaches above it.
-                if (lines[i].FindTreeNode)
+                if (lines[i].IsFirstLine)
                 {
-                    blockBackgroundStartY += lines[i].SelectWindow.SpacingBefore;
-                    blockTopSpacing = i == 0 ? lines[i].TestToolbox : 0.0;
+                    blockBackgroundStartY += lines[i].Paragraph.SpacingBefore;
+                    blockTopSpacing = i == 0 ? lines[i].Height : 0.0;
                 }
 
                 // On a paragraph's last line, SpacingAfter is added and then the whole paragraph
                 // band is filled, from the previous paragraph's end down to here. Its height is
                 // negative, so the band extends upward in this coordinate space.
-                if (lines[i].ClearVector)
+                if (lines[i].IsLastLine)
                 {
-                    blockBackgroundStartY += lines[i].SelectWindow.SpacingAfter;
+                    blockBackgroundStartY += lines[i].Paragraph.SpacingAfter;
 
-                    if (lines[i].SelectWindow.BackgroundColor != null && lines[i].SelectWindow.BackgroundColor.Color != null)
+                    if (lines[i].Paragraph.BackgroundColor != null && lines[i].Paragraph.BackgroundColor.Color != null)
                     {
-                        ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, lines[i].SelectWindow.BackgroundColor, this.graphicsContainer);
+                        ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, lines[i].Paragraph.BackgroundColor, this.graphicsContainer);
 
-                        EmulatorFactory.SplitStub(this.pdfStream.InternalStream, 0.0, blockBackgroundStartY - lines[i].SelectWindow.BackgroundBaselineOffset, width, -(blockBackgroundStartY - currentY + blockTopSpacing), 0.0);
+                        EmulatorFactory.SplitStub(this.pdfStream.InternalStream, 0.0, blockBackgroundStartY - lines[i].Paragraph.BackgroundBaselineOffset, width, -(blockBackgroundStartY - currentY + blockTopSpacing), 0.0);
                         EmulatorFactory.ProcessComponent(this.pdfStream.InternalStream);
                     }
 
@@ -1608,25 +1609,25 @@ namespace Mivoza.Pdf.Graphics
 
                 // The last line advances by its plain height, whatever its spacing mode, and skips
                 // the spacing switch.
-                if (lines[i].ClearVector)
+                if (lines[i].IsLastLine)
                 {
-                    blockBackgroundStartY += lines[i].TestToolbox;
+                    blockBackgroundStartY += lines[i].Height;
                     continue;
                 }
 
                 // Multiple scales the line height, and Exact replaces it with the LineSpacing
                 // value. For example height 10 with Multiple 1.5 advances 15, and with Exact 12
                 // advances 12.
-                switch (lines[i].SelectWindow.LineSpacingMode)
+                switch (lines[i].Paragraph.LineSpacingMode)
                 {
                     case PdfFormattedParagraphLineSpacing.Single:
-                        blockBackgroundStartY += lines[i].TestToolbox;
+                        blockBackgroundStartY += lines[i].Height;
                         break;
                     case PdfFormattedParagraphLineSpacing.Multiple:
-                        blockBackgroundStartY += lines[i].TestToolbox * lines[i].SelectWindow.LineSpacing;
+                        blockBackgroundStartY += lines[i].Height * lines[i].Paragraph.LineSpacing;
                         break;
                     case PdfFormattedParagraphLineSpacing.Exact:
-                        blockBackgroundStartY += lines[i].SelectWindow.LineSpacing;
+                        blockBackgroundStartY += lines[i].Paragraph.LineSpacing;
                         break;
                 }
             }
@@ -1641,13 +1642,13 @@ namespace Mivoza.Pdf.Graphics
 
             for (int i = 0; i < lineCount; i++)
             {
-                textLine = lines[i].ListDirectory;
+                textLine = lines[i].Blocks;
 
                 // Each line starts at its own indent, not at the previous line's end.
-                xOffset = lines[i].ProcessToolbar;//forward x, parent indent.
+                xOffset = lines[i].OffsetX;//forward x, parent indent.
 
-                if (lines[i].FindTreeNode)//if first line, add spacing.
-                    yOffset += lines[i].SelectWindow.SpacingBefore;
+                if (lines[i].IsFirstLine)//if first line, add spacing.
+                    yOffset += lines[i].Paragraph.SpacingBefore;
 
                 //iterate textBlocks in line.
                 for (tbIndex = 0; tbIndex < textLine.Count; tbIndex++)
@@ -1657,11 +1658,11 @@ namespace Mivoza.Pdf.Graphics
                     // Justified interior lines use the stretched width, and other lines the
                     // natural width. The same rule is applied when text is drawn, so backgrounds
                     // match the glyphs.
-                    double textWidth = lines[i].SelectWindow.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].ClearVector && !lines[i].ReduceConfig ? textBlock.ClearVector : textBlock.FindTreeNode;
+                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.ClearVector : textBlock.FindTreeNode;
                     // Trailing space is the larger of the two right-side values. It is left out of
                     // the background, then added to x afterwards, so the following block still
                     // starts at the right place.
-                    double rightSpace = Math.Max(textBlock.ConnectResource, textBlock.CloneVector);
+                    double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     textWidth -= rightSpace;
 
@@ -1670,7 +1671,7 @@ namespace Mivoza.Pdf.Graphics
                     {
                         ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.BackgroundColor, this.graphicsContainer);
 
-                        EmulatorFactory.SplitStub(this.pdfStream.InternalStream, xOffset, yOffset - textBlock.BackgroundBaselineOffset, textWidth, -lines[i].TestToolbox, 0.0);
+                        EmulatorFactory.SplitStub(this.pdfStream.InternalStream, xOffset, yOffset - textBlock.BackgroundBaselineOffset, textWidth, -lines[i].Height, 0.0);
                         EmulatorFactory.ProcessComponent(this.pdfStream.InternalStream);
                     }
 
@@ -1685,12 +1686,12 @@ namespace Mivoza.Pdf.Graphics
                         if (j == 0)
                         {
                             scripts = textBlock.Superscript;
-                            offset = textBlock.LoadDrive;
+                            offset = textBlock.SuperscriptOffset;
                         }
                         else
                         {
                             scripts = textBlock.Subscript;
-                            offset = textBlock.JoinTreeNode;
+                            offset = textBlock.SubscriptOffset;
                         }
 
                         double scriptsXOffet = xOffset;
@@ -1720,28 +1721,28 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 //prepare offset for next line.
-                if (lines[i].ClearVector)
+                if (lines[i].IsLastLine)
                 {
-                    yOffset += lines[i].TestToolbox;
+                    yOffset += lines[i].Height;
                 }
                 else
                 {
-                    switch (lines[i].SelectWindow.LineSpacingMode)
+                    switch (lines[i].Paragraph.LineSpacingMode)
                     {
                         case PdfFormattedParagraphLineSpacing.Single:
-                            yOffset += lines[i].TestToolbox;
+                            yOffset += lines[i].Height;
                             break;
                         case PdfFormattedParagraphLineSpacing.Multiple:
-                            yOffset += lines[i].TestToolbox * lines[i].SelectWindow.LineSpacing;
+                            yOffset += lines[i].Height * lines[i].Paragraph.LineSpacing;
                             break;
                         case PdfFormattedParagraphLineSpacing.Exact:
-                            yOffset += lines[i].SelectWindow.LineSpacing;
+                            yOffset += lines[i].Paragraph.LineSpacing;
                             break;
                     }
                 }
 
-                if (lines[i].ClearVector)//if last line, add spacing after.
-                    yOffset += lines[i].SelectWindow.SpacingAfter;
+                if (lines[i].IsLastLine)//if last line, add spacing after.
+                    yOffset += lines[i].Paragraph.SpacingAfter;
             }
         }
         /// <summary>
@@ -1762,11 +1763,11 @@ namespace Mivoza.Pdf.Graphics
 
             for (int i = 0; i < lineCount; i++)
             {
-                if (lines[i].FindTreeNode)
-                    EmulatorFactory.Disable(this.pdfStream.InternalStream, 0.0, -lines[i].SelectWindow.SpacingBefore);//if first line, add spacing.
+                if (lines[i].IsFirstLine)
+                    EmulatorFactory.Disable(this.pdfStream.InternalStream, 0.0, -lines[i].Paragraph.SpacingBefore);//if first line, add spacing.
 
-                textLine = lines[i].ListDirectory;
-                indent = lines[i].ProcessToolbar;
+                textLine = lines[i].Blocks;
+                indent = lines[i].OffsetX;
 
                 if (indent != 0.0)
                     EmulatorFactory.Disable(this.pdfStream.InternalStream, indent, 0.0);//forward x, parent indent.
@@ -1791,7 +1792,7 @@ namespace Mivoza.Pdf.Graphics
 
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
 
-                    if (renderingMode == (int)PdfTextRenderingMode.Automatic)
+                    if (renderingMode == (int)PdfTextRenderingMode.Default)
                         renderingMode = SymbolEventArgs.DisconnectWindow(null, textBlock.TextColor);
 
                     // The rendering mode is set per block, because blocks in one line can differ
@@ -1818,11 +1819,11 @@ namespace Mivoza.Pdf.Graphics
                     double width = 0.0;
 
                     //text align justified requires special handling. remove extra space on right.
-                    double rightSpace = Math.Max(textBlock.ConnectResource, textBlock.CloneVector);
+                    double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     // Stretched glyphs are used only for justified interior lines, the same rule
                     // as for backgrounds and decorations.
-                    if (lines[i].SelectWindow.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].ClearVector && !lines[i].ReduceConfig)
+                    if (lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak)
                     {
                         width = textBlock.ClearVector;
                         glyphs = textBlock.Font.CloneVector(txt, width);
@@ -1844,9 +1845,9 @@ namespace Mivoza.Pdf.Graphics
                         //add tab leader.
                         double sectionWidth = contentWidth - indent - width;
 
-                        if (((ReferenceList)textBlock).HideAssembly != 0)
+                        if (((ReferenceList)textBlock).ListItemCharacter != 0)
                         {
-                            double leaderWidth = textBlock.Font.HideAssembly(((ReferenceList)textBlock).HideAssembly.ToString());
+                            double leaderWidth = textBlock.Font.HideAssembly(((ReferenceList)textBlock).ListItemCharacter.ToString());
                             // As many leader characters as fit whole. The remainder is skipped
                             // first, so the leaders end flush against the text. For example a
                             // section of 50 with leader width 3 gives 16 characters after a
@@ -1857,7 +1858,7 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 EmulatorFactory.Disable(this.pdfStream.InternalStream, sectionWidth - count * leaderWidth, 0.0);
 
-                                string leader = "".PadLeft(count, ((ReferenceList)textBlock).HideAssembly);
+                                string leader = "".PadLeft(count, ((ReferenceList)textBlock).ListItemCharacter);
                                 byte[] tabGlyphs = ((ReferenceList)textBlock).Font.LoadDrive(leader);
 
                                 EmulatorFactory.SortIcon(this.pdfStream.InternalStream, tabGlyphs);
@@ -1897,26 +1898,26 @@ namespace Mivoza.Pdf.Graphics
                     // At a paragraph end, SpacingAfter is applied first, then the next line's
                     // plain height. The next paragraph's first line then adds its SpacingBefore at
                     // the loop top.
-                    if (lines[i].ClearVector)//if last line, add spacing after.
+                    if (lines[i].IsLastLine)//if last line, add spacing after.
                     {
-                        EmulatorFactory.Disable(this.pdfStream.InternalStream, 0, -lines[i].SelectWindow.SpacingAfter);
-                        EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].TestToolbox);
+                        EmulatorFactory.Disable(this.pdfStream.InternalStream, 0, -lines[i].Paragraph.SpacingAfter);
+                        EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height);
 
                         continue;
                     }
 
                     // The gap to the next line uses the next line's spacing settings, not this
                     // line's.
-                    switch (lines[i + 1].SelectWindow.LineSpacingMode)
+                    switch (lines[i + 1].Paragraph.LineSpacingMode)
                     {
                         case PdfFormattedParagraphLineSpacing.Single:
-                            EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].TestToolbox);
+                            EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height);
                             break;
                         case PdfFormattedParagraphLineSpacing.Multiple:
-                            EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].TestToolbox * lines[i + 1].SelectWindow.LineSpacing);
+                            EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height * lines[i + 1].Paragraph.LineSpacing);
                             break;
                         case PdfFormattedParagraphLineSpacing.Exact:
-                            EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].SelectWindow.LineSpacing);
+                            EmulatorFactory.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Paragraph.LineSpacing);
                             break;
                     }
                 }
@@ -1944,12 +1945,12 @@ namespace Mivoza.Pdf.Graphics
                 if (i == 0)
                 {
                     scripts = parentTextBlock.Superscript;
-                    yOffset = parentTextBlock.LoadDrive;
+                    yOffset = parentTextBlock.SuperscriptOffset;
                 }
                 else
                 {
                     scripts = parentTextBlock.Subscript;
-                    yOffset = parentTextBlock.JoinTreeNode;
+                    yOffset = parentTextBlock.SubscriptOffset;
                 }
 
                 xOffset = 0.0;
@@ -1969,7 +1970,7 @@ namespace Mivoza.Pdf.Graphics
 
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
 
-                    if (renderingMode == (int)PdfTextRenderingMode.Automatic)
+                    if (renderingMode == (int)PdfTextRenderingMode.Default)
                         renderingMode = SymbolEventArgs.DisconnectWindow(null, textBlock.TextColor);
 
                     EmulatorFactory.GenerateMenu(this.pdfStream.InternalStream, renderingMode);
@@ -1993,7 +1994,7 @@ namespace Mivoza.Pdf.Graphics
                     byte[] glyphs = null;
                     double width = 0.0;
 
-                    double rightSpace = Math.Max(textBlock.ConnectResource, textBlock.CloneVector);
+                    double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     width = textBlock.FindTreeNode;
                     glyphs = textBlock.Font.LoadDrive(textBlock.Text);
@@ -2028,20 +2029,20 @@ namespace Mivoza.Pdf.Graphics
 
             for (int i = 0; i < lineCount; i++)
             {
-                textLine = lines[i].ListDirectory;
+                textLine = lines[i].Blocks;
 
-                indent = lines[i].ProcessToolbar;
+                indent = lines[i].OffsetX;
 
-                if (lines[i].FindTreeNode)
-                    currentYOffset += lines[i].SelectWindow.SpacingBefore;
+                if (lines[i].IsFirstLine)
+                    currentYOffset += lines[i].Paragraph.SpacingBefore;
 
                 //iterate textBlocks in line.
                 for (tbIndex = 0; tbIndex < textLine.Count; tbIndex++)
                 {
                     textBlock = (PdfFormattedTextBlock)textLine[tbIndex];
 
-                    double textWidth = lines[i].SelectWindow.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].ClearVector && !lines[i].ReduceConfig ? textBlock.ClearVector : textBlock.FindTreeNode;
-                    double rightSpace = Math.Max(textBlock.ConnectResource, textBlock.CloneVector);
+                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.ClearVector : textBlock.FindTreeNode;
+                    double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     textWidth -= rightSpace;
 
@@ -2091,12 +2092,12 @@ namespace Mivoza.Pdf.Graphics
                         if (j == 0)
                         {
                             scripts = textBlock.Superscript;
-                            offset = textBlock.LoadDrive;
+                            offset = textBlock.SuperscriptOffset;
                         }
                         else
                         {
                             scripts = textBlock.Subscript;
-                            offset = textBlock.JoinTreeNode;
+                            offset = textBlock.SubscriptOffset;
                         }
 
                         // Script decorations start at the end of the parent's text, matching where
@@ -2147,28 +2148,28 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 //prepare offset for next line.
-                if (lines[i].ClearVector)
+                if (lines[i].IsLastLine)
                 {
-                    currentYOffset += lines[i].TestToolbox;
+                    currentYOffset += lines[i].Height;
                 }
                 else
                 {
-                    switch (lines[i].SelectWindow.LineSpacingMode)
+                    switch (lines[i].Paragraph.LineSpacingMode)
                     {
                         case PdfFormattedParagraphLineSpacing.Single:
-                            currentYOffset += lines[i].TestToolbox;
+                            currentYOffset += lines[i].Height;
                             break;
                         case PdfFormattedParagraphLineSpacing.Multiple:
-                            currentYOffset += lines[i].TestToolbox * lines[i].SelectWindow.LineSpacing;
+                            currentYOffset += lines[i].Height * lines[i].Paragraph.LineSpacing;
                             break;
                         case PdfFormattedParagraphLineSpacing.Exact:
-                            currentYOffset += lines[i].SelectWindow.LineSpacing;
+                            currentYOffset += lines[i].Paragraph.LineSpacing;
                             break;
                     }
                 }
 
-                if (lines[i].ClearVector)//if last line, add spacing after.
-                    currentYOffset += lines[i].SelectWindow.SpacingAfter;
+                if (lines[i].IsLastLine)//if last line, add spacing after.
+                    currentYOffset += lines[i].Paragraph.SpacingAfter;
             }
         }
 
@@ -2195,20 +2196,20 @@ namespace Mivoza.Pdf.Graphics
             // annotations.
             for (int i = 0; i < lineCount; i++)
             {
-                textLine = lines[i].ListDirectory;
+                textLine = lines[i].Blocks;
 
-                xOffset = lines[i].ProcessToolbar;
+                xOffset = lines[i].OffsetX;
 
-                if (lines[i].FindTreeNode)
-                    yOffset += lines[i].SelectWindow.SpacingBefore;
+                if (lines[i].IsFirstLine)
+                    yOffset += lines[i].Paragraph.SpacingBefore;
 
                 //iterate textBlocks in line.
                 for (tbIndex = 0; tbIndex < textLine.Count; tbIndex++)
                 {
                     textBlock = (PdfFormattedTextBlock)textLine[tbIndex];
 
-                    double textWidth = lines[i].SelectWindow.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].ClearVector && !lines[i].ReduceConfig ? textBlock.ClearVector : textBlock.FindTreeNode;
-                    double rightSpace = Math.Max(textBlock.ConnectResource, textBlock.CloneVector);
+                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.ClearVector : textBlock.FindTreeNode;
+                    double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     textWidth -= rightSpace;
 
@@ -2242,7 +2243,7 @@ namespace Mivoza.Pdf.Graphics
                             // The rectangle spans one line height upward from the running y and
                             // starts at the block's x. Both are offset by the content origin
                             // passed in.
-                            linkAnnotation.VisualRectangle = new PdfVisualRectangle(x + xOffset, y + yOffset - lines[i].TestToolbox, textWidth, lines[i].TestToolbox);
+                            linkAnnotation.VisualRectangle = new PdfVisualRectangle(x + xOffset, y + yOffset - lines[i].Height, textWidth, lines[i].Height);
                         }
                     }
 
@@ -2257,12 +2258,12 @@ namespace Mivoza.Pdf.Graphics
                         if (j == 0)
                         {
                             scripts = textBlock.Superscript;
-                            offset = textBlock.LoadDrive;
+                            offset = textBlock.SuperscriptOffset;
                         }
                         else
                         {
                             scripts = textBlock.Subscript;
-                            offset = textBlock.JoinTreeNode;
+                            offset = textBlock.SubscriptOffset;
                         }
 
                         double scriptsXOffet = xOffset;
@@ -2301,28 +2302,28 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 //prepare offset for next line.
-                if (lines[i].ClearVector)
+                if (lines[i].IsLastLine)
                 {
-                    yOffset += lines[i].TestToolbox;
+                    yOffset += lines[i].Height;
                 }
                 else
                 {
-                    switch (lines[i].SelectWindow.LineSpacingMode)
+                    switch (lines[i].Paragraph.LineSpacingMode)
                     {
                         case PdfFormattedParagraphLineSpacing.Single:
-                            yOffset += lines[i].TestToolbox;
+                            yOffset += lines[i].Height;
                             break;
                         case PdfFormattedParagraphLineSpacing.Multiple:
-                            yOffset += lines[i].TestToolbox * lines[i].SelectWindow.LineSpacing;
+                            yOffset += lines[i].Height * lines[i].Paragraph.LineSpacing;
                             break;
                         case PdfFormattedParagraphLineSpacing.Exact:
-                            yOffset += lines[i].SelectWindow.LineSpacing;
+                            yOffset += lines[i].Paragraph.LineSpacing;
                             break;
                     }
                 }
 
-                if (lines[i].ClearVector)//if last line, add spacing after.
-                    yOffset += lines[i].SelectWindow.SpacingAfter;
+                if (lines[i].IsLastLine)//if last line, add spacing after.
+                    yOffset += lines[i].Paragraph.SpacingAfter;
             }
         }
         #endregion
@@ -2490,9 +2491,9 @@ namespace Mivoza.Pdf.Graphics
         {
             // The barcode takes its position and this surface as its target before it renders.
             // These three settings must precede Render.
-            barcode.InsertDomain = x;
-            barcode.OrderPartition = y;
-            barcode.ListStream = this;
+            barcode.OutputLeft = x;
+            barcode.OutputLength = y;
+            barcode.OutputGraphics = this;
 
             barcode.Render();
         }

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// Both streams use SplitQueue, and the Q stream is filled with " Q\n" once at
-        /// construction. The GS stream is rewritten by SetClipRectangle.
+        /// construction. The GS stream is rewritten by ConnectResource.
         /// </summary>
         private PdfCosStream m_ContentGSStream;
         private PdfCosStream m_ContentQStream;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
             m_ContentQStream.SplitQueue = true;
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
-            // stream in SetClipRectangle.
+            // stream in ConnectResource.
             TemplateSettings.InsertMethod(m_ContentQStream.InternalStream, " Q\n");
         }
 
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Properties
 
-        internal PdfCosStream ContentGSStream
+        internal PdfCosStream BuildOutline
         {
             get
             {
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal PdfCosStream ContentQStream
+        internal PdfCosStream QuoteOptions
         {
             get
             {
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Methods
 
-        internal void SetClipRectangle(PdfStandardRectangle clipRectangle)
+        internal void ConnectResource(PdfStandardRectangle clipRectangle)
         {
             // Rewinding and truncating the stream replaces any earlier clip, so calling this
             // repeatedly never piles up q operators.

@@ -22,14 +22,14 @@ namespace Mivoza.Pdf.Graphics
         {
             PdfPattern pdfPattern = null;
             // A missing PatternType reads as 0, and an unknown type returns null.
-            Int32 patternType = cosPatternDictionary.GetValueOrDefault(PdfNames.PatternType, 0);
+            Int32 patternType = cosPatternDictionary.JoinAddin(PdfNames.PatternType, 0);
             switch (patternType)
             {
                 case 1 :
                         // Type 1 is a tiling pattern, so the dictionary is treated as a stream and
                         // wrapped as a form XObject.
                         PdfFormXObject patternContainer = new PdfFormXObject(cosPatternDictionary as PdfCosStream);
-                        Int32 paintType = cosPatternDictionary.GetValueOrDefault(PdfNames.PaintType, 0);
+                        Int32 paintType = cosPatternDictionary.JoinAddin(PdfNames.PaintType, 0);
                         switch (paintType)
                         {
                             // The 1x1 size is only a placeholder; the loaded container replaces
@@ -98,13 +98,13 @@ namespace Mivoza.Pdf.Graphics
         {
             // Returns 0 when the entry is missing.
             get 
-            { return patternContainer.ContentStreamContainer.GetValueOrDefault("/XStep", 0.0); }
+            { return patternContainer.ContentStreamContainer.AddDatabase("/XStep", 0.0); }
             set { patternContainer.ContentStreamContainer[PdfNames.XStep] = new PdfCosNumber(value); }
         }
         public Double YStep
         {
             get 
-            { return patternContainer.ContentStreamContainer.GetValueOrDefault("/YStep", 0.0); }
+            { return patternContainer.ContentStreamContainer.AddDatabase("/YStep", 0.0); }
             set { patternContainer.ContentStreamContainer[PdfNames.YStep] = new PdfCosNumber(value); }
         }
 
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray cosMatrix = patternContainer.ContentStreamContainer[PdfNames.Matrix] as PdfCosArray;
                 if (cosMatrix != null)
                 {
-                    Double[] matrixElements = cosMatrix.ConvertToDoubleArray();
+                    Double[] matrixElements = cosMatrix.OrderPartition();
                     matrix = new PdfMatrix(matrixElements);
                 }
                 return matrix;
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Only the COS shading object is stored, so changes to it after this point
                     // show in the pattern.
-                    _cosShadingPatternDictionary[PdfNames.Shading] = _shading.CosShading;
+                    _cosShadingPatternDictionary[PdfNames.Shading] = _shading.CopyMemory;
                     return;
                 }
                 _cosShadingPatternDictionary[PdfNames.Shading] = null;
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray cosMatrix = _cosShadingPatternDictionary[PdfNames.Matrix] as PdfCosArray;
                 if (cosMatrix != null)
                 {
-                    Double[] matrixElements = cosMatrix.ConvertToDoubleArray();
+                    Double[] matrixElements = cosMatrix.OrderPartition();
                     matrix = new PdfMatrix(matrixElements);
                 }
                 return matrix;

@@ -90,12 +90,12 @@ namespace Mivoza.Pdf.Graphics
 			if (symbolPattern.ProcessAspect[0] > 1)
 			{
 				// Half the width reduction shifts the start so the bar stays centred on its slot.
-				this.syncObjectAvailable.InsertMethod(currentPosition + barWidthReduction / 2, top, barWidth * wideToNarrowRatio - barWidthReduction, height, barColor);
+				this.renderer.InsertMethod(currentPosition + barWidthReduction / 2, top, barWidth * wideToNarrowRatio - barWidthReduction, height, barColor);
 				currentPosition = currentPosition + barWidth * wideToNarrowRatio;
 			}
 			else
 			{
-				this.syncObjectAvailable.InsertMethod(currentPosition + barWidthReduction / 2, top, barWidth - barWidthReduction, height, barColor);
+				this.renderer.InsertMethod(currentPosition + barWidthReduction / 2, top, barWidth - barWidthReduction, height, barColor);
 				currentPosition = currentPosition + barWidth;
 			}
 

@@ -45,31 +45,31 @@ namespace Mivoza.Pdf.Graphics
 
 		    double width = this.Width;
 
-            double barTop = this.top + this.TOP_QUIET_ZONE_WIDTH * this.xDimension;
+            double barTop = this.outputLength + this.QuietZoneTop * this.xDimension;
             if (this.BarcodeTextPosition != PdfBarcodeTextPosition.None)
             {
-                textHeight = this.font.MeasureString(barcodeText);
+                textHeight = this.font.HideAssembly(barcodeText);
                 fonHeight = this.font.Size;
                 // One extra unit separates the text from the bars.
                 height = height - fonHeight - 1;
 
                 if (this.BarcodeTextPosition == PdfBarcodeTextPosition.Top || this.BarcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded)
                 {
-                    barTop = this.top + fonHeight + 1;
+                    barTop = this.outputLength + fonHeight + 1;
                 }
             }
 
 			if (this.backgroundColor != null)
             {
-                this.renderQueue.DrawRectangle(this.left, this.top, width, this.Height, this.backgroundColor);
+                this.renderer.InsertMethod(this.left, this.outputLength, width, this.Height, this.backgroundColor);
             }
 
-            height = height - (this.TOP_QUIET_ZONE_WIDTH + this.BOTTOM_QUIET_ZONE_WIDTH) * this.xDimension;
+            height = height - (this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension;
 
-            double left = this.QUIET_ZONE_WIDTH * this.xDimension;
+            double left = this.QuietZoneLeft * this.xDimension;
             for (int i = 0; i < symbols.Length; i++)
             {
-                double charWidth = this.RenderSymbol(symbols[i], left, barTop, height, this.xDimension);
+                double charWidth = this.OrderRegistry(symbols[i], left, barTop, height, this.xDimension);
 
                 left = left + charWidth + this.intercharacterGapSize * this.xDimension;
             }
@@ -78,11 +78,11 @@ namespace Mivoza.Pdf.Graphics
             if (this.BarcodeTextPosition != PdfBarcodeTextPosition.None)
             {
                 PdfStringVerticalAlign textAlign = this.BarcodeTextPosition == PdfBarcodeTextPosition.Top || this.BarcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
-                this.renderQueue.DrawString(barcodeText, this.font, 
+                this.renderer.UncheckDirectory(barcodeText, this.font, 
 												this.left, 
-												this.top + this.TOP_QUIET_ZONE_WIDTH  * this.xDimension, 
+												this.outputLength + this.QuietZoneTop  * this.xDimension, 
 												this.Width, 
-												this.Height - (this.TOP_QUIET_ZONE_WIDTH + this.BOTTOM_QUIET_ZONE_WIDTH) * this.xDimension, 
+												this.Height - (this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension, 
 												textHeight, textAlign, 
 												this.textColor,
 												this.backgroundColor);
@@ -98,43 +98,43 @@ namespace Mivoza.Pdf.Graphics
 		/// <param name="height">Barcode height in pixels</param>
 		/// <param name="xdim">X dimension in pixels</param>
 		/// <returns>The width of the symbol in pixels </returns>
-		internal override double RenderSymbol(char symbol, double left, double top, double height, double xdim)
+		internal override double OrderRegistry(char symbol, double left, double top, double height, double xdim)
 		{
-			PostalSymbolEncoding ce = (PostalSymbolEncoding)this.symbolEncodings[symbol];
+			MenuItemDictionary ce = (MenuItemDictionary)this.cancelCache[symbol];
 			double x = left;
 			left += this.left;
 			if (ce != null)
 			{
-				for (int i = 0; i < ce.Pattern.Length; i++)
+				for (int i = 0; i < ce.ProcessAspect.Length; i++)
 				{
 					// Value 1 is the lower half, 2 is full height, 3 is the top 5/8, 0 is the
 					// middle 2/8 and 6 is the bottom 5/8.
-					if (ce.Pattern[i] == 1)
+					if (ce.ProcessAspect[i] == 1)
 					{
-						this.renderQueue.DrawRectangle(left + this.barWidthReduction / 2, top + height / 2, xdim - this.barWidthReduction, height / 2, this.barColor);
+						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top + height / 2, xdim - this.barWidthReduction, height / 2, this.barColor);
 					}
-					if (ce.Pattern[i] == 2)
+					if (ce.ProcessAspect[i] == 2)
 					{
-						this.renderQueue.DrawRectangle(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, height, this.barColor);
+						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, height, this.barColor);
 					}
-					if (ce.Pattern[i] == 3)
+					if (ce.ProcessAspect[i] == 3)
 					{
-						this.renderQueue.DrawRectangle(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
+						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
 					}
-					if (ce.Pattern[i] == 0)
+					if (ce.ProcessAspect[i] == 0)
 					{
-						this.renderQueue.DrawRectangle(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 2 * height / 8, this.barColor);
+						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 2 * height / 8, this.barColor);
 					}
-					if (ce.Pattern[i] == 6)
+					if (ce.ProcessAspect[i] == 6)
 					{
-						this.renderQueue.DrawRectangle(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
+						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
 					}
 
 					left += xdim;
 
 					// Each bar is followed by one module of space, except the last, so the symbol
 					// ends right after its final bar.
-					if (i != ce.Pattern.Length - 1)
+					if (i != ce.ProcessAspect.Length - 1)
 					{
 						left += xdim;
 					}

@@ -8,6 +8,8 @@ namespace Mivoza.Pdf.Graphics
         Cp437,
         ShiftJIS,
         ISO88591,
-        UTF8
+        UTF8,
+        Utf8 = UTF8,
+        Unicode = UTF8
     }
 }

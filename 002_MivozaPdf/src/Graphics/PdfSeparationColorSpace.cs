@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Graphics
 			pdfPostScriptFunction.Range = new Double[] { 0, 1, 0, 1, 0, 1, 0, 1 };
 			(pdfPostScriptFunction as PdfPostScriptFunction).PostScript = Mivoza.Pdf.Pcl.CommandList.ProcessToolbar.TestToolbox("{dup dup dup}"); //Конвертация в CMYK
 
-			AddForm.Add(pdfPostScriptFunction.CopyMemory);
+			AddForm.Add(pdfPostScriptFunction.CosDictionary);
 
 			tintTransform = pdfPostScriptFunction;
 			type = PdfColorSpaceType.Separation;
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new ArgumentNullException("TintTransform", "TintTransform cannot be null");
 				}
 				tintTransform = value;
-				AddForm[3] = tintTransform.CopyMemory;
+				AddForm[3] = tintTransform.CosDictionary;
 				// Cached RGB values were computed with the old function, so they must be dropped.
 				cache.Clear();
 			}

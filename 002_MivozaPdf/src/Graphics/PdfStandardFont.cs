@@ -419,8 +419,8 @@ namespace Mivoza.Pdf.Graphics
             {
                 if (extendedFont == null)
                 {
-                    // The table value is in thousandths of the font size. For example, a value of
-                    // 500 at size 10 gives 10 * 500 / 1000 = 5.
+                    // The table holds the cap height in thousandths of the font size. For example,
+                    // a value of 700 at size 10 gives 10 * 700 / 1000 = 7.
                     return Size * ActivityDesigner.firstWrapper[(int)fontFace] / 1000;
                 }
 
@@ -501,8 +501,8 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// Fills fontMetrics from the static tables indexed by the face number, or copies them from
-        /// extendedFont when it exists. Leading, italic angle and stemV are always 0 for the
-        /// table-based faces.
+        /// extendedFont when it exists. Leading, stemV, stemH and the maximum width are always 0 for
+        /// the table-based faces.
         /// </summary>
         private void LoadMetrics()
         {
@@ -513,18 +513,18 @@ namespace Mivoza.Pdf.Graphics
                 // Substring(1) drops the leading character of the stored base font name, the slash
                 // of a PDF name, so the metrics hold the bare name.
                 string baseFont = ActivityDesigner.syncObjectAvailable[fontFaceIndex].Substring(1);
-                double[] widths = ActivityDesigner.timerPosition[fontFaceIndex];
+                double[] fontBBox = ActivityDesigner.timerPosition[fontFaceIndex];
                 double ascent = ActivityDesigner.cancelSet[fontFaceIndex];
                 double descent = ActivityDesigner.nextNode[fontFaceIndex];
                 double leading = 0;
-                double avgWidth = ActivityDesigner.firstWrapper[fontFaceIndex];
-                double capHeight = ActivityDesigner.idCache[fontFaceIndex];
-                double italicAngle = 0;
+                double capHeight = ActivityDesigner.firstWrapper[fontFaceIndex];
+                double xHeight = ActivityDesigner.idCache[fontFaceIndex];
                 double stemV = 0;
-                double xHeight = ActivityDesigner.pathInitialized[fontFaceIndex];
+                double stemH = 0;
+                double avgWidth = ActivityDesigner.pathInitialized[fontFaceIndex];
 
-                fontMetrics = new PdfFontMetrics(baseFont, ascent, descent, leading, avgWidth, capHeight,
-                    italicAngle, stemV, xHeight, 0, widths);
+                fontMetrics = new PdfFontMetrics(baseFont, ascent, descent, leading, capHeight, xHeight,
+                    stemV, stemH, avgWidth, 0, fontBBox);
             }
             else
             {

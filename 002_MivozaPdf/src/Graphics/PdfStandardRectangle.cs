@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Properties
 
-        internal PdfCosArray Array
+        internal PdfCosArray DisconnectWindow
         {
             get
             {

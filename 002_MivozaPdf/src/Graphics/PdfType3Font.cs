@@ -205,9 +205,7 @@ namespace Mivoza.Pdf.Graphics
                 }
             }
 
-            PdfPoint point = this.FontMatrix.ShowWindow();
-
-            return w * point.X * 1000;
+            return w * this.FontMatrix.XScale * 1000;
         } // EnableClient
     } // PdfType3Font
 } // Mivoza.Pdf.Graphics

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         protected override double GetActualWidth()
         {
-            double width = yDimension + ((topQuietZone + bottomQuietZone)*xDimension);
+            double width = yDimension + ((QuietZoneTop + QuietZoneBottom)*xDimension);
             if (barcodeTextPosition == PdfBarcodeTextPosition.Top ||
                 barcodeTextPosition == PdfBarcodeTextPosition.Bottom)
             {
@@ -82,25 +82,25 @@ namespace Mivoza.Pdf.Graphics
             double gap = 0;
             double barHeight = Height;
             double barWidth = Width;
-            double actualY = barcodeY + topQuietZone*xDimension;
+            double actualY = outputLength + QuietZoneTop*xDimension;
             string barcodeText = GetBarcodeText();
 
             if (barcodeTextPosition != PdfBarcodeTextPosition.None)
             {
                 // When a text position is set, font must be non-null; it is dereferenced here
                 // without a check.
-                textWidth = font.MeasureText(barcodeText);
+                textWidth = font.HideAssembly(barcodeText);
                 gap = font.Size;
             }
 
             if (backgroundColor != null)
             {
-                graphicsState.DrawRectangle((barcodeX), barcodeY, barWidth, barHeight, backgroundColor);
+                renderer.InsertMethod((left), outputLength, barWidth, barHeight, backgroundColor);
             }
 
             // Only the area inside the top and bottom quiet zones is passed on as the drawing
             // height for the text.
-            barHeight -= (topQuietZone + bottomQuietZone)*xDimension;
+            barHeight -= (QuietZoneTop + QuietZoneBottom)*xDimension;
             if (barcodeTextPosition != PdfBarcodeTextPosition.None)
             {
                 if (barcodeTextPosition == PdfBarcodeTextPosition.Top ||
@@ -113,10 +113,10 @@ namespace Mivoza.Pdf.Graphics
                 }
             }
 
-            double x = barcodeX + leftQuietZone*xDimension;
+            double x = left + QuietZoneLeft*xDimension;
             for (var i = 0; i < barcode.Length; i++)
             {
-                graphicsState.DrawRectangle(x, actualY, yDimension, xDimension, barColor);
+                renderer.InsertMethod(x, actualY, yDimension, xDimension, barColor);
                 // Each bar is one xDimension high and is followed by an equal gap, so the next bar
                 // starts 2 × xDimension lower.
                 actualY += 2*xDimension;
@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.Graphics
                     align = PdfStringVerticalAlign.Bottom;
                 }
 
-                graphicsState.DrawString(barcodeText, font, barcodeX, barcodeY + topQuietZone*xDimension, width, barHeight,
+                renderer.UncheckDirectory(barcodeText, font, left, outputLength + QuietZoneTop*xDimension, width, barHeight,
                     textWidth, align, textColor, backgroundColor);
             }
         }

@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Graphics
         {
             _stream = new PdfCosStream();
             _stream[PdfNames.Subtype] = PdfNames.Image;
-            _controlConverter = Pcl.ControlConverter.Table;
+            _controlConverter = Pcl.ControlConverter.syncObjectAvailable;
         }
 
         internal PdfCosStream ShowFunction
@@ -166,10 +166,10 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                if (_controlConverter == Pcl.ControlConverter.Table ||
-                    _controlConverter == Pcl.ControlConverter.Editor ||
-                    _controlConverter == Pcl.ControlConverter.Image ||
-                    _controlConverter == Pcl.ControlConverter.Sheet)
+                if (_controlConverter == Pcl.ControlConverter.syncObjectAvailable ||
+                    _controlConverter == Pcl.ControlConverter.outputLength ||
+                    _controlConverter == Pcl.ControlConverter.namesEnabled ||
+                    _controlConverter == Pcl.ControlConverter.parentFilter)
                 {
                     return Width;
                 }
@@ -182,10 +182,10 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                if (_controlConverter == Pcl.ControlConverter.Table ||
-                    _controlConverter == Pcl.ControlConverter.Editor ||
-                    _controlConverter == Pcl.ControlConverter.Image ||
-                    _controlConverter == Pcl.ControlConverter.Sheet)
+                if (_controlConverter == Pcl.ControlConverter.syncObjectAvailable ||
+                    _controlConverter == Pcl.ControlConverter.outputLength ||
+                    _controlConverter == Pcl.ControlConverter.namesEnabled ||
+                    _controlConverter == Pcl.ControlConverter.parentFilter)
                 {
                     return Height;
                 }

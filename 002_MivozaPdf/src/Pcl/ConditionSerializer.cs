@@ -162,8 +162,8 @@ namespace Mivoza.Pdf.Pcl
             string ckey = null;
             PdfCosObject cobj;
             int len;
-            long objn;
-            long f;
+            double objn;
+            double f;
 
             bool swt = true;
 

@@ -28,9 +28,9 @@ namespace Mivoza.Pdf.Pcl
    /// <summary>
    /// Deflates everything read from a stream into the output given at construction.
    /// </summary>
-   internal class FlateWriter
+   internal class PaneAttribute
    {
-      internal FlateWriter(Stream output)
+      internal PaneAttribute(Stream output)
       {         
          this.output = output;
          deflater = new BookmarkOptions(output, BitmapOptions.syncObjectAvailable, PartitionDictionary.versionInstance);
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
       /// Reads in 16384-byte chunks until Read returns zero, so a stream that reports short reads
       /// mid-way is still read in full.
       /// </summary>
-      internal void Write(Stream input)
+      internal void InsertMethod(Stream input)
       {         
          int read = input.Read(buffer, 0, buffer.Length);
          while (read > 0)
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
       /// Flushes and finishes the compressor, then rewinds the output so a caller can read the
       /// result straight away.
       /// </summary>
-      internal void Close()
+      internal void UncheckDirectory()
       {         
          deflater.ClearVector();
          deflater.SelectWindow();

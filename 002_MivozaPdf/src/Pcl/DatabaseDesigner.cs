@@ -38,9 +38,9 @@ namespace Mivoza.Pdf.Pcl
                     processed[index] = ' ';
             }
 
-            // The result of ShowFunction is checked again below, because that call may produce
+            // The NFC result is checked again below, because that call may produce
             // characters that were not in the input.
-            processed = new StringBuilder(AddinDesigner.ShowFunction(processed.ToString()));
+            processed = new StringBuilder(processed.ToString().Normalize(NormalizationForm.FormC));
 
             // final check for prohibited characters
             if (ContainsAny(processed, LineManager.idHandle) || 

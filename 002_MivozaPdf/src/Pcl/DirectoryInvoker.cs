@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal FunctionAttribute Stream
+        internal FunctionAttribute InsertMethod
         {
             get
             {

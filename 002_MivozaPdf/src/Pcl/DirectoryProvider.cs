@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Pcl
 
         #region properties
 
-        internal PdfCosDictionary CosFileSpec
+        internal PdfCosDictionary RebuildBookmark
         {
             get
             {
@@ -56,17 +56,17 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the name of the file.
         /// </summary>
-        internal string FileName
+        internal string InsertMethod
         {
             get
             {
                 // /UF is preferred; /F is the fallback, and an empty string is returned when both
                 // are missing.
-                string name = m_filespec.RetrieveString("/UF", null);
+                string name = m_filespec.DetachAction("/UF", null);
 
                 if (name == null)
                 {
-                    name = m_filespec.RetrieveString("/F", "");
+                    name = m_filespec.DetachAction("/F", "");
                 }
 
                 return name;
@@ -88,11 +88,11 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the description of the file.
         /// </summary>
-        internal string Description
+        internal string UncheckDirectory
         {
             get
             {
-                return m_filespec.RetrieveString("/Desc", "");
+                return m_filespec.DetachAction("/Desc", "");
             }
             set
             {
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the additional information of the file.
         /// </summary>
-        internal DirectoryInvoker Params
+        internal DirectoryInvoker CopyMemory
         {
             get
             {

@@ -59,6 +59,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 		private ComponentContext outputLength;
+		private PdfCosDictionaryContainer syncObjectAvailable;
 
 		/// <summary>
 		/// Stored at P/BE/C; the missing dictionaries are created only when the value actually

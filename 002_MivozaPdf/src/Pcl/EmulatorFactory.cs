@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Pcl
         internal static double DisconnectWindow(double[] p)
         {
             PdfMatrix m = new PdfMatrix(p);
-            return m.TestToolbox();
+            return m.Skew;
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Pcl
         {
             // True when clipping the polygon by the rectangle leaves at least one point, so a
             // polygon that only touches a rectangle edge may still count as intersecting.
-            PdfPoint[] ip = rectangle.UncheckDirectory(points);
+            PdfPoint[] ip = rectangle.ProcessPoints(points);
             return ip.Length > 0;
         }
 
@@ -550,7 +550,7 @@ namespace Mivoza.Pdf.Pcl
         internal static void TestSymbol(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
             TemplateSettings.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
-            TemplateSettings.InsertMethod(stream, colorSpace.BuildOutline + "\n");
+            TemplateSettings.InsertMethod(stream, colorSpace.StrokeOperator + "\n");
         }
 
         internal static void AddForm(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
@@ -573,7 +573,7 @@ namespace Mivoza.Pdf.Pcl
         internal static void LoadRegistry(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
             TemplateSettings.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
-            TemplateSettings.InsertMethod(stream, colorSpace.QuoteOptions + "\n");
+            TemplateSettings.InsertMethod(stream, colorSpace.FillOperator + "\n");
         }
 
         internal static void UncheckConfig(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)

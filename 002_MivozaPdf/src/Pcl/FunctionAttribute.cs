@@ -48,12 +48,12 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the stream of the file.
         /// </summary>
-        internal byte[] Data
+        internal byte[] RebuildBookmark
         {
             get
             {
                 // Returns the decoded bytes, so the caller never sees the Flate compression.
-                byte[] data = (m_stream.DecodedStream as PdfBlockStream).ToWhiteArray();
+                byte[] data = (m_stream.DecodedStream as PdfBlockStream).ConnectConnection();
                 return data;
             }
             set
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 
                 // The data is always stored compressed and marked with /FlateDecode, so the getter
                 // decodes it again.
-                m_stream.InternalStream = StreamType.Compress(new MemoryStream(value));
+                m_stream.InternalStream = StreamType.ListDirectory(new MemoryStream(value));
                 m_stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 // /DL and /Params /Size both record the uncompressed length, e.g. 1000 for a
                 // 1000-byte array, not the compressed size.
@@ -81,18 +81,18 @@ namespace Mivoza.Pdf.Pcl
 
                 paramsDictionary[PdfNames.Size] = new PdfCosNumber(value.Length);
                 // Writing data always stamps the current time as the modification date.
-                ModifyDate = DateTime.Now;
+                CopyMemory = DateTime.Now;
             }
         }
 
         /// <summary>
         /// Gets or sets the subtype of the file.
         /// </summary>
-        internal string Subtype
+        internal string InsertMethod
         {
             get
             {
-                string subtype = m_stream.RetrieveString("/Subtype", "");
+                string subtype = m_stream.DetachAction("/Subtype", "");
 
                 // The stored name keeps its leading slash, which is cut off before it is returned;
                 // a missing subtype reads as an empty string.
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets file creation date.
         /// </summary>
-        internal DateTime CreationDate
+        internal DateTime UncheckDirectory
         {
             get
             {
@@ -124,11 +124,11 @@ namespace Mivoza.Pdf.Pcl
 
                 if (paramsDictionary != null)
                 {
-                    string d = paramsDictionary.RetrieveString("/CreationDate", "");
+                    string d = paramsDictionary.DetachAction("/CreationDate", "");
 
                     if (d != "")
                     {
-                        date = AspectEditor.RemoveAspect(d);
+                        date = AspectEditor.ProcessAspect(d);
                     }
                 }
 
@@ -145,14 +145,14 @@ namespace Mivoza.Pdf.Pcl
                     m_stream[PdfNames.Params] = paramsDictionary;
                 }
 
-                paramsDictionary[PdfNames.CreationDate] = new PdfCosString(AspectEditor.AddAspect(value));
+                paramsDictionary[PdfNames.CreationDate] = new PdfCosString(AspectEditor.CopyMemory(value));
             }
         }
 
         /// <summary>
         /// Gets or sets file modification date.
         /// </summary>
-        public DateTime ModifyDate
+        public DateTime CopyMemory
         {
             get
             {
@@ -161,11 +161,11 @@ namespace Mivoza.Pdf.Pcl
 
                 if (paramsDictionary != null)
                 {
-                    string d = paramsDictionary.RetrieveString("/ModDate", "");
+                    string d = paramsDictionary.DetachAction("/ModDate", "");
 
                     if (d != "")
                     {
-                        date = AspectEditor.RemoveAspect(d);
+                        date = AspectEditor.ProcessAspect(d);
                     }
                 }
 
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Pcl
                     m_stream[PdfNames.Params] = paramsDictionary;
                 }
 
-                paramsDictionary[PdfNames.ModDate] = new PdfCosString(AspectEditor.AddAspect(value));
+                paramsDictionary[PdfNames.ModDate] = new PdfCosString(AspectEditor.CopyMemory(value));
             }
         }
 

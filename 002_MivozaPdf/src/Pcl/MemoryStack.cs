@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     PdfFontMetrics metrics = scope.ReduceConfig[graphicsState.FontDictionary];
 
-                    UpdateDatabase(fragment, graphicsState, metrics, null);
+                    ComputeGlyphLayout(fragment, graphicsState, metrics, null);
 
                     for (int i = fragment.Glyphs.Count - 1; i >= 0; i--)
                     {
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 if ((scope.BuildOutline[idx1] & PdfContentRedactType.Image) != 0)
                 {
-                    PdfPoint[] redactionAreaPageCoordinates = scope.ConnectConnection[idx1].UncheckDirectory(imagePixelCorners);
+                    PdfPoint[] redactionAreaPageCoordinates = scope.ConnectConnection[idx1].ProcessPoints(imagePixelCorners);
 
                     if (redactionAreaPageCoordinates != null && redactionAreaPageCoordinates.Length > 0)
                     {

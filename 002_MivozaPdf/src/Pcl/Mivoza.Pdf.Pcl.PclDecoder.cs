@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
 
 	/// <summary>
 	/// Holds the reading state for one stream: the remaining byte count, an optional security
-	/// handler, and an array of offsets that grows through EnsureCapacity.
+	/// handler, and an array of offsets that grows through FindTreeNode.
 	/// </summary>
 	internal class FunctionStream
 	{
@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Pcl
 			this.securityHandler = securityHandler;
 		}
 
-		internal int BytesLeft
+		internal int ProcessAspect
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal Stream Stream
+		internal Stream ListDirectory
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PdfSecurityHandler SecurityHandler
+		internal PdfSecurityHandler TestToolbox
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal long[] ObjectBytes
+		internal long[] ShowFunction
 		{
 			get
 			{
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal long BufferIndex
+		internal long ShowWindow
 		{
 			get
 			{
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal bool IsDeepSearch
+		internal bool ReduceConfig
 		{
 			get
 			{
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal void EnsureCapacity(long capacity)
+		internal void FindTreeNode(long capacity)
 		{
 			// The array is resized to capacity + 1 so that index capacity itself is valid.
 			// Existing entries are kept, and the cast to int truncates values above int.MaxValue.

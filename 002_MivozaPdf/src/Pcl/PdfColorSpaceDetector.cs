@@ -57,10 +57,10 @@ namespace Mivoza.Pdf.Pcl
                 var xobject = FindXObjectInResources(Context as PdfCosDictionary, xobjectName);
                 if (xobject != null)
                 {
-                    var subtype = xobject.GetStringOrDefault(PdfNames.Subtype, string.Empty);
+                    var subtype = xobject.GetKeyValueAsString(PdfNames.Subtype, string.Empty);
                     // Only form XObjects are walked; images and other subtypes are ignored, as are
                     // forms already in progress.
-                    if (subtype == PdfNames.Form && formsInProgress.Add(xobject))
+                    if (subtype == PdfNames.Form.Value && formsInProgress.Add(xobject))
                     {
                         var c = new PdfColorSpaceDetector();
                         c.formsInProgress = formsInProgress;
@@ -131,16 +131,16 @@ namespace Mivoza.Pdf.Pcl
                 var csName = objectOperands[0] as PdfCosName;
                 // Only the device colour space names are recognised; named or other colour spaces
                 // set none of the flags.
-                this.usesColor = this.usesColor || csName.Value == PdfNames.DeviceRGB;
-                this.usesCMYK = this.usesCMYK || csName.Value == PdfNames.DeviceCMYK;
-                this.usesGray = this.usesGray || csName.Value == PdfNames.DeviceGray;
+                this.usesColor = this.usesColor || csName.Value == PdfNames.DeviceRGB.Value;
+                this.usesCMYK = this.usesCMYK || csName.Value == PdfNames.DeviceCMYK.Value;
+                this.usesGray = this.usesGray || csName.Value == PdfNames.DeviceGray.Value;
             }
             else if (op == PdfContentStreamOperatorType.SetFillColorSpace)
             {
                 var csName = objectOperands[0] as PdfCosName;
-                this.usesColor = this.usesColor || csName.Value == PdfNames.DeviceRGB;
-                this.usesCMYK = this.usesCMYK || csName.Value == PdfNames.DeviceCMYK;
-                this.usesGray = this.usesGray || csName.Value == PdfNames.DeviceGray;
+                this.usesColor = this.usesColor || csName.Value == PdfNames.DeviceRGB.Value;
+                this.usesCMYK = this.usesCMYK || csName.Value == PdfNames.DeviceCMYK.Value;
+                this.usesGray = this.usesGray || csName.Value == PdfNames.DeviceGray.Value;
             }
             else if (op == PdfContentStreamOperatorType.SetRgbStroke
                 || op == PdfContentStreamOperatorType.SetRgbFill)

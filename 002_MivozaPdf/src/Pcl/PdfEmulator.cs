@@ -8,21 +8,21 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// One node of the form data: a name and value, or child fields when it is a group.
     /// </summary>
-    internal class FormDataField
+    internal class AssemblyInfo
     {
         private string da;
 
         private string defaultValue;
 
-        private FormDataFieldCollection kids;
+        private ComponentSettings kids;
 
-        internal FormDataField(string fieldName, string value)
+        internal AssemblyInfo(string fieldName, string value)
         {
             this.da = fieldName;
             this.defaultValue = value;
         }
 
-        public string FieldName
+        public string InsertMethod
         {
             get
             {
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        public string Value
+        public string UncheckDirectory
         {
             get
             {
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal FormDataFieldCollection Fields
+        internal ComponentSettings Fields
         {
             get
             {
@@ -62,25 +62,25 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// The form argument is ignored; instances are built with null.
     /// </summary>
-    internal sealed class FormDataFieldCollection : List<FormDataField>
+    internal sealed class ComponentSettings : List<AssemblyInfo>
     {
-        internal FormDataFieldCollection(FormDataDocument form) :
+        internal ComponentSettings(PluginFactory form) :
             base()
         {
         }
     }
 
-    internal class FormDataDocument
+    internal class PluginFactory
     {
         private string da;
 
         private string href;
 
-        private FormDataFieldCollection kids;
+        private ComponentSettings kids;
 
         private bool trim = true;
 
-        internal FormDataDocument()
+        internal PluginFactory()
         {
             da = "";
         }
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Loads fields at once; the stream is left open for the caller.
         /// </summary>
-        internal FormDataDocument(Stream stream)
+        internal PluginFactory(Stream stream)
         {
             this.da = "";
             PopulateFields(stream);
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal FormDataFieldCollection Fields
+        internal ComponentSettings ProcessAspect
         {
             get
             {
@@ -122,14 +122,14 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal static FormDataDocument ParseXdp(Stream stream)
+        internal static PluginFactory ListDirectory(Stream stream)
         {
-            return ParseXdp("", stream);
+            return ListDirectory("", stream);
         }
 
-        internal static FormDataDocument ParseXdp(string path, Stream stream)
+        internal static PluginFactory ListDirectory(string path, Stream stream)
         {
-            FormDataDocument factory = new FormDataDocument();
+            PluginFactory factory = new PluginFactory();
 
             try
             {
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Pcl
             }
             finally
             {
-                // Callers of ParseXdp always pass a non-null path, so the stream is always
+                // Callers of ListDirectory always pass a non-null path, so the stream is always
                 // disposed, even when parsing throws.
                 if (path != null)
                 {
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Pcl
     {
         private Xml.XmlDocument xmlDocument;
 
-        private FormDataFieldCollection fields;
+        private ComponentSettings fields;
 
         private string href;
 
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
             this.xmlDocument = xmlDocument;
         }
 
-        internal FormDataFieldCollection Fields
+        internal ComponentSettings Fields
         {
             get
             {
@@ -234,9 +234,9 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        private FormDataFieldCollection BuildTree(List<Xml.XmlNode> targetElements)
+        private ComponentSettings BuildTree(List<Xml.XmlNode> targetElements)
         {
-            FormDataFieldCollection tmpFields = TreeWalk(targetElements);
+            ComponentSettings tmpFields = TreeWalk(targetElements);
             tmpFields = BuildMap(tmpFields);
             return tmpFields;
         }
@@ -245,9 +245,9 @@ namespace Mivoza.Pdf.Pcl
         /// Elements with no name or only whitespace in it are skipped together with their children,
         /// and field values start as empty strings.
         /// </summary>
-        private FormDataFieldCollection TreeWalk(List<Xml.XmlNode> targetElements)
+        private ComponentSettings TreeWalk(List<Xml.XmlNode> targetElements)
         {
-            FormDataFieldCollection list = new FormDataFieldCollection(null);
+            ComponentSettings list = new ComponentSettings(null);
 
             Xml.XmlName nameAttribute = new Xml.XmlName("name");
 
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (fieldName.Length > 0)
                 {
-                    FormDataField nextField = new FormDataField(fieldName, fieldValue);
+                    AssemblyInfo nextField = new AssemblyInfo(fieldName, fieldValue);
                     list.Add(nextField);
 
                     List<Xml.XmlNode> childElements;
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (nextSubElement != null)
                         {
-                            nextField.Value = nextSubElement.Content;
+                            nextField.UncheckDirectory = nextSubElement.Content;
                         }
                     }
                 }
@@ -296,31 +296,31 @@ namespace Mivoza.Pdf.Pcl
         /// Flattens the tree into leaf pairs named by dotted paths, so a field b inside a gives
         /// "a.b"; duplicate paths are kept as separate entries.
         /// </summary>
-        private FormDataFieldCollection BuildMap(FormDataFieldCollection fields)
+        private ComponentSettings BuildMap(ComponentSettings fields)
         {
-            FormDataFieldCollection list = new FormDataFieldCollection(null);
+            ComponentSettings list = new ComponentSettings(null);
 
             for (int i = 0; i < fields.Count; i++)
             {
-                PopulateElement(list, fields[i].FieldName, fields[i]);
+                PopulateElement(list, fields[i].InsertMethod, fields[i]);
             }
 
             return list;
         }
 
-        private void PopulateElement(FormDataFieldCollection list, string key, FormDataField value)
+        private void PopulateElement(ComponentSettings list, string key, AssemblyInfo value)
         {
             // An empty child collection counts as a leaf and keeps the node's own value.
             if (value.Fields != null && value.Fields.Count > 0)
             {
                 for (int i = 0; i < value.Fields.Count; i++)
                 {
-                    PopulateElement(list, key + "." + value.Fields[i].FieldName, value.Fields[i]);
+                    PopulateElement(list, key + "." + value.Fields[i].InsertMethod, value.Fields[i]);
                 }
             }
             else
             {
-                FormDataField pair = new FormDataField(key, value.Value);
+                AssemblyInfo pair = new AssemblyInfo(key, value.UncheckDirectory);
                 list.Add(pair);
             }
         }

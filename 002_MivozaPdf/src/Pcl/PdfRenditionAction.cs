@@ -5,7 +5,7 @@ using Mivoza.Pdf.Annotations;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class PdfRenditionAction : PdfAction
+    internal class MemoryLoader : PdfAction
     {
         #region protected memebers
 
@@ -20,19 +20,19 @@ namespace Mivoza.Pdf.Pcl
         /// Chains to the dictionary constructor, then sets the defaults. /Next is cleared
         /// explicitly so that a new action never chains.
         /// </summary>
-        internal PdfRenditionAction()
+        internal MemoryLoader()
             : this(new PdfCosDictionaryContainer())
         {
             this.CosAction[PdfNames.Type] = PdfNames.Action;
             this.CosAction[PdfNames.S] = PdfNames.Rendition;
 
-            this.Rendition = new Emulator();
+            this.TestToolbox = new Emulator();
             // Sets /OP to 0 explicitly rather than relying on the getter's default.
             this.Operation = 0;
             this.CosAction[PdfNames.Next] = null;
         }
 
-        internal PdfRenditionAction(PdfCosDictionary cosMemory)
+        internal MemoryLoader(PdfCosDictionary cosMemory)
             : base(cosMemory)
         {
             // Only a PdfCosDictionaryContainer under /R is wrapped. Otherwise Rendition stays null
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal Emulator Rendition
+        internal Emulator TestToolbox
         {
             get
             {
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfScreenAnnotation ScreenAnnotation
+        internal PdfScreenAnnotation ShowFunction
         {
             set
             {

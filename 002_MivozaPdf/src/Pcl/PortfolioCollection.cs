@@ -8,23 +8,23 @@ namespace Mivoza.Pdf.Pcl
     /// Wraps the portfolio's Collection dictionary, which holds the view mode, sort, schema and
     /// root folder.
     /// </summary>
-    internal class PortfolioCollection
+    internal class PluginEventArgs
     {
         private PdfCosDictionary dictionary;
         private PdfPortfolioItem initialItem;
         private PdfPortfolioSortInformation sortInformation;
         private PdfPortfolioAttributeDefinitions attributeDefinitions;
         private PdfPortfolioFolder rootFolder;
-        internal PortfolioCollection()
+        internal PluginEventArgs()
         {
             this.dictionary = new PdfCosDictionary();
             this.dictionary[PdfNames.Type] = PdfNames.Collection;
 
             // Assigning through the setter also stores the folder's dictionary under the Folders
             // key.
-            this.RootFolder = new PdfPortfolioFolder();
+            this.ShowWindow = new PdfPortfolioFolder();
         }
-        internal PortfolioCollection(PdfCosDictionary dictionary)
+        internal PluginEventArgs(PdfCosDictionary dictionary)
         {
             this.dictionary = dictionary;
 
@@ -46,13 +46,13 @@ namespace Mivoza.Pdf.Pcl
             if (folderDictionary != null)
                 this.rootFolder = new PdfPortfolioFolder(folderDictionary);
             else
-                this.RootFolder = new PdfPortfolioFolder();
+                this.ShowWindow = new PdfPortfolioFolder();
         }
-        internal PdfCosDictionary CosDictionary
+        internal PdfCosDictionary CopyMemory
         {
             get { return this.dictionary; }
         }
-        internal PdfPortfolioDisplayMode DisplayMode
+        internal PdfPortfolioDisplayMode ProcessAspect
         {
             get
             {
@@ -84,12 +84,12 @@ namespace Mivoza.Pdf.Pcl
                 this.dictionary[PdfNames.View] = PdfNames.GetMatchingName(displayType);
             }
         }
-        internal PdfPortfolioItem InitialItem
+        internal PdfPortfolioItem ListDirectory
         {
             get { return this.initialItem; }
             set { this.initialItem = value; }
         }
-        internal PdfPortfolioSortInformation SortInformation
+        internal PdfPortfolioSortInformation TestToolbox
         {
             get { return this.sortInformation; }
             set
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
         }
-        internal PdfPortfolioAttributeDefinitions AttributeDefinitions
+        internal PdfPortfolioAttributeDefinitions ShowFunction
         {
             get { return this.attributeDefinitions; }
             set
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
         }
-        internal PdfPortfolioFolder RootFolder
+        internal PdfPortfolioFolder ShowWindow
         {
             get { return this.rootFolder; }
             set

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-   internal class StreamFilters
+   internal class StreamType
    {      
       /// <summary>
       /// Runs the filter chain and returns the decoded data in a new block stream.
@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
       internal static PdfBlockStream DecodeStream(Stream input, PdfCosArray filters, PdfCosArray decodeParameters)
       {         
          PdfBlockStream output = new PdfBlockStream();
-         DecodeStream(input, filters, decodeParameters, false, ref output);
+         RebuildQueue(input, filters, decodeParameters, false, ref output);
          return output;
       }      
       /// <summary>
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
       /// streams that swap roles. Unknown filter names are skipped without swapping. With no
       /// filters the input itself is handed back, but only if it is already a block stream.
       /// </summary>
-      internal static void DecodeStream(System.IO.Stream input, PdfCosArray filters, PdfCosArray decodeParameters, bool inlineImage, ref PdfBlockStream output)
+      internal static void RebuildQueue(System.IO.Stream input, PdfCosArray filters, PdfCosArray decodeParameters, bool inlineImage, ref PdfBlockStream output)
       {
          System.IO.Stream result = input;
 
@@ -57,17 +57,17 @@ namespace Mivoza.Pdf.Pcl
 
                if (filterName == "/ASCIIHexDecode" || filterName == "/AHx")
                {
-                  AsciiHexDecode(source, target);
+                  RebuildBookmark(source, target);
                   decoded = true;
                }
                else if (filterName == "/ASCII85Decode" || filterName == "/A85")
                {
-                  Ascii85Decode(source, target);
+                  InsertMethod(source, target);
                   decoded = true;
                }
                else if (filterName == "/RunLengthDecode" || filterName == "/RL")
                {
-                  RunLengthDecode(source, target);
+                  DisconnectWindow(source, target);
                   decoded = true;
                }
                else if (filterName == "/FlateDecode" || filterName == "/Fl")
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Pcl
                   }
                   else
                   {
-                     Inflate(source, target);
+                     ProcessAspect(source, target);
                   }
 
                   // With parameters present the inflated data is swapped into source so the
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Pcl
                      target = swap;
                      target.SetLength(0, false);
 
-                     ApplyPredictor(source, parameters, target);
+                     TestToolbox(source, parameters, target);
                   }
 
                   decoded = true;
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
       /// next byte 257-length times; 128 or end of input ends the data. For example 0xFE repeats 3
       /// times, 0x02 copies 3 bytes.
       /// </summary>
-      internal static void RunLengthDecode(System.IO.Stream input, PdfBlockStream output)
+      internal static void DisconnectWindow(System.IO.Stream input, PdfBlockStream output)
       {         
          byte[] buffer = new byte[128];
          int length = 0;
@@ -236,7 +236,7 @@ namespace Mivoza.Pdf.Pcl
       /// Pairs of hex digits form one byte; whitespace is skipped, and any other character ends
       /// decoding.
       /// </summary>
-      internal static void AsciiHexDecode(System.IO.Stream input, PdfBlockStream output)
+      internal static void RebuildBookmark(System.IO.Stream input, PdfBlockStream output)
       {         
          int highNibble = 0;
          int value = 0;
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Pcl
       /// Groups of five characters in '!'..'u' encode four bytes in base 85; 'z' alone stands for
       /// four zero bytes; '~' ends the data.
       /// </summary>
-      internal static void Ascii85Decode(Stream input, PdfBlockStream output)
+      internal static void InsertMethod(Stream input, PdfBlockStream output)
       {
          int count = 0;
          int tuple = 0;
@@ -405,24 +405,24 @@ namespace Mivoza.Pdf.Pcl
          inflater.SelectWindow();
          output.Position = 0;
       }
-      internal static PdfBlockStream Inflate(Stream input)
+      internal static PdfBlockStream ProcessAspect(Stream input)
       {
          PdfBlockStream output = new PdfBlockStream();
          RunFlate(input, output, BitmapOptions.outputLength);
          return output;
       }
-      internal static void Inflate(Stream input, PdfBlockStream output)
+      internal static void ProcessAspect(Stream input, PdfBlockStream output)
       {
          RunFlate(input, output, BitmapOptions.outputLength);
       }
-      internal static PdfBlockStream Deflate(Stream input)
+      internal static PdfBlockStream ListDirectory(Stream input)
       {
          input.Position = 0;
          PdfBlockStream output = new PdfBlockStream();
          RunFlate(input, output, BitmapOptions.syncObjectAvailable);
          return output;
       }
-      internal static void Deflate(Stream input, PdfBlockStream output)
+      internal static void ListDirectory(Stream input, PdfBlockStream output)
       {
          input.Position = 0;
          RunFlate(input, output, BitmapOptions.syncObjectAvailable);
@@ -431,7 +431,7 @@ namespace Mivoza.Pdf.Pcl
       /// Undoes the TIFF (2) or PNG (10-15) predictor after inflation. 0 and 1 copy the data as is;
       /// other values write nothing.
       /// </summary>
-      internal static void ApplyPredictor(Stream input, PdfCosDictionary parameters, PdfBlockStream output)
+      internal static void TestToolbox(Stream input, PdfCosDictionary parameters, PdfBlockStream output)
       {         
          int predictor = parameters.JoinAddin("/Predictor", 0);
          int bitsPerComponent = parameters.JoinAddin("/BitsPerComponent", 8);
@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.Pcl
       /// width*height*bytesPerPixel bytes. All seven passes are unfiltered into one buffer first,
       /// then each pixel is scattered to its position.
       /// </summary>
-      internal static PdfBlockStream Deinterlace(Stream input, int width, int height, int bytesPerPixel, PdfBlockStream output)
+      internal static PdfBlockStream ReduceConfig(Stream input, int width, int height, int bytesPerPixel, PdfBlockStream output)
       {         
          int[] passWidth = new int[7];
          int[] passHeight = new int[7];

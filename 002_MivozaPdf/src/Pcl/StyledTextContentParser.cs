@@ -8,13 +8,13 @@ using System.Collections.Generic;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class StyledTextContentParser : TextContentParser
+	internal class XmlFileInfo : TreeNodeTree
 	{
-		public StyledTextContentParser()
+		public XmlFileInfo()
 		{
 		}
 
-		internal StyledTextContentParser(PdfGraphicsState initialState)
+		internal XmlFileInfo(PdfGraphicsState initialState)
 			: base(initialState)
 		{
 		}
@@ -28,17 +28,17 @@ namespace Mivoza.Pdf.Pcl
 			if (!IsValidOperator(op, doubleOperands, objectOperands))
 				return;
 
-			TextExtractionContext extractionContext = context as TextExtractionContext;
+			PaneToken extractionContext = context as PaneToken;
 			PdfGraphicsState state = graphicsState.Peek() as PdfGraphicsState;
 
 			if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)
 			{
-				HandleSetStrokeColorSpace(state, extractionContext.Resources, objectOperands[0] as PdfCosName);
+				HandleSetStrokeColorSpace(state, extractionContext.ShowFunction, objectOperands[0] as PdfCosName);
 				return;
 			}
 			if (op == PdfContentStreamOperatorType.SetFillColorSpace)
 			{
-				HandleSetFillColorSpace(state, extractionContext.Resources, objectOperands[0] as PdfCosName);
+				HandleSetFillColorSpace(state, extractionContext.ShowFunction, objectOperands[0] as PdfCosName);
 				return;
 			}
 			if (op == PdfContentStreamOperatorType.SetStrokeColor || op == PdfContentStreamOperatorType.SetStrokeColorN)

@@ -10,20 +10,20 @@ using System.Text;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class TextContentParser : PdfContentParser
+	internal class TreeNodeTree : PdfContentParser
 	{
 		protected List<PdfTextFragment> textFragments;
 
 		private PdfContentStreamOperatorType lastOperator;
 
-		public TextContentParser()
+		public TreeNodeTree()
 		{
 			textFragments = new List<PdfTextFragment>();
 
 			lastOperator = PdfContentStreamOperatorType.Stroke;
 		}
 
-		internal TextContentParser(PdfGraphicsState initialState)
+		internal TreeNodeTree(PdfGraphicsState initialState)
 			: base(initialState)
 		{
 			textFragments = new List<PdfTextFragment>();
@@ -31,14 +31,14 @@ namespace Mivoza.Pdf.Pcl
 			lastOperator = PdfContentStreamOperatorType.Stroke;
 		}
 
-		internal List<PdfTextFragment> TextFragments => textFragments;
+		internal List<PdfTextFragment> HideReference => textFragments;
 
 		public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands)
 		{
 			if (!IsValidOperator(op, doubleOperands, objectOperands))
 				return;
 
-			TextExtractionContext extractionContext = context as TextExtractionContext;
+			PaneToken extractionContext = context as PaneToken;
 			PdfGraphicsState state = graphicsState.Peek() as PdfGraphicsState;
 
 			if (op == PdfContentStreamOperatorType.SaveGraphicsState)
@@ -99,12 +99,12 @@ namespace Mivoza.Pdf.Pcl
 			}
 			else if (op == PdfContentStreamOperatorType.BeginImage)
 			{
-				HandleInlineImage(new PdfContentStreamContainer(extractionContext.Resources as PdfCosDictionaryContainer), null, false);
+				HandleInlineImage(new PdfContentStreamContainer(extractionContext.ShowFunction as PdfCosDictionaryContainer), null, false);
 			}
 			else if (op == PdfContentStreamOperatorType.DisplayXObject)
 			{
-				extractionContext = context as TextExtractionContext;
-				PdfCosDictionary resources = extractionContext.Resources;
+				extractionContext = context as PaneToken;
+				PdfCosDictionary resources = extractionContext.ShowFunction;
 
 				PdfCosName xObjectName = objectOperands[0] as PdfCosName;
 
@@ -126,52 +126,52 @@ namespace Mivoza.Pdf.Pcl
 							state.CTM.Multiply(formMatrix);
 						}
 
-						StyledTextContentParser formParser = new StyledTextContentParser(state);
+						XmlFileInfo formParser = new XmlFileInfo(state);
 
 						// The parent link lets lookups inside the form fall back to the enclosing
 						// resources. It is cleared and the resources are put back after parsing,
 						// so the form object is left unchanged.
 						xObject[PdfNames.Parent] = resources;
-						extractionContext.Resources = xObject;
+						extractionContext.ShowFunction = xObject;
 						formParser.Context = extractionContext;
 						formParser.ParseContent(xObject.DecodedStream, true, true);
 						xObject[PdfNames.Parent] = null;
-						extractionContext.Resources = resources;
+						extractionContext.ShowFunction = resources;
 						extractionContext.ActiveForms.Remove(xObject);
 
-						for (int fragmentIndex = 0; fragmentIndex < formParser.TextFragments.Count; fragmentIndex++)
+						for (int fragmentIndex = 0; fragmentIndex < formParser.HideReference.Count; fragmentIndex++)
 						{
-							textFragments.Add(formParser.TextFragments[fragmentIndex]);
+							textFragments.Add(formParser.HideReference[fragmentIndex]);
 						}
 					}
 				}
 			}
 			else if (op == PdfContentStreamOperatorType.SetTextFontAndSize)
 			{
-				extractionContext = context as TextExtractionContext;
+				extractionContext = context as PaneToken;
 				state.FontSize = doubleOperands[1];
 				PdfCosName fontName = objectOperands[0] as PdfCosName;
 
 				state.FontDictionaryID = ((fontName != null) ? fontName.Value : "");
-				state.FontDictionary = FindFontInResources(extractionContext.Resources, fontName);
+				state.FontDictionary = FindFontInResources(extractionContext.ShowFunction, fontName);
 
 				if (state.FontDictionary != null)
 				{
 					// Decoders and metrics are cached per font dictionary, so each font is set up
 					// once per context. If no metrics can be built, glyph layout and text for that
 					// font are skipped.
-					if (!extractionContext.FontDecoders.ContainsKey(state.FontDictionary))
+					if (!extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 					{
-						extractionContext.FontDecoders[state.FontDictionary] = new AssemblyToken(state.FontDictionary, extractionContext.Encodings);
+						extractionContext.ShowWindow[state.FontDictionary] = new AssemblyToken(state.FontDictionary, extractionContext.FindTreeNode);
 					}
 
-					if (!extractionContext.FontMetrics.ContainsKey(state.FontDictionary))
+					if (!extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
 					{
-						PdfFontMetrics fontMetrics = PdfFontMetrics.SelectWindow(state.FontDictionary, extractionContext.FontDecoders[state.FontDictionary].DisconnectWindow);
+						PdfFontMetrics fontMetrics = PdfFontMetrics.SelectWindow(state.FontDictionary, extractionContext.ShowWindow[state.FontDictionary].DisconnectWindow);
 
 						if (fontMetrics != null)
 						{
-							extractionContext.FontMetrics[state.FontDictionary] = fontMetrics;
+							extractionContext.ReduceConfig[state.FontDictionary] = fontMetrics;
 						}
 					}
 				}
@@ -179,14 +179,14 @@ namespace Mivoza.Pdf.Pcl
 			else if (op == PdfContentStreamOperatorType.ShowText)
 			{
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				ExtractText(state, context as TextExtractionContext, cosText, op);
+				SortIcon(state, context as PaneToken, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText3)
 			{
 				HandleMoveStartNextTextLine(state);
 
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				ExtractText(state, context as TextExtractionContext, cosText, op);
+				SortIcon(state, context as PaneToken, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText4)
 			{
@@ -199,16 +199,16 @@ namespace Mivoza.Pdf.Pcl
 				HandleMoveStartNextTextLine(state);
 
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				ExtractText(state, context as TextExtractionContext, cosText, op);
+				SortIcon(state, context as PaneToken, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText2)
 			{
 				PdfCosArray cosText = objectOperands[0] as PdfCosArray;
-				extractionContext = context as TextExtractionContext;
-				if (state.FontDictionary != null && extractionContext.FontDecoders.ContainsKey(state.FontDictionary))
+				extractionContext = context as PaneToken;
+				if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 				{
 					List<PdfTextGlyph> glyphs = new List<PdfTextGlyph>();
-					AssemblyToken fontDecoder = extractionContext.FontDecoders[state.FontDictionary];
+					AssemblyToken fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
 					double offset = 0.0;
 					double trailingOffset = 0.0;
 					for (int i = 0; i < cosText.Length; i++)
@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Pcl
 
 					PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 					pdfMatrix.Multiply(state.Tm);
-					PdfPoint pdfPoint = pdfMatrix.ShowWindow();
+					PdfPoint pdfPoint = pdfMatrix.TransformPoint(0, 0);
 					PdfTextFragment item = new PdfTextFragment
 					{
 						FontSize = state.FontSize,
@@ -252,10 +252,10 @@ namespace Mivoza.Pdf.Pcl
 
 					ApplyTextStyle(item, state);
 
-					if (extractionContext.FontMetrics.ContainsKey(state.FontDictionary))
+					if (extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
 					{
-						PdfFontMetrics fontMetrics = extractionContext.FontMetrics[state.FontDictionary];
-						ComputeGlyphLayout(item, state, fontMetrics, extractionContext.Options);
+						PdfFontMetrics fontMetrics = extractionContext.ReduceConfig[state.FontDictionary];
+						ComputeGlyphLayout(item, state, fontMetrics, extractionContext.ClearVector);
 					}
 
 					// Adjustments after the last string have no glyph to carry them, so they move
@@ -273,17 +273,17 @@ namespace Mivoza.Pdf.Pcl
 			lastOperator = op;
 		}
 
-		protected internal virtual void ExtractText(PdfGraphicsState state, TextExtractionContext extractionContext, PdfCosString text, PdfContentStreamOperatorType op)
+		protected internal virtual void SortIcon(PdfGraphicsState state, PaneToken extractionContext, PdfCosString text, PdfContentStreamOperatorType op)
 		{
 			byte[] binaryValue = text.BinaryValue;
 
-			if (state.FontDictionary != null && extractionContext.FontDecoders.ContainsKey(state.FontDictionary))
+			if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 			{
-				AssemblyToken fontDecoder = extractionContext.FontDecoders[state.FontDictionary];
+				AssemblyToken fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
 				List<PdfTextGlyph> glyphs = fontDecoder.RebuildBookmark(binaryValue);
 				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 				pdfMatrix.Multiply(state.Tm);
-				PdfPoint pdfPoint = pdfMatrix.ShowWindow();
+				PdfPoint pdfPoint = pdfMatrix.TransformPoint(0, 0);
 				PdfTextFragment item = new PdfTextFragment
 				{
 					FontSize = state.FontSize,
@@ -296,10 +296,10 @@ namespace Mivoza.Pdf.Pcl
 
 				ApplyTextStyle(item, state);
 
-				if (extractionContext.FontMetrics.ContainsKey(state.FontDictionary))
+				if (extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
 				{
-					PdfFontMetrics fontMetrics = extractionContext.FontMetrics[state.FontDictionary];
-					ComputeGlyphLayout(item, state, fontMetrics, extractionContext.Options);
+					PdfFontMetrics fontMetrics = extractionContext.ReduceConfig[state.FontDictionary];
+					ComputeGlyphLayout(item, state, fontMetrics, extractionContext.ClearVector);
 				}
 			}
 		}

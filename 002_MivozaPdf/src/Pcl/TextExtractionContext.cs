@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Shared state for one extraction pass, including nested forms: the current resources, caches
 	/// keyed by font dictionary, and the set of forms being drawn.
 	/// </summary>
-	internal class TextExtractionContext
+	internal class PaneToken
 	{
 		private PdfCosDictionary resources;
 
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		private HashSet<PdfCosStream> activeForms;
 
-		internal PdfCosDictionary Resources
+		internal PdfCosDictionary ShowFunction
 		{
 			get
 			{
@@ -40,13 +40,13 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal Dictionary<PdfCosDictionary, AssemblyToken> FontDecoders => fontDecoders;
+		internal Dictionary<PdfCosDictionary, AssemblyToken> ShowWindow => fontDecoders;
 
-		internal Dictionary<PdfCosDictionary, PdfFontMetrics> FontMetrics => fontMetrics;
+		internal Dictionary<PdfCosDictionary, PdfFontMetrics> ReduceConfig => fontMetrics;
 
 		internal HashSet<PdfCosStream> ActiveForms => activeForms;
 
-		internal PdfEncodingCollection Encodings
+		internal PdfEncodingCollection FindTreeNode
 		{
 			get
 			{
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PdfTextExtractionOptions Options
+		internal PdfTextExtractionOptions ClearVector
 		{
 			get
 			{
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal TextExtractionContext(PdfCosDictionary resources)
+		internal PaneToken(PdfCosDictionary resources)
 		{
 			this.resources = resources;
 

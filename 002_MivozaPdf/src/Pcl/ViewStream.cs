@@ -182,8 +182,8 @@ internal class ViewStream : PdfContentParser {
 			PdfCosName name = objectOperands[0] as PdfCosName;
 			PdfCosStream xObject = this.FindXObjectInResources(ownerPage.ShowFunction, name) as PdfCosStream;
 			if (xObject != null) {
-				string subType = xObject.DetachAction(PdfNames.Subtype, "");
-				if (subType == PdfNames.Image) {
+				string subType = xObject.GetKeyValueAsString(PdfNames.Subtype, "");
+				if (subType == PdfNames.Image.Value) {
 					// Pixel data is only decoded when the page's SelectWindow flag is set.
 					// Otherwise an empty image still records placement, size and colour space.
 					PdfVisualImage image = ownerPage.SelectWindow ? PdfImageDecoder.Decode(xObject, false, true, null) : new PdfVisualImage();
@@ -235,7 +235,7 @@ internal class ViewStream : PdfContentParser {
 					visualObjects.Add(imageVisual);
 
 					return;
-				} else if (subType == PdfNames.Form) {
+				} else if (subType == PdfNames.Form.Value) {
 					if (IsFormOpen(xObject)) {
 						return;
 					}
@@ -345,7 +345,7 @@ internal class ViewStream : PdfContentParser {
 				}
 			}
 		} else if (op == PdfContentStreamOperatorType.BeginImage) {
-			PdfCosDictionary imageDictionary = this.workBuffer.ListDirectory(0, 0) as PdfCosDictionary;
+			PdfCosDictionary imageDictionary = syncObjectAvailable.ListDirectory(this.workBuffer, 0, 0) as PdfCosDictionary;
 			PdfVisualImage image = new PdfVisualImage();
 			image.ImageID = null;
 
@@ -539,8 +539,8 @@ internal class ViewStream : PdfContentParser {
 				textVisual.HorizontalScaling = graphicsState.HorizontalScaling;
 				textVisual.TextLeading = graphicsState.TextLeading;
 				textVisual.TextRise = graphicsState.TextRise;
-				textVisual.LoadRegistry = graphicsState.FontDictionary;
-				textVisual.AddForm = graphicsState.FontDictionaryID;
+				textVisual.Fonts = graphicsState.FontDictionary;
+				textVisual.FormName = graphicsState.FontDictionaryID;
 				visualObjects.Add(textVisual);
 			}
 			textParser.HideReference.Clear();
@@ -631,7 +631,7 @@ internal class ViewStream : PdfContentParser {
 		PdfPathVisualObject pathVisual = new PdfPathVisualObject();
 		pathVisual.PathItems = new PdfPathItemCollection(path);
 		// Only FillOddEven selects even-odd. Both FillNonZero forms use nonzero winding.
-		pathVisual.FillMode = op == PdfContentStreamOperatorType.FillOddEven ? PdfFillMode.EvenOdd : PdfFillMode.NonZero;
+		pathVisual.FillMode = op == PdfContentStreamOperatorType.FillOddEven ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding;
 		if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern) {
 			pathVisual.Brush = new PdfPatternBrush(state.FillColorSpace.ConnectConnection(state.FillColor) as PdfPatternColor);
 		} else {
@@ -654,7 +654,7 @@ internal class ViewStream : PdfContentParser {
 
 		PdfPathVisualObject pathVisual = new PdfPathVisualObject();
 		pathVisual.PathItems = new PdfPathItemCollection(path);
-		pathVisual.FillMode = op == PdfContentStreamOperatorType.FillEvenOddStroke ? PdfFillMode.EvenOdd : PdfFillMode.NonZero;
+		pathVisual.FillMode = op == PdfContentStreamOperatorType.FillEvenOddStroke ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding;
 
 		this.SetPen(state, pathVisual);
 
@@ -680,7 +680,7 @@ internal class ViewStream : PdfContentParser {
 
 		PdfPathVisualObject pathVisual = new PdfPathVisualObject();
 		pathVisual.PathItems = new PdfPathItemCollection(path);
-		pathVisual.FillMode = op == PdfContentStreamOperatorType.SetClipEvenOdd ? PdfFillMode.EvenOdd : PdfFillMode.NonZero;
+		pathVisual.FillMode = op == PdfContentStreamOperatorType.SetClipEvenOdd ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding;
 		pathVisual.IsClippingPath = true;
 		pathVisual.CTM = new PdfMatrix(state.CTM);
 		pathVisual.GraphicsState = new PdfVisualObjectGraphicsState();

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.PdfFunctions
         public PdfPostScriptFunction()
             : base(new PdfCosStream())
         {
-            CopyMemory[PdfNames.FunctionType] = new PdfCosNumber(4);
+            CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(4);
         }
 
         /// <summary>
@@ -33,14 +33,14 @@ namespace Mivoza.Pdf.PdfFunctions
         public PdfPostScriptFunction(byte[] postScript): this()
         {
             PostScript = postScript;
-            CopyMemory[PdfNames.FunctionType] = new PdfCosNumber(4);
+            CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(4);
         }
 
         public byte[] PostScript
         {
             get
             {
-                return ((PdfCosStream)CopyMemory).Stream;
+                return ((PdfCosStream)CosDictionary).Stream;
             }
             set
             {
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.PdfFunctions
                 {
                     throw new ArgumentNullException("Stream", "Stream cannot be null.");
                 }
-                ((PdfCosStream)CopyMemory).Stream = value;
+                ((PdfCosStream)CosDictionary).Stream = value;
             }
         }
 
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.PdfFunctions
             {
                 instructions = new List<Instruction>();
                 byte[] buffer = new byte[64];
-                Pcl.DomainFactory parser = new Pcl.DomainFactory(((PdfCosStream)CopyMemory).DecodedStream);
+                Pcl.DomainFactory parser = new Pcl.DomainFactory(((PdfCosStream)CosDictionary).DecodedStream);
                 ParseProcedure(parser, buffer);
             }
         }
@@ -71,8 +71,8 @@ namespace Mivoza.Pdf.PdfFunctions
             double value;
             int i;
 
-            int inputCount = ProcessAspect;
-            int outputCount = UncheckDirectory;
+            int inputCount = DomainLength;
+            int outputCount = RangeLength;
             double[] output = new double[outputCount];
 
             double[] domain = Domain;

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.PdfFunctions
         public PdfSampleFunction()
             : base()
         {
-			CopyMemory[PdfNames.FunctionType] = new PdfCosNumber(0);
+			CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(0);
 		}
 
         public PdfSampleFunction(int [] size, int bitsPerSample, PdfFunctionInterpolationMode interpolationMode, double [] encode, double [] decode, byte [] samples)
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			get
 			{
-				return ((PdfCosStream)CopyMemory).Stream;
+				return ((PdfCosStream)CosDictionary).Stream;
 			}
 			set
 			{
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.PdfFunctions
 					throw new ArgumentNullException("Samples");
 				}
 
-				((PdfCosStream)CopyMemory).Stream = value;
+				((PdfCosStream)CosDictionary).Stream = value;
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			get
 			{
 				int [] result = null;
-				PdfCosArray items = CopyMemory[PdfNames.Size] as PdfCosArray;
+				PdfCosArray items = CosDictionary[PdfNames.Size] as PdfCosArray;
 				if(items != null)
 				{
 					result = items.InsertDomain();
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.PdfFunctions
 					throw new ArgumentNullException("Size");
 				}
 
-				CopyMemory[PdfNames.Size] = new PdfCosArray(value);
+				CosDictionary[PdfNames.Size] = new PdfCosArray(value);
 			}
 		}
 
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			get
 			{
 				double [] result = null;
-				PdfCosArray encodeArray = CopyMemory[PdfNames.Encode] as PdfCosArray;
+				PdfCosArray encodeArray = CosDictionary[PdfNames.Encode] as PdfCosArray;
 				if(encodeArray != null)
 				{
 					result = encodeArray.OrderPartition();
@@ -90,11 +90,11 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				if(value != null)
 				{
-					CopyMemory[PdfNames.Encode] = new PdfCosArray(value);
+					CosDictionary[PdfNames.Encode] = new PdfCosArray(value);
 				}
 				else
 				{
-					CopyMemory[PdfNames.Encode] = null;
+					CosDictionary[PdfNames.Encode] = null;
 				}
 			}
 		}
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			get
 			{
 				double [] result = null;
-				PdfCosArray decodeArray = CopyMemory[PdfNames.Decode] as PdfCosArray;
+				PdfCosArray decodeArray = CosDictionary[PdfNames.Decode] as PdfCosArray;
 				if(decodeArray != null)
 				{
 					result = decodeArray.OrderPartition();
@@ -116,11 +116,11 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				if(value != null)
 				{
-					CopyMemory[PdfNames.Decode] = new PdfCosArray(value);
+					CosDictionary[PdfNames.Decode] = new PdfCosArray(value);
 				}
 				else
 				{
-					CopyMemory[PdfNames.Decode] = null;
+					CosDictionary[PdfNames.Decode] = null;
 				}
 			}
 		}
@@ -129,11 +129,11 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			get
 			{
-				return CopyMemory.JoinAddin("/BitsPerSample", 0);
+				return CosDictionary.JoinAddin("/BitsPerSample", 0);
 			}
 			set
 			{
-				CopyMemory[PdfNames.BitsPerSample] = new PdfCosNumber(value);
+				CosDictionary[PdfNames.BitsPerSample] = new PdfCosNumber(value);
 			}
 		}
 
@@ -141,11 +141,11 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			get
 			{
-				return (PdfFunctionInterpolationMode)CopyMemory.JoinAddin("/Order", 1);
+				return (PdfFunctionInterpolationMode)CosDictionary.JoinAddin("/Order", 1);
 			}
 			set
 			{
-				CopyMemory[PdfNames.Order] = new PdfCosNumber((int)value);
+				CosDictionary[PdfNames.Order] = new PdfCosNumber((int)value);
 			}
 		}
 
@@ -166,8 +166,8 @@ namespace Mivoza.Pdf.PdfFunctions
 			int i;
 
 			int[] size = Size;
-			int inputCount = ProcessAspect;
-			int outputCount = UncheckDirectory;
+			int inputCount = DomainLength;
+			int outputCount = RangeLength;
 			double[] output = new double[outputCount];
 
 			double[] domain = Domain;
@@ -292,8 +292,8 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			int i = 0;
 
-			int totalCount = UncheckDirectory;
-			int inputCount = ProcessAspect;
+			int totalCount = RangeLength;
+			int inputCount = DomainLength;
 			int[] size = Size;
 			if(inputCount < 1 || inputCount > 32 || totalCount < 0 || size == null || size.Length < inputCount)
 			{
@@ -312,7 +312,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				i++;
 			}
 
-			Stream stream = ((PdfCosStream)CopyMemory).DecodedStream;
+			Stream stream = ((PdfCosStream)CosDictionary).DecodedStream;
 			int bitsPerSample = BitsPerSample;
 
 			if(stream.CanSeek && ((long)totalCount * Math.Max(bitsPerSample, 0) + 7) / 8 > stream.Length - stream.Position)

@@ -13,11 +13,11 @@ namespace Mivoza.Pdf.PdfFunctions
         internal PdfStitchingFunction(PdfCosDictionary dictionary)
             : base(dictionary)
         {
-            PdfCosArray functionsArray = CopyMemory[PdfNames.Functions] as PdfCosArray;
+            PdfCosArray functionsArray = CosDictionary[PdfNames.Functions] as PdfCosArray;
             if (functionsArray == null)
             {
                 functionsArray = new PdfCosArray();
-                CopyMemory[PdfNames.Functions] = functionsArray;
+                CosDictionary[PdfNames.Functions] = functionsArray;
             }
 
             this.functions = new PdfFunctionCollection(functionsArray);
@@ -27,10 +27,10 @@ namespace Mivoza.Pdf.PdfFunctions
             : base()
         {
             PdfCosArray functionsArray = new PdfCosArray();
-            CopyMemory[PdfNames.Functions] = functionsArray;
+            CosDictionary[PdfNames.Functions] = functionsArray;
             this.functions = new PdfFunctionCollection(functionsArray);
 
-            CopyMemory[PdfNames.FunctionType] = new PdfCosNumber(3);
+            CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(3);
         }
 
 		public PdfFunctionCollection Functions
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			get
 			{
 				double[] result = null;
-				PdfCosArray boundsArray = CopyMemory[PdfNames.Bounds] as PdfCosArray;
+				PdfCosArray boundsArray = CosDictionary[PdfNames.Bounds] as PdfCosArray;
 				if(boundsArray != null)
 				{
 					result = boundsArray.OrderPartition();
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.PdfFunctions
 					throw new ArgumentNullException("Bounds");
 				}
 
-				CopyMemory[PdfNames.Bounds] = new PdfCosArray(value);
+				CosDictionary[PdfNames.Bounds] = new PdfCosArray(value);
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			get
 			{
 				double[] result = null;
-				PdfCosArray encodeArray = CopyMemory[PdfNames.Encode] as PdfCosArray;
+				PdfCosArray encodeArray = CosDictionary[PdfNames.Encode] as PdfCosArray;
 				if(encodeArray != null)
 				{
 					result = encodeArray.OrderPartition();
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.PdfFunctions
 					throw new ArgumentNullException("Encode");
 				}
 
-				CopyMemory[PdfNames.Encode] = new PdfCosArray(value);
+				CosDictionary[PdfNames.Encode] = new PdfCosArray(value);
 			}
 		}
 

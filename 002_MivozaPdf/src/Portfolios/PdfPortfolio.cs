@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.Portfolios
             if (collection.ShowWindow != null)
             {
                 int folderId = 0;
-                collection.ShowWindow.TestToolbox(ref folderId);
+                collection.ShowWindow.AssignIds(ref folderId);
             }
 
             if (items != null && items.Count > 0)
@@ -280,17 +280,17 @@ namespace Mivoza.Pdf.Portfolios
                     {
                         // A file named a.pdf in folder 3 is written as "<3>a.pdf". LoadCollection
                         // reads this same prefix back to restore folder membership.
-                        folderPrefix = ("<" + items[i / 2].Folder.ProcessAspect + ">");
+                        folderPrefix = ("<" + items[i / 2].Folder.Id + ">");
                     }
 
                     PdfCosString fileName = new PdfCosString(folderPrefix + items[i / 2].FileName);
 
-                    items[i / 2].CopyMemory = fileName;
+                    items[i / 2].NameKey = fileName;
 
                     items.DisconnectWindow[i] = fileName;
                     // If the renamed pair is the startup document, the collection's /D entry is
                     // updated to the new name so it still resolves.
-                    if (collection != null && collection.ListDirectory != null && items.DisconnectWindow[i + 1] == collection.ListDirectory.UncheckDirectory.RebuildBookmark)
+                    if (collection != null && collection.ListDirectory != null && items.DisconnectWindow[i + 1] == collection.ListDirectory.FileSpecification.RebuildBookmark)
                     {
                         collection.CopyMemory[PdfNames.D] = fileName;
                     }
@@ -427,7 +427,7 @@ namespace Mivoza.Pdf.Portfolios
                                 // folder.
                                 if (int.TryParse(folderIdText, NumberStyles.AllowLeadingSign | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite, CultureInfo.InvariantCulture, out folderId))
                                 {
-                                    items[i / 2].Folder = collection.ShowWindow.ShowFunction(folderId);
+                                    items[i / 2].Folder = collection.ShowWindow.FindById(folderId);
                                 }
                             }
                         }

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Portfolios
             {
                 PdfCosDictionary valueDictionary = mBookmark[idx + 1] as PdfCosDictionary;
                 PdfPortfolioItem component = new PdfPortfolioItem(valueDictionary);
-                component.CopyMemory = mBookmark[idx] as PdfCosString;
+                component.NameKey = mBookmark[idx] as PdfCosString;
 
                 base.InsertItem(idx / 2, component);
             }
@@ -143,13 +143,13 @@ namespace Mivoza.Pdf.Portfolios
             {
                 base.InsertItem(index, newItem);
 
-                if (string.IsNullOrEmpty(newItem.CopyMemory.Value))
+                if (string.IsNullOrEmpty(newItem.NameKey.Value))
                 {
-                    newItem.CopyMemory.Value = DateTime.Now.Ticks.ToString() + this.Count.ToString();
+                    newItem.NameKey.Value = DateTime.Now.Ticks.ToString() + this.Count.ToString();
                 }
 
-                mBookmark.Insert(index * 2, newItem.CopyMemory);
-                mBookmark.Insert(index * 2 + 1, newItem.UncheckDirectory.RebuildBookmark);
+                mBookmark.Insert(index * 2, newItem.NameKey);
+                mBookmark.Insert(index * 2 + 1, newItem.FileSpecification.RebuildBookmark);
             }
         }
 
@@ -162,8 +162,8 @@ namespace Mivoza.Pdf.Portfolios
         {
             base.SetItem(index, newItem);
 
-            mBookmark[index * 2] = newItem.CopyMemory;
-            mBookmark[index * 2 + 1] = newItem.UncheckDirectory.RebuildBookmark;
+            mBookmark[index * 2] = newItem.NameKey;
+            mBookmark[index * 2 + 1] = newItem.FileSpecification.RebuildBookmark;
         }
 
         /// <summary>
@@ -196,7 +196,8 @@ namespace Mivoza.Pdf.Portfolios
 
             for (int i = 0; i < this.Count; i++)
             {
-                this[i].CopyMemory.Value = resources.ShowFunction(resources.TestToolbox(this[i].CopyMemory.Value));
+                byte[] nameBytes = resources.TestToolbox(this[i].NameKey.Value);
+                this[i].NameKey.Value = resources.ShowFunction(nameBytes, 0, nameBytes.Length);
             } 
 
             bool sorted = false;
@@ -207,7 +208,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 for (int i = 0; i < this.Count - 1; i++)
                 {
-                    if (string.CompareOrdinal(this[i].CopyMemory.Value, this[i + 1].CopyMemory.Value) > 0)
+                    if (string.CompareOrdinal(this[i].NameKey.Value, this[i + 1].NameKey.Value) > 0)
                     {
                         PdfPortfolioItem tmp = this[i];
                         this[i] = this[i + 1];
@@ -233,7 +234,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 for (int i = 0; i < this.Count; i++)
                 {
-                    if (this[i].CopyMemory.Value == name)
+                    if (this[i].NameKey.Value == name)
                     {
                         searched = this[i];
 

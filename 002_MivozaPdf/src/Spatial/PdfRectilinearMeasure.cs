@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Spatial
             get
             {
                 // Returns null when the R entry is absent.
-                return cosMeasure.GetStringOrDefault(PdfNames.R, null);
+                return cosMeasure.GetKeyValueAsString(PdfNames.R, null);
             }
 
             set
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Spatial
                 xAxis = value;
                 // Stores the collection's own CosArray, so later edits to the collection show up
                 // in the dictionary without reassigning X.
-                cosMeasure[PdfNames.X] = xAxis.CosArray;
+                cosMeasure[PdfNames.X] = xAxis.DisconnectWindow;
             }
         }
 
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Spatial
                 yAxis = value;
                 if (yAxis != null)
                 {
-                    cosMeasure[PdfNames.Y] = yAxis.CosArray;
+                    cosMeasure[PdfNames.Y] = yAxis.DisconnectWindow;
                 }
                 else
                 {
@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Spatial
                 }
 
                 distance = value;
-                cosMeasure[PdfNames.D] = distance.CosArray;
+                cosMeasure[PdfNames.D] = distance.DisconnectWindow;
             }
         }
 
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Spatial
                 }
 
                 area = value;
-                cosMeasure[PdfNames.A] = area.CosArray;
+                cosMeasure[PdfNames.A] = area.DisconnectWindow;
             }
         }
 
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Spatial
                 angle = value;
                 if (angle != null)
                 {
-                    cosMeasure[PdfNames.T] = angle.CosArray;
+                    cosMeasure[PdfNames.T] = angle.DisconnectWindow;
                 }
                 else
                 {
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Spatial
                 slope = value;
                 if (slope != null)
                 {
-                    cosMeasure[PdfNames.S] = slope.CosArray;
+                    cosMeasure[PdfNames.S] = slope.DisconnectWindow;
                 }
                 else
                 {
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Spatial
                 PdfCosArray cosArray = cosMeasure[PdfNames.O] as PdfCosArray;
                 if (cosArray != null)
                 {
-                    double[] origin2DArray = cosArray.GetNumbersAsDouble();
+                    double[] origin2DArray = cosArray.OrderPartition();
                     // Any array not holding exactly two numbers yields null; for example [10 20]
                     // gives the point (10, 20), while [10] or [10 20 30] give null.
                     if (origin2DArray.Length == 2)
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Spatial
             {
                 // Returns 0 when CXY is absent, so an absent entry and an explicit 0 look the
                 // same.
-                return cosMeasure.GetDoubleOrDefault(PdfNames.CXY, 0);
+                return cosMeasure.GetKeyValueAsNumber(PdfNames.CXY, 0);
             }
 
             set

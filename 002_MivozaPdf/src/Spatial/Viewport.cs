@@ -37,14 +37,14 @@ namespace Mivoza.Pdf.Spatial
             if (cosArray != null)
             {
                 bounds = new PdfStandardRectangle();
-                bounds.CosArray = cosArray;
+                bounds.DisconnectWindow = cosArray;
             }
 
             PdfCosDictionary cosMeasure = cosViewport[PdfNames.Measure] as PdfCosDictionary;
             if (cosMeasure != null)
             {
                 // The measure subtype is resolved by PdfMeasure.Create, not by this class.
-                measure = PdfMeasure.Create(cosMeasure);
+                measure = PdfMeasure.ShowFunction(cosMeasure);
             }
 
             PdfCosDictionary cosPointData = cosViewport[PdfNames.PtData] as PdfCosDictionary;
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Spatial
                 bounds = value;
                 // The rectangle's CosArray is shared with the dictionary, so later changes to the
                 // rectangle reach the BBox entry.
-                cosViewport[PdfNames.BBox] = bounds.CosArray;
+                cosViewport[PdfNames.BBox] = bounds.DisconnectWindow;
             }
         }
 
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosViewport.GetStringOrDefault(PdfNames.Name, null);
+                return cosViewport.GetKeyValueAsString(PdfNames.Name, null);
             }
 
             set
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Spatial
                 {
                     // Stores the measure's own dictionary, so edits through the measure object are
                     // seen here.
-                    cosViewport[PdfNames.Measure] = measure.CosMeasure;
+                    cosViewport[PdfNames.Measure] = measure.TestToolbox;
                 }
                 else
                 {
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Spatial
                 if (pointData != null)
                 {
                     // Stores the point data's own dictionary; null removes PtData.
-                    cosViewport[PdfNames.PtData] = pointData.CosPointData;
+                    cosViewport[PdfNames.PtData] = pointData.DisconnectWindow;
                 }
                 else
                 {
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Spatial
             }
         }
 
-        internal PdfCosArray CosViewportCollection
+        internal PdfCosArray DisconnectWindow
         {
             get
             {

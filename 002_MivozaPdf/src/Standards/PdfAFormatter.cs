@@ -527,7 +527,7 @@ namespace Mivoza.Pdf.Standards
                 double alphaStroke = annotationDictionary.AddDatabase("/CA", 1.0);
                 if (alphaStroke < 1.0)
                 {
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationOpacityIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation opacity cannot be less than 1 in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationOpacityIsNotAllowed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation opacity cannot be less than 1 in a " + formatString + " document."));
                 }
             }
 
@@ -535,7 +535,7 @@ namespace Mivoza.Pdf.Standards
             if (annotationDictionary[PdfNames.F] == null)
             {
                 // Error, annotation must have component flags.
-                this.errors.Add(new PdfAException(PdfAError.AnnotationFlagsAreMissing, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation F (Flags) key is mandatory in a " + formatString + " document."));
+                this.errors.Add(new PdfAException(PdfAError.AnnotationFKeyIsMissing, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation F (Flags) key is mandatory in a " + formatString + " document."));
             }
             else
             {
@@ -545,7 +545,7 @@ namespace Mivoza.Pdf.Standards
                 if ((bitField & 1) == 1)
                 {
                     // Error, annotation is invisible.
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationIsInvisible, "Page " + pageIndex + " Annotation " + annotationIndex + ": Invisible annotation is not allowed in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationIsNotVisible, "Page " + pageIndex + " Annotation " + annotationIndex + ": Invisible annotation is not allowed in a " + formatString + " document."));
                 }
                 if ((bitField & 2) == 2)
                 {
@@ -565,12 +565,12 @@ namespace Mivoza.Pdf.Standards
                     if ((bitField & 8) == 0)
                     {
                         // Error, text annotation must have NoZoom flag value set to true.
-                        this.errors.Add(new PdfAException(PdfAError.TextAnnotationNoZoomFlagIsNotAllowed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Text annotation with NoZoom flag set to false is not allowed in a " + formatString + " document."));
+                        this.errors.Add(new PdfAException(PdfAError.TextAnnotationCanBeZoomed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Text annotation with NoZoom flag set to false is not allowed in a " + formatString + " document."));
                     }
                     if ((bitField & 16) == 0)
                     {
                         // Error, text annotation must have NoRotate flag value set to true.
-                        this.errors.Add(new PdfAException(PdfAError.TextAnnotationNoRotateFlagIsNotAllowed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Text annotation with NoRotate flag set to false is not allowed in a " + formatString + " document."));
+                        this.errors.Add(new PdfAException(PdfAError.TextAnnotationCanBeRotated, "Page " + pageIndex + " Annotation " + annotationIndex + ": Text annotation with NoRotate flag set to false is not allowed in a " + formatString + " document."));
                     }
                 }
             }
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.Standards
 
                 if (!colors)
                 {
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationColorIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation color must be RGB and document Output Profile must be RGB in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationColorIsNotRgb, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation color must be RGB and document Output Profile must be RGB in a " + formatString + " document."));
                 }
             }
             // Error, validate the IC key. The color must be RGB and the output profile must be RGB.
@@ -617,7 +617,7 @@ namespace Mivoza.Pdf.Standards
 
                 if (!colors)
                 {
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationInteriorColorIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation interior color must be RGB and document Output Profile must be RGB in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationInteriorColorIsNotRgb, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation interior color must be RGB and document Output Profile must be RGB in a " + formatString + " document."));
                 }
             }
 
@@ -628,7 +628,7 @@ namespace Mivoza.Pdf.Standards
                 if (annotAP[PdfNames.N] == null)
                 {
                     // Error, must have normal AP always.
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationAppearanceDictionaryIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation normal appearance is mandatory in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationNormalAppearanceIsMissing, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation normal appearance is mandatory in a " + formatString + " document."));
                     // Without a normal appearance there is nothing further to check, so the method
                     // returns. Any AP errors after this point are not reported for this
                     // annotation.
@@ -640,14 +640,14 @@ namespace Mivoza.Pdf.Standards
                 if (annotAP.Count != 1)
                 {
                     // Error, down and rollovers are not allowed.
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationApearanceDictionarySubDictionariesAreNotAllowed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation down and rollover appearances are not allowed in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationAppearancesAreNotAllowed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation down and rollover appearances are not allowed in a " + formatString + " document."));
                 }
 
                 PdfCosDictionary normalDict = annotAP[PdfNames.N] as PdfCosDictionary;
                 if (normalDict == null)
                 {
                     // Error, normal AP must be a dictionary.
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationAppearanceDictionaryIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation normal appearance is mandatory in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.AnnotationAppearanceIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation normal appearance is mandatory in a " + formatString + " document."));
                     return;
                 }
 
@@ -670,7 +670,7 @@ namespace Mivoza.Pdf.Standards
                         PdfCosStream streamAPState = normalDict[keys[k]] as PdfCosStream;
                         if (streamAPState == null)
                         {
-                            this.errors.Add(new PdfAException(PdfAError.AnnotationAPStatesMustBeFormXObjects, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation normal appearance must be a form XObject in a " + formatString + " document."));
+                            this.errors.Add(new PdfAException(PdfAError.AnnotationAppearanceIsInvalid, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation normal appearance must be a form XObject in a " + formatString + " document."));
                         }
                         else
                         {
@@ -695,7 +695,7 @@ namespace Mivoza.Pdf.Standards
             PdfCosDictionary actionDict = annotationDictionary[PdfNames.A] as PdfCosDictionary;
             if (actionDict != null)
             {
-                this.errors.Add(new PdfAException(PdfAError.AnnotationWidgetDictionaryDaIsNotAllowed, "Page " + pageIndex + " Widget annotation " + annotationIndex + ": Widget action is not allowed in a " + formatString + " document."));
+                this.errors.Add(new PdfAException(PdfAError.FieldWidgetActionIsNotAllowed, "Page " + pageIndex + " Widget annotation " + annotationIndex + ": Widget action is not allowed in a " + formatString + " document."));
             }
             
             PdfCosDictionary annotAP = annotationDictionary[PdfNames.AP] as PdfCosDictionary;
@@ -703,7 +703,7 @@ namespace Mivoza.Pdf.Standards
             if (annotAP == null || annotAP.Count == 0)
             {
                 // Error, a widget annotation must contain at least a normal AP.
-                this.errors.Add(new PdfAException(PdfAError.AnnotationWidgetDictionaryApIsRequired, "Page " + pageIndex + " Widget annotation " + annotationIndex + ": Widget normal appearance is mandatory in a " + formatString + " document."));
+                this.errors.Add(new PdfAException(PdfAError.FieldWidgetAppearanceIsMissing, "Page " + pageIndex + " Widget annotation " + annotationIndex + ": Widget normal appearance is mandatory in a " + formatString + " document."));
             }
             
             // Check parent fields for additional actions.
@@ -715,7 +715,7 @@ namespace Mivoza.Pdf.Standards
                 PdfCosDictionary dictAA = dictParent[PdfNames.AA] as PdfCosDictionary;
                 if (dictAA != null)
                 {
-                    this.errors.Add(new PdfAException(PdfAError.AnnotationWidgetDictionaryAaIsNotAllowed, "Page " + pageIndex + " Widget annotation " + annotationIndex + ": Widget additional actions are not allowed in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.FieldWidgetAdditionalActionsAreNotAllowed, "Page " + pageIndex + " Widget annotation " + annotationIndex + ": Widget additional actions are not allowed in a " + formatString + " document."));
                 }
 
                 dictParent = dictParent[PdfNames.Parent] as PdfCosDictionary;
@@ -808,7 +808,7 @@ namespace Mivoza.Pdf.Standards
                 else if (subtype == "/PS")
                 {
                     // Error, PS forms not allowed anywhere.
-                    this.errors.Add(new PdfAException(PdfAError.XObjectSubtypePSIsNotAllowed, resourceIndex + " " + objectName + " XObject resource: PostScript form XObject is not allowed in a " + formatString + " document."));
+                    this.errors.Add(new PdfAException(PdfAError.PostScriptFormXObjectIsNotAllowed, resourceIndex + " " + objectName + " XObject resource: PostScript form XObject is not allowed in a " + formatString + " document."));
                 }
 
                 // Check resources.

@@ -5,7 +5,7 @@ namespace BelsaBex.Controls.Pickers
     /// <summary>
     /// Unit-aware rating entry in amps using the second rating list, up to 7 characters.
     /// </summary>
-    public class IxsaNiaDeviceRatings2 : IxsaNiaUnitAutoEntry
+    public class IxsaNiaDeviceRatings2 : IxsaNiaAutoEntry
     {
         public IxsaNiaDeviceRatings2()
         {

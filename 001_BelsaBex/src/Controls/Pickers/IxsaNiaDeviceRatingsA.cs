@@ -5,7 +5,7 @@ namespace BelsaBex.Controls.Pickers
     /// <summary>
     /// Amp rating on the unit entry base; leaves the entry's length and keyboard at their defaults.
     /// </summary>
-    public class IxsaNiaDeviceRatingsA : IxsaNiaUnitAutoEntry
+    public class IxsaNiaDeviceRatingsA : IxsaNiaAutoEntry
     {
         public IxsaNiaDeviceRatingsA()
         {

@@ -29,7 +29,7 @@ namespace BelsaBex.Droid.Services
             // through.
             if (Android.OS.Environment.ExternalStorageState == Android.OS.Environment.MediaMounted)
             {
-                return new File(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + path).AbsolutePath;
+                return new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + path).AbsolutePath;
             }
 
             // An empty string means no usable external storage, so callers must check for it

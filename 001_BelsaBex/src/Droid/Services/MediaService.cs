@@ -6,6 +6,14 @@ using BelsaBex.Controls;
 public partial class MediaService : IMediaService
 {
     /// <summary>
+    /// ResizeImage off the calling thread, for callers that await it; the result is the same.
+    /// </summary>
+    public Task<byte[]> ResizeImageAsync(byte[] imageData, float width, float height, string type)
+    {
+        return Task.Run(() => ResizeImage(imageData, width, height, type));
+    }
+
+    /// <summary>
     /// Returns null when the input is null or cannot be decoded. A type other than "png" or "jpg"
     /// gives an empty array.
     /// </summary>

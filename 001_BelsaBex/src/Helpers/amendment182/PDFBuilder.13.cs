@@ -1,15 +1,10 @@
 using IxsaNia;
-using IxsaNia.Constants;
 using IxsaNia.Enums;
-using IxsaNia.Extensions;
 using IxsaNia.Helpers;
 using IxsaNia.Models;
-using IxsaNia.Services;
 using IxsaNia.TransferModels;
 using BelsaBex;
 using BelsaBex.Helpers;
-using BelsaBex.Helpers.PickerModels;
-using BelsaBex.Interfaces;
 using BelsaBex.Models;
 using System.Linq;
 using System.Net.Http.Headers;

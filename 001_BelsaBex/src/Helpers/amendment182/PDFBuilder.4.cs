@@ -3,12 +3,9 @@ using BelsaBex.Models;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.AcroForms;
-using BelsaBex.Resources.Strings;
-using BelsaBex.Tools;
 using static SQLite.SQLiteConnectionPool;
 using static System.Net.Mime.MediaTypeNames;
 using AutoMapper;
-using BelsaBex.Helpers.amendment181;
 
 namespace BelsaBex.Helpers.amendment182;
 

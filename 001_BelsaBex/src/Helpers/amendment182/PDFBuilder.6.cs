@@ -1,5 +1,4 @@
 using AutoMapper;
-using BelsaBex.Helpers.PDFHelpers;
 using BelsaBex.Models;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics.Text;

@@ -1,7 +1,5 @@
 using Android.Widget;
-using BelsaBex.Interfaces;
 using BelsaBex.Models;
-using BelsaBex.ModelsAmendment182;
 using System;
 using System.IO;
 using System.Linq;

@@ -16,7 +16,7 @@ public class PCCircuitPicker : IxsaNiaAutoEntry
         get { return (circuit)GetValue(CircuitProperty); }
         set { SetValue(CircuitProperty, value); }
     }
-    public static readonly BindableProperty CircuitProperty = BindableProperty.Create("Circuit", typeof(circuit), typeof(IxsaNiaCircuitAutoEntry), defaultBindingMode: BindingMode.TwoWay);
+    public static readonly BindableProperty CircuitProperty = BindableProperty.Create("Circuit", typeof(circuit), typeof(PCCircuitPicker), defaultBindingMode: BindingMode.TwoWay);
     /// <summary>
     /// Stored on the inner entry's ClassId, so the getter and setter throw if Entry is null.
     /// </summary>

@@ -9,5 +9,10 @@ public enum EmergencyLightingScheduleType
     Design,
     Installation,
     Verification,
-    Generic
+    Generic,
+
+    /// <summary>
+    /// The name the deviation code uses for the default value: no type chosen.
+    /// </summary>
+    None = Unknown
 }

@@ -3,7 +3,6 @@ using IxsaNia.Enums;
 using BelsaBex.Models;
 using System.ComponentModel;
 using BelsaBex.Helpers;
-using BelsaBex.Attributes;
 using System.Text.Json.Serialization;
 using AutoMapper.Configuration.Annotations;
 using BelsaBex.Views.Generic;

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using BelsaBex.Enums;
 using BelsaBex.Helpers;
-using IxsaNia.Parser;
 using SQLite;
 using BelsaBex.ViewModels;
 using AutoMapper;

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-using BelsaBex.Data;
-using BelsaBex.Services.Api;
 using Microsoft.Maui.Dispatching;
 using BelsaBex.Helpers;
 using BelsaBex.TransferModels;

@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using BelsaBex.Controls;
 using Plugin.InAppBilling;
-using BelsaBex.Resources;
 using Microsoft.Extensions.DependencyInjection;
 using BelsaBex.ViewModels.Account;
 using BelsaBex.Helpers;

@@ -1,11 +1,9 @@
 namespace BelsaBex.Views.Generic;
 
 using IxsaNia.Controls;
-using IxsaNia.Interfaces;
 using BelsaBex.Controls;
 using System;
 using CommunityToolkit.Maui;
-using Popups;
 
 public partial class CertificateList : ContentPage, ISyncablePage
 {

@@ -3,15 +3,11 @@ using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls;
 using IxsaNia.Controls;
 using BelsaBex.Controls;
-using BelsaBex.Controls.Essentials;
 using BelsaBex.Enums;
 using BelsaBex.Helpers;
-using BelsaBex.Interfaces;
 using BelsaBex.Models;
-using BelsaBex.Repository;
 using BelsaBex.TransferModels;
 using BelsaBex.ViewModels.Generic;
-using BelsaBex.Views.Maintenance;
 using UpdateManager = BelsaBex.Helpers.UpdateManager;
 
 namespace BelsaBex.Views.Generic

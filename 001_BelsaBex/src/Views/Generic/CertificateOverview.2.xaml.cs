@@ -1,6 +1,5 @@
 using BelsaBex.Controls;
 using BelsaBex.Helpers;
-using BelsaBex.ViewModels.Abstract;
 using System;
 using System.Threading.Tasks;
 using Microsoft.Maui;

@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
-using BelsaBex.Services;
 using BelsaBex.ViewModels.Generic;
 using Microsoft.Extensions.DependencyInjection;
 using System;

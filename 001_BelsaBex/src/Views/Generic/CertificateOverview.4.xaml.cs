@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxsaNia.DataServices;
 using IxsaNia.ViewModels.Generic;
-using BelsaBex.Config;
 using BelsaBex.Controls;
-using BelsaBex.DataServices.Generic;
 using BelsaBex.Models;
-using BelsaBex.Utilities;
 using BelsaBex.ViewModels.Generic;
 
 namespace BelsaBex.Views.Generic;

@@ -1,10 +1,8 @@
 namespace BelsaBex.Views.Generic;
 
-using IxsaNia.Libraries.IxsaNiaUtils.Extensions;
 using BelsaBex;
 using BelsaBex.Controls;
 using BelsaBex.Models;
-using BelsaBex.Utilities;
 using System.Collections.Generic;
 
 public partial class CertificateOverview : ContentView, ISliderView

@@ -834,7 +834,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
         var items = new ObservableCollection<MenuItem>()
         {
-            new MenuItem { Text = "Delete", CommandParameter = rb.BindingContext, IconImageSource = "bin", BackgroundColor = Microsoft.Maui.Graphics.Colors.White },
+            new MenuItem { Text = "Delete", CommandParameter = rb.BindingContext, IconImageSource = "bin" },
         };
 
         List<MenuFlyoutItem> subMenus = [];

@@ -5,11 +5,8 @@ using Microsoft.Maui.Platform;
 using BelsaBex.Controls;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
-using BelsaBex.PdfViewer;
 using BelsaBex.Views.Certificates;
 using BelsaBex.Views.Certificates.Boards;
-using BelsaBex.Views.Customers;
-using BelsaBex.Views.Schematics;
 
 namespace BelsaBex.Views.Generic
 {

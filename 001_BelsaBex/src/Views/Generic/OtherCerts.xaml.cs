@@ -1,9 +1,7 @@
 using BelsaBex.Controls;
 using BelsaBex.TransferModels;
 using Maui.PDFView;
-using BelsaBex.TransferModels.Responses;
 using BelsaBex.ViewModels.Generic;
-using BelsaBex.ViewModels.Documents;
 namespace BelsaBex.Views.Generic;
 
 public partial class OtherCerts : ContentPage

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using BelsaBex.Helpers;
-using BelsaBex.Helpers.Database;
 using BelsaBex.ViewModels.Settings;
 using BelsaBex.TransferModels;
 

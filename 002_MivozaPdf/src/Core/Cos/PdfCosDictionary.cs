@@ -64,6 +64,16 @@ namespace Mivoza.Pdf.Core.Cos
 			return outputLength;
 		}
 
+		internal byte[] UnregisterQueue(PdfCosName syncObjectAvailable, byte[] outputLength)
+		{
+			PdfCosString pdfCosString = this[syncObjectAvailable] as PdfCosString;
+			if (pdfCosString != null)
+			{
+				return pdfCosString.BinaryValue;
+			}
+			return outputLength;
+		}
+
 		internal PdfCosArray SortPlugin(string syncObjectAvailable, PdfCosArray outputLength)
 		{
 			PdfCosArray pdfCosArray = this[syncObjectAvailable] as PdfCosArray;
@@ -113,6 +123,14 @@ namespace Mivoza.Pdf.Core.Cos
 				return (int)pdfCosNumber.Value;
 			}
 			return outputLength;
+		}
+
+		/// <summary>
+		/// The integer value of a key, or 0 when the key holds no number.
+		/// </summary>
+		internal int JoinAddin(string syncObjectAvailable)
+		{
+			return JoinAddin(syncObjectAvailable, 0);
 		}
 
 		internal int JoinAddin(PdfCosName syncObjectAvailable, int outputLength)

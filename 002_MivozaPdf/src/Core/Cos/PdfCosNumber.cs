@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		public PdfCosNumber()
 		{
-			Type = PdfCosObjectType.Number;
+			syncObjectAvailable = PdfCosObjectType.Number;
 		}
 
 		/// <summary>

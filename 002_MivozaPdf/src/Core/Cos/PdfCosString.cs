@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		public PdfCosString()
 		{
-			Type = PdfCosObjectType.String;
+			syncObjectAvailable = PdfCosObjectType.String;
 		}
 
 		/// <summary>

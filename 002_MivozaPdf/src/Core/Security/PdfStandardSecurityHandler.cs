@@ -447,9 +447,9 @@ namespace Mivoza.Pdf.Core.Security
 
             stream.Write(permissionBytes, 0, permissionBytes.Length);
 
-            if (this.documentID != null)
+            if (this.BuildReference != null)
             {
-                stream.Write(this.documentID, 0, this.documentID.Length);
+                stream.Write(this.BuildReference, 0, this.BuildReference.Length);
             }
 
             if (this.encryptMetadata == false)
@@ -523,9 +523,9 @@ namespace Mivoza.Pdf.Core.Security
                 MemoryStream stream = new MemoryStream();
                 stream.Write(this.passwordPadding, 0, this.passwordPadding.Length);
 
-                if (documentID != null)
+                if (this.BuildReference != null)
                 {
-                    stream.Write(documentID, 0, documentID.Length);
+                    stream.Write(this.BuildReference, 0, this.BuildReference.Length);
                 }
 
                 byte[] hash = this.childName.DetachAction(stream.ToArray());
@@ -695,7 +695,7 @@ namespace Mivoza.Pdf.Core.Security
 
         internal static PdfStandardSecurityHandler SplitStub(PdfCosDictionaryContainer encryptDictionary, byte[] documentId, string password, out byte[] userKeyValue, out byte[] ownerKeyValue, out byte[] userEncryptionKey, out byte[] ownerEncryptionKey, out byte[] encryptedPermissions)
         {
-            string filter = encryptDictionary.DetachAction(PdfNames.Filter, "");
+            string filter = encryptDictionary.GetKeyValueAsString(PdfNames.Filter, "");
 
             if (filter != "/Standard")
             {
@@ -716,7 +716,7 @@ namespace Mivoza.Pdf.Core.Security
                 throw new PdfEncryptionException("Unknown encryption algorithm.");
             }
 
-            long permissionValue = (long)encryptDictionary.AddDatabase(PdfNames.P, -1);
+            long permissionValue = (long)encryptDictionary.GetKeyValueAsNumber(PdfNames.P, -1);
 
             int length = encryptDictionary.JoinAddin(PdfNames.Length, -1);
 
@@ -737,7 +737,7 @@ namespace Mivoza.Pdf.Core.Security
             if (version == 4 && revisionValue == 4 || version == 5 && revisionValue == 6 || (version == 5 && revisionValue == 5))
             {
                 //crypt filters
-                string streamFilter = encryptDictionary.DetachAction(PdfNames.StmF, "");
+                string streamFilter = encryptDictionary.GetKeyValueAsString(PdfNames.StmF, "");
                 PdfCosDictionary cryptFilters = (encryptDictionary[PdfNames.CF] as PdfCosDictionary);
 
                 if (cryptFilters != null)
@@ -746,9 +746,9 @@ namespace Mivoza.Pdf.Core.Security
 
                     if (cryptFilter != null)
                     {
-                        string method = cryptFilter.DetachAction(PdfNames.CFM, "");
+                        string method = cryptFilter.GetKeyValueAsString(PdfNames.CFM, "");
 
-                        if (method == PdfNames.AESV2 || method == PdfNames.AESV3)
+                        if (method == PdfNames.AESV2.Value || method == PdfNames.AESV3.Value)
                         {
                             handler = new PdfAesSecurityHandler();
 
@@ -769,7 +769,7 @@ namespace Mivoza.Pdf.Core.Security
                     throw new PdfEncryptionException("Unknown encryption algorithm.");
                 }
 
-                handler.EncryptMetadata = encryptDictionary.SplitStub(PdfNames.EncryptMetadata, true);
+                handler.EncryptMetadata = encryptDictionary.GetKeyValueAsBool(PdfNames.EncryptMetadata, true);
             }
             else
             {

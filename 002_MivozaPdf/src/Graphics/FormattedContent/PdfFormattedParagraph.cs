@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     for (int i = 0; i < _blocks.Count; i++)
                     {
                         textBlock = _blocks[i] as PdfFormattedTextBlock;
-                        var list1 = textBlock.CleanIcon();
+                        var list1 = textBlock.SplitWords();
                         if (list1.Count > 0)
                         {
                             var num = 0;

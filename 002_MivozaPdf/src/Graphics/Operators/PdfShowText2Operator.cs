@@ -45,7 +45,7 @@ public class PdfShowText2Operator : PdfContentStreamOperator
                     // the string value.
                     byte[] bytes = (s.BinaryValue != null) ? s.BinaryValue : AspectEditor.RebuildQueue(s.Value);
 
-                    s.CheckPciture(stream, bytes);
+                    s.WriteLiteralString(stream, bytes);
                 }
             }
 

@@ -50,7 +50,7 @@ public class PdfShowText4Operator : PdfContentStreamOperator
 
             byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : AspectEditor.RebuildQueue(text.Value);
 
-            text.CheckPciture(stream, bytes);
+            text.WriteLiteralString(stream, bytes);
 
             base.CheckPciture(stream);
         }

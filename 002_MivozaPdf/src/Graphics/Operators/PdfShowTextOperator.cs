@@ -31,7 +31,7 @@ public class PdfShowTextOperator : PdfContentStreamOperator
             // value.
             byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : AspectEditor.RebuildQueue(text.Value);
 
-            text.CheckPciture(stream, bytes);
+            text.WriteLiteralString(stream, bytes);
 
             base.CheckPciture(stream);
         }

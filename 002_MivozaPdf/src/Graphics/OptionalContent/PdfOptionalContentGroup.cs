@@ -32,12 +32,12 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             this.cosOCGDictionary = cosOCGDictionary;
             this._optionalContentGroupDefaultState = PdfOptionalContentGroupDefaultState.None;
         }
-        internal PdfCosDictionary CosOCGDictionary
+        internal PdfCosDictionary UncheckDirectory
         {
             get { return cosOCGDictionary; }
             set { cosOCGDictionary = value; }
         }
-        internal String ResourceKey
+        internal String CopyMemory
         {
             get { return _resourceKey; }
             set { _resourceKey = value; }
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             get 
             {
                 // Reads the raw dictionary entry; null when the group has no name.
-                return cosOCGDictionary.GetValueOrDefault("/Name", null);
+                return cosOCGDictionary.DetachAction("/Name", null);
             }
             set
             {
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     PdfCosDictionary cosViewDictionary = cosUsageDictionary[PdfNames.View] as PdfCosDictionary;
                     if (cosViewDictionary != null)
                     {
-                        String viewState = cosViewDictionary.GetValueOrDefault("/ViewState", "");
+                        String viewState = cosViewDictionary.DetachAction("/ViewState", "");
                         if (viewState == "/ON")
                         {
                             visibilityState = PdfOptionalContentGroupVisibilityState.AlwaysVisible;
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     PdfCosDictionary cosPrintDictionary = cosUsageDictionary[PdfNames.Print] as PdfCosDictionary;
                     if (cosPrintDictionary != null)
                     {
-                        String printStateValue = cosPrintDictionary.GetValueOrDefault("/PrintState", "");
+                        String printStateValue = cosPrintDictionary.DetachAction("/PrintState", "");
                         if (printStateValue == "/ON")
                         {
                             printState = PdfOptionalContentGroupPrintState.AlwaysPrint;
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     PdfCosDictionary cosExportDictionary = cosUsageDictionary[PdfNames.Export] as PdfCosDictionary;
                     if (cosExportDictionary != null)
                     {
-                        String exportStateValue = cosExportDictionary.GetValueOrDefault("/ExportState", "");
+                        String exportStateValue = cosExportDictionary.DetachAction("/ExportState", "");
                         if (exportStateValue == "/ON")
                         {
                             exportState = PdfOptionalContentGroupExportState.AlwaysExport;
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     }
     /// <summary>
     /// Public view of groups that callers cannot change: inserting or replacing throws unless the
-    /// internal AllowAddRemoveItem flag is set, and removing or clearing always throws.
+    /// internal DisconnectWindow flag is set, and removing or clearing always throws.
     /// </summary>
     public class PdfOptionalContentGroupCollection : System.Collections.ObjectModel.Collection<PdfOptionalContentGroup>
     {
@@ -276,7 +276,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         {
             _allowAddRemoveItem = false;
         }
-        internal Boolean AllowAddRemoveItem
+        internal Boolean DisconnectWindow
         {
             get { return _allowAddRemoveItem; }
             set { _allowAddRemoveItem = value; }
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         }
 
         /// <summary>
-        /// Throws even when AllowAddRemoveItem is true; only inserting and replacing depend on the
+        /// Throws even when DisconnectWindow is true; only inserting and replacing depend on the
         /// flag.
         /// </summary>
         protected override void ClearItems()
@@ -361,24 +361,24 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             {
                 base.InsertItem(index, newItem);
             }
-            if (cosOCGArray.IndexOf(newItem.CosOCGDictionary) == -1)
+            if (cosOCGArray.IndexOf(newItem.UncheckDirectory) == -1)
             {
                 // An index beyond the array length falls back to appending, since the two can
                 // differ in length.
                 if (index > cosOCGArray.Length)
                 {
-                    cosOCGArray.Add(newItem.CosOCGDictionary);
+                    cosOCGArray.Add(newItem.UncheckDirectory);
                 }
                 else
                 {
-                    cosOCGArray.Insert(index, newItem.CosOCGDictionary);
+                    cosOCGArray.Insert(index, newItem.UncheckDirectory);
                 }
             }
         }
         protected override void SetItem(int index, PdfOptionalContentGroup newItem)
         {
             base.SetItem(index, newItem);
-            cosOCGArray[index] = newItem.CosOCGDictionary;
+            cosOCGArray[index] = newItem.UncheckDirectory;
         }
         protected override void RemoveItem(int index)
         {
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             {
                 // The checks are independent; a group listed in both ON and OFF gets Off, because
                 // the OFF check runs last.
-                if (cosONGroupArray.IndexOf(optionalContentGroupList[i].CosOCGDictionary) != -1 || arrayNotFound)
+                if (cosONGroupArray.IndexOf(optionalContentGroupList[i].UncheckDirectory) != -1 || arrayNotFound)
                 {
                     optionalContentGroupList[i].DefaultState = PdfOptionalContentGroupDefaultState.On;
                     // Add skips groups whose dictionary is already in the array, so existing
@@ -491,12 +491,12 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     // appended.
                     this.enabledOptionalContentGroupList.Add(optionalContentGroupList[i]);
                 }
-                if (cosOFFGroupArray.IndexOf(optionalContentGroupList[i].CosOCGDictionary) != -1)
+                if (cosOFFGroupArray.IndexOf(optionalContentGroupList[i].UncheckDirectory) != -1)
                 {
                     optionalContentGroupList[i].DefaultState = PdfOptionalContentGroupDefaultState.Off;
                     this.disabledOptionalContentGroupList.Add(optionalContentGroupList[i]);
                 }
-                if (cosLockedGroupArray.IndexOf(optionalContentGroupList[i].CosOCGDictionary) != -1)
+                if (cosLockedGroupArray.IndexOf(optionalContentGroupList[i].UncheckDirectory) != -1)
                 {
                     optionalContentGroupList[i].Locked = true;
                     this.lockedOptionalContentGroupList.Add(optionalContentGroupList[i]);
@@ -513,24 +513,24 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
 
             _optionalContentDisplayTree = new PdfOptionalContentDisplayTree(cosOrderGroupArray, optionalContentGroupList);
         }
-        internal PdfCosDictionary CosOCProperties
+        internal PdfCosDictionary ProcessAspect
         {
             get { return cosOCPropertiesDictionary; }
             set { cosOCPropertiesDictionary = value; }
         }
-        internal PdfOptionalContentGroupList AllOptionalContentGroups
+        internal PdfOptionalContentGroupList ListDirectory
         {
             get { return this.optionalContentGroupList; }
         }
-        internal PdfOptionalContentGroupList EnabledOptionalContentGroups
+        internal PdfOptionalContentGroupList TestToolbox
         {
             get { return this.enabledOptionalContentGroupList; }
         }
-        internal PdfOptionalContentGroupList Disabled
+        internal PdfOptionalContentGroupList ShowFunction
         {
             get { return this.disabledOptionalContentGroupList; }
         }
-        internal PdfOptionalContentGroupList LockedOptionalContentGroups
+        internal PdfOptionalContentGroupList ShowWindow
         {
             get { return this.lockedOptionalContentGroupList; }
         }

@@ -1403,7 +1403,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			{
 				clipRule = ToolboxStack.BuildOutline(node, this.nameCache.GetName("clip-rule"));
 			}
-			graphics.SetClip(path, (clipRule == "evenodd") ? PdfFillMode.EvenOdd : PdfFillMode.NonZero);
+			graphics.SetClip(path, (clipRule == "evenodd") ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding);
 		}
 	}
 }

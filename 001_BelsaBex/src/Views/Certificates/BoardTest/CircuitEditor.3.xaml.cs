@@ -1,17 +1,9 @@
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Controls.Xaml;
-using BelsaBex.ConstantsCollection;
-using BelsaBex.Interfaces;
 using BelsaBex.Models;
-using BelsaBex.Resources.Strings;
-using BelsaBex.Services;
-using BelsaBex.Services.Operations;
-using BelsaBex.Services.Operations.Repository;
-using BelsaBex.Services.Operations.Sqlite;
 using BelsaBex.ViewModels;
 using BelsaBex.ViewModels.Certificate;
-using BelsaBex.ViewModels.Certificate.BoardTest;
 using Button = Microsoft.Maui.Controls.Button;
 using ContentPage = Microsoft.Maui.Controls.ContentPage;
 

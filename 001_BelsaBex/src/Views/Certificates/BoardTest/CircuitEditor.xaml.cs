@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
-using BelsaBex.LookupModels;
 using BelsaBex.Models;
 using BelsaBex.ViewModels.Certificate;
 using BelsaBex.Views.Generic;

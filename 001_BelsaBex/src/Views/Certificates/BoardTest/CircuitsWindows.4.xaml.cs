@@ -1,12 +1,6 @@
 #pragma warning disable MVVMTK0045
 using CommunityToolkit.Maui.Core.Primitives;
 using CommunityToolkit.Maui.Core.Views;
-using BelsaBex.Models.Certificates;
-using BelsaBex.Components.PopUps;
-using BelsaBex.Models.Certificates.Enums;
-using BelsaBex.ViewModels.Certificates;
-using BelsaBex.ViewModels.Certificates.BoardTest;
-using BelsaBex.Models.Certificates.BoardTest;
 using CommunityToolkit.Maui.Extensions;
 
 namespace BelsaBex.Views.Certificates.BoardTest;

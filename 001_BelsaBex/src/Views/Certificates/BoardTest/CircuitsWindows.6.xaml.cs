@@ -1,6 +1,4 @@
 using BelsaBex.Models;
-using BelsaBex.View.Constants;
-using BelsaBex.ViewModel.ComponentReportVm;
 using BelsaBex.Views.Certificates.BoardTest;
 
 namespace BelsaBex.Views.Certificates.BoardTest;

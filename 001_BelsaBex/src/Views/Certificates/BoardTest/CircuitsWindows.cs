@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls.Xaml;
 using BelsaBex.Controls.Pickers;
 using BelsaBex.Enums;
 using BelsaBex.Extensions;
-using BelsaBex.Views.Certificates.Helpers;
 using BelsaBex.Views.Generic;
 
 namespace BelsaBex.Views.Certificates.BoardTest;

@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using Plugin.SimpleAudioPlayer;
-using BelsaBex.ViewModel;
 using static Microsoft.Maui.Controls.ScrollToPosition;
 
 namespace BelsaBex.Views.Certificates.BoardTest;

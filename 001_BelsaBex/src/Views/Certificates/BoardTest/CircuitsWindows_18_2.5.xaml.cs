@@ -5,8 +5,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using BelsaBex.Models;
-using BelsaBex.Services;
-using BelsaBex.CommonComponents;
 using System.Diagnostics;
 
 namespace BelsaBex.Views.Certificates.BoardTest

@@ -13,12 +13,7 @@ using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 
 using BelsaBex.Models;
-using BelsaBex.Commands;
-using BelsaBex.Data;
-using BelsaBex.Models.ApiClasses;
 using BelsaBex.Views.Certificates;
-using BelsaBex.Platforms;
-using BelsaBex.Tools;
 
 using Microsoft.Maui.Storage;
 

@@ -1,6 +1,4 @@
-using BelsaBex.Classes;
 using BelsaBex.Controls;
-using BelsaBex.Server;
 
 namespace BelsaBex.Views.Certificates.BoardTest;
 

@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls.Xaml;
 using BelsaBex.Controls;
 using BelsaBex.Controls.Pickers;
 using BelsaBex.Models;
-using BelsaBex.Views.Controls;
 using System;
 
 namespace BelsaBex.Views.Certificates.Boards

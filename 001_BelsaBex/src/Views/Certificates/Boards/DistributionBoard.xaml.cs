@@ -1,11 +1,9 @@
 using CommunityToolkit.Maui.Extensions;
 using BelsaBex.Controls;
-using BelsaBex.DatabaseManager;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
 using BelsaBex.ViewModels;
 using BelsaBex.Views.Certificates.BoardTest;
-using BelsaBex.Views.Certificates.Pages;
 using BelsaBex.Views.Generic;
 
 namespace BelsaBex.Views.Certificates.Boards;

@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls.PlatformConfiguration;
 using BelsaBex.Controls;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
-using BelsaBex.Views.Certificates.BoardTest.CircuitPages;
 using BelsaBex.Views.Generic;
 using Mivoza.Pdf;
 

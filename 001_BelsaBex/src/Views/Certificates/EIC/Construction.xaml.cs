@@ -4,10 +4,7 @@ using Microsoft.Maui.Graphics;
 using BelsaBex.Controls;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
-using BelsaBex.Services.Navigation;
-using BelsaBex.Services.Validation;
 using BelsaBex.ViewModels.Generic;
-using BelsaBex.Views.Popups;
 
 public partial class Construction : ContentView, ISliderView
 {

@@ -1,7 +1,6 @@
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using BelsaBex.Services;
 using BelsaBex.Views.Certificates.EIC;
 
 

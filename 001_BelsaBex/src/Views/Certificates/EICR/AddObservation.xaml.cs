@@ -3,7 +3,6 @@ using Microsoft.Maui.Media;
 using Microsoft.Maui.Storage;
 using BelsaBex.Controls;
 using BelsaBex.Models;
-using BelsaBex.Services;
 using BelsaBex.TransferModels;
 using BelsaBex.ViewModels.Certificate;
 using BelsaBex.Views.Generic;

@@ -4,7 +4,6 @@
 using System.Timers;
 using BelsaBex.Controls;
 using BelsaBex.Controls.Pickers;
-using BelsaBex.DatabaseServices;
 using BelsaBex.Models;
 using BelsaBex.ViewModels.Generic;
 

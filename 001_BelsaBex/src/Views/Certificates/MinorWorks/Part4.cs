@@ -6,7 +6,6 @@ using Microsoft.Maui.Graphics;
 using CommunityToolkit.Maui;
 using BelsaBex;
 using BelsaBex.Controls;
-using BelsaBex.EventArgs;
 using BelsaBex.Models;
 
 using System.Linq.Expressions;

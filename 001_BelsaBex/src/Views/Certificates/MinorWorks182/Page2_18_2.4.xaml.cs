@@ -3,13 +3,9 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 using BelsaBex.Controls;
-using BelsaBex.HelperClasses;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
-using BelsaBex.Services;
-using BelsaBex.ViewModels.Status;
 using BelsaBex.ViewModels.Generic;
-using BelsaBex.DataAccess;
 
 namespace BelsaBex.Views.Certificates.MinorWorks182
 {

@@ -2,7 +2,6 @@ namespace BelsaBex.Views.Certificates.MinorWorks182;
 using Microsoft.Maui.Controls.Xaml;
 using BelsaBex.Controls;
 using BelsaBex.Models;
-using BelsaBex.Services;
 using BelsaBex.ViewModels;
 using BelsaBex.Views;
 

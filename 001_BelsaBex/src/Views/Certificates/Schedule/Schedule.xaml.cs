@@ -181,8 +181,8 @@ public partial class Schedule : ContentView, Controls.ISliderView
         if (Generic.CertificateShell.Instance?.ViewModel.Certificate == null)
             return;
 
-        // Only DEICR and ICR certificates keep observations for schedule items.
-        if (Generic.CertificateShell.Instance.ViewModel.Certificate.type == CertificateType.DEICR || Generic.CertificateShell.Instance.ViewModel.Certificate.type == CertificateType.ICR)
+        // Only DEICR and EICR certificates keep observations for schedule items.
+        if (Generic.CertificateShell.Instance.ViewModel.Certificate.type == CertificateType.DEICR || Generic.CertificateShell.Instance.ViewModel.Certificate.type == CertificateType.EICR)
         {
             if (sched.result.result == ScheduleResult.C1 || sched.result.result == ScheduleResult.C2 || sched.result.result == ScheduleResult.C3 || sched.result.result == ScheduleResult.FI || sched.result.result == ScheduleResult.Fail)
             {

@@ -1,7 +1,6 @@
 using BelsaBex.Controls;
 using BelsaBex.Enums;
 using BelsaBex.Models;
-using BelsaBex.Services;
 
 namespace BelsaBex.Views.Certificates.Schedule;
 

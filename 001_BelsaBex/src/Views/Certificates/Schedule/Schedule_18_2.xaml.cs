@@ -2,7 +2,6 @@ using Microsoft.Maui.Controls.Xaml;
 using BelsaBex.Controls;
 using BelsaBex.Enums;
 using BelsaBex.Helpers;
-using BelsaBex.helpers;
 using BelsaBex.Models;
 using BelsaBex.Views.Generic;
 using ContentView = Microsoft.Maui.Controls.ContentView;

@@ -1,12 +1,7 @@
 using System.Diagnostics;
-using BelsaBex.Barrel.Data.Client_Certificates.IxsaNia6Ver2.AutoCompleteTable;
-using BelsaBex.Barrel.Data.Client_Certificates.IxsaNia6Ver2.Defaults;
 using BelsaBex.Controls;
 using BelsaBex.Controls.Pickers;
-using BelsaBex.Utilties;
 using BelsaBex.ViewModels.Certificate;
-using BelsaBex.ViewModels.Jobs;
-using BelsaBex.Views.Certificates.ExtendedDescriptions;
 
 namespace BelsaBex.Views.Certificates.Supply;
 

@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using BelsaBex.Controls;
-using BelsaBex.Views.Certificates.Inspect;
 
 namespace BelsaBex.Views.Certificates.Supply;
 

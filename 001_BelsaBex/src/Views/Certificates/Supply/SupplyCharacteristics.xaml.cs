@@ -9,10 +9,7 @@ using BelsaBex.Controls;
 using BelsaBex.Models;
 using BelsaBex.Controls.Pickers;
 using Microsoft.Maui.Handlers;
-using BelsaBex.Support;
 using BelsaBex.ViewModels.Certificate;
-using BelsaBex.ViewModels.General;
-using BelsaBex.Views.Adverts;
 using BelsaBex.Helpers;
 using BelsaBex.Views.Generic;
 

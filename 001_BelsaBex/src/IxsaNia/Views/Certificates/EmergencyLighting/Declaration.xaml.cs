@@ -3,12 +3,7 @@ using BelsaBex.Models;
 using System.Text.Json;
 using BelsaBex;
 using BelsaBex.Controls;
-using BelsaBex.Customs;
-using BelsaBex.DB;
 using BelsaBex.Enums;
-using BelsaBex.Processor;
-using BelsaBex.Utility;
-using BelsaBex.Utils;
 using BelsaBex.Views.Generic;
 
 namespace IxsaNia.Views.Certificates.EmergencyLighting;

@@ -1,5 +1,4 @@
 using BelsaBex.Controls;
-using BelsaBex.Helpers.Response;
 using BelsaBex.ViewModels.Generic;
 
 namespace IxsaNia.Views.Certificates.EmergencyLighting;

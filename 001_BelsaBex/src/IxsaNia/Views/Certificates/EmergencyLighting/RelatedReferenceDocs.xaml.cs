@@ -3,7 +3,6 @@ using BelsaBex.ViewModels.Generic;
 namespace IxsaNia.Views.Certificates.EmergencyLighting;
 
 // Models
-using IxsaNia.Models.Users;
 using IxsaNia.ViewModels;
 using BelsaBex.Models;
 using BelsaBex.ViewModels;

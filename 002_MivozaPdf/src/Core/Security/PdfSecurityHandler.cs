@@ -1,0 +1,105 @@
+#region Using Directives
+
+using System.IO;
+
+using Mivoza.Pdf.Core.Cos;
+
+#endregion
+
+namespace Mivoza.Pdf.Core.Security
+{
+    /// <summary>
+    /// Base class for the security handlers that encrypt a document when it is saved and decrypt it when it is loaded.
+    /// </summary>
+    public abstract class PdfSecurityHandler
+    {
+        #region Private Fields
+
+        /// <summary>
+        /// The first part of the document ID, used to derive the encryption key.
+        /// </summary>
+        private byte[] documentId;
+
+        #endregion
+
+        #region Internal Members
+
+        /// <summary>
+        /// Gets or sets the document ID the encryption key is derived from.
+        /// </summary>
+        internal byte[] BuildReference
+        {
+            get { return documentId; }
+            set { documentId = value; }
+        }
+
+        /// <summary>
+        /// Prepares the handler for writing: computes the keys from the passwords and the document ID.
+        /// </summary>
+        internal virtual void EnableClient()
+        {
+        }
+
+        /// <summary>
+        /// Gives the /Encrypt dictionary written in the trailer, or null when the document is not encrypted.
+        /// </summary>
+        internal abstract PdfCosDictionaryContainer ProcessComponent();
+
+        /// <summary>
+        /// Encrypts the data of the object with the given number and generation.
+        /// </summary>
+        internal abstract byte[] ClearXmlFile(byte[] data, int objectNumber, int generationNumber);
+
+        /// <summary>
+        /// Decrypts the data of the object with the given number and generation.
+        /// </summary>
+        internal abstract byte[] TestSymbol(byte[] data, int objectNumber, int generationNumber);
+
+        /// <summary>
+        /// Encrypts a stream's data from its current position to its end and gives the result as a new stream.
+        /// </summary>
+        internal virtual PdfStream ClearXmlFile(PdfStream data, int objectNumber, int generationNumber)
+        {
+            return ToBlockStream(ClearXmlFile(ReadToEnd(data), objectNumber, generationNumber));
+        }
+
+        /// <summary>
+        /// Decrypts a stream's data from its current position to its end and gives the result as a new stream.
+        /// </summary>
+        internal virtual PdfStream TestSymbol(PdfStream data, int objectNumber, int generationNumber)
+        {
+            return ToBlockStream(TestSymbol(ReadToEnd(data), objectNumber, generationNumber));
+        }
+
+        /// <summary>
+        /// Encrypts the data of source from its current position to its end into output, for a stream object
+        /// whose data is written straight from its source.
+        /// </summary>
+        internal virtual void SearchNode(Stream source, Stream output, int objectNumber, int generationNumber)
+        {
+            byte[] data = ClearXmlFile(ReadToEnd(source), objectNumber, generationNumber);
+            output.Write(data, 0, data.Length);
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private static byte[] ReadToEnd(Stream stream)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            stream.CopyTo(memoryStream);
+            return memoryStream.ToArray();
+        }
+
+        private static PdfStream ToBlockStream(byte[] data)
+        {
+            PdfBlockStream result = new PdfBlockStream();
+            result.Write(data, 0, data.Length);
+            result.Position = 0;
+            return result;
+        }
+
+        #endregion
+    }
+}

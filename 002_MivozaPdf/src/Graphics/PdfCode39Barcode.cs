@@ -1,0 +1,141 @@
+using Mivoza.Pdf.Pcl;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Represents a Code 39 barcode: digits, uppercase letters and - . space $ / + %, between '*'
+    /// start and stop characters, with an optional modulo 43 check character.
+    /// </summary>
+    public class PdfCode39Barcode : Pdf1DBarcode
+    {
+        protected double wideToNarrowRatio;
+
+        /// <summary>
+        /// Initializes a new instance of the PdfCode39Barcode class.
+        /// </summary>
+        public PdfCode39Barcode() : base()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the PdfCode39Barcode class with the data to encode.
+        /// </summary>
+        /// <param name="data">The data to encode.</param>
+        public PdfCode39Barcode(string data) : base(data)
+        {
+        }
+
+        /// <summary>
+        /// Gets or sets how many times wider than a narrow element a wide element is.
+        /// </summary>
+        public double WideToNarrowRatio
+        {
+            get { return wideToNarrowRatio; }
+            set { wideToNarrowRatio = value; }
+        }
+
+        protected override void Initialize()
+        {
+            startSymbol = '*';
+            stopSymbol = '*';
+            allowedSymbols = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
+            wideToNarrowRatio = 3;
+
+            // Each symbol has nine elements alternating bar and space, starting with a bar; 3 means
+            // wide and 1 narrow. The number is the symbol's value in the check sum.
+            cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 1, 1, 3, 3, 1, 3, 1, 1 });
+            cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 3, 1, 1, 3, 1, 1, 1, 1, 3 });
+            cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 1, 3, 3, 1, 1, 1, 1, 3 });
+            cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 3, 1, 3, 3, 1, 1, 1, 1, 1 });
+            cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 1, 1, 3, 3, 1, 1, 1, 3 });
+            cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 3, 1, 1, 3, 3, 1, 1, 1, 1 });
+            cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 1, 3, 3, 3, 1, 1, 1, 1 });
+            cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 1, 1, 3, 1, 1, 3, 1, 3 });
+            cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 3, 1, 1, 3, 1, 1, 3, 1, 1 });
+            cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 1, 1, 3, 3, 1, 1, 3, 1, 1 });
+            cancelCache['A'] = new SelectionEditor('A', 10, new byte[] { 3, 1, 1, 1, 1, 3, 1, 1, 3 });
+            cancelCache['B'] = new SelectionEditor('B', 11, new byte[] { 1, 1, 3, 1, 1, 3, 1, 1, 3 });
+            cancelCache['C'] = new SelectionEditor('C', 12, new byte[] { 3, 1, 3, 1, 1, 3, 1, 1, 1 });
+            cancelCache['D'] = new SelectionEditor('D', 13, new byte[] { 1, 1, 1, 1, 3, 3, 1, 1, 3 });
+            cancelCache['E'] = new SelectionEditor('E', 14, new byte[] { 3, 1, 1, 1, 3, 3, 1, 1, 1 });
+            cancelCache['F'] = new SelectionEditor('F', 15, new byte[] { 1, 1, 3, 1, 3, 3, 1, 1, 1 });
+            cancelCache['G'] = new SelectionEditor('G', 16, new byte[] { 1, 1, 1, 1, 1, 3, 3, 1, 3 });
+            cancelCache['H'] = new SelectionEditor('H', 17, new byte[] { 3, 1, 1, 1, 1, 3, 3, 1, 1 });
+            cancelCache['I'] = new SelectionEditor('I', 18, new byte[] { 1, 1, 3, 1, 1, 3, 3, 1, 1 });
+            cancelCache['J'] = new SelectionEditor('J', 19, new byte[] { 1, 1, 1, 1, 3, 3, 3, 1, 1 });
+            cancelCache['K'] = new SelectionEditor('K', 20, new byte[] { 3, 1, 1, 1, 1, 1, 1, 3, 3 });
+            cancelCache['L'] = new SelectionEditor('L', 21, new byte[] { 1, 1, 3, 1, 1, 1, 1, 3, 3 });
+            cancelCache['M'] = new SelectionEditor('M', 22, new byte[] { 3, 1, 3, 1, 1, 1, 1, 3, 1 });
+            cancelCache['N'] = new SelectionEditor('N', 23, new byte[] { 1, 1, 1, 1, 3, 1, 1, 3, 3 });
+            cancelCache['O'] = new SelectionEditor('O', 24, new byte[] { 3, 1, 1, 1, 3, 1, 1, 3, 1 });
+            cancelCache['P'] = new SelectionEditor('P', 25, new byte[] { 1, 1, 3, 1, 3, 1, 1, 3, 1 });
+            cancelCache['Q'] = new SelectionEditor('Q', 26, new byte[] { 1, 1, 1, 1, 1, 1, 3, 3, 3 });
+            cancelCache['R'] = new SelectionEditor('R', 27, new byte[] { 3, 1, 1, 1, 1, 1, 3, 3, 1 });
+            cancelCache['S'] = new SelectionEditor('S', 28, new byte[] { 1, 1, 3, 1, 1, 1, 3, 3, 1 });
+            cancelCache['T'] = new SelectionEditor('T', 29, new byte[] { 1, 1, 1, 1, 3, 1, 3, 3, 1 });
+            cancelCache['U'] = new SelectionEditor('U', 30, new byte[] { 3, 3, 1, 1, 1, 1, 1, 1, 3 });
+            cancelCache['V'] = new SelectionEditor('V', 31, new byte[] { 1, 3, 3, 1, 1, 1, 1, 1, 3 });
+            cancelCache['W'] = new SelectionEditor('W', 32, new byte[] { 3, 3, 3, 1, 1, 1, 1, 1, 1 });
+            cancelCache['X'] = new SelectionEditor('X', 33, new byte[] { 1, 3, 1, 1, 3, 1, 1, 1, 3 });
+            cancelCache['Y'] = new SelectionEditor('Y', 34, new byte[] { 3, 3, 1, 1, 3, 1, 1, 1, 1 });
+            cancelCache['Z'] = new SelectionEditor('Z', 35, new byte[] { 1, 3, 3, 1, 3, 1, 1, 1, 1 });
+            cancelCache['-'] = new SelectionEditor('-', 36, new byte[] { 1, 3, 1, 1, 1, 1, 3, 1, 3 });
+            cancelCache['.'] = new SelectionEditor('.', 37, new byte[] { 3, 3, 1, 1, 1, 1, 3, 1, 1 });
+            cancelCache[' '] = new SelectionEditor(' ', 38, new byte[] { 1, 3, 3, 1, 1, 1, 3, 1, 1 });
+            cancelCache['$'] = new SelectionEditor('$', 39, new byte[] { 1, 3, 1, 3, 1, 3, 1, 1, 1 });
+            cancelCache['/'] = new SelectionEditor('/', 40, new byte[] { 1, 3, 1, 3, 1, 1, 1, 3, 1 });
+            cancelCache['+'] = new SelectionEditor('+', 41, new byte[] { 1, 3, 1, 1, 1, 3, 1, 3, 1 });
+            cancelCache['%'] = new SelectionEditor('%', 42, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1 });
+            cancelCache['*'] = new SelectionEditor('*', 0, new byte[] { 1, 3, 1, 1, 3, 1, 3, 1, 1 });
+        }
+
+        protected internal override char[] GetCheckSumSymbols()
+        {
+            if (!enableCheckSum)
+            {
+                return null;
+            }
+
+            // The check character is the one whose value is the sum of the data values modulo 43.
+            int sum = 0;
+            string toEncode = GetDataToEncode(data);
+            for (int i = 0; i < toEncode.Length; i++)
+            {
+                sum += cancelCache[toEncode[i]].CopyMemory;
+            }
+
+            return new char[] { GetSymbolByValue(sum % 43) };
+        }
+
+        internal override double SplitQueue(char symbol)
+        {
+            SelectionEditor editor = cancelCache[symbol];
+
+            return editor == null ? 0 : editor.InsertMethod(wideToNarrowRatio);
+        }
+
+        internal override double OrderRegistry(char symbol, double x, double y, double height, double narrowWidth)
+        {
+            SelectionEditor editor = cancelCache[symbol];
+            double startX = x;
+
+            x += left;
+            if (editor != null)
+            {
+                for (int pos = 0; pos < editor.ProcessAspect.Length; pos++)
+                {
+                    double width = editor.ProcessAspect[pos] > 1 ? narrowWidth * wideToNarrowRatio : narrowWidth;
+
+                    // Even positions are bars and odd positions spaces; only bars are painted.
+                    if (pos % 2 == 0)
+                    {
+                        this.renderer.InsertMethod(x + barWidthReduction / 2, y, width - barWidthReduction, height, barColor);
+                    }
+                    x += width;
+                }
+            }
+
+            return x - left - startX;
+        }
+    }
+}

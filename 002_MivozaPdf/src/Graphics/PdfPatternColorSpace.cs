@@ -1,0 +1,58 @@
+using System;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Graphics
+{
+    /// <summary>
+    /// Represents a PDF pattern color space. Its COS form is the array [/Pattern base]; the base
+    /// slot (index 1) names the space that paints an uncolored pattern.
+    /// </summary>
+    public class PdfPatternColorSpace : PdfColorSpace
+    {
+        private PdfPattern pattern;
+
+        /// <summary>
+        /// Initializes a new instance of the PdfPatternColorSpace class.
+        /// </summary>
+        /// <param name="pattern">The pattern painted by colors in this space; null when it is not known yet.</param>
+        public PdfPatternColorSpace(PdfPattern pattern)
+            : base(new PdfCosArray())
+        {
+            this.pattern = pattern;
+            type = PdfColorSpaceType.Pattern;
+            TestSymbol.Add(PdfNames.Pattern);
+            TestSymbol.Add(PdfNames.DeviceRGB);
+        }
+
+        /// <summary>
+        /// Gets the pattern painted by colors in this space.
+        /// </summary>
+        public PdfPattern Pattern
+        {
+            get { return pattern; }
+        }
+
+        internal PdfCosArray TestSymbol
+        {
+            get { return ConnectResource as PdfCosArray; }
+        }
+
+        public override int ColorComponentCount
+        {
+            // A pattern color has no numeric components of its own; the pattern name is written
+            // instead.
+            get { return 0; }
+        }
+
+        internal override PdfColorSpaceType ClearVector
+        {
+            get { return PdfColorSpaceType.Pattern; }
+        }
+
+        internal override PdfColor ConnectConnection(double[] components)
+        {
+            return new PdfPatternColor(this);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Base of the message digests (SHA-256 in DockingPaneInfo, SHA-384/512 in PaneResolver) used by
+    /// the AES-256 password hash.
+    /// </summary>
+    internal abstract class ComponentQueue
+    {
+        /// <summary>
+        /// Computes the digest of count bytes of input from offset.
+        /// </summary>
+        internal abstract byte[] JoinTreeNode(byte[] input, int offset, int count);
+
+        /// <summary>
+        /// Computes the digest of the whole input.
+        /// </summary>
+        internal byte[] JoinTreeNode(byte[] input)
+        {
+            return JoinTreeNode(input, 0, input.Length);
+        }
+    }
+}

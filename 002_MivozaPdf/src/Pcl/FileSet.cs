@@ -1,0 +1,15 @@
+using Mivoza.Pdf.Core.Encodings;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// A single-byte encoding built into a font program (a symbolic font's own code map). Text extraction tells the glyph byte width by this type; codes are mapped with
+    /// CopyMemory.
+    /// </summary>
+    internal class FileSet : PdfEncoding
+    {
+        internal FileSet() : base(null, null)
+        {
+        }
+    }
+}

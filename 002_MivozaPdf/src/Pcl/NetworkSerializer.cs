@@ -1,0 +1,42 @@
+using System.Text;
+using Mivoza.Pdf.Core.Encodings;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// Two-byte encoding whose codes are the UTF-16 values of the characters, big-endian, as the
+    /// Identity-H and the Uni*-UCS2 CMaps use them.
+    /// </summary>
+    internal class NetworkSerializer : PdfEncoding
+    {
+        /// <summary>
+        /// The shared instance; it must not be changed.
+        /// </summary>
+        internal static readonly NetworkSerializer ProcessToolbar = new NetworkSerializer();
+
+        internal NetworkSerializer() : base("/Identity-H", null)
+        {
+        }
+
+        internal override byte[] TestToolbox(string text)
+        {
+            return Encoding.BigEndianUnicode.GetBytes(text);
+        }
+
+        internal override string ShowFunction(byte[] data, int offset, int length)
+        {
+            return Encoding.BigEndianUnicode.GetString(data, offset, length);
+        }
+
+        internal override bool ShowWindow(string text)
+        {
+            return true;
+        }
+
+        internal override char[] ListDirectory(int code)
+        {
+            char[] mapped = base.ListDirectory(code);
+            return mapped ?? new char[] { (char)code };
+        }
+    }
+}

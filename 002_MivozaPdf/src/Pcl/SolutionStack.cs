@@ -1,0 +1,54 @@
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// A value that is already in its PDF form, such as "[0 0 100 100]" or a hexadecimal string, and is written
+    /// to the file exactly as it stands.
+    /// </summary>
+    internal class SolutionStack : PdfCosObject
+    {
+        private string text;
+
+        internal SolutionStack()
+            : this(string.Empty)
+        {
+        }
+
+        internal SolutionStack(string text)
+        {
+            this.text = text;
+            syncObjectAvailable = PdfCosObjectType.Cos;
+        }
+
+        /// <summary>
+        /// The value as it is written.
+        /// </summary>
+        internal string InsertQueue
+        {
+            get { return text; }
+            set { text = value; }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+
+        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        {
+            TemplateSettings.InsertMethod(writer.ListDirectory, text);
+        }
+
+        internal override PdfCosObject ProcessComponent()
+        {
+            return new SolutionStack(text);
+        }
+
+        protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)
+        {
+            SolutionStack other = objectToMatch as SolutionStack;
+            return other != null && other.text == text;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Mivoza.Pdf.Core.Encodings;
+
+namespace Mivoza.Pdf.Pcl
+{
+    /// <summary>
+    /// The encoding a ToUnicode CMap describes: each code, one or two bytes long, maps to text.
+    /// Codes are added with CopyMemory and their byte lengths with QuoteOptions.
+    /// </summary>
+    internal class ViewProvider : PdfEncoding
+    {
+        private Dictionary<int, int> codeLengths = new Dictionary<int, int>();
+
+        internal ViewProvider() : base(null, null)
+        {
+        }
+
+        /// <summary>
+        /// Records that code is codeLength bytes long.
+        /// </summary>
+        internal void QuoteOptions(int code, int codeLength)
+        {
+            codeLengths[code] = codeLength;
+        }
+
+        /// <summary>
+        /// Tells whether a one-byte code is mapped.
+        /// </summary>
+        internal bool ConnectConnection(byte code)
+        {
+            int length;
+            return codeLengths.TryGetValue(code, out length) && length == 1;
+        }
+
+        /// <summary>
+        /// Tells whether a two-byte code is mapped.
+        /// </summary>
+        internal bool BuildOutline(int code)
+        {
+            int length;
+            return codeLengths.TryGetValue(code, out length) && length == 2;
+        }
+    }
+}

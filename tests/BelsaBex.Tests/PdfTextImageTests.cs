@@ -1,0 +1,104 @@
+using System.Reflection;
+using Mivoza.Pdf;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Text;
+using Xunit;
+using ZXing.Common;
+using ZXing.QrCode.Internal;
+
+namespace BelsaBex.Tests
+{
+    /// <summary>
+    /// Mivoza.Pdf text, images and QR codes as the certificate builders draw them: standard-font
+    /// text, a PNG logo, a JPEG photo and a QR code on one page, saved and loaded again.
+    /// </summary>
+    public class PdfTextImageTests
+    {
+        // A 24 x 16 baseline JPEG and a 5 x 3 RGB PNG.
+        private const string Jpeg24x16 = "/9j/4AAQSkZJRgABAQAAAQABAAD/2wBDAAYEBQYFBAYGBQYHBwYIChAKCgkJChQODwwQFxQYGBcUFhYaHSUfGhsjHBYWICwgIyYnKSopGR8tMC0oMCUoKSj/2wBDAQcHBwoIChMKChMoGhYaKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCgoKCj/wAARCAAQABgDASIAAhEBAxEB/8QAHwAAAQUBAQEBAQEAAAAAAAAAAAECAwQFBgcICQoL/8QAtRAAAgEDAwIEAwUFBAQAAAF9AQIDAAQRBRIhMUEGE1FhByJxFDKBkaEII0KxwRVS0fAkM2JyggkKFhcYGRolJicoKSo0NTY3ODk6Q0RFRkdISUpTVFVWV1hZWmNkZWZnaGlqc3R1dnd4eXqDhIWGh4iJipKTlJWWl5iZmqKjpKWmp6ipqrKztLW2t7i5usLDxMXGx8jJytLT1NXW19jZ2uHi4+Tl5ufo6erx8vP09fb3+Pn6/8QAHwEAAwEBAQEBAQEBAQAAAAAAAAECAwQFBgcICQoL/8QAtREAAgECBAQDBAcFBAQAAQJ3AAECAxEEBSExBhJBUQdhcRMiMoEIFEKRobHBCSMzUvAVYnLRChYkNOEl8RcYGRomJygpKjU2Nzg5OkNERUZHSElKU1RVVldYWVpjZGVmZ2hpanN0dXZ3eHl6goOEhYaHiImKkpOUlZaXmJmaoqOkpaanqKmqsrO0tba3uLm6wsPExcbHyMnK0tPU1dbX2Nna4uPk5ebn6Onq8vP09fb3+Pn6/9oADAMBAAIRAxEAPwDx+x8P9Pk/SugsvD/T5P0rvrHw/wBPk/SugsfD/T5P0r0MTnXmeRkvEO2pwFj4f6fJ+lFev2Ph/p8n6UV4tTOve3P0/B8Q/u1qf//Z";
+        private const string Png5x3 = "iVBORw0KGgoAAAANSUhEUgAAAAUAAAADCAIAAADUVFKvAAAAFElEQVR4nGM8ISfHgASYGFABOh8AMCIBCrIPekkAAAAASUVORK5CYII=";
+
+        [Fact]
+        public void TextImagesAndQrCodeSaveIntoOnePdfThatLoadsAgain()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            var brush = new PdfBrush(PdfRgbColor.Black);
+            var helvetica = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10);
+            var helveticaBold = new PdfStandardFont(PdfStandardFontFace.HelveticaBold, 10);
+            var zapfDingbats = new PdfStandardFont(PdfStandardFontFace.ZapfDingbats, 10);
+            page.Graphics.DrawString("Hello", helvetica, brush, 50, 50);
+            page.Graphics.DrawString("Hello", helveticaBold, brush, 50, 70);
+            page.Graphics.DrawString("4", zapfDingbats, brush, 50, 90);
+
+            // Helvetica H e l l o = 722 556 222 222 556, Bold 722 556 278 278 611, ZapfDingbats
+            // "4" (a20, the tick) 846, in 1/1000 of the 10 pt size.
+            Assert.Equal(22.78, PdfTextEngine.MeasureString("Hello", helvetica).Width, 6);
+            Assert.Equal(24.45, PdfTextEngine.MeasureString("Hello", helveticaBold).Width, 6);
+            Assert.Equal(8.46, PdfTextEngine.MeasureString("4", zapfDingbats).Width, 6);
+
+            var png = new PdfPngImage(new MemoryStream(Convert.FromBase64String(Png5x3)));
+            var jpeg = new PdfJpegImage(new MemoryStream(Convert.FromBase64String(Jpeg24x16)));
+            Assert.Equal((5, 3), (png.Width, png.Height));
+            Assert.Equal((24, 16), (jpeg.Width, jpeg.Height));
+            page.Graphics.DrawImage(png, 50, 120, 50, 30);
+            page.Graphics.DrawImage(jpeg, 120, 120, 48, 32);
+
+            var qr = new PdfQrBarcode { Data = "EICR 2024/0042 – 0.35 Ω", XDimension = 2, CharacterSet = PdfQrBarcodeCharacterSet.Utf8 };
+            page.Graphics.DrawBarcode(qr, 50, 200);
+            Assert.Equal(qr.Data, DecodeQr(qr).TrimStart('\uFEFF'));
+            page.Graphics.CompressAndClose();
+
+            var saved = new MemoryStream();
+            document.Save(saved);
+            saved.Position = 0;
+            var loaded = new PdfFixedDocument(saved);
+            var resources = (PdfCosDictionary)loaded.Pages[0].CosDictionary["/Resources"];
+            var fonts = (PdfCosDictionary)resources["/Font"];
+            var baseFonts = fonts.Keys.Select(k => ((PdfCosName)((PdfCosDictionary)fonts[k])["/BaseFont"]).Value).ToList();
+            Assert.Contains("/Helvetica", baseFonts);
+            Assert.Contains("/Helvetica-Bold", baseFonts);
+            Assert.Contains("/ZapfDingbats", baseFonts);
+            var xObjects = (PdfCosDictionary)resources["/XObject"];
+            var imageSizes = xObjects.Keys.Select(k => (PdfCosDictionary)xObjects[k])
+                .Where(x => ((PdfCosName)x["/Subtype"]).Value == "/Image")
+                .Select(x => (((PdfCosNumber)x["/Width"]).Value, ((PdfCosNumber)x["/Height"]).Value)).ToList();
+            Assert.Contains((5.0, 3.0), imageSizes);
+            Assert.Contains((24.0, 16.0), imageSizes);
+        }
+
+        [Theory]
+        [InlineData("0123456789012345", PdfQrBarcodeErrorCorrectionLevel.M)]
+        [InlineData("CERT 42/ZS $0.35", PdfQrBarcodeErrorCorrectionLevel.Q)]
+        [InlineData("Observation: RCD trips at 27 ms; earthing ok.", PdfQrBarcodeErrorCorrectionLevel.L)]
+        [InlineData("SCHEDULE OF TEST RESULTS - CIRCUIT 1 TO 24 - ALL ZS WITHIN LIMITS - IR ABOVE 200 MOHM - POLARITY CORRECT - RCD 30MA TRIP TIMES WITHIN 300MS - 0123456789", PdfQrBarcodeErrorCorrectionLevel.H)]
+        public void QrMatrixDecodesBackToItsText(string text, PdfQrBarcodeErrorCorrectionLevel level)
+        {
+            // Numeric, alphanumeric and byte mode, and a version above 9 with several blocks.
+            var qr = new PdfQrBarcode { Data = text, ErrorCorrectionLevel = level };
+            Assert.True(qr.Width > 0);
+            Assert.Equal(text, DecodeQr(qr));
+        }
+
+        /// <summary>
+        /// Reads the module matrix the barcode last encoded and decodes it with ZXing's QR decoder,
+        /// which checks the format and version bits and the Reed-Solomon codewords.
+        /// </summary>
+        private static string DecodeQr(PdfQrBarcode barcode)
+        {
+            object qr = typeof(PdfQrBarcode).GetField("qr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(barcode);
+            var matrix = (sbyte[][])qr.GetType().GetMethod("GetMatrix", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(qr, null);
+            var bits = new BitMatrix(matrix.Length);
+            for (int y = 0; y < matrix.Length; y++)
+            {
+                for (int x = 0; x < matrix[y].Length; x++)
+                {
+                    // 0 is a dark module.
+                    bits[x, y] = matrix[y][x] == 0;
+                }
+            }
+            return new Decoder().decode(bits, null).Text;
+        }
+    }
+}
