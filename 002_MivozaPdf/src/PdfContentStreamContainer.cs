@@ -288,7 +288,7 @@ namespace Mivoza.Pdf
 
 			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in patterns.HideOptions )
 			{
-				if( item.Value == pattern.RebuildBookmark )
+				if( item.Value == pattern.CosStreamContainer )
 				{
 					resourceName = item.Key.Value;
 					break;
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf
 					resourceName = string.Format( "/PAT{0}", index );
 				}
 
-				patterns[ resourceName ] = pattern.RebuildBookmark;
+				patterns[ resourceName ] = pattern.CosStreamContainer;
 			}
 
 			return resourceName;

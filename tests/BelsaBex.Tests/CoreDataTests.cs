@@ -90,7 +90,7 @@ namespace BelsaBex.Tests
             var cert = await NewCertificate(CertificateType.EIC, "18.2");
             var first = cert.boards[0];
             first.AddCircuit(1);
-            var second = new board(cert.id, cert.installation_id, 2, "S") { supply_from = first.circuits[1].id };
+            var second = new board(cert.id, cert.installation_id, 2) { supply_from = first.circuits[1].id };
             second.Save(true, true);
             cert.main_supply.system_type = "TN-C-S";
             cert.main_supply.Save(true, true);

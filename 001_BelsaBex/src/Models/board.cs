@@ -22,6 +22,20 @@ namespace BelsaBex.Models
         public int certificate_id { get; set; }
 
         public string designation { get; set; }     
+
+        /// <summary>
+        /// The circuit schedule last made for the board (CertificateOverview.MakeCircuitPdf writes
+        /// it as PDFs/&lt;certificate id&gt;/&lt;designation&gt;_Schedule.pdf), if it is still there.
+        /// </summary>
+        [Ignore]
+        public board_log log
+        {
+            get
+            {
+                var path = Path.Combine(FileSystem.AppDataDirectory, "PDFs", certificate_id.ToString(), System.Net.WebUtility.UrlEncode(designation) + "_Schedule.pdf");
+                return new board_log { ccf = File.Exists(path) ? path : "" };
+            }
+        }
         public string location { get; set; }
 
         public string prospective_fault { get; set; }
@@ -1162,7 +1176,7 @@ namespace BelsaBex.Models
         }
 
         // constructor for a new board with its defaults..
-        public board(int cert_id, int inst_id, int order_number, string default_phase)
+        public board(int cert_id, int inst_id, int order_number, string default_phase = "")
         {
             designation = "";
             location = "";

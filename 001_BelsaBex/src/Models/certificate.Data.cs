@@ -83,7 +83,7 @@ public partial class certificate : base_model, INotifyPropertyChanged
 
             if (ScheduleTypeFor(type, Version) != ScheduleType.None && AppSettings.Database.Table<board>().Where(e => e.certificate_id == id).Count() == 0)
             {
-                boards = new ObservableCollection<board> { new board(id, installation_id, 1, "S") };
+                boards = new ObservableCollection<board> { new board(id, installation_id, 1) };
             }
 
             await CreateSchedules(type, Version);
@@ -523,6 +523,21 @@ public partial class certificate : base_model, INotifyPropertyChanged
             }
             number++;
         }
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(associated_images)));
+    }
+
+    /// <summary>
+    /// Reads the certificate's associated images again from the database, in number order, so the
+    /// images page shows what is stored.
+    /// </summary>
+    public void RefreshAssociatedImages()
+    {
+        if (associated_images != null)
+        {
+            associated_images.CollectionChanged -= AssociatedImagesListChanged;
+        }
+        associated_images = new ObservableCollection<AssociatedImage>(AppSettings.Database.Query<AssociatedImage>("SELECT * FROM associatedimage WHERE certificate_id=?", id).OrderBy(f => f.number));
+        associated_images.CollectionChanged += AssociatedImagesListChanged;
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(associated_images)));
     }
 

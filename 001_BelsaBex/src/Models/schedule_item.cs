@@ -102,7 +102,7 @@ namespace BelsaBex.Models
         /// The X code is offered on the Amd 2 schedules only.
         /// </summary>
         [Ignore]
-        public string AllowX => type == ScheduleType.EICR18_2 || type == ScheduleType.EIC18_2 ? "true" : "false";
+        public bool AllowX => type == ScheduleType.EICR18_2 || type == ScheduleType.EIC18_2;
 
         [Ignore]
         public string FloodFillMessage => heading == 1 ? "Applies to every item in this section" : flood_fill == 1 ? "Applies to every item below" : "";

@@ -46,11 +46,11 @@ namespace Mivoza.Pdf.Forms
 		{
 			get
 			{
-				return field;
+				return this.field;
 			}
 			internal set
 			{
-				field = value;
+				this.field = value;
 			}
 		}
 
@@ -430,12 +430,12 @@ namespace Mivoza.Pdf.Forms
 			set
 			{
 				font = value;
-				// TrueType fonts assigned here are switched to non-embedded before the default
-				// appearance is rebuilt.
+				// TrueType fonts assigned here stop subsetting, so the whole font is embedded for
+				// text typed later, before the default appearance is rebuilt.
 				PdfTrueTypeFont temp = font as PdfTrueTypeFont;
 				if (temp != null)
 				{
-					temp.EmbedFont = false;
+					temp.PrintCondition = false;
 				}
 				// Reads the colour back from the existing /DA before it is overwritten, so the
 				// font change keeps the current text colour.

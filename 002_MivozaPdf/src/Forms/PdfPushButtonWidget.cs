@@ -445,7 +445,7 @@ namespace Mivoza.Pdf.Forms
 
                 this.appearance.ContentStreamContainer[PdfNames.Matrix] = matrix;
 
-                WriteAppearance(this.appearance, PdfNames.N);
+                WriteAppearance(this.appearance, PdfNames.N.Value);
             }
         }
 

@@ -116,6 +116,40 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
+		/// <summary>
+		/// Whether the font program is embedded (/FontFile2 in the font descriptor, or in the
+		/// descendant font's descriptor of a composite font). Switching it off drops the embedded
+		/// program, so a viewer uses an installed font of that name; it cannot be switched back on.
+		/// </summary>
+		internal bool EmbedFont
+		{
+			get
+			{
+				PdfCosDictionary descriptor = this.FindFontDescriptor();
+				return descriptor != null && descriptor[PdfNames.FontFile2] != null;
+			}
+			set
+			{
+				PdfCosDictionary descriptor = this.FindFontDescriptor();
+				if (!value && descriptor != null)
+				{
+					descriptor[PdfNames.FontFile2] = null;
+				}
+			}
+		}
+
+		private PdfCosDictionary FindFontDescriptor()
+		{
+			PdfCosDictionary descriptor = this.TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+			PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+			if (descriptor == null && descendants != null && descendants.Length > 0)
+			{
+				PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
+				descriptor = cidFont != null ? cidFont[PdfNames.FontDescriptor] as PdfCosDictionary : null;
+			}
+			return descriptor;
+		}
+
 		internal bool PrintCondition
 		{
 			get

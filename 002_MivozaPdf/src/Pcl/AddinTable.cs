@@ -1276,7 +1276,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // reads xref segment
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != BuilderOptions.versionInstance)
+                    if (valueRead != BuilderOptions.syncObjectAvailable)
                     {
                         return false;
                     }
@@ -1284,7 +1284,7 @@ namespace Mivoza.Pdf.Pcl
                     int startXref = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != BuilderOptions.versionInstance)
+                    if (valueRead != BuilderOptions.syncObjectAvailable)
                     {
                         return false;
                     }
@@ -1301,14 +1301,14 @@ namespace Mivoza.Pdf.Pcl
                     for (int i = startXref; i < startXref + xrefCount; i++)
                     {
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                        if (valueRead != BuilderOptions.versionInstance)
+                        if (valueRead != BuilderOptions.syncObjectAvailable)
                         {
                             return false;
                         }
 
                         long offset = (long)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                        if (valueRead != BuilderOptions.versionInstance)
+                        if (valueRead != BuilderOptions.syncObjectAvailable)
                         {
                             return false;
                         }
@@ -1559,20 +1559,20 @@ namespace Mivoza.Pdf.Pcl
             PdfBlockStream stm = syncObjectAvailable.DecodedStream as PdfBlockStream;
             ConditionSerializer newcop = new ConditionSerializer(stm);
 
-            BuilderOptions od = BuilderOptions.versionInstance;
+            BuilderOptions od = BuilderOptions.syncObjectAvailable;
 
             for (int i = 0; i < N; i++)
             {
                 int readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
-                if (od == BuilderOptions.versionInstance)
+                if (od == BuilderOptions.syncObjectAvailable)
                 {
                     on[i] = (int)AspectEditor.InsertMethod(this.logInitialized, 0, readbyte);
                 }
 
                 readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
-                if (od == BuilderOptions.versionInstance)
+                if (od == BuilderOptions.syncObjectAvailable)
                 {
                     off[i] = (int)AspectEditor.InsertMethod(this.logInitialized, 0, readbyte);
                 }
@@ -1917,7 +1917,7 @@ namespace Mivoza.Pdf.Pcl
                 offset = this.syncObjectAvailable.Position;
 
                 val = this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
-                if (errno == BuilderOptions.versionInstance)
+                if (errno == BuilderOptions.syncObjectAvailable)
                 {
                     prevOffset = lastOffset;
                     objNum = prevGen;

@@ -40,5 +40,18 @@ namespace Mivoza.Pdf.Pcl
         {
             source.CopyTo(output);
         }
+
+        internal override void AddForm(int objectNumber, int generationNumber)
+        {
+        }
+
+        internal override void LoadRegistry(byte[] data, int offset, int count, Stream output)
+        {
+            output.Write(data, offset, count);
+        }
+
+        internal override void UncheckConfig(Stream output)
+        {
+        }
     }
 }

@@ -601,7 +601,7 @@ namespace Mivoza.Pdf.Pcl
 			unicodeFont = unicode;
 			string baseFont = "/" + (subset && embed ? SubsetTag() + "+" : "") + fontName;
 
-			PdfCosDictionary descriptor = new PdfCosDictionary();
+			PdfCosDictionary descriptor = new PdfCosDictionaryContainer();
 			descriptor[PdfNames.Type] = PdfNames.FontDescriptor;
 			descriptor[PdfNames.FontName] = new PdfCosName(baseFont);
 			int flags = 32;
@@ -625,7 +625,7 @@ namespace Mivoza.Pdf.Pcl
 			descriptor["/AvgWidth"] = new PdfCosNumber(Scale(os2 != null ? os2.AvgCharWidth : 0));
 			descriptor["/MaxWidth"] = new PdfCosNumber(Scale(hhea.AdvanceWidthMax));
 
-			PdfCosDictionary font = new PdfCosDictionary();
+			PdfCosDictionary font = new PdfCosDictionaryContainer();
 			font[PdfNames.Type] = PdfNames.Font;
 			font[PdfNames.BaseFont] = new PdfCosName(baseFont);
 			if (!unicode)
@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				font[PdfNames.Subtype] = PdfNames.Type0;
 				font[PdfNames.Encoding] = new PdfCosName("/Identity-H");
-				PdfCosDictionary cidFont = new PdfCosDictionary();
+				PdfCosDictionary cidFont = new PdfCosDictionaryContainer();
 				cidFont[PdfNames.Type] = PdfNames.Font;
 				cidFont[PdfNames.Subtype] = new PdfCosName("/CIDFontType2");
 				cidFont[PdfNames.BaseFont] = new PdfCosName(baseFont);
@@ -795,6 +795,16 @@ namespace Mivoza.Pdf.Pcl
 				}
 				tables["glyf"] = newGlyf.ToArray();
 				tables["loca"] = newLoca;
+
+				// A viewer draws an embedded TrueType font from these tables alone; layout tables
+				// such as GSUB, GPOS and kern are left out of a subset.
+				foreach (string tag in new List<string>(tables.Keys))
+				{
+					if (Array.IndexOf(new string[] { "head", "hhea", "hmtx", "loca", "maxp", "glyf", "cvt ", "fpgm", "prep", "cmap", "OS/2", "post", "name" }, tag) < 0)
+					{
+						tables.Remove(tag);
+					}
+				}
 			}
 
 			return WriteFont(tables);

@@ -638,7 +638,8 @@ namespace Mivoza.Pdf.Pcl
          {
             throw new InvalidDataException("The JPEG data holds an invalid Huffman code.");
          }
-         return values[table.valuePointer[length] + code - table.minCode[length]];
+         // Codes of 16 bits pass 32767, so the stored first code is read back unsigned.
+         return values[table.valuePointer[length] + code - (ushort)table.minCode[length]];
       }
 
       private void DecodeBlock(JpegScanState scan, int c, int blockRow, int blockColumn)

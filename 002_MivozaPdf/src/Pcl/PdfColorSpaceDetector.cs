@@ -24,6 +24,14 @@ namespace Mivoza.Pdf.Pcl
         {
         }
 
+        /// <summary>
+        /// The PDF white-space characters: NUL, tab, line feed, form feed, carriage return, space.
+        /// </summary>
+        private static bool IsWhiteSpace(int c)
+        {
+            return c == 0x00 || c == 0x09 || c == 0x0A || c == 0x0C || c == 0x0D || c == 0x20;
+        }
+
         internal bool UsesColor
         {
             get
@@ -72,7 +80,10 @@ namespace Mivoza.Pdf.Pcl
                         {
                             // Errors are ignored so a broken nested form does not stop detection
                             // for the page.
-                            c.ParseContent(xobject.DecodedStream, decodeInlineImages: false, ignoreErrors: true);
+                            c.ParseContent(xobject.DecodedStream, true, false);
+                        }
+                        catch
+                        {
                         }
                         finally
                         {
@@ -92,25 +103,25 @@ namespace Mivoza.Pdf.Pcl
             }
             else if (op == PdfContentStreamOperatorType.BeginImage)
             {
-                reusableComponents.SyncSubObjects(reusableBytes, 0, 0);
-                int b0 = reusableComponents.StructureXhtml.ReadByte();
+                syncObjectAvailable.ListDirectory(workBuffer, 0, 0);
+                int b0 = syncObjectAvailable.InsertMethod.ReadByte();
                 // A CR LF pair after the image data start is treated as one separator.
-                if (b0 == 0x0D && reusableComponents.StructureXhtml.Peek() == 0x0A)
+                if (b0 == 0x0D && syncObjectAvailable.InsertMethod.Peek() == 0x0A)
                 {
-                    b0 = reusableComponents.StructureXhtml.ReadByte();
+                    b0 = syncObjectAvailable.InsertMethod.ReadByte();
                 }
                 int b1 = 0;
                 while (b0 != -1)
                 {
                     if (b0 == 0x45) // E
                     {
-                        b0 = reusableComponents.StructureXhtml.ReadByte();
+                        b0 = syncObjectAvailable.InsertMethod.ReadByte();
                         if (b0 == 0x49) // I
                         {
-                            var next = reusableComponents.StructureXhtml.Peek();
-                            if (PdfContentParser.IsWhiteSpace(next)) // next character is whitespace
+                            var next = syncObjectAvailable.InsertMethod.Peek();
+                            if (IsWhiteSpace(next)) // next character is whitespace
                             {
-                                if (PdfContentParser.IsWhiteSpace(b1) || b1 == '>') // Check for '>EI' or 'EI' dictionary ends with '>EI' and inline image without dictionary starts with 'EI'. 
+                                if (IsWhiteSpace(b1) || b1 == '>') // Check for '>EI' or 'EI' dictionary ends with '>EI' and inline image without dictionary starts with 'EI'. 
                                 {
                                     return; // end of the inline image
                                 }
@@ -123,7 +134,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     b1 = b0;
-                    b0 = reusableComponents.StructureXhtml.ReadByte();
+                    b0 = syncObjectAvailable.InsertMethod.ReadByte();
                 }
             }
             else if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)

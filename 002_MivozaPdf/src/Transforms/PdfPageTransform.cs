@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Transforms
 			if ((sscn != null) && (outputOperators.IndexOf(sscn) != -1) && (sscn.PatternID != null))
 			{
 				var resource = context.GetPatternResource(sscn.PatternID);
-				var tiling = PdfPattern.InsertMethod(resource) as PdfTilingPattern;
+				var tiling = PdfPattern.Create(resource) as PdfTilingPattern;
 				if (tiling != null)
 				{
 					outputOperators.Clear();
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Transforms
 			if ((sfcn != null) && (outputOperators.IndexOf(sfcn) != -1) && (sfcn.PatternID != null))
 			{
 				var resource = context.GetPatternResource(sfcn.PatternID);
-				var tiling = PdfPattern.InsertMethod(resource) as PdfTilingPattern;
+				var tiling = PdfPattern.Create(resource) as PdfTilingPattern;
 				if (tiling != null)
 				{
 					outputOperators.Clear();

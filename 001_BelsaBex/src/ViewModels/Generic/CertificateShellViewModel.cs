@@ -111,7 +111,7 @@ namespace BelsaBex.ViewModels.Generic
 
         /// <summary>
         /// Refreshes the bottom navigation after the pages or their titles changed: the labels of
-        /// the pages either side, a renamed board's short title, and which page's marker is lit.
+        /// the pages either side, and a renamed board's short title.
         /// </summary>
         public void UpdateBottomNav()
         {
@@ -125,7 +125,6 @@ namespace BelsaBex.ViewModels.Generic
                 {
                     page.NavTitle = page.PageTitle;
                 }
-                page.ImageSource = page == CurrentPage ? "dot_selected.png" : "dot.png";
             }
             Changed(nameof(PrevTitle));
             Changed(nameof(NextTitle));

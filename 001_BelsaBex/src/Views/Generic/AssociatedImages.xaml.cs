@@ -27,8 +27,15 @@ namespace BelsaBex.Views.Generic
             AssociatedImagesUpdated(new object(), new EventArgs());
         }
 
+        /// <summary>
+        /// Stores the notes typed against each image.
+        /// </summary>
         public void Save()
         {
+            foreach (AssociatedImage img in CertificateShell.Instance?.ViewModel.Certificate?.associated_images ?? new System.Collections.ObjectModel.ObservableCollection<AssociatedImage>())
+            {
+                img.Save(true, true);
+            }
         }
 
         async void Delete_Help(System.Object sender, System.EventArgs e)

@@ -106,6 +106,7 @@ namespace BelsaBex.Views.Generic
     {
       await MainThread.InvokeOnMainThreadAsync(() =>
       {
+        OnLoading();
       });
 
       // Sort and search are cleared before the full list is reloaded, so the page starts again
@@ -116,6 +117,8 @@ namespace BelsaBex.Views.Generic
 
       await MainThread.InvokeOnMainThreadAsync(async () =>
       {
+        ShowSortColumn();
+        await Loading();
       });
     }
 
@@ -893,6 +896,57 @@ namespace BelsaBex.Views.Generic
         await Task.Delay(500);
       }
     }
+    /// <summary>
+    /// A column header was tapped: its sort key comes as the parameter. Tapping the sorted column
+    /// again turns the order round; another column sorts ascending first. With no sort chosen the
+    /// list is newest first, as if Last Updated were sorted descending.
+    /// </summary>
+    private void SortList_Tapped(object sender, TappedEventArgs e)
+    {
+      var key = e.Parameter as string;
+      if (string.IsNullOrEmpty(key))
+        return;
+
+      var sorted = string.IsNullOrEmpty(ViewModel.OrderBy) ? "Updated" : ViewModel.OrderBy;
+      if (sorted == key)
+      {
+        var asc = !string.IsNullOrEmpty(ViewModel.OrderBy) && ViewModel.Asc;
+        ViewModel.OrderBy = key;
+        ViewModel.Asc = !asc;
+      }
+      else
+      {
+        ViewModel.Asc = true;
+        ViewModel.OrderBy = key;
+      }
+      ShowSortColumn();
+    }
+
+    /// <summary>
+    /// Marks the sorted column's header with the direction: ▲ ascending, ▼ descending.
+    /// </summary>
+    private void ShowSortColumn()
+    {
+      var sorted = string.IsNullOrEmpty(ViewModel.OrderBy) ? "Updated" : ViewModel.OrderBy;
+      var asc = !string.IsNullOrEmpty(ViewModel.OrderBy) && ViewModel.Asc;
+      var headers = new (string Key, Label Header, string Text)[]
+      {
+        ("Sync", SyncCol, ""),
+        ("Ref", RefCol, "Cert. Ref."),
+        ("UID", UIDCol, "UID"),
+        ("Client", ClientCol, "Client"),
+        ("Installation", InstCol, "Installation"),
+        ("Type", TypeCol, "Type"),
+        ("Status", StatusCol, "Status"),
+        ("Updated", ModifiedCol, "Last Updated"),
+        ("NextDue", NextDueCol, "Next Due"),
+      };
+      foreach (var (key, header, text) in headers)
+      {
+        header.Text = key == sorted ? (text + " " + (asc ? "▲" : "▼")).Trim() : text;
+      }
+    }
+
     private void Next_Tapped(object sender, TappedEventArgs e)
     {
       ViewModel.NextPage();

@@ -14,6 +14,17 @@ namespace BelsaBex.Views.Generic
 	/// </summary>
 	public partial class CertificateList : ContentPage, global::IxsaNia.Controls.ISyncablePage
 	{
+		private Label title_label;
+		private Label SyncCol;
+		private Label RefCol;
+		private Label UIDCol;
+		private Label ClientCol;
+		private Label InstCol;
+		private Label TypeCol;
+		private Label StatusCol;
+		private Label ModifiedCol;
+		private Label NextDueCol;
+
 		/// <summary>
 		/// Builds the page in code: top bar, tabs, sortable column headers, certificate rows, pager
 		/// and sync legend. Headers pass their sort key to SortList_Tapped through
@@ -316,12 +327,7 @@ namespace BelsaBex.Views.Generic
 			Grid.SetColumnSpan(certificateStack, 10);
 			certificateStack.SetBinding(VisualElement.IsVisibleProperty, nameof(CertificateListViewModel.ShowList));
 			var certificateTemplate = new DataTemplate();
-			var rowTemplate = new ig
-			{
-				parentValues = new object[] { certificateTemplate, certificateStack, contentGrid, rootGrid, this },
-				root = this
-			};
-			certificateTemplate.LoadTemplate = rowTemplate.LoadDataTemplate;
+			certificateTemplate.LoadTemplate = LoadDataTemplate;
 			BindableLayout.SetItemTemplate(certificateStack, certificateTemplate);
 			contentGrid.Children.Add(certificateStack);
 

@@ -12,13 +12,6 @@ namespace BelsaBex.Views.Generic
 {
 	public partial class CertificateOverview : ContentView, ISliderView
 	{
-        /// <summary>
-        /// Holds text that PopulateByteArrays leaves behind to name the image it could not read;
-        /// the error alerts put it into their message, so it only makes sense straight after a null
-        /// result.
-        /// </summary>
-        public string LastMessage = "";
-
 		/// <summary>
 		/// Returns true on every platform other than Android and on Android 13 or later, so callers
 		/// only stop when an older Android device ends up without storage write permission.
@@ -71,7 +64,7 @@ namespace BelsaBex.Views.Generic
 
             // A null result means one of the certificate's images could not be read; the PDF is
             // not built in that case. The returned value is only used for this check.
-            CertificateImages images = await PopulateByteArrays(CertificateShell.Instance.ViewModel.Certificate);
+            var images = await PopulateByteArrays(CertificateShell.Instance.ViewModel.Certificate);
 			if (images == null)
 			{
 				await App.Instance.DisplayAlert("Error", $"There is an issue with {LastMessage}. Please check the image is a valid png/jpg file.", "OK");
@@ -96,7 +89,7 @@ namespace BelsaBex.Views.Generic
 			if (!await CheckAndroidStoragePermission())
 				return;
 
-            CertificateImages images = await PopulateByteArrays(CertificateShell.Instance.ViewModel.Certificate);
+            var images = await PopulateByteArrays(CertificateShell.Instance.ViewModel.Certificate);
 			if (images == null)
 			{
 				await App.Instance.DisplayAlert("Error", $"There is an issue with {LastMessage}. Please check the image is a valid png/jpg file.", "OK");

@@ -24,15 +24,6 @@ public partial class CertificateOverview : ContentView, Controls.ISliderView
     private Image validate_image;
     private Label document_label;
 
-    /// <summary>
-    /// Upper-cases the typed reference into RefText, while the entry itself is bound to JobNo.
-    /// CertRef.Text is read as is, so a null text is not guarded here.
-    /// </summary>
-    public void OnRefTextChanged(object sender, EventArgs e)
-    {
-        Certificate.RefText = CertRef.Text.ToUpper();
-    }
-
     private void InitializeComponent()
     {
         Resources = new ResourceDictionary
@@ -258,7 +249,8 @@ public partial class CertificateOverview : ContentView, Controls.ISliderView
 
         var boardScheduleButton = new Button { Text = "DB Schedule", Style = FindStyle("GreenButton") };
         boardScheduleButton.SetBinding(VisualElement.IsVisibleProperty, "Certificate.HasBoards");
-        boardScheduleButton.Clicked += MakeBoardList;
+        // The button carries no board, so CreateCircuitPDF asks which one.
+        boardScheduleButton.Clicked += (s, e) => CreateCircuitPDF();
         documents.Add(boardScheduleButton, 1, 1);
 
         var certificatePdfButton = new Button { Text = "Certificate PDF", Style = FindStyle("GreenButton") };

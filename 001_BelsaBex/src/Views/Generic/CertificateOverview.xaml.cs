@@ -111,9 +111,9 @@ public partial class CertificateOverview : ContentView, ISliderView
         {
             var cert_id = CertificateShell.Instance?.ViewModel.Certificate?.id ?? 0;
             var cert = AppSettings.Database.Table<certificate>().Where(e => e.id == cert_id).FirstOrDefault();
-            // deep_load is passed so the nested records read by PopulateByteArrays and the PDF
-            // builder are present.
-            cert.LoadDetails(clear_trans: false, deep_load: true);
+            // The full details are loaded so the nested records read by PopulateByteArrays and the
+            // PDF builder are present.
+            cert.LoadDetails(client_only: false, skip_documents: true);
 
             // A null result means an image could not be read. LastMessage then names which one.
             cert = await PopulateByteArrays(cert);
@@ -240,7 +240,7 @@ public partial class CertificateOverview : ContentView, ISliderView
         }
         // From here on, cert is a fresh database copy. Changes such as the draft JobNo below apply
         // only to this copy.
-        cert?.LoadDetails(clear_trans: false, deep_load: true);
+        cert?.LoadDetails(client_only: false, skip_documents: true);
         MainThread.BeginInvokeOnMainThread(() =>
         {
             if (CertificateShell.Instance != null && CertificateShell.Instance.ViewModel.Certificate != null)

@@ -14,8 +14,15 @@ namespace BelsaBex.Views.Generic
     {
         private async void MoreActions_Tapped(object? sender, TappedEventArgs e)
         {
-            var page = e.Parameter as SliderPage;
+            await BoardActions(e.Parameter as SliderPage);
+            Clicked = false;
+        }
 
+        /// <summary>
+        /// The D.B. position options for a board's page; the action is asked for unless given.
+        /// </summary>
+        private async Task BoardActions(SliderPage page, string action = null)
+        {
             if (page != null && ViewModel.Certificate != null)
             {
                 var brd = new board();
@@ -45,7 +52,7 @@ namespace BelsaBex.Views.Generic
                 actions.Add(INSERT_ABOVE);
                 actions.Add(INSERT_BELOW);
 
-                var action = await App.Instance.OpenPickerForResponse("D.B. Position Options",actions);
+                action ??= await App.Instance.OpenPickerForResponse("D.B. Position Options",actions);
 
                 if (action != null)
                 {

@@ -48,6 +48,10 @@ public partial class Settings : ContentPage
         ViewModel.Red = AppSettings.GetSetting("primary_red");
         ViewModel.Blue = AppSettings.GetSetting("primary_blue");
         ViewModel.Green = AppSettings.GetSetting("primary_green");
+        // A company with no brand colour stores none; as in the PDF builders, a missing part is 0.
+        if (string.IsNullOrEmpty(ViewModel.Red)) ViewModel.Red = "0";
+        if (string.IsNullOrEmpty(ViewModel.Green)) ViewModel.Green = "0";
+        if (string.IsNullOrEmpty(ViewModel.Blue)) ViewModel.Blue = "0";
 
         // generate certificate number
         if (AppSettings.GetSetting("auto_ref") == "Yes")

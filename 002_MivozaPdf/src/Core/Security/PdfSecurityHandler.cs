@@ -20,6 +20,13 @@ namespace Mivoza.Pdf.Core.Security
         /// </summary>
         private byte[] documentId;
 
+        /// <summary>
+        /// The stream object whose data is being written in pieces, and the pieces so far.
+        /// </summary>
+        private int pieceObjectNumber;
+        private int pieceGenerationNumber;
+        private MemoryStream pieces;
+
         #endregion
 
         #region Internal Members
@@ -79,6 +86,36 @@ namespace Mivoza.Pdf.Core.Security
         {
             byte[] data = ClearXmlFile(ReadToEnd(source), objectNumber, generationNumber);
             output.Write(data, 0, data.Length);
+        }
+
+        /// <summary>
+        /// Starts the data of a stream object that is written in pieces: LoadRegistry takes the pieces and
+        /// UncheckConfig ends it.
+        /// </summary>
+        internal virtual void AddForm(int objectNumber, int generationNumber)
+        {
+            pieceObjectNumber = objectNumber;
+            pieceGenerationNumber = generationNumber;
+            pieces = new MemoryStream();
+        }
+
+        /// <summary>
+        /// Takes the next piece of the stream object's data. The data is encrypted as a whole, so it is
+        /// written to output when UncheckConfig ends it.
+        /// </summary>
+        internal virtual void LoadRegistry(byte[] data, int offset, int count, Stream output)
+        {
+            pieces.Write(data, offset, count);
+        }
+
+        /// <summary>
+        /// Ends the data of the stream object begun with AddForm and writes it, encrypted, to output.
+        /// </summary>
+        internal virtual void UncheckConfig(Stream output)
+        {
+            byte[] data = ClearXmlFile(pieces.ToArray(), pieceObjectNumber, pieceGenerationNumber);
+            output.Write(data, 0, data.Length);
+            pieces = null;
         }
 
         #endregion

@@ -26,5 +26,6 @@ public partial class Construction : ContentView, ISliderView
 
 	public void Save()
 	{
+		BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
 	}
 }

@@ -19,7 +19,8 @@ public partial class Design : ContentView, ISliderView
     }
 
     public void Save()
-	{
-
-	}
+    {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
+    }
 }

@@ -9,8 +9,11 @@ public partial class DetailsOfTheElectricalContractor : ContentView, ISliderView
         InitializeComponent();
     }
     /// <summary>
-    /// Fields bind straight to Certificate, so Load and Save have nothing to copy.
+    /// Fields bind straight to Certificate, so Load has nothing to copy and Save stores it.
     /// </summary>
     public void Load() { }
-    public void Save() { }
+    public void Save()
+    {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
+    }
 }

@@ -17,10 +17,13 @@ namespace BelsaBex.Views.Certificates.EIC {
         }
 
         /// <summary>
-        /// Load and Save are empty because the bindings write through without them.
+        /// The bindings write through to the certificate; Save stores it.
         /// </summary>
         public void Load() { }
 
-        public void Save() {}
+        public void Save()
+        {
+            BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
+        }
     }
 }

@@ -20,8 +20,8 @@ public partial class Declaration : ContentView, BelsaBex.Controls.ISliderView
     }
 
     /// <summary>
-    /// Left empty because every field on this page is bound to Certificate in the XAML, so there is
-    /// nothing to load or save by hand.
+    /// Left empty because every field on this page is bound to Certificate in the XAML; Save
+    /// stores the certificate.
     /// </summary>
     public void Load()
     {
@@ -29,5 +29,6 @@ public partial class Declaration : ContentView, BelsaBex.Controls.ISliderView
 
     public void Save()
     {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
     }
 }

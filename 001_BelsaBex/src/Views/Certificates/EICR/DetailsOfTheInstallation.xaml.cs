@@ -24,11 +24,11 @@ public partial class DetailsOfTheInstallation : ContentView, ISliderView
     }
 
     /// <summary>
-    /// Empty because the two-way bindings write edits straight into
-    /// Certificate.certificate_details.
+    /// The two-way bindings write edits straight into Certificate.certificate_details,
+    /// which is stored here.
     /// </summary>
     public void Save()
     {
-
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
     }
 }

@@ -11,7 +11,7 @@ public partial class ExtentOfTheInstallation : ContentView, ISliderView
    }
 
    /// <summary>
-   /// Load and Save are empty; the XAML bindings carry this view's data.
+   /// The XAML bindings carry this view's data; Save stores it.
    /// </summary>
    public void Load()
    {
@@ -19,5 +19,7 @@ public partial class ExtentOfTheInstallation : ContentView, ISliderView
 
    public void Save()
    {
+       BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
+       BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
    }
 }

@@ -18,5 +18,6 @@ public partial class Part1 : ContentView, ISliderView
 
     public void Save()
     {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.minor_works?.Save(true, true);
     }
 }

@@ -23,6 +23,7 @@ namespace BelsaBex.Views.Certificates.MinorWorks
 
         public void Save()
         {
+            BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.minor_works?.Save(true, true);
         }
     }
 }

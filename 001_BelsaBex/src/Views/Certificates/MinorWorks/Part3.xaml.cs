@@ -17,7 +17,7 @@ public partial class Part3 : ContentView, ISliderView
 	} 
 	
 	/// <summary>
-	/// Left empty because the bindings already load and store every field.
+	/// Load is empty because the bindings already load every field; Save stores them.
 	/// </summary>
 	public void Load()
 	{
@@ -26,7 +26,7 @@ public partial class Part3 : ContentView, ISliderView
 
 	public void Save()
 	{
-		
+		BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.minor_works?.Save(true, true);
 	}
 	
 	/// <summary>

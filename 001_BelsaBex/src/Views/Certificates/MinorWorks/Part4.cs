@@ -34,5 +34,6 @@ public partial class Part4 : ContentView, ISliderView
 
     public void Save()
     {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
     }
 }

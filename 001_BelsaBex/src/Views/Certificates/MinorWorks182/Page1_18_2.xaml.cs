@@ -11,7 +11,8 @@ public partial class Page1_18_2 : ContentView, ISliderView
         InitializeComponent();
     }
     /// <summary>
-    /// Load and Save stay empty because every field binds directly to the current certificate.
+    /// Load stays empty because every field binds directly to the current certificate; Save stores
+    /// its minor works details.
     /// </summary>
     public void Load()
     {
@@ -19,5 +20,6 @@ public partial class Page1_18_2 : ContentView, ISliderView
 
     public void Save()
     {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.minor_works?.Save(true, true);
     }
 }

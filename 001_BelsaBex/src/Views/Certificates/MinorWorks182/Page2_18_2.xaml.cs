@@ -23,9 +23,10 @@ public partial class Page2_18_2 : ContentView, ISliderView
     }
 
 	/// <summary>
-	/// Intentionally empty, so saving this page writes no data.
+	/// Stores the minor works details the fields are bound to.
 	/// </summary>
 	public void Save()
 	{
+		BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.minor_works?.Save(true, true);
 	}
 }

@@ -4,11 +4,64 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using BelsaBex.Controls;
 using BelsaBex.Controls.Pickers;
+using BelsaBex.Views.Generic;
+using BelsaBex.Views.Settings;
 
 namespace BelsaBex.Views.Certificates.MinorWorks182;
 
 public partial class Page3_18_2 : ContentView, ISliderView
 {
+    private IxsaNiaSerialAutoEntry multifunction;
+    private IxsaNiaSerialAutoEntry continuity;
+    private IxsaNiaSerialAutoEntry resistance;
+    private IxsaNiaSerialAutoEntry earth_fault;
+    private IxsaNiaSerialAutoEntry rcd;
+    private IxsaNiaSerialAutoEntry electrode;
+
+    /// <summary>
+    /// Minor-works page for essential tests and test instrument serial numbers; the fields bind to
+    /// the certificate's minor_works, so edits go straight into the model.
+    /// </summary>
+    public Page3_18_2()
+    {
+        InitializeComponent();
+    }
+
+    public void Load()
+    {
+    }
+
+    public void Save()
+    {
+    }
+
+    /// <summary>
+    /// Warns when the maximum measured Zs exceeds 80% of the certificate's max_zs.
+    /// </summary>
+    private async void EarthFaultBlur(object sender, EventArgs e)
+    {
+        if (double.TryParse(((IxsaNiaMaxEarthFaultUnitEntry)sender).Entry.Text, out var zs))
+        {
+            if (double.TryParse(CertificateShell.Instance?.ViewModel.Certificate?.minor_works.max_zs, out var zsiv))
+            {
+                var zsmax = Math.Round((zsiv / 100d) * 80, 2);
+                if (zs > zsmax)
+                {
+                    await App.Instance.DisplayAlert("Warning", "Value exceeds max permitted 80% Zs value", "OK");
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Opens Engineer Management, where serial numbers are assigned to engineers for the serial
+    /// lists of this page.
+    /// </summary>
+    private void SettingsClicked(object sender, EventArgs e)
+    {
+        Navigation.PushModalAsync(new Engineers(false, null, true));
+    }
+
     /// <summary>
     /// Builds the whole view in code; the six serial-number entries must be assigned here because
     /// the attributes promise they are non-null afterwards.
@@ -37,7 +90,7 @@ public partial class Page3_18_2 : ContentView, ISliderView
         var RootGrid = new Grid();
         RootGrid.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
         RootGrid.SetValue(VisualElement.BackgroundColorProperty, Colors.White);
-        RootGrid.SetValue(Layout.PaddingProperty, new Thickness(10d));
+        RootGrid.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(10d));
         RootGrid.SetValue(Grid.ColumnDefinitionsProperty, new ColumnDefinitionCollection(new ColumnDefinition[] { new ColumnDefinition(GridLength.Star), new ColumnDefinition(new GridLength(150d)), new ColumnDefinition(new GridLength(150d)) }));
         RootGrid.SetValue(Grid.RowDefinitionsProperty, new RowDefinitionCollection(new RowDefinition[] { new RowDefinition(new GridLength(30d)) }));
         RootGrid.SetValue(Grid.ColumnSpacingProperty, 10d);
@@ -65,7 +118,7 @@ public partial class Page3_18_2 : ContentView, ISliderView
         TestsGrid.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
         TestsGrid.SetValue(VisualElement.BackgroundColorProperty, Colors.White);
         TestsGrid.SetValue(Grid.ColumnSpacingProperty, 10d);
-        TestsGrid.SetValue(Layout.PaddingProperty, new Thickness(10d));
+        TestsGrid.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(10d));
         TestsGrid.SetValue(Grid.RowSpacingProperty, 10d);
         for (int i = 0; i < 13; i++)
             TestsGrid.RowDefinitions.Add(new RowDefinition(new GridLength(30d)));

@@ -21,8 +21,8 @@ public partial class Part4_18_2 : ContentView, ISliderView
     }
 
     /// <summary>
-    /// Every field on this page is bound in the XAML to Certificate, so Load and Save do nothing
-    /// here.
+    /// Every field on this page is bound in the XAML to Certificate, so Load does nothing and Save
+    /// stores the certificate.
     /// </summary>
     public void Load()
     {
@@ -31,6 +31,6 @@ public partial class Part4_18_2 : ContentView, ISliderView
 
     public void Save()
     {
-
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.Save(true, true);
     }
 }

@@ -4,6 +4,8 @@ using BelsaBex.Models;
 
 namespace BelsaBex.Views.Certificates.Schedule;
 
+using Generic = BelsaBex.Views.Generic;
+
 public partial class Schedule : ContentView, Controls.ISliderView
 {
     public Schedule()
@@ -27,7 +29,18 @@ public partial class Schedule : ContentView, Controls.ISliderView
     }
 
     public void Load() { }
-    public void Save() { }
+    /// <summary>
+    /// Stores every item's result, including the comments typed and the outcomes a heading or flood
+    /// fill copied to its items, and the engineer and date of the schedule.
+    /// </summary>
+    public void Save()
+    {
+        var cert = Generic.CertificateShell.Instance?.ViewModel.Certificate;
+        if (cert == null) return;
+        foreach (var item in cert.schedules ?? new System.Collections.ObjectModel.ObservableCollection<schedule_item>())
+            item.result?.Save(true, true);
+        cert.certificate_details?.Save(true, true);
+    }
     /// <summary>
     /// Runs when an outcome is picked. It spreads the value by the rules below, then brings the
     /// linked observations in line.

@@ -10,7 +10,7 @@ namespace BelsaBex.Views.Certificates.Schedule;
 /// </summary>
 public partial class Schedule_18_2 : ContentView, ISliderView
 {
-    public Schedule_18_2() => InitializeComponent();
+    private CollectionView scroll;
 
     /// <summary>
     /// Returns null when there is no running application or the key is missing, so controls fall
@@ -111,7 +111,7 @@ public partial class Schedule_18_2 : ContentView, ISliderView
         };
         Grid.SetRow(scroll, 3);
         scroll.SetBinding(ItemsView.ItemsSourceProperty, "Certificate.schedules", BindingMode.TwoWay);
-        scroll.ItemTemplate = new DataTemplate(LoadScheduleItemTemplate);
+        scroll.ItemTemplate = new DataTemplate(LoadItemTemplate);
 
         layout.Add(scroll);
 

@@ -4,7 +4,6 @@ using BelsaBex.Models;
 
 namespace BelsaBex.Views.Certificates.Schedule;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class Schedule_18_2 : ContentView, Controls.ISliderView
 {
     /// <summary>

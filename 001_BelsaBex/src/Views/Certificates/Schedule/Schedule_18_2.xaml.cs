@@ -44,8 +44,17 @@ public partial class Schedule_18_2 : ContentView, ISliderView
     {
     }
 
+    /// <summary>
+    /// Stores every item's result, including the comments typed and the outcomes a heading or flood
+    /// fill copied to its items, and the engineer and date of the schedule.
+    /// </summary>
     public void Save()
     {
+        var cert = CertificateShell.Instance?.ViewModel.Certificate;
+        if (cert == null) return;
+        foreach (var item in cert.schedules ?? new System.Collections.ObjectModel.ObservableCollection<schedule_item>())
+            item.result?.Save(true, true);
+        cert.certificate_details?.Save(true, true);
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace BelsaBex.Views.Certificates.Supply
             // Overwrites the job number passed to the constructor with the shell's current
             // certificate each time the page is opened; if there is no shell or certificate, it
             // becomes an empty string.
-            Model.JobNo = Generic.CertificateShell.Instance?.ViewModel.Certificate?.job_no ?? "";
+            Model.JobNo = Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.job_no ?? "";
         }
         public void Save()
         {

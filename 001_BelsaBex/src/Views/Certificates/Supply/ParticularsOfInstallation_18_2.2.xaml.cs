@@ -9,41 +9,6 @@ public partial class ParticularsOfInstallation_18_2 : ContentView, ISliderView
 {
     private static readonly Color PanelColor = Color.FromRgb(233, 238, 245);
 
-    public ParticularsOfInstallation_18_2()
-    {
-        InitializeComponent();
-    }
-
-    private SupplyCharacteristicsViewModel SupplyViewModel => BindingContext as SupplyCharacteristicsViewModel;
-    private CelticModel model => ((Activity.Employment)((SupplyCharacteristicsViewModel)BindingContext).DataSource.ActivityName).CertificateModel();
-
-    private void MakeNa(object? sender, EventArgs e)
-    {
-       
-        // With TN-S earthing the device checks are set to No rather than N/A; every other earthing
-        // value, including none, gives N/A. A null binding context makes SupplyViewModel null and
-        // this line throws.
-        void NotNo(IxsaNiaValueButton button)
-        {
-            if (SupplyViewModel.Supply.MeansOfEarthing == PSCEStrings.TNS)
-            {
-                button.Value = PSCEStrings.No;
-              
-            }
-            else
-            {
-                button.Value = PSCEStrings.NA;
-               
-            }
-        }
-
-        // All three buttons take the same value, because the earthing arrangement is read once per
-        // button from the same supply record.
-        NotNo(TestButton);
-        NotNo(scale_button_1);
-        NotNo(scale_button_2);
-    }
-
     #region Layout
 
     private void InitializeComponent()
@@ -323,18 +288,6 @@ public partial class ParticularsOfInstallation_18_2 : ContentView, ISliderView
         button.AllowsNo = true;
         button.AllowsYes = true;
         return Place(button, row, column);
-    }
-
-    #endregion
-
-    #region ISliderView Members
-
-    public void OnSliderChanged(IxsaNiaSliderButtonContainer button)
-    {
-    }
-
-    public void ResetView()
-    {
     }
 
     #endregion

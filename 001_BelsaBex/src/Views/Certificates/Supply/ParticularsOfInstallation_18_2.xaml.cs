@@ -28,7 +28,7 @@ public partial class ParticularsOfInstallation_18_2 : ContentView, ISliderView
     /// Refreshes the job number from the open certificate each time the panel loads, falling back
     /// to an empty string when no shell or certificate is present.
     /// </summary>
-    public void Load() => Model.JobNo = Generic.CertificateShell.Instance?.ViewModel.Certificate?.job_no ?? "";
+    public void Load() => Model.JobNo = Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.job_no ?? "";
 
     public void Save()
     {

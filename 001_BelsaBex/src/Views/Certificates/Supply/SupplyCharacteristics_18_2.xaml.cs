@@ -58,14 +58,14 @@ public partial class SupplyCharacteristics_18_2 : ContentView, ISliderView
             // supplies gives "3".
             Model.Supply.NoSources = (CertificateShell.Instance?.ViewModel.Certificate?.additional_supplies.Count + 1).ToString() ?? "1";
             
-            this.Model.Supply.Save(isAutoSave:true);
+            this.Model.Supply.Save(true, true);
 
             // Zero sources still leaves the main supply, so the field is shown as "1".
             if (num == 0)
             {
                 this.Model.Supply.NoSources = "1";
 
-                this.Model.Supply.Save(isAutoSave:true);
+                this.Model.Supply.Save(true, true);
             }
        }
        else
@@ -76,14 +76,14 @@ public partial class SupplyCharacteristics_18_2 : ContentView, ISliderView
             // unchanged.
             this.Model.Supply.NoSources = old_num.ToString();
 
-            this.Model.Supply.Save(isAutoSave:true);
+            this.Model.Supply.Save(true, true);
        }
        
     }
 
     public void Save()
     {
-        this.Model.Supply?.Save(isAutoSave: true);
+        this.Model.Supply?.Save(true, true);
     }
 
     /// <summary>

@@ -141,8 +141,8 @@ public partial class Declaration : ContentView, ISliderView
     }
 
     /// <summary>
-    /// Left empty because every field is two-way bound to the shell's certificate; the view has
-    /// nothing of its own to load or persist.
+    /// Left empty because every field is two-way bound to the shell's certificate; Save stores
+    /// the certificate details they are bound to.
     /// </summary>
     public void Load()
     {
@@ -150,5 +150,6 @@ public partial class Declaration : ContentView, ISliderView
 
     public void Save()
     {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
     }
 }

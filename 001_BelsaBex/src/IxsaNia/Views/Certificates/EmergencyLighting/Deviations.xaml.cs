@@ -14,8 +14,15 @@ public partial class Deviations : ContentView, ISliderView
     public void Load()
 	{
 	}
+	/// <summary>
+	/// Stores what was typed in each deviation's row.
+	/// </summary>
 	public void Save()
 	{
+		foreach (var dev in CertificateShell.Instance?.ViewModel.Certificate?.deviations ?? new System.Collections.ObjectModel.ObservableCollection<EmergencyLightingDeviation>())
+		{
+			dev.Save(true, true);
+		}
 	}
 	private async void Delete_Help(object sender, EventArgs e)
 	{

@@ -21,6 +21,6 @@ public partial class GeneralComments : ContentView, ISliderView
 
     public void Save()
     {
-
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
     }
 }

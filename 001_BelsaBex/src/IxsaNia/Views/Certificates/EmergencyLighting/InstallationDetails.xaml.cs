@@ -27,6 +27,8 @@ public partial class InstallationDetails : BelsaBex.Controls.ISliderView {
 	public void Load() {
 	}
 
-	public void Save() {
+	public void Save()
+	{
+		BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
 	}
 }

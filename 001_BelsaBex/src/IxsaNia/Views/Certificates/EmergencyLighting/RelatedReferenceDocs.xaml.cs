@@ -25,6 +25,6 @@ public partial class RelatedReferenceDocs : ContentView, BelsaBex.Controls.ISlid
 
     public void Save()
     {
-
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
     }
 }

@@ -141,5 +141,8 @@ public partial class Schedule : ContentView, BelsaBex.Controls.ISliderView
 
     public void Load() {}
 
-    public void Save() {}
+    public void Save()
+    {
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
+    }
 }

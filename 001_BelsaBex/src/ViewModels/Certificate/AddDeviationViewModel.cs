@@ -1,0 +1,31 @@
+namespace BelsaBex.ViewModels.Certificate
+{
+    /// <summary>
+    /// The emergency-lighting deviation being added in the AddDeviationModal, and the declaration
+    /// types its picker offers.
+    /// </summary>
+    public class AddDeviationViewModel : NotifyBase
+    {
+        private IxsaNia.Models.EmergencyLightingDeviation _deviation;
+        public IxsaNia.Models.EmergencyLightingDeviation Deviation
+        {
+            get => _deviation;
+            set
+            {
+                _deviation = value;
+                Changed();
+            }
+        }
+
+        private List<string> _declarations = new List<string>();
+        public List<string> Declarations
+        {
+            get => _declarations;
+            set
+            {
+                _declarations = value;
+                Changed();
+            }
+        }
+    }
+}

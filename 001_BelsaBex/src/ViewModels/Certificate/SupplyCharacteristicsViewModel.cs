@@ -1,0 +1,53 @@
+namespace BelsaBex.ViewModels.Certificate
+{
+    /// <summary>
+    /// The supply shown on the supply characteristics and particulars pages: the main supply
+    /// (Number 0) or an additional one (Number 1 and up), with the page title and job number.
+    /// </summary>
+    public class SupplyCharacteristicsViewModel : NotifyBase
+    {
+        private Models.supply _supply;
+        public Models.supply Supply
+        {
+            get => _supply;
+            set
+            {
+                _supply = value;
+                Changed();
+            }
+        }
+
+        private string _title;
+        public string Title
+        {
+            get => _title;
+            set
+            {
+                _title = value;
+                Changed();
+            }
+        }
+
+        private string _jobNo;
+        public string JobNo
+        {
+            get => _jobNo;
+            set
+            {
+                _jobNo = value;
+                Changed();
+            }
+        }
+
+        private int _number;
+        public int Number
+        {
+            get => _number;
+            set
+            {
+                _number = value;
+                Changed();
+            }
+        }
+    }
+}

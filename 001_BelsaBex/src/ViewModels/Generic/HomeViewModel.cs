@@ -1,0 +1,39 @@
+namespace BelsaBex.ViewModels.Generic
+{
+    /// <summary>
+    /// The home screen's banners: the expiry warning and the full lockout that the last check-in
+    /// asked for, and the support tile's text.
+    /// </summary>
+    public class HomeViewModel : NotifyBase
+    {
+        private bool _lockoutWarning;
+        public bool LockoutWarning
+        {
+            get => _lockoutWarning;
+            set
+            {
+                if (_lockoutWarning != value)
+                {
+                    _lockoutWarning = value;
+                    Changed();
+                }
+            }
+        }
+
+        private bool _lockoutActive;
+        public bool LockoutActive
+        {
+            get => _lockoutActive;
+            set
+            {
+                if (_lockoutActive != value)
+                {
+                    _lockoutActive = value;
+                    Changed();
+                }
+            }
+        }
+
+        public string Support => "Support";
+    }
+}

@@ -1,0 +1,213 @@
+using AndroidStandIn;
+using BelsaBex.Helpers;
+using BelsaBex.Models;
+using BelsaBex.TransferModels;
+using BelsaBex.ViewModels.Settings;
+using Xunit;
+
+namespace BelsaBex.Tests
+{
+    // The account jobs as the account pages run them (UserManager against the portal stand-in), and the admin
+    // data and settings the settings pages keep (models, list view models, AppSettings). Each test has its own
+    // device database; AppSettings is static, so every test class that opens it shares this collection.
+    [Collection("App database")]
+    public class AccountTests : IClassFixture<PortalServer>
+    {
+        const string Password = "Sparky123!";
+        static readonly MyDeviceInfo TabletA = new() { DeviceName = "tablet A", DeviceModel = "SM-T1", Platform = "Android", OSVersion = "14", AppVersion = "1.0" };
+        static readonly MyDeviceInfo TabletB = new() { DeviceName = "tablet B", DeviceModel = "SM-T2", Platform = "Android", OSVersion = "14", AppVersion = "1.0" };
+        readonly PortalServer portal;
+        readonly string database;
+
+        public AccountTests(PortalServer portal)
+        {
+            this.portal = portal;
+            Android.OS.Environment.DeviceRoot = Directory.CreateTempSubdirectory("device").FullName;
+            PlatformServices.Install(typeof(AppSettings).Assembly);
+            database = Path.Combine(Android.OS.Environment.DeviceRoot, "database.sql");
+            AppSettings.LoadSettings(database);
+            AppSettings.CheckDatabaseUpgrades();
+            DataService.ApiUrl = portal.ApiUrl;
+        }
+
+        static string NewUser() => Guid.NewGuid().ToString("N")[..8] + "@example.co.uk";
+
+        static async Task<string> RegisterAndLogIn()
+        {
+            var user = NewUser();
+            Assert.True((await UserManager.RegisterUser("Sam", "Volt", user, Password, TabletA)).success);
+            Assert.True((await UserManager.LogUserIn(user, Password, TabletA)).success);
+            return user;
+        }
+
+        [Fact]
+        public async Task RegisteringGivesATrialThatLoggingInStores()
+        {
+            var user = NewUser();
+            var registered = await UserManager.RegisterUser("Sam", "Volt", user, Password, TabletA);
+            Assert.True(registered.success);
+            Assert.Equal("true", AppSettings.GetSetting("load_content"));
+
+            var login = await UserManager.LogUserIn(user, Password, TabletA);
+            Assert.True(login.success && login.trial_mode && !login.needs_subscription);
+            Assert.Equal("True", AppSettings.GetSetting("trial_mode"));
+            Assert.Equal(login.access_key, AppSettings.GetSetting("access_key"));
+            Assert.True(Globals.UserProfile.id > 0);
+        }
+
+        [Fact]
+        public async Task AnotherDeviceLogsInOnlyByForcingTheSessionOver()
+        {
+            var user = await RegisterAndLogIn();
+            var firstKey = AppSettings.GetSetting("access_key");
+
+            var second = await UserManager.LogUserIn(user, Password, TabletB);
+            Assert.True(!second.success && second.already_logged_in);
+            Assert.Equal(firstKey, AppSettings.GetSetting("access_key"));
+
+            Assert.True((await UserManager.LogUserIn(user, Password, TabletB, true)).success);
+            Assert.NotEqual(firstKey, AppSettings.GetSetting("access_key"));
+        }
+
+        [Fact]
+        public async Task WrongPasswordIsRefusedAndStoresNothing()
+        {
+            var user = NewUser();
+            Assert.True((await UserManager.RegisterUser("Sam", "Volt", user, Password, TabletA)).success);
+            AppSettings.ClearSettings();
+
+            var login = await UserManager.LogUserIn(user, "Wrong123!", TabletA);
+            Assert.False(login.success);
+            Assert.False(string.IsNullOrEmpty(login.error_message));
+            Assert.Equal("", AppSettings.GetSetting("access_key"));
+        }
+
+        [Fact]
+        public async Task ChangedPasswordIsTheOneThatLogsInAfterLogout()
+        {
+            var user = await RegisterAndLogIn();
+            Assert.False((await UserManager.ChangePassword("Wrong123!", "Sparky456!")).success);
+            Assert.True((await UserManager.ChangePassword(Password, "Sparky456!")).success);
+
+            await UserManager.LogUserOut(true);
+            Assert.Equal("", AppSettings.GetSetting("access_key"));
+            Assert.False((await UserManager.LogUserIn(user, Password, TabletA)).success);
+            Assert.True((await UserManager.LogUserIn(user, "Sparky456!", TabletA)).success);
+        }
+
+        [Fact]
+        public async Task ForgottenPasswordIsSentOnlyForAKnownAccount()
+        {
+            var user = await RegisterAndLogIn();
+            Assert.False((await UserManager.ForgotPassword(NewUser())).success);
+            Assert.True((await UserManager.ForgotPassword(user)).success);
+        }
+
+        [Fact]
+        public async Task CheckInKeepsTheTrialUntilExpiryThenNeedsASubscriptionThatNoPurchaseGives()
+        {
+            var user = await RegisterAndLogIn();
+            Assert.Equal(CheckinAction.NO_ACTION, await UserManager.CheckUserIn(TabletA));
+
+            portal.ExpireLicence(user);
+            Assert.Equal(CheckinAction.SUBSCRIPTION_NEEDED, await UserManager.CheckUserIn(TabletA));
+            var purchase = await DataService.ValidatePurchase(new PurchaseModel
+            {
+                access_key = AppSettings.GetSetting("access_key"), purchase_id = "monthly_subscription_plan", purchase_token = "token", purchase_state = 0
+            });
+            Assert.False(purchase.success);
+            Assert.Equal(CheckinAction.SUBSCRIPTION_NEEDED, await UserManager.CheckUserIn(TabletA));
+
+            // With no answer from the portal the stored (past) expiry decides.
+            DataService.ApiUrl = "http://localhost:1/api/";
+            Assert.Equal(CheckinAction.LOGOUT_REQUIRED, await UserManager.CheckUserIn(TabletA));
+        }
+
+        [Fact]
+        public async Task DeletedAccountCannotLogInAgain()
+        {
+            var user = await RegisterAndLogIn();
+            Assert.Equal(WSResultStatus.SUCCESS, (await UserManager.DeleteAccount()).status);
+            Assert.False((await UserManager.LogUserIn(user, Password, TabletA)).success);
+        }
+
+        [Fact]
+        public async Task ClientIsSavedAndFoundByItsPostcode()
+        {
+            await RegisterAndLogIn();
+            var c = new client { name = "Acme Ltd", address1 = "1 Mill Rd", town = "Leeds", postcode = "LS1 1AA" };
+            Assert.Equal(WSResultStatus.SUCCESS, c.Validate().status);
+            c.Save(true, true);
+
+            var vm = new ClientsViewModel { OriginalClients = client.GetClients() };
+            vm.Search = "ls1";
+            Assert.Equal("Acme Ltd", Assert.Single(vm.Clients).name);
+        }
+
+        [Fact]
+        public async Task InstallationNeedsAClientAndIsFoundByItsClientsName()
+        {
+            await RegisterAndLogIn();
+            var c = new client { name = "Acme Ltd", address1 = "1 Mill Rd", town = "Leeds", postcode = "LS1 1AA" };
+            c.Save(true, true);
+            var i = new installation { occupiers = "Unit 4", address1 = "4 Dock St", town = "Hull", postcode = "HU1 2BB" };
+            Assert.Equal("Client is a required field.", i.Validate().data);
+            i.client = c;
+            Assert.Equal(WSResultStatus.SUCCESS, i.Validate().status);
+            i.Save(true, true);
+
+            var vm = new InstallationsViewModel { OriginalInstallations = installation.GetInstallations() };
+            vm.Search = "acme";
+            Assert.Equal(c.id, Assert.Single(vm.Installations).client.id);
+        }
+
+        [Fact]
+        public async Task ContractorIsSavedAndFoundByItsTown()
+        {
+            await RegisterAndLogIn();
+            var co = new contractor { name = "Volt Electrical", address1 = "2 High St", town = "York", postcode = "YO1 3CC" };
+            Assert.Equal(WSResultStatus.SUCCESS, co.Validate().status);
+            co.Save(true, true);
+
+            var vm = new ContractorsViewModel { OriginalContractors = contractor.GetContractors() };
+            vm.Search = "york";
+            Assert.Equal("Volt Electrical", Assert.Single(vm.Contractors).name);
+        }
+
+        [Fact]
+        public async Task EngineerNeedsAContractorAndKeepsItsInstrumentSerials()
+        {
+            await RegisterAndLogIn();
+            var co = new contractor { name = "Volt Electrical", address1 = "2 High St", town = "York", postcode = "YO1 3CC" };
+            co.Save(true, true);
+            var e = new engineer { name = "Jo Spark", position = "Inspector", serial_multifunction = "MFT-123" };
+            Assert.Equal("Contractor is a required field.", e.Validate().data);
+            e.contractor = co;
+            e.Save(true, true);
+
+            var vm = new EngineersViewModel { OriginalEngineers = engineer.GetEngineers() };
+            vm.Search = "volt";
+            var found = Assert.Single(vm.Engineers);
+            Assert.Equal("MFT-123", found.serial_multifunction);
+            Assert.Equal(co.id, found.contractor.id);
+        }
+
+        [Fact]
+        public void GeneralSettingIsKeptAfterARestart()
+        {
+            AppSettings.SetSetting("auto_ref", "Yes");
+            AppSettings.SetSetting("ref_prefix", "EL-");
+            AppSettings.LoadSettings(database);
+            Assert.Equal("Yes", AppSettings.GetSetting("auto_ref"));
+            Assert.Equal("EL-", AppSettings.GetSetting("ref_prefix"));
+        }
+
+        [Fact]
+        public void ActionLogListsTheNewestFirst()
+        {
+            LogManager.AddAction("Login appeared");
+            LogManager.AddAction("Home appeared");
+            Assert.Equal(new[] { "Home appeared", "Login appeared" }, LogManager.GetLogs().Select(l => l.Action).Take(2));
+        }
+    }
+}

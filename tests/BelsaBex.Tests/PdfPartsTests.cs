@@ -1,0 +1,227 @@
+using Mivoza.Pdf;
+using Mivoza.Pdf.Actions;
+using Mivoza.Pdf.Annotations;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core.Exceptions;
+using Mivoza.Pdf.Core.Security;
+using Mivoza.Pdf.FlowDocument;
+using Mivoza.Pdf.Forms;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Portfolios;
+using Mivoza.Pdf.Redaction;
+using Mivoza.Pdf.Standards;
+using Xunit;
+
+namespace BelsaBex.Tests
+{
+    // One fault-prone rule of each part of Mivoza.Pdf beside the certificate path: encryption, forms,
+    // annotations and actions, flow layout, Bates numbers, redaction, portfolios, PDF/A and filters.
+    public class PdfPartsTests
+    {
+        private static readonly PdfStandardFont Helvetica = new PdfStandardFont(PdfStandardFontFace.Helvetica, 12);
+
+        private static MemoryStream Save(PdfDocument document, PdfSecurityHandler handler = null)
+        {
+            var stream = new MemoryStream();
+            document.Save(stream, handler);
+            stream.Position = 0;
+            return stream;
+        }
+
+        private static PdfFixedDocument OnePageWithText(string text)
+        {
+            var document = new PdfFixedDocument();
+            document.Pages.Add().Graphics.DrawString(text, Helvetica, new PdfBrush(PdfRgbColor.Black), 50, 50);
+            return document;
+        }
+
+        [Theory]
+        [InlineData("rc4", 128)]
+        [InlineData("aes", 128)]
+        [InlineData("aes", 256)]
+        public void EncryptedSaveOpensWithItsPasswordsOnly(string algorithm, int keySize)
+        {
+            PdfStandardSecurityHandler handler = algorithm == "rc4" ? new PdfRc4SecurityHandler() : new PdfAesSecurityHandler();
+            handler.KeySize = keySize;
+            handler.UserPassword = "user";
+            handler.OwnerPassword = "owner";
+            byte[] saved = Save(OnePageWithText("Hello encrypted"), handler).ToArray();
+
+            Assert.Contains("/Encrypt", System.Text.Encoding.Latin1.GetString(saved));
+            Assert.Throws<PdfInvalidPasswordException>(() => new PdfFixedDocument(new MemoryStream(saved), "wrong"));
+            foreach (string password in new[] { "user", "owner" })
+            {
+                var reloaded = new PdfFixedDocument(new MemoryStream(saved), password);
+                Assert.Contains("Hello encrypted", new PdfContentExtractor(reloaded.Pages[0]).ExtractText());
+            }
+        }
+
+        [Fact]
+        public void TextBoxFlagsAndValueRoundTripThroughSaveAndLoad()
+        {
+            var document = new PdfFixedDocument();
+            var field = new PdfTextBoxField("notes");
+            document.Pages.Add().Fields.Add(field);
+            field.Widgets[0].VisualRectangle = new PdfVisualRectangle(50, 50, 200, 40);
+            field.Multiline = true;
+            field.Password = false;
+            field.ReadOnly = true;
+            field.Text = "circuit 3 retested";
+
+            var reloaded = new PdfFixedDocument(Save(document));
+            var loaded = Assert.IsType<PdfTextBoxField>(reloaded.Form.Fields["notes"]);
+            Assert.True(loaded.Multiline);
+            Assert.False(loaded.Password);
+            Assert.True(loaded.ReadOnly);
+            Assert.Equal("circuit 3 retested", loaded.Text);
+        }
+
+        [Fact]
+        public void LinkAnnotationKeepsItsActionAndHighlightStyle()
+        {
+            var document = new PdfFixedDocument();
+            var link = new PdfLinkAnnotation();
+            document.Pages.Add().Annotations.Add(link);
+            link.VisualRectangle = new PdfVisualRectangle(10, 10, 100, 20);
+            link.Action = new PdfUriAction("https://example.com/certificate");
+            link.HighlightStyle = PdfLinkAnnotationHighlightStyle.Push;
+
+            var loaded = Assert.IsType<PdfLinkAnnotation>(new PdfFixedDocument(Save(document)).Pages[0].Annotations[0]);
+            Assert.Equal("https://example.com/certificate", Assert.IsType<PdfUriAction>(loaded.Action).URI);
+            Assert.Equal(PdfLinkAnnotationHighlightStyle.Push, loaded.HighlightStyle);
+            Assert.Null(loaded.Destination);
+        }
+
+        [Fact]
+        public void FlowTextThatDoesNotFitGoesOnToANewPage()
+        {
+            var flow = new PdfFlowDocument();
+            string paragraph = string.Join(" ", Enumerable.Repeat("Earth fault loop impedance measured.", 12));
+            flow.AddContent(new PdfFlowTextContent(string.Join("\n", Enumerable.Repeat(paragraph, 60)) + "\nLAST LINE"));
+            PdfFixedDocument document = flow.GetFixedDocument();
+
+            Assert.True(document.Pages.Count > 1);
+            Assert.DoesNotContain("LAST LINE", new PdfContentExtractor(document.Pages[0]).ExtractText());
+            Assert.Contains("LAST LINE", new PdfContentExtractor(document.Pages[document.Pages.Count - 1]).ExtractText());
+        }
+
+        [Fact]
+        public void BatesNumbersCountUpPerPageAndCanBeRemoved()
+        {
+            var document = new PdfFixedDocument();
+            document.Pages.Add();
+            document.Pages.Add();
+            var provider = new PdfBatesNumberProvider { Prefix = "EICR-", StartNumber = 7, NumberOfDigits = 4 };
+            PdfBatesNumber.WriteBatesNumber(document, provider, new PdfBatesNumberAppearance());
+
+            var reloaded = new PdfFixedDocument(Save(document));
+            Assert.Equal("EICR-0007", PdfBatesNumber.ReadBatesNumber(reloaded.Pages[0]));
+            Assert.Equal("EICR-0008", PdfBatesNumber.ReadBatesNumber(reloaded.Pages[1]));
+
+            PdfBatesNumber.RemoveBatesNumber(reloaded.Pages[1]);
+            Assert.Equal("", PdfBatesNumber.ReadBatesNumber(reloaded.Pages[1]));
+        }
+
+        [Fact]
+        public void RedactionRemovesOnlyTheTextInsideTheArea()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            page.Graphics.DrawString("KEEP", Helvetica, new PdfBrush(PdfRgbColor.Black), 50, 50);
+            page.Graphics.DrawString("SECRET", Helvetica, new PdfBrush(PdfRgbColor.Black), 50, 300);
+            page.Graphics.CompressAndClose();
+
+            var redactor = new PdfContentRedactor(page);
+            redactor.BeginRedaction();
+            redactor.RedactArea(new PdfVisualRectangle(40, 280, 200, 40));
+            redactor.ApplyRedaction();
+
+            string text = new PdfContentExtractor(new PdfFixedDocument(Save(document)).Pages[0]).ExtractText();
+            Assert.Contains("KEEP", text);
+            Assert.DoesNotContain("SECRET", text);
+        }
+
+        [Fact]
+        public void PortfolioItemKeepsItsFileNameAndPayload()
+        {
+            var portfolio = new PdfPortfolio();
+            var item = new PdfPortfolioItem();
+            item.FileName = "board1.csv";
+            item.Payload = System.Text.Encoding.ASCII.GetBytes("C1,32A,0.35");
+            portfolio.Items.Add(item);
+
+            var reloaded = new PdfPortfolio(Save(portfolio));
+            Assert.Single(reloaded.Items);
+            Assert.Equal("board1.csv", reloaded.Items[0].FileName);
+            Assert.Equal("C1,32A,0.35", System.Text.Encoding.ASCII.GetString(reloaded.Items[0].Payload));
+        }
+        [Fact]
+        public void XfdfImportFindsAFieldByItsNestedName()
+        {
+            var document = new PdfFixedDocument();
+            var street = new PdfTextBoxField("address.street");
+            document.Pages.Add().Fields.Add(street);
+            string xfdf = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><xfdf xmlns=\"http://ns.adobe.com/xfdf/\"><fields>" +
+                "<field name=\"address\"><field name=\"street\"><value>1 High St</value></field></field></fields></xfdf>";
+
+            document.Form.ImportData(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xfdf)), PdfFormDataFormat.XFDF);
+
+            Assert.Equal("1 High St", street.Text);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PdfANeedsAnOutputProfileOnlyForPagesPaintedInRgb(bool rgb)
+        {
+            var document = new PdfFixedDocument();
+            PdfColor color = rgb ? new PdfRgbColor(255, 0, 0) : new PdfGrayColor(0.5);
+            document.Pages.Add().Graphics.DrawLine(new PdfPen(color, 1), 10, 10, 100, 100);
+
+            var error = Assert.Throws<PdfAAggregateException>(() => PdfAFormatter.Save(document, new MemoryStream(), PdfAFormat.PdfA1b));
+            Assert.Equal(rgb, error.InnerExceptions.Any(e => e.ErrorCode == PdfAError.RgbCmykMixIsNotAllowed));
+        }
+
+        [Fact]
+        public void Group4FaxImageDecodesToItsRows()
+        {
+            // A 16 x 3 image: 8 black then 8 white pixels, a white row, 4 white, 8 black, 4 white.
+            byte[] fax = { 0x26, 0xA2, 0xC6, 0x6C, 0x58, 0x00, 0x80, 0x08 };
+            var pdf = new MemoryStream();
+            var offsets = new List<long>();
+            void Write(string text) => pdf.Write(System.Text.Encoding.Latin1.GetBytes(text));
+            Write("%PDF-1.4\n");
+            string[] objects =
+            {
+                "<</Type/Catalog/Pages 2 0 R>>",
+                "<</Type/Pages/Kids[3 0 R]/Count 1>>",
+                "<</Type/Page/Parent 2 0 R/MediaBox[0 0 100 100]/Resources<</XObject<</Im1 4 0 R>>>>/Contents[5 0 R]>>",
+                "<</Type/XObject/Subtype/Image/Width 16/Height 3/ColorSpace/DeviceGray/BitsPerComponent 1" +
+                    "/Filter/CCITTFaxDecode/DecodeParms<</K -1/Columns 16/Rows 3>>/Length 8>>stream\n",
+                "<</Length 28>>stream\nq 16 0 0 3 0 0 cm /Im1 Do Q\nendstream",
+            };
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Position);
+                Write((i + 1) + " 0 obj\n" + objects[i]);
+                if (i == 3)
+                {
+                    pdf.Write(fax);
+                    Write("\nendstream");
+                }
+                Write("\nendobj\n");
+            }
+            long xref = pdf.Position;
+            Write("xref\n0 6\n0000000000 65535 f \n" + string.Concat(offsets.Select(o => o.ToString("D10") + " 00000 n \n")));
+            Write("trailer\n<</Size 6/Root 1 0 R>>\nstartxref\n" + xref + "\n%%EOF\n");
+            pdf.Position = 0;
+
+            var page = new PdfFixedDocument(pdf).Pages[0];
+            PdfVisualImage image = Assert.Single(new PdfContentExtractor(page).ExtractImages(true));
+            var rows = new MemoryStream();
+            image.ImageStream.Position = 0;
+            image.ImageStream.CopyTo(rows);
+            Assert.Equal(new byte[] { 0x00, 0xFF, 0xFF, 0xFF, 0xF0, 0x0F }, rows.ToArray());
+        }
+    }
+}
