@@ -1,3 +1,4 @@
+using System.Globalization;
 using AndroidStandIn;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
@@ -22,6 +23,8 @@ namespace BelsaBex.Tests
         public AccountTests(PortalServer portal)
         {
             this.portal = portal;
+            // The app runs on UK tablets: the portal's dates are dd/MM/yyyy.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-GB");
             Android.OS.Environment.DeviceRoot = Directory.CreateTempSubdirectory("device").FullName;
             PlatformServices.Install(typeof(AppSettings).Assembly);
             database = Path.Combine(Android.OS.Environment.DeviceRoot, "database.sql");

@@ -11,6 +11,7 @@ namespace Mivoza.Pdf.Annotations
 	public class PdfRichMediaAsset
 	{
 		private DirectoryProvider _coreObject;
+		private string _assetName;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfRichMediaAsset"/> class.
@@ -57,7 +58,7 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public string AssetName
 		{
-			get { return _coreObject.InsertMethod; }
+			get { return _assetName; }
 			set 
 			{
 				// Null and empty names are both rejected, because a name tree entry needs a
@@ -66,7 +67,7 @@ namespace Mivoza.Pdf.Annotations
 				{
                     throw new ArgumentNullException("AssetName cannot be empty.");
 				}
-				_coreObject.InsertMethod = value; 
+				_assetName = value; 
 			}
 		}
 

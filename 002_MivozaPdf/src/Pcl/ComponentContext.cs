@@ -19,6 +19,19 @@ namespace Mivoza.Pdf.Pcl
             syncObjectAvailable[PdfNames.P] = p;
         }
         
+        /// <summary>
+        /// Wraps a loaded media clip, with its file specification (D).
+        /// </summary>
+        internal ComponentContext(PdfCosDictionaryContainer clip)
+        {
+            syncObjectAvailable = clip;
+            PdfCosDictionary fileSpecification = clip[PdfNames.D] as PdfCosDictionary;
+            if (fileSpecification != null)
+            {
+                outputLength = new DirectoryProvider(fileSpecification);
+            }
+        }
+
         internal PdfCosDictionaryContainer RebuildBookmark
         {
 			get{return(syncObjectAvailable);}

@@ -25,6 +25,13 @@ namespace Mivoza.Pdf.Pcl
         internal Emulator(PdfCosDictionaryContainer syncObjectAvailable)
         {
 			this.syncObjectAvailable = syncObjectAvailable;
+
+			// A loaded rendition wraps its media clip (C), as a new one does through the setter.
+			PdfCosDictionaryContainer clip = syncObjectAvailable[PdfNames.C] as PdfCosDictionaryContainer;
+			if (clip != null)
+			{
+				outputLength = new ComponentContext(clip);
+			}
         }
 
         internal PdfCosDictionaryContainer RebuildBookmark

@@ -54,10 +54,11 @@ public partial class SupplyCharacteristics : ContentView, ISliderView
         IxsaNiaEntry entry = (IxsaNiaEntry)sender;
 
         // The old count is read from the stored row rather than the model, because the entry
-        // binding has already overwritten Model.Supply.NoSources.
+        // binding has already overwritten Model.Supply.NoSources. A supply whose count was never
+        // set has only the main supply.
         var saved = AppSettings.Database.Find<supply>(Model.Supply.id);
 
-        var old_num = int.Parse(saved.number_of_sources);
+        var old_num = int.TryParse(saved.number_of_sources, out int stored) ? stored : 1;
 
         int num;
 

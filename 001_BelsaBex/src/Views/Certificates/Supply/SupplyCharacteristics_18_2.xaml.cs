@@ -42,10 +42,10 @@ public partial class SupplyCharacteristics_18_2 : ContentView, ISliderView
        IxsaNiaEntry si = (IxsaNiaEntry) sender;
 
        // The bound NoSources already holds the new text, so the previous count is read back from
-       // the stored row. That stored value must parse as an int.
+       // the stored row. A supply whose count was never set has only the main supply.
        supply s = AppSettings.Database.Find<supply>(this.Model.Supply.id);
 
-       int old_num = int.Parse (s.number_of_sources);
+       int old_num = int.TryParse(s.number_of_sources, out int stored) ? stored : 1;
 
        if (int.TryParse(si.Text, out int num))
        {
