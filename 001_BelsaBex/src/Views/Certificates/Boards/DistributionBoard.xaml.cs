@@ -121,7 +121,7 @@ public partial class DistributionBoard : ContentView, ISliderView
         {
             // Counts distinct circuit numbers, so a three-phase circuit split across several rows
             // on one number counts as a single way.
-            if (num < Board.circuits.Select(f => f.Number).Distinct().Count())
+            if (num < Board.circuits.Select(f => f.number).Distinct().Count())
             {
                 AppSettings.PlayPrompt();
                 if (await App.Instance.DisplayAlert("Warning", "Lowering the No. of ways will delete circuits from the bottom of the list. Do you want to delete these circuits?", "Yes", "No"))
@@ -129,7 +129,7 @@ public partial class DistributionBoard : ContentView, ISliderView
                     // Copies the matching circuits into a list first, because removing from
                     // Board.circuits while enumerating it directly would invalidate the
                     // enumerator.
-                    foreach (var c in Board.circuits.Where(x => x.Number > num).ToList())
+                    foreach (var c in Board.circuits.Where(x => x.number > num).ToList())
                     {
                         Board.circuits.Remove(c);
                         c.Delete(true);
@@ -140,7 +140,7 @@ public partial class DistributionBoard : ContentView, ISliderView
             {
                 // Starts one past the highest existing number, so only the missing ways are added.
                 // Max throws if the board has no circuits yet.
-                for (int i = Board.circuits.Max(x => x.Number) + 1; i <= num; i++)
+                for (int i = Board.circuits.Max(x => x.number) + 1; i <= num; i++)
                 {
                     Board.circuits.Add(new Models.circuit(i, Board.id, Board.phase));
                 }
@@ -150,7 +150,7 @@ public partial class DistributionBoard : ContentView, ISliderView
         else
         {
             await App.Instance.DisplayAlert("", "No of Ways must be a numerical value", "OK");
-            ((Entry)sender).Text = Board.circuits.Select(x => x.Number).Distinct().Count().ToString();
+            ((Entry)sender).Text = Board.circuits.Select(x => x.number).Distinct().Count().ToString();
         }
     }
 

@@ -731,6 +731,9 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
         Content = scrollview;
     }
 
+    // Handlers of another version, on a _viewModel this class does not have; they repeat the main
+    // file's handlers (DistributionBoard_18_2.xaml.cs), which InitializeComponent above wires.
+#if DISTRIBUTIONBOARD_VIEWMODEL
     private void CircuitsClicked(object _, EventArgs __)
     {
         _viewModel.ViewCircuits();
@@ -769,4 +772,5 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
     {
         electrode.Value = Constants.NA;
     }
+#endif
 }

@@ -150,14 +150,14 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 		{
 			// Compares against distinct way numbers rather than circuit count, because split
 			// circuits can share a way number.
-			if (num < Board.circuits.Select(f => f.way).Distinct().Count())
+			if (num < Board.circuits.Select(f => f.number).Distinct().Count())
 			{
 				AppSettings.PlayPrompt();
 				if (await App.Instance.DisplayAlert("", "Lowering the No. of ways will delete circuits from the bottom of the list. Do you want to delete these circuits?", "Yes", "No"))
 				{
 					// ToList snapshots the matches so removing from Board.circuits does not
 					// invalidate the enumeration.
-					foreach (var cir in Board.circuits.Where(f => f.way > num).ToList())
+					foreach (var cir in Board.circuits.Where(f => f.number > num).ToList())
 					{
 						Board.circuits.Remove(
 							cir);
@@ -169,7 +169,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 			{
 				// Adds only the ways above the highest existing way; e.g. max way 6 and NoWays 8
 				// adds ways 7 and 8. Max throws if the board has no circuits.
-				for (var i = Board.circuits.Max(f => f.way) + 1; i <= num; i++)
+				for (var i = Board.circuits.Max(f => f.number) + 1; i <= num; i++)
 				{
 					Board.circuits.Add(new(i, Board.id, Board.phase));
 				}
@@ -180,7 +180,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 		else
 		{
 			await App.Instance.DisplayAlert("", $"No of Ways must be a numerical value", "OK");
-			((Entry)sender).Text = Board.circuits.Select(f => f.way).Distinct().Count().ToString();
+			((Entry)sender).Text = Board.circuits.Select(f => f.number).Distinct().Count().ToString();
 		}
 	}
 	async void BoardPhaseChanged(object sender, EventArgs e)

@@ -33,6 +33,7 @@ public partial class Page3_18_2 : ContentView, ISliderView
 
     public void Save()
     {
+        CertificateShell.Instance?.ViewModel.Certificate?.minor_works?.Save(true, true);
     }
 
     /// <summary>
