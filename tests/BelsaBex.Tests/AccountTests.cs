@@ -1,39 +1,54 @@
 using System.Globalization;
-using AndroidStandIn;
+using System.Reflection;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
 using BelsaBex.TransferModels;
 using BelsaBex.ViewModels.Settings;
+using IxsaNia.Models;
+using Microsoft.Maui.Networking;
 using Xunit;
 
 namespace BelsaBex.Tests
 {
     // The account jobs as the account pages run them (UserManager against the portal stand-in), and the admin
-    // data and settings the settings pages keep (models, list view models, AppSettings). Each test has its own
-    // device database; AppSettings is static, so every test class that opens it shares this collection.
-    [Collection("App database")]
-    public class AccountTests : IClassFixture<PortalServer>
+    // data and settings the settings pages keep (models, list view models, AppSettings), in the shared test database.
+    [Collection("AppDatabase")]
+    public class AccountTests : IClassFixture<PortalServer>, IDisposable
     {
         const string Password = "Sparky123!";
-        static readonly MyDeviceInfo TabletA = new() { DeviceName = "tablet A", DeviceModel = "SM-T1", Platform = "Android", OSVersion = "14", AppVersion = "1.0" };
-        static readonly MyDeviceInfo TabletB = new() { DeviceName = "tablet B", DeviceModel = "SM-T2", Platform = "Android", OSVersion = "14", AppVersion = "1.0" };
+        static readonly MyDeviceInfo TabletA = new() { DeviceName = "tablet A", DeviceModel = "SM-T1", Platform = "android", OSVersion = "14", AppVersion = "1.0" };
+        static readonly MyDeviceInfo TabletB = new() { DeviceName = "tablet B", DeviceModel = "SM-T2", Platform = "android", OSVersion = "14", AppVersion = "1.0" };
         readonly PortalServer portal;
-        readonly string database;
+        readonly AppDatabaseFixture db;
+        readonly UserProfile profile = Globals.UserProfile;
+        readonly string apiUrl = DataService.ApiUrl;
 
-        public AccountTests(PortalServer portal)
+        public AccountTests(AppDatabaseFixture db, PortalServer portal)
         {
+            this.db = db;
             this.portal = portal;
             // The app runs on UK tablets: the portal's dates are dd/MM/yyyy.
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-            Android.OS.Environment.DeviceRoot = Directory.CreateTempSubdirectory("device").FullName;
-            PlatformServices.Install(typeof(AppSettings).Assembly);
-            database = Path.Combine(Android.OS.Environment.DeviceRoot, "database.sql");
-            AppSettings.LoadSettings(database);
-            AppSettings.CheckDatabaseUpgrades();
+            typeof(Connectivity).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { new Online() });
             DataService.ApiUrl = portal.ApiUrl;
         }
 
-        static string NewUser() => Guid.NewGuid().ToString("N")[..8] + "@example.co.uk";
+        public void Dispose()
+        {
+            Globals.UserProfile = profile;
+            DataService.ApiUrl = apiUrl;
+        }
+
+        sealed class Online : IConnectivity
+        {
+            public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
+            public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+            public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
+        }
+
+        static string Token() => Guid.NewGuid().ToString("N")[..8];
+
+        static string NewUser() => Token() + "@example.co.uk";
 
         static async Task<string> RegisterAndLogIn()
         {
@@ -138,20 +153,21 @@ namespace BelsaBex.Tests
         public async Task ClientIsSavedAndFoundByItsPostcode()
         {
             await RegisterAndLogIn();
-            var c = new client { name = "Acme Ltd", address1 = "1 Mill Rd", town = "Leeds", postcode = "LS1 1AA" };
+            var postcode = "LS1 " + Token();
+            var c = new client { name = "Acme Ltd", address1 = "1 Mill Rd", town = "Leeds", postcode = postcode };
             Assert.Equal(WSResultStatus.SUCCESS, c.Validate().status);
             c.Save(true, true);
 
             var vm = new ClientsViewModel { OriginalClients = client.GetClients() };
-            vm.Search = "ls1";
-            Assert.Equal("Acme Ltd", Assert.Single(vm.Clients).name);
+            vm.Search = postcode.ToLower();
+            Assert.Equal(c.id, Assert.Single(vm.Clients).id);
         }
 
         [Fact]
         public async Task InstallationNeedsAClientAndIsFoundByItsClientsName()
         {
             await RegisterAndLogIn();
-            var c = new client { name = "Acme Ltd", address1 = "1 Mill Rd", town = "Leeds", postcode = "LS1 1AA" };
+            var c = new client { name = "Acme " + Token(), address1 = "1 Mill Rd", town = "Leeds", postcode = "LS1 1AA" };
             c.Save(true, true);
             var i = new installation { occupiers = "Unit 4", address1 = "4 Dock St", town = "Hull", postcode = "HU1 2BB" };
             Assert.Equal("Client is a required field.", i.Validate().data);
@@ -160,7 +176,7 @@ namespace BelsaBex.Tests
             i.Save(true, true);
 
             var vm = new InstallationsViewModel { OriginalInstallations = installation.GetInstallations() };
-            vm.Search = "acme";
+            vm.Search = c.name.ToUpper();
             Assert.Equal(c.id, Assert.Single(vm.Installations).client.id);
         }
 
@@ -168,20 +184,20 @@ namespace BelsaBex.Tests
         public async Task ContractorIsSavedAndFoundByItsTown()
         {
             await RegisterAndLogIn();
-            var co = new contractor { name = "Volt Electrical", address1 = "2 High St", town = "York", postcode = "YO1 3CC" };
+            var co = new contractor { name = "Volt Electrical", address1 = "2 High St", town = "York " + Token(), postcode = "YO1 3CC" };
             Assert.Equal(WSResultStatus.SUCCESS, co.Validate().status);
             co.Save(true, true);
 
             var vm = new ContractorsViewModel { OriginalContractors = contractor.GetContractors() };
-            vm.Search = "york";
-            Assert.Equal("Volt Electrical", Assert.Single(vm.Contractors).name);
+            vm.Search = co.town;
+            Assert.Equal(co.id, Assert.Single(vm.Contractors).id);
         }
 
         [Fact]
         public async Task EngineerNeedsAContractorAndKeepsItsInstrumentSerials()
         {
             await RegisterAndLogIn();
-            var co = new contractor { name = "Volt Electrical", address1 = "2 High St", town = "York", postcode = "YO1 3CC" };
+            var co = new contractor { name = "Volt " + Token(), address1 = "2 High St", town = "York", postcode = "YO1 3CC" };
             co.Save(true, true);
             var e = new engineer { name = "Jo Spark", position = "Inspector", serial_multifunction = "MFT-123" };
             Assert.Equal("Contractor is a required field.", e.Validate().data);
@@ -189,7 +205,7 @@ namespace BelsaBex.Tests
             e.Save(true, true);
 
             var vm = new EngineersViewModel { OriginalEngineers = engineer.GetEngineers() };
-            vm.Search = "volt";
+            vm.Search = co.name;
             var found = Assert.Single(vm.Engineers);
             Assert.Equal("MFT-123", found.serial_multifunction);
             Assert.Equal(co.id, found.contractor.id);
@@ -200,7 +216,7 @@ namespace BelsaBex.Tests
         {
             AppSettings.SetSetting("auto_ref", "Yes");
             AppSettings.SetSetting("ref_prefix", "EL-");
-            AppSettings.LoadSettings(database);
+            AppSettings.LoadSettings(db.DbPath);
             Assert.Equal("Yes", AppSettings.GetSetting("auto_ref"));
             Assert.Equal("EL-", AppSettings.GetSetting("ref_prefix"));
         }
@@ -208,9 +224,11 @@ namespace BelsaBex.Tests
         [Fact]
         public void ActionLogListsTheNewestFirst()
         {
-            LogManager.AddAction("Login appeared");
-            LogManager.AddAction("Home appeared");
-            Assert.Equal(new[] { "Home appeared", "Login appeared" }, LogManager.GetLogs().Select(l => l.Action).Take(2));
+            var first = "Login appeared " + Token();
+            var second = "Home appeared " + Token();
+            LogManager.AddAction(first);
+            LogManager.AddAction(second);
+            Assert.Equal(new[] { second, first }, LogManager.GetLogs().Select(l => l.Action).Take(2));
         }
     }
 }

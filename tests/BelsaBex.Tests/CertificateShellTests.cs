@@ -1,76 +1,120 @@
 using System.Reflection;
+using BelsaBex.Enums;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
 using BelsaBex.ViewModels.Generic;
 using BelsaBex.Views.Generic;
+using BelsaBex.Views.Generic.Modal;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
 using Xunit;
 
 namespace BelsaBex.Tests
 {
-    // The certificate jobs as the editor and the list run them: a new certificate made in the shell's create mode,
-    // the list's column sort and search, moving through an opened certificate's pages, copies opened in the shell,
-    // validation from the overview's button, delete. The pages are built as the app builds them; taps and clicks
-    // go to their handlers as the screen sends them.
+    // The certificate jobs as a user runs them in the app's window: a new certificate made from the overview of
+    // the shell's create mode, the list's column sort and search, and the row menu's open, copy, copy as EIC and
+    // delete, answered in the app's own pop-ups; moving through an opened certificate's pages; validating from
+    // the overview. Taps and clicks go to the handlers the way the screen sends them.
     [Collection("AppDatabase")]
     public class CertificateShellTests
     {
         public CertificateShellTests(AppDatabaseFixture db) => TestUi.Start();
 
-        static async Task<certificate> CreateInShell(string type)
+        static App App => (App)Application.Current;
+
+        /// <summary>New Certificate: the type and the client chosen, then Create Certificate on the overview.</summary>
+        static async Task<CertificateShell> CreateInShell(string type, string jobNo = null)
         {
-            var shell = new CertificateShell(new certificate { Version = "18.2" });
-            Assert.True(shell.ViewModel.CreateMode);
-            Assert.Equal("Create New Certificate", Assert.Single(shell.ViewModel.Pages).PageTitle);
-            var cert = shell.ViewModel.Certificate;
-            cert.TypeString = Assert.Single(shell.ViewModel.CertificateTypes, t => t == type);
-            cert.job_no = "SH-" + Guid.NewGuid().ToString("N")[..8];
-            Assert.True(await cert.Create());
-            return cert;
+            var client = new client { name = "Acme Ltd", address1 = "1 High St", town = "Leeds", postcode = "LS1 1AA" };
+            client.Save(true, true);
+            var creating = new CertificateShell(new certificate { Version = "18.2" });
+            App.Page = creating;
+            Assert.True(creating.ViewModel.CreateMode);
+            Assert.Equal("Create New Certificate", Assert.Single(creating.ViewModel.Pages).PageTitle);
+            var cert = creating.ViewModel.Certificate;
+            cert.TypeString = Assert.Single(creating.ViewModel.CertificateTypes, t => t == type);
+            cert.JobNo = jobNo ?? "SH-" + Guid.NewGuid().ToString("N")[..8];
+            cert.client_id = client.id;
+            cert.ClientIsInstallation = "Yes";
+
+            Click(creating.ViewModel.Pages[0].View, "Create Certificate");
+            var shell = await TestUi.WaitFor(() => App.Page is CertificateShell s && s != creating ? s : null);
+            Assert.True(shell.ViewModel.EditMode);
+            return shell;
         }
+
+        static void Click(Element root, string text) =>
+            ((IButtonController)root.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == text)).SendClicked();
 
         static T Find<T>(Element root, Func<T, bool> match) where T : Element =>
             root.GetVisualTreeDescendants().OfType<T>().First(match);
 
-        [Fact]
-        public async Task NewEicrAndEicOpenWithTheirOwnPagesAndMoveOnePageAtATime()
+        /// <summary>The certificate list on a 1280 x 800 screen, once it has loaded.</summary>
+        static async Task<(CertificateList page, CertificateListViewModel vm)> OpenList()
         {
-            var eicr = await CreateInShell("EICR (Amd 2 - 2022)");
-            var eic = await CreateInShell("EIC (Amd 2 - 2022)");
+            var list = new CertificateList();
+            ((IView)list).Arrange(new Microsoft.Maui.Graphics.Rect(0, 0, 1280, 800));
+            var vm = (CertificateListViewModel)list.BindingContext;
+            App.Page = list;
+            await TestUi.WaitFor(() => vm.OriginalCertificates != null && !vm.Loading ? vm : null);
+            Assert.True(vm.PerPage > 0);
+            return (list, vm);
+        }
 
-            var shell = new CertificateShell(AppSettings.Database.Find<certificate>(eic.id));
-            var vm = shell.ViewModel;
-            Assert.True(vm.EditMode);
-            Assert.Equal("Certificate Overview", vm.CurrentPage.PageTitle);
-            Assert.Contains(vm.Pages, p => p.PageTitle == "Design");
-            Assert.Contains(vm.Pages, p => p.IsBoard);
+        /// <summary>The list narrowed to the certificate's reference, as typed in the search box.</summary>
+        static async Task<CertificateList> Search(certificate cert)
+        {
+            var (list, vm) = await OpenList();
+            vm.Search = cert.job_no;
+            Assert.Equal(cert.id, Assert.Single(vm.Certificates).id);
+            return list;
+        }
+
+        /// <summary>A tap on the certificate's row, then a choice in the row menu.</summary>
+        static async Task RowMenu(CertificateList list, int certificateId, string action)
+        {
+            TestUi.Tap(Find<Grid>(list, g => g.BindingContext is certificate c && c.id == certificateId && g.GestureRecognizers.Count > 0));
+            await TestUi.Answer(action);
+        }
+
+        [Fact]
+        public async Task NewEicrAndEicOpenFromTheListAndMoveOnePageAtATime()
+        {
+            var eicr = (await CreateInShell("EICR (Amd 2 - 2022)")).ViewModel.Certificate;
+            var eic = (await CreateInShell("EIC (Amd 2 - 2022)")).ViewModel.Certificate;
+            Assert.Equal(CertificateType.EIC, AppSettings.Database.Find<certificate>(eic.id).type);
+
+            var (_, vm) = await OpenList();
+            Assert.Contains(vm.Certificates, c => c.id == eicr.id);
+            Assert.Contains(vm.Certificates, c => c.id == eic.id);
+            await RowMenu(await Search(eic), eic.id, "Open Certificate");
+            var shell = await TestUi.WaitFor(() => App.Page as CertificateShell);
+            Assert.Equal(eic.id, shell.ViewModel.Certificate.id);
+            Assert.Equal("Certificate Overview", shell.ViewModel.CurrentPage.PageTitle);
+            Assert.Contains(shell.ViewModel.Pages, p => p.PageTitle == "Design");
+            Assert.DoesNotContain(shell.ViewModel.Pages, p => p.PageTitle == "Observations");
 
             TestUi.Tap(Find<Label>(shell, l => l.Text == "Installation Details >"));
-            Assert.Equal(1, vm.CurrentIndex);
-            Assert.Same(vm.Pages[1].View, ((ContentView)shell.FindByName("page_host")).Content);
-            Assert.Equal("Certificate Overview", vm.PrevTitle);
-
-            var eicrPages = new CertificateShell(AppSettings.Database.Find<certificate>(eicr.id)).ViewModel.Pages;
-            Assert.Contains(eicrPages, p => p.PageTitle == "Observations");
-            Assert.DoesNotContain(eicrPages, p => p.PageTitle == "Design");
+            Assert.Equal(1, shell.ViewModel.CurrentIndex);
+            Assert.Same(shell.ViewModel.Pages[1].View, ((ContentView)shell.FindByName("page_host")).Content);
+            TestUi.Tap(Find<Label>(shell, l => l.Text == "< Certificate Overview"));
+            Assert.Equal(0, shell.ViewModel.CurrentIndex);
         }
 
         [Fact]
         public async Task ListSortsByTappedColumnBothWaysAndSearchesByReference()
         {
-            var first = await CreateInShell("EICR (Amd 2 - 2022)");
-            var second = await CreateInShell("EIC (Amd 2 - 2022)");
+            var prefix = "SO" + Guid.NewGuid().ToString("N")[..6];
+            var first = (await CreateInShell("EICR (Amd 2 - 2022)", prefix + "-B")).ViewModel.Certificate;
+            var second = (await CreateInShell("EIC (Amd 2 - 2022)", prefix + "-A")).ViewModel.Certificate;
             var ours = new[] { first.job_no, second.job_no }.Order().ToArray();
 
-            var list = new CertificateList();
-            var vm = (CertificateListViewModel)list.BindingContext;
-            vm.PerPage = 1000;
-            vm.UpdateList();
-            List<string> Shown() => vm.Certificates.Select(c => c.job_no).Where(ours.Contains).ToList();
-            Assert.Equal(2, Shown().Count);
-
+            var (list, vm) = await OpenList();
+            vm.Search = prefix;
+            List<string> Shown() => vm.Certificates.Select(c => c.job_no).ToList();
+            Assert.Equal(new[] { second.job_no, first.job_no }, Shown());
             var reference = (Label)list.FindByName("RefCol");
             TestUi.Tap(reference);
             Assert.Equal(ours, Shown());
@@ -82,75 +126,108 @@ namespace BelsaBex.Tests
 
             vm.Search = first.job_no.ToUpper();
             Assert.Equal(first.id, Assert.Single(vm.Certificates).id);
+            Assert.Equal("Cert. Ref. ▼", reference.Text);
         }
 
         [Fact]
-        public async Task CopiesOpenAsTheirOwnCertificateAndAnEicrCopiedAsEicGetsEicPages()
+        public async Task CopyAndCopyAsEicOpenNewCertificatesOfTheirType()
         {
-            var eicr = await CreateInShell("EICR (Amd 2 - 2022)");
-            eicr.LoadDetails(false, true);
+            var eicr = (await CreateInShell("EICR (Amd 2 - 2022)")).ViewModel.Certificate;
 
-            var copy = new CertificateShell(eicr.Copy()).ViewModel;
+            await RowMenu(await Search(eicr), eicr.id, "Copy Certificate");
+            await TestUi.Answer("Yes");
+            var copy = (await TestUi.WaitFor(() => App.Page as CertificateShell)).ViewModel;
             Assert.NotEqual(eicr.id, copy.Certificate.id);
-            Assert.True(copy.EditMode);
+            Assert.Equal(eicr.job_no, copy.Certificate.job_no);
             Assert.Contains(copy.Pages, p => p.PageTitle == "Observations");
 
-            var asEic = eicr.Copy(true);
-            await asEic.CreateSchedules(BelsaBex.Enums.CertificateType.EIC, "18.2");
-            asEic.Save(true, true);
-            var pages = new CertificateShell(asEic).ViewModel.Pages;
-            Assert.Contains(pages, p => p.PageTitle == "Design");
-            Assert.DoesNotContain(pages, p => p.PageTitle == "Observations");
+            var list = (await OpenList()).page;
+            ((CertificateListViewModel)list.BindingContext).Search = eicr.ExternalReference;
+            await RowMenu(list, eicr.id, "Copy to EIC A2");
+            await TestUi.Answer("Yes");
+            var asEic = (await TestUi.WaitFor(() => App.Page is CertificateShell s && s.ViewModel != copy ? s : null)).ViewModel;
+            Assert.Equal(CertificateType.EIC, AppSettings.Database.Find<certificate>(asEic.Certificate.id).type);
+            Assert.Contains(asEic.Pages, p => p.PageTitle == "Design");
+            Assert.DoesNotContain(asEic.Pages, p => p.PageTitle == "Observations");
+            Assert.Equal(CertificateType.EICR, AppSettings.Database.Find<certificate>(eicr.id).type);
         }
 
         [Fact]
-        public async Task ValidateButtonShowsTheFirstBlankPage()
+        public async Task ValidateButtonNamesTheFirstBlankPage()
         {
-            var cert = await CreateInShell("EICR (Amd 2 - 2022)");
-            var shell = new CertificateShell(AppSettings.Database.Find<certificate>(cert.id));
+            var shell = await CreateInShell("EICR (Amd 2 - 2022)");
             Assert.False(shell.ViewModel.HasValidationInfo);
 
-            var overview = (View)shell.ViewModel.Pages[0].View;
-            ((IButtonController)Find<Button>(overview, b => b.Text == "Validate")).SendClicked();
+            var overview = shell.ViewModel.Pages[0].View;
+            Click(overview, "Validate");
 
             Assert.True(shell.ViewModel.HasValidationInfo);
             Assert.False(shell.ViewModel.ValidationInfo.ValidationPassed);
             Assert.StartsWith("Details of installation", shell.ViewModel.ValidationInfo.ValidationMessage);
-            Assert.Equal(shell.ViewModel.ValidationInfo.ValidationMessage, Find<Label>(overview, l => l.Text == shell.ViewModel.ValidationInfo.ValidationMessage).Text);
+            Find<Label>(overview, l => l.Text == shell.ViewModel.ValidationInfo.ValidationMessage && l.IsVisible);
         }
 
         [Fact]
-        public async Task DeletedCertificateLeavesTheList()
+        public async Task NumberOfSourcesAddsAndRemovesAdditionalSuppliesWithTheirPages()
         {
-            var cert = await CreateInShell("EIC (Amd 2 - 2022)");
-            var vm = new CertificateListViewModel { PerPage = 1000 };
-            vm.UpdateList();
-            Assert.Contains(vm.Certificates, c => c.id == cert.id);
+            var shell = await CreateInShell("EICR (Amd 2 - 2022)");
+            var pages = shell.ViewModel.Pages.Count;
+            shell.ViewModel.CurrentIndex = 4;
 
-            await vm.Certificates.First(c => c.id == cert.id).DeleteEverythingAsync();
-            vm.UpdateList();
-            Assert.DoesNotContain(vm.Certificates, c => c.id == cert.id);
+            shell.ChangeAdditionalSupply(1, 3);
+            Assert.Equal(pages + 4, shell.ViewModel.Pages.Count);
+            Assert.Contains(shell.ViewModel.Pages, p => p.PageTitle == "Additional Supply 2: Particulars of Installation");
+            Assert.Equal(4, shell.ViewModel.CurrentIndex);
+
+            var reopened = new CertificateShell(AppSettings.Database.Find<certificate>(shell.ViewModel.Certificate.id));
+            Assert.Equal(2, reopened.ViewModel.Certificate.additional_supplies.Count);
+            reopened.ChangeAdditionalSupply(3, 1);
+            Assert.Equal(pages, reopened.ViewModel.Pages.Count);
+            Assert.Empty(AppSettings.Database.Table<supply>().Where(e => e.certificate_id == shell.ViewModel.Certificate.id && e.id != shell.ViewModel.Certificate.main_supply_id).ToList());
+        }
+
+        [Fact]
+        public async Task DeleteAsksTwiceThenTheCertificateLeavesTheList()
+        {
+            var cert = (await CreateInShell("EIC (Amd 2 - 2022)")).ViewModel.Certificate;
+
+            var list = await Search(cert);
+            var vm = (CertificateListViewModel)list.BindingContext;
+            await RowMenu(list, cert.id, "Delete Certificate");
+            await TestUi.Answer("Yes");
+            await TestUi.Answer("Keep");
+            Assert.NotNull(AppSettings.Database.Find<certificate>(cert.id));
+
+            await RowMenu(list, cert.id, "Delete Certificate");
+            await TestUi.Answer("Yes");
+            await TestUi.Answer("Delete");
+            await TestUi.WaitFor(() => vm.Certificates.Any(c => c.id == cert.id) ? null : "gone");
+            Assert.Null(AppSettings.Database.Find<certificate>(cert.id));
         }
     }
 
     /// <summary>
-    /// The app's UI on the test's thread: the main thread and the dispatcher run work at once, and the App (with
-    /// its resources) is the current application.
+    /// The app's window on the test's thread: the main thread and the dispatcher run work at once, the App (with
+    /// its resources) is the current application with its one window, and the app's pop-ups are answered here.
     /// </summary>
     static class TestUi
     {
         public static void Start()
         {
             DispatcherProvider.SetCurrent(new Inline());
-            typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
-                .Invoke(null, new object[] { (Func<bool>)(() => true), (Action<Action>)(a => a()) });
+            SetInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => true), (Action<Action>)(a => a()));
             if (Application.Current is not App)
             {
-                typeof(VersionTracking).GetMethod("SetDefault", BindingFlags.NonPublic | BindingFlags.Static)!
-                    .Invoke(null, new object[] { DispatchProxy.Create<IVersionTracking, Defaults>() });
-                Application.Current = new App();
+                SetInternal(typeof(VersionTracking), "SetDefault", DispatchProxy.Create<IVersionTracking, Defaults>());
+                SetInternal(typeof(DeviceInfo), "SetCurrent", DispatchProxy.Create<IDeviceInfo, Defaults>());
+                var app = new App();
+                Application.Current = app;
+                ((IApplication)app).CreateWindow(null);
             }
         }
+
+        static void SetInternal(Type type, string method, params object[] args) =>
+            type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
 
         /// <summary>A tap on the view, as the screen sends it to the view's tap recognizers.</summary>
         public static void Tap(View view)
@@ -160,13 +237,47 @@ namespace BelsaBex.Tests
                 send.Invoke(tap, new object[] { view, null });
         }
 
+        public static async Task<T> WaitFor<T>(Func<T> get) where T : class
+        {
+            for (int i = 0; i < 250; i++)
+            {
+                if (get() is T found)
+                    return found;
+                await Task.Delay(20);
+            }
+            throw new TimeoutException("The screen did not get there");
+        }
+
+        /// <summary>Picks the choice in the pop-up on top (its dismiss button too), as a tap on it would.</summary>
+        public static async Task Answer(string choice)
+        {
+            var navigation = ((App)Application.Current).Page.Navigation;
+            var picker = await WaitFor(() => navigation.ModalStack.LastOrDefault() as PickerView);
+            var vm = (PickerViewViewModel)picker.BindingContext;
+            var index = vm.Dismiss == choice && vm.ShowDismiss ? -1 : vm.Items.IndexOf(choice);
+            Assert.True(index >= 0 || vm.Dismiss == choice, choice + " is not offered");
+            await navigation.PopModalAsync(false);
+            picker.SelectedEvent(picker, index);
+        }
+
         sealed class Inline : IDispatcher, IDispatcherProvider
         {
             public bool IsDispatchRequired => false;
             public bool Dispatch(Action action) { action(); return true; }
             public bool DispatchDelayed(TimeSpan delay, Action action) { action(); return true; }
-            public IDispatcherTimer CreateTimer() => throw new NotSupportedException();
+            public IDispatcherTimer CreateTimer() => new Ticker();
             public IDispatcher GetForCurrentThread() => this;
+        }
+
+        sealed class Ticker : IDispatcherTimer
+        {
+            System.Threading.Timer timer;
+            public TimeSpan Interval { get; set; }
+            public bool IsRepeating { get; set; } = true;
+            public bool IsRunning => timer != null;
+            public event EventHandler Tick;
+            public void Start() => timer = new System.Threading.Timer(_ => { if (!IsRepeating) Stop(); Tick?.Invoke(this, EventArgs.Empty); }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+            public void Stop() { timer?.Dispose(); timer = null; }
         }
 
         public class Defaults : DispatchProxy

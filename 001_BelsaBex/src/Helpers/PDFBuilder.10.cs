@@ -1,8 +1,6 @@
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.ColorSpaces;
 using System.IO;
-using Mivoza.Pdf.Path;
 using Mivoza.Pdf.Graphics.Text;
 using BelsaBex.Helpers;
 using Mivoza.Pdf.Actions;
@@ -14,7 +12,6 @@ using System.Xml.Linq;
 using static Android.Content.ClipDescription;
 using BelsaBex.Models;
 using static SQLite.SQLite3;
-using Mivoza.Pdf.Resources;
 using static Android.Content.Res.Resources;
 using Maui.PDFView;
 using Microsoft.Maui.Platform;

@@ -4,7 +4,6 @@ using BelsaBex.Models;
 using BelsaBex.TransferModels;
 using Mivoza.Pdf.Graphics;
 using CommunityToolkit.Maui.Converters;
-using Mivoza.Pdf.Resources;
 using System;
 using System.IO;
 using int32 = System.Int32;

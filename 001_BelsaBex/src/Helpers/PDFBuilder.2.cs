@@ -832,9 +832,9 @@ namespace BelsaBex.Helpers
             }
 
 
-            MemoryStream ms = new MemoryStream();
-            document.Save(ms, true);
-            return ms;
+            MemoryStream output = new MemoryStream();
+            document.Save(output, true);
+            return output;
         }
 
 

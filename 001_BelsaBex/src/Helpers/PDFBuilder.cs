@@ -5,7 +5,6 @@ using System.IO;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Text;
-using static BelsaBex.TransferModels.Constants;
 
 namespace BelsaBex.Helpers
 {

@@ -122,13 +122,18 @@ namespace AndroidStandIn
             Attach(e.Element);
         }
 
-        /// <summary>Gives the element (and what it holds) a handler, as the platform does when it shows them.</summary>
+        /// <summary>Gives the element (and what it holds) a handler, as the platform does when it shows them; a page
+        /// shown is laid out at the screen's size (Page.Width and Height), as Android lays out its content.</summary>
         public void Attach(Element element)
         {
             foreach (var e in Tree.All(element))
             {
                 if (e is VisualElement ve && ve.Handler == null)
+                {
                     ve.Handler = new StandInViewHandler(MauiContext);
+                    if (ve is Page page && page.Parent is Microsoft.Maui.Controls.Window)
+                        ((IView)page).Arrange(new Rect(0, 0, Android.Views.Window.ScreenWidth, Android.Views.Window.ScreenHeight));
+                }
             }
         }
     }

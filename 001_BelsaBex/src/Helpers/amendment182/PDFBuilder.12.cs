@@ -43,7 +43,8 @@ namespace BelsaBex.Helpers.amendment182
             slo.Y = y;
             slo.Height = 10;
 
-            var combinedY = 0.0;
+            combinedY = 0;
+            currentCertificate = certificate;
 
             // Section heading
             PdfGraphics c2 = document.Pages[PageNo].Graphics;
@@ -52,12 +53,12 @@ namespace BelsaBex.Helpers.amendment182
             // Move Y positon
             slo.Y = 508;
 
-            string C1 = "";
-            string C2 = "";
-            string C3 = "";
-            string FI = "";
-            string LIM = "";
-            string NV = "";
+            C1 = "";
+            C2 = "";
+            C3 = "";
+            FI = "";
+            LIM = "";
+            NV = "";
 
             var observationCount = 0;
 
@@ -166,8 +167,8 @@ namespace BelsaBex.Helpers.amendment182
 
 
                     // ShowNextPage runs after the summary is drawn, so the summary lands on the
-                    // page that just filled. The code list strings are not reset, so each later
-                    // summary shows the totals so far.
+                    // page that just filled. The new page starts with empty code lists, so each
+                    // summary shows the codes of its own page.
                     await ShowNextPage();
 
                 }
@@ -577,6 +578,7 @@ namespace BelsaBex.Helpers.amendment182
         public async Task DrawAssociatedImagesPage(double y, PdfBrush customBrush, certificate certificate)
         {
             var combinedY = 0.0;
+            currentCertificate = certificate;
 
             // Init Y position
             slo.X = 161;

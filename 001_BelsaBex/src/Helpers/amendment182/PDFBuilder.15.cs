@@ -144,7 +144,7 @@ namespace BelsaBex.Helpers.amendment182
                 slo.Y = 215 + extentContentOffset;
                 slo.Width = 522;
                 slo.Height = 40;
-                DrawStringWithPossibleContinuation(certificate.certificate_details.installation_extent, "Extent of the installation covered by this certificate");
+                DrawStringWithPossibleContinuation(certificate.certificate_details.installation_extent, "Extent of the installation covered by this certificate", slo.Height);
             }
         }
 
@@ -657,10 +657,10 @@ namespace BelsaBex.Helpers.amendment182
                     switch (item.result.Outcome)
                     {
                         case "Yes":
-                            DrawTick(545, y, 15, 15, small:small);
+                            DrawTick(545, y, 15, 15, smallTick: small);
                             break;
                         case "No":
-                            DrawCross(545, y, 15, 15, small: small);
+                            DrawCross(545, y, 15, 15, smallCrossBool: small);
                             break;
                         case "NA":
                             slo.X = 545;

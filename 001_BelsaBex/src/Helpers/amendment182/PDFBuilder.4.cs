@@ -2,8 +2,6 @@ using Microsoft.Maui.Controls.Shapes;
 using BelsaBex.Models;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.AcroForms;
-using static SQLite.SQLiteConnectionPool;
 using static System.Net.Mime.MediaTypeNames;
 using AutoMapper;
 

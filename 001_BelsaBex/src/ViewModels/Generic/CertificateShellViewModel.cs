@@ -92,7 +92,11 @@ namespace BelsaBex.ViewModels.Generic
                 {
                     return;
                 }
-                (CurrentPage?.View as ISliderView)?.Save();
+                // A page already taken out of the list (a deleted board) is not saved.
+                if (CurrentPage != null && Pages.Contains(CurrentPage))
+                {
+                    (CurrentPage.View as ISliderView)?.Save();
+                }
                 _currentIndex = value;
                 CurrentPage = Pages[value];
                 (CurrentPage.View as ISliderView)?.Load();
@@ -115,7 +119,13 @@ namespace BelsaBex.ViewModels.Generic
         /// </summary>
         public void UpdateBottomNav()
         {
-            if (_currentIndex >= Pages.Count)
+            // Pages added or taken out before the page shown move it along the list.
+            var shown = CurrentPage == null ? -1 : Pages.IndexOf(CurrentPage);
+            if (shown >= 0)
+            {
+                _currentIndex = shown;
+            }
+            else if (_currentIndex >= Pages.Count)
             {
                 _currentIndex = Pages.Count - 1;
             }
@@ -126,6 +136,7 @@ namespace BelsaBex.ViewModels.Generic
                     page.NavTitle = page.PageTitle;
                 }
             }
+            Changed(nameof(CurrentIndex));
             Changed(nameof(PrevTitle));
             Changed(nameof(NextTitle));
             Changed(nameof(HasPrev));

@@ -163,6 +163,9 @@ public partial class CertificateOverview : ContentView, ISliderView
             }
 
             doc.uri = path;
+            // The schedule is kept with the certificate, so it is listed on it afterwards.
+            doc.Save();
+            CertificateShell.Instance?.ViewModel.Certificate?.documents.Insert(0, doc);
             DocumentRowClick(doc);
 
         }
@@ -439,6 +442,9 @@ public partial class CertificateOverview : ContentView, ISliderView
         }
 
         doc.uri = path;
+        // The made PDF is kept with the certificate, so it is listed on it afterwards.
+        doc.Save();
+        CertificateShell.Instance?.ViewModel.Certificate?.documents.Insert(0, doc);
         // The flag is cleared before opening the document, so the options UI does not hold it.
         CreatingPDF = false;
         DocumentRowClick(doc);

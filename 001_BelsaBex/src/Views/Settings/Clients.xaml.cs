@@ -42,11 +42,12 @@ public partial class Clients : ContentPage
 
     private async void Client_Selected(object sender, SelectionChangedEventArgs e)
     {
-        var selected = ViewModel.SelectedClient;
+        // The tapped row comes with the event; the bound selection may not be updated yet.
+        var selected = e.CurrentSelection.FirstOrDefault() as client;
         if (selected == null || Clicked)
             return;
         Clicked = true;
-        ViewModel.SelectedClient = null;
+        ((CollectionView)sender).SelectedItem = null;
 
         if (ViewModel.IsSelector)
         {

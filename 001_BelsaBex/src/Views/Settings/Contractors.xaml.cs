@@ -37,11 +37,12 @@ public partial class Contractors : ContentPage
 
     private async void Contractor_Selected(object sender, SelectionChangedEventArgs e)
     {
-        var selected = ViewModel.SelectedContractor;
+        // The tapped row comes with the event; the bound selection may not be updated yet.
+        var selected = e.CurrentSelection.FirstOrDefault() as contractor;
         if (selected == null || Clicked)
             return;
         Clicked = true;
-        ViewModel.SelectedContractor = null;
+        ((CollectionView)sender).SelectedItem = null;
 
         if (ViewModel.IsSelector)
         {

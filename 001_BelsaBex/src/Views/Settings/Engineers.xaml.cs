@@ -41,11 +41,12 @@ public partial class Engineers : ContentPage
 
     private async void Engineer_Selected(object sender, SelectionChangedEventArgs e)
     {
-        var selected = ViewModel.SelectedEngineer;
+        // The tapped row comes with the event; the bound selection may not be updated yet.
+        var selected = e.CurrentSelection.FirstOrDefault() as engineer;
         if (selected == null || Clicked)
             return;
         Clicked = true;
-        ViewModel.SelectedEngineer = null;
+        ((CollectionView)sender).SelectedItem = null;
 
         if (ViewModel.IsSelector)
         {

@@ -41,11 +41,12 @@ public partial class Installations : ContentPage
 
     private async void Installation_Selected(object sender, SelectionChangedEventArgs e)
     {
-        var selected = ViewModel.SelectedInstallation;
+        // The tapped row comes with the event; the bound selection may not be updated yet.
+        var selected = e.CurrentSelection.FirstOrDefault() as installation;
         if (selected == null || Clicked)
             return;
         Clicked = true;
-        ViewModel.SelectedInstallation = null;
+        ((CollectionView)sender).SelectedItem = null;
 
         if (ViewModel.IsSelector)
         {

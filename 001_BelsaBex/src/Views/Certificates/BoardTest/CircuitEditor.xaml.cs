@@ -38,7 +38,7 @@ public partial class CircuitEditor
 
     private void CloseClicked(object sender, TappedEventArgs e)
     {
-        Model.Circuit.Save(save_local: true);
+        Model.Circuit.Save(true);
 
         Navigation.PopModalAsync();
     }
@@ -119,7 +119,7 @@ public partial class CircuitEditor
 
                         // Saves the source circuit before the editor switches away from it, so
                         // edits made before copying are kept.
-                        Model.Circuit.Save(save_local: true);
+                        Model.Circuit.Save(true);
                         Model.Circuit = Model.Board.circuits.Last();
                         CheckPreviousNext();
 
@@ -146,7 +146,7 @@ public partial class CircuitEditor
                                     Model.Board.circuits.Insert(cIndex, copyToCircuit);
                                     Model.Board.RenumberCircuits();
 
-                                    Model.Circuit.Save(save_local: true);
+                                    Model.Circuit.Save(true);
                                     Model.Circuit = Model.Board.circuits[cIndex];
                                     CheckPreviousNext();
                                     copied_circuit = true;
@@ -160,7 +160,7 @@ public partial class CircuitEditor
                                 Model.Board.circuits.Insert(cIndex, copyToCircuit);
                                 Model.Board.RenumberCircuits();
 
-                                Model.Circuit.Save(save_local: true);
+                                Model.Circuit.Save(true);
                                 Model.Circuit = Model.Board.circuits[cIndex];
                                 CheckPreviousNext();
                                 copied_circuit = true;
@@ -297,7 +297,7 @@ public partial class CircuitEditor
                 save_btn.Text = "...";
             });
         });
-        Model.Circuit.Save(save_local: true);
+        Model.Circuit.Save(true);
         Model.Board.UpdateCircuitStringList();
         CheckPreviousNext();
         MainThread.BeginInvokeOnMainThread(() => 
@@ -318,7 +318,7 @@ public partial class CircuitEditor
     private void NextCircuitClicked(object sender, EventArgs e)
     {
         // Saves before moving, so leaving a circuit with Next or Previous always keeps its edits.
-        Model.Circuit.Save(save_local: true);
+        Model.Circuit.Save(true);
 
         var currentIndex = Model.Board.circuits.IndexOf(Model.Circuit);
         currentIndex += 1;
@@ -335,7 +335,7 @@ public partial class CircuitEditor
 
     private void PrevCircuitClicked(object sender, EventArgs e)
     {
-        Model.Circuit.Save(save_local: true);
+        Model.Circuit.Save(true);
 
         var currentIndex = Model.Board.circuits.IndexOf(Model.Circuit);
         currentIndex -= 1;
@@ -351,7 +351,7 @@ public partial class CircuitEditor
 
     private void AddCircuitClicked(object sender, EventArgs e)
     {
-        Model.Circuit.Save(save_local: true);
+        Model.Circuit.Save(true);
 
         // The new circuit takes the current circuit's number plus one and is appended at the end
         // of the list, whatever position the current circuit holds.

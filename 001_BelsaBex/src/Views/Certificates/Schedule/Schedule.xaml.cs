@@ -37,8 +37,11 @@ public partial class Schedule : ContentView, Controls.ISliderView
     {
         var cert = Generic.CertificateShell.Instance?.ViewModel.Certificate;
         if (cert == null) return;
-        foreach (var item in cert.schedules ?? new System.Collections.ObjectModel.ObservableCollection<schedule_item>())
-            item.result?.Save(true, true);
+        AppSettings.Database.RunInTransaction(() =>
+        {
+            foreach (var item in cert.schedules ?? new System.Collections.ObjectModel.ObservableCollection<schedule_item>())
+                item.result?.Save(true, true);
+        });
         cert.certificate_details?.Save(true, true);
     }
     /// <summary>

@@ -52,8 +52,11 @@ public partial class Schedule_18_2 : ContentView, ISliderView
     {
         var cert = CertificateShell.Instance?.ViewModel.Certificate;
         if (cert == null) return;
-        foreach (var item in cert.schedules ?? new System.Collections.ObjectModel.ObservableCollection<schedule_item>())
-            item.result?.Save(true, true);
+        AppSettings.Database.RunInTransaction(() =>
+        {
+            foreach (var item in cert.schedules ?? new System.Collections.ObjectModel.ObservableCollection<schedule_item>())
+                item.result?.Save(true, true);
+        });
         cert.certificate_details?.Save(true, true);
     }
 

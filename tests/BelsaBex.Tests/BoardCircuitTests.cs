@@ -1,0 +1,162 @@
+using BelsaBex.Controls;
+using BelsaBex.Enums;
+using BelsaBex.Helpers;
+using BelsaBex.Models;
+using BelsaBex.Views.Certificates.BoardTest;
+using BelsaBex.Views.Generic;
+using Microsoft.Maui.Controls;
+using Xunit;
+
+namespace BelsaBex.Tests
+{
+    // Distribution boards and their circuits: copying a board, moving and splitting circuits, the Max Zs limit a
+    // circuit takes from its protective device, and the circuits window's flood fill and Max Zs check.
+    [Collection("AppDatabase")]
+    public class BoardCircuitTests
+    {
+        public BoardCircuitTests(AppDatabaseFixture db) { }
+
+        static async Task<certificate> NewEicr()
+        {
+            var cert = new certificate { type = CertificateType.EICR, Version = "18.2", job_no = "BC-" + Guid.NewGuid().ToString("N")[..6] };
+            Assert.True(await cert.Create());
+            cert.LoadDetails(false, false);
+            return cert;
+        }
+
+        static board BoardWith(certificate cert, params string[] designations)
+        {
+            var brd = new board(cert.id, cert.installation_id, cert.boards.Count + 1);
+            for (int i = 1; i < designations.Length; i++)
+                brd.AddCircuit(brd.circuits.Count);
+            for (int i = 0; i < designations.Length; i++)
+                brd.circuits[i].Designation = designations[i];
+            brd.Save();
+            return brd;
+        }
+
+        static List<circuit> Stored(board brd) =>
+            AppSettings.Database.Table<circuit>().Where(e => e.board_id == brd.id).OrderBy(e => e.number).ToList();
+
+        [Fact]
+        public async Task CopiedBoardTakesItsOwnCopyOfEveryCircuit()
+        {
+            var cert = await NewEicr();
+            var original = BoardWith(cert, "Lights", "Sockets");
+            original.circuits[1].CircuitR1 = "0.45";
+            original.Save();
+
+            var copy = new board(original);
+
+            Assert.Equal("Copy of " + original.designation, copy.designation);
+            Assert.Equal(original.number + 1, copy.number);
+            Assert.Equal(new[] { "Lights", "Sockets" }, Stored(copy).Select(c => c.designation));
+            Assert.Equal("0.45", Stored(copy)[1].circuit_r1);
+            Assert.Equal(2, Stored(original).Count);
+            // A second board on the certificate never repeats a designation.
+            Assert.NotEqual(original.designation, new board(cert.id, cert.installation_id, original.number).designation);
+        }
+
+        [Fact]
+        public async Task MovedCircuitStopsAtTheEndsAndEveryRowIsRenumbered()
+        {
+            var cert = await NewEicr();
+            var brd = BoardWith(cert, "A", "B", "C", "D");
+
+            brd.MoveCircuit(10, brd.circuits[0]);
+            Assert.Equal("BCDA", string.Concat(Stored(brd).Select(c => c.designation)));
+            brd.MoveCircuit(-2, brd.circuits[2]);
+            Assert.Equal("DBCA", string.Concat(Stored(brd).Select(c => c.designation)));
+
+            brd.DeleteCircuit(brd.circuits[1]);
+            Assert.Equal(new[] { 1, 2, 3 }, Stored(brd).Select(c => c.number));
+            Assert.Equal("DCA", string.Concat(Stored(brd).Select(c => c.designation)));
+        }
+
+        [Fact]
+        public async Task SplitAddsTheOtherPhasesInOrderAndTpTakesThemBack()
+        {
+            var cert = await NewEicr();
+            var brd = BoardWith(cert, "Cooker", "Shower");
+            brd.circuits[0].Phase = "L2";
+
+            brd.SplitCircuit(this, new SplitCircuitEventArgs(1, "L2"));
+
+            Assert.Equal(new[] { "L1", "L2", "L3" }, brd.circuits.Take(3).Select(c => c.phase));
+            Assert.All(brd.circuits.Take(3), c => Assert.Equal(1, c.number));
+            Assert.Equal(3, AppSettings.Database.Table<circuit>().Where(e => e.board_id == brd.id && e.number == 1).Count());
+
+            brd.circuits[1].Phase = "TP";
+            brd.SplitCircuit(this, new SplitCircuitEventArgs(1, "TP"));
+
+            Assert.Equal(new[] { "TP", "" }, brd.circuits.Select(c => c.phase));
+            Assert.Equal(1, AppSettings.Database.Table<circuit>().Where(e => e.board_id == brd.id && e.number == 1).Count());
+        }
+
+        [Fact]
+        public void MaxZsFollowsTheDeviceAndFlagsReadingsAboveEightyPercent()
+        {
+            var cct = new circuit { ProtectiveDevice = "60898 MCB", ProtectiveType = "B", MaxDisconnection = "0.4" };
+            cct.ProtectiveRating = "32";
+            Assert.Equal("1.37", cct.MaxZs);
+
+            cct.EarthFault = "1.10";
+            Assert.True(cct.MaxZsInRange());
+            cct.EarthFault = "1.12";
+            Assert.False(cct.MaxZsInRange());
+
+            // A device the table has no figure for clears the limit, so no reading is flagged.
+            cct.ProtectiveDevice = "Unknown";
+            Assert.Equal("", cct.MaxZs);
+            Assert.True(cct.MaxZsInRange());
+        }
+
+        [Fact]
+        public async Task FloodFillFillsOnlyEmptyCircuitsInUse()
+        {
+            TestUi.Start();
+            var cert = await NewEicr();
+            var brd = BoardWith(cert, "Lights", "Sockets", "Spare");
+            brd.circuits[1].CircuitR1 = "0.50";
+            var page = new CircuitsWindows_18_2(ref brd);
+            var flood = page.FindByName<IxsaNiaCircuitEntry>("flood_circuit_r1");
+
+            flood.Text = "0.8";
+            flood.Text = "0.9";
+
+            Assert.Equal(new[] { "0.9", "0.50", "" }, Stored(brd).Select(c => c.circuit_r1));
+        }
+
+        [Fact]
+        public async Task CheckMaxZsAddsAnObservationForTheOverLimitCircuit()
+        {
+            TestUi.Start();
+            var cert = await NewEicr();
+            var shell = new CertificateShell(cert);
+            ((App)Application.Current).Page = shell;
+            var brd = shell.ViewModel.Certificate.boards[0];
+            brd.AddCircuit(1);
+            var over = brd.circuits[1];
+            over.ProtectiveDevice = "60898 MCB";
+            over.ProtectiveType = "B";
+            over.MaxDisconnection = "0.4";
+            over.ProtectiveRating = "32";
+            over.EarthFault = "1.50";
+            brd.Save();
+            var page = new CircuitsWindows_18_2(ref brd);
+            await shell.Navigation.PushModalAsync(page, false);
+
+            ((IButtonController)page.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Check Max Zs")).SendClicked();
+            await TestUi.Answer("Check Zs");
+            await TestUi.Answer("Add Observation");
+            await TestUi.Answer("Yes Please");
+            await TestUi.Answer("OK");
+
+            var obs = Assert.Single(AppSettings.Database.Table<observation>().Where(o => o.certificate_id == cert.id).ToList());
+            Assert.Equal(over.id, obs.circuit_id);
+            Assert.Equal(ScheduleResult.C2, obs.result);
+            Assert.Contains("Circuit #2", obs.comment);
+            Assert.Contains(shell.ViewModel.Certificate.observations, o => o.id == obs.id);
+        }
+    }
+}
