@@ -72,6 +72,8 @@ namespace Portal
         public long Revision { get; set; }
         /// <summary>Per device id, the revision that device last sent or confirmed.</summary>
         public Dictionary<string, long> DeviceSeen { get; set; } = new();
+        /// <summary>The accounts that have copied this certificate (AppCopyCert).</summary>
+        public List<string> CopiedBy { get; set; } = new();
     }
 
     public class PortalState

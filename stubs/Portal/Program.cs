@@ -61,6 +61,8 @@ namespace Portal
             api.MapPost("AppCertGet", async (HttpRequest r) => Wire.Node(await Store.Use(CertGet(await Wire.Read<AppCertGetDto>(r)))));
             api.MapPost("AppCertConfirm", async (HttpRequest r) => Wire.Json(await Store.Use(CertConfirm(await Wire.Read<AppCertConfirmDto>(r)))));
             api.MapPost("AppCertPostUpdate", async (HttpRequest r) => Wire.Json(await Store.Use(CertPostUpdate(await Wire.ReadNode(r)))));
+            api.MapPost("AppGetUserCerts", async (HttpRequest r) => Wire.Json(await Store.Use(GetUserCerts(await Wire.Read<OtherUserCertsRequest>(r)))));
+            api.MapPost("AppCopyCert", async (HttpRequest r) => Wire.Json(await Store.Use(CopyCert(await Wire.ReadNode(r)))));
         }
 
         // ---------------------------------------------------------------- accounts and licence
@@ -447,6 +449,80 @@ namespace Portal
                 Status = WSResultStatus.OK,
                 LastSyncDate = PortalStore.Format(now),
                 LastSyncUser = cert.UpdatedBy
+            };
+        };
+    
+        // ---------------------------------------------------------------- other users' certificates
+
+        /// <summary>A certificate of another account of the company, as the cloud certificates list shows it.</summary>
+        static OtherUserCertificate Listed(PortalState state, CertRecord cert, JsonObject body, Account owner, Account viewer) => new OtherUserCertificate
+        {
+            ExternalReference = cert.Ref,
+            CurrentUserId = owner.Id,
+            CurrentUserName = owner.FullName,
+            CertType = ((BelsaBex.Enums.CertificateType)cert.Type).ToString(),
+            Client = state.Clients.FirstOrDefault(x => x.CompanyId == owner.CompanyId && x.Item.ExternalReference == cert.ClientRef)?.Item.Name,
+            Installation = state.Installations.FirstOrDefault(x => x.CompanyId == owner.CompanyId && x.Item.ExternalReference == cert.InstallationRef)?.Item.Address1,
+            LastUpdated = PortalStore.Format(cert.Updated),
+            HasBeenCopied = cert.CopiedBy.Contains(viewer.Id),
+            CertificateReference = cert.JobNo,
+            Status = (BelsaBex.Enums.CertificateStatus)Wire.Int(body, "status")
+        };
+
+        Func<PortalState, OtherUserCertificatesDto> GetUserCerts(OtherUserCertsRequest m) => state =>
+        {
+            var account = Licensed(state, m.Access_key);
+            if (account == null)
+                return new OtherUserCertificatesDto { Status = (int)WSResultStatus.UNAUTHORISED };
+            // The certificates of the company's other accounts.
+            var list = new List<OtherUserCertificate>();
+            foreach (var cert in state.Certificates.Where(c => !c.Deleted && c.AccountId != account.Id))
+            {
+                var owner = state.Accounts.FirstOrDefault(a => a.Id == cert.AccountId);
+                if (owner == null || owner.CompanyId != account.CompanyId)
+                    continue;
+                var item = Listed(state, cert, JsonNode.Parse(Store.ReadCertificate(cert.Ref) ?? "{}") as JsonObject, owner, account);
+                item.CertificateId = list.Count + 1;
+                list.Add(item);
+            }
+            return new OtherUserCertificatesDto { OtherUserCertificates = list, Status = (int)WSResultStatus.OK };
+        };
+
+        Func<PortalState, OtherUserCertificatesDto> CopyCert(JsonObject m) => state =>
+        {
+            var account = Licensed(state, Wire.Str(m, "AccessKey"));
+            if (account == null)
+                return new OtherUserCertificatesDto { Status = (int)WSResultStatus.UNAUTHORISED };
+            var original = state.Certificates.FirstOrDefault(c => c.Ref == Wire.Str(m, "ExternalReference") && !c.Deleted);
+            var owner = original == null ? null : state.Accounts.FirstOrDefault(a => a.Id == original.AccountId);
+            if (owner == null || owner.CompanyId != account.CompanyId)
+                return new OtherUserCertificatesDto { Status = (int)WSResultStatus.NOT_FOUND };
+            // The copy is a certificate of this account under a new reference; the device downloads and confirms it.
+            var body = JsonNode.Parse(Store.ReadCertificate(original.Ref)) as JsonObject;
+            var copy = new CertRecord
+            {
+                Ref = Guid.NewGuid().ToString(),
+                AccountId = account.Id,
+                Updated = PortalStore.Now(),
+                Revision = 1,
+                UpdatedBy = $"{account.FullName} ({account.DeviceName})",
+                Type = original.Type,
+                JobNo = original.JobNo,
+                ClientRef = original.ClientRef,
+                InstallationRef = original.InstallationRef,
+                InstallationIsClient = original.InstallationIsClient,
+                Version = original.Version
+            };
+            body["ExternalReference"] = copy.Ref;
+            body["last_updated_string"] = PortalStore.Format(copy.Updated);
+            Store.WriteCertificate(copy.Ref, body.ToJsonString());
+            state.Certificates.Add(copy);
+            if (!original.CopiedBy.Contains(account.Id))
+                original.CopiedBy.Add(account.Id);
+            return new OtherUserCertificatesDto
+            {
+                OtherUserCertificates = new List<OtherUserCertificate> { Listed(state, copy, body, account, account) },
+                Status = (int)WSResultStatus.OK
             };
         };
     }

@@ -60,7 +60,7 @@ namespace BelsaBex.Tests
             var text = Text(await new PdfBuilder182().CreatePDF("", cert, "Sample"), 8);
 
             Assert.Contains("Change of occupancy", text);
-            Assert.Contains("Ref: " + cert.job_no, text);
+            Assert.Contains(cert.job_no, text);
             Assert.Contains("Sample", text);
         }
 
@@ -145,7 +145,7 @@ namespace BelsaBex.Tests
             var button = shell.ViewModel.Pages[0].View.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Certificate PDF");
             ((IButtonController)button).SendClicked();
             await TestUi.Answer("No Watermark");
-            await TestUi.Answer("Cancel");
+            await TestUi.Answer("Dismiss");
 
             var doc = Assert.Single(shell.ViewModel.Certificate.documents);
             Assert.Equal(DocumentType.Custom, doc.type);

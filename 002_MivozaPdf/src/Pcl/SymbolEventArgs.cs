@@ -188,9 +188,10 @@ namespace Mivoza.Pdf.Pcl
 
 			List<string> result = new List<string>();
 
-			if (layout.VerticalAlign == PdfStringVerticalAlign.Top)
+			// Baseline fills the height as Top does, with the first line's baseline on the layout's Y.
+			if (layout.VerticalAlign == PdfStringVerticalAlign.Top || layout.VerticalAlign == PdfStringVerticalAlign.Baseline)
 			{
-				firstLineOffset = appearance.Font.BuildOutline;
+				firstLineOffset = layout.VerticalAlign == PdfStringVerticalAlign.Baseline ? 0.0 : appearance.Font.BuildOutline;
 
 				double availableHeight = 0d;
 

@@ -1,4 +1,6 @@
+using System.Collections.ObjectModel;
 using BelsaBex.Controls;
+using BelsaBex.Helpers;
 using BelsaBex.TransferModels;
 using Maui.PDFView;
 using BelsaBex.ViewModels.Generic;
@@ -6,9 +8,113 @@ namespace BelsaBex.Views.Generic;
 
 public partial class OtherCerts : ContentPage
 {
+	readonly UserCertificateListViewModel ViewModel = new()
+	{
+		Title = "Cloud Certificates",
+		OrderByValues = new() { "Certificate Reference", "UID", "User", "Client", "Installation", "Type", "Status", "Last Updated" },
+		UserCertificates = new(),
+		OriginalUserCertificates = new()
+	};
+	private bool Clicked = false;
+
 	public OtherCerts()
 	{
 		InitializeComponent();
+		certificates_list.ItemTemplate = CreateCertificateRowTemplate();
+		BindingContext = ViewModel;
+	}
+
+	protected override void OnAppearing()
+	{
+		base.OnAppearing();
+		_ = LoadCertificates();
+	}
+
+	/// <summary>
+	/// Fetches the company's certificates of other users from the portal and shows them, keeping
+	/// the search and order chosen.
+	/// </summary>
+	private async Task LoadCertificates()
+	{
+		if (ViewModel.Loading)
+			return;
+		ViewModel.Loading = true;
+		await App.Instance.DisplayLoadingAsync("Getting cloud certificates...");
+		var response = await DataService.GetOtherUserCerts();
+		await App.Instance.DismissLoading();
+		ViewModel.Loading = false;
+
+		if (response == null || response.Status != 200 || response.OtherUserCertificates == null)
+		{
+			await App.Instance.DisplayAlert("", "There has been a problem getting the cloud certificates. Please try again soon.", "OK");
+			return;
+		}
+
+		// A fresh list clears the search and order; the new binding context shows it.
+		ViewModel.OriginalUserCertificates = new ObservableCollection<OtherUserCertificate>(response.OtherUserCertificates);
+		ViewModel.UserCertificates = new ObservableCollection<OtherUserCertificate>(response.OtherUserCertificates);
+		if (!string.IsNullOrEmpty(ViewModel.Search))
+			ViewModel.Search = "";
+		ViewModel.OrderBy = null;
+		BindingContext = null;
+		BindingContext = ViewModel;
+	}
+
+	/// <summary>
+	/// A row offers to copy that certificate to this device: the portal makes the copy under this
+	/// user, which is then downloaded, saved and confirmed.
+	/// </summary>
+	private async void Row_Selected(object sender, TappedEventArgs e)
+	{
+		if (Clicked || e.Parameter is not OtherUserCertificate cert)
+			return;
+		Clicked = true;
+		ViewModel.Selected = cert;
+
+		var message = cert.HasBeenCopied
+			? "This certificate has already been copied. Copy it to this device again?"
+			: "Copy certificate " + cert.CertificateReference + " to this device?";
+		if (await App.Instance.DisplayAlert("", message, "Copy", "Cancel"))
+		{
+			await App.Instance.DisplayLoadingAsync("Copying certificate...");
+			var result = await DataService.CopyCert(cert.ExternalReference);
+			await App.Instance.DismissLoading();
+			if (result != null && result.Status == SynnStatus.Success)
+			{
+				await App.Instance.DisplayAlert("", "The certificate has been copied to this device and is in My Certificates.", "OK");
+				await LoadCertificates();
+			}
+			else
+			{
+				await App.Instance.DisplayAlert("", "There has been a problem copying the certificate. Please try again soon.", "OK");
+			}
+		}
+		Clicked = false;
+	}
+
+	private void Home_Clicked(object sender, TappedEventArgs e)
+	{
+		if (Clicked)
+			return;
+		Clicked = true;
+		App.Instance.Page = new Home();
+	}
+
+	private void Back_Clicked(object sender, TappedEventArgs e)
+	{
+		if (Clicked)
+			return;
+		Clicked = true;
+		App.Instance.Page = new CertificateList();
+	}
+
+	private async void Update_Clicked(object sender, TappedEventArgs e)
+	{
+		if (Clicked)
+			return;
+		Clicked = true;
+		await LoadCertificates();
+		Clicked = false;
 	}
 
 	private DataTemplate CreateCertificateRowTemplate()
