@@ -18,10 +18,7 @@ namespace CommunityToolkit.Maui.Storage
         Task<FileSaverResult> SaveAsync(string fileName, Stream stream, CancellationToken cancellationToken = default);
     }
 
-    public record FileSaverResult(string FilePath, Exception Exception)
-    {
-        public bool IsSuccessful => Exception is null;
-    }
+    public record FileSaverResult(string FilePath, Exception Exception);
 
     public class FileSaveException : Exception
     {

@@ -110,8 +110,6 @@ namespace Plugin.InAppBilling
             get => current ??= new InAppBillingImplementation();
             set => current = value;
         }
-
-        public static bool IsSupported => true;
     }
 
     /// <summary>

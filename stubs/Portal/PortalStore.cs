@@ -1,13 +1,14 @@
 // Stand-in for the company portal server's storage (the real portal behind DataService.ApiUrl).
 // Everything lives in the data folder given on the command line: portal.json (accounts, companies,
 // admin data, certificate index), certificates/<ref>.json (certificate bodies as the app posted
-// them), uploads/ (AppUploadData), outbox/ (password reset mails) and errors.log (AppLogError).
+// them), uploads/ (AppUploadData), outbox/ (verification and password reset mails) and errors.log (AppLogError).
 // portal.json is read again for every request, so its stored dates (e.g. a trial expiry) can be
 // changed on disk while the portal runs.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using BelsaBex.TransferModels;
 
 namespace Portal
@@ -27,13 +28,18 @@ namespace Portal
         public DateTime Expiry { get; set; }
         public bool Trial { get; set; }
         public bool MustChangePassword { get; set; }
+        /// <summary>Set when the link in the verification mail is opened; login waits for it.</summary>
+        public bool Verified { get; set; }
+        public string VerifyToken { get; set; }
         /// <summary>The one signed-in device: its access key and what it called itself.</summary>
         public string AccessKey { get; set; }
         public string DeviceName { get; set; }
         public string DeviceModel { get; set; }
         public string DevicePlatform { get; set; }
 
+        [JsonIgnore]
         public string FullName => (FirstName + " " + LastName).Trim();
+        [JsonIgnore]
         public bool Expired => Expiry < DateTime.Now;
     }
 
@@ -99,7 +105,7 @@ namespace Portal
     {
         /// <summary>The server's date strings, as the app parses them.</summary>
         public const string DateFormat = "dd/MM/yyyy HH:mm:ss";
-        public const int TrialDays = 14;
+        public const int TrialDays = 7;
 
         static readonly JsonSerializerOptions Options = new() { WriteIndented = true };
         readonly SemaphoreSlim gate = new(1, 1);

@@ -1,8 +1,9 @@
 // Stand-in for the company portal server that the app talks to at DataService.ApiUrl
-// (the app's "Local" environment, http://localhost:54779/api/). It does the work of each endpoint the
-// app calls: accounts with one signed-in device each, access keys, trial licence to a stored expiry,
+// (the app's "Local" environment, http://localhost:54779/api/). It does the work of each endpoint the app calls:
+// accounts with e-mail verification and one signed-in device each, access keys, trial licence to a stored expiry,
 // check-in, password change and reset, company admin data and certificates kept and handed back by
 // date and device, account delete, data upload and error log. It never validates a purchase.
+// Mails (verification links, temporary passwords) are written to <datafolder>/outbox/.
 //   dotnet run --project stubs/Portal -- <datafolder> [--urls http://localhost:54779]
 using System.Text.Json.Nodes;
 using BelsaBex.TransferModels;
@@ -44,7 +45,9 @@ namespace Portal
                 }
             });
             var api = app.MapGroup("/api");
-            api.MapPost("AppRegister", async (HttpRequest r) => Wire.Json(await Store.Use(Register(await Wire.Read<RegisterModel>(r)))));
+            api.MapPost("AppRegister", async (HttpRequest r) => Wire.Json(await Store.Use(Register(await Wire.Read<RegisterModel>(r), $"{r.Scheme}://{r.Host}"))));
+            // The link in the verification mail.
+            api.MapGet("VerifyEmail", async (string token) => Results.Text(await Store.Use(VerifyEmail(token))));
             api.MapPost("AppLogin", async (HttpRequest r) => Wire.Json(await Store.Use(Login(await Wire.Read<LoginModel>(r), false))));
             api.MapPost("AppForceLogin", async (HttpRequest r) => Wire.Json(await Store.Use(Login(await Wire.Read<LoginModel>(r), true))));
             api.MapPost("AppLogout", async (HttpRequest r) => Wire.Json(await Store.Use(Logout(await Wire.Read<LogoutModel>(r)))));
@@ -67,7 +70,7 @@ namespace Portal
 
         // ---------------------------------------------------------------- accounts and licence
 
-        Func<PortalState, RegisterResponseModel> Register(RegisterModel m) => state =>
+        Func<PortalState, RegisterResponseModel> Register(RegisterModel m, string portalUrl) => state =>
         {
             var username = m.username?.Trim();
             if (string.IsNullOrEmpty(username) || !username.Contains('@'))
@@ -105,13 +108,16 @@ namespace Portal
                 Role = "Super",
                 Registered = now,
                 Trial = true,
-                Expiry = now.AddDays(PortalStore.TrialDays)
+                Expiry = now.AddDays(PortalStore.TrialDays),
+                VerifyToken = PortalStore.NewKey()
             };
             company.Settings.Id = company.Id;
             PortalStore.SetPassword(account, m.password);
             SignIn(account, m.device_name, m.model, m.platform);
             state.Companies.Add(company);
             state.Accounts.Add(account);
+            Store.SendMail(account.Username, "Verify your email address",
+                $"Open this link to verify your email address before you log in: {portalUrl}/api/VerifyEmail?token={account.VerifyToken}");
             return new RegisterResponseModel { success = true, access_key = account.AccessKey, expiry = PortalStore.Format(account.Expiry) };
         };
 
@@ -120,6 +126,8 @@ namespace Portal
             var account = state.ByUsername(m.username);
             if (account == null || !PortalStore.CheckPassword(account, m.password))
                 return new LoginResponseModel { error_message = "The email address or password is incorrect." };
+            if (!account.Verified)
+                return new LoginResponseModel { error_message = "Please verify your email address before you log in. Check your email inbox (possibly spam) for our verification email." };
             // One device per account: another device's session stands until the user forces it out.
             if (!force && account.AccessKey != null && !SameDevice(account, m))
                 return new LoginResponseModel
@@ -141,6 +149,15 @@ namespace Portal
                 trial_mode = account.Trial,
                 Settings = company.Settings
             };
+        };
+
+        Func<PortalState, string> VerifyEmail(string token) => state =>
+        {
+            var account = string.IsNullOrEmpty(token) ? null : state.Accounts.FirstOrDefault(a => a.VerifyToken == token);
+            if (account == null)
+                return "This verification link is not valid.";
+            account.Verified = true;
+            return "Your email address has been verified. You can now log in to the app.";
         };
 
         static bool SameDevice(Account a, LoginModel m) =>
@@ -308,6 +325,12 @@ namespace Portal
                     list.Add(new Stored<T> { CompanyId = account.CompanyId, Updated = now, Item = item });
                 }
             }
+            // A picture comes as its file name plus SignatureBase64/LogoBase64, and goes back down as the
+            // picture's base64 in Signature/Logo with its file name beside it (UpdateManager.UpdateAdminData).
+            foreach (var e in m.Engineers ?? new List<EngineerDto>())
+                (e.SignatureFileName, e.Signature, e.SignatureBase64) = (e.Signature, string.IsNullOrEmpty(e.SignatureBase64) ? null : e.SignatureBase64, null);
+            foreach (var c in m.RelatedCompanies ?? new List<RelatedCompanyDto>())
+                (c.LogoFileName, c.Logo, c.LogoBase64) = (c.Logo, string.IsNullOrEmpty(c.LogoBase64) ? null : c.LogoBase64, null);
             Keep(state.Clients, m.Clients);
             Keep(state.Installations, m.Installations);
             Keep(state.Engineers, m.Engineers);
@@ -372,7 +395,8 @@ namespace Portal
             if (account == null)
                 return new JsonObject { ["Success"] = false, ["Status"] = (int)WSResultStatus.UNAUTHORISED };
             var cert = state.Certificates.FirstOrDefault(c => c.AccountId == account.Id && c.Ref == m.CertificateExternalReference && !c.Deleted);
-            var body = cert == null ? null : JsonNode.Parse(Store.ReadCertificate(cert.Ref)) as JsonObject;
+            var json = cert == null ? null : Store.ReadCertificate(cert.Ref);
+            var body = json == null ? null : JsonNode.Parse(json) as JsonObject;
             if (body == null)
                 return new JsonObject { ["Success"] = false, ["Status"] = (int)WSResultStatus.NOT_FOUND };
             if (m.IncludeAdminData)

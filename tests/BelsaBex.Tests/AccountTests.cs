@@ -50,10 +50,11 @@ namespace BelsaBex.Tests
 
         static string NewUser() => Token() + "@example.co.uk";
 
-        static async Task<string> RegisterAndLogIn()
+        async Task<string> RegisterAndLogIn()
         {
             var user = NewUser();
             Assert.True((await UserManager.RegisterUser("Sam", "Volt", user, Password, TabletA)).success);
+            portal.VerifyEmail(user);
             Assert.True((await UserManager.LogUserIn(user, Password, TabletA)).success);
             return user;
         }
@@ -66,6 +67,7 @@ namespace BelsaBex.Tests
             Assert.True(registered.success);
             Assert.Equal("true", AppSettings.GetSetting("load_content"));
 
+            portal.VerifyEmail(user);
             var login = await UserManager.LogUserIn(user, Password, TabletA);
             Assert.True(login.success && login.trial_mode && !login.needs_subscription);
             Assert.Equal("True", AppSettings.GetSetting("trial_mode"));

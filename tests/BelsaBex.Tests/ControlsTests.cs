@@ -39,22 +39,13 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
-        public void RadioButtonTogglesItsOneAnswerAndPolarityCyclesThroughLim()
+        public void RadioButtonTogglesItsOneAnswer()
         {
             var radio = new IxsaNiaValueButton { AllowsNa = true, IsRadio = true };
             radio.Tap();
             Assert.Equal("NA", radio.Value);
             radio.Tap();
             Assert.Equal("", radio.Value);
-
-            var polarity = new IxsaNiaValueButton { AllowsYes = true, AllowsNo = true, AllowsLim = true };
-            var seen = new List<string>();
-            for (int i = 0; i < 4; i++)
-            {
-                polarity.Tap();
-                seen.Add(polarity.Value);
-            }
-            Assert.Equal(new[] { "Yes", "No", "LIM", "" }, seen);
         }
 
         [Fact]

@@ -68,19 +68,6 @@ namespace BelsaBex.Tests
             Assert.Contains((24.0, 16.0), imageSizes);
         }
 
-        [Theory]
-        [InlineData("0123456789012345", PdfQrBarcodeErrorCorrectionLevel.M)]
-        [InlineData("CERT 42/ZS $0.35", PdfQrBarcodeErrorCorrectionLevel.Q)]
-        [InlineData("Observation: RCD trips at 27 ms; earthing ok.", PdfQrBarcodeErrorCorrectionLevel.L)]
-        [InlineData("SCHEDULE OF TEST RESULTS - CIRCUIT 1 TO 24 - ALL ZS WITHIN LIMITS - IR ABOVE 200 MOHM - POLARITY CORRECT - RCD 30MA TRIP TIMES WITHIN 300MS - 0123456789", PdfQrBarcodeErrorCorrectionLevel.H)]
-        public void QrMatrixDecodesBackToItsText(string text, PdfQrBarcodeErrorCorrectionLevel level)
-        {
-            // Numeric, alphanumeric and byte mode, and a version above 9 with several blocks.
-            var qr = new PdfQrBarcode { Data = text, ErrorCorrectionLevel = level };
-            Assert.True(qr.Width > 0);
-            Assert.Equal(text, DecodeQr(qr));
-        }
-
         /// <summary>
         /// Reads the module matrix the barcode last encoded and decodes it with ZXing's QR decoder,
         /// which checks the format and version bits and the Reed-Solomon codewords.

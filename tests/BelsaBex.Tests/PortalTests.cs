@@ -1,8 +1,9 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Text.Json.Nodes;
+using BelsaBex.Helpers;
+using BelsaBex.TransferModels;
 using Xunit;
 
 namespace BelsaBex.Tests
@@ -46,6 +47,18 @@ namespace BelsaBex.Tests
             File.WriteAllText(file, state.ToJsonString());
         }
 
+        /// <summary>Opens the link of the portal's verification mail to the user, as the user would.</summary>
+        public void VerifyEmail(string username)
+        {
+            var outbox = Path.Combine(DataFolder, "outbox");
+            foreach (var mail in Directory.Exists(outbox) ? Directory.GetFiles(outbox, username + "*") : [])
+            {
+                var link = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(mail), @"https?://\S+");
+                if (link.Success)
+                    new HttpClient().GetStringAsync(link.Value).Wait();
+            }
+        }
+
         public void Dispose()
         {
             process.Kill(true);
@@ -54,74 +67,77 @@ namespace BelsaBex.Tests
         }
     }
 
-    // The portal's account, licence and certificate rules, over plain HTTP in the app's JSON.
+    // The portal's rules that the app's account and sync jobs meet through its own DataService (the jobs
+    // themselves are in AccountTests and SyncTests): e-mail verification before the first login, and a
+    // certificate changed on another device since this one last had it, overwritten only when forced.
+    [Collection("AppDatabase")]
     public class PortalTests : IClassFixture<PortalServer>
     {
+        const string Password = "Sparky123!";
         readonly PortalServer portal;
-        static readonly HttpClient http = new();
 
-        public PortalTests(PortalServer portal) => this.portal = portal;
-
-        JsonNode Post(string endpoint, string json)
+        public PortalTests(AppDatabaseFixture db, PortalServer portal)
         {
-            var response = http.PostAsync(portal.ApiUrl + endpoint, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-            return JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
+            this.portal = portal;
+            DataService.ApiUrl = portal.ApiUrl;
         }
 
-        string Register(string user) =>
-            (string)Post("AppRegister", $$"""{"username":"{{user}}","password":"Sparky123!","first_name":"Sam","last_name":"Volt","device_name":"tablet A","model":"tablet A","platform":"Android"}""")["access_key"];
-
-        JsonNode Login(string user, string device, string endpoint = "AppLogin") =>
-            Post(endpoint, $$"""{"username":"{{user}}","password":"Sparky123!","device_name":"{{device}}","model":"{{device}}","platform":"Android","trial_mode_version":1}""");
-
-        [Fact]
-        public void SecondDeviceIsRefusedUntilItForcesTheFirstOut()
+        static Task<RegisterResponseModel> Register(string user) => DataService.Register(new RegisterModel
         {
-            var firstKey = Register("one@example.co.uk");
-            var second = Login("one@example.co.uk", "tablet B");
-            Assert.False((bool)second["success"]);
-            Assert.True((bool)second["already_logged_in"]);
+            username = user, password = Password, first_name = "Sam", last_name = "Volt",
+            device_name = "tablet A", model = "tablet A", platform = "Android", app_version = "1.0"
+        });
 
-            var forced = Login("one@example.co.uk", "tablet B", "AppForceLogin");
-            Assert.True((bool)forced["success"]);
-            Assert.True((bool)forced["trial_mode"]);
-            // CheckinAction.INVALID_ACCESSKEY = 8, WSResultStatus2.UNAUTHORIZED = 401
-            Assert.Equal(8, (int)Post("AppCheckin", $$"""{"access_key":"{{firstKey}}","action":0}""")["action"]);
-            Assert.Equal(401, (int)Post("AppGetUpdates", $$"""{"access_key":"{{firstKey}}","SinceDate":""}""")["Status"]);
+        static Task<LoginResponseModel> ForceLogin(string user, string device) => DataService.ForceLogin(new LoginModel
+        {
+            username = user, password = Password, device_name = device, model = device, platform = "Android", app_version = "1.0", trial_mode_version = 1
+        });
+
+        /// <summary>What login leaves for DataService on a device: the access key and the device id.</summary>
+        static void UseDevice(string accessKey, string deviceId)
+        {
+            AppSettings.SetSetting("access_key", accessKey);
+            Globals.DeviceId = deviceId;
         }
 
+        static async Task<bool> Upload(CertificateDto cert, bool force = false) =>
+            ((AppCertPostUpdateResponseDto)(await DataService.UploadCertData(cert, force)).data).UpdateSinceLast;
+
         [Fact]
-        public void PastTheTrialLoginAndCheckinAskForASubscriptionAndNoPurchasePasses()
+        public async Task LoginWaitsForTheLinkInTheVerificationMail()
         {
-            var key = Register("two@example.co.uk");
-            portal.ExpireLicence("two@example.co.uk");
-            // CheckinAction.SUBSCRIPTION_NEEDED = 5
-            Assert.Equal(5, (int)Post("AppCheckin", $$"""{"access_key":"{{key}}","action":0}""")["action"]);
-            Assert.True((bool)Login("two@example.co.uk", "tablet A")["needs_subscription"]);
-            Assert.False((bool)Post("AppPurchase", $$"""{"access_key":"{{key}}","purchase_id":"sub","purchase_token":"t","purchase_state":0}""")["success"]);
+            Assert.True((await Register("new@example.co.uk")).success);
+            var early = await ForceLogin("new@example.co.uk", "tablet A");
+            Assert.False(early.success);
+            Assert.Contains("verify", early.error_message);
+
+            portal.VerifyEmail("new@example.co.uk");
+            Assert.True((await ForceLogin("new@example.co.uk", "tablet A")).success);
         }
 
         [Fact]
-        public void CertificatePostedFromOneDeviceIsFetchedByAnotherAndAConflictIsReported()
+        public async Task ACertificateChangedOnAnotherDeviceIsOverwrittenOnlyWhenForced()
         {
-            var keyA = Register("three@example.co.uk");
-            string PostCert(string key, string device, string job, bool force = false) =>
-                Post("AppCertPostUpdate", $$$"""{"access_key":"{{{key}}}","DeviceId":"{{{device}}}","Force":{{{(force ? "true" : "false")}}},"Certificate":{"ExternalReference":"c-1","type":2,"job_no":"{{{job}}}"}}""").ToJsonString();
-            Assert.Contains("\"UpdateSinceLast\":false", PostCert(keyA, "dev-A", "J1"));
+            const string user = "sync@example.co.uk";
+            await Register(user);
+            portal.VerifyEmail(user);
+            UseDevice((await ForceLogin(user, "tablet A")).access_key, "dev-A");
+            var cert = new CertificateDto { ExternalReference = "cert-1", type = 2, job_no = "J1" };
+            Assert.False(await Upload(cert));
 
-            var keyB = (string)Login("three@example.co.uk", "tablet B", "AppForceLogin")["access_key"];
-            var updates = Post("AppCertGetUpdates", $$"""{"access_key":"{{keyB}}","SinceDate":"","DeviceId":"dev-B"}""");
-            Assert.Equal("c-1", (string)updates["Certificates"][0]["CertificateExternalReference"]);
-            var cert = Post("AppCertGet", $$"""{"ApiKey":"{{keyB}}","CertificateExternalReference":"c-1","IncludeAdminData":false}""");
-            Assert.Equal("J1", (string)cert["Certificate"]["job_no"]);
-            Post("AppCertConfirm", $$"""{"ApiKey":"{{keyB}}","DeviceId":"dev-B","CertificateExternalReferences":["c-1"]}""");
-            Assert.Empty(Post("AppCertGetUpdates", $$"""{"access_key":"{{keyB}}","SinceDate":"","DeviceId":"dev-B"}""")["Certificates"].AsArray());
-            Assert.Contains("\"UpdateSinceLast\":false", PostCert(keyB, "dev-B", "J2"));
+            UseDevice((await ForceLogin(user, "tablet B")).access_key, "dev-B");
+            var fetched = ((AppCertGetResponseDto)(await DataService.DownloadCertData("cert-1")).data).Certificate;
+            Assert.Equal("J1", fetched.job_no);
+            await DataService.ConfirmCertData(new List<string> { "cert-1" });
+            fetched.job_no = "J2";
+            Assert.False(await Upload(fetched));
 
-            // Device A had only J1: its post is held back unless forced.
-            var keyA2 = (string)Login("three@example.co.uk", "tablet A", "AppForceLogin")["access_key"];
-            Assert.Contains("\"UpdateSinceLast\":true", PostCert(keyA2, "dev-A", "J3"));
-            Assert.Contains("\"UpdateSinceLast\":false", PostCert(keyA2, "dev-A", "J3", true));
+            // Device A last had J1: the cloud's J2 stays unless the user chooses to overwrite it.
+            UseDevice((await ForceLogin(user, "tablet A")).access_key, "dev-A");
+            cert.job_no = "J3";
+            Assert.True(await Upload(cert));
+            Assert.False(await Upload(cert, true));
+            Assert.Equal("J3", ((AppCertGetResponseDto)(await DataService.DownloadCertData("cert-1")).data).Certificate.job_no);
         }
     }
 }

@@ -5,15 +5,18 @@ using BelsaBex.Enums;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
 using BelsaBex.TransferModels;
+using BelsaBex.ViewModels.Generic;
+using BelsaBex.Views.Generic;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using Xunit;
 
 namespace BelsaBex.Tests
 {
-    // Sync with the portal stand-in through the app's DataService and UpdateManager, as SyncHelper.RunFullSyncV2
-    // runs them. Each "device" is its own data folder (database, photos) and device id; AppSettings is static, so
-    // the class shares the AppDatabase collection and hands the shared database back when done.
+    // Sync with the portal stand-in through the app's SyncHelper, DataService and UpdateManager. Each "device" is
+    // its own data folder (database, photos) and device id; AppSettings is static, so the class shares the
+    // AppDatabase collection and hands the shared database back when done.
     [Collection("AppDatabase")]
     public class SyncTests : IClassFixture<PortalServer>, IDisposable
     {
@@ -27,7 +30,7 @@ namespace BelsaBex.Tests
             this.portal = portal;
             // The app runs on UK tablets: the portal's dates are dd/MM/yyyy.
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-            typeof(Connectivity).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { new Online() });
+            Connect(ConnectionProfile.WiFi);
             DataService.ApiUrl = portal.ApiUrl;
         }
 
@@ -75,32 +78,38 @@ namespace BelsaBex.Tests
             public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(false);
         }
 
+        static void Connect(ConnectionProfile profile) =>
+            typeof(Connectivity).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { new Online(profile) });
+
         sealed class Online : IConnectivity
         {
-            public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
+            readonly ConnectionProfile profile;
+            public Online(ConnectionProfile profile) => this.profile = profile;
+            public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { profile };
             public NetworkAccess NetworkAccess => NetworkAccess.Internet;
             public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
         }
 
-        /// <summary>The four steps of SyncHelper.RunFullSyncV2: admin data down and up, certificates down and up.</summary>
+        /// <summary>A sync as Sync Now and the automatic sync run it: admin data down and up, certificates down and up.</summary>
         static async Task<SynnStatus> Sync()
         {
-            if (string.IsNullOrEmpty(AppSettings.GetSetting("last_updated")))
-                AppSettings.SetSetting("last_updated", DateTime.MinValue.ToString("dd/MM/yyyy HH:mm:ss"), false);
-            foreach (var step in new Func<Task<SyncResult>>[] { DataService.SyncGet, DataService.SyncPost, DataService.SyncCertGetV2, DataService.SyncCertPostV2 })
-            {
-                var result = await step();
-                if (result.Status != SynnStatus.Success)
-                    return result.Status;
-            }
-            return SynnStatus.Success;
+            TestUi.Start();
+            return (await SyncHelper.RunFullSyncV2()).Status;
         }
 
-        static async Task<string> Register(Device device, string first = "Sam")
+        async Task<string> Register(Device device, string first = "Sam")
         {
             device.Use();
             var user = Guid.NewGuid().ToString("N")[..8] + "@example.co.uk";
             Assert.True((await UserManager.RegisterUser(first, "Volt", user, Password, device.Info)).success);
+            // The user opens the link of the portal's verification mail.
+            var outbox = Path.Combine(portal.DataFolder, "outbox");
+            foreach (var mail in Directory.Exists(outbox) ? Directory.GetFiles(outbox, user + "*") : [])
+            {
+                var link = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(mail), @"https?://\S+");
+                if (link.Success)
+                    await new HttpClient().GetStringAsync(link.Value);
+            }
             Assert.True((await UserManager.LogUserIn(user, Password, device.Info)).success);
             return user;
         }
@@ -155,7 +164,7 @@ namespace BelsaBex.Tests
 
         static certificate Local(string reference)
         {
-            var cert = AppSettings.Database.Table<certificate>().Where(e => e.ExternalReference == reference).FirstOrDefault();
+            var cert = AppSettings.Database.Table<certificate>().Where(e => e.ExternalReference == reference).ToList().SingleOrDefault();
             cert?.LoadDetails(false, false);
             return cert;
         }
@@ -166,6 +175,9 @@ namespace BelsaBex.Tests
             Device a = new("tablet A"), b = new("tablet B");
             var user = await Register(a);
             var made = await NewCertificate("J-100");
+            var signature = new byte[] { 0x89, 0x50, 0x4E, 0x47, 7, 7 };
+            File.WriteAllBytes(Path.Combine(FileManager.SignatureFolder, "sam.png"), signature);
+            new engineer { name = "Sam Volt", signature_url = "Signatures/sam.png" }.Save(true, true);
             Assert.Equal(SynnStatus.Success, await Sync());
             Assert.True(Local(made.ExternalReference).IsSynced);
 
@@ -178,6 +190,8 @@ namespace BelsaBex.Tests
             Assert.False(copy.MissingData);
             Assert.Equal("J-100", copy.job_no);
             Assert.Equal("Acme Ltd", copy.client?.name);
+            var engineer = Assert.Single(AppSettings.Database.Table<engineer>().ToList());
+            Assert.Equal(signature, File.ReadAllBytes(Path.Combine(FileManager.RootFolder, engineer.signature_url)));
             Assert.Equal(new[] { "DB1" }, copy.boards.Select(e => e.designation));
             Assert.Contains(copy.boards[0].circuits, e => e.designation == "Sockets");
             var obs = Assert.Single(copy.observations);
@@ -190,7 +204,7 @@ namespace BelsaBex.Tests
             copy.Save(true, true);
             Assert.Equal(SynnStatus.Success, await Sync());
             a.Use();
-            Assert.Equal(SynnStatus.Unauthorised, (await DataService.SyncGet()).Status);
+            Assert.Equal(SynnStatus.Unauthorised, await Sync());
             Assert.True((await UserManager.LogUserIn(user, Password, a.Info, true)).success);
             Assert.Equal(SynnStatus.Success, await Sync());
             Assert.Contains(Local(made.ExternalReference).boards[0].circuits, e => e.designation == "Kitchen sockets");
@@ -199,6 +213,110 @@ namespace BelsaBex.Tests
             DeleteOnPortal(made.ExternalReference);
             Assert.Equal(SynnStatus.Success, await Sync());
             Assert.Null(Local(made.ExternalReference));
+        }
+
+        [Fact]
+        public async Task CloudOnlyCertificateGetsItsDataFromItsRowInMyCertificates()
+        {
+            Device a = new("tablet A"), b = new("tablet B");
+            var user = await Register(a);
+            var made = await NewCertificate("J-500");
+            Assert.Equal(SynnStatus.Success, await Sync());
+            // While the portal cannot hand out its data, device B lists it as cloud-only.
+            var body = Path.Combine(portal.DataFolder, "certificates", made.ExternalReference + ".json");
+            File.Move(body, body + ".away");
+            b.Use();
+            Assert.True((await UserManager.LogUserIn(user, Password, b.Info, true)).success);
+            Assert.Equal(SynnStatus.Success, await Sync());
+            Assert.True(Local(made.ExternalReference).MissingData);
+            File.Move(body + ".away", body);
+            AppSettings.SetSetting("last_sync_check", "NEVER");
+
+            var list = new CertificateList();
+            ((IView)list).Arrange(new Microsoft.Maui.Graphics.Rect(0, 0, 1280, 800));
+            var vm = (CertificateListViewModel)list.BindingContext;
+            ((App)Application.Current).Page = list;
+            await TestUi.WaitFor(() => vm.OriginalCertificates != null && !vm.Loading ? vm : null);
+            vm.Search = "J-500";
+            TestUi.Tap(list.GetVisualTreeDescendants().OfType<Grid>().First(g => g.BindingContext is certificate c && c.ExternalReference == made.ExternalReference && g.GestureRecognizers.Count > 0));
+            await TestUi.Answer("Download Certificate Data");
+            var cert = await TestUi.WaitFor(() => Local(made.ExternalReference) is { MissingData: false } c ? c : null);
+            Assert.Contains(cert.boards[0].circuits, e => e.designation == "Sockets");
+            // The list reloads once the progress page closes.
+            var shown = vm.OriginalCertificates;
+            await TestUi.WaitFor(() => vm.OriginalCertificates != shown && !vm.Loading && !list.Navigation.ModalStack.Any() ? vm : null);
+        }
+
+        [Fact]
+        public async Task CertificateThatFailsToDownloadDoesNotUndoTheOnesDownloadedBeforeIt()
+        {
+            Device a = new("tablet A"), b = new("tablet B");
+            var user = await Register(a);
+            var first = await NewCertificate("J-600");
+            var second = await NewCertificate("J-601");
+            Assert.Equal(SynnStatus.Success, await Sync());
+            // The second one's download breaks off (the portal fails on it).
+            File.WriteAllText(Path.Combine(portal.DataFolder, "certificates", second.ExternalReference + ".json"), "{");
+
+            b.Use();
+            Assert.True((await UserManager.LogUserIn(user, Password, b.Info, true)).success);
+            await Sync();
+            Assert.False(Local(first.ExternalReference).MissingData);
+            Assert.NotNull(Local(second.ExternalReference));
+        }
+
+        [Fact]
+        public async Task CloudCopyChangedSinceThisDeviceHadItIsOverwrittenWhenTheUserChoosesTo()
+        {
+            Device a = new("tablet A");
+            await Register(a);
+            var made = await NewCertificate("J-300");
+            Assert.Equal(SynnStatus.Success, await Sync());
+            var cert = Local(made.ExternalReference);
+            cert.boards[0].circuits[1].designation = "Cooker";
+            cert.boards[0].circuits[1].Save(true, true);
+            cert.Save(true, true);
+
+            // Changed on the portal after this device fetched the updates and before it posts its own.
+            foreach (var step in new Func<Task<SyncResult>>[] { DataService.SyncGet, DataService.SyncPost, DataService.SyncCertGetV2 })
+                Assert.Equal(SynnStatus.Success, (await step()).Status);
+            ChangePortal(state =>
+            {
+                var stored = state["Certificates"].AsArray().Single(e => (string)e["Ref"] == made.ExternalReference);
+                stored["Revision"] = (long)stored["Revision"] + 1;
+                stored["UpdatedDevice"] = "portal";
+            });
+            TestUi.Start();
+            var post = DataService.SyncCertPostV2();
+            await TestUi.Answer("Overwrite cloud data");
+            Assert.Equal(SynnStatus.Success, (await post).Status);
+
+            Assert.True(Local(made.ExternalReference).IsSynced);
+            Assert.Contains("\"Cooker\"", File.ReadAllText(Path.Combine(portal.DataFolder, "certificates", made.ExternalReference + ".json")));
+        }
+
+        [Fact]
+        public async Task CertificateThatCannotBeSentKeepsTheSyncErrorTheListShows()
+        {
+            await Register(new Device("tablet A"));
+            var cert = new certificate { type = CertificateType.EICR, Version = "18.2", job_no = "J-400" };
+            Assert.True(await cert.Create());
+
+            Assert.Equal(SynnStatus.Success, await Sync());
+            var stored = Local(cert.ExternalReference);
+            Assert.True(stored.SyncError && !stored.IsSynced);
+            Assert.Contains("No client selected", stored.SyncErrorMessage);
+        }
+
+        [Fact]
+        public async Task WithSyncOnlyOverWifiNoSyncRunsOnMobileData()
+        {
+            await Register(new Device("tablet A"));
+            AppSettings.SetSetting("sync_over_wifi", "Yes");
+            Connect(ConnectionProfile.Cellular);
+            Assert.Equal(SynnStatus.NoInternet, await Sync());
+            Connect(ConnectionProfile.WiFi);
+            Assert.Equal(SynnStatus.Success, await Sync());
         }
 
         [Fact]
@@ -212,16 +330,25 @@ namespace BelsaBex.Tests
             var colleague = await Register(c, "Colleague");
             JoinCompany(colleague, owner);
             Assert.Equal(SynnStatus.Success, await Sync());
-            var listed = Assert.Single((await DataService.GetOtherUserCerts()).OtherUserCertificates);
-            Assert.Equal(("J-200", "Owner Volt", "Acme Ltd"), (listed.CertificateReference, listed.CurrentUserName, listed.Client));
 
-            Assert.Equal(SynnStatus.Success, (await DataService.CopyCert(listed.ExternalReference)).Status);
-            var copied = AppSettings.Database.Table<certificate>().Where(e => e.job_no == "J-200").ToList();
-            var cert = Assert.Single(copied);
+            // Cloud Certificates lists it; a tap on its row copies it to this device.
+            TestUi.Start();
+            var page = new OtherCerts();
+            ((App)Application.Current).Page = page;
+            var listed = await TestUi.WaitFor(() => (page.BindingContext as UserCertificateListViewModel)?.UserCertificates?.SingleOrDefault());
+            Assert.Equal(("J-200", "Owner Volt", "Acme Ltd"), (listed.CertificateReference, listed.CurrentUserName, listed.Client));
+            var row = (View)page.FindByName<CollectionView>("certificates_list").ItemTemplate.CreateContent();
+            row.BindingContext = listed;
+            TestUi.Tap(row);
+            await TestUi.Answer("Copy");
+            await TestUi.Answer("OK");
+
+            var cert = Assert.Single(AppSettings.Database.Table<certificate>().Where(e => e.job_no == "J-200").ToList());
             cert.LoadDetails(false, false);
             Assert.NotEqual(made.ExternalReference, cert.ExternalReference);
+            Assert.Equal("DB1", Assert.Single(cert.boards).designation);
             Assert.Single(cert.observations);
-            Assert.Equal("J-200 (copied)", Assert.Single((await DataService.GetOtherUserCerts()).OtherUserCertificates).CertificateReference);
+            await TestUi.WaitFor(() => (page.BindingContext as UserCertificateListViewModel)?.UserCertificates?.SingleOrDefault(e => e.CertificateReference == "J-200 (copied)"));
         }
     }
 }

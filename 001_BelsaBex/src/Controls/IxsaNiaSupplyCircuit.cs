@@ -28,25 +28,11 @@ namespace BelsaBex.Controls
 
         public IxsaNiaSupplyCircuit()
         {
-            RowDefinitions.Add(new RowDefinition { Height = new GridLength(30, GridUnitType.Absolute) });
-            ColumnSpacing = 0;
-            ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30, GridUnitType.Absolute) });
-            BackgroundColor = Color.FromArgb("#E9EEF5");
-
-            Entry = new IxsaNiaEntry
-            {
-                HorizontalOptions = LayoutOptions.Fill,
-                VerticalOptions = LayoutOptions.Fill,
-                BackgroundColor = Colors.Transparent,
-                IsReadOnly = true
-            };
+            Entry = IxsaNiaUnitEntry.EntryWithSide(this, ArrowLabel);
+            Entry.IsReadOnly = true;
             var tap = new TapGestureRecognizer();
             tap.Tapped += Picker_Tapped;
             ArrowLabel.GestureRecognizers.Add(tap);
-
-            this.Add(Entry, 0, 0);
-            this.Add(ArrowLabel, 1, 0);
         }
 
         public IxsaNiaEntry Entry { get; }

@@ -24,23 +24,32 @@ namespace BelsaBex.Controls
 
         public IxsaNiaUnitEntry()
         {
-            RowDefinitions.Add(new RowDefinition { Height = new GridLength(30, GridUnitType.Absolute) });
-            ColumnSpacing = 0;
-            ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30, GridUnitType.Absolute) });
-            BackgroundColor = Color.FromArgb("#E9EEF5");
+            UnitLabel = new IxsaNiaUnitLabel();
+            Entry = EntryWithSide(this, UnitLabel);
+            Entry.TextChanged += EntryTextChanged;
+        }
 
-            Entry = new IxsaNiaEntry
+        /// <summary>
+        /// Lays a field grid out as one 30-high row: a transparent entry filling the width, and the given view
+        /// (the unit, or the picker arrow) in a 30-wide column on its right.
+        /// </summary>
+        internal static IxsaNiaEntry EntryWithSide(Grid grid, View side)
+        {
+            grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30, GridUnitType.Absolute) });
+            grid.ColumnSpacing = 0;
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30, GridUnitType.Absolute) });
+            grid.BackgroundColor = Color.FromArgb("#E9EEF5");
+
+            var entry = new IxsaNiaEntry
             {
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
                 BackgroundColor = Colors.Transparent
             };
-            Entry.TextChanged += EntryTextChanged;
-            UnitLabel = new IxsaNiaUnitLabel();
-
-            this.Add(Entry, 0, 0);
-            this.Add(UnitLabel, 1, 0);
+            grid.Add(entry, 0, 0);
+            grid.Add(side, 1, 0);
+            return entry;
         }
 
         public string Text

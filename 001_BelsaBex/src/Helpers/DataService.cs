@@ -1731,8 +1731,6 @@ namespace BelsaBex.Helpers
             }
             catch (Exception ex)
             {
-                // A failed download rolls back any transaction the caller has open.
-                AppSettings.Database.Rollback();
                 var error = ex.Message + "|" + ex.StackTrace;
                 LogManager.AddAction("Exception 56835583");
                 LogManager.AddAction(error);
@@ -1817,7 +1815,6 @@ namespace BelsaBex.Helpers
             }
             catch (Exception ex)
             {
-                AppSettings.Database.Rollback();
                 var error = ex.Message + "|" + ex.StackTrace;
                 LogManager.AddAction("Exception 56835583");
                 LogManager.AddAction(error);

@@ -1,5 +1,3 @@
-using System;
-using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 
 namespace Mivoza.Pdf.Annotations
@@ -9,36 +7,10 @@ namespace Mivoza.Pdf.Annotations
 	/// </summary>
 	public class PdfPolygonAnnotation : PdfMarkupAnnotation
 	{
-		public PdfPolygonAnnotation()
-		{
-			this.ProcessActivity[PdfNames.Subtype] = new PdfCosName("/Polygon");
-			this.annotationType = PdfAnnotationType.Polygon;
-		}
-
 		internal PdfPolygonAnnotation(PdfCosDictionary baseDictionary)
 			: base(baseDictionary)
 		{
 			this.annotationType = PdfAnnotationType.Polygon;
-		}
-
-		/// <summary>
-		/// Gets or sets the vertices as x, y pairs.
-		/// </summary>
-		public double[] Vertices
-		{
-			get
-			{
-				PdfCosArray vertices = this.ProcessActivity["/Vertices"] as PdfCosArray;
-				return vertices != null ? vertices.OrderPartition() : new double[0];
-			}
-			set
-			{
-				if (value != null && value.Length % 2 != 0)
-				{
-					throw new ArgumentException("Vertices must hold x, y pairs.", "Vertices");
-				}
-				this.ProcessActivity["/Vertices"] = value != null ? new PdfCosArray(value) : null;
-			}
 		}
 	}
 }

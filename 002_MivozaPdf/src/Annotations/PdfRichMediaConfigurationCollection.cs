@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
@@ -8,52 +9,11 @@ namespace Mivoza.Pdf.Annotations
 	/// The configurations of a rich media content (/Configurations array); changes are written to
 	/// the array.
 	/// </summary>
-	public class PdfRichMediaConfigurationCollection : Collection<PdfRichMediaConfiguration>
+	public class PdfRichMediaConfigurationCollection : PdfRichMediaArrayCollection<PdfRichMediaConfiguration>
 	{
-		private PdfCosArray _configurations;
-
 		internal PdfRichMediaConfigurationCollection(PdfRichMediaContent content, PdfRichMediaAssetCollection assets)
+			: base(content.CoreObject, "/Configurations", configuration => new PdfRichMediaConfiguration(configuration, assets), item => item.CoreObject)
 		{
-			_configurations = content.CoreObject["/Configurations"] as PdfCosArray;
-			if (_configurations == null)
-			{
-				_configurations = new PdfCosArray();
-				content.CoreObject["/Configurations"] = _configurations;
-			}
-
-			for (int i = 0; i < _configurations.Length; i++)
-			{
-				PdfCosDictionary configuration = _configurations[i] as PdfCosDictionary;
-				if (configuration != null)
-				{
-					// The base method is called so the entries already in the array are not added again.
-					base.InsertItem(Count, new PdfRichMediaConfiguration(configuration, assets));
-				}
-			}
-		}
-
-		protected override void InsertItem(int index, PdfRichMediaConfiguration item)
-		{
-			_configurations.Insert(index, item.CoreObject);
-			base.InsertItem(index, item);
-		}
-
-		protected override void SetItem(int index, PdfRichMediaConfiguration item)
-		{
-			_configurations[index] = item.CoreObject;
-			base.SetItem(index, item);
-		}
-
-		protected override void RemoveItem(int index)
-		{
-			_configurations.RemoveAt(index);
-			base.RemoveItem(index);
-		}
-
-		protected override void ClearItems()
-		{
-			_configurations.Clear();
-			base.ClearItems();
 		}
 	}
 
@@ -61,50 +21,65 @@ namespace Mivoza.Pdf.Annotations
 	/// The instances of a rich media configuration (/Instances array); changes are written to the
 	/// array.
 	/// </summary>
-	public class PdfRichMediaInstanceCollection : Collection<PdfRichMediaInstance>
+	public class PdfRichMediaInstanceCollection : PdfRichMediaArrayCollection<PdfRichMediaInstance>
 	{
-		private PdfCosArray _instances;
-
 		internal PdfRichMediaInstanceCollection(PdfRichMediaConfiguration configuration, PdfRichMediaAssetCollection assets)
+			: base(configuration.CoreObject, "/Instances", instance => new PdfRichMediaInstance(instance, assets), item => item.CoreObject)
 		{
-			_instances = configuration.CoreObject["/Instances"] as PdfCosArray;
-			if (_instances == null)
+		}
+	}
+
+	/// <summary>
+	/// A list of rich media dictionaries kept in step with the array under a key of its owner (made
+	/// when missing); changes are written to the array.
+	/// </summary>
+	public abstract class PdfRichMediaArrayCollection<T> : Collection<T>
+	{
+		private PdfCosArray _array;
+		private Func<T, PdfCosDictionary> _coreObject;
+
+		internal PdfRichMediaArrayCollection(PdfCosDictionary owner, string key, Func<PdfCosDictionary, T> load, Func<T, PdfCosDictionary> coreObject)
+		{
+			_coreObject = coreObject;
+			_array = owner[key] as PdfCosArray;
+			if (_array == null)
 			{
-				_instances = new PdfCosArray();
-				configuration.CoreObject["/Instances"] = _instances;
+				_array = new PdfCosArray();
+				owner[key] = _array;
 			}
 
-			for (int i = 0; i < _instances.Length; i++)
+			for (int i = 0; i < _array.Length; i++)
 			{
-				PdfCosDictionary instance = _instances[i] as PdfCosDictionary;
-				if (instance != null)
+				PdfCosDictionary entry = _array[i] as PdfCosDictionary;
+				if (entry != null)
 				{
-					base.InsertItem(Count, new PdfRichMediaInstance(instance, assets));
+					// The base method is called so the entries already in the array are not added again.
+					base.InsertItem(Count, load(entry));
 				}
 			}
 		}
 
-		protected override void InsertItem(int index, PdfRichMediaInstance item)
+		protected override void InsertItem(int index, T item)
 		{
-			_instances.Insert(index, item.CoreObject);
+			_array.Insert(index, _coreObject(item));
 			base.InsertItem(index, item);
 		}
 
-		protected override void SetItem(int index, PdfRichMediaInstance item)
+		protected override void SetItem(int index, T item)
 		{
-			_instances[index] = item.CoreObject;
+			_array[index] = _coreObject(item);
 			base.SetItem(index, item);
 		}
 
 		protected override void RemoveItem(int index)
 		{
-			_instances.RemoveAt(index);
+			_array.RemoveAt(index);
 			base.RemoveItem(index);
 		}
 
 		protected override void ClearItems()
 		{
-			_instances.Clear();
+			_array.Clear();
 			base.ClearItems();
 		}
 	}

@@ -1,8 +1,6 @@
 using System;
-using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Pcl;
 
 namespace Mivoza.Pdf.Annotations
 {
@@ -11,13 +9,6 @@ namespace Mivoza.Pdf.Annotations
 	/// </summary>
 	public class PdfTextAnnotation : PdfMarkupAnnotation
 	{
-		public PdfTextAnnotation()
-		{
-			this.ProcessActivity[PdfNames.Subtype] = PdfNames.Text;
-			this.ProcessActivity[PdfNames.Name] = PdfNames.Note;
-			this.annotationType = PdfAnnotationType.Text;
-		}
-
 		internal PdfTextAnnotation(PdfCosDictionary baseDictionary)
 			: base(baseDictionary)
 		{
@@ -25,55 +16,36 @@ namespace Mivoza.Pdf.Annotations
 		}
 
 		/// <summary>
-		/// Gets or sets the icon name (/Name); Note when not set. Names other than the standard ones
-		/// (PdfTextAnnotationName) are written as given.
-		/// </summary>
-		public string IconName
-		{
-			get
-			{
-				return this.ProcessActivity.DetachAction("/Name", "/Note").Substring(1);
-			}
-			set
-			{
-				if (string.IsNullOrEmpty(value))
-				{
-					throw new ArgumentNullException("IconName");
-				}
-				this.ProcessActivity[PdfNames.Name] = new PdfCosName("/" + (PdfTextAnnotationName.RebuildQueue(value) ? value : DeviceStream.UncheckDirectory(value)));
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets whether the note opens with the page (/Open).
-		/// </summary>
-		public bool Open
-		{
-			get { return this.ProcessActivity.SplitStub("/Open", false); }
-			set { this.ProcessActivity["/Open"] = new PdfCosBoolean(value); }
-		}
-
-		/// <summary>
 		/// Gets or sets the top-left point of the icon, in visual coordinates. The icon keeps its size.
 		/// </summary>
 		public PdfPoint Location
 		{
-			get
+			get { return GetIconLocation(this); }
+			set { SetIconLocation(this, value); }
+		}
+
+		/// <summary>
+		/// The top-left point of an icon annotation (a note or a file attachment).
+		/// </summary>
+		internal static PdfPoint GetIconLocation(PdfAnnotation annotation)
+		{
+			PdfVisualRectangle rectangle = annotation.VisualRectangle;
+			return new PdfPoint(rectangle.Left, rectangle.Top);
+		}
+
+		/// <summary>
+		/// Moves an icon annotation's top-left point; the icon keeps its size (20 by 20 when it has none).
+		/// </summary>
+		internal static void SetIconLocation(PdfAnnotation annotation, PdfPoint value)
+		{
+			if (value == null)
 			{
-				PdfVisualRectangle rectangle = this.VisualRectangle;
-				return new PdfPoint(rectangle.Left, rectangle.Top);
+				throw new ArgumentNullException("Location");
 			}
-			set
-			{
-				if (value == null)
-				{
-					throw new ArgumentNullException("Location");
-				}
-				PdfVisualRectangle rectangle = this.VisualRectangle;
-				double width = rectangle.Width > 1 ? rectangle.Width : 20;
-				double height = rectangle.Height > 1 ? rectangle.Height : 20;
-				this.VisualRectangle = new PdfVisualRectangle(value.X, value.Y, width, height);
-			}
+			PdfVisualRectangle rectangle = annotation.VisualRectangle;
+			double width = rectangle.Width > 1 ? rectangle.Width : 20;
+			double height = rectangle.Height > 1 ? rectangle.Height : 20;
+			annotation.VisualRectangle = new PdfVisualRectangle(value.X, value.Y, width, height);
 		}
 	}
 

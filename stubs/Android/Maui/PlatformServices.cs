@@ -268,9 +268,29 @@ namespace AndroidStandIn
         {
             var path = request?.File?.FullPath;
             PlatformServices.RequireFile(path);
-            Phone.Say($"[Launcher] open file {PlatformServices.Describe(path)} as {request.File.ContentType}" +
+            Phone.Say($"[Launcher] open file {PlatformServices.Describe(path)} as {ContentType(request.File)}" +
                 (string.IsNullOrEmpty(request.Title) ? "" : $" (\"{request.Title}\")"));
             return Task.FromResult(true);
+        }
+
+        /// <summary>The file's given content type or, as Android's MimeTypeMap finds it, the one its extension names.</summary>
+        static string ContentType(FileBase file)
+        {
+            try
+            {
+                return file.ContentType;
+            }
+            catch (Exception ex) when (ex.GetType().Name == "NotImplementedInReferenceAssemblyException")
+            {
+                switch (Path.GetExtension(file.FullPath).ToLowerInvariant())
+                {
+                    case ".pdf": return "application/pdf";
+                    case ".png": return "image/png";
+                    case ".jpg":
+                    case ".jpeg": return "image/jpeg";
+                    default: return "application/octet-stream";
+                }
+            }
         }
 
         public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);

@@ -16,6 +16,7 @@ public partial class OtherCerts : ContentPage
 		OriginalUserCertificates = new()
 	};
 	private bool Clicked = false;
+	private bool Loaded = false;
 
 	public OtherCerts()
 	{
@@ -27,12 +28,17 @@ public partial class OtherCerts : ContentPage
 	protected override void OnAppearing()
 	{
 		base.OnAppearing();
+		// The page appears again whenever a pop-up over it closes; the list is fetched the first
+		// time only, and again on Refresh List or after a copy.
+		if (Loaded)
+			return;
+		Loaded = true;
 		_ = LoadCertificates();
 	}
 
 	/// <summary>
-	/// Fetches the company's certificates of other users from the portal and shows them, keeping
-	/// the search and order chosen.
+	/// Fetches the company's certificates of other users from the portal and shows them all, in
+	/// the portal's order.
 	/// </summary>
 	private async Task LoadCertificates()
 	{
