@@ -46,13 +46,20 @@ namespace DeviceStandIn
             var reader = new Thread(ReadCommands) { IsBackground = true, Name = "Device input" };
             loop.Run(() =>
             {
-                var app = (MauiApplication)Activator.CreateInstance(applicationType, IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
-                app.OnCreate();
-                activity = (MauiAppCompatActivity)Activator.CreateInstance(activityType);
-                activity.PerformCreate(null);
-                activity.PerformStart();
-                activity.PerformResume();
-                reader.Start();
+                try
+                {
+                    var app = (MauiApplication)Activator.CreateInstance(applicationType, IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
+                    app.OnCreate();
+                    activity = (MauiAppCompatActivity)Activator.CreateInstance(activityType);
+                    activity.PerformCreate(null);
+                    activity.PerformStart();
+                    activity.PerformResume();
+                }
+                finally
+                {
+                    // Even when the start fails (the failure is printed), the user can still read the screen and quit.
+                    reader.Start();
+                }
             });
             return 0;
         }
@@ -199,6 +206,8 @@ namespace DeviceStandIn
                     case "show":
                         return true;
                     case "back":
+                        if (activity == null)
+                            throw new UserError("The app has no activity.");
                         OnUi(() =>
                         {
                             Touch();
@@ -258,7 +267,7 @@ namespace DeviceStandIn
         static void Touch()
         {
             var now = Environment.TickCount64;
-            activity.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(now, now, Android.Views.MotionEventActions.Down, 0, 0, 0));
+            activity?.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(now, now, Android.Views.MotionEventActions.Down, 0, 0, 0));
         }
 
         /// <summary>Waits until the UI loop has been idle a while, no worker thread is busy and no HTTP request is out; or until a question is asked.</summary>
@@ -286,20 +295,33 @@ namespace DeviceStandIn
 
         static void Quit()
         {
-            try
+            // Android pauses, stops and destroys the activity; a UI thread that no longer answers is not waited for.
+            using var done = new ManualResetEventSlim();
+            loop.Post(() =>
             {
-                OnUi(() =>
+                try
                 {
+                    if (activity == null)
+                        return;
                     if (!activity.IsFinishing)
                         activity.Finish();
                     activity.PerformPause();
                     activity.PerformStop();
                     activity.PerformDestroy();
-                });
-            }
-            catch (Exception ex)
+                }
+                catch (Exception ex)
+                {
+                    Print("[Device] " + ex.Message);
+                }
+                finally
+                {
+                    done.Set();
+                }
+            });
+            if (!done.Wait(TimeSpan.FromSeconds(15)))
             {
-                Print("[Device] " + ex.Message);
+                Print("[Device] the UI thread does not answer; stopped");
+                Environment.Exit(1);
             }
             Print("[Device] stopped");
             loop.Quit();

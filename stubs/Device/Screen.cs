@@ -177,10 +177,17 @@ namespace DeviceStandIn
             }
             if (HasTap(e))
             {
+                if (HasInteractiveDescendant(e))
+                {
+                    // A tap on the background of an area that holds controls of its own (such as tap-to-hide-the-keyboard).
+                    Add(depth, "Tap: (background of " + e.GetType().Name + ")", e);
+                    foreach (var child in Tree.Children(e))
+                        Walk(child, depth);
+                    return;
+                }
                 var texts = new List<string>();
                 CollectTexts(e, texts);
                 Add(depth, "Tap: " + (texts.Count == 0 ? "(" + e.GetType().Name + ")" : string.Join(" | ", texts)), e);
-                WalkInteractive(e, depth + 1);
                 return;
             }
             foreach (var child in Tree.Children(e))
@@ -200,6 +207,9 @@ namespace DeviceStandIn
                     WalkInteractive(child, depth);
             }
         }
+
+        static bool HasInteractiveDescendant(Element e) =>
+            Tree.Children(e).Any(c => Shown(c) && (IsInteractive(c) || HasInteractiveDescendant(c)));
 
         static bool IsInteractive(Element e) =>
             e is Button || e is ImageButton || e is InputView || e is SearchBar || e is Picker || e is DatePicker || e is TimePicker ||
@@ -258,17 +268,21 @@ namespace DeviceStandIn
                 }
                 var rowView = RowView(view, cache, live, item, template);
                 var texts = new List<string>();
-                if (rowView != null && !IsInteractive(rowView))
-                    CollectTexts(rowView, texts);
-                else if (rowView is Label rl)
+                if (rowView is Label rl)
                     texts.Add(LabelText(rl));
+                else if (rowView != null)
+                    CollectTexts(rowView, texts);
                 AddRow(depth, "Row: " + (texts.Count == 0 ? item?.ToString() : string.Join(" | ", texts)) + selected, view, item, index++, null);
                 if (rowView != null)
                 {
-                    if (IsInteractive(rowView) && !(rowView is Label))
+                    // Tapping the row taps its view too; the controls inside it get lines of their own.
+                    if (IsInteractive(rowView) && !HasTap(rowView))
                         Walk(rowView, depth + 1);
                     else
+                    {
+                        rendered.Add(rowView);
                         WalkInteractive(rowView, depth + 1);
+                    }
                 }
             }
             foreach (var stale in cache.Keys.Where(k => !live.Contains(k)).ToList())

@@ -3,8 +3,11 @@ using System.Reflection;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
 using BelsaBex.TransferModels;
+using BelsaBex.Controls;
 using BelsaBex.ViewModels.Settings;
+using BelsaBex.Views.Settings;
 using IxsaNia.Models;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;
 using Xunit;
 
@@ -152,6 +155,25 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task FourTapsOnTheLoginLogoSwitchToTheLocalPortalAndLogoutKeepsIt()
+        {
+            TestUi.Start();
+            var app = (App)Application.Current;
+            var login = new Views.Account.LoginNew();
+            app.Page = login;
+            var logo = login.GetVisualTreeDescendants().OfType<Image>().First(i => i.GestureRecognizers.Count > 0);
+            for (int i = 0; i < 4; i++)
+                TestUi.Tap(logo);
+            await TestUi.Answer("Local");
+            await TestUi.WaitFor(() => AppSettings.GetSetting("portal_url") == DataService.LocalUrl ? login : null);
+            Assert.Equal(DataService.LocalUrl, DataService.ApiUrl);
+
+            await UserManager.LogUserOut();
+            Assert.Equal(DataService.LocalUrl, AppSettings.GetSetting("portal_url"));
+            AppSettings.SetSetting("portal_url", "", false);
+        }
+
+        [Fact]
         public async Task ClientIsSavedAndFoundByItsPostcode()
         {
             await RegisterAndLogIn();
@@ -214,13 +236,63 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
-        public void GeneralSettingIsKeptAfterARestart()
+        public async Task SelectorHandsThePickedClientToTheCertificateAndCloses()
         {
-            AppSettings.SetSetting("auto_ref", "Yes");
-            AppSettings.SetSetting("ref_prefix", "EL-");
+            TestUi.Start();
+            var c = new client { name = "Pick " + Token(), address1 = "1 Mill Rd", town = "Leeds", postcode = "LS1 1AA" };
+            c.Save(true, true);
+            var app = (App)Application.Current;
+            app.Page = new ContentPage();
+            client picked = null;
+            var selector = new Clients(true, (s, x) => picked = x);
+            await app.Page.Navigation.PushModalAsync(selector);
+
+            var list = selector.GetVisualTreeDescendants().OfType<CollectionView>().Single();
+            list.SelectedItem = ((IEnumerable<client>)list.ItemsSource).Single(x => x.id == c.id);
+            await TestUi.WaitFor(() => app.Page.Navigation.ModalStack.Count == 0 ? picked : null);
+            Assert.Equal(c.id, picked.id);
+        }
+
+        [Fact]
+        public async Task EngineerEditorSavesTheDrawnSignatureAsAFile()
+        {
+            TestUi.Start();
+            var co = new contractor { name = "Volt " + Token(), address1 = "2 High St", town = "York", postcode = "YO1 3CC" };
+            co.Save(true, true);
+            var e = new engineer { name = "Jo Spark", position = "Inspector", contractor = co };
+            var app = (App)Application.Current;
+            app.Page = new ContentPage();
+            var editor = new EngineerEditor(e);
+            await app.Page.Navigation.PushModalAsync(editor);
+
+            var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+            editor.GetVisualTreeDescendants().OfType<OSignaturePad>().Single().Signature = Convert.ToBase64String(png);
+            ((IButtonController)editor.GetVisualTreeDescendants().OfType<Button>().Single(b => b.Text == "Save")).SendClicked();
+            await TestUi.WaitFor(() => app.Page.Navigation.ModalStack.Count == 0 ? e : null);
+
+            var saved = AppSettings.Database.Find<engineer>(e.id);
+            Assert.StartsWith("Signatures", saved.signature_url);
+            Assert.Equal(png, File.ReadAllBytes(Path.Combine(FileManager.SignatureFolder, FileManager.GetFileName(saved.signature_url))));
+        }
+
+        [Fact]
+        public async Task GeneralSettingSavedOnTheSettingsPageIsThereAfterARestart()
+        {
+            TestUi.Start();
+            // A company with no brand colour stores none; the page still opens.
+            AppSettings.SetSetting("primary_red", "");
+            var app = (App)Application.Current;
+            var page = new Views.Settings.Settings();
+            app.Page = page;
+            var prefix = "EL-" + Token()[..4];
+            ((GeneralSettingsViewModel)page.BindingContext).Prefix = prefix;
+            page.Save_Clicked(null, EventArgs.Empty);
+            await TestUi.WaitFor(() => AppSettings.GetSetting("ref_prefix") == prefix ? prefix : null);
+
             AppSettings.LoadSettings(db.DbPath);
-            Assert.Equal("Yes", AppSettings.GetSetting("auto_ref"));
-            Assert.Equal("EL-", AppSettings.GetSetting("ref_prefix"));
+            var again = new Views.Settings.Settings();
+            app.Page = again;
+            Assert.Equal(prefix, ((GeneralSettingsViewModel)again.BindingContext).Prefix);
         }
 
         [Fact]

@@ -113,6 +113,22 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task ObsoleteEicrParticularsAndOldScheduleRowComeBack()
+        {
+            var shell = await Open(CertificateType.EICR, "");
+            In<IxsaNiaUnitEntry>(Show<ParticularsOfInstallation>(shell), e => e.Unit == "kA").Entry.Text = "16";
+
+            var schedule = Show<Schedule>(shell);
+            var item = shell.ViewModel.Certificate.schedules.First(s => s.heading == 0 && s.ShowOutcome2 && !s.IsFloodFill);
+            var outcome = In<IxsaNiaOutcomePicker>(Row(schedule, item));
+            In<Picker>(outcome).SelectedIndex = outcome.Choices.ToList().IndexOf(ScheduleResult.C3);
+
+            var again = Reopen(shell);
+            Assert.Equal("16", again.main_supply.Capacity);
+            Assert.Equal(ScheduleResult.C3, Assert.Single(again.observations).result);
+        }
+
+        [Fact]
         public async Task MinorWorksEssentialTestsComeBack()
         {
             var shell = await Open(CertificateType.MW, "18.2");

@@ -17,7 +17,10 @@ namespace BelsaBex.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Device.dll"));
+            // The tests' runtime config and dependency list cover the Device and what it loads (the portal's reference
+            // brings ASP.NET Core's shared framework, which then holds Microsoft.Extensions.* for everything here).
+            foreach (var arg in new[] { "exec", "--runtimeconfig", "BelsaBex.Tests.runtimeconfig.json", "--depsfile", "BelsaBex.Tests.deps.json", "Device.dll" })
+                start.ArgumentList.Add(arg.EndsWith(".json") || arg.EndsWith(".dll") ? Path.Combine(AppContext.BaseDirectory, arg) : arg);
             start.ArgumentList.Add(dataFolder);
             using var process = Process.Start(start);
             var errors = process.StandardError.ReadToEndAsync();

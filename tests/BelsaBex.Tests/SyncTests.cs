@@ -242,9 +242,9 @@ namespace BelsaBex.Tests
             await TestUi.Answer("Download Certificate Data");
             var cert = await TestUi.WaitFor(() => Local(made.ExternalReference) is { MissingData: false } c ? c : null);
             Assert.Contains(cert.boards[0].circuits, e => e.designation == "Sockets");
-            // The list reloads once the progress page closes.
-            var shown = vm.OriginalCertificates;
-            await TestUi.WaitFor(() => vm.OriginalCertificates != shown && !vm.Loading && !list.Navigation.ModalStack.Any() ? vm : null);
+            // The list reloads in the background whenever a pop-up over it closes: the test ends once it has settled.
+            for (var quiet = 0; quiet < 10; quiet = vm.Loading || list.Navigation.ModalStack.Any() ? 0 : quiet + 1)
+                await Task.Delay(50);
         }
 
         [Fact]

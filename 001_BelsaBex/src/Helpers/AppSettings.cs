@@ -138,15 +138,15 @@ namespace BelsaBex.Helpers
         }
 
         /// <summary>
-        /// Forgets the signed-in user's settings. Only the device id, which belongs to the device
-        /// rather than the user, is kept.
+        /// Forgets the signed-in user's settings. Only the device id and the portal chosen on the
+        /// login page (portal_url), which belong to the device rather than the user, are kept.
         /// </summary>
         public static void ClearSettings()
         {
             lock (settingsLock)
             {
-                Database.Execute("DELETE FROM app_setting WHERE key <> ?", "device_id");
-                foreach (var key in settings.Keys.Where(e => e != "device_id").ToList())
+                Database.Execute("DELETE FROM app_setting WHERE key <> ? AND key <> ?", "device_id", "portal_url");
+                foreach (var key in settings.Keys.Where(e => e != "device_id" && e != "portal_url").ToList())
                 {
                     settings.TryRemove(key, out _);
                 }

@@ -21,6 +21,9 @@ namespace BelsaBex.Controls.Pickers
             Entry.Keyboard = Keyboard.Numeric;
             Entry.MaxLength = 6;
             Entry.KeyboardType = KeyboardTypes.CapitalizeAll;
+            Entry.TextChanged += TextChangedEvent;
+            Entry.Focused += FocusedEvent;
+            Entry.Unfocused += UnfocusedEvent;
         }
 
         /// <summary>

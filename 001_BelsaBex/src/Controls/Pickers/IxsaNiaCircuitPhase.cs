@@ -1,4 +1,5 @@
 using BelsaBex.Helpers;
+using BelsaBex.Models;
 
 namespace BelsaBex.Controls.Pickers
 {
@@ -7,9 +8,38 @@ namespace BelsaBex.Controls.Pickers
     /// </summary>
     public class IxsaNiaCircuitPhase : IxsaNiaAutoEntry
     {
+        public static readonly BindableProperty BoardPhaseProperty =
+            BindableProperty.Create(nameof(BoardPhase), typeof(string), typeof(IxsaNiaCircuitPhase), propertyChanged: HandleBoardPhaseChanged);
+
+        public string BoardPhase {
+            get => (string)GetValue(BoardPhaseProperty);
+            set => SetValue(BoardPhaseProperty, value);
+        }
+
+        /// <summary>
+        /// Raised when the user picks a line on a circuit that had none, or TP on a line circuit;
+        /// the board page splits or joins that circuit number.
+        /// </summary>
+        public event EventHandler<SplitCircuitEventArgs> SplitCircuit;
+
+        private string previous;
+
         public IxsaNiaCircuitPhase()
         {
             ItemSource = ListHelper.Phases;
+            PropertyChanging += (s, e) => { if (e.PropertyName == nameof(Text)) previous = Text; };
+            PickerSelected += PhasePicked;
+        }
+
+        /// <summary>
+        /// Only a change between a line (L1, L2, L3) and no line splits or joins; L1 to L2, or the
+        /// same phase picked again, does not.
+        /// </summary>
+        private void PhasePicked(object sender, EventArgs e)
+        {
+            if (BindingContext is circuit cct && (previous ?? "").StartsWith("L") != Text.StartsWith("L"))
+                SplitCircuit?.Invoke(this, new SplitCircuitEventArgs(cct.number, Text));
+            previous = Text;
         }
 
         /// <summary>

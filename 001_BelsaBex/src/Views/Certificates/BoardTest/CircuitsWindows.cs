@@ -26,6 +26,11 @@ public partial class CircuitsWindows : ContentPage
     public string[] designations = { "spare", "spacer", "rcd", "circuit not tested", "spd", "main switch", "way not available", "rcd module covering" };
     List<int> CircuitIds = new List<int>();
     bool ShowingWarning = false;
+    /// <summary>
+    /// A row's phase picker asks for a split; the board page that opened this window makes it.
+    /// </summary>
+    public event EventHandler<Models.SplitCircuitEventArgs> OnSplitCircuit;
+    void SplitCircuit(object sender, Models.SplitCircuitEventArgs e) => OnSplitCircuit?.Invoke(sender, e);
     public CircuitsWindows(ref Models.board board)
     {
         NavigationPage.SetHasNavigationBar(this, false);

@@ -568,7 +568,7 @@ public partial class CircuitsWindows_18_2 : ContentPage {
                 this.ShowingWarning = true;
 
                 // Show the warning
-                if (await App.Instance.DisplayAlert("", "Warning: value exceeds max permitted 80% Zs value.", "Ignore", ADD_OBSERVATION)) {
+                if (await App.Instance.DisplayAlert("", "Warning: value exceeds max permitted 80% Zs value.", ADD_OBSERVATION, "Ignore")) {
 
                     Models.circuit circuit = e.Circuit;
 

@@ -39,6 +39,12 @@ public partial class CircuitsWindows_18_2 : ContentPage
 	bool Clicked;
 
 	List<int> CircuitIds = new List<int>();
+
+	/// <summary>
+	/// A row's phase picker asks for a split; the board page that opened this window makes it.
+	/// </summary>
+	public event EventHandler<Models.SplitCircuitEventArgs> OnSplitCircuit;
+	void SplitCircuit(object sender, Models.SplitCircuitEventArgs e) => OnSplitCircuit?.Invoke(sender, e);
 	/// <summary>
 	/// Takes the board by ref but only stores the reference in the view model, so edits on this
 	/// page change the caller's board object itself.

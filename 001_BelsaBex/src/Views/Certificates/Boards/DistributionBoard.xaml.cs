@@ -104,7 +104,9 @@ public partial class DistributionBoard : ContentView, ISliderView
         // window is pushed so the window is not stacked beneath it.
         await MainThread.InvokeOnMainThreadAsync(async () => {
             await Navigation.PopModalAsync(false);
-            await Navigation.PushModalAsync(new CircuitsWindows(ref Board));
+            CircuitsPage = new CircuitsWindows(ref Board);
+            CircuitsPage.OnSplitCircuit += SplitCircuit;
+            await Navigation.PushModalAsync(CircuitsPage);
             Clicked = false;
         });
     }

@@ -129,7 +129,9 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 		{
 			// Board is passed by ref, so the circuit editor receives this field itself; if it
 			// reassigns its parameter, this view's Board changes too.
-			await Navigation.PushModalAsync(new BoardTest.CircuitsWindows_18_2(ref Board),false);
+			var circuitsPage = new BoardTest.CircuitsWindows_18_2(ref Board);
+			circuitsPage.OnSplitCircuit += SplitCircuit;
+			await Navigation.PushModalAsync(circuitsPage,false);
 			// Clicked and Loading are cleared two seconds after the modal is pushed, not when it
 			// closes, so taps within that window are ignored and later taps open another editor.
 			Timer.StartTimer(TimeSpan.FromSeconds(2), () =>
