@@ -1,9 +1,12 @@
 using BelsaBex.Controls;
+using BelsaBex.Controls.Pickers;
 using BelsaBex.Enums;
 using BelsaBex.Helpers;
 using BelsaBex.Models;
 using BelsaBex.Views.Certificates.BoardTest;
+using BelsaBex.Views.Certificates.Boards;
 using BelsaBex.Views.Generic;
+using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Xunit;
 
@@ -93,6 +96,35 @@ namespace BelsaBex.Tests
             Assert.Equal(1, AppSettings.Database.Table<circuit>().Where(e => e.board_id == brd.id && e.number == 1).Count());
         }
 
+        // The controls of one row of the circuit list in a pane of the circuits window.
+        static T InRow<T>(ContentPage page, string pane, int row) where T : Element =>
+            ((ITemplatedItemsView<Cell>)page.FindByName<Grid>(pane).Children.OfType<ListView>().Single()).TemplatedItems[row] is ViewCell cell
+                ? cell.View.GetVisualTreeDescendants().OfType<T>().First() : null;
+
+        [Fact]
+        public async Task PickingALineOnATpCircuitInTheCircuitsWindowSplitsItThroughTheBoardPage()
+        {
+            TestUi.Start();
+            var shell = new CertificateShell(await NewEicr());
+            ((App)Application.Current).Page = shell;
+            shell.ViewModel.CurrentIndex = shell.ViewModel.Pages.IndexOf(shell.ViewModel.Pages.First(p => p.View is DistributionBoard_18_2));
+            var view = (DistributionBoard_18_2)shell.ViewModel.CurrentPage.View;
+            view.Board.Phase = "TP";
+            view.Board.circuits[0].Phase = "TP";
+            view.Board.Save();
+            view.Board.LoadWays();
+
+            ((IButtonController)view.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Circuits")).SendClicked();
+            var page = await TestUi.WaitFor(() => shell.Navigation.ModalStack.LastOrDefault() as CircuitsWindows_18_2);
+            var phase = InRow<IxsaNiaCircuitPhase>(page, "circuit_details_pane", 0);
+            Assert.Equal("TP", phase.Text);
+            TestUi.Tap(phase.Children.OfType<PickerArrowLabel>().Single());
+            await TestUi.Answer("L2");
+
+            Assert.Equal(new[] { "L1", "L2", "L3" }, view.Board.circuits.Where(c => c.number == 1).Select(c => c.phase));
+            Assert.Equal(3, AppSettings.Database.Table<circuit>().Where(e => e.board_id == view.Board.id && e.number == 1).Count());
+        }
+
         [Fact]
         public void MaxZsFollowsTheDeviceAndFlagsReadingsAboveEightyPercent()
         {
@@ -157,6 +189,35 @@ namespace BelsaBex.Tests
             Assert.Equal(ScheduleResult.C2, obs.result);
             Assert.Contains("Circuit #2", obs.comment);
             Assert.Contains(shell.ViewModel.Certificate.observations, o => o.id == obs.id);
+        }
+
+        [Fact]
+        public async Task IgnoringTheWarningOfOneOverLimitZsEntryAddsNoObservation()
+        {
+            TestUi.Start();
+            var cert = await NewEicr();
+            var shell = new CertificateShell(cert);
+            ((App)Application.Current).Page = shell;
+            var brd = shell.ViewModel.Certificate.boards[0];
+            var cct = brd.circuits[0];
+            cct.ProtectiveDevice = "60898 MCB";
+            cct.ProtectiveType = "B";
+            cct.MaxDisconnection = "0.4";
+            cct.ProtectiveRating = "32";
+            var page = new CircuitsWindows_18_2(ref brd);
+            await shell.Navigation.PushModalAsync(page, false);
+            var zs = InRow<IxsaNiaCircuitMaxMeasuresEarthFault>(page, "circuit_tests_pane", 0);
+
+            ((IView)zs.Entry).IsFocused = true;
+            zs.Entry.Text = "1.50";
+            ((IView)zs.Entry).IsFocused = false;
+            await TestUi.Answer("Ignore");
+            // The answer comes back off the page's thread; an observation form would be pushed by now.
+            await Task.Delay(500);
+
+            Assert.Equal("1.50", cct.EarthFault);
+            Assert.Same(page, shell.Navigation.ModalStack.Last());
+            Assert.Empty(AppSettings.Database.Table<observation>().Where(o => o.certificate_id == cert.id).ToList());
         }
     }
 }

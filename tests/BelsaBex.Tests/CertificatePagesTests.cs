@@ -118,7 +118,7 @@ namespace BelsaBex.Tests
             var shell = await Open(CertificateType.EICR, "");
             In<IxsaNiaUnitEntry>(Show<ParticularsOfInstallation>(shell), e => e.Unit == "kA").Entry.Text = "16";
 
-            var schedule = Show<Schedule>(shell);
+            var schedule = Show<BelsaBex.Views.Certificates.Schedule.Schedule>(shell);
             var item = shell.ViewModel.Certificate.schedules.First(s => s.heading == 0 && s.ShowOutcome2 && !s.IsFloodFill);
             var outcome = In<IxsaNiaOutcomePicker>(Row(schedule, item));
             In<Picker>(outcome).SelectedIndex = outcome.Choices.ToList().IndexOf(ScheduleResult.C3);
@@ -136,6 +136,9 @@ namespace BelsaBex.Tests
             Show<Part4_18_2>(shell);
 
             Assert.Equal("0.35", Reopen(shell).minor_works.earth_fault);
+
+            // The older edition's four parts build, load and save as well.
+            Assert.Equal(5, (await Open(CertificateType.MW, "")).ViewModel.Pages.Count);
         }
 
         [Fact]

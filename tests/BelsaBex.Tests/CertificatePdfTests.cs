@@ -65,6 +65,26 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task ObservationsThatOverfillTheReportGoOnAContinuationPage()
+        {
+            var cert = await NewCertificate(CertificateType.EICR, "18.2");
+            for (int i = 1; i <= 20; i++)
+                new observation { certificate_id = cert.id, number = i, comment = $"Item {i:00} needs attention", result = ScheduleResult.C2 }.Save(true, true);
+            cert.LoadDetails(false, false);
+
+            var pdf = await new PdfBuilder182().CreatePDF("", cert, "No Watermark");
+
+            pdf.Position = 0;
+            var document = new PdfFixedDocument(pdf);
+            Assert.Equal(9, document.Pages.Count);
+            string report = new PdfContentExtractor(document.Pages[2]).ExtractText(), continuation = new PdfContentExtractor(document.Pages[7]).ExtractText();
+            Assert.Contains("Item 01", report);
+            Assert.DoesNotContain("Item 20", report);
+            Assert.Contains("Item 20", continuation);
+            Assert.DoesNotContain("Item 01", continuation);
+        }
+
+        [Fact]
         public async Task InstallationCertificateHoldsItsExtent()
         {
             var cert = await NewCertificate(CertificateType.EIC, "18.2");
@@ -151,6 +171,32 @@ namespace BelsaBex.Tests
             Assert.Equal(DocumentType.Custom, doc.type);
             Assert.Contains("Lighting circuit extended", Text(new MemoryStream(File.ReadAllBytes(doc.uri)), 3));
             Assert.Equal(doc.uri, Assert.Single(AppSettings.Database.Table<document>().Where(d => d.certificate_id == cert.id).ToList()).uri);
+        }
+
+        [Fact]
+        public async Task MadePdfIsListedOnceOnTheOverviewAndItsRowOpensTheDocumentOptions()
+        {
+            var cert = await NewCertificate(CertificateType.MW, "18.2");
+            var shell = new CertificateShell(cert);
+            ((App)Application.Current).Page = shell;
+            var overview = shell.ViewModel.Pages[0].View;
+            var button = overview.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Certificate PDF");
+            for (int i = 0; i < 2; i++)
+            {
+                ((IButtonController)button).SendClicked();
+                await TestUi.Answer("No Watermark");
+                await TestUi.Answer("Dismiss");
+            }
+
+            var list = overview.GetVisualTreeDescendants().OfType<CollectionView>().Single();
+            var doc = Assert.Single(list.ItemsSource.Cast<document>());
+            var row = (View)list.ItemTemplate.CreateContent();
+            row.BindingContext = doc;
+            Assert.Contains(row.GetVisualTreeDescendants().OfType<Label>(), l => l.Text == doc.FileName);
+            TestUi.Tap(row);
+            var options = await TestUi.WaitFor(() => shell.Navigation.ModalStack.LastOrDefault()?.BindingContext as BelsaBex.ViewModels.Generic.PickerViewViewModel);
+            Assert.Contains("Save PDF", options.Items);
+            await TestUi.Answer("Dismiss");
         }
 
         /// <summary>The app's folders as the fixture has them, and the app package's files (Resources/Raw, copied beside the tests).</summary>

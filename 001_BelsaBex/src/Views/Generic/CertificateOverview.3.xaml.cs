@@ -23,6 +23,7 @@ public partial class CertificateOverview : ContentView, Controls.ISliderView
     private Controls.IxsaNiaFieldLabel validate_date;
     private Image validate_image;
     private Label document_label;
+    private CollectionView document_list;
 
     private void InitializeComponent()
     {
@@ -267,6 +268,22 @@ public partial class CertificateOverview : ContentView, Controls.ISliderView
 
         page.Children.Add(statusArea);
 
+        // The certificate's PDFs, newest first
+        var documentArea = new StackLayout { BackgroundColor = Colors.White, Padding = new Thickness(10), Spacing = 5 };
+        documentArea.SetBinding(VisualElement.IsVisibleProperty, "EditMode");
+
+        // Shown once a document is marked for deletion in its row.
+        var deleteSelectedButton = new Button { Text = "Delete Selected", Style = FindStyle("RedButton"), HorizontalOptions = LayoutOptions.End };
+        deleteSelectedButton.SetBinding(VisualElement.IsVisibleProperty, "HasDocuments");
+        deleteSelectedButton.Clicked += (s, e) => DeleteSelectedPDFs();
+        documentArea.Children.Add(deleteSelectedButton);
+
+        document_list = new CollectionView { ItemTemplate = new DataTemplate(DocumentRow) };
+        document_list.SetBinding(ItemsView.ItemsSourceProperty, "Certificate.documents");
+        documentArea.Children.Add(document_list);
+
+        page.Children.Add(documentArea);
+
         // Create mode actions
         var createActions = new Grid
         {
@@ -391,6 +408,58 @@ public partial class CertificateOverview : ContentView, Controls.ISliderView
             grid.Add(separator, 0, row + 1);
             Grid.SetColumnSpan(separator, 2);
         }
+    }
+
+    /// <summary>
+    /// One row of the document list, its BindingContext the document. A tap on the row opens the
+    /// document's options; the button sits directly in the row Grid, since DeletePdfs reads the
+    /// document from the button's parent.
+    /// </summary>
+    private Grid DocumentRow()
+    {
+        var row = new Grid
+        {
+            Padding = new Thickness(5),
+            ColumnSpacing = 10,
+            RowDefinitions = Rows(30),
+            ColumnDefinitions = new ColumnDefinitionCollection(
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(100),
+                new ColumnDefinition(100),
+                new ColumnDefinition(50),
+                new ColumnDefinition(40))
+        };
+
+        var fileName = new Label { TextColor = Colors.Black, VerticalOptions = LayoutOptions.Center };
+        fileName.SetBinding(Label.TextProperty, "FileName");
+        row.Add(fileName, 0);
+
+        var masterNo = new Controls.IxsaNiaFieldLabel { VerticalOptions = LayoutOptions.Center };
+        masterNo.SetBinding(Label.TextProperty, "MasterNo");
+        row.Add(masterNo, 1);
+
+        var watermark = new Controls.IxsaNiaFieldLabel { VerticalOptions = LayoutOptions.Center };
+        watermark.SetBinding(Label.TextProperty, "IswMark");
+        row.Add(watermark, 2);
+
+        var deleteMe = new Controls.IxsaNiaValueButton
+        {
+            AllowsLim = false,
+            AllowsNa = false,
+            AllowsYes = true,
+            AllowsNo = false
+        };
+        deleteMe.SetBinding(Controls.IxsaNiaValueButton.ValueProperty, "DeleteMe");
+        row.Add(deleteMe, 3);
+
+        var menuButton = new Button { Text = "...", WidthRequest = 40 };
+        menuButton.Clicked += DeletePdfs;
+        row.Add(menuButton, 4);
+
+        var rowTap = new TapGestureRecognizer();
+        rowTap.Tapped += (s, e) => DocumentRowClick((document)row.BindingContext);
+        row.GestureRecognizers.Add(rowTap);
+        return row;
     }
 
     /// <summary>

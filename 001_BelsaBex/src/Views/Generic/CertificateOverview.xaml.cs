@@ -163,6 +163,13 @@ public partial class CertificateOverview : ContentView, ISliderView
             }
 
             doc.uri = path;
+            // GetPath replaced the file at this path, so the row of the PDF made there before goes too.
+            var replaced = CertificateShell.Instance?.ViewModel.Certificate?.documents.FirstOrDefault(d => d.uri == doc.uri);
+            if (replaced != null)
+            {
+                CertificateShell.Instance?.ViewModel.Certificate?.documents.Remove(replaced);
+                replaced.Delete();
+            }
             // The schedule is kept with the certificate, so it is listed on it afterwards.
             doc.Save();
             CertificateShell.Instance?.ViewModel.Certificate?.documents.Insert(0, doc);
@@ -442,6 +449,13 @@ public partial class CertificateOverview : ContentView, ISliderView
         }
 
         doc.uri = path;
+        // GetPath replaced the file at this path, so the row of the PDF made there before goes too.
+        var replaced = CertificateShell.Instance?.ViewModel.Certificate?.documents.FirstOrDefault(d => d.uri == doc.uri);
+        if (replaced != null)
+        {
+            CertificateShell.Instance?.ViewModel.Certificate?.documents.Remove(replaced);
+            replaced.Delete();
+        }
         // The made PDF is kept with the certificate, so it is listed on it afterwards.
         doc.Save();
         CertificateShell.Instance?.ViewModel.Certificate?.documents.Insert(0, doc);
