@@ -3,7 +3,9 @@
 // page (and any modal on top) as numbered text lines and takes commands on stdin:
 //   tap N | type N TEXT | pick N ITEM | back | show | wait [SECONDS] | quit
 // Alerts, action sheets, prompts and the media picker are printed and answered by the next line (quit still quits). Piped input makes a
-// scripted run; each command waits until the app has settled.
+// scripted run; each command waits until the app has settled, but not for its timers that fire a second or more later: a
+// person's repeated taps on one line come at once (the app counts them within a few seconds; lines given together, piped
+// or pasted, run so), while any other command first lets those timers fire.
 //   dotnet run --project stubs/Device -- <datafolder>
 using System;
 using System.Collections.Generic;
@@ -107,11 +109,17 @@ namespace DeviceStandIn
 
         static void ReadCommands()
         {
+            new Thread(ReadInput) { IsBackground = true, Name = "Device stdin" }.Start();
+            string lastTap = null;
             try
             {
                 while (true)
                 {
-                    WaitSettled(TimeSpan.FromSeconds(20));
+                    // A tap that the next line already repeats follows at once, as a person's repeated taps do.
+                    if (lastTap != null && PeekLine() == lastTap)
+                        WaitLoop(TimeSpan.FromSeconds(5));
+                    else
+                        WaitSettled(TimeSpan.FromSeconds(20), TimeSpan.FromSeconds(1));
                     var question = Phone.NextQuestion;
                     if (question != null)
                     {
@@ -120,13 +128,18 @@ namespace DeviceStandIn
                         if (answer == null || answer.Trim() == "quit")
                             break;
                         AnswerQuestion(question, answer);
+                        lastTap = null;
                         continue;
                     }
                     string shown = null;
                     OnUi(() => shown = screen.Render());
                     Print(shown);
-                    var line = ReadLine();
-                    if (line == null || !Execute(line.Trim()))
+                    var line = ReadLine()?.Trim();
+                    var repeatTap = line != null && line == lastTap;
+                    lastTap = line != null && line.StartsWith("tap ") ? line : null;
+                    if (!repeatTap && !loop.IsIdle(TimeSpan.Zero, TimeSpan.FromSeconds(3)))
+                        WaitSettled(TimeSpan.FromSeconds(20));
+                    if (line == null || !Execute(line))
                         break;
                 }
             }
@@ -137,11 +150,46 @@ namespace DeviceStandIn
             Quit();
         }
 
+        static readonly Queue<string> input = new Queue<string>();
+        static bool inputEnded;
+
+        /// <summary>Reads stdin ahead, so that lines given at once (piped or pasted) are seen at once.</summary>
+        static void ReadInput()
+        {
+            while (true)
+            {
+                var line = Console.In.ReadLine();
+                lock (input)
+                {
+                    if (line == null)
+                        inputEnded = true;
+                    else
+                        input.Enqueue(line);
+                    Monitor.PulseAll(input);
+                }
+                if (line == null)
+                    return;
+            }
+        }
+
+        /// <summary>The next line if it has already been given, trimmed; else null.</summary>
+        static string PeekLine()
+        {
+            lock (input)
+                return input.Count > 0 ? input.Peek().Trim() : null;
+        }
+
         static string ReadLine()
         {
-            if (!echo)
-                Console.Out.Write("> ");
-            var line = Console.In.ReadLine();
+            string line;
+            lock (input)
+            {
+                if (!echo && input.Count == 0)
+                    Console.Out.Write("> ");
+                while (input.Count == 0 && !inputEnded)
+                    Monitor.Wait(input);
+                line = input.Count > 0 ? input.Dequeue() : null;
+            }
             if (echo && line != null)
                 Print("> " + line);
             return line;
@@ -270,8 +318,12 @@ namespace DeviceStandIn
             activity?.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(now, now, Android.Views.MotionEventActions.Down, 0, 0, 0));
         }
 
-        /// <summary>Waits until the UI loop has been idle a while, no worker thread is busy and no HTTP request is out; or until a question is asked.</summary>
-        static void WaitSettled(TimeSpan max)
+        /// <summary>
+        /// Waits until the UI loop has been idle a while, no worker thread is busy and no HTTP request is out; or until a
+        /// question is asked. Timers due within 3 s are waited for; with <paramref name="timersShorterThan"/>, only those of a
+        /// shorter interval.
+        /// </summary>
+        static void WaitSettled(TimeSpan max, TimeSpan? timersShorterThan = null)
         {
             var watch = Stopwatch.StartNew();
             var quietSince = -1L;
@@ -281,7 +333,7 @@ namespace DeviceStandIn
                     return;
                 ThreadPool.GetMaxThreads(out var maxWorkers, out _);
                 ThreadPool.GetAvailableThreads(out var freeWorkers, out _);
-                var settled = loop.IsIdle(TimeSpan.FromMilliseconds(300), TimeSpan.FromSeconds(3)) &&
+                var settled = loop.IsIdle(TimeSpan.FromMilliseconds(300), TimeSpan.FromSeconds(3), timersShorterThan) &&
                     maxWorkers - freeWorkers == 0 && ThreadPool.PendingWorkItemCount == 0 && HttpActivity.InFlight == 0;
                 if (!settled)
                     quietSince = -1;
@@ -291,6 +343,14 @@ namespace DeviceStandIn
                     return;
                 Thread.Sleep(25);
             }
+        }
+
+        /// <summary>Waits only until the UI loop has run what is queued now and what that queues in turn.</summary>
+        static void WaitLoop(TimeSpan max)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < max && !loop.IsIdle(TimeSpan.FromMilliseconds(50), TimeSpan.Zero))
+                Thread.Sleep(10);
         }
 
         static void Quit()

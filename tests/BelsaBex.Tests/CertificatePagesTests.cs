@@ -145,6 +145,10 @@ namespace BelsaBex.Tests
         public async Task EmergencyLightingDeviationAndNextInspectionComeBack()
         {
             var shell = await Open(CertificateType.EmergencyLightingExistingSiteComplianceCertificate, "1.0");
+            var checklist = Show<IxsaNia.Views.Certificates.EmergencyLighting.Schedule>(shell);
+            var item = shell.ViewModel.Certificate.EmergencyLightingSchedule.First(i => i.result != null);
+            In<IxsaNiaValueButton>(Row(checklist, item), b => b.AllowsNa).Tap();
+
             var deviations = Show<Deviations>(shell);
             TestUi.Tap(In<Grid>(deviations, g => g.GestureRecognizers.Count > 0));
             var deviation = Assert.Single(shell.ViewModel.Certificate.deviations);
@@ -154,6 +158,7 @@ namespace BelsaBex.Tests
             var again = Reopen(shell);
             Assert.Equal("Exit sign missing at stair 2", Assert.Single(again.deviations).Details);
             Assert.Equal("1 Year", again.certificate_details.next_inspection);
+            Assert.Equal("NA", again.EmergencyLightingSchedule.First(i => i.id == item.id).result.Outcome);
         }
     }
 }

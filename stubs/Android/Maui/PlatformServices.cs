@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading.Tasks;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
@@ -395,8 +396,47 @@ namespace AndroidStandIn
                 var copy = Path.Combine(folder, Path.GetFileName(path));
                 File.Copy(path, copy);
                 Phone.Say($"[MediaPicker] picked {PlatformServices.Describe(path)}");
-                return new FileResult(copy);
+                return PickedFile.Create(copy);
             }
+        }
+    }
+
+    /// <summary>
+    /// A picked file whose OpenReadAsync reads it, as MAUI's Android build reads the picker's file. FileBase.OpenReadAsync calls
+    /// the internal virtual PlatformOpenReadAsync, which the net10.0 build leaves throwing; only an assembly that may see
+    /// Essentials' internals can override it, so the FileResult subclass is built at run time in an assembly that says so.
+    /// </summary>
+    public static class PickedFile
+    {
+        static readonly Func<string, FileResult> create = Build();
+
+        public static FileResult Create(string path) => create(path);
+
+        /// <summary>The override's body.</summary>
+        public static Task<Stream> Open(FileBase file) => Task.FromResult<Stream>(File.OpenRead(file.FullPath));
+
+        static Func<string, FileResult> Build()
+        {
+            var essentials = typeof(FileBase).Assembly.GetName().Name;
+            var assembly = AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("AndroidStandIn.PickedFiles"), AssemblyBuilderAccess.Run);
+            assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(System.Runtime.CompilerServices.IgnoresAccessChecksToAttribute).GetConstructor(new[] { typeof(string) }), new object[] { essentials }));
+            var type = assembly.DefineDynamicModule("PickedFiles").DefineType("AndroidStandIn.PickedFile", TypeAttributes.Public | TypeAttributes.Sealed, typeof(FileResult));
+            var ctor = type.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(string) });
+            var il = ctor.GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Ldarg_1);
+            il.Emit(OpCodes.Call, typeof(FileResult).GetConstructor(new[] { typeof(string) }));
+            il.Emit(OpCodes.Ret);
+            var platformOpen = typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic)
+                ?? throw new MissingMethodException(typeof(FileBase).FullName, "PlatformOpenReadAsync");
+            var open = type.DefineMethod(platformOpen.Name, MethodAttributes.Assembly | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.CheckAccessOnOverride, typeof(Task<Stream>), Type.EmptyTypes);
+            il = open.GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Call, typeof(PickedFile).GetMethod(nameof(Open)));
+            il.Emit(OpCodes.Ret);
+            type.DefineMethodOverride(open, platformOpen);
+            var built = type.CreateType();
+            return path => (FileResult)Activator.CreateInstance(built, path);
         }
     }
 
@@ -409,5 +449,20 @@ namespace AndroidStandIn
             Phone.Say($"[Browser] open {uri.AbsoluteUri} ({options?.LaunchMode ?? BrowserLaunchMode.SystemPreferred})");
             return Task.FromResult(true);
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>The runtime lets an assembly that carries this attribute reach the named assembly's internal members.</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    sealed class IgnoresAccessChecksToAttribute : Attribute
+    {
+        public IgnoresAccessChecksToAttribute(string assemblyName)
+        {
+            AssemblyName = assemblyName;
+        }
+
+        public string AssemblyName { get; }
     }
 }

@@ -148,9 +148,9 @@ namespace AndroidStandIn
         /// <summary>
         /// True when nothing is queued, the last piece of work ended at least <paramref name="quiet"/> ago, and no
         /// timer's first tick falls due within <paramref name="horizon"/> (later ticks of a repeating timer don't count: such a
-        /// timer never settles).
+        /// timer never settles). With <paramref name="shorterThan"/>, only timers of a shorter interval count.
         /// </summary>
-        public bool IsIdle(TimeSpan quiet, TimeSpan horizon)
+        public bool IsIdle(TimeSpan quiet, TimeSpan horizon, TimeSpan? shorterThan = null)
         {
             lock (gate)
             {
@@ -159,7 +159,7 @@ namespace AndroidStandIn
                     return false;
                 foreach (var t in timers)
                 {
-                    if ((!t.IsRepeating || t.Ticks == 0) && t.DueAt - now <= horizon.TotalMilliseconds)
+                    if ((!t.IsRepeating || t.Ticks == 0) && t.DueAt - now <= horizon.TotalMilliseconds && (shorterThan == null || t.Interval < shorterThan))
                         return false;
                 }
                 return true;

@@ -871,22 +871,22 @@ public partial class CertificateOverview : ContentView, ISliderView
     }
 
     /// <summary>
-    /// Adds X and Y up the parent chain until the parent is App. Every parent on the way must be a
-    /// VisualElement, or the cast throws.
+    /// Adds X and Y up the parent chain until the parent is the Window (each MAUI page sits in
+    /// one) or App. Every parent on the way must be a VisualElement, or the cast throws.
     /// </summary>
     public static ValueTuple<double, double> GetScreenCoordinates([DisallowNull] Microsoft.Maui.Controls.VisualElement view)
     {
         double screenX = view.X;
         double screenY = view.Y;
 
-        if (view.Parent.GetType() != typeof(App))
+        if (view.Parent.GetType() != typeof(App) && view.Parent is not Microsoft.Maui.Controls.Window)
         {
             var parent = (VisualElement)view.Parent;
             while (parent != null)
             {
                 screenX += parent.X;
                 screenY += parent.Y;
-                if (parent.Parent.GetType() == typeof(App))
+                if (parent.Parent.GetType() == typeof(App) || parent.Parent is Microsoft.Maui.Controls.Window)
                 {
                     parent = null;
                 }

@@ -141,8 +141,19 @@ public partial class Schedule : ContentView, BelsaBex.Controls.ISliderView
 
     public void Load() {}
 
+    /// <summary>
+    /// Stores the checklist answers, including those a heading copied to its items, and the
+    /// recommendations typed below the checklist.
+    /// </summary>
     public void Save()
     {
-        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
+        var cert = BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate;
+        if (cert == null) return;
+        BelsaBex.Helpers.AppSettings.Database.RunInTransaction(() =>
+        {
+            foreach (var item in cert.EmergencyLightingSchedule ?? new System.Collections.ObjectModel.ObservableCollection<EmergencyLightingScheduleItem>())
+                item.result?.Save(true, true);
+        });
+        cert.certificate_details?.Save(true, true);
     }
 }

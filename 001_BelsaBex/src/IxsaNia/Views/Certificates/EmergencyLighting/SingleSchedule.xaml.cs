@@ -53,9 +53,18 @@ public partial class SingleSchedule : ContentView, ISliderView
         
     }
 
+    /// <summary>
+    /// Stores the checklist answers, including those a heading copied to its items.
+    /// </summary>
     public void Save()
     {
-        
+        var cert = CertificateShell.Instance?.ViewModel.Certificate;
+        if (cert == null) return;
+        BelsaBex.Helpers.AppSettings.Database.RunInTransaction(() =>
+        {
+            foreach (var item in cert.EmergencyLightingSchedule ?? new System.Collections.ObjectModel.ObservableCollection<EmergencyLightingScheduleItem>())
+                item.result?.Save(true, true);
+        });
     }
     /// <summary>
     /// Sets every item in this schedule to the tapped header value after the user confirms the
