@@ -5,7 +5,7 @@
 // Alerts, action sheets, prompts and the media picker are printed and answered by the next line (quit still quits). Piped input makes a
 // scripted run; each command waits until the app has settled, but not for its timers that fire a second or more later: a
 // person's repeated taps on one line come at once (the app counts them within a few seconds; lines given together, piped
-// or pasted, run so), while any other command first lets those timers fire.
+// or pasted, run so; a `wait` between spaces them), while any other command first lets those timers fire.
 //   dotnet run --project stubs/Device -- <datafolder>
 using System;
 using System.Collections.Generic;

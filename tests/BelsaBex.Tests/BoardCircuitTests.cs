@@ -115,11 +115,14 @@ namespace BelsaBex.Tests
             view.Board.LoadWays();
 
             ((IButtonController)view.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Circuits")).SendClicked();
-            var page = await TestUi.WaitFor(() => shell.Navigation.ModalStack.LastOrDefault() as CircuitsWindows_18_2);
+            var page = await TestUi.WaitFor(() => TestUi.Shown<CircuitsWindows_18_2>(shell.Navigation));
             var phase = InRow<IxsaNiaCircuitPhase>(page, "circuit_details_pane", 0);
             Assert.Equal("TP", phase.Text);
             TestUi.Tap(phase.Children.OfType<PickerArrowLabel>().Single());
             await TestUi.Answer("L2");
+            // The pick comes back through the picker's task, which can finish after the pop-up has closed (on the
+            // screen it runs on the main thread later); the phase field has handled it once it takes taps again.
+            await TestUi.WaitFor(() => (bool)typeof(IxsaNiaAutoEntry).GetField("Clicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(phase) ? null : phase);
 
             Assert.Equal(new[] { "L1", "L2", "L3" }, view.Board.circuits.Where(c => c.number == 1).Select(c => c.phase));
             Assert.Equal(3, AppSettings.Database.Table<circuit>().Where(e => e.board_id == view.Board.id && e.number == 1).Count());

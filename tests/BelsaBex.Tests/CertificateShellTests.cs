@@ -210,7 +210,7 @@ namespace BelsaBex.Tests
     /// The app's window on the test's thread: the main thread and the dispatcher run work at once, the App (with
     /// its resources) is the current application with its one window, and the app's pop-ups are answered here.
     /// </summary>
-    static class TestUi
+    static partial class TestUi
     {
         public static void Start()
         {
@@ -223,6 +223,7 @@ namespace BelsaBex.Tests
                 var app = new App();
                 Application.Current = app;
                 ((IApplication)app).CreateWindow(null);
+                WatchModals(app.Windows[0]);
             }
         }
 
@@ -237,22 +238,32 @@ namespace BelsaBex.Tests
                 send.Invoke(tap, new object[] { view, null });
         }
 
+        /// <summary>
+        /// Polls until the screen gets there; patient (30 s), as a slow or busy machine can take seconds. A look that meets
+        /// a list the app's own task is changing just then (InvalidOperationException) looks again.
+        /// </summary>
         public static async Task<T> WaitFor<T>(Func<T> get) where T : class
         {
-            for (int i = 0; i < 250; i++)
+            for (var until = DateTime.UtcNow.AddSeconds(30); ; await Task.Delay(20))
             {
-                if (get() is T found)
-                    return found;
-                await Task.Delay(20);
+                try
+                {
+                    if (get() is T found)
+                        return found;
+                }
+                catch (InvalidOperationException) when (DateTime.UtcNow < until)
+                {
+                }
+                if (DateTime.UtcNow >= until)
+                    throw new TimeoutException("The screen did not get there");
             }
-            throw new TimeoutException("The screen did not get there");
         }
 
         /// <summary>Picks the choice in the pop-up on top (its dismiss button too), as a tap on it would.</summary>
         public static async Task Answer(string choice)
         {
             var navigation = ((App)Application.Current).Page.Navigation;
-            var picker = await WaitFor(() => navigation.ModalStack.LastOrDefault() as PickerView);
+            var picker = await WaitFor(() => Shown<PickerView>(navigation));
             var vm = (PickerViewViewModel)picker.BindingContext;
             var index = vm.Dismiss == choice && vm.ShowDismiss ? -1 : vm.Items.IndexOf(choice);
             Assert.True(index >= 0 || vm.Dismiss == choice, choice + " is not offered");
@@ -276,8 +287,43 @@ namespace BelsaBex.Tests
             public bool IsRepeating { get; set; } = true;
             public bool IsRunning => timer != null;
             public event EventHandler Tick;
-            public void Start() => timer = new System.Threading.Timer(_ => { if (!IsRepeating) Stop(); Tick?.Invoke(this, EventArgs.Empty); }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
-            public void Stop() { timer?.Dispose(); timer = null; }
+            public void Start()
+            {
+                lock (Tickers)
+                    Tickers.Add(this);
+                timer = new System.Threading.Timer(_ => { if (!IsRepeating) Stop(); Tick?.Invoke(this, EventArgs.Empty); }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+            }
+            public void Stop()
+            {
+                timer?.Dispose();
+                timer = null;
+                lock (Tickers)
+                    Tickers.Remove(this);
+            }
+
+            /// <summary>Stops the timer and waits for a tick that is running now.</summary>
+            public void StopAndWait()
+            {
+                var running = Interlocked.Exchange(ref timer, null);
+                lock (Tickers)
+                    Tickers.Remove(this);
+                using var done = new ManualResetEvent(false);
+                if (running != null && running.Dispose(done))
+                    done.WaitOne(TimeSpan.FromSeconds(10));
+            }
+        }
+
+        /// <summary>The timers the app's pages started and that have not stopped.</summary>
+        static readonly HashSet<Ticker> Tickers = new();
+
+        /// <summary>Stops the timers the test's pages left running (TestUi.End): their pages are gone.</summary>
+        static void StopTimers()
+        {
+            Ticker[] left;
+            lock (Tickers)
+                left = Tickers.ToArray();
+            foreach (var ticker in left)
+                ticker.StopAndWait();
         }
 
         public class Defaults : DispatchProxy

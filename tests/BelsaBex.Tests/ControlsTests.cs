@@ -9,6 +9,9 @@ namespace BelsaBex.Tests
 {
     // The rules the form controls hold: which answers a tick box gives, which outcome codes a
     // certificate type offers, and how a unit field carries its bound text.
+    // MAUI's dispatcher provider is global: set here while the AppDatabase collection's pages run, it would give them a
+    // dispatcher without timers; so these run in that collection, one at a time with the screens.
+    [Collection("AppDatabase")]
     public class ControlsTests
     {
         public ControlsTests()

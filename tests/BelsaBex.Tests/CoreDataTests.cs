@@ -44,6 +44,8 @@ namespace BelsaBex.Tests
         }
     }
 
+    // Every test of the collection starts and ends with the window cleared and its pages' background work done (TestEnd.cs).
+    [EndsItsScreens]
     [CollectionDefinition("AppDatabase")]
     public class AppDatabaseCollection : ICollectionFixture<AppDatabaseFixture> { }
 

@@ -36,6 +36,8 @@ namespace BelsaBex.Tests
 
         public void Dispose()
         {
+            // The test's pages finish their background work on this device's database before it is switched.
+            TestUi.End();
             Device.SetFileSystem(db.Root);
             AppSettings.LoadSettings(db.DbPath);
             Globals.UserProfile = new IxsaNia.Models.UserProfile { id = 1 };

@@ -69,13 +69,7 @@ namespace BelsaBex.Controls
                     return;
 
                 // save the file into local storage
-#if ANDROID
                 var stream = await photo.OpenReadAsync();
-#else
-                // FileResult.OpenReadAsync has no implementation in MAUI's plain net10.0 build; the picked
-                // file is a copy on disk there, so it is read from its path.
-                Stream stream = File.OpenRead(photo.FullPath);
-#endif
                 if (stream != null)
                 {
                     var newFile = Path.Combine(FileSystem.AppDataDirectory);
@@ -148,13 +142,7 @@ namespace BelsaBex.Controls
                 return null;
 
             // save the file into local storage
-#if ANDROID
             var stream = await photo.OpenReadAsync();
-#else
-            // FileResult.OpenReadAsync has no implementation in MAUI's plain net10.0 build; the picked
-            // file is a copy on disk there, so it is read from its path.
-            Stream stream = File.OpenRead(photo.FullPath);
-#endif
             if (stream != null)
             {
                 var newFile = Path.Combine(FileSystem.AppDataDirectory);

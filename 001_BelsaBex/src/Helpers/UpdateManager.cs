@@ -1229,27 +1229,9 @@ namespace BelsaBex.Helpers{
                 // point leaves it open, because this method has no catch block.
                 AppSettings.Database.BeginTransaction();
 
-                var config = new MapperConfiguration(cfg =>
-                {
-                    cfg.CreateMap<certificate, CertificateDto>().ReverseMap();
-                    cfg.CreateMap<certificate_details, CertificateDetailsDto>()
-                        .ReverseMap()
-                        .ForMember(e => e.schedule_date, opt => opt.MapFrom(src => DateTime.ParseExact(src.schedule_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)))
-                        .ForMember(e => e.inspection_date, opt => opt.MapFrom(src => DateTime.ParseExact(src.inspection_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
-                    cfg.CreateMap<minor_works, MinorWorksDto>()
-                        .ReverseMap()
-                        .ForMember(e => e.completed, opt => opt.MapFrom(src => DateTime.ParseExact(src.completed, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)))
-                        .ForMember(e => e.next_inspection, opt => opt.MapFrom(src => DateTime.ParseExact(src.next_inspection, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
-                    cfg.CreateMap<supply, SupplyDto>().ReverseMap();
-                    cfg.CreateMap<board, BoardDto>().ReverseMap().ForMember(e => e.signed_date, opt => opt.MapFrom(src => DateTime.ParseExact(src.signed_date, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
-                    cfg.CreateMap<observation, ObservationDto>().ReverseMap();
-                    cfg.CreateMap<circuit, CircuitDto>().ReverseMap();
-                    cfg.CreateMap<AssociatedImage, AssociatedImageDto>().ReverseMap();
-                    // This mapper also covers emergency lighting deviations, which
-                    // UpdateCertificates does not.
-                    cfg.CreateMap<EmergencyLightingDeviation, EmergencyLightingDeviationsDto>().ReverseMap();
-
-                });
+                // This mapper also covers emergency lighting deviations, which
+                // UpdateCertificates does not.
+                var config = new MapperConfiguration(cfg => InitialiseMapperConfig(cfg));
 
                 var mapper = config.CreateMapper();
                 await SyncProgress.SetText("Analysing updated certificates");

@@ -56,6 +56,15 @@ namespace BelsaBex.ViewModels
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
             }
         }
+
+        /// <summary>
+        /// Stores a property's new value in its field and raises the property's change.
+        /// </summary>
+        protected void Set<T>(ref T field, T value, [CallerMemberName] string name = "")
+        {
+            field = value;
+            Changed(name);
+        }
     }
 
 }

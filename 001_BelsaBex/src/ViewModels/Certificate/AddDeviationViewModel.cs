@@ -10,22 +10,14 @@ namespace BelsaBex.ViewModels.Certificate
         public IxsaNia.Models.EmergencyLightingDeviation Deviation
         {
             get => _deviation;
-            set
-            {
-                _deviation = value;
-                Changed();
-            }
+            set => Set(ref _deviation, value);
         }
 
         private List<string> _declarations = new List<string>();
         public List<string> Declarations
         {
             get => _declarations;
-            set
-            {
-                _declarations = value;
-                Changed();
-            }
+            set => Set(ref _declarations, value);
         }
     }
 }

@@ -16,22 +16,14 @@ namespace BelsaBex.ViewModels.Certificate
         public string Comment
         {
             get => _comment;
-            set
-            {
-                _comment = value;
-                Changed();
-            }
+            set => Set(ref _comment, value);
         }
 
         private ScheduleResult _result = ScheduleResult.Blank;
         public ScheduleResult Result
         {
             get => _result;
-            set
-            {
-                _result = value;
-                Changed();
-            }
+            set => Set(ref _result, value);
         }
 
         /// <summary>
@@ -41,11 +33,7 @@ namespace BelsaBex.ViewModels.Certificate
         public string PhotoURL
         {
             get => _photoURL;
-            set
-            {
-                _photoURL = value ?? "";
-                Changed();
-            }
+            set => Set(ref _photoURL, value ?? "");
         }
 
         public bool AllowNoteCode => Views.Generic.CertificateShell.Instance?.ViewModel.AllowNoteCode ?? false;

@@ -14,11 +14,7 @@ namespace BelsaBex.ViewModels.Certificate
         public string Note
         {
             get => _note;
-            set
-            {
-                _note = value;
-                Changed();
-            }
+            set => Set(ref _note, value);
         }
 
         /// <summary>
@@ -28,11 +24,7 @@ namespace BelsaBex.ViewModels.Certificate
         public string PhotoURL
         {
             get => _photoURL;
-            set
-            {
-                _photoURL = value ?? "";
-                Changed();
-            }
+            set => Set(ref _photoURL, value ?? "");
         }
     }
 }

@@ -13,22 +13,14 @@ namespace BelsaBex.ViewModels.Certificate
         public board Board
         {
             get => _board;
-            set
-            {
-                _board = value;
-                Changed();
-            }
+            set => Set(ref _board, value);
         }
 
         private circuit _circuit;
         public circuit Circuit
         {
             get => _circuit;
-            set
-            {
-                _circuit = value;
-                Changed();
-            }
+            set => Set(ref _circuit, value);
         }
     }
 }

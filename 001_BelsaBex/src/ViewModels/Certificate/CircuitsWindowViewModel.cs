@@ -13,22 +13,14 @@ namespace BelsaBex.ViewModels.Certificate
         public board Board
         {
             get => _board;
-            set
-            {
-                _board = value;
-                Changed();
-            }
+            set => Set(ref _board, value);
         }
 
         private bool _isEICR;
         public bool IsEICR
         {
             get => _isEICR;
-            set
-            {
-                _isEICR = value;
-                Changed();
-            }
+            set => Set(ref _isEICR, value);
         }
 
         public string OldnoWays { get; set; }
@@ -37,11 +29,7 @@ namespace BelsaBex.ViewModels.Certificate
         public circuit SelectedCircuit
         {
             get => _selectedCircuit;
-            set
-            {
-                _selectedCircuit = value;
-                Changed();
-            }
+            set => Set(ref _selectedCircuit, value);
         }
     }
 }

@@ -10,44 +10,28 @@ namespace BelsaBex.ViewModels.Certificate
         public Models.supply Supply
         {
             get => _supply;
-            set
-            {
-                _supply = value;
-                Changed();
-            }
+            set => Set(ref _supply, value);
         }
 
         private string _title;
         public string Title
         {
             get => _title;
-            set
-            {
-                _title = value;
-                Changed();
-            }
+            set => Set(ref _title, value);
         }
 
         private string _jobNo;
         public string JobNo
         {
             get => _jobNo;
-            set
-            {
-                _jobNo = value;
-                Changed();
-            }
+            set => Set(ref _jobNo, value);
         }
 
         private int _number;
         public int Number
         {
             get => _number;
-            set
-            {
-                _number = value;
-                Changed();
-            }
+            set => Set(ref _number, value);
         }
     }
 }

@@ -35,8 +35,7 @@ namespace BelsaBex.ViewModels.Generic
             {
                 if (_certificate != value)
                 {
-                    _certificate = value;
-                    Changed();
+                    Set(ref _certificate, value);
                     Changed(nameof(CreateMode));
                     Changed(nameof(EditMode));
                     Changed(nameof(AllowNoteCode));
@@ -149,8 +148,7 @@ namespace BelsaBex.ViewModels.Generic
             get => _validationInfo;
             set
             {
-                _validationInfo = value;
-                Changed();
+                Set(ref _validationInfo, value);
                 Changed(nameof(HasValidationInfo));
             }
         }

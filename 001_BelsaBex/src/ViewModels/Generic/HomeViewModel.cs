@@ -14,8 +14,7 @@ namespace BelsaBex.ViewModels.Generic
             {
                 if (_lockoutWarning != value)
                 {
-                    _lockoutWarning = value;
-                    Changed();
+                    Set(ref _lockoutWarning, value);
                 }
             }
         }
@@ -28,8 +27,7 @@ namespace BelsaBex.ViewModels.Generic
             {
                 if (_lockoutActive != value)
                 {
-                    _lockoutActive = value;
-                    Changed();
+                    Set(ref _lockoutActive, value);
                 }
             }
         }

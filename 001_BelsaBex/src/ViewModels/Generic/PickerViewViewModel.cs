@@ -18,8 +18,7 @@ namespace BelsaBex.ViewModels.Generic
             get => _title;
             set
             {
-                _title = value;
-                Changed();
+                Set(ref _title, value);
                 Changed(nameof(HasTitle));
             }
         }
@@ -32,8 +31,7 @@ namespace BelsaBex.ViewModels.Generic
             get => _message;
             set
             {
-                _message = value;
-                Changed();
+                Set(ref _message, value);
                 Changed(nameof(HasMessage));
             }
         }
@@ -44,22 +42,14 @@ namespace BelsaBex.ViewModels.Generic
         public string Dismiss
         {
             get => _dismiss;
-            set
-            {
-                _dismiss = value;
-                Changed();
-            }
+            set => Set(ref _dismiss, value);
         }
 
         private bool _showDismiss = true;
         public bool ShowDismiss
         {
             get => _showDismiss;
-            set
-            {
-                _showDismiss = value;
-                Changed();
-            }
+            set => Set(ref _showDismiss, value);
         }
 
         private IList<string> _items;
@@ -68,8 +58,7 @@ namespace BelsaBex.ViewModels.Generic
             get => _items;
             set
             {
-                _items = value;
-                Changed();
+                Set(ref _items, value);
                 Changed(nameof(HasItems));
                 Changed(nameof(ListViewHeight));
             }

@@ -23,8 +23,7 @@ namespace BelsaBex.ViewModels.Generic
             {
                 if (_autoSync != value)
                 {
-                    _autoSync = value;
-                    Changed();
+                    Set(ref _autoSync, value);
                     Changed(nameof(SyncStatus));
                     Changed(nameof(EnableWifiOption));
                     Changed(nameof(Opacity));
@@ -43,8 +42,7 @@ namespace BelsaBex.ViewModels.Generic
             {
                 if (_onlyWifi != value)
                 {
-                    _onlyWifi = value;
-                    Changed();
+                    Set(ref _onlyWifi, value);
                     Changed(nameof(WifiStatus));
                 }
             }

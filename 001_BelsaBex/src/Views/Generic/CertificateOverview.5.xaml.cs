@@ -45,6 +45,8 @@ public partial class CertificateOverview : ContentView, ISliderView
                         }
                         doc.Delete(true);
                     }
+                    // The marked documents are gone, so the delete button hides again.
+                    CertificateShell.Instance?.ViewModel.UpdateHasDocuments();
                 }
             }
         }

@@ -163,16 +163,7 @@ public partial class CertificateOverview : ContentView, ISliderView
             }
 
             doc.uri = path;
-            // GetPath replaced the file at this path, so the row of the PDF made there before goes too.
-            var replaced = CertificateShell.Instance?.ViewModel.Certificate?.documents.FirstOrDefault(d => d.uri == doc.uri);
-            if (replaced != null)
-            {
-                CertificateShell.Instance?.ViewModel.Certificate?.documents.Remove(replaced);
-                replaced.Delete();
-            }
-            // The schedule is kept with the certificate, so it is listed on it afterwards.
-            doc.Save();
-            CertificateShell.Instance?.ViewModel.Certificate?.documents.Insert(0, doc);
+            KeepDocument(doc);
             DocumentRowClick(doc);
 
         }
@@ -449,19 +440,27 @@ public partial class CertificateOverview : ContentView, ISliderView
         }
 
         doc.uri = path;
-        // GetPath replaced the file at this path, so the row of the PDF made there before goes too.
-        var replaced = CertificateShell.Instance?.ViewModel.Certificate?.documents.FirstOrDefault(d => d.uri == doc.uri);
-        if (replaced != null)
-        {
-            CertificateShell.Instance?.ViewModel.Certificate?.documents.Remove(replaced);
-            replaced.Delete();
-        }
-        // The made PDF is kept with the certificate, so it is listed on it afterwards.
-        doc.Save();
-        CertificateShell.Instance?.ViewModel.Certificate?.documents.Insert(0, doc);
+        KeepDocument(doc);
         // The flag is cleared before opening the document, so the options UI does not hold it.
         CreatingPDF = false;
         DocumentRowClick(doc);
+    }
+
+    /// <summary>
+    /// Stores a made PDF with the certificate and lists it first on it. GetPath replaced the file at
+    /// its path, so the row of the PDF made there before goes too.
+    /// </summary>
+    private static void KeepDocument(document doc)
+    {
+        var documents = CertificateShell.Instance?.ViewModel.Certificate?.documents;
+        var replaced = documents?.FirstOrDefault(d => d.uri == doc.uri);
+        if (replaced != null)
+        {
+            documents.Remove(replaced);
+            replaced.Delete();
+        }
+        doc.Save();
+        documents?.Insert(0, doc);
     }
 
     private static string GetPath(string filename, int cert_id)

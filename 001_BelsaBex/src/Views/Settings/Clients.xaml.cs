@@ -11,13 +11,12 @@ namespace BelsaBex.Views.Settings;
 public partial class Clients : ContentPage
 {
     private readonly ClientsViewModel ViewModel = new ClientsViewModel();
-    private readonly EventHandler<client> Handler;
-    private bool Clicked;
+    private readonly AdminList<client> List;
 
     public Clients(bool selector, EventHandler<client> handler)
     {
         InitializeComponent();
-        Handler = handler;
+        List = new AdminList<client>(this, selector, handler, e => new ClientEditor(e), Refresh);
         ViewModel.IsSelector = selector;
         BindingContext = ViewModel;
         Globals.SetKeyboard(Content);
@@ -40,42 +39,9 @@ public partial class Clients : ContentPage
         ViewModel.Search = search ?? "";
     }
 
-    private async void Client_Selected(object sender, SelectionChangedEventArgs e)
-    {
-        // The tapped row comes with the event; the bound selection may not be updated yet.
-        var selected = e.CurrentSelection.FirstOrDefault() as client;
-        if (selected == null || Clicked)
-            return;
-        Clicked = true;
-        ((CollectionView)sender).SelectedItem = null;
+    private void Client_Selected(object sender, SelectionChangedEventArgs e) => List.Selected(sender, e);
 
-        if (ViewModel.IsSelector)
-        {
-            Handler?.Invoke(this, selected);
-            await Navigation.PopModalAsync();
-        }
-        else
-        {
-            await OpenEditor(new ClientEditor(selected));
-        }
-        Clicked = false;
-    }
-
-    private async void Add_Clicked(object sender, EventArgs e)
-    {
-        if (Clicked)
-            return;
-        Clicked = true;
-        await OpenEditor(new ClientEditor(new client()));
-        Clicked = false;
-    }
-
-    private async Task OpenEditor(ContentPage editor)
-    {
-        // The list is read again once the editor closes, so a saved client shows at once.
-        editor.Disappearing += (s, a) => Refresh();
-        await Navigation.PushModalAsync(editor);
-    }
+    private void Add_Clicked(object sender, EventArgs e) => List.Add(sender, e);
 
     private async void Close_Clicked(object sender, EventArgs e)
     {

@@ -10,13 +10,12 @@ namespace BelsaBex.Views.Settings;
 public partial class Contractors : ContentPage
 {
     private readonly ContractorsViewModel ViewModel = new ContractorsViewModel();
-    private readonly EventHandler<contractor> Handler;
-    private bool Clicked;
+    private readonly AdminList<contractor> List;
 
     public Contractors(bool selector, EventHandler<contractor> handler)
     {
         InitializeComponent();
-        Handler = handler;
+        List = new AdminList<contractor>(this, selector, handler, e => new ContractorEditor(e), Refresh);
         // Set before the page binds: the view model gives IsNotSelector no change notice.
         ViewModel.IsSelector = selector;
         BindingContext = ViewModel;
@@ -35,41 +34,9 @@ public partial class Contractors : ContentPage
         ViewModel.DoSearch();
     }
 
-    private async void Contractor_Selected(object sender, SelectionChangedEventArgs e)
-    {
-        // The tapped row comes with the event; the bound selection may not be updated yet.
-        var selected = e.CurrentSelection.FirstOrDefault() as contractor;
-        if (selected == null || Clicked)
-            return;
-        Clicked = true;
-        ((CollectionView)sender).SelectedItem = null;
+    private void Contractor_Selected(object sender, SelectionChangedEventArgs e) => List.Selected(sender, e);
 
-        if (ViewModel.IsSelector)
-        {
-            Handler?.Invoke(this, selected);
-            await Navigation.PopModalAsync();
-        }
-        else
-        {
-            await OpenEditor(new ContractorEditor(selected));
-        }
-        Clicked = false;
-    }
-
-    private async void Add_Clicked(object sender, EventArgs e)
-    {
-        if (Clicked)
-            return;
-        Clicked = true;
-        await OpenEditor(new ContractorEditor(new contractor()));
-        Clicked = false;
-    }
-
-    private async Task OpenEditor(ContentPage editor)
-    {
-        editor.Disappearing += (s, a) => Refresh();
-        await Navigation.PushModalAsync(editor);
-    }
+    private void Add_Clicked(object sender, EventArgs e) => List.Add(sender, e);
 
     private async void Close_Clicked(object sender, EventArgs e)
     {

@@ -12,13 +12,12 @@ namespace BelsaBex.Views.Settings;
 public partial class Engineers : ContentPage
 {
     private readonly EngineersViewModel ViewModel = new EngineersViewModel();
-    private readonly EventHandler<engineer> Handler;
-    private bool Clicked;
+    private readonly AdminList<engineer> List;
 
     public Engineers(bool selector, EventHandler<engineer> handler, bool modal)
     {
         InitializeComponent();
-        Handler = handler;
+        List = new AdminList<engineer>(this, selector, handler, e => new EngineerEditor(e), Refresh);
         // Both are set before the page binds: IsModal gives no change notice.
         ViewModel.IsModal = modal;
         ViewModel.IsSelector = selector;
@@ -39,41 +38,9 @@ public partial class Engineers : ContentPage
         ViewModel.DoSearch();
     }
 
-    private async void Engineer_Selected(object sender, SelectionChangedEventArgs e)
-    {
-        // The tapped row comes with the event; the bound selection may not be updated yet.
-        var selected = e.CurrentSelection.FirstOrDefault() as engineer;
-        if (selected == null || Clicked)
-            return;
-        Clicked = true;
-        ((CollectionView)sender).SelectedItem = null;
+    private void Engineer_Selected(object sender, SelectionChangedEventArgs e) => List.Selected(sender, e);
 
-        if (ViewModel.IsSelector)
-        {
-            await Navigation.PopModalAsync();
-            Handler?.Invoke(this, selected);
-        }
-        else
-        {
-            await OpenEditor(new EngineerEditor(selected));
-        }
-        Clicked = false;
-    }
-
-    private async void Add_Clicked(object sender, EventArgs e)
-    {
-        if (Clicked)
-            return;
-        Clicked = true;
-        await OpenEditor(new EngineerEditor(new engineer()));
-        Clicked = false;
-    }
-
-    private async Task OpenEditor(ContentPage editor)
-    {
-        editor.Disappearing += (s, a) => Refresh();
-        await Navigation.PushModalAsync(editor);
-    }
+    private void Add_Clicked(object sender, EventArgs e) => List.Add(sender, e);
 
     private async void Close_Clicked(object sender, EventArgs e)
     {

@@ -10,13 +10,12 @@ namespace BelsaBex.Views.Settings;
 public partial class Installations : ContentPage
 {
     private readonly InstallationsViewModel ViewModel = new InstallationsViewModel();
-    private readonly EventHandler<installation> Handler;
-    private bool Clicked;
+    private readonly AdminList<installation> List;
 
     public Installations(bool selector, EventHandler<installation> handler)
     {
         InitializeComponent();
-        Handler = handler;
+        List = new AdminList<installation>(this, selector, handler, e => new InstallationEditor(e), Refresh);
         ViewModel.IsSelector = selector;
         BindingContext = ViewModel;
         Globals.SetKeyboard(Content);
@@ -39,41 +38,9 @@ public partial class Installations : ContentPage
         ViewModel.Search = search ?? "";
     }
 
-    private async void Installation_Selected(object sender, SelectionChangedEventArgs e)
-    {
-        // The tapped row comes with the event; the bound selection may not be updated yet.
-        var selected = e.CurrentSelection.FirstOrDefault() as installation;
-        if (selected == null || Clicked)
-            return;
-        Clicked = true;
-        ((CollectionView)sender).SelectedItem = null;
+    private void Installation_Selected(object sender, SelectionChangedEventArgs e) => List.Selected(sender, e);
 
-        if (ViewModel.IsSelector)
-        {
-            Handler?.Invoke(this, selected);
-            await Navigation.PopModalAsync();
-        }
-        else
-        {
-            await OpenEditor(new InstallationEditor(selected));
-        }
-        Clicked = false;
-    }
-
-    private async void Add_Clicked(object sender, EventArgs e)
-    {
-        if (Clicked)
-            return;
-        Clicked = true;
-        await OpenEditor(new InstallationEditor(new installation()));
-        Clicked = false;
-    }
-
-    private async Task OpenEditor(ContentPage editor)
-    {
-        editor.Disappearing += (s, a) => Refresh();
-        await Navigation.PushModalAsync(editor);
-    }
+    private void Add_Clicked(object sender, EventArgs e) => List.Add(sender, e);
 
     private async void Close_Clicked(object sender, EventArgs e)
     {
