@@ -691,7 +691,7 @@ public partial class CircuitsWindows
                         var vm = new AddObservationViewModel
                         {
                             Result = ScheduleResult.C2,
-                            Comment = model.Board.designation + " - Circuit " + circ.PhaseLine + ": Max. measured earth fault loop impedance exceeds the maximum permitted 80% Zs value",
+                            Comment = model.Board.designation + " - Circuit " + circ.PhaseLine.Replace("Circuit ", "") + ": Max. measured earth fault loop impedance exceeds the maximum permitted 80% Zs value",
                             CertificateId = model.Board.certificate_id,
                             Number = CertificateShell.Instance.ViewModel.Certificate.observations.Count + 1,
                         };

@@ -574,7 +574,7 @@ public partial class CircuitsWindows_18_2 : ContentPage {
 
                     ViewModels.Certificate.AddObservationViewModel avm = new ViewModels.Certificate.AddObservationViewModel {
                         Result = ScheduleResult.C2,
-                        Comment = model.Board.designation + " - Circuit " + circuit.PhaseLine + ": Max. measured earth fault loop impedance exceeds the maximum permitted 80% Zs value",
+                        Comment = model.Board.designation + " - Circuit " + circuit.PhaseLine.Replace("Circuit ", "") + ": Max. measured earth fault loop impedance exceeds the maximum permitted 80% Zs value",
                         CertificateId = model.Board.certificate_id,
                         Number = Views.Generic.CertificateShell.Instance.ViewModel.Certificate.observations.Count + 1,
                     };
