@@ -1,5 +1,5 @@
 // Stands in for namespaces of the CommunityToolkit.Maui package (not served here) that the app's files import and use
-// nothing from (hosts.md §1a). CommunityToolkit.Maui.Controls is not a namespace of the real toolkit; App.xaml.cs
+// nothing from. CommunityToolkit.Maui.Controls is not a namespace of the real toolkit; App.xaml.cs
 // imports it all the same.
 namespace CommunityToolkit.Maui.Alerts { internal static class NamespacePlaceholder { } }
 namespace CommunityToolkit.Maui.Behaviors { internal static class NamespacePlaceholder { } }
