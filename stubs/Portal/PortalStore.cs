@@ -57,6 +57,8 @@ namespace Portal
     {
         public int CompanyId { get; set; }
         public DateTime Updated { get; set; }
+        /// <summary>The access key of the device that sent it, which is not handed it back.</summary>
+        public string SentBy { get; set; }
         public T Item { get; set; }
     }
 

@@ -293,7 +293,7 @@ namespace Portal
             var since = PortalStore.ParseSince(m.SinceDate);
             var company = state.CompanyOf(account);
             List<T> Changed<T>(List<Stored<T>> list) =>
-                list.Where(x => x.CompanyId == company.Id && x.Updated >= since).Select(x => x.Item).ToList();
+                list.Where(x => x.CompanyId == company.Id && x.Updated >= since && x.SentBy != account.AccessKey).Select(x => x.Item).ToList();
             return new CheckUpdatesDto
             {
                 SinceDate = m.SinceDate,
@@ -322,7 +322,7 @@ namespace Portal
                     if (string.IsNullOrEmpty(item.ExternalReference))
                         continue;
                     list.RemoveAll(x => x.CompanyId == account.CompanyId && x.Item.ExternalReference == item.ExternalReference);
-                    list.Add(new Stored<T> { CompanyId = account.CompanyId, Updated = now, Item = item });
+                    list.Add(new Stored<T> { CompanyId = account.CompanyId, Updated = now, SentBy = account.AccessKey, Item = item });
                 }
             }
             // A picture comes as its file name plus SignatureBase64/LogoBase64, and goes back down as the

@@ -133,6 +133,8 @@ namespace BelsaBex.Tests
         public async Task CopyAndCopyAsEicOpenNewCertificatesOfTheirType()
         {
             var eicr = (await CreateInShell("EICR (Amd 2 - 2022)")).ViewModel.Certificate;
+            eicr.AddObservation();
+            List<observation> Observations(certificate cert) => AppSettings.Database.Table<observation>().Where(e => e.certificate_id == cert.id).ToList();
 
             await RowMenu(await Search(eicr), eicr.id, "Copy Certificate");
             await TestUi.Answer("Yes");
@@ -140,6 +142,7 @@ namespace BelsaBex.Tests
             Assert.NotEqual(eicr.id, copy.Certificate.id);
             Assert.Equal(eicr.job_no, copy.Certificate.job_no);
             Assert.Contains(copy.Pages, p => p.PageTitle == "Observations");
+            Assert.Single(Observations(copy.Certificate));
 
             var list = (await OpenList()).page;
             ((CertificateListViewModel)list.BindingContext).Search = eicr.ExternalReference;
@@ -149,6 +152,10 @@ namespace BelsaBex.Tests
             Assert.Equal(CertificateType.EIC, AppSettings.Database.Find<certificate>(asEic.Certificate.id).type);
             Assert.Contains(asEic.Pages, p => p.PageTitle == "Design");
             Assert.DoesNotContain(asEic.Pages, p => p.PageTitle == "Observations");
+            // The EIC keeps none of the report's observations and only its own schedule's results.
+            Assert.Empty(Observations(asEic.Certificate));
+            var eicItems = AppSettings.Database.Table<schedule_item>().Where(e => e.type == ScheduleType.EIC18_2).ToList().Select(e => e.id).Order();
+            Assert.Equal(eicItems, AppSettings.Database.Table<schedule_result>().Where(e => e.certificate_id == asEic.Certificate.id).ToList().Select(e => e.schedule_item_id).Order());
             Assert.Equal(CertificateType.EICR, AppSettings.Database.Find<certificate>(eicr.id).type);
         }
 

@@ -191,6 +191,7 @@ namespace BelsaBex.Tests
             var copy = Local(made.ExternalReference);
             Assert.False(copy.MissingData);
             Assert.Equal("J-100", copy.job_no);
+            Assert.Empty(copy.additional_supplies);
             Assert.Equal("Acme Ltd", copy.client?.name);
             var engineer = Assert.Single(AppSettings.Database.Table<engineer>().ToList());
             Assert.Equal(signature, File.ReadAllBytes(Path.Combine(FileManager.RootFolder, engineer.signature_url)));
@@ -215,6 +216,23 @@ namespace BelsaBex.Tests
             DeleteOnPortal(made.ExternalReference);
             Assert.Equal(SynnStatus.Success, await Sync());
             Assert.Null(Local(made.ExternalReference));
+        }
+
+        [Fact]
+        public async Task ClientEditedAfterASyncReachesThePortalAtTheNextAndStaysEditable()
+        {
+            await Register(new Device("tablet A"));
+            var acme = new client { name = "Acme Ltd", contact_name = "Jo First" };
+            acme.Save(true, true);
+            Assert.Equal(SynnStatus.Success, await Sync());
+            acme.contact_name = "Pat Post";
+            acme.Save(true, true);
+            Assert.Equal(SynnStatus.Success, await Sync());
+
+            Assert.Contains("Pat Post", File.ReadAllText(Path.Combine(portal.DataFolder, "portal.json")));
+            var stored = AppSettings.Database.Find<client>(acme.id);
+            Assert.Equal("Pat Post", stored.contact_name);
+            Assert.False(stored.IsLocked);
         }
 
         [Fact]

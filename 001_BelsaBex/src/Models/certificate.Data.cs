@@ -62,7 +62,7 @@ public partial class certificate : base_model, INotifyPropertyChanged
 
             if (main_supply_id == 0)
             {
-                var mainSupply = new supply { certificate_id = id, number_of_sources = "1" };
+                var mainSupply = new supply { number_of_sources = "1" };
                 mainSupply.Save(true, true);
                 main_supply = mainSupply;
             }
@@ -147,7 +147,8 @@ public partial class certificate : base_model, INotifyPropertyChanged
     /// reference. It starts again as not started and not validated. The schedule results and
     /// observations come too unless newSchedule is set, for a copy that is about to get the
     /// schedule of another type. Generated documents stay with the original. The original should
-    /// have its details loaded.
+    /// have its details loaded. An observation or schedule row the caller removes from the copy's
+    /// lists leaves the database too, so a copy made as another type can drop them.
     /// </summary>
     public certificate Copy(bool newSchedule = false)
     {
@@ -260,7 +261,32 @@ public partial class certificate : base_model, INotifyPropertyChanged
 
         copy.Save(true, true);
         copy.LoadDetails(false, true);
+        if (copy.observations != null)
+        {
+            copy.observations.CollectionChanged += DeleteRemoved;
+        }
+        if (copy.schedules != null)
+        {
+            copy.schedules.CollectionChanged += DeleteRemoved;
+        }
         return copy;
+    }
+
+    /// <summary>
+    /// Deletes the stored observation, or the schedule row's result, that was removed from a
+    /// copy's list.
+    /// </summary>
+    static void DeleteRemoved(object sender, NotifyCollectionChangedEventArgs e)
+    {
+        if (e.Action != NotifyCollectionChangedAction.Remove)
+        {
+            return;
+        }
+        foreach (var item in e.OldItems)
+        {
+            (item as observation)?.Delete(true);
+            (item as schedule_item)?.result?.Delete(true);
+        }
     }
 
     /// <summary>

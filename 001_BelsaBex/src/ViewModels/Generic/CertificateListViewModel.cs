@@ -91,9 +91,9 @@ namespace BelsaBex.ViewModels.Generic
                 // on page 0 after clamping.
                 if (PerPage <= 0)
                     return 0;
-                // Integer division plus one. For example, Total 45 with PerPage 20 gives 2 + 1 = 3
-                // pages, numbered 0 to 2.
-                return (Total / PerPage) + 1;
+                // Rounded up, with at least one page. For example, Total 45 with PerPage 20 gives
+                // 3 pages, numbered 0 to 2, and Total 40 gives 2.
+                return ((Total - 1) / PerPage) + 1;
             }
         }
 
