@@ -170,6 +170,25 @@ namespace BelsaBex.Tests
         }
 
         [Theory]
+        [InlineData(PdfFormDataFormat.FDF)]
+        [InlineData(PdfFormDataFormat.XFDF)]
+        public void ExportedFieldValueImportsIntoAFreshCopyOfTheForm(PdfFormDataFormat format)
+        {
+            var blank = new PdfFixedDocument();
+            blank.Pages.Add().Fields.Add(new PdfTextBoxField("engineer"));
+            byte[] form = Save(blank).ToArray();
+            var filled = new PdfFixedDocument(new MemoryStream(form));
+            ((PdfTextBoxField)filled.Form.Fields["engineer"]).Text = "Sam Spark";
+            var data = new MemoryStream();
+            filled.Form.ExportData(data, format, "eicr.pdf");
+            data.Position = 0;
+
+            var fresh = new PdfFixedDocument(new MemoryStream(form));
+            fresh.Form.ImportData(data, format);
+            Assert.Equal("Sam Spark", ((PdfTextBoxField)fresh.Form.Fields["engineer"]).Text);
+        }
+
+        [Theory]
         [InlineData(true)]
         [InlineData(false)]
         public void PdfANeedsAnOutputProfileOnlyForPagesPaintedInRgb(bool rgb)

@@ -1,5 +1,6 @@
 using System.Reflection;
 using Mivoza.Pdf;
+using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Text;
@@ -66,6 +67,39 @@ namespace BelsaBex.Tests
                 .Select(x => (((PdfCosNumber)x["/Width"]).Value, ((PdfCosNumber)x["/Height"]).Value)).ToList();
             Assert.Contains((5.0, 3.0), imageSizes);
             Assert.Contains((24.0, 16.0), imageSizes);
+        }
+
+        [Fact]
+        public void ExtractedTextKeepsQuotesDashesAndLineBreaks()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            var helvetica = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10);
+            page.Graphics.DrawString("Zs 0.35 – ‘ok’", helvetica, new PdfBrush(PdfRgbColor.Black), 50, 50);
+            page.Graphics.DrawString("second line", helvetica, new PdfBrush(PdfRgbColor.Black), 50, 70);
+            page.Graphics.CompressAndClose();
+
+            var saved = new MemoryStream();
+            document.Save(saved);
+            saved.Position = 0;
+            string text = new PdfContentExtractor(new PdfFixedDocument(saved).Pages[0]).ExtractText();
+            Assert.Equal("Zs 0.35 – ‘ok’\r\nsecond line", text);
+        }
+
+        [Fact]
+        public void Code128BarcodeAndCjkStandardFontSaveAndLoadAgain()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            page.Graphics.DrawBarcode(new PdfCode128Barcode("EICR-0042"), 50, 50);
+            page.Graphics.DrawString("Abc", new PdfStandardFont(PdfStandardFontFace.HeiseiMinchoW3, 12), new PdfBrush(PdfRgbColor.Black), 50, 150);
+
+            var saved = new MemoryStream();
+            document.Save(saved);
+            saved.Position = 0;
+            string text = new PdfContentExtractor(new PdfFixedDocument(saved).Pages[0]).ExtractText();
+            Assert.Contains("EICR-0042", text);
+            Assert.Contains("Abc", text);
         }
 
         /// <summary>

@@ -691,7 +691,9 @@ namespace Mivoza.Pdf.Forms
         /// <param name="pdfFileName">Name of the PDF file that is associated with the form data.</param>
         private void ExportFdfData(Stream stream, string pdfFileName)
         {
-            FunctionStream filter = new FunctionStream(0, stream, new ContextCollection(), false);
+            // A context other than 0, which a new dictionary already holds, so that it takes its number and is written.
+            FunctionStream filter = new FunctionStream(1, stream, new ContextCollection(), false);
+            filter.ShowFunction = new long[2];
 
             // header
             TemplateSettings.InsertMethod(stream, "%FDF-1.2\n");
@@ -703,6 +705,7 @@ namespace Mivoza.Pdf.Forms
 
             // build FDF dictionary
             PdfCosDictionary fdfDictionary = new PdfCosDictionary();
+            dictionary[PdfNames.FDF] = fdfDictionary;
             fdfDictionary[PdfNames.F] = new PdfCosString(pdfFileName);
 
             PdfCosArray id = new PdfCosArray();
@@ -787,8 +790,7 @@ namespace Mivoza.Pdf.Forms
 
             XmlWriter writer = XmlWriter.Create(stream, settings);
             writer.WriteStartDocument();
-            writer.WriteStartElement("xfdf");
-            writer.WriteAttributeString("xmlns", "http://ns.adobe.com/xfdf/");
+            writer.WriteStartElement("xfdf", "http://ns.adobe.com/xfdf/");
             writer.WriteStartElement("f");
             writer.WriteAttributeString("href", pdfFileName);
             writer.WriteEndElement();

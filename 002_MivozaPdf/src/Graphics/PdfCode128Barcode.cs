@@ -26,6 +26,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
         public PdfCode128Barcode(string data)
+            : this()
         {
             this.Data = data;
         }

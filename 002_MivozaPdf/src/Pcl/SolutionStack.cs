@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
         internal SolutionStack(string text)
         {
             this.text = text;
-            syncObjectAvailable = PdfCosObjectType.Cos;
+            syncObjectAvailable = PdfCosObjectType.String;
         }
 
         /// <summary>

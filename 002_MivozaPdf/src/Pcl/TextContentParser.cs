@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Pcl
 
 					PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 					pdfMatrix.Multiply(state.Tm);
-					PdfPoint pdfPoint = pdfMatrix.TransformPoint(0, 0);
+					PdfPoint pdfPoint = pdfMatrix.GetAxisScale();
 					PdfTextFragment item = new PdfTextFragment
 					{
 						FontSize = state.FontSize,
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Pcl
 				List<PdfTextGlyph> glyphs = fontDecoder.RebuildBookmark(binaryValue);
 				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 				pdfMatrix.Multiply(state.Tm);
-				PdfPoint pdfPoint = pdfMatrix.TransformPoint(0, 0);
+				PdfPoint pdfPoint = pdfMatrix.GetAxisScale();
 				PdfTextFragment item = new PdfTextFragment
 				{
 					FontSize = state.FontSize,
