@@ -80,6 +80,10 @@ namespace BelsaBex.Tests
             In<IxsaNiaPhotoButton>(row).ImageURL = "/ObservationPhotos/socket.jpg";
             Click(row, "Copy");
             Assert.Equal(3, shell.ViewModel.Certificate.observations.Count);
+            // A row moved up shows its new number at once.
+            var last = Row(observations, shell.ViewModel.Certificate.observations.Last());
+            Click(last, "Up");
+            Assert.Equal("2", In<IxsaNiaFieldLabel>(last).Text);
             Show<SummaryOfTheCondition>(shell);
 
             var again = Reopen(shell);
@@ -129,13 +133,17 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
-        public async Task MinorWorksEssentialTestsComeBack()
+        public async Task MinorWorksEssentialTestsAndRingReadingsComeBack()
         {
             var shell = await Open(CertificateType.MW, "18.2");
-            In<IxsaNiaMaxEarthFaultUnitEntry>(Show<Page3_18_2>(shell)).Entry.Text = "0.35";
+            var page3 = Show<Page3_18_2>(shell);
+            In<IxsaNiaMaxEarthFaultUnitEntry>(page3).Entry.Text = "0.35";
+            In<IxsaNiaEntry>(page3, e => e.Text == "N/A").Text = "0.31";
             Show<Part4_18_2>(shell);
 
-            Assert.Equal("0.35", Reopen(shell).minor_works.earth_fault);
+            var again = Reopen(shell);
+            Assert.Equal("0.35", again.minor_works.earth_fault);
+            Assert.Equal("0.31", again.minor_works.ResistanceR1R1);
 
             // The older edition's four parts build, load and save as well.
             Assert.Equal(5, (await Open(CertificateType.MW, "")).ViewModel.Pages.Count);

@@ -515,7 +515,7 @@ public partial class certificate : base_model, INotifyPropertyChanged
         {
             if (obs.number != number)
             {
-                obs.number = number;
+                obs.Number = number;
                 obs.Save(true, true);
             }
             number++;

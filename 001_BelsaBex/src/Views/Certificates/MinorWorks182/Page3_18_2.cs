@@ -182,7 +182,7 @@ public partial class Page3_18_2 : ContentView, ISliderView
         {
             var entry = new IxsaNiaEntry();
             entry.SetValue(InputView.MaxLengthProperty, 7);
-            entry.SetBinding(Entry.TextProperty, new Binding(minorWorks + path, BindingMode.OneWay));
+            entry.SetBinding(Entry.TextProperty, new Binding(minorWorks + path, BindingMode.TwoWay));
             entry.SetValue(Entry.KeyboardProperty, Keyboard.Numeric);
             Place(entry, row, column);
             entry.SetBinding(IxsaNiaEntry.EnabledProperty, new Binding(minorWorks + "ResistanceEnabled", BindingMode.OneWay));
