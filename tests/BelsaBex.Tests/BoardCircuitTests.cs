@@ -60,6 +60,43 @@ namespace BelsaBex.Tests
             Assert.NotEqual(original.designation, new board(cert.id, cert.installation_id, original.number).designation);
         }
 
+        /// <summary>A tap on the board's cog in the certificate's side list, then a choice in its menu.</summary>
+        static async Task BoardMenu(CertificateShell shell, string designation, string action)
+        {
+            var row = (View)shell.FindByName<CollectionView>("nav_list").ItemTemplate.CreateContent();
+            row.BindingContext = shell.ViewModel.Pages.Single(p => p.PageTitle == designation);
+            TestUi.Tap(row.GetVisualTreeDescendants().OfType<Image>().Single(i => ((FileImageSource)i.Source).File == "bm_icons_cog.png"));
+            await TestUi.Answer(action);
+        }
+
+        [Fact]
+        public async Task CopiedAndMovedBoardsKeepTheOrderShownAfterAReopen()
+        {
+            TestUi.Start();
+            var cert = await NewEicr();
+            for (int n = 2; n <= 4; n++)
+                new board(cert.id, cert.installation_id, n);
+            var shell = new CertificateShell(AppSettings.Database.Find<certificate>(cert.id));
+            ((App)Application.Current).Page = shell;
+
+            // The menu takes taps again once the shell has done the last one.
+            var clicked = typeof(CertificateShell).GetField("Clicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!;
+            string[] Shown() => shell.ViewModel.Pages.Where(p => p.View is DistributionBoard_18_2).Select(p => p.PageTitle).ToArray();
+            Task Done(int at, string board) => TestUi.WaitFor(() => Shown()[at] == board && !(bool)clicked.GetValue(shell) ? shell : null);
+
+            await BoardMenu(shell, "DB 2", "Copy Board");
+            await Done(2, "Copy of DB 2");
+            await BoardMenu(shell, "DB 1", "Move Down");
+            await TestUi.AnswerPrompt(shell, "3");
+            await Done(3, "DB 1");
+
+            var order = new[] { "DB 2", "Copy of DB 2", "DB 3", "DB 1", "DB 4" };
+            Assert.Equal(order, Shown());
+            var reopened = new CertificateShell(AppSettings.Database.Find<certificate>(cert.id)).ViewModel.Certificate.boards;
+            Assert.Equal(order, reopened.Select(b => b.designation));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, reopened.Select(b => b.number));
+        }
+
         [Fact]
         public async Task MovedCircuitStopsAtTheEndsAndEveryRowIsRenumbered()
         {
@@ -126,6 +163,37 @@ namespace BelsaBex.Tests
 
             Assert.Equal(new[] { "L1", "L2", "L3" }, view.Board.circuits.Where(c => c.number == 1).Select(c => c.phase));
             Assert.Equal(3, AppSettings.Database.Table<circuit>().Where(e => e.board_id == view.Board.id && e.number == 1).Count());
+        }
+
+        [Fact]
+        public async Task CircuitMovedInTheCircuitsWindowOfATpBoardKeepsItsPhase()
+        {
+            TestUi.Start();
+            var shell = new CertificateShell(await NewEicr());
+            ((App)Application.Current).Page = shell;
+            var brd = shell.ViewModel.Certificate.boards[0];
+            brd.phase = "TP";
+            brd.AddCircuit(1);
+            brd.AddCircuit(2);
+            foreach (var c in brd.circuits)
+                c.Phase = "TP";
+            brd.circuits[1].Phase = "L2";
+            brd.Save();
+            brd.LoadWays();
+            var page = new CircuitsWindows_18_2(ref brd);
+            await shell.Navigation.PushModalAsync(page, false);
+            // Every row on the screen, each bound to its circuit.
+            for (int i = 0; i < 3; i++)
+                InRow<IxsaNiaCircuitPhase>(page, "circuit_details_pane", i);
+            var moved = brd.circuits[1];
+
+            ((IButtonController)InRow<ImageButton>(page, "circuit_details_pane", 1)).SendClicked();
+            await TestUi.Answer("Move Down 1");
+            // The board renumbers and saves its rows in order, the moved one last.
+            await TestUi.WaitFor(() => AppSettings.Database.Find<circuit>(moved.id).number == 3 ? moved : null);
+
+            Assert.Equal(new[] { "TP", "TP", "L2" }, Stored(brd).Select(c => c.phase));
+            Assert.Equal("L2", InRow<IxsaNiaCircuitPhase>(page, "circuit_details_pane", 2).Text);
         }
 
         [Fact]

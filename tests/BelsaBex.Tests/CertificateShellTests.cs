@@ -7,6 +7,7 @@ using BelsaBex.Views.Generic;
 using BelsaBex.Views.Generic.Modal;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
 using Xunit;
@@ -276,6 +277,18 @@ namespace BelsaBex.Tests
             Assert.True(index >= 0 || vm.Dismiss == choice, choice + " is not offered");
             await navigation.PopModalAsync(false);
             picker.SelectedEvent(picker, index);
+        }
+
+        /// <summary>
+        /// Answers the page's own prompt (DisplayPromptAsync) as a line typed into it would: a page with no platform
+        /// keeps the prompt among its pending actions, so the answer goes to the prompt's arguments there.
+        /// </summary>
+        public static async Task AnswerPrompt(Page page, string text)
+        {
+            var pending = (List<Action>)typeof(Page).GetField("_pendingActions", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(page);
+            var asked = await WaitFor(() => pending.FirstOrDefault(a => a.Target?.GetType().GetField("args")?.GetValue(a.Target) is PromptArguments));
+            pending.Remove(asked);
+            ((PromptArguments)asked.Target.GetType().GetField("args").GetValue(asked.Target)).SetResult(text);
         }
 
         sealed class Inline : IDispatcher, IDispatcherProvider

@@ -61,8 +61,11 @@ namespace BelsaBex.Controls.Pickers
                 pickerView.ItemSource = ListHelper.SingleItemList(value);
                 pickerView.IsEnabled = false;
             }
-            // Text is set to the board value in both branches.
-            pickerView.Text = value;
+            // Text is set to the board value in both branches. A row that loses its circuit (one
+            // moved in the list) gets null here while Text still writes back to that circuit, so
+            // null leaves Text alone.
+            if (value != null)
+                pickerView.Text = value;
         }
     }
 }

@@ -81,8 +81,15 @@ namespace BelsaBex.Views.Generic
                         case COPY_BOARD:
                             Clicked = true;
                             // The copy is built from the tapped board and placed straight after it
-                            // in both the list and the pages.
+                            // in both the list and the pages. It takes the number after the tapped
+                            // board, so every board from that number shifts up by one, as for
+                            // Insert Below.
                             var nxtBrd = new board(brd);
+                            foreach (var b in ViewModel.Certificate.boards.Where(x => x.number >= nxtBrd.number).ToArray())
+                            {
+                                b.number = b.number + 1;
+                                b.Save();
+                            }
                             ViewModel.Certificate.boards.Insert(index + 1, nxtBrd);
                             var ind = ViewModel.Pages.IndexOf(page);
                             AddBoardView(nxtBrd, ind + 1);
@@ -265,8 +272,8 @@ namespace BelsaBex.Views.Generic
                                     int count = brd.number;
                                     foreach (var b in sortedBoards)
                                     {
-                                        count++;
                                         b.number = count;
+                                        count++;
                                         b.Save();
                                     }                                    
                                     brd.number = newBoardNumber;

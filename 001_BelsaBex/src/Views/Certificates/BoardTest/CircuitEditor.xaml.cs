@@ -52,6 +52,9 @@ public partial class CircuitEditor
             "Copy",
             "Delete"
         };
+        // Observations belong to an EICR, so only an EICR's editor offers one, after Copy.
+        if (CertificateShell.Instance?.ViewModel?.Certificate?.type is Enums.CertificateType.EICR or Enums.CertificateType.DEICR)
+            options.Insert(3, "Add Observation");
 
         var response = await App.Instance.OpenPickerForResponse("", options, true);
         if (!string.IsNullOrEmpty(response))

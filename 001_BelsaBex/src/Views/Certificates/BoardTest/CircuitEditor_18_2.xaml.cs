@@ -49,6 +49,9 @@ public partial class CircuitEditor_18_2
             "Copy",
             "Delete"
         };
+        // Observations belong to an EICR, so only an EICR's editor offers one, after Copy.
+        if (Views.Generic.CertificateShell.Instance?.ViewModel?.Certificate?.type is Enums.CertificateType.EICR or Enums.CertificateType.DEICR)
+            options.Insert(3, "Add Observation");
         string value = await App.Instance.OpenPickerForResponse("", options, true);
         // An empty or null pick means the menu was dismissed, so nothing changes.
         if (string.IsNullOrEmpty(value))

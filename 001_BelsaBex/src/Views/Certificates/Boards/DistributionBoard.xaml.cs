@@ -140,9 +140,9 @@ public partial class DistributionBoard : ContentView, ISliderView
             }
             else
             {
-                // Starts one past the highest existing number, so only the missing ways are added.
-                // Max throws if the board has no circuits yet.
-                for (int i = Board.circuits.Max(x => x.number) + 1; i <= num; i++)
+                // Starts one past the highest existing number, so only the missing ways are added;
+                // a board with no circuits (deleted with the board, NoWays 0) starts from 1.
+                for (int i = Board.circuits.Select(x => x.number).DefaultIfEmpty().Max() + 1; i <= num; i++)
                 {
                     Board.circuits.Add(new Models.circuit(i, Board.id, Board.phase));
                 }

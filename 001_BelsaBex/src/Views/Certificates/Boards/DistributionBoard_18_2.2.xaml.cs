@@ -146,6 +146,8 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
                 new RowDefinition(20),
                 new RowDefinition(30),
                 new RowDefinition(20),
+                new RowDefinition(30),
+                new RowDefinition(20),
                 new RowDefinition(30)
             },
             ColumnDefinitions = { new ColumnDefinition(GridLength.Star) }
@@ -164,6 +166,13 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
         designationEntry.SetBinding(Entry.TextProperty, "Designation", BindingMode.TwoWay);
         designationEntry.Unfocused += DesignationCheck;
         locationGrid.Add(designationEntry, 0, 3);
+
+        locationGrid.Add(new IxsaNiaFieldLabel { Text = "No of ways:", FontAttributes = FontAttributes.Bold }, 0, 4);
+
+        var waysEntry = new IxsaNiaGreyEntry { MaxLength = 3, Keyboard = Keyboard.Numeric };
+        waysEntry.SetBinding(Entry.TextProperty, "NoWays");
+        waysEntry.TextChanged += NoWaysChanged;
+        locationGrid.Add(waysEntry, 0, 5);
 
         detailsGrid.Add(locationGrid, 0, 0);
 

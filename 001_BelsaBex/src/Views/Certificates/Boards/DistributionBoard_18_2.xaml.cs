@@ -170,8 +170,9 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 			else
 			{
 				// Adds only the ways above the highest existing way; e.g. max way 6 and NoWays 8
-				// adds ways 7 and 8. Max throws if the board has no circuits.
-				for (var i = Board.circuits.Max(f => f.number) + 1; i <= num; i++)
+				// adds ways 7 and 8. A board with no circuits (its circuits deleted with the
+				// board, which sets NoWays to 0) counts from way 0.
+				for (var i = Board.circuits.Select(f => f.number).DefaultIfEmpty().Max() + 1; i <= num; i++)
 				{
 					Board.circuits.Add(new(i, Board.id, Board.phase));
 				}
