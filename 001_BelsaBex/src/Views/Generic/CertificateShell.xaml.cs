@@ -85,11 +85,7 @@ namespace BelsaBex.Views.Generic
                             // board, so every board from that number shifts up by one, as for
                             // Insert Below.
                             var nxtBrd = new board(brd);
-                            foreach (var b in ViewModel.Certificate.boards.Where(x => x.number >= nxtBrd.number).ToArray())
-                            {
-                                b.number = b.number + 1;
-                                b.Save();
-                            }
+                            MoveBoardsDownFrom(nxtBrd.number);
                             ViewModel.Certificate.boards.Insert(index + 1, nxtBrd);
                             var ind = ViewModel.Pages.IndexOf(page);
                             AddBoardView(nxtBrd, ind + 1);
@@ -299,16 +295,10 @@ namespace BelsaBex.Views.Generic
                         case INSERT_ABOVE:
                             Clicked = true;
                             var newBoardNumber1 = brd.number;
-                            // ToArray fixes the set before the numbers change. The new board takes
-                            // the tapped board's number, and that board and every one after it
-                            // shift up by one. For example, inserting above 3 makes boards 3 and 4
-                            // into 4 and 5, and the new board is 3.
-                            var impactedBoards = ViewModel.Certificate.boards.Where(x => x.number >= newBoardNumber1).ToArray();
-                            foreach (var b in impactedBoards)
-                            {
-                                b.number = b.number + 1;
-                                b.Save();
-                            }
+                            // The new board takes the tapped board's number, and that board and
+                            // every one after it shift up by one. For example, inserting above 3
+                            // makes boards 3 and 4 into 4 and 5, and the new board is 3.
+                            MoveBoardsDownFrom(newBoardNumber1);
                             var newBoard1 = new board(ViewModel.Certificate.id, ViewModel.Certificate.installation_id, newBoardNumber1);
                             ViewModel.Certificate.boards.Insert(index, newBoard1);
                             var ind1 = ViewModel.Pages.IndexOf(page);
@@ -324,12 +314,7 @@ namespace BelsaBex.Views.Generic
                             // The new board takes the number after the tapped board, and every
                             // board from that number shifts up by one. For example, inserting
                             // below 2 makes boards 3 and 4 into 4 and 5, and the new board is 3.
-                            var impactedBoards2 = ViewModel.Certificate.boards.Where(x => x.number >= newBoardNumber2).ToArray();
-                            foreach (var b in impactedBoards2)
-                            {
-                                b.number = b.number + 1;
-                                b.Save();
-                            }
+                            MoveBoardsDownFrom(newBoardNumber2);
                             var newBoard2 = new board(ViewModel.Certificate.id, ViewModel.Certificate.installation_id, newBoardNumber2);
                             ViewModel.Certificate.boards.Insert(index + 1, newBoard2);
                             var ind2 = ViewModel.Pages.IndexOf(page);
@@ -342,6 +327,19 @@ namespace BelsaBex.Views.Generic
                     }
                 }
             }         
+        }
+
+        /// <summary>
+        /// Gives every board of the certificate numbered from number on the next number, and saves
+        /// it; ToArray fixes the set before the numbers change.
+        /// </summary>
+        private void MoveBoardsDownFrom(int number)
+        {
+            foreach (var b in ViewModel.Certificate.boards.Where(x => x.number >= number).ToArray())
+            {
+                b.number = b.number + 1;
+                b.Save();
+            }
         }
     }
 }
