@@ -32,7 +32,7 @@ namespace BelsaBex.Tests
             this.portal = portal;
             // The app runs on UK tablets: the portal's dates are dd/MM/yyyy.
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-GB");
-            typeof(Connectivity).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { new Online() });
+            SyncTests.Connect(ConnectionProfile.WiFi);
             DataService.ApiUrl = portal.ApiUrl;
         }
 
@@ -40,13 +40,6 @@ namespace BelsaBex.Tests
         {
             Globals.UserProfile = profile;
             DataService.ApiUrl = apiUrl;
-        }
-
-        sealed class Online : IConnectivity
-        {
-            public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-            public NetworkAccess NetworkAccess => NetworkAccess.Internet;
-            public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
         }
 
         static string Token() => Guid.NewGuid().ToString("N")[..8];

@@ -22,14 +22,10 @@ namespace BelsaBex.Tests
         public CertificatePdfTests(AppDatabaseFixture db)
         {
             TestUi.Start();
-            SetFileSystem(new PackageFileSystem(appFiles));
+            AppDatabaseFixture.SetFileSystem(new PackageFileSystem(appFiles));
         }
 
-        public void Dispose() => SetFileSystem(appFiles);
-
-        static void SetFileSystem(IFileSystem fileSystem) =>
-            typeof(FileSystem).GetMethod("SetCurrent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!
-                .Invoke(null, new object[] { fileSystem });
+        public void Dispose() => AppDatabaseFixture.SetFileSystem(appFiles);
 
         static async Task<certificate> NewCertificate(CertificateType type, string version)
         {

@@ -291,7 +291,7 @@ namespace BelsaBex.Tests
             ((PromptArguments)asked.Target.GetType().GetField("args").GetValue(asked.Target)).SetResult(text);
         }
 
-        sealed class Inline : IDispatcher, IDispatcherProvider
+        internal sealed class Inline : IDispatcher, IDispatcherProvider
         {
             public bool IsDispatchRequired => false;
             public bool Dispatch(Action action) { action(); return true; }

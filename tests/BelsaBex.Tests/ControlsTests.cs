@@ -9,15 +9,15 @@ namespace BelsaBex.Tests
 {
     // The rules the form controls hold: which answers a tick box gives, which outcome codes a
     // certificate type offers, and how a unit field carries its bound text.
-    // MAUI's dispatcher provider is global: set here while the AppDatabase collection's pages run, it would give them a
-    // dispatcher without timers; so these run in that collection, one at a time with the screens.
+    // MAUI's dispatcher provider is global, and the screens' tests set it too; so these run in the AppDatabase
+    // collection, one at a time with the screens.
     [Collection("AppDatabase")]
     public class ControlsTests
     {
         public ControlsTests()
         {
             // Bindings pass changes through the dispatcher; these run on the test's thread.
-            DispatcherProvider.SetCurrent(new InlineDispatcher());
+            DispatcherProvider.SetCurrent(new TestUi.Inline());
         }
 
         [Fact]
@@ -121,27 +121,6 @@ namespace BelsaBex.Tests
 
             Assert.True(supplyPicker.Select(new circuit { phase = "TP", custom_ref = "Sub main" }));
             Assert.Equal("Sub main", supplyPicker.Entry.Text);
-        }
-
-        private sealed class InlineDispatcher : IDispatcher, IDispatcherProvider
-        {
-            public bool IsDispatchRequired => false;
-
-            public bool Dispatch(Action action)
-            {
-                action();
-                return true;
-            }
-
-            public bool DispatchDelayed(TimeSpan delay, Action action)
-            {
-                Task.Delay(delay).ContinueWith(_ => action());
-                return true;
-            }
-
-            public IDispatcherTimer CreateTimer() => throw new NotSupportedException();
-
-            public IDispatcher GetForCurrentThread() => this;
         }
     }
 }

@@ -18,9 +18,7 @@ namespace BelsaBex.Tests
         public AppDatabaseFixture()
         {
             Directory.CreateDirectory(Root);
-            // MAUI's net10.0 Essentials throw until an implementation is installed; the installer is internal.
-            typeof(FileSystem).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!
-                .Invoke(null, new object[] { new TempFileSystem(Root) });
+            SetFileSystem(new TempFileSystem(Root));
             Globals.UserProfile = new UserProfile { id = 1 };
             DbPath = Path.Combine(FileManager.SQLFolder, "database.sql");
             AppSettings.LoadSettings(DbPath);
@@ -33,7 +31,12 @@ namespace BelsaBex.Tests
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
 
-        sealed class TempFileSystem : IFileSystem
+        /// <summary>MAUI's net10.0 Essentials throw until an implementation is installed; the installer is internal.</summary>
+        internal static void SetFileSystem(IFileSystem files) =>
+            typeof(FileSystem).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { files });
+
+        /// <summary>The app's data and cache folders under root; no package files.</summary>
+        internal sealed class TempFileSystem : IFileSystem
         {
             readonly string root;
             public TempFileSystem(string root) => this.root = root;

@@ -65,22 +65,11 @@ namespace BelsaBex.Tests
                     UserManager.CreateOrGetUserProfile(DateTime.Parse(registered));
             }
 
-            public static void SetFileSystem(string root) =>
-                typeof(FileSystem).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!
-                    .Invoke(null, new object[] { new DeviceFiles(root) });
+            public static void SetFileSystem(string root) => AppDatabaseFixture.SetFileSystem(new AppDatabaseFixture.TempFileSystem(root));
         }
 
-        sealed class DeviceFiles : IFileSystem
-        {
-            readonly string root;
-            public DeviceFiles(string root) => this.root = root;
-            public string CacheDirectory => Path.Combine(root, "cache");
-            public string AppDataDirectory => root;
-            public Task<Stream> OpenAppPackageFileAsync(string filename) => throw new FileNotFoundException(filename);
-            public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(false);
-        }
-
-        static void Connect(ConnectionProfile profile) =>
+        /// <summary>The device's connection, as Connectivity reports it; the account pages go online through this too.</summary>
+        internal static void Connect(ConnectionProfile profile) =>
             typeof(Connectivity).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { new Online(profile) });
 
         sealed class Online : IConnectivity

@@ -147,13 +147,7 @@ public partial class Schedule : ContentView, BelsaBex.Controls.ISliderView
     /// </summary>
     public void Save()
     {
-        var cert = BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate;
-        if (cert == null) return;
-        BelsaBex.Helpers.AppSettings.Database.RunInTransaction(() =>
-        {
-            foreach (var item in cert.EmergencyLightingSchedule ?? new System.Collections.ObjectModel.ObservableCollection<EmergencyLightingScheduleItem>())
-                item.result?.Save(true, true);
-        });
-        cert.certificate_details?.Save(true, true);
+        SingleSchedule.SaveResults();
+        BelsaBex.Views.Generic.CertificateShell.Instance?.ViewModel.Certificate?.certificate_details?.Save(true, true);
     }
 }

@@ -53,10 +53,13 @@ public partial class SingleSchedule : ContentView, ISliderView
         
     }
 
+    public void Save() => SaveResults();
+
     /// <summary>
-    /// Stores the checklist answers, including those a heading copied to its items.
+    /// Stores the checklist answers of the certificate open in the shell, including those a heading
+    /// copied to its items; the Schedule page saves its checklist through this too.
     /// </summary>
-    public void Save()
+    internal static void SaveResults()
     {
         var cert = CertificateShell.Instance?.ViewModel.Certificate;
         if (cert == null) return;
