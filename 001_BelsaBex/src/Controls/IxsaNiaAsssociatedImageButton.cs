@@ -96,10 +96,14 @@ namespace BelsaBex.Controls
                         else
                             imageBytes = DependencyService.Get<IMediaService>().ResizeImage(imageBytes, 400, 400, ext.Replace(".",""));
 
-                        // If resizing returns null nothing is written, yet ImageURL and Source
-                        // below still name the new file.
-                        if (imageBytes != null)
-                            File.WriteAllBytes(Path.Combine(ObservationsFolder, filename), imageBytes);// write to local storage
+                        // If resizing returns null nothing is written and the stored image is
+                        // kept.
+                        if (imageBytes == null)
+                        {
+                            stream.Dispose();
+                            return;
+                        }
+                        File.WriteAllBytes(Path.Combine(ObservationsFolder, filename), imageBytes);// write to local storage
 
                         //delete old image
                         if (AsstImage != null && !string.IsNullOrEmpty(AsstImage.photo_url) && filename != AsstImage.photo_url)
@@ -132,8 +136,8 @@ namespace BelsaBex.Controls
             }
         }
         /// <summary>
-        /// Returns a WSResult only to report an unsupported format; a cancelled pick and a stored
-        /// image both return null.
+        /// Returns a WSResult only to report an unsupported format; a cancelled pick, an image that
+        /// cannot be resized and a stored image all return null.
         /// </summary>
         public async Task<WSResult> PickImageAsync()
         {
@@ -165,6 +169,20 @@ namespace BelsaBex.Controls
 
                     var filename = "AsstImg" + Guid.NewGuid().ToString() + ext;
 
+                    if (DeviceInfo.Platform == DevicePlatform.WinUI)
+                        imageBytes = await DependencyService.Get<IMediaService>().ResizeImageAsync(imageBytes, 400, 400, ext.Replace(".", ""));
+                    else
+                        imageBytes = DependencyService.Get<IMediaService>().ResizeImage(imageBytes, 400, 400, ext.Replace(".", ""));
+
+                    // As in TakePhotoAsync, if resizing returns null nothing is written and the
+                    // stored image is kept.
+                    if (imageBytes == null)
+                    {
+                        stream.Dispose();
+                        return null;
+                    }
+                    File.WriteAllBytes(Path.Combine(ObservationsFolder, filename), imageBytes);// write to local storage
+
                     //delete old image
                     if (AsstImage != null && !string.IsNullOrEmpty(AsstImage.photo_url) && filename != AsstImage.photo_url)
                     {
@@ -176,13 +194,6 @@ namespace BelsaBex.Controls
 
                     ImageURL = "/ObservationPhotos/" + filename;
 
-                    if (DeviceInfo.Platform == DevicePlatform.WinUI)
-                        imageBytes = await DependencyService.Get<IMediaService>().ResizeImageAsync(imageBytes, 400, 400, ext.Replace(".", ""));
-                    else
-                        imageBytes = DependencyService.Get<IMediaService>().ResizeImage(imageBytes, 400, 400, ext.Replace(".", ""));
-
-                    // There is no null check on the resized bytes here, unlike in TakePhotoAsync.
-                    File.WriteAllBytes(Path.Combine(ObservationsFolder, filename), imageBytes);// write to local storage
                     if (AsstImage != null)
                         AsstImage.Save(true, true);                        
                     this.Source = ImageSource.FromFile(Path.Combine(ObservationsFolder, filename));
