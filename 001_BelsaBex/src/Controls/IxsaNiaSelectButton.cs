@@ -247,25 +247,25 @@ namespace BelsaBex.Controls
             {
 
                 case SerialNoTypes.Continuity:
-                    // Unlike the Type setter, this path neither trims nor filters nulls or blanks
-                    // and keeps duplicates, so the list can differ from the one built when Type
-                    // was set.
-                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_continuity).OrderBy(e => e).ToList();
+                    // Unlike the Type setter, this path drops only nulls; it neither trims nor
+                    // filters blanks and keeps duplicates, so the list can differ from the one
+                    // built when Type was set.
+                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_continuity).Where(s => s is not null).OrderBy(e => e).ToList();
                     break;
                 case SerialNoTypes.EarthFault:
-                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_earth_fault).OrderBy(e => e).ToList();
+                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_earth_fault).Where(s => s is not null).OrderBy(e => e).ToList();
                     break;
                 case SerialNoTypes.InsulationResistance:
-                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_resistance).OrderBy(e => e).ToList();
+                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_resistance).Where(s => s is not null).OrderBy(e => e).ToList();
                     break;
                 case SerialNoTypes.Multifunctional:
-                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_multifunction).OrderBy(e => e).ToList();
+                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_multifunction).Where(s => s is not null).OrderBy(e => e).ToList();
                     break;
                 case SerialNoTypes.Other:
-                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_other).OrderBy(e => e).ToList();
+                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_other).Where(s => s is not null).OrderBy(e => e).ToList();
                     break;
                 case SerialNoTypes.RCD:
-                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_rcd).OrderBy(e => e).ToList();
+                    ItemSource = AppSettings.Database.Table<engineer>().Select(e => e.serial_rcd).Where(s => s is not null).OrderBy(e => e).ToList();
                     break;
             }
         }
