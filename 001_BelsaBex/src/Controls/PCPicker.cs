@@ -185,7 +185,7 @@ new BindableProperty.BindingPropertyChangedDelegate(HandleItemSourceChanged));
 
                 if (!string.IsNullOrEmpty(ItemDisplayBinding))
                 {
-                    tempItemList = tempList.Select(f => f.GetType().GetProperty(ItemDisplayBinding)?.GetValue(f, null).ToString()).ToList();
+                    tempItemList = tempList.Select(f => f.GetType().GetProperty(ItemDisplayBinding)?.GetValue(f, null)?.ToString()).ToList();
                 }
                 else
                 {
@@ -254,7 +254,7 @@ new BindableProperty.BindingPropertyChangedDelegate(HandleItemSourceChanged));
             {
                 Entry.Text = "";
             }
-            else if (!string.IsNullOrEmpty(ItemDisplayBinding))
+            else if (!(value is string) && !string.IsNullOrEmpty(ItemDisplayBinding))
             {
                 Entry.Text = value.GetType().GetProperty(ItemDisplayBinding).GetValue(value, null).ToString();
             }
