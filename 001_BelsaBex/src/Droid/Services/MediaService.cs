@@ -55,8 +55,12 @@ public partial class MediaService : IMediaService
             newHeight = originalHeight / ratio;
         }
         var resizedImage = Bitmap.CreateScaledBitmap(originalImage, (int)newWidth, (int)newHeight, true);
-        // The source bitmap is recycled once the scaled copy exists, to free native memory early.
-        originalImage.Recycle();
+        // The source bitmap is recycled once the scaled copy exists, to free native memory early;
+        // when scaling hands back the source itself (same size), it is kept for Compress below.
+        if (!resizedImage.Equals(originalImage))
+        {
+            originalImage.Recycle();
+        }
 
         using var ms = new System.IO.MemoryStream();
         if (type == "png")
