@@ -635,7 +635,7 @@ namespace BelsaBex.Helpers
                                 // integer. The whole download transaction is then rolled back.
                                 int nextnumber = int.Parse(current);
                                 nextnumber++;
-                                AppSettings.SetSetting("ref_next_number", zeros + nextnumber.ToString(), false);
+                                AppSettings.SetSetting("ref_next_number", nextnumber.ToString().PadLeft(current.Length, '0'), false);
                             }
 
                             cert.ExternalReference = certificate.ExternalReference;
@@ -815,7 +815,7 @@ namespace BelsaBex.Helpers
                                 b.certificate_id = cert.id;
                                 if (!string.IsNullOrEmpty(board.engineer_external_reference))
                                 {
-                                    b.engineer_id = allEngineers.FirstOrDefault(x => x.ExternalReference == board.engineer_external_reference).id;
+                                    b.engineer_id = allEngineers.FirstOrDefault(x => x.ExternalReference == board.engineer_external_reference)?.id ?? 0;
                                 }
                                 b.Save(false, true);
                                 savedBoards.Add(b);
@@ -834,8 +834,7 @@ namespace BelsaBex.Helpers
                             foreach (var board in certificate.Boards.Where((x) => !string.IsNullOrEmpty(x.supply_from_circuit_external_reference)))
                             {
                                 // mBoard is the instance held in savedBoards. Setting supply_from
-                                // here changes that instance, and this step does not save it
-                                // again.
+                                // here changes that instance, and it is saved again below.
                                 var mBoard = savedBoards.FirstOrDefault(x => x.ExternalReference == board.ExternalReference);
                                 if (mBoard != null)
                                 {
@@ -843,6 +842,7 @@ namespace BelsaBex.Helpers
                                     if (supplyCircuit != null)
                                     {
                                         mBoard.supply_from = supplyCircuit.id;
+                                        mBoard.Save(false, true);
                                     }
                                 }
                             }
@@ -1390,9 +1390,8 @@ namespace BelsaBex.Helpers
                 LogManager.AddAction($"SyncPost Start");
                 await SyncProgress.SetText("Sending updated admin data...");
                 await SyncProgress.ShowActivityIndicator();
-                // The dto is built before the missing references below are filled in. Records
-                // given a new GUID here are saved locally with it, but the dto already holds
-                // whatever it took from them.
+                // GetAdminDataPost gives every record it puts in the dto a saved reference
+                // first, so the loops below find none of those records without one.
                 CheckUpdatesDto dto = await UpdateManager.GetAdminDataPost();
 
 
