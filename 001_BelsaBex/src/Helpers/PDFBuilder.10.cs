@@ -88,7 +88,7 @@ namespace BelsaBex.Helpers
                 int count = 0;
                 int x = 0;
                 int y = 0;
-                foreach (var item in certificate.observations.Where(lhn => lhn.photo_url != null && lhn.photo_url.Length > 0).ToList())
+                foreach (var item in certificate.observations.Where(lhn => lhn.photo_url != null && lhn.photo_url.Length > 0 && !lhn.photo_url.Contains("camera_icon")).ToList())
                 {
                     count++;
                     if (count == 1)
@@ -390,32 +390,32 @@ namespace BelsaBex.Helpers
                     LIM = LIM.Substring(0, LIM.LastIndexOf('.') + 1);
                 if (NV.Contains("..."))
                     NV = NV.Substring(0, NV.LastIndexOf('.') + 1);
-                if (C1.Length > 24)
+                if (C1.Length > 24 && !C1.Contains("..."))
                 {
                     var indx = C1.LastIndexOf(',');
                     C1 = C1.Substring(0, indx) + "...";
                 }
-                else if (C2.Length > 24)
+                if (C2.Length > 24 && !C2.Contains("..."))
                 {
                     var indx = C2.LastIndexOf(',');
                     C2 = C2.Substring(0, indx) + "...";
                 }
-                else if (C3.Length > 24)
+                if (C3.Length > 24 && !C3.Contains("..."))
                 {
                     var indx = C3.LastIndexOf(',');
                     C3 = C3.Substring(0, indx) + "...";
                 }
-                else if (LIM.Length > 24)
+                if (LIM.Length > 24 && !LIM.Contains("..."))
                 {
                     var indx = LIM.LastIndexOf(',');
                     LIM = LIM.Substring(0, indx) + "...";
                 }
-                else if (FI.Length > 24)
+                if (FI.Length > 24 && !FI.Contains("..."))
                 {
                     var indx = FI.LastIndexOf(',');
                     FI = FI.Substring(0, indx) + "...";
                 }
-                else if (NV.Length > 24)
+                if (NV.Length > 24 && !NV.Contains("..."))
                 {
                     var indx = NV.LastIndexOf(',');
                     NV = NV.Substring(0, indx) + "...";
