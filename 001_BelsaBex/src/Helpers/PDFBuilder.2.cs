@@ -210,10 +210,10 @@ namespace BelsaBex.Helpers
             
             
             // Y is still 385 from the risk assessment, so the completion date and circuit
-            // reference share that row. completed uses the default ToString format here, unlike
-            // the dd/MM/yyyy used on the guidance page.
+            // reference share that row. completed is printed as dd/MM/yyyy, as on the guidance
+            // page.
             slo.X = 343; slo.Height = 10; slo.Width = 50;
-            DrawString(certificate.minor_works.completed.ToString());
+            DrawString(certificate.minor_works.completed.ToString("dd/MM/yyyy"));
 
             slo.X = 106; slo.Width = 160;
             DrawString(certificate.minor_works.circuit_ref);
@@ -604,6 +604,7 @@ namespace BelsaBex.Helpers
                         }
                         catch
                         {
+                            ms.Position = 0;
                             PdfJpegImage image2 = new PdfJpegImage(ms);
                             document.Pages[1].Graphics.DrawImage(image2, 77, 590, 190, 32);
                         }
@@ -651,6 +652,7 @@ namespace BelsaBex.Helpers
                         }
                         catch
                         {
+                            ms.Position = 0;
                             PdfJpegImage image2 = new PdfJpegImage(ms);
                             document.Pages[1].Graphics.DrawImage(image2, 355, 591, 190, 32);
                         }
