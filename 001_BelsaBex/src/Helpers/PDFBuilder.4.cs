@@ -257,7 +257,14 @@ namespace BelsaBex.Helpers
                 }
 
                 county = certificate.client.county;
-                town = certificate.client.town;
+
+                // The town joins the add line, as the last line is rebuilt below.
+                if (!string.IsNullOrEmpty(certificate.client.town))
+                {
+                    add = add + ", " + certificate.client.town;
+                    if (add.StartsWith(", ")) { add = add.Substring(2); }
+                }
+                town = " ";
 
                 if (string.IsNullOrEmpty(county))
                 {
@@ -285,8 +292,8 @@ namespace BelsaBex.Helpers
 
 
                 // The last client line joins the county and the postcode, for example "Kent, AB1
-                // 2CD". With no county it shows only the postcode. Any town already moved up by
-                // the shifting above is replaced here.
+                // 2CD". With no county it shows only the postcode. Whatever the shifting above
+                // left in town is replaced here.
                 if (!string.IsNullOrEmpty(certificate.client.county))
                 {
                     town = certificate.client.county;
@@ -402,6 +409,7 @@ namespace BelsaBex.Helpers
                     }
                     catch
                     {
+                        template.Position = 0;
                         PdfJpegImage signatureImage = new PdfJpegImage(template);
                         document.Pages[PageNo].Graphics.DrawImage(signatureImage, 38.0, 655.0, 238.0, 37.0);
 
@@ -440,6 +448,7 @@ namespace BelsaBex.Helpers
                     }
                     catch
                     {
+                        template.Position = 0;
                         PdfJpegImage signatureImage = new PdfJpegImage(template);
                         document.Pages[PageNo].Graphics.DrawImage(signatureImage, 38.0, 719.0, 238.0, 37.0);
 
@@ -587,6 +596,7 @@ namespace BelsaBex.Helpers
                     }
                     catch
                     {
+                        template.Position = 0;
                         PdfJpegImage signatureImage = new PdfJpegImage(template);
                         document.Pages[PageNo].Graphics.DrawImage(signatureImage, 38.0, 263.0, 238.0, 37.0);
 
@@ -677,6 +687,7 @@ namespace BelsaBex.Helpers
                     }
                     catch
                     {
+                        template.Position = 0;
                         PdfJpegImage signatureImage = new PdfJpegImage(template);
                         document.Pages[PageNo].Graphics.DrawImage(signatureImage, 38.0, 525.0, 238.0, 37.0);
 
@@ -1565,6 +1576,7 @@ namespace BelsaBex.Helpers
                         }
                         catch
                         {
+                            template.Position = 0;
                             PdfJpegImage signatureImage = new PdfJpegImage(template);
                             document.Pages[PageNo].Graphics.DrawImage(signatureImage, 335.0, 353.5, 225.0, 35.0);
                         }
@@ -1757,6 +1769,7 @@ namespace BelsaBex.Helpers
                         }
                         catch
                         {
+                            template.Position = 0;
                             PdfJpegImage signatureImage = new PdfJpegImage(template);
                             document.Pages[PageNo].Graphics.DrawImage(signatureImage, 333.0, 744.0, 225.0, 37.0);
                         }
