@@ -178,12 +178,16 @@ namespace BelsaBex.Helpers
                     if (address2.StartsWith(", ")) { address2 = address2.Substring(2); }
                 }
 
-                // Unlike the installation block, the postcode is kept out of this chain and the
-                // county alone is shifted; the town or county line that the shift produces is
-                // drawn nowhere, because the last line is rebuilt below.
+                // Unlike the installation block, the town is joined onto the address2 line and the
+                // county and postcode stay out of this chain, because the last line is rebuilt below.
                 Postcode = certificate.client.county;
 
-                town = certificate.client.town;
+                if (!string.IsNullOrEmpty(certificate.client.town))
+                {
+                    address2 = address2 + ", " + certificate.client.town;
+                    if (address2.StartsWith(", ")) { address2 = address2.Substring(2); }
+                }
+                town = " ";
 
                 if (string.IsNullOrEmpty(Postcode))
                 {
