@@ -87,7 +87,7 @@ namespace BelsaBex.Helpers
                     {
                         ref_name = item.SupplyCircuit.number.ToString() + "/" + item.SupplyCircuit.phase;
                     }
-                    DrawString(item.SupplyCircuit.Board.designation + ", " + ref_name);
+                    DrawString(item.SupplyCircuit.Board?.designation + ", " + ref_name);
                 }
                 else if (item != null && item.supply_from > 0 && item.SupplyCircuit != null)
                 {
@@ -369,6 +369,7 @@ namespace BelsaBex.Helpers
                             }
                             catch
                             {
+                                elecsignature.Position = 0;
                                 var image = new PdfJpegImage(elecsignature);
                                 document.Pages[PageNo].Graphics.DrawImage(image, 682, 447, 135, 39);
                             }
