@@ -555,9 +555,10 @@ namespace BelsaBex.Helpers
                     }
                     catch
                     {
-                        // The JPEG attempt reuses the stream that the PNG attempt may already have
-                        // read from. If JPEG decoding also fails, the exception is not caught here
-                        // and ends the whole report.
+                        // The JPEG attempt rereads the same stream from its start. If JPEG
+                        // decoding also fails, the exception is not caught here and ends the
+                        // whole report.
+                        sig.Position = 0;
                         PdfJpegImage image = new PdfJpegImage(sig);
                         this.document.Pages[PageNo].Graphics.DrawImage(image, 438, 307, 121, 25);//signature 1
                     }
@@ -619,6 +620,7 @@ namespace BelsaBex.Helpers
                     }
                     catch
                     {
+                        sig.Position = 0;
                         PdfJpegImage image = new PdfJpegImage(sig);
                         this.document.Pages[PageNo].Graphics.DrawImage(image, 438, 351, 121, 25);//signature 2
                     }
@@ -1163,6 +1165,7 @@ namespace BelsaBex.Helpers
                         }
                         catch
                         {
+                            sig.Position = 0;
                             PdfJpegImage image = new PdfJpegImage(sig);
                             this.document.Pages[PageNo].Graphics.DrawImage(image, 335, 510, 225, 35);//signature
                         }
@@ -1329,6 +1332,7 @@ namespace BelsaBex.Helpers
                         }
                         catch
                         {
+                            sig.Position = 0;
                             PdfJpegImage image = new PdfJpegImage(sig);
                             this.document.Pages[PageNo].Graphics.DrawImage(image, 335, 748.5, 225, 38);//signature
                         }
