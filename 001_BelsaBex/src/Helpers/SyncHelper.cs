@@ -123,7 +123,7 @@ namespace BelsaBex.Helpers
             // Runs on every outcome, including errors, but not on the early returns above, which
             // exit first.
             if (App.Instance.Page is ISyncablePage syncablePage)
-                syncablePage.SyncComplete();
+                await MainThread.InvokeOnMainThreadAsync(() => syncablePage.SyncComplete());
 
             return result;
         }
