@@ -116,8 +116,8 @@ namespace BelsaBex.Helpers
                 string refNoString = AppSettings.GetSetting("ref_next_number");
                 var zeroes = "";
 
-                // Only the zeros before the first other digit are counted; "0099" gives "00" plus
-                // 100, "00100", so the length can grow.
+                // Only the zeros before the first other digit are counted; the result is padded
+                // back to the stored width, so "0099" gives "0100".
                 for (int n = 0; n < refNoString.Length; n++)
                 {
                     if (refNoString.Substring(n, 1) != "0")
@@ -131,7 +131,7 @@ namespace BelsaBex.Helpers
                 var refNo = int.Parse(refNoString);
                 refNo++;
 
-                AppSettings.SetSetting("ref_next_number", zeroes + refNo.ToString());
+                AppSettings.SetSetting("ref_next_number", refNo.ToString().PadLeft(refNoString.Length, '0'));
 
             }
         }
