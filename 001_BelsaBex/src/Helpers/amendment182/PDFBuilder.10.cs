@@ -732,7 +732,7 @@ namespace BelsaBex.Helpers.amendment182
 
                             if (logoWidth > 120)
                             {
-                                ratio = image.Width / 120;
+                                ratio = image.Width / 120d;
                                 logoHeight = (double)image.Height / ratio;
                                 logoWidth = 120;
                             }
