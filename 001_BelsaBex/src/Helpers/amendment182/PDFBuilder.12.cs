@@ -400,32 +400,32 @@ namespace BelsaBex.Helpers.amendment182
 
                 // Truncate the string at the last comma
                 // C1/C2/C3/FI/LIM/NV
-                if (C1.Length > 34)
+                if (C1.Length > 34 && !C1.Contains("..."))
                 {
                     int lastCommaIndex = C1.LastIndexOf(',');
                     C1 = C1.Substring(0, lastCommaIndex) + "...";
                 }
-                else if (C2.Length > 34)
+                if (C2.Length > 34 && !C2.Contains("..."))
                 {
                     int lastCommaIndex = C2.LastIndexOf(',');
                     C2 = C2.Substring(0, lastCommaIndex) + "...";
                 }
-                else if (C3.Length > 34)
+                if (C3.Length > 34 && !C3.Contains("..."))
                 {
                     int lastCommaIndex = C3.LastIndexOf(',');
                     C3 = C3.Substring(0, lastCommaIndex) + "...";
                 }
-                else if (LIM.Length > 34)
+                if (LIM.Length > 34 && !LIM.Contains("..."))
                 {
                     int lastCommaIndex = LIM.LastIndexOf(',');
                     LIM = LIM.Substring(0, lastCommaIndex) + "...";
                 }
-                else if (FI.Length > 34)
+                if (FI.Length > 34 && !FI.Contains("..."))
                 {
                     int lastCommaIndex = FI.LastIndexOf(',');
                     FI = FI.Substring(0, lastCommaIndex) + "...";
                 }
-                else if (NV.Length > 34)
+                if (NV.Length > 34 && !NV.Contains("..."))
                 {
                     int lastCommaIndex = NV.LastIndexOf(',');
                     NV = NV.Substring(0, lastCommaIndex) + "...";
