@@ -206,7 +206,12 @@ namespace BelsaBex.Helpers.amendment182
                     // Continuation pages have their own fixed layout: content starts at 122 with
                     // 685 points available, and the type column is always shown whatever hideType
                     // was.
+                    int countBefore = remaining.Count;
                     remaining = DrawDeviations(122, 685, remaining);
+                    if (remaining.Count == countBefore)
+                    {
+                        break;
+                    }
                 }
 
                 PageNo = oldPageNo;
@@ -502,7 +507,7 @@ namespace BelsaBex.Helpers.amendment182
 
                         if (width > targetWidth)
                         {
-                            scale = image.Width / 120;
+                            scale = image.Width / 120d;
                             targetHeight = image.Height / scale;
                             width = 96;
                         }
