@@ -258,9 +258,9 @@ namespace BelsaBex.Helpers.amendment182
             slo.Height = 10;
             slo.Width = 50;
 
-            // The completion date is printed with the default ToString, which follows the current
-            // culture. The guidance page prints the same value as dd/MM/yyyy.
-            DrawString(certificate.minor_works.completed.ToString());
+            // The completion date is printed as dd/MM/yyyy, the same format the guidance page
+            // uses.
+            DrawString(certificate.minor_works.completed.ToString("dd/MM/yyyy"));
 
             slo.X = 106;
             slo.Width = 160;
