@@ -502,7 +502,7 @@ namespace BelsaBex.Helpers.amendment182
                             // phase line is appended after a comma.
                             var sourceboard = AppSettings.Database.Table<board>().Where(c => c.id == board.SupplyCircuit.board_id).FirstOrDefault();
 
-                            DrawString(sourceboard.designation + ", " + board.SupplyCircuit.PhaseLine);
+                            DrawString(sourceboard?.designation + ", " + board.SupplyCircuit.PhaseLine);
                         }
                     }
                     else
