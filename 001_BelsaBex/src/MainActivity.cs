@@ -25,10 +25,10 @@ public class MainActivity : Microsoft.Maui.MauiAppCompatActivity
     public static EventHandler<bool> KeyboardOpened;
     public double NaturalHeightDifference;
     /// <summary>
-    /// Static, so the layout listener is attached at most once per process, even if another
-    /// MainActivity instance is created.
+    /// Per instance, so the layout listener is attached at most once for each MainActivity
+    /// instance, and a recreated activity attaches its own.
     /// </summary>
-    static bool keyboardListenerAttached;
+    bool keyboardListenerAttached;
     public ViewGroup rootLayout;
 
     KeyboardLayoutListener keyboardLayoutListener;
