@@ -126,7 +126,7 @@ public class base_model
                 this.IsDeleted = true;
                 this.modified = DateTime.Now;
                 this.IsSynced = false;
-                this.Save(true, true);
+                return this.Save(true, true);
             }
 
             result.status = WSResultStatus.SUCCESS;
@@ -149,6 +149,6 @@ public class base_model
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return this.id.GetHashCode();
     }
 }
