@@ -1245,7 +1245,7 @@ namespace BelsaBex.Models
             // Through the setter, a circuit that belongs to a board also overwrites SupplyDevice
             // and SupplyRating.
             SupplyCircuit = AppSettings.Database.Find<circuit>(supply_from);
-            SupplyCircuit.LoadParentBoardDetails();
+            SupplyCircuit?.LoadParentBoardDetails();
         }
     }
 
@@ -1444,19 +1444,25 @@ namespace BelsaBex.Models
     }
 
     /// <summary>
-    /// Numbers are 1-based positions in the collection, and every row gets its own number, split
-    /// phase rows included. Each circuit is saved, so this costs one write per row.
+    /// Numbers are 1-based positions in the collection. A row that shared a number with the row
+    /// before it (the phase rows of a split circuit) keeps sharing its new number. Each circuit is
+    /// saved, so this costs one write per row.
     /// </summary>
     public void RenumberCircuits()
     {
-        int pos = 1;
+        int pos = 0;
+        int prevNumber = -1;
 
         foreach (circuit circuit in circuits)
         {
+            if (circuit.number != prevNumber)
+            {
+                pos++;
+            }
+            prevNumber = circuit.number;
             circuit.number = pos;
             circuit.UpdatePhaseLine();
             circuit.Save(true, true);
-            pos++;
         }
         UpdateCircuitStringList();
     }
