@@ -349,7 +349,7 @@ public partial class certificate : base_model, System.ComponentModel.INotifyProp
 
     /// <summary>
     /// Creates, saves and adds a blank observation. An index below 0 appends it; any other index
-    /// inserts it, clamped to the last position.
+    /// inserts it, clamped to the end of the list.
     /// </summary>
     public void AddObservation(int index = -1)
     {
@@ -383,10 +383,10 @@ public partial class certificate : base_model, System.ComponentModel.INotifyProp
         }
         else
         {
-            // With an empty list this clamps to -1 and Insert throws; with items, an index at or
-            // past the end inserts before the last item rather than after it.
-            if (index > observations.Count - 1)
-                index = observations.Count - 1;
+            // An index past the end is clamped to Count, so the observation goes in after the
+            // last item.
+            if (index > observations.Count)
+                index = observations.Count;
 
             this.observations.Insert(index, obs);
         }
