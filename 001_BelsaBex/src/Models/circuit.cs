@@ -1236,7 +1236,7 @@ namespace BelsaBex.Models
                 PropertyChanged(this, new PropertyChangedEventArgs("OvercurrentCapacity"));
                 PropertyChanged(this, new PropertyChangedEventArgs("ProtectiveRating"));
                 PropertyChanged(this, new PropertyChangedEventArgs("ProtectiveDevice"));
-                PropertyChanged(this, new PropertyChangedEventArgs("ProtectiveRating"));
+                PropertyChanged(this, new PropertyChangedEventArgs("ProtectiveType"));
                 PropertyChanged(this, new PropertyChangedEventArgs("Polarity"));
                 PropertyChanged(this, new PropertyChangedEventArgs("ReferenceMethod"));
                 PropertyChanged(this, new PropertyChangedEventArgs("TestButton"));
