@@ -180,7 +180,10 @@ namespace BelsaBex.Models
         {
             // Matches on either the local id or the external reference. The first row matching
             // either one wins.
-            this.contractor = AppSettings.Database.Table<contractor>().Where(e => e.id == this.contractor_id || e.ExternalReference == this.RelatedCompanyExternalReference).FirstOrDefault();
+            int contractorId = this.contractor_id;
+            string reference = this.RelatedCompanyExternalReference;
+            bool hasReference = !string.IsNullOrEmpty(reference);
+            this.contractor = AppSettings.Database.Table<contractor>().Where(e => e.id == contractorId || (hasReference && e.ExternalReference == reference)).FirstOrDefault();
         }
 
         public static List<engineer> GetEngineers(string engineerEmail = "")
@@ -205,11 +208,11 @@ namespace BelsaBex.Models
         {
             // Lets bound views refresh after serial fields are set directly, since their plain
             // setters raise no notice.
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("serial_rcd"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("serial_other"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("serial_earth_fault"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("serial_resistance"));
-            PropertyChanged.Invoke(this, new PropertyChangedEventArgs("serial_continuity"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("serial_rcd"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("serial_other"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("serial_earth_fault"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("serial_resistance"));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("serial_continuity"));
         }
 
         public bool HasValues()
