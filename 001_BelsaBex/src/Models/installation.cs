@@ -80,7 +80,13 @@ namespace BelsaBex.Models
                 }
                 else
                 {
-                    if (value.id != _client.id)
+                    if (value == null)
+                    {
+                        _client = null;
+                        client_id = 0;
+                        ClientExternalReference = "";
+                    }
+                    else if (value.id != _client.id)
                     {
                         _client = value;
                         client_id = _client.id;
@@ -172,7 +178,10 @@ namespace BelsaBex.Models
         /// </summary>
         void LoadClient()
         {
-            this.client = AppSettings.Database.Table<client>().FirstOrDefault(e => e.id == this.client_id
+            if (string.IsNullOrEmpty(this.ClientExternalReference))
+                this.client = AppSettings.Database.Table<client>().FirstOrDefault(e => e.id == this.client_id);
+            else
+                this.client = AppSettings.Database.Table<client>().FirstOrDefault(e => e.id == this.client_id
 								|| e.ExternalReference == this.ClientExternalReference);
         }
 
