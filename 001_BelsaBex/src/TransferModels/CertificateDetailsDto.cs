@@ -46,8 +46,8 @@ namespace BelsaBex.TransferModels
             this.previous_report_no=details.previous_report_no;
             this.premises_description=details.premises_description;
             this.alterations_made=details.alterations_made;
-            // alterations_age is filled from alterations_made here, so both carry the same value.
-            this.alterations_age=details.alterations_made;
+            // alterations_age is copied from its own field on the details.
+            this.alterations_age=details.alterations_age;
             this.report_extent=details.report_extent;
             this.agreed_limitations=details.agreed_limitations;
             this.agreed_with=details.agreed_with;
