@@ -55,7 +55,8 @@ namespace BelsaBex.TransferModels
         {
             get
             {
-                return ExternalReference.Substring(ExternalReference.Length - 4);
+                if (string.IsNullOrEmpty(ExternalReference)) return string.Empty;
+                return ExternalReference.Length <= 4 ? ExternalReference : ExternalReference.Substring(ExternalReference.Length - 4);
             }
         }
     }
