@@ -81,12 +81,12 @@ public partial class CircuitEditor
                 }
                 case "Insert Below":
                 {
-                    Model.Board.AddCircuit(circuitIndex);
+                    Model.Board.AddCircuit(circuitIndex + 1);
 
                     var result = await App.Instance.DisplayAlert("Circuit Added", "Would you like to edit that circuit now?", "Yes", "Stay");
                     if (result)
                     {
-                        Model.Circuit = Model.Board.circuits[circuitIndex];
+                        Model.Circuit = Model.Board.circuits[circuitIndex + 1];
                     }
                     break;
                 }
