@@ -87,8 +87,8 @@ public partial class CircuitsWindows_18_2
                 Width = Microsoft.Maui.GridLength.Star
             });
             // The star columns share the width left after the 30, 70 and 120 fixed columns and the
-            // 2-unit gaps, in proportion to their weights. Ten columns weigh 1 and two weigh 1.5,
-            // so there are 13 shares in all. With 1300 units left, a 1* column gets 100 and this
+            // 2-unit gaps, in proportion to their weights. Eleven columns weigh 1 and two weigh 1.5,
+            // so there are 14 shares in all. With 1400 units left, a 1* column gets 100 and this
             // one gets 150.
             _grid_target.ColumnDefinitions.Add(new Microsoft.Maui.Controls.ColumnDefinition
             {
@@ -106,6 +106,10 @@ public partial class CircuitsWindows_18_2
             _grid_target.ColumnDefinitions.Add(new Microsoft.Maui.Controls.ColumnDefinition
             {
                 Width = new Microsoft.Maui.GridLength(1.5, Microsoft.Maui.GridUnitType.Star)
+            });
+            _grid_target.ColumnDefinitions.Add(new Microsoft.Maui.Controls.ColumnDefinition
+            {
+                Width = Microsoft.Maui.GridLength.Star
             });
             _grid_target.ColumnDefinitions.Add(new Microsoft.Maui.Controls.ColumnDefinition
             {
