@@ -128,14 +128,14 @@ public partial class CircuitsWindows_18_2 : ContentPage
             {
                 await Navigation.PopModalAsync();
 
-                // After the first pop, any modal pages still on the stack are removed from it
-                // before one more pop. The cast relies on ModalStack being a List<Page>.
+                // After the first pop, any modal pages still on the stack are popped in turn.
                 foreach (Page modal in Navigation.ModalStack.ToList())
                 {
-                    ((List<Page>)Navigation.ModalStack).Remove(modal);
+                    await Navigation.PopModalAsync();
                 }
 
-                await Navigation.PopModalAsync();
+                if (Navigation.ModalStack.Count > 0)
+                    await Navigation.PopModalAsync();
             });
         });
         #endregion
@@ -150,8 +150,8 @@ public partial class CircuitsWindows_18_2 : ContentPage
         {
             return;
         }
-        // Clicked stays true until the one-second timer at the end clears it. Paths that return
-        // before that timer, such as a cancelled picker, leave it set.
+        // Clicked stays true until the one-second timer at the end clears it. A cancelled picker
+        // clears it before returning.
         Clicked = true;
 
         //Get & Check Button
@@ -192,6 +192,7 @@ public partial class CircuitsWindows_18_2 : ContentPage
 
         if (Answer == null)
         {
+            Clicked = false;
             return;
         }
 
