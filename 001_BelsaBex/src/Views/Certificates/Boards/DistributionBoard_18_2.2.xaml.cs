@@ -28,6 +28,11 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
     private IxsaNiaSerialAutoEntry earth_fault;
     private IxsaNiaSerialAutoEntry rcd;
     private IxsaNiaSerialAutoEntry electrode;
+    private IxsaNiaResidualDevices rcdDevicePicker;
+    private IxsaNiaNoOfPoles rcdPolesPicker;
+    private IxsaNiaDeviceRatings3 rcdRatingPicker;
+    private IxsaNiaSPDDetails spdDetailsPicker;
+    private IxsaNiaValueButton spdConfirmedButton;
 
     public DistributionBoard_18_2()
     {
@@ -501,7 +506,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
             HorizontalTextAlignment = TextAlignment.End
         }, 1, 1);
 
-        var rcdDevicePicker = new IxsaNiaResidualDevices { VerticalOptions = LayoutOptions.Center };
+        rcdDevicePicker = new IxsaNiaResidualDevices { VerticalOptions = LayoutOptions.Center };
         rcdDevicePicker.SetBinding(IxsaNiaAutoEntry.TextProperty, "RCDDevice", BindingMode.TwoWay);
         rcdGrid.Add(rcdDevicePicker, 2, 1);
 
@@ -512,7 +517,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
             FontAttributes = FontAttributes.Bold
         }, 3, 1);
 
-        var rcdPolesPicker = new IxsaNiaNoOfPoles { VerticalOptions = LayoutOptions.Center };
+        rcdPolesPicker = new IxsaNiaNoOfPoles { VerticalOptions = LayoutOptions.Center };
         rcdPolesPicker.SetBinding(IxsaNiaAutoEntry.TextProperty, "RCDPoles", BindingMode.TwoWay);
         rcdGrid.Add(rcdPolesPicker, 4, 1);
 
@@ -523,7 +528,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
             FontAttributes = FontAttributes.Bold
         }, 5, 1);
 
-        var rcdRatingPicker = new IxsaNiaDeviceRatings3 { VerticalOptions = LayoutOptions.Center };
+        rcdRatingPicker = new IxsaNiaDeviceRatings3 { VerticalOptions = LayoutOptions.Center };
         rcdRatingPicker.SetBinding(IxsaNiaAutoEntry.TextProperty, "RCDRating", BindingMode.TwoWay);
         rcdGrid.Add(rcdRatingPicker, 6, 1);
 
@@ -573,7 +578,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 
         spdGrid.Add(new IxsaNiaFieldLabel { Text = "Details:", FontAttributes = FontAttributes.Bold }, 1, 1);
 
-        var spdDetailsPicker = new IxsaNiaSPDDetails { VerticalOptions = LayoutOptions.Center };
+        spdDetailsPicker = new IxsaNiaSPDDetails { VerticalOptions = LayoutOptions.Center };
         spdDetailsPicker.SetBinding(IxsaNiaAutoEntry.TextProperty, "SpdDetails", BindingMode.TwoWay);
         spdGrid.Add(spdDetailsPicker, 2, 1);
 
@@ -584,7 +589,7 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
             FontAttributes = FontAttributes.Bold
         }, 3, 3);
 
-        var spdConfirmedButton = new IxsaNiaValueButton
+        spdConfirmedButton = new IxsaNiaValueButton
         {
             BackgroundColor = lightBackground,
             HorizontalOptions = LayoutOptions.Start,
@@ -774,12 +779,15 @@ public partial class DistributionBoard_18_2 : ContentView, ISliderView
 
     private void MakeRcdNa(object _, EventArgs __)
     {
-        rcd.Value = Constants.NA;
+        rcdDevicePicker.SetValue(IxsaNiaAutoEntry.TextProperty, Constants.NA);
+        rcdPolesPicker.SetValue(IxsaNiaAutoEntry.TextProperty, Constants.NA);
+        rcdRatingPicker.SetValue(IxsaNiaAutoEntry.TextProperty, Constants.NA);
     }
 
     private void MakeSpdNa(object _, EventArgs __)
     {
-        electrode.Value = Constants.NA;
+        spdDetailsPicker.SetValue(IxsaNiaAutoEntry.TextProperty, Constants.NA);
+        spdConfirmedButton.SetValue(IxsaNiaValueButton.ValueProperty, IxsaNiaValueButton.NA);
     }
 #endif
 }
