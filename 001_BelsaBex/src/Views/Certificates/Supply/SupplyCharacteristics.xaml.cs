@@ -101,6 +101,8 @@ public partial class SupplyCharacteristics : ContentView, ISliderView
             // Text changes on both the device picker and the type picker come here; ShortCircuit
             // is read from protective_device, and for some standards also from protective_type.
             // The first matching test wins, so order matters.
+            if (Model.Supply?.protective_device == null)
+                return;
             if (Model.Supply.protective_device.Contains("60898"))
             {
                 Model.Supply.ShortCircuit = "6";
@@ -120,13 +122,13 @@ public partial class SupplyCharacteristics : ContentView, ISliderView
             {
                 // For the 88 gG device, a type containing "2" or "6" gives 80. Any other type
                 // falls through to the test below.
-                if ((Model.Supply.protective_type.Contains("2")) || (Model.Supply.protective_type.Contains("6")))
+                if ((Model.Supply.protective_type?.Contains("2") == true) || (Model.Supply.protective_type?.Contains("6") == true))
                 {
                     Model.Supply.ShortCircuit = "80";
                     return;
                 }
             }
-            if ((Model.Supply.protective_device.Contains("88 gG")) && (Model.Supply.protective_type.Contains("3")))
+            if ((Model.Supply.protective_device.Contains("88 gG")) && (Model.Supply.protective_type?.Contains("3") == true))
             {
                 Model.Supply.ShortCircuit = "80";
 
@@ -134,12 +136,12 @@ public partial class SupplyCharacteristics : ContentView, ISliderView
             }
             // For 1361, type "1" gives 16.5 and type "2" gives 33. Any other type matches nothing
             // here, so ShortCircuit keeps its earlier value.
-            if ((Model.Supply.protective_device.Contains("1361")) && (Model.Supply.protective_type.Contains("1")))
+            if ((Model.Supply.protective_device.Contains("1361")) && (Model.Supply.protective_type?.Contains("1") == true))
             {
                 Model.Supply.ShortCircuit = "16.5";
                 return;
             }
-            if ((Model.Supply.protective_device.Contains("1361")) && (Model.Supply.protective_type.Contains("2")))
+            if ((Model.Supply.protective_device.Contains("1361")) && (Model.Supply.protective_type?.Contains("2") == true))
             {
                 Model.Supply.ShortCircuit = "33";
                 return;
