@@ -601,6 +601,10 @@ namespace BelsaBex.Views.Generic
           }
         });
       }
+      else
+      {
+        SkipAppearing = false;
+      }
       Clicked = false;
     }
 
