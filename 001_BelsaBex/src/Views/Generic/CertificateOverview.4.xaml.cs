@@ -14,7 +14,7 @@ public partial class CertificateOverview : global::Microsoft.Maui.Controls.Conte
     public CertificateOverview()
     {
         InitializeComponent();
-        BoardList.ItemDisplayBinding = new Binding("designation");
+        BoardList.ItemDisplayBinding = new Binding(".");
         BoardList.ItemsSource = GlobalSettings.Instance.Boards.OrderBy(x => x.designation).Select(x => x.designation).ToList();
     }
     
@@ -37,10 +37,10 @@ public partial class CertificateOverview : global::Microsoft.Maui.Controls.Conte
 				if (vm.CreateMode)
 				{
                     vm.Certificate.RefStroke = board.RefStroke;
-
-					// We do this to hijack the base_model bindable variables to keep them in sync with BoardList.
-                    vm.Certificate.BoardListCSV = vm.Certificate.BoardList_CSV;
                 }
+
+				// We do this to hijack the base_model bindable variables to keep them in sync with BoardList.
+                vm.Certificate.BoardListCSV = vm.Certificate.BoardList_CSV;
 			
 				// An empty job number is filled from the board's RefStroke, so the first board
 				// picked decides JobNo; a number the user typed is kept.
