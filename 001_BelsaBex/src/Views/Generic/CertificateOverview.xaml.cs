@@ -512,7 +512,7 @@ public partial class CertificateOverview : ContentView, ISliderView
                 var cb = await GetContractorLogoAsync(cert.con_inspection.logo_url);
                 cert.logo_bytes = cb ?? [];
 
-                if (cert.logo_bytes == null)
+                if (cb == null)
                 {
                     return null;
                 }
@@ -527,7 +527,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
                 var cb = await GetContractorLogoAsync(cert.con_design1.logo_url);
                 cert.logo_design1_bytes = cb ?? [];
-                if (cert.logo_design1_bytes == null)
+                if (cb == null)
                 {
                     return null;
                 }
@@ -542,7 +542,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
                 var cb = await GetContractorLogoAsync(cert.con_construction.logo_url);
                 cert.logo_construction_bytes = cb ?? [];
-                if (cert.logo_construction_bytes == null)
+                if (cb == null)
                 {
                     return null;
                 }
@@ -557,7 +557,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
                 var cb = await GetContractorLogoAsync(cert.con_verification.logo_url);
                 cert.logo_verification_bytes = cb ?? [];
-                if (cert.logo_verification_bytes == null)
+                if (cb == null)
                 {
                     return null;
                 }
@@ -569,7 +569,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_inspection1.signature_url);
             cert.eng_inspection1.signature_bytes = bytes ?? [];
-            if (cert.eng_inspection1.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -580,7 +580,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_inspection2.signature_url);
             cert.eng_inspection2.signature_bytes = bytes ?? [];
-            if (cert.eng_inspection2.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -591,7 +591,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_design1.signature_url);
             cert.eng_design1.signature_bytes = bytes ?? [];
-            if (cert.eng_design1.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -602,7 +602,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_design2.signature_url);
             cert.eng_design2.signature_bytes = bytes ?? [];
-            if (cert.eng_design2.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -614,7 +614,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_construction.signature_url);
             cert.eng_construction.signature_bytes = bytes ?? [];
-            if (cert.eng_construction.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -625,7 +625,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_construction2.signature_url);
             cert.eng_construction2.signature_bytes = bytes ?? [];
-            if (cert.eng_construction2.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -636,7 +636,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_verification1.signature_url);
             cert.eng_verification1.signature_bytes = bytes ?? [];
-            if (cert.eng_verification1.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -647,7 +647,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.eng_verification2.signature_url);
             cert.eng_verification2.signature_bytes = bytes ?? [];
-            if (cert.eng_verification2.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -662,7 +662,7 @@ public partial class CertificateOverview : ContentView, ISliderView
 
             bytes = await GetSignatureAsync(cert.certificate_details.schedule_eng.signature_url);
             cert.certificate_details.schedule_eng.signature_bytes = bytes ?? [];
-            if (cert.certificate_details.schedule_eng.signature_bytes == null)
+            if (bytes == null)
             {
                 return null;
             }
@@ -679,7 +679,7 @@ public partial class CertificateOverview : ContentView, ISliderView
                     bytes = await GetSignatureAsync(b.engineer.signature_url);
                     b.engineer.signature_bytes = bytes ?? [];
 
-                    if (b.engineer.signature_bytes == null)
+                    if (bytes == null)
                     {
                         return null;
                     }
