@@ -119,15 +119,15 @@ public partial class Settings : ContentPage
         }
 
         BindingContext = ViewModel;
-        // Reads Red/Green/Blue through int.Parse, so these must be loaded before this call.
+        // Reads Red/Green/Blue as integers, so these must be loaded before this call.
         UpdateColorBox();
 
         // Sliders are set after the view model is loaded because each assignment raises
         // OnSliderValueChanged, which writes the truncated slider value back into Red/Green/Blue.
-        // Stored colour values must parse as integers, for example "126" moves the slider to 126.
-        redSlider.Value = int.Parse(ViewModel.Red);
-        greenSlider.Value = int.Parse(ViewModel.Green);
-        blueSlider.Value = int.Parse(ViewModel.Blue);
+        // Stored colour values are parsed as integers, for example "126" moves the slider to 126.
+        redSlider.Value = ParseColour(ViewModel.Red);
+        greenSlider.Value = ParseColour(ViewModel.Green);
+        blueSlider.Value = ParseColour(ViewModel.Blue);
 
         Globals.SetKeyboard(Content);
     }
@@ -266,7 +266,12 @@ public partial class Settings : ContentPage
 
     private void UpdateColorBox()
     {
-        color_view.Color = Color.FromRgb(int.Parse(ViewModel.Red), int.Parse(ViewModel.Green), int.Parse(ViewModel.Blue));
+        color_view.Color = Color.FromRgb(ParseColour(ViewModel.Red), ParseColour(ViewModel.Green), ParseColour(ViewModel.Blue));
+    }
+
+    private static int ParseColour(string? value)
+    {
+        return int.TryParse(value, out int parsed) ? parsed : 0;
     }
 
     private async void Cert_Sync_Clicked(object? sender, TappedEventArgs e)
