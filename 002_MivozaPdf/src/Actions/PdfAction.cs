@@ -78,10 +78,11 @@ namespace Mivoza.Pdf.Actions
         public PdfActionCollection Actions
         {
             get { return m_actions; }
-            // Only the /Next entry is written. m_actions is not reassigned, so the getter still
-            // returns the earlier collection after a set.
+            // The /Next entry is written and m_actions is reassigned, so the getter returns the
+            // value just set.
             set
             {
+                m_actions = value;
                 if (value != null)
                 {
                     // The collection's own array is stored, so later adds or removes on that
