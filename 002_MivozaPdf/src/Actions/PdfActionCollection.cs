@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Actions
 					PdfAction action = PdfAction.CreateAction(cosAction);
 					// Calls base.InsertItem to bypass the override, because the dictionary is
 					// already in the array.
-					base.InsertItem(i, action);
+					base.InsertItem(Count, action);
 				}
 			}
 		}
@@ -77,12 +77,21 @@ namespace Mivoza.Pdf.Actions
 		}
 
 		/// <summary>
-		/// Only the managed list is updated. The backing array keeps its old dictionary at this
-		/// index.
+		/// The replaced action's dictionary is swapped for the new one in the backing array.
 		/// </summary>
 		protected override void SetItem(int index, PdfAction action)
 		{
+			PdfAction oldAction = base[index];
 			base.SetItem(index, action);
+			if (oldAction != null)
+			{
+				int pos = m_actions.IndexOf(oldAction.CosAction);
+				if (pos != -1)
+				{
+					m_actions.Remove(oldAction.CosAction);
+					m_actions.Insert(pos, action.CosAction);
+				}
+			}
 		}
 
 		protected override void RemoveItem(int index)
@@ -92,7 +101,10 @@ namespace Mivoza.Pdf.Actions
 			base.RemoveItem(index);
 			// Removal from the array is by value, not by index, so it works even when the indices
 			// have drifted apart.
-			m_actions.Remove(action.CosAction);
+			if (action != null)
+			{
+				m_actions.Remove(action.CosAction);
+			}
 		}
 
 		protected override void ClearItems()
