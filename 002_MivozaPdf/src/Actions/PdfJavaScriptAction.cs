@@ -103,8 +103,10 @@ namespace Mivoza.Pdf.Actions
                 }
                 else
                 {
-                    // The short path does not remove /Filter, so a stream that was compressed
-                    // earlier keeps its FlateDecode entry over raw bytes.
+                    // The short path writes into a fresh stream, so no /Filter entry from an
+                    // earlier compressed value remains over the raw bytes.
+                    scriptStream = new PdfCosStream();
+                    this.CosAction[PdfNames.JS] = scriptStream;
                     scriptStream.InternalStream = new PdfBlockStream();
                     scriptStream.InternalStream.Write(encodedString, 0, encodedString.Length);
                 }
