@@ -210,8 +210,14 @@ namespace Mivoza.Pdf.Actions
 
                     var fieldsCosArray = this.CosAction[PdfNames.Fields] as PdfCosArray;
 
-                    // The array is rewritten only when /Fields already holds an array; otherwise
-                    // the new list is cached but nothing is written to the dictionary.
+                    // When /Fields does not already hold an array, a new one is created and stored
+                    // in the dictionary before it is filled from the list.
+                    if (fieldsCosArray == null)
+                    {
+                        fieldsCosArray = new PdfCosArray();
+                        this.CosAction[PdfNames.Fields] = fieldsCosArray;
+                    }
+
                     if (fieldsCosArray != null)
                     {
                         // Cleared first so the array mirrors the list exactly instead of appending
