@@ -131,9 +131,9 @@ namespace Mivoza.Pdf.Annotations
             {
                 Pdf3DDeactivationMode activationMode = Pdf3DDeactivationMode.ExplicitDeactivation;
 
-                // A missing /D reads as ExplicitDeactivation, although the public constructor
-                // writes /PI.
-                string deactivationModeName = this.CosEntityDictionary.DetachAction("/D", "");
+                // A missing /D reads as PageInvisible, matching what the public constructor
+                // writes (/PI).
+                string deactivationModeName = this.CosEntityDictionary.DetachAction("/D", "/PI");
 
                 switch (deactivationModeName)
                 {
@@ -247,8 +247,8 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                // A missing /NP reads as true, while the public constructor writes false.
-                return this.CosEntityDictionary.SplitStub("/NP", true);
+                // A missing /NP reads as false, matching what the public constructor writes.
+                return this.CosEntityDictionary.SplitStub("/NP", false);
             }
             set
             {
