@@ -30,8 +30,8 @@ namespace Mivoza.Pdf.Annotations
             this.cosDictionary = cosDictionary;
 
             // Only dictionary entries in NA are wrapped. If some entries are skipped, collection
-            // indices and NA indices drift apart, and the overrides below use the same index for
-            // both.
+            // indices and NA indices drift apart, so the overrides below find each node's own
+            // position in NA.
             PdfCosArray cosArray = cosDictionary.SortPlugin("/NA", null);
 
             if (cosArray != null)
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Annotations
                     if (dict != null)
                     {
                         Pdf3DNode item = new Pdf3DNode(dict);
-                        base.Add(item);
+                        Items.Add(item);
                     }
                 }
             }
@@ -70,8 +70,9 @@ namespace Mivoza.Pdf.Annotations
             // added.
             if (cosArray.IndexOf(newItem.DisconnectWindow) == -1)
             {
+                int arrayIndex = index < Count ? cosArray.IndexOf(this[index].DisconnectWindow) : cosArray.Length;
                 base.InsertItem(index, newItem);
-                cosArray.Insert(index, newItem.DisconnectWindow);
+                cosArray.Insert(arrayIndex, newItem.DisconnectWindow);
             }
         }
 
@@ -86,8 +87,9 @@ namespace Mivoza.Pdf.Annotations
             }
             // Unlike InsertItem, SetItem does not check for duplicates, so one dictionary can end
             // up in two slots of NA.
+            int arrayIndex = cosArray.IndexOf(this[index].DisconnectWindow);
             base.SetItem(index, newItem);
-            cosArray[index] = newItem.DisconnectWindow;
+            cosArray[arrayIndex] = newItem.DisconnectWindow;
         }
 
         protected override void RemoveItem(int index)
