@@ -102,10 +102,9 @@ namespace Mivoza.Pdf.Annotations
             // The defaults are a perspective projection with automatic near and far clipping and a
             // 90-degree field of view.
             cosDictionary = new PdfCosDictionaryContainer();
-            // Subtype and CS are stored as PdfCosString values, while OrthoScaleStrategy stores a
-            // name through PdfNames.
-            cosDictionary[PdfNames.Subtype] = new PdfCosString("/P");
-            cosDictionary[PdfNames.CS] = new PdfCosString("/ANF");
+            // Subtype and CS are stored as names through PdfNames, as OrthoScaleStrategy does.
+            cosDictionary[PdfNames.Subtype] = PdfNames.GetMatchingName("/P");
+            cosDictionary[PdfNames.CS] = PdfNames.GetMatchingName("/ANF");
             cosDictionary[PdfNames.FOV] = new PdfCosNumber(90.0);
         }
 
@@ -164,7 +163,7 @@ namespace Mivoza.Pdf.Annotations
                     s = "/P";
                 }
 
-                cosDictionary[PdfNames.Subtype] = new PdfCosString(s);
+                cosDictionary[PdfNames.Subtype] = PdfNames.GetMatchingName(s);
             }
         }
 
@@ -193,7 +192,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 string s = (value == Pdf3DProjectionClippingStyle.AutomaticNearFar) ? "/ANF" : "/XNF";
-                cosDictionary[PdfNames.CS] = new PdfCosString(s);
+                cosDictionary[PdfNames.CS] = PdfNames.GetMatchingName(s);
             }
         }
 
