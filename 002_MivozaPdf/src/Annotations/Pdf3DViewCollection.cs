@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Annotations
                 if (tempDictionary != null)
                 {
                     Pdf3DView view = new Pdf3DView(tempDictionary);
-                    Add(view);
+                    Items.Add(view);
                 }
             }
         }
@@ -34,15 +34,17 @@ namespace Mivoza.Pdf.Annotations
             // duplicates.
             if (array.IndexOf(newItem.ListDirectory) == -1)
             {
+                int arrayIndex = index < Count ? array.IndexOf(this[index].ListDirectory) : array.Length;
                 base.InsertItem(index, newItem);
-                array.Insert(index, newItem.ListDirectory);
+                array.Insert(arrayIndex, newItem.ListDirectory);
             }
         }
 
         protected override void SetItem(int index, Pdf3DView newItem)
         {
+            int arrayIndex = array.IndexOf(this[index].ListDirectory);
             base.SetItem(index, newItem);
-            array[index] = newItem.ListDirectory;
+            array[arrayIndex] = newItem.ListDirectory;
         }
 
         protected override void RemoveItem(int index)
