@@ -649,6 +649,16 @@ namespace Mivoza.Pdf.Annotations
             PdfCosStream layer = null;
             bool isAdding = true;
             PdfCosArray contents = this.Page.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
+            if (contents == null)
+            {
+                PdfCosStream singleContents = this.Page.ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
+                contents = new PdfCosArray(new double[0]);
+                if (singleContents != null)
+                {
+                    contents.Add(singleContents);
+                }
+                this.Page.ContentStreamContainer[PdfNames.Contents] = contents;
+            }
             for (int i = 0; i < contents.Length; i++)
             {
                 PdfCosStream stream = contents[i] as PdfCosStream;
@@ -970,10 +980,10 @@ namespace Mivoza.Pdf.Annotations
                 double vScale = bBoxValues[3] == bBoxValues[1] ? 0 : height / (bBoxValues[3] - bBoxValues[1]);
 
                 // Offsets shift the transformed box origin to the rectangle's lower-left corner.
-                // For example, rectangle LLX 50 and box X 10 give hOffset 40. The cm operator
+                // For example, rectangle LLX 50, box X 10 and hScale 1 give hOffset 40. The cm operator
                 // below applies scale before offset, so the offset is in page units.
-                double hOffset = xOffset - bBoxValues[0];
-                double vOffset = yOffset - bBoxValues[1];
+                double hOffset = xOffset - bBoxValues[0] * hScale;
+                double vOffset = yOffset - bBoxValues[1] * vScale;
 
                 // Always appends at the end of the layer, so earlier flattened annotations keep
                 // their drawing order beneath later ones.
