@@ -643,9 +643,9 @@ namespace Mivoza.Pdf.Annotations
             double              lineSpacingFactor   = 1.2f;
 
             PdfStringLayoutOptions currentTextLayout = new PdfStringLayoutOptions();
-            currentTextLayout.Width = annotationWidth;
+            currentTextLayout.Width = annotationWidth - Math.Max(borderOffsets[0] * 2, 2) - borderOffsets[2];
 
-            // Lines are wrapped to the full annotation width, not to the width inside the border.
+            // Lines are wrapped to the width between the text's left inset and the right border.
             lines         = SymbolEventArgs.UncheckDirectory(contents, fontWithNewSize, currentTextLayout);
             // The first baseline sits one line height plus 2 below the top. For example, height 50
             // and font size 12 give 50 - 2 - 14.4 = 35.6.
