@@ -90,6 +90,7 @@ namespace Mivoza.Pdf.Annotations
 				if (value == null)
 				{
 					ProcessActivity[PdfNames.InkList] = null;
+					InsertDomain();
 					return;
 				}
 
@@ -379,8 +380,8 @@ namespace Mivoza.Pdf.Annotations
                             }
 
                             // Steps by pairs starting after the first point. An odd final number
-                            // would index past the end of the array.
-                            for (int j = 2; j < ink.Length; j += 2)
+                            // has no partner and is skipped.
+                            for (int j = 2; j + 1 < ink.Length; j += 2)
                             {
                                 double x0 = ink[j] - rect.LLX;
                                 double y0 = ink[j + 1] - rect.LLY;
