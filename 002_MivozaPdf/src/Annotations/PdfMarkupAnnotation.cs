@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// The referenced annotation is held in a field; on loaded annotations it starts
 				// null even when /IRT is present.
-				if (value != this.InReplyTo)
+				if (value != this.InReplyTo || value == null)
 				{
 					this.inReplyTo = value;
 					if (this.inReplyTo == null)
