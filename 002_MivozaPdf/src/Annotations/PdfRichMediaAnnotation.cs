@@ -162,6 +162,11 @@ namespace Mivoza.Pdf.Annotations
 					this.ProcessActivity[PdfNames.RichMediaSettings] = settings.CoreObject;
 				}
 
+				if (settings.MediaActivation == null)
+				{
+					settings.MediaActivation = new PdfRichMediaActivation();
+				}
+
 				settings.MediaActivation.ActivationCondition = value;
 			}
 		}
