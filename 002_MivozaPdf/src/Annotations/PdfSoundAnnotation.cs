@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Annotations
                     // Only Speaker and Microphone take the branch that rebuilds the appearance;
                     // any other name is written after passing through
                     // DeviceStream.UncheckDirectory and leaves the appearance as it was.
-                    if (PdfTextAnnotationName.RebuildQueue(value) == true)
+                    if (PdfSoundAnnotationName.RebuildQueue(value) == true)
                     {
                         ProcessActivity[PdfNames.Name] = new PdfCosName("/" + value);
 
