@@ -109,10 +109,11 @@ namespace Mivoza.Pdf.Content
         /// <returns>System.String.</returns>
         internal String UncheckDirectory()
         {
-            // Prefix and suffix are inserted into the attributes as given. The numbers use the
+            // Prefix and suffix are XML-escaped before being inserted into the attributes. The numbers use the
             // invariant culture.
             var xmlState = String.Format(CultureInfo.InvariantCulture,
-                "<Bates start=\"{0}\" ndigits=\"{1}\" prefix=\"{2}\" suffix=\"{3}\"/>", _start, _total, _prefix, _suffix);
+                "<Bates start=\"{0}\" ndigits=\"{1}\" prefix=\"{2}\" suffix=\"{3}\"/>", _start, _total,
+                System.Security.SecurityElement.Escape(_prefix), System.Security.SecurityElement.Escape(_suffix));
 
             return xmlState;
         }
