@@ -973,7 +973,7 @@ namespace Mivoza.Pdf.Content
 				imageDictionary = syncObjectAvailable.ListDirectory(workBuffer, 0, 0) as PdfCosDictionary;
 			}
 
-			// One space, CR or LF after the ID marker is consumed. If an LF follows that byte, it
+			// One space, CR or LF after the ID marker is consumed. If an LF follows a CR, it
 			// is consumed too, so CR LF counts as a single separator. The image data begins after
 			// this.
 			int nextByte = syncObjectAvailable.InsertMethod.Peek();
@@ -982,7 +982,7 @@ namespace Mivoza.Pdf.Content
 			{
 				syncObjectAvailable.InsertMethod.ReadByte();
 
-				if(syncObjectAvailable.InsertMethod.Peek() == 10)
+				if((nextByte == 13) && (syncObjectAvailable.InsertMethod.Peek() == 10))
 				{
 					nextByte = syncObjectAvailable.InsertMethod.ReadByte();
 				}
