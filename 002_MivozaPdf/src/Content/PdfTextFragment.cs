@@ -62,6 +62,14 @@ namespace Mivoza.Pdf.Content
                 {
                     name = name.Replace("-Oblique", "-Italic");
                 }
+                if (name.EndsWith("MT"))
+                {
+                    name = name.Remove(name.Length - 2, 2);
+                }
+                if (name.EndsWith("PS"))
+                {
+                    name = name.Remove(name.Length - 2, 2);
+                }
                 // BoldItalic is tested before Bold, because removing "-Bold" first would leave
                 // "-BoldItalic" untouched.
                 if (name.EndsWith("-BoldItalic"))
@@ -187,7 +195,7 @@ namespace Mivoza.Pdf.Content
         {
             byte[] fontData = null;
             PdfCosDictionary font = fontDictionary;
-            PdfCosArray descendantFonts = font[PdfNames.DescendantFonts] as PdfCosArray;
+            PdfCosArray descendantFonts = font != null ? font[PdfNames.DescendantFonts] as PdfCosArray : null;
             if (descendantFonts != null && descendantFonts.Length > 0)
             {
                 font = descendantFonts[0] as PdfCosDictionary;
