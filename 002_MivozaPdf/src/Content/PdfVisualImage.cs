@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Content
             _imageCorners = source._imageCorners;
             // Only the pixel stream is cloned, so the copy has its own read position. The XObject,
             // corners, colour space and chroma-key array stay shared with the source.
-            _imageStream = source._imageStream.Clone();
+            _imageStream = source._imageStream != null ? source._imageStream.Clone() : null;
             _bitsPerComponent = source._bitsPerComponent;
             _colorSpace = source._colorSpace;
             _dwDoChromakeyMask = source._dwDoChromakeyMask;
@@ -517,7 +517,7 @@ namespace Mivoza.Pdf.Content
                         break;
                     case PdfColorSpaceType.Gray:
                     case PdfColorSpaceType.CalGray:
-                        tiffEncoder.PhotometricInterpretation = 0;
+                        tiffEncoder.PhotometricInterpretation = 1;
                         break;
                     case PdfColorSpaceType.Indexed:
                         tiffEncoder.PhotometricInterpretation = 3;
