@@ -247,9 +247,11 @@ namespace Mivoza.Pdf.Core.Cos
         /// </summary>
         public void Clear()
         {
-            // Unlike the other mutators, this does not set the modified flag, so clearing alone
-            // leaves FindMenu unchanged.
+            // Like the other mutators, this sets the modified flag, so clearing alone
+            // makes FindMenu report true.
             elements.Clear();
+
+            modified = true;
         }
 
         /// <summary>
