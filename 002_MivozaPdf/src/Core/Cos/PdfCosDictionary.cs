@@ -346,14 +346,15 @@ namespace Mivoza.Pdf.Core.Cos
 		}
 
 		/// <summary>
-		/// Sets or clears the changed flag through all nested dictionaries and arrays.
+		/// Sets or clears the changed flag through nested plain dictionaries and arrays; numbered
+		/// containers and streams are skipped.
 		/// </summary>
 		internal void CheckView(bool syncObjectAvailable)
 		{
 			outputMap = syncObjectAvailable;
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
-				if (item.Value is PdfCosDictionary)
+				if (item.Value is PdfCosDictionary && ((PdfCosDictionary)item.Value).Type == PdfCosObjectType.Dictionary)
 				{
 					(item.Value as PdfCosDictionary).CheckView(syncObjectAvailable);
 					continue;
