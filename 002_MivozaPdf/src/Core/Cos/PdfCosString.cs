@@ -177,8 +177,8 @@ namespace Mivoza.Pdf.Core.Cos
 
 		internal override PdfCosObject ProcessComponent()
 		{
-			// Only the text is copied; binary content is not carried to the copy.
-			return new PdfCosString(_value);
+			// The text and the binary content are both carried to the copy.
+			return new PdfCosString(_value) { BinaryValue = _binaryValue == null ? null : (byte[])_binaryValue.Clone() };
 		}
 	}
 }
