@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Core
 			}
 			else
 			{
-				return _buffer[_pointer++];
+				return System.Buffer.GetByte(_buffer, (int)_pointer++);
 			}
 		}
 
@@ -170,13 +170,13 @@ namespace Mivoza.Pdf.Core
 
 		public override int Peek()
 		{
-			if (_pointer == _buffer.Length)
+			if (_pointer == _buffer.Length * Y_BYTES_PER_PIXEL)
 			{
 				return -1;
 			}
 			else
 			{
-				return _buffer[_pointer];
+				return System.Buffer.GetByte(_buffer, (int)_pointer);
 			}
 		}
 
