@@ -776,6 +776,10 @@ namespace Mivoza.Pdf.Core
 				encryptDictionary = handler.ProcessComponent();
 				objectNumber = encryptDictionary.NavigateEmulator(output, objectNumber);
 			}
+			else
+			{
+				encryptDictionary = null;
+			}
 			Dictionary<MethodHelper, bool> objectMap = catalog.ProcessActivity();
 			foreach (KeyValuePair<MethodHelper, bool> item in objectMap)
 			{
@@ -929,6 +933,10 @@ namespace Mivoza.Pdf.Core
 			if (handler != null)
 			{
 				encryptDictionary = handler.ProcessComponent();
+			}
+			else
+			{
+				encryptDictionary = null;
 			}
 			Random streamRandom = new Random();
 			handler = (handler ?? new ContextCollection());
