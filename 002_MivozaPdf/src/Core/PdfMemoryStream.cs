@@ -106,6 +106,7 @@ namespace Mivoza.Pdf.Core
 				int size = Math.Min(this.buffer.Length, buffer.Length);
 				System.Buffer.BlockCopy(this.buffer, 0, buffer, 0, size);
 				this.buffer = buffer;
+				if (this.position > buffer.Length) this.position = buffer.Length;
 			}
 		}
 
