@@ -46,7 +46,8 @@ namespace Mivoza.Pdf.Core.Xml
 			TemplateSettings.InsertMethod(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
 
 			System.Xml.XmlWriterSettings xws = new XmlWriterSettings();
-			xws.Encoding = Encoding.UTF8;
+			xws.Encoding = new UTF8Encoding(false);
+			xws.OmitXmlDeclaration = true;
 			XmlWriter xtw = XmlWriter.Create(stream, xws);
 			this.root.Save(xtw);
 
