@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Destinations
 		public PdfNamedDestination()
 		{
 			base.CopyMemory = null;
-			cosName = new PdfCosString(DateTime.Now.Ticks.ToString());
+			cosName = new PdfCosString(Guid.NewGuid().ToString("N"));
 			cosDictionary = new PdfCosDictionaryContainer();
 			base.type = PdfDestinationType.NamedDestination;
 		}
