@@ -138,14 +138,36 @@ namespace Mivoza.Pdf.Destinations
 				base.InsertItem(index, newItem);
 				if (String.IsNullOrEmpty(newItem.Name))
 				{
-					this.cosNames.Insert(index * 2, new PdfCosString(DateTime.Now.Ticks.ToString() + this.Count.ToString()));
+					newItem.ListDirectory = new PdfCosString(DateTime.Now.Ticks.ToString() + this.Count.ToString());
 				}
-				else
-				{
-					this.cosNames.Insert(index * 2, newItem.ListDirectory);
-				}
+				this.cosNames.Insert(index * 2, newItem.ListDirectory);
 
 				this.cosNames.Insert(index * 2 + 1, newItem.ProcessAspect);
+				if (this.nameDictionary != null && newItem.Name != null)
+				{
+					this.nameDictionary[newItem.Name] = newItem;
+				}
+			}
+		}
+
+		private void ForgetName(PdfNamedDestination item)
+		{
+			PdfNamedDestination found;
+			if (this.nameDictionary == null || item == null || item.Name == null || base.IndexOf(item) != -1)
+			{
+				return;
+			}
+
+			if (this.nameDictionary.TryGetValue(item.Name, out found) && found == item)
+			{
+				this.nameDictionary.Remove(item.Name);
+				for (int i = 0; i < base.Count; i++)
+				{
+					if (this[i].Name == item.Name)
+					{
+						this.nameDictionary[item.Name] = this[i];
+					}
+				}
 			}
 		}
 
@@ -156,9 +178,15 @@ namespace Mivoza.Pdf.Destinations
 		/// <param name="newItem">PdfNamedDestination to replace the item at the specified index.</param>
 		protected override void SetItem(int index, PdfNamedDestination newItem)
 		{
+			PdfNamedDestination oldItem = this[index];
 			base.SetItem(index, newItem);
 			this.cosNames[index * 2] = newItem.ListDirectory;
 			this.cosNames[index * 2 + 1] = newItem.ProcessAspect;
+			this.ForgetName(oldItem);
+			if (this.nameDictionary != null && newItem != null && newItem.Name != null)
+			{
+				this.nameDictionary[newItem.Name] = newItem;
+			}
 		}
 
 		/// <summary>
@@ -167,9 +195,11 @@ namespace Mivoza.Pdf.Destinations
 		/// <param name="index">Zero-based index.</param>
 		protected override void RemoveItem(int index)
 		{
+			PdfNamedDestination oldItem = this[index];
 			base.RemoveItem(index);
 			this.cosNames.RemoveAt(index * 2 + 1);
 			this.cosNames.RemoveAt(index * 2);
+			this.ForgetName(oldItem);
 		}
 
 		/// <summary>
@@ -178,6 +208,11 @@ namespace Mivoza.Pdf.Destinations
 		protected override void ClearItems()
 		{
 			this.cosNames.Clear();
+			if (this.nameDictionary != null)
+			{
+				this.nameDictionary.Clear();
+			}
+
 			base.ClearItems();
 		}
 
