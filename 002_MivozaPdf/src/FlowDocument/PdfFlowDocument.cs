@@ -760,7 +760,7 @@ namespace Mivoza.Pdf.FlowDocument
 			// When only a parent is found, the parent's path is copied and the deeper levels are
 			// set to 1. When an earlier sibling is found, its path is copied and the last part is
 			// incremented.
-			if (foundParentHeading || foundHeadingOnTheSameLevel)
+			if ((foundParentHeading || foundHeadingOnTheSameLevel) && _headings[lastIndex].NumberDetail != null)
 			{
 				Array.Copy(_headings[lastIndex].NumberDetail, headingContent.NumberDetail, _headings[lastIndex].NumberDetail.Length);
 
@@ -778,7 +778,7 @@ namespace Mivoza.Pdf.FlowDocument
 			}
 			else
 			{
-				// With no earlier match, every level starts at 1. For example, a first heading at
+				// With no earlier match, or a parent without numbering, every level starts at 1. For example, a first heading at
 				// level 2 becomes 1.1.
 				for (lastIndex = 0; lastIndex < headingContent.NumberDetail.Length; lastIndex++)
 				{
