@@ -594,11 +594,11 @@ namespace Mivoza.Pdf.Forms
 		void SetStateAppearance( string appearanceType, string stateName, PdfAnnotationAppearance stateAppearance )
 		{
 			
-			// The leading slash is removed, the rest is encoded, and the slash is added back, so
-			// every key is built the same way.
+			// The leading slash is removed, the rest is decoded and encoded once, and the slash is
+			// added back, so every key is built the same way.
 			stateName = stateName.Substring( 1 );
 			
-			stateName = DeviceStream.UncheckDirectory( stateName );
+			stateName = DeviceStream.UncheckDirectory( DeviceStream.CopyMemory( stateName ) );
 			
 			stateName = "/" + stateName;
 			
