@@ -179,18 +179,18 @@ namespace Mivoza.Pdf.Forms
             }
             else if (flags.FindTreeNode != long.MaxValue)
             {
-                Editable = (flags.ReduceConfig & (1 << 18)) == (1 << 18);
-                Sort = (flags.ReduceConfig & (1 << 19)) == (1 << 19);
-                EnableSpellCheck = !((flags.ReduceConfig & (1 << 22)) == (1 << 22));
-                CommitOnSelectionChange = (flags.ReduceConfig & (1 << 26)) == (1 << 26);
+                Editable = (flags.FindTreeNode & (1 << 18)) == (1 << 18);
+                Sort = (flags.FindTreeNode & (1 << 19)) == (1 << 19);
+                EnableSpellCheck = !((flags.FindTreeNode & (1 << 22)) == (1 << 22));
+                CommitOnSelectionChange = (flags.FindTreeNode & (1 << 26)) == (1 << 26);
             }
 
             if (flags.ClearVector != long.MaxValue)
             {
-                Editable = !((flags.ReduceConfig & (1 << 18)) == (1 << 18));
-                Sort = !((flags.ReduceConfig & (1 << 19)) == (1 << 19));
-                EnableSpellCheck = (flags.ReduceConfig & (1 << 22)) == (1 << 22);
-                CommitOnSelectionChange = !((flags.ReduceConfig & (1 << 26)) == (1 << 26));
+                Editable = !((flags.ClearVector & (1 << 18)) == (1 << 18));
+                Sort = !((flags.ClearVector & (1 << 19)) == (1 << 19));
+                EnableSpellCheck = (flags.ClearVector & (1 << 22)) == (1 << 22);
+                CommitOnSelectionChange = !((flags.ClearVector & (1 << 26)) == (1 << 26));
             }
         }
 
