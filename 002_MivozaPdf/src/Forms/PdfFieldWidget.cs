@@ -632,9 +632,9 @@ namespace Mivoza.Pdf.Forms
 			string da = MenuItemDesigner.RebuildBookmark(ProcessActivity);
 			if (da != "")
 			{
-				// Splits on spaces only, unlike the text colour parser, and keeps the last "Tf"
+				// Splits on spaces and line breaks, like the text colour parser, and keeps the last "Tf"
 				// found in the scan, for example "/Helv 12 Tf" gives name "/Helv" and size 12.
-				string[] operators = da.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				string[] operators = da.Split(new char[] { '\x0020', '\x000A', '\x000D' }, StringSplitOptions.RemoveEmptyEntries);
 				for (int i = operators.Length - 1; i >= 0; i--)
 				{
 					if (operators[i] == "Tf")
