@@ -132,12 +132,14 @@ namespace Mivoza.Pdf.Forms
         protected override void SetItem(int index, PdfFieldWidget newItem)
         {
             var field = Items[index];
-            // The replaced widget is released so that it can join another field.
-            field.Field = null;
+            if (field == newItem)
+            {
+                return;
+            }
 
-            base.SetItem(index, newItem);
-
-            newItem.Field = ownerField;
+            // The new widget is checked and linked first, then the replaced widget is released so that it can join another field.
+            InsertItem(index + 1, newItem);
+            RemoveItem(index);
         }
 
         /// <summary>
@@ -172,6 +174,11 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         protected override void ClearItems()
         {
+            for (int i = Count - 1; i >= 0; i--)
+            {
+                RemoveItem(i);
+            }
+
             base.ClearItems();
         }
 
