@@ -153,13 +153,14 @@ namespace Mivoza.Pdf.Graphics
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
         {
-            // Gamma and BlackPoint are not applied here; the gray value scales the white point
+            // BlackPoint is not applied here; the gray value raised to Gamma scales the white point
             // directly into XYZ.
             double[] whitePoint = this.WhitePoint;
 
-            double x = whitePoint[0] * color[colorOffset];
-            double y = whitePoint[1] * color[colorOffset];
-            double z = whitePoint[2] * color[colorOffset];
+            double a = Math.Pow(color[colorOffset], this.Gamma);
+            double x = whitePoint[0] * a;
+            double y = whitePoint[1] * a;
+            double z = whitePoint[2] * a;
 
             double[] rgbCalor = new double[3];
             // Linear XYZ to linear RGB matrix; with the default white point and gray 1.0, red
@@ -193,9 +194,10 @@ namespace Mivoza.Pdf.Graphics
         {
             double[] whitePoint = this.WhitePoint;
 
-            double x = whitePoint[0] * values[valuesOffset];
-            double y = whitePoint[1] * values[valuesOffset];
-            double z = whitePoint[2] * values[valuesOffset];
+            double a = Math.Pow(values[valuesOffset], this.Gamma);
+            double x = whitePoint[0] * a;
+            double y = whitePoint[1] * a;
+            double z = whitePoint[2] * a;
 
             double[] rgbCalor = new double[3];
             rgbCalor[0] = x * +3.24100 - y * 1.53740 - z * 0.49860;
