@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics
             this.cancelCache['.'] = new Mivoza.Pdf.Pcl.SelectionEditor('.', 0, new byte[] { 2, 1, 2, 1, 2, 1, 1 });
             this.cancelCache['+'] = new Mivoza.Pdf.Pcl.SelectionEditor('+', 0, new byte[] { 1, 1, 2, 1, 2, 1, 2 });
             this.cancelCache['A'] = new Mivoza.Pdf.Pcl.SelectionEditor('A', 0, new byte[] { 1, 1, 2, 2, 1, 2, 1 });
-            this.cancelCache['B'] = new Mivoza.Pdf.Pcl.SelectionEditor('B', 0, new byte[] { 1, 1, 1, 2, 1, 2, 2 });
+            this.cancelCache['B'] = new Mivoza.Pdf.Pcl.SelectionEditor('B', 0, new byte[] { 1, 2, 1, 2, 1, 1, 2 });
         }
     }
 }
