@@ -174,24 +174,34 @@ namespace Mivoza.Pdf.Graphics
 
         string data = GetDataForChecksum();
 
-        // Pads odd-length data with a leading zero so the pairs match the ones GetDataToEncode
-        // produces; without it the weights would fall on different pairs.
-        if (data.Length % 2 == 1)
-          data = "0" + data;
+        // Pads an odd count of digits with a zero before the first digit (after any leading FNC1)
+        // so the pairs match the ones GetDataToEncode produces; without it the weights would fall
+        // on different pairs.
+        if (data.Replace("\x00f0", "").Length % 2 == 1)
+          data = data.Insert(data.Length - data.TrimStart('\x00f0').Length, "0");
 
+        int position = 1;
         for (int i = 0; i < data.Length; i += 2)
         {
-          // Takes two digits at a time. A non-digit such as FNC1 would make int.Parse throw here,
-          // because this method reads raw data.
-          string str = data.Substring(i, 2);
-          int val = int.Parse(str);
+          // Takes two digits at a time; the FNC1 marker takes a single position of its own.
+          if (data[i] == '\x00f0')
+          {
+            em = cancelCache['\x00f0'];
+            i--;
+          }
+          else
+          {
+            string str = data.Substring(i, 2);
+            int val = int.Parse(str);
 
-          em = cancelCache[(char)val];
+            em = cancelCache[(char)val];
+          }
 
           // Weights are 1-based pair positions. Example: "1234" gives 105 + 12*1 + 34*2 = 185, and
           // 185 % 103 = 82.
           if (em != null)
-            res += em.CopyMemory * ((i / 2) + 1);
+            res += em.CopyMemory * position;
+          position++;
         }
 
         // The result always lies in 0..102, so GetSymbolByValue receives a value within the table
@@ -225,13 +235,20 @@ namespace Mivoza.Pdf.Graphics
 
       string data = originalData;
 
-      // A leading zero is added, never a trailing one, so the numeric value is preserved and the
-      // pairs stay aligned with the checksum.
-      if (originalData.Length % 2 == 1)
-        data = "0" + data;
+      // A zero is added before the first digit (after any leading FNC1), never a trailing one, so
+      // the numeric value is preserved and the pairs stay aligned with the checksum.
+      if (originalData.Replace("\x00f0", "").Length % 2 == 1)
+        data = data.Insert(data.Length - data.TrimStart('\x00f0').Length, "0");
 
       for (int i = 0; i < data.Length; i += 2)
       {
+        if (data[i] == '\x00f0')
+        {
+          stringBuilder.Append('\x00f0');
+          i--;
+          continue;
+        }
+
         string digits = data.Substring(i, 2);
         char character = (char)int.Parse(digits);
 
