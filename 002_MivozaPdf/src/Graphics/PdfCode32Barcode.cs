@@ -168,8 +168,8 @@ namespace Mivoza.Pdf.Graphics
             int r		= int.Parse(originalData);	    
             
             // This is a repeated division by 32 that builds the digits from least to most
-            // significant. For example, 100 gives 4 and then 3, so the result is "034". An input
-            // of 0 skips the loop and returns just "0".
+            // significant. For example, 100 gives 4 and then 3, so the result is "000034". An input
+            // of 0 skips the loop and returns "000000".
             while(r != 0)
             {
                 int x  = r % 32;
@@ -179,9 +179,9 @@ namespace Mivoza.Pdf.Graphics
                 chars.Insert(0, activeCaption[x]);
             }
 
-            // Exactly one "0" is always added in front, whatever the length of the result, and no
-            // other padding is applied.
-            return "0" + chars.ToString();
+            // The result is padded on the left with "0" to exactly six characters; nine decimal
+            // digits always fit in six base-32 digits.
+            return chars.ToString().PadLeft(6, '0');
         }
 
         /// <summary>
