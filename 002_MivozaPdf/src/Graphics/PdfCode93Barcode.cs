@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Graphics
 			this.cancelCache['1'] = new Pcl.SelectionEditor('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
 			this.cancelCache['2'] = new Pcl.SelectionEditor('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
 			this.cancelCache['3'] = new Pcl.SelectionEditor('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
-			this.cancelCache['4'] = new Pcl.SelectionEditor('4', 4, new byte[] { 1, 2, 1, 1, 1, 2 });
+			this.cancelCache['4'] = new Pcl.SelectionEditor('4', 4, new byte[] { 1, 2, 1, 1, 1, 3 });
 			this.cancelCache['5'] = new Pcl.SelectionEditor('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
 			this.cancelCache['6'] = new Pcl.SelectionEditor('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
 			this.cancelCache['7'] = new Pcl.SelectionEditor('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
 
 			// Values 43-46 exist only so that a check sum result in that range can be turned into
 			// a symbol; they are not in allowedSymbols.
-			this.cancelCache['\u00FB'] = new Pcl.SelectionEditor('\u00FB', 43, new byte[] { 1, 2, 1, 2, 2, 0 });
+			this.cancelCache['\u00FB'] = new Pcl.SelectionEditor('\u00FB', 43, new byte[] { 1, 2, 1, 2, 2, 1 });
 			this.cancelCache['\u00FC'] = new Pcl.SelectionEditor('\u00FC', 44, new byte[] { 3, 1, 2, 1, 1, 1 });
 			this.cancelCache['\u00FD'] = new Pcl.SelectionEditor('\u00FD', 45, new byte[] { 3, 1, 1, 1, 2, 1 });
 			this.cancelCache['\u00FE'] = new Pcl.SelectionEditor('\u00FE', 46, new byte[] { 1, 2, 2, 2, 1, 1 });
