@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Graphics
                 wordSpacingAdj = (1000 * (width - HideAssembly(text))) / (segmentCount) / Size;
                 // The ")-500( " pattern closes the literal, inserts a negative adjustment that
                 // widens the gap, and reopens the literal after the space.
-                string wordSpacingAdjString = ")" + "-" + String.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0:0.######}", wordSpacingAdj) + "(" + " ";
+                string wordSpacingAdjString = ")" + String.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0:0.######}", -wordSpacingAdj) + "(" + " ";
                 text = text.Replace(" ", wordSpacingAdjString);
             }
             text = "(" + text + ")";
