@@ -1253,7 +1253,7 @@ namespace Mivoza.Pdf.Graphics
                 // 3: equal widths give 0.3, unequal give 1.0.
                 double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                 // The pen is three quarters of the computed width. For example 1.0 becomes 0.75.
-                PdfPen strPen = new PdfPen(brush.Color, strokeWidth * 0.75);
+                PdfPen strPen = new PdfPen(brush != null ? brush.Color : pen.Color, strokeWidth * 0.75);
 
                 if (font.Underline)
                 {
@@ -1457,7 +1457,7 @@ namespace Mivoza.Pdf.Graphics
                     double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                     // Here the pen uses the full stroke width, not the three-quarter width used in
                     // the single-line case.
-                    PdfPen strPen = new PdfPen(appearanceOptions.Brush.Color, strokeWidth);
+                    PdfPen strPen = new PdfPen(appearanceOptions.Brush != null ? appearanceOptions.Brush.Color : appearanceOptions.Pen.Color, strokeWidth);
 
                     for (int i = 0; i < lineInfo.Count; i += 3)
                     {
