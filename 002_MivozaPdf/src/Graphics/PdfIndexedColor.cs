@@ -29,9 +29,8 @@ namespace Mivoza.Pdf.Graphics
             set
             {
                 var colorSpace = this.ColorSpace as PdfIndexedColorSpace;
-                // This checks the old index rather than value, so the new value is never
-                // range-checked against ColorCount.
-                if (this.color < 0 || this.color >= colorSpace.ColorCount)
+                // The new value is range-checked against ColorCount.
+                if (value < 0 || value >= colorSpace.ColorCount)
                 {
                     throw new System.ArgumentOutOfRangeException("ColorIndex", "ColorIndex cannot be less than 0 or greater than number of colors defined in the colorspace.");
                 }
@@ -63,7 +62,7 @@ namespace Mivoza.Pdf.Graphics
         public override PdfColor Copy()
         {
             var color = new PdfIndexedColor(this.ColorSpace as PdfIndexedColorSpace);
-            // Goes through the setter, which checks the copy's current index of 0.
+            // Goes through the setter, which checks the index against the colorspace.
             color.ColorIndex = this.ColorIndex;
             return color;
         }
