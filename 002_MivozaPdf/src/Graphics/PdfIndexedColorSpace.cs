@@ -336,9 +336,9 @@ namespace Mivoza.Pdf.Graphics
                                     colors[j] = colorTable[i * numberOfColorComponents + j] / 255.0;
                                 }
 
-                                // The stride here is the input component count, while the table is
-                                // sized by the alternate count.
-                                this.baseColorSpace.ProcessToolbar(colors, 0, this.baseColorTable, i * numberOfColorComponents);
+                                // The stride here is the base component count, matching the table
+                                // size.
+                                this.baseColorSpace.ProcessToolbar(colors, 0, this.baseColorTable, i * numberOfBaseColorComponents);
                             }
                         }
                         break;
@@ -365,7 +365,10 @@ namespace Mivoza.Pdf.Graphics
         internal override void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
         {
             int offset = (int)input[inputOffset];
-            int length = this.baseColorSpace.ColorComponentCount;
+            // The stride is the one Init used: the alternate count for DeviceN and Separation.
+            var deviceN = this.baseColorSpace as PdfDeviceNColorSpace;
+            var separation = this.baseColorSpace as PdfSeparationColorSpace;
+            int length = deviceN != null ? deviceN.AlternateColorSpace.ColorComponentCount : separation != null ? separation.AlternateColorSpace.ColorComponentCount : this.baseColorSpace.ColorComponentCount;
             // Computed as long so that a large index times the component count cannot overflow
             // before the bounds check.
             long start = (long)length * offset;
