@@ -80,8 +80,10 @@ namespace Mivoza.Pdf.Graphics
 				}
 
 				// A remainder of 1 makes 11-1 = 10, and '0'+10 is ':', which lies outside the
-				// digit range.
-				if (sum % 11 == 0)
+				// digit range, so 10 is written as the two digits 1 and 0.
+				if (sum % 11 == 1)
+					return new char[] { '1', '0' };
+				else if (sum % 11 == 0)
 					result[0] = '0';
 				else
 					result[0] = (char)(((11 - (sum % 11))) + '0');
