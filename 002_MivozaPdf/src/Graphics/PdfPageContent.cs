@@ -91,13 +91,17 @@ namespace Mivoza.Pdf.Graphics
                 targetStream.InternalStream = StreamType.ListDirectory(targetStream.InternalStream);
                 targetStream[PdfNames.Filter] = PdfNames.FlateDecode;
             }
-            else
+            else if (sourceContents.Length == 1 && sourceContents[0] is PdfCosStream)
             {
                 // A single stream is shared as is, still encoded, so its Filter entry must be
-                // copied with it or the bytes would be misread; an empty Contents array fails
-                // here.
+                // copied with it or the bytes would be misread.
                 targetStream.InternalStream = (sourceContents[0] as PdfCosStream).InternalStream;
                 targetStream[PdfNames.Filter] = (sourceContents[0] as PdfCosStream)[PdfNames.Filter];
+            }
+            else
+            {
+                // No usable content stream: the form is left empty.
+                targetStream.InternalStream = new PdfBlockStream();
             }
 
             var targetResources = input[PdfNames.Resources] as PdfCosDictionary;
