@@ -174,9 +174,10 @@ namespace Mivoza.Pdf.Graphics
                 throw new ArgumentNullException("points", "points cannot be null or empty.");
             }
 
-            // The first vertex starts a new subpath and is not added to the bounds; the loop adds
-            // only points 1 onward.
+            // The first vertex starts a new subpath and is added to the bounds here; the loop adds
+            // points 1 onward.
             EmulatorFactory.UnregisterQueue(this.pathStream, points[0].X, points[0].Y);
+            this.UpdateBounds(points[0].X, points[0].Y);
             for (int i = 1; i < points.Length; i++)
             {
                 EmulatorFactory.SortPlugin(this.pathStream, points[i].X, points[i].Y);
