@@ -59,9 +59,9 @@ namespace Mivoza.Pdf.Graphics
                 throw new ArgumentNullException("pen");
             }
 
-            // A pattern pen is refused because its color is a pattern, and the Color setter of a
-            // plain pen does not allow a pattern color.
-            if (pen is PdfPatternPen)
+            // A plain pen cannot be created from a pattern pen because its color is a pattern, and
+            // the Color setter of a plain pen does not allow a pattern color.
+            if (pen is PdfPatternPen && !(this is PdfPatternPen))
             {
                 throw new ArgumentException("A pen cannot created from a pattern pen.");
             }
