@@ -149,13 +149,14 @@ namespace Mivoza.Pdf.Graphics
 
 			if (result == true)
 			{
-				// Runs only after the base check passed, so int.Parse sees digits only; a string
-				// too long for int still makes it throw.
-				int rawDataAsInt = int.Parse(rawData);
+				// Runs only after the base check passed, so int.TryParse sees digits only; a string
+				// too long for int fails the parse and is rejected.
+				int rawDataAsInt;
+				bool parsed = int.TryParse(rawData, out rawDataAsInt);
 
 				// 3 is the smallest value producing two bars, and 131070 gives sixteen wide bars,
 				// the upper bound.
-				result = rawDataAsInt >= 3 && rawDataAsInt <= 131070;
+				result = parsed && rawDataAsInt >= 3 && rawDataAsInt <= 131070;
 			}
 
 			return result;
