@@ -165,11 +165,11 @@ namespace Mivoza.Pdf.Graphics
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
 		{
-			// The cache is keyed only by color[0]; colorOffset is not used, so the tint is always
-			// read from index 0.
-			if (cache.ContainsKey(color[0]))
+			// The cache is keyed only by the tint, which is read from color[colorOffset].
+			double tint = color[colorOffset];
+			if (cache.ContainsKey(tint))
 			{
-				byte[] rgbvalues = cache[color[0]];
+				byte[] rgbvalues = cache[tint];
 				rgb[rgbOffset] = rgbvalues[0];
 				rgb[rgbOffset + 1] = rgbvalues[1];
 				rgb[rgbOffset + 2] = rgbvalues[2];
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 
 			byte[] values = new byte[3];
-			double[] pvalues = tintTransform.Calculate(color);
+			double[] pvalues = tintTransform.Calculate(new double[] { tint });
 			// The alternate space writes the RGB result directly into the caller's buffer. The
 			// result is then copied into a separate array so later changes to that buffer do not
 			// alter the cache.
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Graphics
 			values[1] = rgb[rgbOffset + 1];
 			values[2] = rgb[rgbOffset + 2];
 
-			cache[color[0]] = values;
+			cache[tint] = values;
 		}
 
 		internal override void ProcessToolbar(double[] syncObjectAvailable, int outputLength, double[] namesEnabled, int parentFilter)
