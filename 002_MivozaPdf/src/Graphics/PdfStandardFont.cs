@@ -470,6 +470,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (fontFaceIndex < 100)
             {
+                extendedFont = null;
                 pdfCosDictionaryContainer = new PdfCosDictionaryContainer();
                 pdfCosDictionaryContainer[PdfNames.Type] = PdfNames.Font;
                 pdfCosDictionaryContainer[PdfNames.Subtype] = PdfNames.Type1;
