@@ -40,6 +40,7 @@ namespace Mivoza.Pdf.Graphics
                 if ((fontFileStream != null) && (loadFontProgram != false))
                 {
                     this.fontProgram = new DeviceFactory(fontFileStream.DecodedStream);
+                    this.fontProgram.PrintCondition();
                     this.fontName = this.fontProgram.HideAssembly;
                 }
                 else
@@ -449,7 +450,7 @@ namespace Mivoza.Pdf.Graphics
 			if (this.ConnectResource)
 			{
 				text = this.JoinTreeNode(text);
-				result = CommandList.ProcessToolbar.TestToolbox(text);
+				result = this.encoding.TestToolbox(text);
 			}
 			else if (this.fontProgram != null)
 			{
@@ -568,9 +569,9 @@ namespace Mivoza.Pdf.Graphics
 					// with width 100, text width 90, 2 spaces and size 10, the adjustment is 500.
 					// The TJ value is negated, so a positive gap widens the spaces.
 					double adjustment = 1000.0 * (width - this.HideAssembly(text)) / (double)spaceCount / this.Size;
-					spacing = string.Format(CultureInfo.InvariantCulture, ">-{0:0.######}<", new object[]
+					spacing = string.Format(CultureInfo.InvariantCulture, ">{0:0.######}<", new object[]
 					{
-						adjustment
+						-adjustment
 					});
 				}
 				StringBuilder builder = new StringBuilder("<");
