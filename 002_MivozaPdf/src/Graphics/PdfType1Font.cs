@@ -142,10 +142,10 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosDictionary descriptor = TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
 				// Falls back from CapHeight to Ascent to 750 units. Example: size 12 and CapHeight
 				// 700 give 8.4.
-				height = descriptor.AddDatabase("/CapHeight", -1.0);
+				height = descriptor != null ? descriptor.AddDatabase("/CapHeight", -1.0) : -1.0;
 				if (height < 0.0)
 				{
-					height = descriptor.AddDatabase("/Ascent", -1.0);
+					height = descriptor != null ? descriptor.AddDatabase("/Ascent", -1.0) : -1.0;
 					if (height < 0.0)
 					{
 						height = 750.0;
@@ -201,9 +201,9 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// Width uses the first encoded byte. Characters outside the encoding still map to some
 			// byte, so the result is 0 only when that byte has no width.
-			byte[] bytes = CommandList.ProcessToolbar.TestToolbox(ch.ToString());
+			byte[] bytes = encoding.TestToolbox(ch.ToString());
 			double result = 0.0;
-			if ((int)bytes[0] < charWidths.Length)
+			if (charWidths != null && (int)bytes[0] < charWidths.Length)
 			{
 				result = charWidths[(int)bytes[0]];
 			}
