@@ -35,10 +35,10 @@ namespace Mivoza.Pdf.Graphics
         {
             // The formatted text includes the check digit that GetDataForChecksum appends.
             string barcodeData = GetDataForChecksum();
-            // Data starting with "91" is grouped in fours after the first four digits; other data
-            // uses groups of 3, 5 and then fours. Both layouts assume the lengths that Initialize
-            // allows.
-            if (barcodeData.StartsWith("91"))
+            // Data starting with "91", or of the shorter allowed length, is grouped in fours after
+            // the first four digits; other data uses groups of 3, 5 and then fours. Both layouts
+            // assume the lengths that Initialize allows.
+            if (barcodeData.StartsWith("91") || barcodeData.Length <= 22)
             {
                 return barcodeData.Substring(0, 4) + " " +
                        barcodeData.Substring(4, 4) + " " +
