@@ -165,11 +165,13 @@ namespace Mivoza.Pdf.Graphics.Svg
 				{
 					double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out viewBoxMinX);
 					double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out viewBoxMinY);
-					// Although named Max, the third and fourth values are read into
-					// viewBoxMaxX/MaxY and then used as extents by subtracting the min values. For
-					// example, "10 20 100 50" gives a width of 90 and a height of 30.
+					// The third and fourth values are the viewBox width and height. Adding the
+					// min values gives max coordinates, and the extents come from subtracting the
+					// min values. For example, "10 20 100 50" gives a width of 100 and a height of 50.
 					double.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out viewBoxMaxX);
 					double.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out viewBoxMaxY);
+					viewBoxMaxX += viewBoxMinX;
+					viewBoxMaxY += viewBoxMinY;
 				}
 			}
 			// A missing or zero width falls back to the viewBox extent. A percentage is taken as a
@@ -216,13 +218,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 			// form, so its coordinates are viewBox units.
 			if (viewBoxMaxX - viewBoxMinX > 0 && viewBoxMaxY - viewBoxMinY > 0)
 			{
-				// The viewBox min offsets are not applied as a translation here. Content is drawn
-				// from 0,0 of the nested form.
+				// The viewBox min offsets are applied as a translation on the nested form, so the
+				// viewBox origin maps to 0,0 of the nested form.
 				double scale = Math.Min(width / (viewBoxMaxX - viewBoxMinX), height / (viewBoxMaxY - viewBoxMinY));
 				this.Graphics.ScaleTransform(scale, scale);
 				PdfFormXObject content = new PdfFormXObject(viewBoxMaxX - viewBoxMinX, viewBoxMaxY - viewBoxMinY);
 				this.Graphics.DrawFormXObject(content, 0, 0, content.Width, content.Height);
 				graphics = content.Graphics;
+				graphics.TranslateTransform(-viewBoxMinX, -viewBoxMinY);
 			}
 			for (int i = 0; i < root.ChildNodes.Count; i++)
 			{
@@ -431,6 +434,9 @@ namespace Mivoza.Pdf.Graphics.Svg
 			// viewportRatio infinite or NaN below.
 			double width = ToolboxStack.FindTreeNode(node, this.nameCache.GetName("width"), 0);
 			double height = ToolboxStack.FindTreeNode(node, this.nameCache.GetName("height"), 0);
+			double x = ToolboxStack.FindTreeNode(node, this.nameCache.GetName("x"), 0);
+			double y = ToolboxStack.FindTreeNode(node, this.nameCache.GetName("y"), 0);
+			graphics.TranslateTransform(x, y);
 			PdfPath clipPath = new PdfPath();
 			clipPath.AddRectangle(0, 0, width, height);
 			graphics.SetClip(clipPath);
@@ -453,6 +459,8 @@ namespace Mivoza.Pdf.Graphics.Svg
 					double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out minY);
 					double.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out maxX);
 					double.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out maxY);
+					maxX += minX;
+					maxY += minY;
 				}
 				if (maxX - minX > 0 && maxY - minY > 0)
 				{
@@ -586,6 +594,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 					{
 						graphics.ScaleTransform(width / (maxX - minX), height / (maxY - minY));
 					}
+					graphics.TranslateTransform(-minX, -minY);
 				}
 			}
 		}
@@ -742,31 +751,27 @@ namespace Mivoza.Pdf.Graphics.Svg
 			{
 				points = node.Attributes[this.nameCache.GetName("points")];
 			}
-			// Points are split on whitespace, and each token is split on commas. This means "10,20
-			// 30,40" works but "10 20 30 40" gives four points with y = 0.
+			// Points are split on whitespace and commas, and the values are taken in pairs, so
+			// "10,20 30,40" and "10 20 30 40" both give two points.
 			string[] pairs = points.Split(new char[]
 			{
 				' ',
+				',',
 				'\t',
 				'\r',
 				'\n'
 			}, StringSplitOptions.RemoveEmptyEntries);
 			bool first = true;
-			for (int i = 0; i < pairs.Length; i++)
+			for (int i = 0; i < pairs.Length; i += 2)
 			{
-				string pair = pairs[i];
-				string[] coordinates = pair.Split(new char[]
-				{
-					','
-				});
 				double x = 0;
-				// A token that fails to parse contributes 0 rather than being skipped, so the
-				// number of vertices always equals the number of tokens.
-				double.TryParse(coordinates[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+				// A value that fails to parse contributes 0 rather than being skipped, so the
+				// number of vertices is always half the number of values, rounded up.
+				double.TryParse(pairs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
 				double y = 0;
-				if (coordinates.Length > 1)
+				if (i + 1 < pairs.Length)
 				{
-					double.TryParse(coordinates[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+					double.TryParse(pairs[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
 				}
 				if (first)
 				{
@@ -956,10 +961,25 @@ namespace Mivoza.Pdf.Graphics.Svg
 					inNumber = false;
 					hasExponent = true;
 				}
-				// A second '.' is not treated as a separator, so "0.5.5" is read as the single
-				// value 0.55.
+				// A second '.' ends the current number and starts a new one, so "0.5.5" is read
+				// as 0.5 and 0.5.
 				if (data[i] == '.')
 				{
+					if (inNumber && hasDecimalPoint)
+					{
+						number = sign * number / divisor;
+						if (hasExponent)
+						{
+							number = mantissa * Math.Pow(10, number);
+						}
+						values[count] = number;
+						count++;
+						number = 0;
+						sign = 1;
+						divisor = 1;
+						inNumber = false;
+						hasExponent = false;
+					}
 					hasDecimalPoint = true;
 				}
 			}
@@ -1180,9 +1200,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfSize offset = new PdfSize(0, 0);
 			for (int i = 0; i < node.ChildNodes.Count; i++)
 			{
+				double spanX = ToolboxStack.FindTreeNode(node.ChildNodes[i], this.nameCache.GetName("x"), x);
+				double spanY = ToolboxStack.FindTreeNode(node.ChildNodes[i], this.nameCache.GetName("y"), y);
 				offset = this.RenderTextSpan(graphics, node.ChildNodes[i], x, y);
-				x += offset.Width;
-				y += offset.Height;
+				x = spanX + offset.Width;
+				y = spanY + offset.Height;
 			}
 		}
 
