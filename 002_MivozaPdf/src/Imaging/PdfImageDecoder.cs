@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Imaging
 
 				if (imageObject.DetachAction("/Filter", "").IndexOf("/JPX") != -1)
 				{
-					if (oColorSpace == null || oColorSpace.Type == PdfColorSpaceType.Indexed)
+					if (imageStream != null && (oColorSpace == null || oColorSpace.Type == PdfColorSpaceType.Indexed))
 					{
 						if (imageStream.Length == iImageWidth * iImageHeight * 3)
 						{
