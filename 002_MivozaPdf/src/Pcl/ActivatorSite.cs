@@ -109,7 +109,6 @@ namespace Mivoza.Pdf.Pcl
                 if (input.Length == input.Position && this.bitReader.NoMoreData)
                 {
                     this.state.ShowWindow = true;
-                    break;
                 }
 
                 if (code == (1 << 8) + 1)
