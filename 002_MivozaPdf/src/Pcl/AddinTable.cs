@@ -26,6 +26,7 @@ namespace Mivoza.Pdf.Pcl
         private List<long> parentSession;
         private int valuesSet;
         private byte[] logInitialized = new byte[1024 * 1024];
+        private HashSet<long> readSections = new HashSet<long>();
 
         internal AddinTable(Stream syncObjectAvailable)
         {
@@ -1198,6 +1199,12 @@ namespace Mivoza.Pdf.Pcl
 
         internal bool IncreaseProject(byte[] syncObjectAvailable, long outputLength)
         {
+            if (!this.readSections.Add(outputLength))
+            {
+                // section already read
+                return true;
+            }
+
             if (PrintReference(syncObjectAvailable, outputLength))
             {
                 PdfCosStream prev = this.outputMap[this.outputMap.Count - 1];
@@ -1321,6 +1328,7 @@ namespace Mivoza.Pdf.Pcl
                         if (offset == 0 && objGen == 65535 && inUse == 'f' && i == 1)
                         {
                             i = 0; // ignore first erroneous xref
+                            startXref--;
                         }
 
                         if (this.childName[i] == null)
