@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 
 			// PDF date form "D:yyyyMMddHHmmss" followed by an offset like +hh'mm'.
-			string dateText = "D:" + dateTime.ToString("yyyyMMddHHmmss");
+			string dateText = "D:" + dateTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 
 			TimeSpan timeZone = IconHelper.RebuildQueue(dateTime);
 
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Pcl
 				{
 					// Needs exactly 14 digits. If the offset fails to parse, the exception keeps
 					// the parsed time unadjusted.
-					dateTime = DateTime.ParseExact(dateText, "yyyyMMddHHmmss", null);
+					dateTime = DateTime.ParseExact(dateText, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 					int hours = timeZoneSign * int.Parse(timeZoneText.Substring(0, 2));
 					int minutes = timeZoneSign * int.Parse(timeZoneText.Substring(2, 2));
 					dateTime = dateTime.AddHours(-hours);
