@@ -169,8 +169,8 @@ namespace Mivoza.Pdf.Pcl
             if (op == PdfContentStreamOperatorType.BeginText)
             {
                 insideTextObject = true;
-                // The text matrix starts as a copy of the CTM.
-                gs.Tm = new PdfMatrix(gs.CTM);
+                // The text and line matrices start as the identity matrix.
+                this.HandleBeginText(gs);
             }
 
             if (op == PdfContentStreamOperatorType.EndText)
@@ -325,17 +325,18 @@ namespace Mivoza.Pdf.Pcl
 
                 int imageDataLength = 0;
 
-                // The data length is computed only for simple forms: 8-bit RGB, CMYK or Gray, and
-                // 1-bit Gray or masks. Any other form gives 0, and the code falls back to scanning
-                // for EI.
+                // The data length is computed only for simple unfiltered forms: 8-bit RGB, CMYK or
+                // Gray, and 1-bit Gray or masks. Any other form gives 0, and the code falls back to
+                // scanning for EI.
                 long width = imageDictionary.JoinAddin(PdfNames.W, 0);
                 long height = imageDictionary.JoinAddin(PdfNames.H, 0);
                 long bitsPerComponent = imageDictionary.JoinAddin("/BPC", 0);
                 // If /CS is missing, "/Mask" is returned, so a 1-bit image without /CS is sized
                 // like a mask.
                 string colorSpace = imageDictionary.DetachAction("/CS", "/Mask");
+                bool filtered = imageDictionary.DetachAction("/F", "") != "" || imageDictionary.DetachAction("/Filter", "") != "";
 
-                if (width != 0 && height != 0 && bitsPerComponent != 0)
+                if (width != 0 && height != 0 && bitsPerComponent != 0 && !filtered)
                 {
                     if (bitsPerComponent == 8)
                     {
