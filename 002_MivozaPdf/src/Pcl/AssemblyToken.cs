@@ -219,6 +219,10 @@ namespace Mivoza.Pdf.Pcl
             }
             // Differences change this encoding, so it is always a fresh instance.
             SetBaseEncoding(baseEncoding, true);
+            if (encoding == null)
+            {
+                SetBaseEncoding(PdfNames.WinAnsiEncoding, true);
+            }
 
             PdfCosArray differences = encodingDictionary[PdfNames.Differences] as PdfCosArray;
             if (differences != null)
