@@ -62,12 +62,12 @@ namespace Mivoza.Pdf.Pcl
             bool containsRTL = ContainsAny(processed, LineManager.nextNode);
             if (containsLTR && containsRTL) throw new ArgumentException("Password contains an invalid combination or LTR and RTL characters.");
 
-            if (containsLTR)
+            if (containsRTL)
             {
-                // When LTR characters are present, the first and the last character must both be
+                // When RTL characters are present, the first and the last character must both be
                 // in that table. An empty result never reaches this line, because neither flag can
                 // be set for an empty string.
-                if (!ContainsAny(processed[0], LineManager.cancelSet) || !ContainsAny(processed[processed.Length - 1], LineManager.cancelSet))
+                if (!ContainsAny(processed[0], LineManager.nextNode) || !ContainsAny(processed[processed.Length - 1], LineManager.nextNode))
                     throw new ArgumentException("Password contains an invalid combination or LTR and RTL characters.");
             }
 
