@@ -122,10 +122,9 @@ namespace Mivoza.Pdf.Pcl
 			StringBuilder stringbuilder = new StringBuilder();
 			for (int index = 0; index < name.Length; ++index)
 			{
-				if (name[index] == '#')
+				int num;
+				if (name[index] == '#' && index + 2 < name.Length && int.TryParse(name.Substring(index + 1, 2), System.Globalization.NumberStyles.AllowLeadingWhite | System.Globalization.NumberStyles.AllowHexSpecifier | System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out num))
 				{
-					string s = name.Substring(index + 1, 2);
-					int num = int.Parse(s, System.Globalization.NumberStyles.AllowLeadingWhite | System.Globalization.NumberStyles.AllowHexSpecifier | System.Globalization.NumberStyles.HexNumber);
 					stringbuilder.Append((char)num);
 					index += 2;
 				}
