@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
         {
             get { return fontFace; }
             // The dictionary is rebuilt only when the face actually changes.
-            set { if (value != fontFace) { fontFace = value; TestSymbol = NavigateEmulator(); } }
+            set { if (value != fontFace) { fontFace = value; TestSymbol = NavigateEmulator(); BuildReference(); } }
         }
 
         #endregion
