@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Globalization;
 namespace Mivoza.Pdf.Pcl
 {
 	internal class DialogSite
@@ -60,10 +61,10 @@ namespace Mivoza.Pdf.Pcl
 					case "FontBBox":
 						metrics.LoadRegistry = new double[]
 						{
-							double.Parse(tokens[1]),
-							double.Parse(tokens[2]),
-							double.Parse(tokens[3]),
-							double.Parse(tokens[4])
+							double.Parse(tokens[1], CultureInfo.InvariantCulture),
+							double.Parse(tokens[2], CultureInfo.InvariantCulture),
+							double.Parse(tokens[3], CultureInfo.InvariantCulture),
+							double.Parse(tokens[4], CultureInfo.InvariantCulture)
 						};
 						break;
 					case "EncodingScheme":
@@ -73,31 +74,31 @@ namespace Mivoza.Pdf.Pcl
 						metrics.AddForm = tokens[1];
 						break;
 					case "CapHeight":
-						metrics.NavigateEmulator = double.Parse(tokens[1]);
+						metrics.NavigateEmulator = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "XHeight":
-						metrics.BuildReference = double.Parse(tokens[1]);
+						metrics.BuildReference = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "Ascender":
-						metrics.ProcessNetwork = double.Parse(tokens[1]);
+						metrics.ProcessNetwork = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "Descender":
-						metrics.PrintCondition = double.Parse(tokens[1]);
+						metrics.PrintCondition = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "StdHW":
-						metrics.FormatDisk = double.Parse(tokens[1]);
+						metrics.FormatDisk = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "StdVW":
-						metrics.SearchNetwork = double.Parse(tokens[1]);
+						metrics.SearchNetwork = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "UnderlinePosition":
-						metrics.UncheckConfig = double.Parse(tokens[1]);
+						metrics.UncheckConfig = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "UnderlineThickness":
-						metrics.SearchNode = double.Parse(tokens[1]);
+						metrics.SearchNode = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "ItalicAngle":
-						metrics.ClearXmlFile = double.Parse(tokens[1]);
+						metrics.ClearXmlFile = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "IsFixedPitch":
 						metrics.TestSymbol = (tokens[1] == "true");
@@ -143,11 +144,11 @@ namespace Mivoza.Pdf.Pcl
 					if (parts[i] == "C")
 					{
 						// A "C" with no following token throws IndexOutOfRangeException.
-						code = int.Parse(parts[i + 1]);
+						code = int.Parse(parts[i + 1], CultureInfo.InvariantCulture);
 					}
 					else if (parts[i] == "WX")
 					{
-						metrics.UnregisterQueue[code] = double.Parse(parts[i + 1]);
+						metrics.UnregisterQueue[code] = double.Parse(parts[i + 1], CultureInfo.InvariantCulture);
 						// Stops at WX so later fields such as N or B are not scanned.
 						break;
 					}
