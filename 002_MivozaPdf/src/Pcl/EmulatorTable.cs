@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				case SeekOrigin.Begin: this.Position = offset; break;
 				case SeekOrigin.Current: this.Position += offset; break;
-				case SeekOrigin.End: this.Position = this.length - offset; break;
+				case SeekOrigin.End: this.Position = this.length + offset; break;
 			}
 
 			return this.Position;
