@@ -29,6 +29,7 @@ namespace Mivoza.Pdf.Pcl
 		ComponentOptions compression;
 		OutlineTree photometricInterpretation;
 		int predictor;
+		bool maskHasAlpha = false;
 
 		internal GroupHelper(ToolboxDictionary reader, bool lazyLoad)
 		{
@@ -180,7 +181,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			if (this.directories.ContainsKey(WindowManager.activeNames) && this.directories.ContainsKey(WindowManager.childPath))
 			{
-				AssistantDesigner offsetsDirectory = this.directories[WindowManager.parentMessage];
+				AssistantDesigner offsetsDirectory = this.directories[WindowManager.activeNames];
 				if (!this.EntriesFitInStream(offsetsDirectory))
 				{
 					return;
@@ -208,7 +209,7 @@ namespace Mivoza.Pdf.Pcl
 					}
 				}
 
-				var countsDirectory = this.directories[WindowManager.idCache];
+				var countsDirectory = this.directories[WindowManager.childPath];
 				if (!this.EntriesFitInStream(countsDirectory))
 				{
 					return;
@@ -574,6 +575,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 
 			PdfBlockStream maskStream = null;
+			this.maskHasAlpha = false;
 			if (this.extraSamples != null)
 			{
 				maskStream = new PdfBlockStream();
@@ -737,7 +739,7 @@ namespace Mivoza.Pdf.Pcl
 					break;
 			}
 
-			if (maskStream != null && maskStream.Length > 0 || (this.lazyLoad && this.extraSamples != null)) // do not create image mask stream, if empty and image is raw
+			if (maskStream != null && maskStream.Length > 0 && this.maskHasAlpha || (this.lazyLoad && this.extraSamples != null)) // do not create image mask stream, if empty and image is raw
 			{
 				PdfCosStream maskFrame = null;
 				if (this.lazyLoad)
@@ -811,9 +813,9 @@ namespace Mivoza.Pdf.Pcl
 				result.Write(bufferRGB, 0, bufferRGB.Length);
 			}
 
-			if (!isAlpha)
+			if (isAlpha)
 			{
-				maskStream.SetLength(0);
+				this.maskHasAlpha = true;
 			}
 
 			return result;
@@ -998,7 +1000,7 @@ namespace Mivoza.Pdf.Pcl
 					int colPosition = 0;
 					int colCurrents = 0;
 
-					int samplesCountSup = 0;
+					int samplesCountSup = 1;
 
 					switch (this.photometricInterpretation)
 					{
