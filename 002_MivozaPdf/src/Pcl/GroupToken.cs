@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
 					break;
 
 				case SeekOrigin.End:
-					Position = _stream.Length - offset;
+					Position = _stream.Length + offset;
 					break;
 			}
 
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Pcl
 				{
 					i = Peek();
 
-					if (i == 0x0A) // Line feed
+					if (i == 0x0A && counter < buffer.Length) // Line feed
 					{
 						i = ReadByte();
 						buffer[counter] = (byte)i;
