@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.Pcl
 						{
 							byte highByte = sourceRow[j * (components + 1) * 16 / 8 + components * 16 / 8];
 							byte lowByte = sourceRow[j * (components + 1) * 16 / 8 + components * 16 / 8 + 1];
-							alpha = (byte)((highByte + lowByte) / 2);
+							alpha = highByte;
 						}
 						alphaOutput.WriteByte(alpha);
 						if (alpha != byte.MaxValue)
