@@ -676,6 +676,7 @@ namespace Mivoza.Pdf.Pcl
 
             redactScope.RebuildNode.Position = 0;
             end[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
+            end[Core.PdfNames.DecodeParms] = null;
             end.InternalStream = StreamType.ListDirectory(redactScope.RebuildNode);
         }
     }
