@@ -17,16 +17,10 @@ namespace Mivoza.Pdf.Pcl
             }
 
             byte[] tmp = data;
-            if(data.Length % 2 == 1)
-            {
-                tmp = new byte[data.Length + 1];
-                tmp[0] = 48;//'0' // pad with zero
-                Array.Copy(data, 0, tmp, 1, data.Length);
-            }
 
-            byte [] result = new byte [tmp.Length / 2];
+            byte [] result = new byte [(tmp.Length + 1) / 2];
 
-            for(int i = 0; i < result.Length; i++)
+            for(int i = 0; i < tmp.Length / 2; i++)
             {
                 if(tmp[2 * i] < 48 || tmp[2 * i] > 57)
                 {
@@ -39,6 +33,17 @@ namespace Mivoza.Pdf.Pcl
                 }
 
                 result[i] = (byte)((tmp[2 * i] - 48) * 10 + (tmp[2 * i + 1] - 48) + 130);
+            }
+
+            if(tmp.Length % 2 == 1)
+            {
+                if(tmp[tmp.Length - 1] < 48 || tmp[tmp.Length - 1] > 57)
+                {
+                    throw new PdfBarcodeException("Data can not be encoded using DataMatrix Numeric encoding because it contains an invalid character in position " + (tmp.Length - 1));
+                }
+
+                // a single trailing digit is encoded as its ASCII value + 1
+                result[result.Length - 1] = (byte)(tmp[tmp.Length - 1] + 1);
             }
 
             return result;
