@@ -36,12 +36,12 @@ namespace Mivoza.Pdf.Pcl
             get
             {                double height = 750.0;
 				PdfCosDictionary descriptor = null;
-				// Unlike BuildFontMetrics, this getter does not check for a missing
+				// Like BuildFontMetrics, this getter checks for a missing
 				// /DescendantFonts, descendant or descriptor.
 				PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
-				PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
-				descriptor = cidFont[PdfNames.FontDescriptor] as PdfCosDictionary;
-				height = descriptor.AddDatabase("/CapHeight", -1.0);
+				PdfCosDictionary cidFont = descendants != null ? descendants[0] as PdfCosDictionary : null;
+				descriptor = cidFont != null ? cidFont[PdfNames.FontDescriptor] as PdfCosDictionary : null;
+				height = descriptor != null ? descriptor.AddDatabase("/CapHeight", -1.0) : 750.0;
 				if (height < 0.0)
 				{
 					height = descriptor.AddDatabase("/Ascent", -1.0);
