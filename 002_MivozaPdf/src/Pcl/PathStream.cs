@@ -35,8 +35,7 @@ namespace Mivoza.Pdf.Pcl
             this.outputOperators = new List<PdfContentStreamOperator>();
             this.Setup();
 
-            // Only a /Contents array is parsed here. A page whose /Contents is a single stream
-            // yields no operators.
+            // A /Contents array or a single /Contents stream is parsed here.
             PdfCosArray pageContent = this.context.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
             if (pageContent != null)
             {
@@ -55,6 +54,17 @@ namespace Mivoza.Pdf.Pcl
                // Called once after all content streams, so operators split across stream
                // boundaries are parsed as one sequence.
                invoker.HandleEndParsing();
+            }
+            else
+            {
+               PdfCosStream singleContent = this.context.ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
+               if (singleContent != null)
+               {
+                  ResourceInvoker invoker = new ResourceInvoker(this);
+                  invoker.Context = this.context;
+                  invoker.ParseContent(singleContent.DecodedStream, false, false);
+                  invoker.HandleEndParsing();
+               }
             }
 
             this.CleanUp();
