@@ -55,6 +55,10 @@ namespace Mivoza.Pdf.Pcl
 					{
 						maskStream.WriteByte(opacityValue);
 					}
+					else
+					{
+						maskStream.WriteByte(0);
+					}
 				}
 
 				// The decoded data is compressed again and Length is reset to match the stored
