@@ -216,10 +216,10 @@ namespace Mivoza.Pdf.Pcl
 								var descendantFontsArray = fontObject[PdfNames.DescendantFonts] as PdfCosArray;
 								if (descendantFontsArray != null)
 								{
-									fontObject = descendantFontsArray[0] as PdfCosDictionary;
-									if (fontObject != null)
+									var descendantFont = descendantFontsArray[0] as PdfCosDictionary;
+									if (descendantFont != null)
 									{
-										fontDescriptorDictionary = fontObject[PdfNames.FontDescriptor] as PdfCosDictionary;
+										fontDescriptorDictionary = descendantFont[PdfNames.FontDescriptor] as PdfCosDictionary;
 									}
 								}
 							}
