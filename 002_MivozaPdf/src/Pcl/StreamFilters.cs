@@ -652,22 +652,21 @@ namespace Mivoza.Pdf.Pcl
          int[] passWidth = new int[7];
          int[] passHeight = new int[7];
          // Pass sizes count the pixels that fall on each pass grid; a width of 3 gives pass 1
-         // (starts at column 4) a width of (3-5)/8+1 = 1 because integer division truncates toward
-         // zero.
+         // (starts at column 4) a width of (3+3)/8 = 0, so that pass holds no pixels.
          passWidth[0] = (width - 1) / 8 + 1;
          passHeight[0] = (height - 1) / 8 + 1;
-         passWidth[1] = (width - 5) / 8 + 1;
+         passWidth[1] = (width + 3) / 8;
          passHeight[1] = (height - 1) / 8 + 1;
          passWidth[2] = (width - 1) / 4 + 1;
-         passHeight[2] = (height - 5) / 8 + 1;
-         passWidth[3] = (width - 3) / 4 + 1;
+         passHeight[2] = (height + 3) / 8;
+         passWidth[3] = (width + 1) / 4;
          passHeight[3] = (height - 1) / 4 + 1;
          passWidth[4] = (width - 1) / 2 + 1;
-         passHeight[4] = (height - 3) / 4 + 1;
-         passWidth[5] = (width - 2) / 2 + 1;
+         passHeight[4] = (height + 1) / 4;
+         passWidth[5] = width / 2;
          passHeight[5] = (height - 1) / 2 + 1;
          passWidth[6] = width;
-         passHeight[6] = (height - 2) / 2 + 1;
+         passHeight[6] = height / 2;
          PdfBlockStream passData = new PdfBlockStream();
          for (int pass = 0; pass < 7; pass++)
          {
@@ -680,7 +679,7 @@ namespace Mivoza.Pdf.Pcl
             int filterType = 0;
             int i;
             int j;
-            while (rowIndex < passHeight[pass])
+            while (rowIndex < passHeight[pass] && rowLength > 0)
             {
                filterType = input.ReadByte();
                input.Read(rowData, 0, rowLength);
