@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Pcl
 					{
 						// Converts thousandths to text space: -100 at size 10 moves the line by
 						// +1.0.
-						state.Tlm.Translate(-trailingOffset * state.FontSize / 1000.0, 0.0);
+						state.Tlm.Translate(-trailingOffset * state.FontSize / 1000.0 * state.HorizontalScaling, 0.0);
 					}
 				}
 			}
@@ -379,7 +379,7 @@ namespace Mivoza.Pdf.Pcl
 				textWidth = layout[layout.Length - 2] + layout[layout.Length - 1];
 			}
 
-			state.Tlm.Translate(textWidth * scale, 0.0);
+			state.Tlm.Translate(textWidth * scale * state.HorizontalScaling, 0.0);
 			if (options != null && options.InsertMethod != null)
 			{
 				layout = FilterGlyphsInArea(glyphs, options.InsertMethod, options.IncludePartialMatches, layout);
