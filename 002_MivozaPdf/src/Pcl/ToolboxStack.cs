@@ -192,7 +192,10 @@ namespace Mivoza.Pdf.Pcl
             XmlName bookmarkAttrName = new XmlName("id");
             string bookmarkId = null;
 
-            if (source.Attributes.TryGetValue(name, out bookmarkId))
+            // The first lookup resolves the property like any style value, so inline style, CSS
+            // and inherited values are found. Linked lookups read the node's own attribute.
+            bookmarkId = visited.Count == 0 ? BuildOutline(source, name) : null;
+            if ((bookmarkId != null && bookmarkId.Length > 0) || source.Attributes.TryGetValue(name, out bookmarkId))
             {
                 if (bookmarkId.StartsWith("url("))
                 {
@@ -387,13 +390,13 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private static PdfColor ProcessAspect(XmlNode source, PdfVisualRectangle destination)
         {
-            double cx = FindTreeNode(source, new XmlName("cx"), 0);
-            double cy = FindTreeNode(source, new XmlName("cy"), 0);
-            // In the box case, radius and focus go through the same left-plus-width-times-fraction
-            // mapping as the coordinates.
+            double cx = FindTreeNode(source, new XmlName("cx"), 0.5);
+            double cy = FindTreeNode(source, new XmlName("cy"), 0.5);
+            // In the box case, the radius is scaled by the box width, and the focus goes through
+            // the same left-plus-width-times-fraction mapping as the coordinates.
             double r = FindTreeNode(source, new XmlName("r"), 0.5);
-            double fx = FindTreeNode(source, new XmlName("fx"), 1);
-            double fy = FindTreeNode(source, new XmlName("fy"), 1);
+            double fx = FindTreeNode(source, new XmlName("fx"), cx);
+            double fy = FindTreeNode(source, new XmlName("fy"), cy);
 
             string gradientUnits;
             if (!source.Attributes.TryGetValue(new XmlName("gradientUnits"), out gradientUnits))
@@ -405,7 +408,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 cx = destination.Left + destination.Width * cx;
                 cy = destination.Top + destination.Height * cy;
-                r = destination.Left + destination.Width * r;
+                r = destination.Width * r;
                 fx = destination.Left + destination.Width * fx;
                 fy = destination.Top + destination.Height * fy;
             }
@@ -462,7 +465,7 @@ namespace Mivoza.Pdf.Pcl
                 bounds.Add(bound);
 
                 // A stop without stop-color becomes black. The value "none" yields null here.
-                PdfColor color = ClearVector(stop, new XmlName("stop-color"), PdfRgbColor.Black);
+                PdfColor color = SelectWindow(BuildOutline(stop, new XmlName("stop-color")), PdfRgbColor.Black);
                 colors.Add(color);
             }
 
