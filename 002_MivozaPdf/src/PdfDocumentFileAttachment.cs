@@ -35,8 +35,8 @@ namespace Mivoza.Pdf
         }
 
         /// <summary>
-        /// A loaded attachment still gets its creation and modification dates set to now, which
-        /// overwrites any values it held.
+        /// A loaded attachment gets its creation and modification dates set to now only when
+        /// it holds no values for them.
         /// </summary>
         internal PdfDocumentFileAttachment(PdfCosDictionary cosFileAttachment)
         {
@@ -44,8 +44,15 @@ namespace Mivoza.Pdf
             this.fileWrapper = new DirectoryProvider(cosFileAttachment);
 
             DateTime now = DateTime.Now;
-            this.CreationDate = now;
-            this.ModifyDate = now;
+            if (this.CreationDate == DateTime.MinValue)
+            {
+                this.CreationDate = now;
+            }
+
+            if (this.ModifyDate == DateTime.MinValue)
+            {
+                this.ModifyDate = now;
+            }
         }
 
         /// <summary>
