@@ -194,13 +194,13 @@ namespace Mivoza.Pdf.PdfFunctions
 
             if (range == null)
             {
-                // A missing Range limits every output to [0,1].
+                // A missing Range leaves every output unbounded.
                 range = new double[2 * count];
 
                 for (int i = 0; i < range.Length; i += 2)
                 {
-                    range[i] = 0;
-                    range[i + 1] = 1;
+                    range[i] = double.NegativeInfinity;
+                    range[i + 1] = double.PositiveInfinity;
                 }
             }
 
