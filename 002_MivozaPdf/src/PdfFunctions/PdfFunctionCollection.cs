@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.PdfFunctions
                     PdfFunction function = PdfFunction.CreateFromCosFunction(sourceFunction);
                     // The base insert is called directly so the existing COS array is not written
                     // to again while loading.
-                    base.InsertItem(i, function);
+                    base.InsertItem(this.Count, function);
                 }
             }
         }
