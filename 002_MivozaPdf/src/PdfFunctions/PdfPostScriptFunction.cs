@@ -66,6 +66,7 @@ namespace Mivoza.Pdf.PdfFunctions
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
         public override double[] Calculate(double[] input)
         {
+            ListDirectory();
             OperandStack stack = new OperandStack();
 
             double value;
