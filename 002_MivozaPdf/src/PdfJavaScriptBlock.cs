@@ -156,6 +156,10 @@ namespace Mivoza.Pdf
                     ms = StreamType.ListDirectory(ms);
                     stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 }
+                else
+                {
+                    stream[PdfNames.Filter] = null;
+                }
 
                 stream.InternalStream = ms;
             }
