@@ -120,10 +120,11 @@ namespace Mivoza.Pdf
 			{
 				base.InsertItem(index, newItem);
 
-				// A generated name goes only into m_names; the block's own CosName is not changed.
+				// A block without a name is given a generated name, which also goes into m_names.
 				if (string.IsNullOrEmpty(newItem.Name) == true)
 				{
-					m_names.Insert(index * 2, new PdfCosString(DateTime.Now.Ticks.ToString() + this.Count.ToString()));
+					newItem.CosName = new PdfCosString(DateTime.Now.Ticks.ToString() + this.Count.ToString());
+					m_names.Insert(index * 2, newItem.CosName);
 				}
 				else
 				{
