@@ -1095,7 +1095,8 @@ namespace Mivoza.Pdf
             this.contentStreamContainer[PdfNames.Parent] = parentDictionary;
             this.contentStreamContainer[PdfNames.Resources] = resourcesDictionary;
             this.contentStreamContainer[PdfNames.Type] = PdfNames.Page;
-            this.RemoveImageXObjects(resourcesDictionary);
+            if (resourcesDictionary != null)
+                this.RemoveImageXObjects(resourcesDictionary);
         }
 
         /// <summary>
