@@ -156,24 +156,41 @@ namespace Mivoza.Pdf
         }
 
         /// <summary>
-        /// Replaces the entry in the root Kids array at the same index. This assumes list order and
-        /// root Kids order match, which only holds for a flat tree.
+        /// Replaces the replaced page's entry in its own parent's Kids array. If that page is not
+        /// found in the tree, the entry in the root Kids array at the same index is replaced.
         /// </summary>
         protected override void SetItem(int index, PdfPage newItem)
         {
             // override to handle kids page dictionary array for a given index
+            PdfPage oldItem = this[index];
 
             base.SetItem(index, newItem);
 
-            PdfCosArray kids = pagesDictionary[PdfNames.Kids] as PdfCosArray;
+            PdfCosDictionary parent = oldItem.ContentStreamContainer[PdfNames.Parent] as PdfCosDictionary;
+            PdfCosArray kids = null;
+            int position = -1;
+            if (parent != null)
+            {
+                kids = parent[PdfNames.Kids] as PdfCosArray;
+                if (kids != null)
+                {
+                    position = kids.IndexOf(oldItem.ContentStreamContainer);
+                }
+            }
+            if (position == -1)
+            {
+                parent = pagesDictionary;
+                kids = pagesDictionary[PdfNames.Kids] as PdfCosArray;
+                position = index;
+            }
             // insert the page to the right place
-            kids[index] = newItem.ContentStreamContainer;
+            kids[position] = newItem.ContentStreamContainer;
 
             // set new parent for the page
-            newItem.ContentStreamContainer[PdfNames.Parent] = pagesDictionary;
+            newItem.ContentStreamContainer[PdfNames.Parent] = parent;
 
-            // update the count for the parent
-            pagesDictionary[PdfNames.Count] = new PdfCosNumber(kids.Length);
+            // update the count for the root
+            pagesDictionary[PdfNames.Count] = new PdfCosNumber(Count);
 
             // set the document for the new page
             newItem.Document = document;
