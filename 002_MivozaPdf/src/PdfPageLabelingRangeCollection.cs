@@ -114,6 +114,8 @@ namespace Mivoza.Pdf
                 throw new ArgumentNullException("PageLabelingRange");
             }
 
+            FlattenRanges();
+
             // The list is updated before Nums, so a failure in GetNumsArray leaves the list one
             // item ahead of the stored array.
             base.InsertItem(index, newItem);
@@ -123,6 +125,27 @@ namespace Mivoza.Pdf
             nums.Insert(2 * index + 1, newItem.Dictionary);
         }
 
+        /// <summary>
+        /// Replaces a page labels tree that uses Kids with a single root Nums array holding the
+        /// loaded ranges in list order. A tree without Kids is left as it is.
+        /// </summary>
+        private void FlattenRanges()
+        {
+            PdfCosDictionary labels = this.catalog[PdfNames.PageLabels] as PdfCosDictionary;
+            if (labels == null || labels[PdfNames.Kids] as PdfCosArray == null)
+            {
+                return;
+            }
+
+            this.catalog[PdfNames.PageLabels] = new PdfCosDictionaryContainer();
+            PdfCosArray nums = GetNumsArray(true);
+            for (int i = 0; i < Count; i++)
+            {
+                nums.Insert(2 * i, new PdfCosNumber(this[i].DocumentPageNumber));
+                nums.Insert(2 * i + 1, this[i].Dictionary);
+            }
+        }
+
         protected override void SetItem(int index, PdfPageLabelingRange newItem)
         {
             if (newItem == null)
@@ -130,6 +153,7 @@ namespace Mivoza.Pdf
                 throw new ArgumentNullException("PageLabelingRange");
             }
 
+            FlattenRanges();
             base.SetItem(index, newItem);
 
             PdfCosArray nums = GetNumsArray(true);
