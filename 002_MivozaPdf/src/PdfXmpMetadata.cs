@@ -237,6 +237,13 @@ namespace Mivoza.Pdf
 						// fills in part and conformance. With the defaults "1" and "B", it writes
 						// <pdfaid:part>1</pdfaid:part> and
 						// <pdfaid:conformance>B</pdfaid:conformance>.
+						XmlNode existingPdfaIdNode = rdfRdfNode.SelectSingleNode("rdf:Description", "xmlns:pdfaid", null);
+						if (existingPdfaIdNode != null)
+						{
+							existingPdfaIdNode.ChildNodes.Remove(existingPdfaIdNode.SelectSingleNode("pdfaid:part"));
+							existingPdfaIdNode.ChildNodes.Remove(existingPdfaIdNode.SelectSingleNode("pdfaid:conformance"));
+						}
+
 						string pdfaIdPdfaSchemaRdfDescription = string.Format(xmpAS, xmpMetadataPdfFormatPart, xmpMetadataPdfFormatConformance);
 						// The formatted text holds two sibling rdf:Description elements, so it
 						// goes in as one raw node and is written out verbatim, not parsed into the
@@ -249,6 +256,7 @@ namespace Mivoza.Pdf
 
 				// The stream is truncated before rewriting, so a new packet shorter than the old
 				// one leaves no stale bytes at the end.
+				xmpMetadataCosStream[PdfNames.Filter] = null;
 				xmpMetadataCosStream.InternalStream.SetLength(0);
 
 				// see XMP spec part 3: http://www.adobe.com/devnet/xmp/pdfs/XMPSpecificationPart3.pdf
