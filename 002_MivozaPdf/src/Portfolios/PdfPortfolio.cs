@@ -238,7 +238,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return collection.ShowWindow.Folders;
+                return collection.ShowWindow != null ? collection.ShowWindow.Folders : null;
             }
         }
         #endregion
