@@ -144,9 +144,10 @@ namespace Mivoza.Pdf.Portfolios
             // Reset all references within child folders.
             foreach (PdfPortfolioFolder folder in this.Items)
             {
-                // Clears each subtree recursively before the base list is emptied. The direct
-                // children keep their own Next and Parent entries.
-                folder.Folders.Clear();
+                // Unlinks each direct child before the base list is emptied. Subtrees are kept
+                // intact.
+                folder.CosDictionary[PdfNames.Next] = null;
+                folder.Parent = null;
             }
 
             base.ClearItems();
