@@ -43,11 +43,13 @@ namespace Mivoza.Pdf.Portfolios
             if (ciDictionary != null)
                 this.attributes = new PdfPortfolioItemAttributes(ciDictionary);
 
-            // Loading from an existing dictionary still overwrites both stored dates with the
-            // current time.
+            // Loading from an existing dictionary stamps the current time only on dates that are
+            // not stored.
             var creationDate = DateTime.Now;
-            this.CreationDate = creationDate;
-            this.ModifyDate = creationDate;
+            if (this.CreationDate == DateTime.MinValue)
+                this.CreationDate = creationDate;
+            if (this.ModifyDate == DateTime.MinValue)
+                this.ModifyDate = creationDate;
         }
         internal PdfPortfolioItem(byte[] data)
             : this()
