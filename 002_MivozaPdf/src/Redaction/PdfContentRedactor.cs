@@ -178,14 +178,15 @@ namespace Mivoza.Pdf.Redaction
         }
 
         /// <summary>
-        /// The three lists must be the same length and index-aligned. Content is rewritten only
-        /// when the page's Contents is an array; the colour fills are drawn in every case.
+        /// The three lists must be the same length and index-aligned. Content is rewritten when
+        /// the page's Contents is an array or a single stream; the colour fills are drawn in every case.
         /// </summary>
         private void ApplyRedactionAreas(List<PdfStandardRectangle> rectangles, List<PdfColor> colors, List<PdfContentRedactType> types)
         {
             PdfCosArray contentsArray = page.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
+            PdfCosStream singleContents = page.ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
 
-            if (contentsArray != null)
+            if (contentsArray != null || singleContents != null)
             {
                 MemoryStack contentParser = new MemoryStack();
                 BitmapScope context = new BitmapScope(page.ContentStreamContainer);
@@ -200,14 +201,14 @@ namespace Mivoza.Pdf.Redaction
                 do
                 {
                     // Non-stream entries are skipped and left in place.
-                    PdfCosStream contentStream = contentsArray[pos] as PdfCosStream;
+                    PdfCosStream contentStream = contentsArray != null ? contentsArray[pos] as PdfCosStream : singleContents;
 
                     if (contentStream != null)
                     {
                         // Consecutive streams with SplitQueue false are concatenated, so an
                         // operator sequence spanning several streams is parsed as a whole. Start
                         // records the first one.
-                        if (contentStream.SplitQueue == false)
+                        if (contentStream.SplitQueue == false && contentsArray != null)
                         {
                             if (start == -1)
                             {
@@ -228,9 +229,9 @@ namespace Mivoza.Pdf.Redaction
                                 contentParser.ParseContent(stream, true, true);
                                 contentParser.RebuildNode.Position = 0;
 
-                                contentStream = new PdfCosStream();
-                                contentStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                                contentStream.InternalStream = StreamType.ListDirectory(contentParser.RebuildNode);
+                                PdfCosStream mergedStream = new PdfCosStream();
+                                mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
+                                mergedStream.InternalStream = StreamType.ListDirectory(contentParser.RebuildNode);
 
                                 // Removing at start each time works because the run is contiguous.
                                 // Example: start 1, count 3 removes entries 1, 2, 3 and inserts
@@ -240,16 +241,15 @@ namespace Mivoza.Pdf.Redaction
                                     contentsArray.RemoveAt(start);
                                 }
 
-                                // The array shrinks by count minus one. Pos is not moved back, so
-                                // the next iteration skips the entry that follows the inserted
-                                // stream.
-                                contentsArray.Insert(start, contentStream);
+                                // The array shrinks by count minus one. Pos is moved back to the
+                                // split stream, which now follows the inserted stream.
+                                contentsArray.Insert(start, mergedStream);
+                                pos = start + 1;
                                 start = -1;
                                 stream.SetLength(0);
                             }
-                            else
                             {
-                                // With nothing pending, the stream is rewritten in place. It is
+                                // The split stream itself is then rewritten in place. It is
                                 // recompressed only if it already had a Filter; otherwise it stays
                                 // uncompressed.
                                 contentParser.RebuildNode = new PdfBlockStream();
@@ -267,11 +267,29 @@ namespace Mivoza.Pdf.Redaction
                             }
                         }
                     }
-                    // A merged run still pending when the loop ends is never parsed or written
-                    // back.
+                    // A merged run still pending when the loop ends is flushed after the
+                    // loop.
                     pos++;
                 }
-                while (pos < contentsArray.Length);
+                while (pos < (contentsArray != null ? contentsArray.Length : 1));
+
+                if (stream.Position > 0)
+                {
+                    stream.Position = 0;
+                    contentParser.RebuildNode = new PdfBlockStream();
+                    contentParser.ParseContent(stream, true, true);
+                    contentParser.RebuildNode.Position = 0;
+
+                    PdfCosStream mergedStream = new PdfCosStream();
+                    mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
+                    mergedStream.InternalStream = StreamType.ListDirectory(contentParser.RebuildNode);
+
+                    for (; count > 0; count--)
+                    {
+                        contentsArray.RemoveAt(start);
+                    }
+                    contentsArray.Insert(start, mergedStream);
+                }
             }
 
             // Fills are painted after content removal, so the parser never sees them. Brush is
