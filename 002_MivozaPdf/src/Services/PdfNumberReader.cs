@@ -88,9 +88,9 @@ namespace Mivoza.Pdf.Services
 		/// <param name="buffer">Buffer the should be used to read the next portion of data .</param>
 		public static double ReadFixed(Stream stream, byte[] buffer)
 		{
-			// Fixed is 16.16, so 0x00018000 reads as 1.5. The value is read unsigned, so a
-			// negative Fixed comes out as a large positive number.
-			return ReadUInt(stream, buffer) / ((float)0x10000);
+			// Fixed is 16.16, so 0x00018000 reads as 1.5. The value is read signed, so a
+			// negative Fixed keeps its sign.
+			return ReadInt(stream, buffer) / ((float)0x10000);
 		}
 
 		/// <summary>
