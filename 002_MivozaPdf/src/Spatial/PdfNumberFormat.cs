@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosNumberFormat.SplitStub("/O", false);
+                return cosNumberFormat.DetachAction("/O", "/S") == "/P";
             }
 
             set
