@@ -21,9 +21,8 @@ namespace Mivoza.Pdf.Spatial
         }
 
         /// <summary>
-        /// Non-dictionary elements are skipped, yet arrayIndex is still used as the insert
-        /// position. For example, with [dict, 5, dict], the second format would be inserted at
-        /// index 2 while the list holds only one item, so Insert would throw.
+        /// Non-dictionary elements are skipped, and each loaded format is appended after the
+        /// formats already loaded, so the list stays in array order.
         /// </summary>
         internal PdfNumberFormatCollection(PdfCosArray cosArray)
         {
@@ -37,7 +36,7 @@ namespace Mivoza.Pdf.Spatial
                     PdfNumberFormat numberFormat = new PdfNumberFormat(cosDictionary);
                     // Calls base.InsertItem so that loading does not add the dictionaries to the
                     // backing array a second time.
-                    base.InsertItem(arrayIndex, numberFormat);
+                    base.InsertItem(this.Count, numberFormat);
                 }
             }
         }
@@ -63,8 +62,19 @@ namespace Mivoza.Pdf.Spatial
 
         protected override void SetItem(int index, PdfNumberFormat viewport)
         {
-            // Replaces the list item only; the backing array keeps the old dictionary.
+            // Replaces the list item and the old dictionary in the backing array.
+            PdfNumberFormat oldFormat = this[index];
             base.SetItem(index, viewport);
+            int cosIndex = cosNumberFormats.IndexOf(oldFormat.DisconnectWindow);
+            if (cosIndex != -1)
+            {
+                cosNumberFormats.Remove(oldFormat.DisconnectWindow);
+                cosNumberFormats.Insert(cosIndex, viewport.DisconnectWindow);
+            }
+            else
+            {
+                cosNumberFormats.Insert(cosNumberFormats.Length, viewport.DisconnectWindow);
+            }
         }
 
         protected override void RemoveItem(int index)
