@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Spatial
                     var viewport = new PdfViewport(cosViewport);
                     // The base insert is called directly so the existing array entry is not
                     // inserted a second time.
-                    base.InsertItem(i, viewport);
+                    base.InsertItem(this.Count, viewport);
                 }
             }
         }
@@ -229,8 +229,15 @@ namespace Mivoza.Pdf.Spatial
         /// <param name="viewport">Viewport to set.</param>
         protected override void SetItem(int index, PdfViewport viewport)
         {
-            // Only the wrapper list changes; the array entry at this index is left untouched.
+            // The replaced viewport's dictionary is swapped for the new one at its array position.
+            PdfViewport oldViewport = Items[index];
             base.SetItem(index, viewport);
+            int cosIndex = cosViewportCollection.IndexOf(oldViewport.CosViewport);
+            if (cosIndex != -1)
+            {
+                cosViewportCollection.Remove(oldViewport.CosViewport);
+                cosViewportCollection.Insert(cosIndex, viewport.CosViewport);
+            }
         }
 
         /// <summary>
