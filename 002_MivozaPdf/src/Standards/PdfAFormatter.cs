@@ -127,6 +127,7 @@ namespace Mivoza.Pdf.Standards
             // The error list lives per formatter instance, and Save creates a new instance for
             // each call.
             this.errors = new List<PdfAException>();
+            this.resourcesInProgress = new List<PdfCosDictionary>();
         }
 
         #endregion
@@ -326,27 +327,41 @@ namespace Mivoza.Pdf.Standards
             PdfCosDictionary pagesDict = catalog[PdfNames.Pages] as PdfCosDictionary;
             if (pagesDict != null)
             {
-                // The index counts every Kids entry, including entries that are not dictionaries,
-                // so error messages keep the entry's position in the array. Only the direct Kids
-                // of the root Pages dictionary are visited.
+                // The index counts every leaf Kids entry, including entries that are not
+                // dictionaries. Intermediate Pages nodes are walked into and are not counted.
                 int index = 0;
-                PdfCosArray arrayKids = pagesDict[PdfNames.Kids] as PdfCosArray;
-                if (arrayKids != null)
-                {
-                    for (int i = 0; i < arrayKids.Length; i++)
-                    {
-                        // Kids entries that are not dictionaries are skipped but still counted.
-                        PdfCosDictionary dictKid = arrayKids[i] as PdfCosDictionary;
-                        if (dictKid != null)
-                        {
-                            // Each page is checked with its zero-based position among the root
-                            // Kids.
-                            this.CheckPage(dictKid, index, format, formatString);
-                        }
-                        index++;
-                    }
-                }
+                this.CheckPageTreeNode(pagesDict, ref index, new List<PdfCosDictionary>(), format, formatString);
             }
+        }
+
+        private void CheckPageTreeNode(PdfCosDictionary node, ref int index, List<PdfCosDictionary> ancestors, PdfAFormat format, string formatString)
+        {
+            PdfCosArray arrayKids = node[PdfNames.Kids] as PdfCosArray;
+            if (arrayKids == null)
+            {
+                return;
+            }
+            ancestors.Add(node);
+            for (int i = 0; i < arrayKids.Length; i++)
+            {
+                // Kids entries that are not dictionaries are skipped but still counted.
+                PdfCosDictionary dictKid = arrayKids[i] as PdfCosDictionary;
+                if (dictKid != null && dictKid[PdfNames.Kids] as PdfCosArray != null)
+                {
+                    if (!ContainsReference(ancestors, dictKid))
+                    {
+                        this.CheckPageTreeNode(dictKid, ref index, ancestors, format, formatString);
+                    }
+                    continue;
+                }
+                if (dictKid != null)
+                {
+                    // Each page is checked with its zero-based position among the pages.
+                    this.CheckPage(dictKid, index, format, formatString);
+                }
+                index++;
+            }
+            ancestors.RemoveAt(ancestors.Count - 1);
         }
 
         /// <summary>
@@ -736,6 +751,11 @@ namespace Mivoza.Pdf.Standards
             {
                 return;
             }
+            if (ContainsReference(this.resourcesInProgress, resourceDictionary))
+            {
+                return;
+            }
+            this.resourcesInProgress.Add(resourceDictionary);
 
             PdfCosDictionary dictXObject = resourceDictionary[PdfNames.XObject] as PdfCosDictionary;
             if (dictXObject != null)
@@ -772,6 +792,8 @@ namespace Mivoza.Pdf.Standards
             {
                 this.CheckShadings(dictShading, resourceIndex);
             }
+
+            this.resourcesInProgress.RemoveAt(this.resourcesInProgress.Count - 1);
         }
         
         /// <summary>
@@ -1302,6 +1324,18 @@ namespace Mivoza.Pdf.Standards
             }
             return false;
         }
+
+        private static bool ContainsReference(List<PdfCosDictionary> list, PdfCosDictionary item)
+        {
+            foreach (PdfCosDictionary entry in list)
+            {
+                if (object.ReferenceEquals(entry, item))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
         #endregion
 
         #region ' Private fields '
@@ -1320,6 +1354,11 @@ namespace Mivoza.Pdf.Standards
         /// A boolean flag indicating whether the document has a CMYK output profile.
         /// </summary>
         private bool hasCmykOutputProfile;
+
+        /// <summary>
+        /// The resource dictionaries currently being checked.
+        /// </summary>
+        private List<PdfCosDictionary> resourcesInProgress;
 
         #endregion
     }
