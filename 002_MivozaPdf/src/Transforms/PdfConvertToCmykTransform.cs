@@ -118,6 +118,10 @@ namespace Mivoza.Pdf.Transforms
                 {
                     namedColor1 = PdfColorSpace.CreateFromCosColorSpace(namedColor2);
                 }
+                else if (namedColor2.Value == "/Pattern")
+                {
+                    namedColor1 = new PdfPatternColorSpace(null);
+                }
                 else
                 {
                     PdfCosDictionary check = this.Context.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
