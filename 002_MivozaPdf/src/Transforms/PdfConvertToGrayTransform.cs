@@ -100,11 +100,16 @@ namespace Mivoza.Pdf.Transforms
                 }
                 else
                 {
-                    // Device colour spaces are built straight from their names. Every other name
-                    // must be looked up in the container's ColorSpace resources.
+                    // Device colour spaces and the plain Pattern space are built straight from
+                    // their names. Every other name must be looked up in the container's
+                    // ColorSpace resources.
                     if (colorSpaceID.Value == "/DeviceRGB" || colorSpaceID.Value == "/DeviceCMYK" || colorSpaceID.Value == "/DeviceGray")
                     {
                         colorSpace = PdfColorSpace.CreateFromCosColorSpace(colorSpaceID);
+                    }
+                    else if (colorSpaceID.Value == "/Pattern")
+                    {
+                        colorSpace = new PdfPatternColorSpace(null);
                     }
                     else
                     {
@@ -385,6 +390,8 @@ namespace Mivoza.Pdf.Transforms
                     // The dictionary takes the colour space of the converted image, so it matches
                     // the new data.
                     beginImgDataOperator.ImageDictionary[PdfNames.ColorSpace] = img[PdfNames.ColorSpace];
+                    beginImgDataOperator.ImageDictionary[PdfNames.BitsPerComponent] = img[PdfNames.BitsPerComponent];
+                    beginImgDataOperator.ImageDictionary[PdfNames.Filter] = img[PdfNames.Filter];
                 }
             }
             else if (input.Type == PdfContentStreamOperatorType.DisplayXObject)
@@ -481,6 +488,18 @@ namespace Mivoza.Pdf.Transforms
             return source;
         }
 
+        private static int ReadSample(byte[] line, int index, int bitsPerComponent)
+        {
+            if (bitsPerComponent == 16)
+            {
+                return (line[2 * index] << 8) | line[2 * index + 1];
+            }
+
+            int bitOffset = index * bitsPerComponent;
+            int shift = 8 - bitsPerComponent - (bitOffset & 7);
+            return (line[bitOffset >> 3] >> shift) & ((1 << bitsPerComponent) - 1);
+        }
+
         private PdfCosStream GrayCosStream(PdfVisualImage img, bool deleteOriginalImageStream)
         {
             PdfBlockStream imgStream = new PdfBlockStream();
@@ -548,6 +567,53 @@ namespace Mivoza.Pdf.Transforms
 
                             imgStream.WriteByte((byte)(outValue * 255.0 + 0.5));
                         }
+                    }
+                }
+            }
+            else
+            {
+                double[] toolbar = new double[componentsCount];
+
+                double r = 0;
+                double g = 0;
+                double b = 0;
+
+                double outValue = 0;
+
+                int bpc = img.BitsPerComponent;
+                double maxValue = (1 << bpc) - 1;
+
+                byte[] wline = new byte[(img.Width * componentsCount * bpc + 7) / 8];
+
+                for (y = 0; y < height; y++)
+                {
+                    img.ImageStream.Read(wline, 0, wline.Length);
+
+                    for (x = 0; x < width; x++)
+                    {
+                        for (j = 0; j < componentsCount; j++)
+                        {
+                            toolbar[j] = ReadSample(wline, x * componentsCount + j, bpc) / maxValue;
+                        }
+
+                        img.ColorSpace.ProcessToolbar(toolbar, 0, m_colorComponents, 0);
+
+                        if (img.ColorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                        {
+                            outValue = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
+                        }
+                        else if (img.ColorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                        {
+                            PdfColorUtility.ConvertCmykToRgb(m_colorComponents, 0, ref r, ref g, ref b);
+
+                            outValue = 0.21 * r + 0.72 * g + 0.07 * b;
+                        }
+                        else if (img.ColorSpace.ClearVector == PdfColorSpaceType.Gray)
+                        {
+                            outValue = m_colorComponents[0];
+                        }
+
+                        imgStream.WriteByte((byte)(outValue * 255.0 + 0.5));
                     }
                 }
             }
