@@ -71,7 +71,14 @@ namespace Mivoza.Pdf.Transforms
 			if (contentArray == null)
 			{
 				contentArray = new PdfCosArray();
-				contentArray.Add(Context.ContentStreamContainer);
+				if (context.ContentStreamContainer[PdfNames.Contents] != null)
+				{
+					contentArray.Add(context.ContentStreamContainer[PdfNames.Contents]);
+				}
+				else
+				{
+					contentArray.Add(Context.ContentStreamContainer);
+				}
 			}
 			if(contentArray != null)
 			{
@@ -95,7 +102,7 @@ namespace Mivoza.Pdf.Transforms
 				ownerStream = StreamType.ListDirectory(ownerStream);
 				opName = PdfNames.FlateDecode;
 			}
-			if(context.ContentStreamContainer[PdfNames.Contents] != null)
+			if(context.ContentStreamContainer[PdfNames.Contents] != null || context is PdfPage)
 			{
 				PdfCosStream stream0 = new PdfCosStream();
 				stream0[PdfNames.Filter] = opName;
