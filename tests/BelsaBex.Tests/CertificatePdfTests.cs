@@ -126,6 +126,17 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task ObsoleteReportDrawsAJpegSignature()
+        {
+            var cert = await NewCertificate(CertificateType.EICR, "");
+            cert.eng_inspection1 = new engineer { name = "Sam Volt", signature_url = "Signatures/sam.jpg", signature_bytes = Convert.FromBase64String(PdfTextImageTests.Jpeg24x16) };
+
+            var text = Text(new PDFBuilder().CreatePDF("", cert, "No Watermark"), 9);
+
+            Assert.Contains("Sam Volt", text);
+        }
+
+        [Fact]
         public async Task BoardScheduleListsTheBoardsCircuits()
         {
             var cert = await NewCertificate(CertificateType.EICR, "18.2");

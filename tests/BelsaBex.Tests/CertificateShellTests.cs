@@ -105,6 +105,22 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task AutoReferenceKeepsItsWidthWhenTheNumberCarries()
+        {
+            AppSettings.SetSetting("auto_ref", "Yes");
+            AppSettings.SetSetting("ref_next_number", "0099");
+            try
+            {
+                await CreateInShell("EICR (Amd 2 - 2022)");
+                Assert.Equal("0100", await TestUi.WaitFor(() => AppSettings.GetSetting("ref_next_number") is var next && next != "0099" ? next : null));
+            }
+            finally
+            {
+                AppSettings.SetSetting("auto_ref", "");
+            }
+        }
+
+        [Fact]
         public async Task ListSortsByTappedColumnBothWaysAndSearchesByReference()
         {
             var prefix = "SO" + Guid.NewGuid().ToString("N")[..6];
