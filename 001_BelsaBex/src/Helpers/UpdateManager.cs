@@ -736,8 +736,8 @@ namespace BelsaBex.Helpers{
                         {
                             // A newly created certificate takes one auto reference number. Leading
                             // zeros are kept. For example, "007" gives the prefix "00" and 7+1=8,
-                            // so the result is "008". The zeros are not recounted after a carry,
-                            // so "099" becomes "0100". An empty or non-numeric value makes
+                            // so the result is "008". The result is padded back to the stored
+                            // width, so "099" becomes "100". An empty or non-numeric value makes
                             // int.Parse throw.
                             if (AppSettings.GetSetting("auto_ref") == "Yes")
                             {
@@ -752,7 +752,7 @@ namespace BelsaBex.Helpers{
 
                                 var num = int.Parse(nextNum);
                                 num++;
-                                AppSettings.SetSetting("ref_next_number", retstr + num);
+                                AppSettings.SetSetting("ref_next_number", num.ToString().PadLeft(nextNum.Length, '0'));
                             }
                             cert.ExternalReference = certificate.ExternalReference;
                             // Create presumably inserts default child rows such as boards and
@@ -1487,7 +1487,7 @@ namespace BelsaBex.Helpers{
 
                         var num = int.Parse(nextNum);
                         num++;
-                        AppSettings.SetSetting("ref_next_number", retstr + num);
+                        AppSettings.SetSetting("ref_next_number", num.ToString().PadLeft(nextNum.Length, '0'));
                     }
                     // For a placeholder, cert is the existing row, so Create is called on a row
                     // that already has an id. The effect depends on what Create does.
