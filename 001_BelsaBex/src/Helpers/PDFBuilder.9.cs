@@ -610,7 +610,7 @@ namespace BelsaBex.Helpers
 
                             if (width > 180)
                             {
-                                heightFactor = img.Width / 180;
+                                heightFactor = img.Width / 180d;
                                 height = img.Height / heightFactor;
                                 width = 180;
                             }
