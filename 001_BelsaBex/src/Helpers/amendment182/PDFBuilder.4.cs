@@ -177,8 +177,17 @@ public partial class PDFBuilder
             }
 
 
+            // The town is joined onto the address line, because the bottom line is rebuilt below.
             county = certificate.client.county;
-            town = certificate.client.town;
+            if (!string.IsNullOrEmpty(certificate.client.town))
+            {
+                address23 = address23 + ", " + certificate.client.town;
+                if (address23.StartsWith(", "))
+                {
+                    address23 = address23.Substring(2);
+                }
+            }
+            town = " ";
 
             if (string.IsNullOrEmpty(county))
             {

@@ -175,8 +175,17 @@ namespace BelsaBex.Helpers.amendment182
                     }
                 }
 
+                // The town is joined onto add2, because the line under it is rebuilt below.
                 add4 = certificate.client.county;
-                add3 = certificate.client.town;
+                if (!string.IsNullOrEmpty(certificate.client.town))
+                {
+                    add2 = add2 + ", " + certificate.client.town;
+                    if (add2.StartsWith(", "))
+                    {
+                        add2 = add2.Substring(2);
+                    }
+                }
+                add3 = " ";
 
                 if (string.IsNullOrEmpty(add4))
                 {
@@ -343,7 +352,7 @@ namespace BelsaBex.Helpers.amendment182
                     {
                         cctId = board.SupplyCircuit.number + "/" + board.SupplyCircuit.phase;
                     }
-                    DrawString(board.SupplyCircuit.Board.designation + ", " + cctId);
+                    DrawString(board.SupplyCircuit.Board?.designation + ", " + cctId);
                 }
                 else if (board != null && board.supply_from > 0 && board.SupplyCircuit != null)
                 {
