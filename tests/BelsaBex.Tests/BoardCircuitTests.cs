@@ -6,6 +6,7 @@ using BelsaBex.Models;
 using BelsaBex.Views.Certificates.BoardTest;
 using BelsaBex.Views.Certificates.Boards;
 using BelsaBex.Views.Generic;
+using BelsaBex.Views.Generic.Modal;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Xunit;
@@ -194,6 +195,43 @@ namespace BelsaBex.Tests
 
             Assert.Equal(new[] { "TP", "TP", "L2" }, Stored(brd).Select(c => c.phase));
             Assert.Equal("L2", InRow<IxsaNiaCircuitPhase>(page, "circuit_details_pane", 2).Text);
+        }
+
+        [Fact]
+        public async Task CircuitMenuOpensAgainAfterItWasDismissed()
+        {
+            TestUi.Start();
+            var shell = new CertificateShell(await NewEicr());
+            ((App)Application.Current).Page = shell;
+            var brd = shell.ViewModel.Certificate.boards[0];
+            var page = new CircuitsWindows_18_2(ref brd);
+            await shell.Navigation.PushModalAsync(page, false);
+            var cog = (IButtonController)InRow<ImageButton>(page, "circuit_details_pane", 0);
+
+            cog.SendClicked();
+            await TestUi.Answer("Dismiss");
+
+            // A tap while the dismissed menu is still closing is ignored; a later one opens it again.
+            await TestUi.WaitFor(() => { cog.SendClicked(); return TestUi.Shown<PickerView>(shell.Navigation); });
+            await TestUi.Answer("Dismiss");
+        }
+
+        [Fact]
+        public async Task InsertBelowInTheCircuitEditorAddsTheCircuitUnderTheOneShown()
+        {
+            TestUi.Start();
+            var brd = BoardWith(await NewEicr(), "Lights", "Sockets");
+            var editor = new CircuitEditor(0, brd);
+            ((App)Application.Current).Page = editor;
+
+            TestUi.Tap(editor.GetVisualTreeDescendants().OfType<Label>().Single(l => l.Text == "Menu"));
+            await TestUi.Answer("Insert Below");
+            await TestUi.Answer("Stay");
+
+            var stored = Stored(brd);
+            Assert.Equal(3, stored.Count);
+            Assert.Equal("Lights", stored[0].designation);
+            Assert.Equal("Sockets", stored[2].designation);
         }
 
         [Fact]

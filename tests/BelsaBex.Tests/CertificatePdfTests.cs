@@ -181,6 +181,25 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task CertificatePdfButtonStopsWithAnErrorWhenTheContractorLogoIsGone()
+        {
+            var cert = await NewCertificate(CertificateType.MW, "18.2");
+            var co = new contractor { name = "Volt Electrical", logo_url = "CLogos/gone.png" };
+            co.Save(true, true);
+            cert.con_inspection = co;
+            cert.Save(true, true);
+            var shell = new CertificateShell(cert);
+            ((App)Application.Current).Page = shell;
+
+            var button = shell.ViewModel.Pages[0].View.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Certificate PDF");
+            ((IButtonController)button).SendClicked();
+            await TestUi.Answer("No Watermark");
+            await TestUi.Answer("OK");
+
+            Assert.Empty(shell.ViewModel.Certificate.documents);
+        }
+
+        [Fact]
         public async Task MadePdfIsListedOnceOnTheOverviewAndItsRowOpensTheDocumentOptions()
         {
             var cert = await NewCertificate(CertificateType.MW, "18.2");
