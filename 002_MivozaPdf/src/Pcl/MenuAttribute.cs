@@ -241,14 +241,7 @@ namespace Mivoza.Pdf.Pcl
 
 
 
-                // A single whitespace byte follows ID before the data starts. A CR LF pair is
-                // consumed as one separator, so the LF is not read as image data.
-                int ch = this.syncObjectAvailable.InsertMethod.ReadByte();
-                if (ch == 13 && this.syncObjectAvailable.InsertMethod.Peek() == 10)
-                {
-                    ch = this.syncObjectAvailable.InsertMethod.ReadByte();
-                }
-
+                // HandleInlineImage consumes the whitespace byte (or CR LF pair) that follows ID.
                 // If the inline data could be read, its colour space and bit depth are used.
                 // Otherwise they fall back to the raw dictionary values.
                 PdfVisualImage inlineImage = HandleInlineImage(new PdfContentStreamContainer(context as PdfCosDictionaryContainer), imageDict, this.childName);
