@@ -57,6 +57,16 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void PlainSaveAfterAnEncryptedOneOpensWithoutAPassword()
+        {
+            PdfFixedDocument document = OnePageWithText("Hello plain");
+            Save(document, new PdfAesSecurityHandler { UserPassword = "user", OwnerPassword = "owner" });
+
+            var reloaded = new PdfFixedDocument(Save(document));
+            Assert.Contains("Hello plain", new PdfContentExtractor(reloaded.Pages[0]).ExtractText());
+        }
+
+        [Fact]
         public void TextBoxFlagsAndValueRoundTripThroughSaveAndLoad()
         {
             var document = new PdfFixedDocument();
@@ -103,6 +113,16 @@ namespace BelsaBex.Tests
             Assert.True(document.Pages.Count > 1);
             Assert.DoesNotContain("LAST LINE", new PdfContentExtractor(document.Pages[0]).ExtractText());
             Assert.Contains("LAST LINE", new PdfContentExtractor(document.Pages[document.Pages.Count - 1]).ExtractText());
+        }
+
+        [Fact]
+        public void NumberedHeadingUnderAnUnnumberedOneStartsAtOnePointOne()
+        {
+            var flow = new PdfFlowDocument();
+            flow.AddContent(new PdfFlowHeadingContent("Schedule of circuits", 1));
+            flow.AddContent(new PdfFlowHeadingContent("Board DB1", 2) { AutoNumber = true });
+
+            Assert.Contains("1.1 Board DB1", new PdfContentExtractor(flow.GetFixedDocument().Pages[0]).ExtractText());
         }
 
         [Fact]
