@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			{
 				// Registration is flagged only when a different instance is assigned; assigning
 				// the same instance again leaves the previous flag as it was.
-				captionDisposed = (value != nextUserData);
+				captionDisposed |= (value != nextUserData);
 				nextUserData = value;
 			}
 		}
