@@ -87,6 +87,24 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void WidgetsClearedFromAFieldCanJoinAnotherField()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            var first = new PdfTextBoxField("first");
+            var second = new PdfTextBoxField("second");
+            page.Fields.Add(first);
+            page.Fields.Add(second);
+            PdfFieldWidget widget = first.Widgets[0];
+            first.Widgets.Clear();
+            second.Widgets.Add(widget);
+
+            var reloaded = new PdfFixedDocument(Save(document));
+            Assert.Empty(reloaded.Form.Fields["first"].Widgets);
+            Assert.Equal(2, reloaded.Form.Fields["second"].Widgets.Count);
+        }
+
+        [Fact]
         public void LinkAnnotationKeepsItsActionAndHighlightStyle()
         {
             var document = new PdfFixedDocument();

@@ -102,6 +102,32 @@ namespace BelsaBex.Tests
             Assert.Contains("Abc", text);
         }
 
+        [Fact]
+        public void StandardFontSwitchedFromACjkFaceMeasuresWithTheNewFace()
+        {
+            var font = new PdfStandardFont(PdfStandardFontFace.HeiseiMinchoW3, 10);
+            font.FontFace = PdfStandardFontFace.Helvetica;
+            Assert.Equal(22.78, PdfTextEngine.MeasureString("Hello", font).Width, 6);
+        }
+
+        [Fact]
+        public void Code128CDataStartingWithFnc1DrawsWithItsCheckSymbol()
+        {
+            // FNC1 (102) then the pairs 01 and 23: (105 + 102*1 + 1*2 + 23*3) % 103 = 72.
+            var barcode = new CheckedCode128CBarcode("\u00f0123");
+            new PdfFixedDocument().Pages.Add().Graphics.DrawBarcode(barcode, 50, 50);
+            Assert.Equal(new[] { (char)72 }, barcode.CheckSymbols());
+        }
+
+        private class CheckedCode128CBarcode : PdfCode128CBarcode
+        {
+            public CheckedCode128CBarcode(string data) : base(data)
+            {
+            }
+
+            public char[] CheckSymbols() => GetCheckSumSymbols();
+        }
+
         /// <summary>
         /// Reads the module matrix the barcode last encoded and decodes it with ZXing's QR decoder,
         /// which checks the format and version bits and the Reed-Solomon codewords.
