@@ -67,6 +67,24 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void Aes256PasswordMayEndInADigit()
+        {
+            var handler = new PdfAesSecurityHandler { KeySize = 256, UserPassword = "Secret1", OwnerPassword = "owner" };
+            byte[] saved = Save(OnePageWithText("Hello encrypted"), handler).ToArray();
+
+            Assert.Equal(1, new PdfFixedDocument(new MemoryStream(saved), "Secret1").Pages.Count);
+        }
+
+        [Fact]
+        public void OperatorsOfASingleContentStreamAreExtracted()
+        {
+            PdfPage page = new PdfFixedDocument().Pages.Add();
+            page.CosDictionary["/Contents"] = new Mivoza.Pdf.Core.Cos.PdfCosStream { Stream = System.Text.Encoding.ASCII.GetBytes("20 20 m 200 20 l S") };
+
+            Assert.Equal(3, new PdfContentExtractor(page).ExtractContentStreamOperators().Count);
+        }
+
+        [Fact]
         public void TextBoxFlagsAndValueRoundTripThroughSaveAndLoad()
         {
             var document = new PdfFixedDocument();
