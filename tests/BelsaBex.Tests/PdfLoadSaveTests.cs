@@ -48,5 +48,49 @@ namespace BelsaBex.Tests
             var reloaded = new PdfFixedDocument(saved);
             Assert.Equal(2, reloaded.Pages.Count);
         }
+
+        [Fact]
+        public void CompressedXmpMetadataOfALoadedFileStaysReadableAfterSave()
+        {
+            var packed = new MemoryStream();
+            using (var zlib = new System.IO.Compression.ZLibStream(packed, System.IO.Compression.CompressionLevel.Optimal, true))
+            {
+                zlib.Write(System.Text.Encoding.UTF8.GetBytes("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\"><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\"/></x:xmpmeta>"));
+            }
+            var pdf = new MemoryStream();
+            var offsets = new List<long>();
+            void Write(string text) => pdf.Write(System.Text.Encoding.Latin1.GetBytes(text));
+            Write("%PDF-1.4\n");
+            string[] objects =
+            {
+                "<</Type/Catalog/Pages 2 0 R/Metadata 4 0 R>>",
+                "<</Type/Pages/Kids[3 0 R]/Count 1>>",
+                "<</Type/Page/Parent 2 0 R/MediaBox[0 0 100 100]>>",
+                "<</Type/Metadata/Subtype/XML/Filter/FlateDecode/Length " + packed.Length + ">>stream\n",
+            };
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Position);
+                Write((i + 1) + " 0 obj\n" + objects[i]);
+                if (i == 3)
+                {
+                    pdf.Write(packed.ToArray());
+                    Write("\nendstream");
+                }
+                Write("\nendobj\n");
+            }
+            long xref = pdf.Position;
+            Write("xref\n0 5\n0000000000 65535 f \n" + string.Concat(offsets.Select(o => o.ToString("D10") + " 00000 n \n")));
+            Write("trailer\n<</Size 5/Root 1 0 R>>\nstartxref\n" + xref + "\n%%EOF\n");
+            pdf.Position = 0;
+
+            var document = new PdfFixedDocument(pdf);
+            document.DocumentInformation = new PdfDocumentInformation { Title = "EICR 1042" };
+            var saved = new MemoryStream();
+            document.Save(saved);
+            saved.Position = 0;
+
+            Assert.Contains("EICR 1042", new PdfFixedDocument(saved).XmpMetadata.Metadata);
+        }
     }
 }

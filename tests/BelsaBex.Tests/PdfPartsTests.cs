@@ -198,6 +198,24 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void RedactionOfALoadedPageRemovesTextDrawnAfterLoading()
+        {
+            PdfFixedDocument saved = OnePageWithText("KEEP");
+            saved.Pages[0].Graphics.DrawString("SECRET", Helvetica, new PdfBrush(PdfRgbColor.Black), 50, 300);
+            var document = new PdfFixedDocument(Save(saved));
+            PdfPage page = document.Pages[0];
+            page.Graphics.DrawString("ADDED", Helvetica, new PdfBrush(PdfRgbColor.Black), 50, 290);
+            page.Graphics.CompressAndClose();
+
+            new PdfContentRedactor(page).RedactArea(new PdfVisualRectangle(40, 280, 200, 40));
+
+            string text = new PdfContentExtractor(new PdfFixedDocument(Save(document)).Pages[0]).ExtractText();
+            Assert.Contains("KEEP", text);
+            Assert.DoesNotContain("SECRET", text);
+            Assert.DoesNotContain("ADDED", text);
+        }
+
+        [Fact]
         public void PortfolioItemKeepsItsFileNameAndPayload()
         {
             var portfolio = new PdfPortfolio();
@@ -255,6 +273,35 @@ namespace BelsaBex.Tests
 
             var error = Assert.Throws<PdfAAggregateException>(() => PdfAFormatter.Save(document, new MemoryStream(), PdfAFormat.PdfA1b));
             Assert.Equal(rgb, error.InnerExceptions.Any(e => e.ErrorCode == PdfAError.RgbCmykMixIsNotAllowed));
+        }
+
+        [Fact]
+        public void PdfAChecksThePagesUnderAnIntermediatePagesNode()
+        {
+            var pdf = new MemoryStream();
+            var offsets = new List<long>();
+            void Write(string text) => pdf.Write(System.Text.Encoding.Latin1.GetBytes(text));
+            Write("%PDF-1.4\n");
+            string[] objects =
+            {
+                "<</Type/Catalog/Pages 2 0 R>>",
+                "<</Type/Pages/Kids[3 0 R]/Count 1>>",
+                "<</Type/Pages/Parent 2 0 R/Kids[4 0 R]/Count 1>>",
+                "<</Type/Page/Parent 3 0 R/MediaBox[0 0 100 100]/Contents 5 0 R>>",
+                "<</Length 24>>stream\n1 0 0 rg 0 0 10 10 re f\nendstream",
+            };
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Position);
+                Write((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
+            }
+            long xref = pdf.Position;
+            Write("xref\n0 6\n0000000000 65535 f \n" + string.Concat(offsets.Select(o => o.ToString("D10") + " 00000 n \n")));
+            Write("trailer\n<</Size 6/Root 1 0 R>>\nstartxref\n" + xref + "\n%%EOF\n");
+            pdf.Position = 0;
+
+            var error = Assert.Throws<PdfAAggregateException>(() => PdfAFormatter.Save(new PdfFixedDocument(pdf), new MemoryStream(), PdfAFormat.PdfA1b));
+            Assert.Contains(error.InnerExceptions, e => e.ErrorCode == PdfAError.RgbCmykMixIsNotAllowed);
         }
 
         [Fact]
