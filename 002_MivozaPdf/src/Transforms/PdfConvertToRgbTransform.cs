@@ -122,6 +122,10 @@ namespace Mivoza.Pdf.Transforms
                     {
                         colorSpace = PdfColorSpace.CreateFromCosColorSpace(colorSpaceID);
                     }
+                    else if (colorSpaceID.Value == "/Pattern")
+                    {
+                        colorSpace = new PdfPatternColorSpace(null);
+                    }
                     else
                     {
                         PdfCosDictionary resources = this.Context.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
