@@ -131,7 +131,7 @@ public class IxsaNiaAutoEntry : Grid
         var list = ItemSource.Cast<Object>().ToList();
         List<string> strings = new List<string>();
         if (!string.IsNullOrEmpty(ItemDisplayBinding))
-            strings = list.Select((f) => f.GetType().GetProperty(ItemDisplayBinding)?.GetValue(f, null).ToString()).ToList();
+            strings = list.Select((f) => f.GetType().GetProperty(ItemDisplayBinding)?.GetValue(f, null)?.ToString()).ToList();
         else
             strings = list.Select((f) => f.ToString()).ToList();
 
