@@ -134,6 +134,20 @@ namespace BelsaBex.Tests
             Assert.Equal(1, AppSettings.Database.Table<circuit>().Where(e => e.board_id == brd.id && e.number == 1).Count());
         }
 
+        [Fact]
+        public async Task ASplitCircuitKeepsOneNumberWhenACircuitIsAddedAfterAReopen()
+        {
+            var cert = await NewEicr();
+            var brd = BoardWith(cert, "Cooker", "Shower");
+            brd.circuits[0].Phase = "L2";
+            brd.SplitCircuit(this, new SplitCircuitEventArgs(1, "L2"));
+            brd.LoadWays();
+
+            brd.AddCircuit(brd.circuits.Count);
+
+            Assert.Equal(new[] { 1, 1, 1, 2, 3 }, Stored(brd).Select(c => c.number));
+        }
+
         // The controls of one row of the circuit list in a pane of the circuits window.
         static T InRow<T>(ContentPage page, string pane, int row) where T : Element =>
             ((ITemplatedItemsView<Cell>)page.FindByName<Grid>(pane).Children.OfType<ListView>().Single()).TemplatedItems[row] is ViewCell cell

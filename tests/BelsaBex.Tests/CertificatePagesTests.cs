@@ -97,6 +97,28 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task APickedPhotoThatCannotBeReadKeepsTheStoredOne()
+        {
+            DependencyService.Register<IMediaService, Droid.Services.MediaService>();
+            Directory.CreateDirectory(Microsoft.Maui.Storage.FileSystem.CacheDirectory);
+            PickedPhoto.Path = System.IO.Path.Combine(Microsoft.Maui.Storage.FileSystem.CacheDirectory, "scan.jpg");
+            File.WriteAllText(PickedPhoto.Path, "not an image");
+            typeof(Microsoft.Maui.Media.MediaPicker).GetMethod("SetDefault", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!
+                .Invoke(null, new object[] { System.Reflection.DispatchProxy.Create<Microsoft.Maui.Media.IMediaPicker, PickedPhoto>() });
+            var button = new IxsaNiaPhotoButton { ImageURL = "/ObservationPhotos/socket.jpg" };
+
+            Assert.Null(await button.PickImageAsync());
+            Assert.Equal("/ObservationPhotos/socket.jpg", button.ImageURL);
+        }
+
+        /// <summary>The gallery, handing back the file at Path.</summary>
+        public class PickedPhoto : System.Reflection.DispatchProxy
+        {
+            internal static string Path;
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args) => Task.FromResult(AndroidStandIn.PickedFile.Create(Path));
+        }
+
+        [Fact]
         public async Task EicExtentNextInspectionAndASecondSupplyComeBack()
         {
             var shell = await Open(CertificateType.EIC, "18.2");

@@ -166,6 +166,9 @@ namespace BelsaBex.Tests
             Device a = new("tablet A"), b = new("tablet B");
             var user = await Register(a);
             var made = await NewCertificate("J-100");
+            made.certificate_details.alterations_made = "Yes";
+            made.certificate_details.alterations_age = "10 years";
+            made.certificate_details.Save(true, true);
             var signature = new byte[] { 0x89, 0x50, 0x4E, 0x47, 7, 7 };
             File.WriteAllBytes(Path.Combine(FileManager.SignatureFolder, "sam.png"), signature);
             new engineer { name = "Sam Volt", signature_url = "Signatures/sam.png" }.Save(true, true);
@@ -180,6 +183,7 @@ namespace BelsaBex.Tests
             var copy = Local(made.ExternalReference);
             Assert.False(copy.MissingData);
             Assert.Equal("J-100", copy.job_no);
+            Assert.Equal("10 years", copy.certificate_details.alterations_age);
             Assert.Empty(copy.additional_supplies);
             Assert.Equal("Acme Ltd", copy.client?.name);
             var engineer = Assert.Single(AppSettings.Database.Table<engineer>().ToList());
