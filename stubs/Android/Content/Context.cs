@@ -93,7 +93,7 @@ namespace Android.Content
         };
     }
 
-    /// <summary>Stands in for android.content.ClipDescription; PDFBuilder.10.cs imports its statics and uses none.</summary>
+    /// <summary>Stands in for android.content.ClipDescription; PDFBuilder.ObservationPage.cs imports its statics and uses none.</summary>
     public class ClipDescription : Java.Lang.Object
     {
     }
