@@ -7,7 +7,7 @@ namespace BelsaBex.Helpers.amendment182;
 /// The members the other parts of the builder use by these names: CreateEIC lays its text out through size and
 /// appearance, which are the shared slo and sao that DrawString draws with; the observation pages keep their running
 /// code lists and height in fields, and hand page breaks, dividers and photo pages to the observation and image
-/// sections (PDFBuilder.16).
+/// sections (PDFBuilder.ObservationAndImageSections).
 /// </summary>
 public partial class PDFBuilder
 {
