@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Content
 		/// <summary>
 		/// The content stream parser.
 		/// </summary>
-		internal ConditionSerializer syncObjectAvailable;
+		internal PdfObjectParser syncObjectAvailable;
 
 		/// <summary>
 		/// Indicates whether parsing should stop.
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Content
 			// The reader exists only for the duration of this call and is set to null at the end.
 			// HandleInlineImage depends on it, so it can only run from inside a handler called
 			// during parsing.
-			syncObjectAvailable = new ConditionSerializer(stream);
+			syncObjectAvailable = new PdfObjectParser(stream);
 
 			while (endOfStream == false)
 			{

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
     internal class AddinTable
     {
         private GroupToken syncObjectAvailable;
-        private ConditionSerializer outputLength;
+        private PdfObjectParser outputLength;
         private PdfSecurityHandler namesEnabled;
         private string parentFilter;
         private long values;
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl
         internal AddinTable(Stream syncObjectAvailable)
         {
             this.syncObjectAvailable = new GroupToken(syncObjectAvailable);
-            this.outputLength = new ConditionSerializer(this.syncObjectAvailable);
+            this.outputLength = new PdfObjectParser(this.syncObjectAvailable);
             this.outputMap = new List<PdfCosStream>();
             this.previousOptions = new List<PdfCosObject>();
             this.parentSession = new List<long>();
@@ -1034,7 +1034,7 @@ namespace Mivoza.Pdf.Pcl
             return thumbnail;
         }
 
-        internal ConditionSerializer PrintCondition
+        internal PdfObjectParser PrintCondition
         {
             get { return this.outputLength; }
         }
@@ -1565,7 +1565,7 @@ namespace Mivoza.Pdf.Pcl
             int[] off = new int[N];
 
             PdfBlockStream stm = syncObjectAvailable.DecodedStream as PdfBlockStream;
-            ConditionSerializer newcop = new ConditionSerializer(stm);
+            PdfObjectParser newcop = new PdfObjectParser(stm);
 
             BuilderOptions od = BuilderOptions.syncObjectAvailable;
 

@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Pcl
             int tokenLength = 0;
             int tokenCount = 0;
             BuilderOptions tokenType;
-            ConditionSerializer parser = new ConditionSerializer(stream);
+            PdfObjectParser parser = new PdfObjectParser(stream);
 
             while (!done)
             {

@@ -5,13 +5,13 @@ namespace Mivoza.Pdf.Pcl
     using Mivoza.Pdf.Core.Cos;
     using Mivoza.Pdf.Core.Security;
 
-    internal class ConditionSerializer
+    internal class PdfObjectParser
     {
         private PdfStream syncObjectAvailable;
         private DomainFactory outputLength;
         private PdfSecurityHandler namesEnabled;
 
-        internal ConditionSerializer(PdfStream syncObjectAvailable)
+        internal PdfObjectParser(PdfStream syncObjectAvailable)
         {
             this.syncObjectAvailable = syncObjectAvailable;
             outputLength = new DomainFactory(syncObjectAvailable);
