@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Content
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
 		public void ParseContent(PdfStream stream, bool clearOperandsList, bool notifyEndParsing)
         {
-			BuilderOptions token = 0;
+			PdfTokenType token = 0;
 			int tokenLength = 0;
 			bool endOfStream = false;
 
@@ -172,26 +172,26 @@ namespace Mivoza.Pdf.Content
 
 				switch (token)
 				{
-					case BuilderOptions.childName:
-					case BuilderOptions.logInitialized:
+					case PdfTokenType.childName:
+					case PdfTokenType.logInitialized:
 						endOfStream = true;
 						break;
-					case BuilderOptions.firstWrapper:
+					case PdfTokenType.firstWrapper:
 						operand = syncObjectAvailable.ProcessAspect(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
-					case BuilderOptions.cancelSet:
+					case PdfTokenType.cancelSet:
 						operand = syncObjectAvailable.ListDirectory(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
-					case BuilderOptions.activeData:
+					case PdfTokenType.activeData:
 						// The leading slash is added back so the name matches the form that
 						// PdfNames uses, such as "/Font".
 						operand = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(workBuffer, 0, tokenLength));
 						operandsList.Add(operand);
 						break;
-					case BuilderOptions.syncObjectAvailable:
-					case BuilderOptions.outputLength:
+					case PdfTokenType.syncObjectAvailable:
+					case PdfTokenType.outputLength:
 						// This throws when a 65th number would be stored. For example, with a
 						// count of 64, 64 + 1 >= 65.
 						if (doubleOperands[0] + 1 >= doubleOperands.Length)
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Content
 						doubleOperands[0] = doubleOperands[0] + 1;
 						doubleOperands[(int) doubleOperands[0]] = AspectEditor.InsertMethod(workBuffer, 0, tokenLength);
 						break;
-					case BuilderOptions.nextNames:
+					case PdfTokenType.nextNames:
 						// The bytes are copied because workBuffer is overwritten by the next
 						// token.
 						byte[] bytes = new byte[tokenLength];
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Content
 
 						operandsList.Add(operand);
 						break;
-					case BuilderOptions.valuesSet:
+					case PdfTokenType.valuesSet:
 						// An operator's span runs from the end of the previous operator to the
 						// stream position after this one, so it includes that operator's operands.
 						operatorStartIndex = operatorEndIndex;
@@ -230,13 +230,13 @@ namespace Mivoza.Pdf.Content
 						doubleOperands[0] = 0;
 
 						break;
-					case BuilderOptions.previousOptions:
+					case PdfTokenType.previousOptions:
 						break;
-					case BuilderOptions.parentSession:
+					case PdfTokenType.parentSession:
 						break;
-					case BuilderOptions.parentMessage:
+					case PdfTokenType.parentMessage:
 						break;
-					case BuilderOptions.nextNode:
+					case PdfTokenType.nextNode:
 						break;
 				}
 			}

@@ -1272,7 +1272,7 @@ namespace Mivoza.Pdf.Pcl
             }
 
             int bytesRead;
-            BuilderOptions valueRead;
+            PdfTokenType valueRead;
 
             while (true)
             {
@@ -1283,7 +1283,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // reads xref segment
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != BuilderOptions.syncObjectAvailable)
+                    if (valueRead != PdfTokenType.syncObjectAvailable)
                     {
                         return false;
                     }
@@ -1291,7 +1291,7 @@ namespace Mivoza.Pdf.Pcl
                     int startXref = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != BuilderOptions.syncObjectAvailable)
+                    if (valueRead != PdfTokenType.syncObjectAvailable)
                     {
                         return false;
                     }
@@ -1308,14 +1308,14 @@ namespace Mivoza.Pdf.Pcl
                     for (int i = startXref; i < startXref + xrefCount; i++)
                     {
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                        if (valueRead != BuilderOptions.syncObjectAvailable)
+                        if (valueRead != PdfTokenType.syncObjectAvailable)
                         {
                             return false;
                         }
 
                         long offset = (long)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                        if (valueRead != BuilderOptions.syncObjectAvailable)
+                        if (valueRead != PdfTokenType.syncObjectAvailable)
                         {
                             return false;
                         }
@@ -1340,13 +1340,13 @@ namespace Mivoza.Pdf.Pcl
                 else
                 {
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != BuilderOptions.previousVariable)
+                    if (valueRead != PdfTokenType.previousVariable)
                     {
                         return false;
                     }
 
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != BuilderOptions.cancelSet)
+                    if (valueRead != PdfTokenType.cancelSet)
                     {
                         return false;
                     }
@@ -1567,20 +1567,20 @@ namespace Mivoza.Pdf.Pcl
             PdfBlockStream stm = syncObjectAvailable.DecodedStream as PdfBlockStream;
             PdfObjectParser newcop = new PdfObjectParser(stm);
 
-            BuilderOptions od = BuilderOptions.syncObjectAvailable;
+            PdfTokenType od = PdfTokenType.syncObjectAvailable;
 
             for (int i = 0; i < N; i++)
             {
                 int readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
-                if (od == BuilderOptions.syncObjectAvailable)
+                if (od == PdfTokenType.syncObjectAvailable)
                 {
                     on[i] = (int)AspectEditor.InsertMethod(this.logInitialized, 0, readbyte);
                 }
 
                 readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
-                if (od == BuilderOptions.syncObjectAvailable)
+                if (od == PdfTokenType.syncObjectAvailable)
                 {
                     off[i] = (int)AspectEditor.InsertMethod(this.logInitialized, 0, readbyte);
                 }
@@ -1918,14 +1918,14 @@ namespace Mivoza.Pdf.Pcl
             List<long[]> entries = new List<long[]>();
 
             int val = 0;
-            BuilderOptions errno;
+            PdfTokenType errno;
 
             do
             {
                 offset = this.syncObjectAvailable.Position;
 
                 val = this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
-                if (errno == BuilderOptions.syncObjectAvailable)
+                if (errno == PdfTokenType.syncObjectAvailable)
                 {
                     prevOffset = lastOffset;
                     objNum = prevGen;
@@ -1934,7 +1934,7 @@ namespace Mivoza.Pdf.Pcl
                     prevGen = (int)AspectEditor.InsertMethod(this.logInitialized, 0, val);
                 }
 
-                if (errno == BuilderOptions.outputMap)
+                if (errno == PdfTokenType.outputMap)
                 {
                     long[] entry = new long[] { objNum, prevGen, prevOffset };
                     entries.Add(entry);
@@ -1989,7 +1989,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                if (errno == BuilderOptions.cancelSet)
+                if (errno == PdfTokenType.cancelSet)
                 {
                     PdfCosDictionary triler = this.outputLength.ListDirectory(this.logInitialized, 0, 0);
                     if (triler[PdfNames.Encrypt] != null)
@@ -2028,12 +2028,12 @@ namespace Mivoza.Pdf.Pcl
                     this.outputMap.Insert(0, newTriler);
                 }
 
-                if (errno == BuilderOptions.parentMessage)
+                if (errno == PdfTokenType.parentMessage)
                 {
                     this.syncObjectAvailable.ReadByte();
                 }
             }
-            while (errno != BuilderOptions.logInitialized);
+            while (errno != PdfTokenType.logInitialized);
 
             FindMenu(maxObj + 1);
 
@@ -2053,14 +2053,14 @@ namespace Mivoza.Pdf.Pcl
 
         private PdfCosDictionary RegisterServer(ref PdfCosObject syncObjectAvailable, ref PdfCosObject outputLength)
         {
-            BuilderOptions errno;
+            PdfTokenType errno;
             long length = 0;
             long offset = 0;
             PdfCosDictionary dic = null;
 
             this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
 
-            if (errno == BuilderOptions.cancelSet)
+            if (errno == PdfTokenType.cancelSet)
             {
                 dic = this.outputLength.ListDirectory(this.logInitialized, 0, 0);
 
@@ -2094,13 +2094,13 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            while (errno != BuilderOptions.colorSet && errno != BuilderOptions.idHandle &&
-                    errno != BuilderOptions.parentMessage && errno != BuilderOptions.logInitialized)
+            while (errno != PdfTokenType.colorSet && errno != PdfTokenType.idHandle &&
+                    errno != PdfTokenType.parentMessage && errno != PdfTokenType.logInitialized)
             {
                 this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
             }
 
-            if (errno == BuilderOptions.colorSet)
+            if (errno == PdfTokenType.colorSet)
             {
                 // handle stream, we need to find endstream token
                 int valch = this.syncObjectAvailable.ReadByte();
@@ -2121,7 +2121,7 @@ namespace Mivoza.Pdf.Pcl
                     this.syncObjectAvailable.Position = offset + length;
                     this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
 
-                    if (errno != BuilderOptions.childName)
+                    if (errno != PdfTokenType.childName)
                     {
                         this.syncObjectAvailable.Position = offset;
 

@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.Pcl
             bool done = false;
             int tokenLength = 0;
             int tokenCount = 0;
-            BuilderOptions tokenType;
+            PdfTokenType tokenType;
             PdfObjectParser parser = new PdfObjectParser(stream);
 
             while (!done)
@@ -304,19 +304,19 @@ namespace Mivoza.Pdf.Pcl
 
                 switch (tokenType)
                 {
-                    case BuilderOptions.childName:
-                    case BuilderOptions.logInitialized:
+                    case PdfTokenType.childName:
+                    case PdfTokenType.logInitialized:
                         done = true;
                         break;
 
                     // A bfrange destination array: the tokens up to its closing token are
                     // gathered, then the whole range entry is handled at once.
-                    case BuilderOptions.firstWrapper:
-                        while (tokenType != BuilderOptions.idCache &&
-                            tokenType != BuilderOptions.childName &&
-                            tokenType != BuilderOptions.logInitialized)
+                    case PdfTokenType.firstWrapper:
+                        while (tokenType != PdfTokenType.idCache &&
+                            tokenType != PdfTokenType.childName &&
+                            tokenType != PdfTokenType.logInitialized)
                         {
-                            if (tokenType == BuilderOptions.firstWrapper)
+                            if (tokenType == PdfTokenType.firstWrapper)
                             {
                                 if (tokenLength > entry.Length - entryLength)
                                 {
@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.Pcl
                                 Array.Copy(token, 0, entry, entryLength, tokenLength);
                                 entryLength += tokenLength;
                             }
-                            else if (tokenType == BuilderOptions.nextNames)
+                            else if (tokenType == PdfTokenType.nextNames)
                             {
                                 if (2 * tokenLength + 2 > entry.Length - entryLength)
                                 {
@@ -345,7 +345,7 @@ namespace Mivoza.Pdf.Pcl
                             tokenLength = parser.UncheckDirectory.ShowWindow(token, out tokenType);
                         }
 
-                        if (tokenType == BuilderOptions.idCache)
+                        if (tokenType == PdfTokenType.idCache)
                         {
                             if (tokenLength > entry.Length - entryLength)
                             {
@@ -366,7 +366,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         break;
 
-                    case BuilderOptions.nextNames:
+                    case PdfTokenType.nextNames:
                         if (2 * tokenLength + 2 > entry.Length - entryLength)
                         {
                             return;
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         break;
 
-                    case BuilderOptions.valuesSet:
+                    case PdfTokenType.valuesSet:
                         // Keywords are read as ASCII text through the WinAnsi table.
                         string keyword = CommandList.ProcessToolbar.ShowFunction(token, 0, tokenLength);
                         if (keyword == "beginbfchar")

@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Pcl
         /// picks the case, and the length check stops a longer token that shares a prefix from
         /// matching.
         /// </summary>
-        internal static BuilderOptions InsertMethod(byte[] token, int length)
+        internal static PdfTokenType InsertMethod(byte[] token, int length)
         {
             // A zero length never reads token[0] and gives valuesSet.
             if (length > 0)
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Pcl
                     case (byte)'R':
                         if (length == 1 && token[0] == (byte)'R')
                         {
-                            return BuilderOptions.namesEnabled;
+                            return PdfTokenType.namesEnabled;
                         }
                         break;
                     case (byte)'f':
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'a' && token[2] == (Byte)'l' &&
                             token[3] == (byte)'s' && token[4] == (byte)'e')
                         {
-                            return BuilderOptions.values;
+                            return PdfTokenType.values;
                         }
                         break;
                     case (byte)'e':
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
                             token[3] == (byte)'o' && token[4] == (byte)'b' &&
                             token[5] == (byte)'j')
                         {
-                            return BuilderOptions.idHandle;
+                            return PdfTokenType.idHandle;
                         }
                         if (length == 9 && token[0] == (byte)'e' &&
                             token[1] == (byte)'n' && token[2] == (Byte)'d' &&
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Pcl
                             token[5] == (byte)'r' && token[6] == (byte)'e' &&
                             token[7] == (byte)'a' && token[8] == (byte)'m')
                         {
-                            return BuilderOptions.childName;
+                            return PdfTokenType.childName;
                         }
                         break;
                     case (byte)'n':
@@ -104,14 +104,14 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'u' && token[2] == (Byte)'l' &&
                             token[3] == (byte)'l')
                         {
-                            return BuilderOptions.versionInstance;
+                            return PdfTokenType.versionInstance;
                         }
                         break;
                     case (byte)'o':
                         if (length == 3 && token[0] == (byte)'o' &&
                             token[1] == (byte)'b' && token[2] == (Byte)'j')
                         {
-                            return BuilderOptions.outputMap;
+                            return PdfTokenType.outputMap;
                         }
                         break;
                     case (byte)'s':
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl
                             token[3] == (byte)'e' && token[4] == (byte)'a' &&
                             token[5] == (byte)'m')
                         {
-                            return BuilderOptions.colorSet;
+                            return PdfTokenType.colorSet;
                         }
                         if (length == 9 && token[0] == (byte)'s' &&
                             token[1] == (byte)'t' && token[2] == (Byte)'a' &&
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Pcl
                             token[5] == (byte)'x' && token[6] == (byte)'r' &&
                             token[7] == (byte)'e' && token[8] == (byte)'f')
                         {
-                            return BuilderOptions.previousOptions;
+                            return PdfTokenType.previousOptions;
                         }
                         break;
                     case (byte)'t':
@@ -136,14 +136,14 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'r' && token[2] == (Byte)'u' &&
                             token[3] == (byte)'e')
                         {
-                            return BuilderOptions.parentFilter;
+                            return PdfTokenType.parentFilter;
                         }
                         if (length == 7 && token[0] == (byte)'t' &&
                             token[1] == (byte)'r' && token[2] == (Byte)'a' &&
                             token[3] == (byte)'i' && token[4] == (byte)'l' &&
                             token[5] == (byte)'e' && token[6] == (byte)'r')
                         {
-                            return BuilderOptions.previousVariable;
+                            return PdfTokenType.previousVariable;
                         }
                         break;
                     case (byte)'x':
@@ -151,13 +151,13 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'r' && token[2] == (Byte)'e' &&
                             token[3] == (byte)'f')
                         {
-                            return BuilderOptions.parentSession;
+                            return PdfTokenType.parentSession;
                         }
                         break;
                 }
             }
             // Any bare word that is not one of the listed keywords falls through to valuesSet.
-            return BuilderOptions.valuesSet;
+            return PdfTokenType.valuesSet;
         }
 
         /// <summary>
@@ -202,10 +202,10 @@ namespace Mivoza.Pdf.Pcl
         /// by buffer.Length. If the first byte starts no number, it is pushed back and 0 is
         /// returned.
         /// </summary>
-        internal int ProcessAspect(byte[] buffer, out BuilderOptions tokenType)
+        internal int ProcessAspect(byte[] buffer, out PdfTokenType tokenType)
         {
             int num = 0;
-            tokenType = BuilderOptions.syncObjectAvailable;
+            tokenType = PdfTokenType.syncObjectAvailable;
             bool flag = false;
             bool flag2 = false;
             int num2 = this.stream.ReadByte();
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Pcl
                 // A leading '.' skips the integer part and goes straight to the fraction loop.
                 case '.':
                     buffer[num++] = (byte)num2;
-                    tokenType = BuilderOptions.outputLength;
+                    tokenType = PdfTokenType.outputLength;
                     flag = true;
                     break;
                 case '+':
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Pcl
                         // stays in the stream.
                         case '.':
                             buffer[num++] = (byte)num2;
-                            tokenType = BuilderOptions.outputLength;
+                            tokenType = PdfTokenType.outputLength;
                             flag = true;
                             flag3 = true;
                             break;
@@ -683,7 +683,7 @@ namespace Mivoza.Pdf.Pcl
         /// return 0 and report only their kind. A stray ')' or a single '&gt;' makes it return -1
         /// with parentMessage.
         /// </summary>
-        internal int ShowWindow(byte[] buffer, out BuilderOptions tokenType)
+        internal int ShowWindow(byte[] buffer, out PdfTokenType tokenType)
         {
             int result = 0;
             int num = 0;
@@ -695,7 +695,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     case -1:
                         {
-                            tokenType = BuilderOptions.logInitialized;
+                            tokenType = PdfTokenType.logInitialized;
                             return result;
                         }
                     case 0:
@@ -718,18 +718,18 @@ namespace Mivoza.Pdf.Pcl
                     case 47:
                         {
                             result = ListDirectory(buffer);
-                            tokenType = BuilderOptions.activeData;
+                            tokenType = PdfTokenType.activeData;
                             return result;
                         }
                     case 40:
                         {
                             result = TestToolbox(buffer);
-                            tokenType = BuilderOptions.nextNames;
+                            tokenType = PdfTokenType.nextNames;
                             return result;
                         }
                     case 41:
                         {
-                            tokenType = BuilderOptions.parentMessage;
+                            tokenType = PdfTokenType.parentMessage;
                             flag = false;
                             break;
                         }
@@ -741,12 +741,12 @@ namespace Mivoza.Pdf.Pcl
                             num = this.stream.ReadByte();
                             if (num == 60)
                             {
-                                tokenType = BuilderOptions.cancelSet;
+                                tokenType = PdfTokenType.cancelSet;
                                 return result;
                             }
                             this.stream.Seek(-1, SeekOrigin.Current);
                             result = ShowFunction(buffer);
-                            tokenType = BuilderOptions.nextNames;
+                            tokenType = PdfTokenType.nextNames;
                             return result;
                         }
                     case 62:
@@ -756,31 +756,31 @@ namespace Mivoza.Pdf.Pcl
                             num = this.stream.ReadByte();
                             if (num == 62)
                             {
-                                tokenType = BuilderOptions.nextNode;
+                                tokenType = PdfTokenType.nextNode;
                                 return result;
                             }
-                            tokenType = BuilderOptions.parentMessage;
+                            tokenType = PdfTokenType.parentMessage;
                             flag = false;
                             break;
                         }
                     case 91:
                         {
-                            tokenType = BuilderOptions.firstWrapper;
+                            tokenType = PdfTokenType.firstWrapper;
                             return result;
                         }
                     case 93:
                         {
-                            tokenType = BuilderOptions.idCache;
+                            tokenType = PdfTokenType.idCache;
                             return result;
                         }
                     case 123:
                         {
-                            tokenType = BuilderOptions.pathInitialized;
+                            tokenType = PdfTokenType.pathInitialized;
                             return result;
                         }
                     case 125:
                         {
-                            tokenType = BuilderOptions.timerPosition;
+                            tokenType = PdfTokenType.timerPosition;
                             return result;
                         }
                     case 43:
@@ -814,7 +814,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                 }
             }
-            tokenType = BuilderOptions.parentMessage;
+            tokenType = PdfTokenType.parentMessage;
             return -1;
         }
     }

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Pcl
             int x = 0;
             int t1 = 0;
             int xy = 0;
-            BuilderOptions obj;
+            PdfTokenType obj;
             int len;
             PdfCosArray array = new PdfCosArray();
 
@@ -40,8 +40,8 @@ namespace Mivoza.Pdf.Pcl
 
                 switch (obj)
                 {
-                    case BuilderOptions.syncObjectAvailable:
-                    case BuilderOptions.namesEnabled:
+                    case PdfTokenType.syncObjectAvailable:
+                    case PdfTokenType.namesEnabled:
                         break;
                     default:
                         if (xy > 0)
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Pcl
 
                 }
 
-                if (obj == BuilderOptions.syncObjectAvailable && xy == 2)
+                if (obj == PdfTokenType.syncObjectAvailable && xy == 2)
                 {
                     array.Add(new PdfCosNumber(x));
                     x = t1;
@@ -66,18 +66,18 @@ namespace Mivoza.Pdf.Pcl
 
                 switch (obj)
                 {
-                    case BuilderOptions.previousVariable:
-                    case BuilderOptions.outputMap:
-                    case BuilderOptions.idHandle:
-                    case BuilderOptions.nextNode:
-                    case BuilderOptions.pathInitialized:
-                    case BuilderOptions.timerPosition:
+                    case PdfTokenType.previousVariable:
+                    case PdfTokenType.outputMap:
+                    case PdfTokenType.idHandle:
+                    case PdfTokenType.nextNode:
+                    case PdfTokenType.pathInitialized:
+                    case PdfTokenType.timerPosition:
                         return null;
 
-                    case BuilderOptions.idCache: // unknown item reached,ignore
+                    case PdfTokenType.idCache: // unknown item reached,ignore
                         array.FindMenu = false; return array;
 
-                    case BuilderOptions.syncObjectAvailable: // validated number, obj filled
+                    case PdfTokenType.syncObjectAvailable: // validated number, obj filled
                         if (xy == 0)
                         {
                             x = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         xy++;
                         break;
-                    case BuilderOptions.namesEnabled: // validated object is reference
+                    case PdfTokenType.namesEnabled: // validated object is reference
 
                         if (xy != 2)
                         {
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Pcl
 
                         xy = 0;
                         break;
-                    case BuilderOptions.firstWrapper: // array
+                    case PdfTokenType.firstWrapper: // array
                         PdfCosArray inArray = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
                         if (inArray == null)
                         {
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Pcl
 
                         array.Add(inArray);
                         break;
-                    case BuilderOptions.cancelSet: // dictionary        
+                    case PdfTokenType.cancelSet: // dictionary        
                         PdfCosDictionary dic = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
                         if (dic == null)
                         {
@@ -116,13 +116,13 @@ namespace Mivoza.Pdf.Pcl
                         }
                         array.Add(dic);
                         break;
-                    case BuilderOptions.activeData: // name
+                    case PdfTokenType.activeData: // name
                         array.Add(PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
                         break;
-                    case BuilderOptions.outputLength: // number
+                    case PdfTokenType.outputLength: // number
                         array.Add(new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, len)));
                         break;
-                    case BuilderOptions.nextNames: // string
+                    case PdfTokenType.nextNames: // string
                         byte[] val = new byte[len];
                         System.Array.Copy(syncObjectAvailable, val, len);
                         val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
@@ -134,13 +134,13 @@ namespace Mivoza.Pdf.Pcl
                         strobj.BinaryValue = val;
                         array.Add(strobj);
                         break;
-                    case BuilderOptions.parentFilter:
+                    case PdfTokenType.parentFilter:
                         array.Add(new PdfCosBoolean(true));
                         break;
-                    case BuilderOptions.values:
+                    case PdfTokenType.values:
                         array.Add(new PdfCosBoolean(false));
                         break;
-                    case BuilderOptions.versionInstance:
+                    case PdfTokenType.versionInstance:
                         array.Add(PdfCosNull.ExitAddin);
                         break;
                     default: // badly formedobj, exit
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal Dictionary<PdfCosName, PdfCosObject> TestToolbox(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
         {
-            BuilderOptions obj;
+            PdfTokenType obj;
             string ckey = null;
             PdfCosObject cobj;
             int len;
@@ -180,15 +180,15 @@ namespace Mivoza.Pdf.Pcl
                 while (swt)
                 {
                     swt = false;
-                    if (obj == BuilderOptions.nextNode)
+                    if (obj == PdfTokenType.nextNode)
                     {
                         return dic;
                     }
-                    else if (obj == BuilderOptions.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D'))
+                    else if (obj == PdfTokenType.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D'))
                     {
                         return dic;
                     }
-                    else if (obj != BuilderOptions.activeData)
+                    else if (obj != PdfTokenType.activeData)
                     {
                         return null;
                     }
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Pcl
 
                     switch (obj)
                     {
-                        case BuilderOptions.firstWrapper: // array
+                        case PdfTokenType.firstWrapper: // array
                             cobj = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
                             if (cobj == null)
                             {
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Pcl
                             }
 
                             break;
-                        case BuilderOptions.cancelSet: // dictionary
+                        case PdfTokenType.cancelSet: // dictionary
                             cobj = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
                             if (cobj == null)
                             {
@@ -218,13 +218,13 @@ namespace Mivoza.Pdf.Pcl
                             }
 
                             break;
-                        case BuilderOptions.activeData: // name
+                        case PdfTokenType.activeData: // name
                             cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
                             break;
-                        case BuilderOptions.outputLength: // number
+                        case PdfTokenType.outputLength: // number
                             cobj = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, len));
                             break;
-                        case BuilderOptions.nextNames: // string
+                        case PdfTokenType.nextNames: // string
                             byte[] val = new byte[len];
                             System.Array.Copy(syncObjectAvailable, val, len);
                             val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
@@ -239,23 +239,23 @@ namespace Mivoza.Pdf.Pcl
                             }
 
                             break;
-                        case BuilderOptions.parentFilter:
+                        case PdfTokenType.parentFilter:
                             cobj = new PdfCosBoolean(true);
                             break;
-                        case BuilderOptions.values:
+                        case PdfTokenType.values:
                             cobj = new PdfCosBoolean(false);
                             break;
-                        case BuilderOptions.versionInstance:
+                        case PdfTokenType.versionInstance:
                             cobj = PdfCosNull.ExitAddin;
                             break;
-                        case BuilderOptions.syncObjectAvailable: // number or reference
+                        case PdfTokenType.syncObjectAvailable: // number or reference
                            objn = AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
                             len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
                             if (len < 0)
                             {
                                 return null;
                             }
-                            if ((obj == BuilderOptions.nextNode || obj == BuilderOptions.activeData) || (obj == BuilderOptions.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D')))
+                            if ((obj == PdfTokenType.nextNode || obj == PdfTokenType.activeData) || (obj == PdfTokenType.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D')))
                             {
                                 PdfCosName key;
                                 key = PdfNames.GetMatchingName("/" + ckey);
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Pcl
                                 swt = true;
                                 continue;
                             }
-                            else if (obj == BuilderOptions.syncObjectAvailable)
+                            else if (obj == PdfTokenType.syncObjectAvailable)
                             {    
                                 f = AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
                                 len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
@@ -271,7 +271,7 @@ namespace Mivoza.Pdf.Pcl
                                 {
                                     return null;
                                 }
-                                if (obj == BuilderOptions.namesEnabled)
+                                if (obj == PdfTokenType.namesEnabled)
                                 {
                                     cobj = new ClientInfo((int)objn, (int)f);
                                     break;
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal PdfCosObject ShowFunction(byte[] syncObjectAvailable, int outputLength)
         {
-            BuilderOptions obj;
+            PdfTokenType obj;
             PdfCosObject resultToken = null;
             int num = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
             if (num < 0)
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Pcl
 
             switch (obj)
             {
-                case BuilderOptions.firstWrapper:
+                case PdfTokenType.firstWrapper:
                     resultToken = ProcessAspect(syncObjectAvailable, 0, 0);
                     if (resultToken == null)
                     {
@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case BuilderOptions.cancelSet:
+                case PdfTokenType.cancelSet:
                     var valueDictionary = TestToolbox(syncObjectAvailable, 0, 0);
                     if (valueDictionary == null)
                     {
@@ -327,23 +327,23 @@ namespace Mivoza.Pdf.Pcl
                     (resultToken as PdfCosDictionaryContainer).OrderRegistry = outputLength;
                     (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = outputLength;
                     break;
-                case BuilderOptions.activeData:
+                case PdfTokenType.activeData:
                     resultToken = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
-                case BuilderOptions.syncObjectAvailable:
-                case BuilderOptions.outputLength:
+                case PdfTokenType.syncObjectAvailable:
+                case PdfTokenType.outputLength:
                     resultToken = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, num));
                     break;
-                case BuilderOptions.nextNames:
+                case PdfTokenType.nextNames:
                     resultToken = new PdfCosString(AspectEditor.DisconnectWindow(syncObjectAvailable, 0, num));
                     break;
-                case BuilderOptions.parentFilter:
+                case PdfTokenType.parentFilter:
                     resultToken = new PdfCosBoolean(true);
                     break;
-                case BuilderOptions.values:
+                case PdfTokenType.values:
                     resultToken = new PdfCosBoolean(false);
                     break;
-                case BuilderOptions.versionInstance:
+                case PdfTokenType.versionInstance:
                     resultToken = new PdfCosNull();
                     break;
                 default:
@@ -362,13 +362,13 @@ namespace Mivoza.Pdf.Pcl
             long fpos = 0;
             PdfBlockStream h = null;
 
-            BuilderOptions obj;
+            PdfTokenType obj;
             int num = outputLength.ShowWindow(syncObjectAvailable, out obj);
             if (num < 0)
             {
                 return null;
             }
-            if (obj != BuilderOptions.syncObjectAvailable)
+            if (obj != PdfTokenType.syncObjectAvailable)
             {
                 return null;
             }
@@ -379,7 +379,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            if (obj != BuilderOptions.syncObjectAvailable)
+            if (obj != PdfTokenType.syncObjectAvailable)
             {
                 return null;
             }
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Pcl
                 return null;
             }
           
-            if (obj != BuilderOptions.outputMap )
+            if (obj != PdfTokenType.outputMap )
             {
                 return null;
             }
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Pcl
             bool invalidToken = false;
             switch (obj)
             {
-                case BuilderOptions.firstWrapper:
+                case PdfTokenType.firstWrapper:
                     cobj = ProcessAspect(syncObjectAvailable, framenum, genNum);
                     if (cobj == null)
                     {
@@ -413,7 +413,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case BuilderOptions.cancelSet:
+                case PdfTokenType.cancelSet:
                     cobj = ListDirectory(syncObjectAvailable, framenum, genNum);
                     if (cobj == null)
                     {
@@ -421,13 +421,13 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case BuilderOptions.activeData:
+                case PdfTokenType.activeData:
                     cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
-                case BuilderOptions.outputLength:
+                case PdfTokenType.outputLength:
                     cobj = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, num));
                     break;
-                case BuilderOptions.nextNames:
+                case PdfTokenType.nextNames:
                     byte[] val = new byte[num];
                     System.Array.Copy(syncObjectAvailable, val, num);
                     val = namesEnabled.TestSymbol(val, (int)framenum, genNum);
@@ -441,29 +441,29 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case BuilderOptions.parentFilter:
+                case PdfTokenType.parentFilter:
                     cobj = new PdfCosBoolean(true);
                     break;
-                case BuilderOptions.values:
+                case PdfTokenType.values:
                     cobj = new PdfCosBoolean(false); 
                     break;
-                case BuilderOptions.versionInstance:
+                case PdfTokenType.versionInstance:
                     cobj = PdfCosNull.ExitAddin;
                     break;
-                case BuilderOptions.syncObjectAvailable: // number or reference
+                case PdfTokenType.syncObjectAvailable: // number or reference
                      int len1 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
                     num = outputLength.ShowWindow(syncObjectAvailable, out obj);
                     if (num < 0)
                     {
                         return null;
                     }
-                    if (obj == BuilderOptions.colorSet || obj == BuilderOptions.idHandle)
+                    if (obj == PdfTokenType.colorSet || obj == PdfTokenType.idHandle)
                     {
                         cobj = new PdfCosNumber(len1);
                         invalidToken = true;
                         break;
                     }
-                    else if (obj == BuilderOptions.syncObjectAvailable)
+                    else if (obj == PdfTokenType.syncObjectAvailable)
                     {
                         int len2 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
                         num = outputLength.ShowWindow(syncObjectAvailable, out obj);
@@ -471,7 +471,7 @@ namespace Mivoza.Pdf.Pcl
                         {
                             return null;
                         }
-                        if (obj == BuilderOptions.namesEnabled)
+                        if (obj == PdfTokenType.namesEnabled)
                         {
                             cobj = new ClientInfo(len1, len2);
                             break;
@@ -479,7 +479,7 @@ namespace Mivoza.Pdf.Pcl
                         
                     }
                     return null;
-                case BuilderOptions.idHandle:
+                case PdfTokenType.idHandle:
                     cobj = PdfCosNull.ExitAddin;
                     invalidToken = true;
                     break;
@@ -497,7 +497,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            if (obj == BuilderOptions.colorSet)
+            if (obj == PdfTokenType.colorSet)
             {
                 int ch; // skip EOL since this marks stream begin
                 ch = this.syncObjectAvailable.ReadByte();
@@ -522,7 +522,7 @@ namespace Mivoza.Pdf.Pcl
                     h = ReduceConfig(len, (int)framenum, genNum, namesEnabled, syncObjectAvailable);
                 }
             }
-            else if (obj == BuilderOptions.idHandle)
+            else if (obj == PdfTokenType.idHandle)
             {
                 fpos = 0;
             }

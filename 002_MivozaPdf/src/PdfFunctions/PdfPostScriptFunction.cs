@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.PdfFunctions
             bool success = true;
 
             int length = 0;
-            Pcl.BuilderOptions tokenType = Pcl.BuilderOptions.versionInstance;
+            Pcl.PdfTokenType tokenType = Pcl.PdfTokenType.versionInstance;
 
             int operatorIndex;
             string name;
@@ -122,16 +122,16 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 switch(tokenType)
                 {
-                    case (Pcl.BuilderOptions.logInitialized):
+                    case (Pcl.PdfTokenType.logInitialized):
                         success = false;
                         break;
-                    case (Pcl.BuilderOptions.syncObjectAvailable):
-                    case (Pcl.BuilderOptions.outputLength):
+                    case (Pcl.PdfTokenType.syncObjectAvailable):
+                    case (Pcl.PdfTokenType.outputLength):
                         double number = Pcl.AspectEditor.InsertMethod(buffer, 0, length);
                         instruction = new Instruction(InstructionType.Number, number);
                         instructions.Add(instruction);
                         break;
-                    case (Pcl.BuilderOptions.pathInitialized):
+                    case (Pcl.PdfTokenType.pathInitialized):
                         // opening '{'
                         start = instructions.Count;
                         secondStart = -1;
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.PdfFunctions
                                 break;
                             }
 
-                            if(tokenType == Pcl.BuilderOptions.pathInitialized)
+                            if(tokenType == Pcl.PdfTokenType.pathInitialized)
                             {
                                 // opening '{'
                                 secondStart = instructions.Count;
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.PdfFunctions
                                 }
                             }
 
-                            if (tokenType == Pcl.BuilderOptions.valuesSet)
+                            if (tokenType == Pcl.PdfTokenType.valuesSet)
                             {
                                 name = Pcl.CommandList.ProcessToolbar.ShowFunction(buffer, 0, length);
                                 if (name == "if")
@@ -218,14 +218,14 @@ namespace Mivoza.Pdf.PdfFunctions
                             }
                         }
                         break;
-                    case (Pcl.BuilderOptions.timerPosition):
+                    case (Pcl.PdfTokenType.timerPosition):
                         instruction = new Instruction();
                         instruction.Type = (InstructionType.Operator);
                         instruction.Value = (Array.IndexOf<string>(operatorNames, "return"));
                         instructions.Add(instruction);
                         return true;
 
-                    case (Pcl.BuilderOptions.valuesSet):
+                    case (Pcl.PdfTokenType.valuesSet):
                         name = Pcl.CommandList.ProcessToolbar.ShowFunction(buffer, 0, length);
 
                         operatorIndex = Array.IndexOf<string>(operatorNames, name);

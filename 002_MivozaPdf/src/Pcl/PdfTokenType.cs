@@ -3,7 +3,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Values are implicit, running from 0 to 23. Inserting a member shifts all later values.
     /// </summary>
-    internal enum BuilderOptions
+    internal enum PdfTokenType
     {
         syncObjectAvailable = 0, outputLength, namesEnabled, parentFilter, values,
         previousVariable, outputMap, idHandle, versionInstance, colorSet, childName,
