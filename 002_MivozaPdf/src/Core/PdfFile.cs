@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Core
 
 		private PdfSecurityHandler securityHandler;
 
-		private AddinTable parser;
+		private PdfFileParser parser;
 
 		public PdfFile(Stream stream)
 			: this(stream, null)
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Core
 			PdfEncryptionAlgorithm result = PdfEncryptionAlgorithm.None;
 			keySize = 0;
 			long position = stream.Position;
-			AddinTable fileParser = new AddinTable(stream);
+			PdfFileParser fileParser = new PdfFileParser(stream);
 			// If the primary load fails, loading from the directory at the starting position is
 			// tried as a fallback.
 			bool loaded = fileParser.EditAction();
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Core
 		{
 			bool result = false;
 			long position = stream.Position;
-			AddinTable fileParser = new AddinTable(stream);
+			PdfFileParser fileParser = new PdfFileParser(stream);
 			bool loaded = fileParser.EditAction();
 			if (!loaded)
 			{
@@ -574,7 +574,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal AddinTable SelectWindow
+		internal PdfFileParser SelectWindow
 		{
 			get
 			{
@@ -625,7 +625,7 @@ namespace Mivoza.Pdf.Core
 		private void OpenFile(Stream stream, string password)
 		{
 			long position = stream.Position;
-			parser = new AddinTable(stream);
+			parser = new PdfFileParser(stream);
 			bool loaded = parser.EditAction();
 			if (!loaded)
 			{
@@ -645,7 +645,7 @@ namespace Mivoza.Pdf.Core
 		private long LoadFileWithFeatures(Stream stream, string password, PdfDocumentFeatures features)
 		{
 			long position = stream.Position;
-			parser = new AddinTable(stream);
+			parser = new PdfFileParser(stream);
 			long xrefOffset = 0L;
 			bool loaded = parser.EditAction();
 			if (!loaded)

@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Pcl
             // an offset within a larger stream.
             long pos = handle.Position;
 
-            AddinTable doc = new AddinTable(handle);
+            PdfFileParser doc = new PdfFileParser(handle);
             doc.LoadDirectory(pos);
 
             // These three steps run in this order after LoadDirectory and before the root

@@ -9,7 +9,7 @@ using Mivoza.Pdf.Core.Security;
 namespace Mivoza.Pdf.Pcl
 {
     // Reads the cross-reference data of an existing pdf file and loads its objects on demand.
-    internal class AddinTable
+    internal class PdfFileParser
     {
         private GroupToken syncObjectAvailable;
         private PdfObjectParser outputLength;
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
         private byte[] logInitialized = new byte[1024 * 1024];
         private HashSet<long> readSections = new HashSet<long>();
 
-        internal AddinTable(Stream syncObjectAvailable)
+        internal PdfFileParser(Stream syncObjectAvailable)
         {
             this.syncObjectAvailable = new GroupToken(syncObjectAvailable);
             this.outputLength = new PdfObjectParser(this.syncObjectAvailable);
