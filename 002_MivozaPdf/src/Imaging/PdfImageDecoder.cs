@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Imaging
 
 					case "/LZWDecode":
 					case "/LZW":
-						ActivatorSite lzw = new ActivatorSite(decodeParmsArray[i] as PdfCosDictionary);
+						LzwDecoder lzw = new LzwDecoder(decodeParmsArray[i] as PdfCosDictionary);
 						lzw.ShowFunction();
 						lzw.ShowWindow((Stream)inStream, (Stream)outStream);
 						break;

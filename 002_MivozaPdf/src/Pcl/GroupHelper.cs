@@ -642,7 +642,7 @@ namespace Mivoza.Pdf.Pcl
 						decodeParms[PdfNames.Columns] = tiffFrame[PdfNames.Width];
 						decodeParms[PdfNames.Predictor] = new PdfCosNumber(2);
 
-						ActivatorSite decoder = new ActivatorSite(null);
+						LzwDecoder decoder = new LzwDecoder(null);
 						for (int i = 0; i < this.strips.Count; i++)
 						{
 							decoder.ListDirectory(null, false);
@@ -994,7 +994,7 @@ namespace Mivoza.Pdf.Pcl
 					PdfMemoryStream lzwOutputStream = new PdfMemoryStream(8 * 1024 * 1024);
 
 					// lzw post prediction (only keep original tiff predictor value)
-					ActivatorSite lzwDecoder = new ActivatorSite(null, true);
+					LzwDecoder lzwDecoder = new LzwDecoder(null, true);
 					int[] sample = new int[4];
 
 					int colPosition = 0;
@@ -1242,7 +1242,7 @@ namespace Mivoza.Pdf.Pcl
 					PdfMemoryStream lzwOutputStream = new PdfMemoryStream(8 * 1024 * 1024);
 
 					// lzw post prediction (only keep original tiff predictor value)
-					ActivatorSite lzwDecoder = new ActivatorSite(null, true);
+					LzwDecoder lzwDecoder = new LzwDecoder(null, true);
 					int[] sample = new int[4];
 
 					int colPosition = 0;

@@ -1,7 +1,7 @@
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// The state of the LZW decoder (ActivatorSite): the string table of 12-bit codes and the
+    /// The state of the LZW decoder (LzwDecoder): the string table of 12-bit codes and the
     /// bytes of the sequence being written out.
     /// </summary>
     internal class PageCollection

@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Pcl
                }
                else if (filterName == "/LZWDecode" || filterName == "/LZW")
                {
-                  ActivatorSite _lzw = new ActivatorSite(decodeParameters[i] as PdfCosDictionary);
+                  LzwDecoder _lzw = new LzwDecoder(decodeParameters[i] as PdfCosDictionary);
                   // Must run before ShowWindow; decode errors are swallowed and whatever was
                   // written before the failure is kept.
                   _lzw.ShowFunction();

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
     /// last byte, length and prefix code, so a sequence is rebuilt by walking prefixes from its
     /// last byte back to its first.
     /// </summary>
-    internal class ActivatorSite
+    internal class LzwDecoder
     {
 
         private PageCollection state;
@@ -20,13 +20,13 @@ namespace Mivoza.Pdf.Pcl
         private int nextCode;
         private int sequenceLength;
 
-        internal ActivatorSite(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters)
+        internal LzwDecoder(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters)
             : this(parameters, false)
         {
 
         }
 
-        internal ActivatorSite(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters, bool alternateReader)
+        internal LzwDecoder(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters, bool alternateReader)
         {
             ListDirectory(parameters, alternateReader);
         }
