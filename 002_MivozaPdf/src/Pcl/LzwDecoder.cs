@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (alternateReader)
             {
-                this.bitReader = new AddinQueue();
+                this.bitReader = new ChainedBitStreamReader();
             }
             else
             {

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Bit reader that continues from a queued follow-on stream once the current one runs out.
 	/// </summary>
-	internal class AddinQueue : BitStreamReader
+	internal class ChainedBitStreamReader : BitStreamReader
 	{
 		private Stream m_backStream;
 
@@ -18,12 +18,12 @@ namespace Mivoza.Pdf.Pcl
 
 		private int m_buffer;
 
-		internal AddinQueue()
+		internal ChainedBitStreamReader()
 			: base()
 		{
 		}
 
-		public AddinQueue(Stream stream)
+		public ChainedBitStreamReader(Stream stream)
 			: base(stream)
 		{
 		}
