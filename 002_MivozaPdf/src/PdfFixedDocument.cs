@@ -248,7 +248,7 @@ namespace Mivoza.Pdf
 
             for (int i = 0; i < array.Length; i++)
             {
-                ClientInfo ocgIndirectReference = array[i] as ClientInfo;
+                PdfCosIndirectReference ocgIndirectReference = array[i] as PdfCosIndirectReference;
                 if (ocgIndirectReference != null)
                 {
                     for (int j = 0; j < this.optionalContentProperties.ListDirectory.Count; j++)

@@ -248,7 +248,7 @@ namespace Mivoza.Pdf
                                 {
                                     for (int i = 0; i < onArray.Length; i++)
                                     {
-                                        ClientInfo cosReference = onArray[i] as ClientInfo;
+                                        PdfCosIndirectReference cosReference = onArray[i] as PdfCosIndirectReference;
 
                                         if ((cosReference != null) && (cosReference.PrintCondition == ocgItem.OriginalObjectNumber))
                                         {
@@ -264,7 +264,7 @@ namespace Mivoza.Pdf
                                 {
                                     for (int i = 0; i < offArray.Length; i++)
                                     {
-                                        ClientInfo cosReference = offArray[i] as ClientInfo;
+                                        PdfCosIndirectReference cosReference = offArray[i] as PdfCosIndirectReference;
 
                                         if ((cosReference != null) && (cosReference.PrintCondition == ocgItem.OriginalObjectNumber))
                                         {
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf
                                 {
                                     for (int i = 0; i < lockedArray.Length; i++)
                                     {
-                                        ClientInfo cosReference = lockedArray[i] as ClientInfo;
+                                        PdfCosIndirectReference cosReference = lockedArray[i] as PdfCosIndirectReference;
 
                                         if ((cosReference != null) && (cosReference.PrintCondition == ocgItem.OriginalObjectNumber))
                                         {
@@ -325,7 +325,7 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    ClientInfo contentsReference = base.ContentStreamContainer[PdfNames.Contents] as ClientInfo;
+                    PdfCosIndirectReference contentsReference = base.ContentStreamContainer[PdfNames.Contents] as PdfCosIndirectReference;
 
                     if (contentsReference != null)
                     {

@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Core
 					}
 					else
 					{
-						ClientInfo objectReference = new ClientInfo((int)objectNumber, 0);
+						PdfCosIndirectReference objectReference = new PdfCosIndirectReference((int)objectNumber, 0);
 						pdfCosObject = parser.GenerateMenu(objectReference, securityHandler);
 						// The parsed object is cached on its entry, so later calls skip parsing.
 						// Only generation 0 is looked up.
@@ -380,7 +380,7 @@ namespace Mivoza.Pdf.Core
 					PdfPageDirectDestination directDestination = link.Destination as PdfPageDirectDestination;
 					if (directDestination != null)
 					{
-						ClientInfo pageReference = directDestination.CopyMemory[0] as ClientInfo;
+						PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 						if (pageReference != null)
 						{
 							// A negative index means the referenced page is not in this document,
@@ -403,7 +403,7 @@ namespace Mivoza.Pdf.Core
 							directDestination = (goToAction.Destination as PdfPageDirectDestination);
 							if (directDestination != null)
 							{
-								ClientInfo actionPageReference = directDestination.CopyMemory[0] as ClientInfo;
+								PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 								if (actionPageReference != null)
 								{
 									int actionPageIndex = parser.OrderPartition(actionPageReference.PrintCondition);
@@ -442,7 +442,7 @@ namespace Mivoza.Pdf.Core
 				PdfPageDirectDestination directDestination = namedDestinations[i].Destination as PdfPageDirectDestination;
 				if (directDestination != null)
 				{
-					ClientInfo pageReference = directDestination.CopyMemory[0] as ClientInfo;
+					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
 						int pageIndex = parser.OrderPartition(pageReference.PrintCondition);
@@ -494,7 +494,7 @@ namespace Mivoza.Pdf.Core
 				PdfPageDirectDestination directDestination = outlineItem.Destination as PdfPageDirectDestination;
 				if (directDestination != null)
 				{
-					ClientInfo pageReference = directDestination.CopyMemory[0] as ClientInfo;
+					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
 						int pageIndex = parser.OrderPartition(pageReference.PrintCondition);
@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Core
 						directDestination = (goToAction.Destination as PdfPageDirectDestination);
 						if (directDestination != null)
 						{
-							ClientInfo actionPageReference = directDestination.CopyMemory[0] as ClientInfo;
+							PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 							if (actionPageReference != null)
 							{
 								int actionPageIndex = parser.OrderPartition(actionPageReference.PrintCondition);

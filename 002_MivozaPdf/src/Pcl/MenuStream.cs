@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Pcl
         {
             PdfCosArray arrayEntity = containerEntity[PdfNames.Annots] as PdfCosArray;
 
-            // Entries that are neither a dictionary nor a ClientInfo reference are dropped from
+            // Entries that are neither a dictionary nor a PdfCosIndirectReference reference are dropped from
             // the new array.
             if(arrayEntity!=null)
             {
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        ClientInfo entityReference= arrayEntity[i] as ClientInfo;
+                        PdfCosIndirectReference entityReference= arrayEntity[i] as PdfCosIndirectReference;
                         if (entityReference != null)
                         {
                             array.Add(entityReference);

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Pcl
         {
             namesEnabled = new ContextCollection();
 
-            ClientInfo prevEncrypt = outputMap[0]["/Encrypt"] as ClientInfo;
+            PdfCosIndirectReference prevEncrypt = outputMap[0]["/Encrypt"] as PdfCosIndirectReference;
             if (prevEncrypt != null)
             {
                 PdfCosDictionaryContainer encrypt = GenerateMenu(prevEncrypt, namesEnabled) as PdfCosDictionaryContainer;
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Pcl
 
             namesEnabled = new ContextCollection();
 
-            ClientInfo prevEncrypt = outputMap[0]["/Encrypt"] as ClientInfo;
+            PdfCosIndirectReference prevEncrypt = outputMap[0]["/Encrypt"] as PdfCosIndirectReference;
             if (prevEncrypt != null)
             {
                 PdfCosDictionaryContainer encrypt = GenerateMenu(prevEncrypt, namesEnabled) as PdfCosDictionaryContainer;
@@ -106,8 +106,8 @@ namespace Mivoza.Pdf.Pcl
 
         internal void BuildOutline()
         {
-            ClientInfo rootRef;
-            rootRef = outputMap[0][PdfNames.Root] as ClientInfo;
+            PdfCosIndirectReference rootRef;
+            rootRef = outputMap[0][PdfNames.Root] as PdfCosIndirectReference;
 
             if (rootRef == null)
             {
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Pcl
             versionInstance = idHandle[PdfNames.OCProperties] as PdfCosDictionary;
             if (versionInstance == null)
             {
-                var ocPropertiesRef = idHandle[PdfNames.OCProperties] as ClientInfo;
+                var ocPropertiesRef = idHandle[PdfNames.OCProperties] as PdfCosIndirectReference;
                 if (ocPropertiesRef != null)
                 {
                     versionInstance = GenerateMenu(ocPropertiesRef, namesEnabled) as PdfCosDictionary;
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosDictionary d = versionInstance[PdfNames.D] as PdfCosDictionary;
                 if (d == null)
                 {
-                    var defaultConfigRef = versionInstance[PdfNames.D] as ClientInfo;
+                    var defaultConfigRef = versionInstance[PdfNames.D] as PdfCosIndirectReference;
                     if (defaultConfigRef != null)
                     {
                         d = GenerateMenu(defaultConfigRef, namesEnabled) as PdfCosDictionary;
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Pcl
                     PdfCosArray on = d[PdfNames.ON] as PdfCosArray;
                     if (on == null)
                     {
-                        var onRef = d[PdfNames.ON] as ClientInfo;
+                        var onRef = d[PdfNames.ON] as PdfCosIndirectReference;
                         if (onRef != null)
                         {
                             on = GenerateMenu(onRef, namesEnabled) as PdfCosArray;
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Pcl
                     PdfCosArray off = d[PdfNames.OFF] as PdfCosArray;
                     if (off == null)
                     {
-                        var offRef = d[PdfNames.OFF] as ClientInfo;
+                        var offRef = d[PdfNames.OFF] as PdfCosIndirectReference;
                         if (offRef != null)
                         {
                             off = GenerateMenu(offRef, namesEnabled) as PdfCosArray;
@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.Pcl
                     PdfCosArray locked = d[PdfNames.Locked] as PdfCosArray;
                     if (locked == null)
                     {
-                        var lockedRef = d[PdfNames.Locked] as ClientInfo;
+                        var lockedRef = d[PdfNames.Locked] as PdfCosIndirectReference;
                         if (lockedRef != null)
                         {
                             locked = GenerateMenu(lockedRef, namesEnabled) as PdfCosArray;
@@ -205,8 +205,8 @@ namespace Mivoza.Pdf.Pcl
 
         internal void ConnectResource()
         {
-            ClientInfo infoRef;
-            infoRef = outputMap[0][PdfNames.Info] as ClientInfo;
+            PdfCosIndirectReference infoRef;
+            infoRef = outputMap[0][PdfNames.Info] as PdfCosIndirectReference;
             if (infoRef != null)
             {
                 this.colorSet = GenerateMenu(infoRef, namesEnabled) as PdfCosDictionaryContainer;
@@ -228,7 +228,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal PdfCosDictionary CloneVector()
         {
-            ClientInfo catalogPagesRef = idHandle[PdfNames.Pages] as ClientInfo;
+            PdfCosIndirectReference catalogPagesRef = idHandle[PdfNames.Pages] as PdfCosIndirectReference;
             if (catalogPagesRef == null)
             {
                 throw new PdfInvalidDataException("Pages entry is missing in document catalog.");
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.Pcl
             // check pages count
             if (pages[PdfNames.Count] != null && pages[PdfNames.Count].Type == PdfCosObjectType.IndirectReference)
             {
-                PdfCosObject count = GenerateMenu(pages[PdfNames.Count] as ClientInfo, namesEnabled);
+                PdfCosObject count = GenerateMenu(pages[PdfNames.Count] as PdfCosIndirectReference, namesEnabled);
                 pages[PdfNames.Count] = count;
             }
 
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (kids == null)
             {
-                var oKids = node[PdfNames.Kids] as ClientInfo;
+                var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                 if (oKids != null)
                 {
                     kids = GenerateMenu(oKids, namesEnabled) as PdfCosArray;
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     for (int i = 0; i < kids.Length; i++)
                     {
-                        var oChild = kids[i] as ClientInfo;
+                        var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
                             var child = GenerateMenu(oChild, namesEnabled);
@@ -334,14 +334,14 @@ namespace Mivoza.Pdf.Pcl
 
             if (kids == null)
             {
-                var oKids = node[PdfNames.Kids] as ClientInfo;
+                var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                 if (oKids != null)
                 {
                     kids = GenerateMenu(oKids, namesEnabled) as PdfCosArray;
                 }
             }
 
-            var parentRef = node[PdfNames.Parent] as ClientInfo;
+            var parentRef = node[PdfNames.Parent] as PdfCosIndirectReference;
             if (parentRef != null)
             {
                 node[PdfNames.Parent] = GenerateMenu(parentRef, namesEnabled);
@@ -355,7 +355,7 @@ namespace Mivoza.Pdf.Pcl
 
                     if (child == null)
                     {
-                        var oChild = kids[i] as ClientInfo;
+                        var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
                             child = GenerateMenu(oChild, namesEnabled) as PdfCosDictionary;
@@ -388,7 +388,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (next == null)
                             {
-                                var oPar = par[PdfNames.Parent] as ClientInfo;
+                                var oPar = par[PdfNames.Parent] as PdfCosIndirectReference;
                                 if (oPar != null)
                                 {
                                     next = GenerateMenu(oPar, namesEnabled) as PdfCosDictionary;
@@ -431,7 +431,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (kids == null)
             {
-                var oKids = node[PdfNames.Kids] as ClientInfo;
+                var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                 if (oKids != null)
                 {
                     kids = GenerateMenu(oKids, namesEnabled) as PdfCosArray;
@@ -445,7 +445,7 @@ namespace Mivoza.Pdf.Pcl
                     var child = kids[i] as PdfCosDictionary;
                     if (child == null)
                     {
-                        var oChild = kids[i] as ClientInfo;
+                        var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
                             child = GenerateMenu(oChild, namesEnabled) as PdfCosDictionary;
@@ -489,7 +489,7 @@ namespace Mivoza.Pdf.Pcl
                             // load encoded stream 
                             if (stream != null && stream.GenerateMenu > 0 && stream.InternalStream == null)
                             {
-                                var length = stream[PdfNames.Length] as ClientInfo;
+                                var length = stream[PdfNames.Length] as PdfCosIndirectReference;
                                 if (length == null)
                                 {
                                     continue;
@@ -512,7 +512,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
 
                         case 'o':
-                            ClientInfo sRef = new ClientInfo((int)me.UncheckDirectory, 0);
+                            PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)me.UncheckDirectory, 0);
                             var objStream = GenerateMenu(sRef, namesEnabled) as PdfCosStream;
                             SortIcon(objStream, i);
                             break;
@@ -538,7 +538,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosDictionary names = parent[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
-                    var namesRef = idHandle[PdfNames.Names] as ClientInfo;
+                    var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
                     if (namesRef != null)
                     {
                         names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.Pcl
             }
             if (outputLength != null && outputLength.Type == PdfCosObjectType.IndirectReference)
             {
-                outputLength = GenerateMenu(outputLength as ClientInfo, namesEnabled);
+                outputLength = GenerateMenu(outputLength as PdfCosIndirectReference, namesEnabled);
             }
 
             if (outputLength != null)
@@ -580,7 +580,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (outlines == null)
             {
-                var outlinesRef = idHandle[PdfNames.Outlines] as ClientInfo;
+                var outlinesRef = idHandle[PdfNames.Outlines] as PdfCosIndirectReference;
                 if (outlinesRef != null)
                 {
                     outlines = GenerateMenu(outlinesRef, namesEnabled) as PdfCosDictionary;
@@ -600,7 +600,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosDictionary names = idHandle[PdfNames.Names] as PdfCosDictionary;
             if (names == null)
             {
-                var namesRef = idHandle[PdfNames.Names] as ClientInfo;
+                var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
                 if (namesRef != null)
                 {
                     names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
@@ -617,7 +617,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (javaScript == null)
                 {
-                    var jsRef = names[PdfNames.JavaScript] as ClientInfo;
+                    var jsRef = names[PdfNames.JavaScript] as PdfCosIndirectReference;
                     if (jsRef != null)
                     {
                         javaScript = GenerateMenu(jsRef, namesEnabled) as PdfCosDictionary;
@@ -637,7 +637,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosDictionary names = idHandle[PdfNames.Names] as PdfCosDictionary;
             if (names == null)
             {
-                var namesRef = idHandle[PdfNames.Names] as ClientInfo;
+                var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
                 if (namesRef != null)
                 {
                     names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
@@ -654,7 +654,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (embeddedFiles == null)
                 {
-                    var emlRef = names[PdfNames.EmbeddedFiles] as ClientInfo;
+                    var emlRef = names[PdfNames.EmbeddedFiles] as PdfCosIndirectReference;
                     if (emlRef != null)
                     {
                         embeddedFiles = GenerateMenu(emlRef, namesEnabled) as PdfCosDictionary;
@@ -674,7 +674,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosDictionary names = idHandle[PdfNames.Names] as PdfCosDictionary;
             if (names == null)
             {
-                var namesRef = idHandle[PdfNames.Names] as ClientInfo;
+                var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
                 if (namesRef != null)
                 {
                     names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (dests == null)
                 {
-                    var destsRef = names[PdfNames.Dests] as ClientInfo;
+                    var destsRef = names[PdfNames.Dests] as PdfCosIndirectReference;
                     if (destsRef != null)
                     {
                         dests = GenerateMenu(destsRef, namesEnabled) as PdfCosDictionary;
@@ -738,7 +738,7 @@ namespace Mivoza.Pdf.Pcl
                         //we need stream as array to simplify rendering
                         if (contents.Type == PdfCosObjectType.IndirectReference)
                         {
-                            ClientInfo indRef = contents as ClientInfo;
+                            PdfCosIndirectReference indRef = contents as PdfCosIndirectReference;
                             long c_id = indRef.PrintCondition;
                             contents = GenerateMenu(indRef, this.namesEnabled);
                             if (contents.Type == PdfCosObjectType.Cos)
@@ -756,7 +756,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosObject resources = page[PdfNames.Resources];
                         if (resources.Type == PdfCosObjectType.IndirectReference)
                         {
-                            resources = GenerateMenu(resources as ClientInfo, this.namesEnabled);
+                            resources = GenerateMenu(resources as PdfCosIndirectReference, this.namesEnabled);
                         }
 
                         if (resources == null)
@@ -768,37 +768,37 @@ namespace Mivoza.Pdf.Pcl
 
                         var res = resources as PdfCosDictionary;
                         // load resources refs
-                        var font = res[PdfNames.Font] as ClientInfo;
+                        var font = res[PdfNames.Font] as PdfCosIndirectReference;
                         if (font != null)
                         {
                             res[PdfNames.Font] = GenerateMenu(font, this.namesEnabled);
                         }
 
-                        var xObject = res[PdfNames.XObject] as ClientInfo;
+                        var xObject = res[PdfNames.XObject] as PdfCosIndirectReference;
                         if (xObject != null)
                         {
                             res[PdfNames.XObject] = GenerateMenu(xObject, this.namesEnabled);
                         }
 
-                        var colorSpace = res[PdfNames.ColorSpace] as ClientInfo;
+                        var colorSpace = res[PdfNames.ColorSpace] as PdfCosIndirectReference;
                         if (colorSpace != null)
                         {
                             res[PdfNames.ColorSpace] = GenerateMenu(colorSpace, this.namesEnabled);
                         }
 
-                        var pattern = res[PdfNames.Pattern] as ClientInfo;
+                        var pattern = res[PdfNames.Pattern] as PdfCosIndirectReference;
                         if (pattern != null)
                         {
                             res[PdfNames.Pattern] = GenerateMenu(pattern, this.namesEnabled);
                         }
 
-                        var shading = res[PdfNames.Shading] as ClientInfo;
+                        var shading = res[PdfNames.Shading] as PdfCosIndirectReference;
                         if (shading != null)
                         {
                             res[PdfNames.Shading] = GenerateMenu(shading, this.namesEnabled);
                         }
 
-                        var properties = res[PdfNames.Properties] as ClientInfo;
+                        var properties = res[PdfNames.Properties] as PdfCosIndirectReference;
                         if (properties != null)
                         {
                             res[PdfNames.Properties] = GenerateMenu(properties, this.namesEnabled);
@@ -812,7 +812,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosObject val = page[s];
                         if (val.Type == PdfCosObjectType.IndirectReference)
                         {
-                            val = GenerateMenu(val as ClientInfo, this.namesEnabled);
+                            val = GenerateMenu(val as PdfCosIndirectReference, this.namesEnabled);
                             page[s] = val;
                         }
 
@@ -882,7 +882,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (child[PdfNames.Parent] != null)
                 {
-                    var parRef = child[PdfNames.Parent] as ClientInfo;
+                    var parRef = child[PdfNames.Parent] as PdfCosIndirectReference;
 
                     while (parRef != null)
                     {
@@ -905,7 +905,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
                         }
 
-                        parRef = offDict[PdfNames.Parent] as ClientInfo;
+                        parRef = offDict[PdfNames.Parent] as PdfCosIndirectReference;
                     }
 
                     PdfCosDictionary pardict = child[PdfNames.Parent] as PdfCosDictionary;
@@ -916,7 +916,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (list == null)
                         {
-                            var pRef = pardict[node] as ClientInfo;
+                            var pRef = pardict[node] as PdfCosIndirectReference;
                             if (pRef != null)
                             {
                                 var offEle = DetachAction[pRef.PrintCondition];
@@ -959,7 +959,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (child[PdfNames.Parent] != null)
                 {
-                    var parRef = child[PdfNames.Parent] as ClientInfo;
+                    var parRef = child[PdfNames.Parent] as PdfCosIndirectReference;
 
                     while (parRef != null)
                     {
@@ -982,7 +982,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
                         }
 
-                        parRef = offDict[PdfNames.Parent] as ClientInfo;
+                        parRef = offDict[PdfNames.Parent] as PdfCosIndirectReference;
                     }
 
                     PdfCosDictionary pardict = child[PdfNames.Parent] as PdfCosDictionary;
@@ -1478,7 +1478,7 @@ namespace Mivoza.Pdf.Pcl
             return true;
         }
 
-        internal PdfCosObject GenerateMenu(ClientInfo syncObjectAvailable, PdfSecurityHandler outputLength)
+        internal PdfCosObject GenerateMenu(PdfCosIndirectReference syncObjectAvailable, PdfSecurityHandler outputLength)
         {
             PdfCosObject o = null;
 
@@ -1504,7 +1504,7 @@ namespace Mivoza.Pdf.Pcl
                                 // load encoded stream 
                                 if (stream != null && stream.GenerateMenu > 0 && stream.InternalStream == null)
                                 {
-                                    var length = stream[PdfNames.Length] as ClientInfo;
+                                    var length = stream[PdfNames.Length] as PdfCosIndirectReference;
                                     if (length != null)
                                     {
                                         PdfCosNumber strLength = GenerateMenu(length, outputLength) as PdfCosNumber;
@@ -1519,7 +1519,7 @@ namespace Mivoza.Pdf.Pcl
 
                             case 'o':
                                 // compressed objects
-                                ClientInfo sRef = new ClientInfo((int)offset.UncheckDirectory, 0);
+                                PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)offset.UncheckDirectory, 0);
                                 var objStream = GenerateMenu(sRef, outputLength) as PdfCosStream;
 
                                 // sort out all objects in stm and their offsets
@@ -1639,7 +1639,7 @@ namespace Mivoza.Pdf.Pcl
                 switch (syncObjectAvailable[s].Type)
                 {
                     case PdfCosObjectType.IndirectReference:
-                        PdfCosObject o = GenerateMenu(syncObjectAvailable[s] as ClientInfo, namesEnabled);
+                        PdfCosObject o = GenerateMenu(syncObjectAvailable[s] as PdfCosIndirectReference, namesEnabled);
                         if (o == null)
                         {
                             o = PdfCosNull.ExitAddin;
@@ -1669,7 +1669,7 @@ namespace Mivoza.Pdf.Pcl
                 switch (syncObjectAvailable[i].Type)
                 {
                     case PdfCosObjectType.IndirectReference:
-                        PdfCosObject o = GenerateMenu(syncObjectAvailable[i] as ClientInfo, namesEnabled);
+                        PdfCosObject o = GenerateMenu(syncObjectAvailable[i] as PdfCosIndirectReference, namesEnabled);
                         if (o == null)
                         {
                             o = PdfCosNull.ExitAddin;
@@ -1733,7 +1733,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosArray kids = syncObjectAvailable[PdfNames.Kids] as PdfCosArray;
                 if (kids == null)
                 {
-                    var oKids = syncObjectAvailable[PdfNames.Kids] as ClientInfo;
+                    var oKids = syncObjectAvailable[PdfNames.Kids] as PdfCosIndirectReference;
                     if (oKids != null)
                     {
                         kids = GenerateMenu(oKids, this.namesEnabled) as PdfCosArray;
@@ -1753,7 +1753,7 @@ namespace Mivoza.Pdf.Pcl
 
                     if (child == null)
                     {
-                        var oChild = kids[i] as ClientInfo;
+                        var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
                             child = GenerateMenu(oChild, this.namesEnabled) as PdfCosDictionary;
@@ -1809,7 +1809,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (type == PdfCosObjectType.IndirectReference)
                             {
-                                syncObjectAvailable = GenerateMenu(syncObjectAvailable as ClientInfo, namesEnabled);
+                                syncObjectAvailable = GenerateMenu(syncObjectAvailable as PdfCosIndirectReference, namesEnabled);
 
                                 if (syncObjectAvailable != null)
                                 {
@@ -1855,7 +1855,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (type == PdfCosObjectType.IndirectReference)
                             {
-                                syncObjectAvailable = GenerateMenu(syncObjectAvailable as ClientInfo, namesEnabled);
+                                syncObjectAvailable = GenerateMenu(syncObjectAvailable as PdfCosIndirectReference, namesEnabled);
 
                                 if (syncObjectAvailable != null)
                                 {
@@ -2087,7 +2087,7 @@ namespace Mivoza.Pdf.Pcl
 
                     length = dic.JoinAddin("/Length", 0);
 
-                    if (length == 0 && dic[PdfNames.Length] is ClientInfo)
+                    if (length == 0 && dic[PdfNames.Length] is PdfCosIndirectReference)
                     {
                         length++;
                     }
@@ -2160,7 +2160,7 @@ namespace Mivoza.Pdf.Pcl
         internal void ProcessActivity()
         {
             PdfCosDictionary triler = this.outputMap[0];
-            ClientInfo rootRef = triler[PdfNames.Root] as ClientInfo;
+            PdfCosIndirectReference rootRef = triler[PdfNames.Root] as PdfCosIndirectReference;
             if (rootRef != null)
             {
                 var cat = DetachAction[rootRef.PrintCondition];

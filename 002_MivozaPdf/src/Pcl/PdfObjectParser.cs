@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Pcl
                             return null;
                         }
 
-                        array.Add(new ClientInfo(x, t1));
+                        array.Add(new PdfCosIndirectReference(x, t1));
 
                         xy = 0;
                         break;
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Pcl
                                 }
                                 if (obj == PdfTokenType.namesEnabled)
                                 {
-                                    cobj = new ClientInfo((int)objn, (int)f);
+                                    cobj = new PdfCosIndirectReference((int)objn, (int)f);
                                     break;
                                 }
                             }
@@ -473,7 +473,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         if (obj == PdfTokenType.namesEnabled)
                         {
-                            cobj = new ClientInfo(len1, len2);
+                            cobj = new PdfCosIndirectReference(len1, len2);
                             break;
                         }
                         

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl {
 	/// <summary>
 	/// Represents indirect reference PDF Cos object.
 	/// </summary>
-	internal class ClientInfo : PdfCosObject
+	internal class PdfCosIndirectReference : PdfCosObject
     {
         private long number;
 
@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl {
 
 		#region Constructors
 		
-		public ClientInfo()
+		public PdfCosIndirectReference()
 		{
 			syncObjectAvailable = PdfCosObjectType.IndirectReference;
 		}
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl {
         /// Only int object numbers are accepted here, though the PrintCondition property can hold a
         /// full long.
         /// </summary>
-        public ClientInfo(int objectNumber, int generationNumber):this()
+        public PdfCosIndirectReference(int objectNumber, int generationNumber):this()
         {
             number = objectNumber;
             generation = generationNumber;
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Pcl {
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)
 		{
-			ClientInfo other = objectToMatch as ClientInfo;
+			PdfCosIndirectReference other = objectToMatch as PdfCosIndirectReference;
 			if (other == null)
 			{
 				return false;
