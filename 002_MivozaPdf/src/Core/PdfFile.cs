@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Core
 			if (fileParser.FormatDisk != null)
 			{
 				// A pass-through handler means the document is not actually encrypted.
-				if (fileParser.FormatDisk is ContextCollection)
+				if (fileParser.FormatDisk is PdfNullSecurityHandler)
 				{
 					result = PdfEncryptionAlgorithm.None;
 				}
@@ -763,7 +763,7 @@ namespace Mivoza.Pdf.Core
 
 		private FunctionStream WriteObjects(Stream stream, PdfSecurityHandler handler, bool compressObjects)
 		{
-			PdfSecurityHandler writeHandler = handler ?? new ContextCollection();
+			PdfSecurityHandler writeHandler = handler ?? new PdfNullSecurityHandler();
 			FunctionStream output = new FunctionStream(random.Next(), stream, writeHandler, false);
 			long objectNumber = 1L;
 			output.ShowWindow = objectNumber;
@@ -797,7 +797,7 @@ namespace Mivoza.Pdf.Core
 				// The encryption dictionary itself must not be encrypted, so it is written with a
 				// pass-through handler, and the real handler is restored afterwards.
 				writeHandler = output.TestToolbox;
-				output.TestToolbox = new ContextCollection();
+				output.TestToolbox = new PdfNullSecurityHandler();
 				encryptDictionary.UncheckConfig(output, encryptDictionary.PrintCondition);
 				output.TestToolbox = writeHandler;
 			}
@@ -912,7 +912,7 @@ namespace Mivoza.Pdf.Core
 				xrefStream[PdfNames.ID] = ids;
 				// The xref stream must be written unencrypted, so the handler is swapped to a
 				// pass-through one.
-				output.TestToolbox = new ContextCollection();
+				output.TestToolbox = new PdfNullSecurityHandler();
 				xrefStream.UncheckConfig(output, 0L);
 			}
 			TemplateSettings.InsertMethod(output.ListDirectory, "\r\nstartxref\r\n");
@@ -939,7 +939,7 @@ namespace Mivoza.Pdf.Core
 				encryptDictionary = null;
 			}
 			Random streamRandom = new Random();
-			handler = (handler ?? new ContextCollection());
+			handler = (handler ?? new PdfNullSecurityHandler());
 			FunctionStream output = new FunctionStream(streamRandom.Next(), stream, handler, appendMode);
 			PdfCosDictionaryContainer pages = catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
 			// Page objects are numbered first, and the numbering returns the next free number for
@@ -974,7 +974,7 @@ namespace Mivoza.Pdf.Core
 			if (encryptDictionary != null)
 			{
 				PdfSecurityHandler writeHandler = output.TestToolbox;
-				output.TestToolbox = new ContextCollection();
+				output.TestToolbox = new PdfNullSecurityHandler();
 				encryptDictionary.UncheckConfig(output, encryptDictionary.PrintCondition);
 				output.TestToolbox = writeHandler;
 			}
@@ -1008,7 +1008,7 @@ namespace Mivoza.Pdf.Core
 		private FunctionStream WriteIncrementalObjects(Stream stream, PdfSecurityHandler handler, long objectNumber)
 		{
 			Random streamRandom = new Random();
-			handler = (handler ?? new ContextCollection());
+			handler = (handler ?? new PdfNullSecurityHandler());
 			FunctionStream output = new FunctionStream(streamRandom.Next(), stream, handler, true);
 			output.ShowWindow = objectNumber;
 			if (info != null)
@@ -1218,7 +1218,7 @@ namespace Mivoza.Pdf.Core
 			List<PdfCosStream> list = new List<PdfCosStream>();
 			int count = 0;
 			PdfBlockStream data = new PdfBlockStream();
-			FunctionStream dataOutput = new FunctionStream(random.Next(), data, new ContextCollection(), false);
+			FunctionStream dataOutput = new FunctionStream(random.Next(), data, new PdfNullSecurityHandler(), false);
 			StringBuilder header = new StringBuilder();
 			for (int i = 0; i < objects.Count; i++)
 			{

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
             this.outputStream = new PdfBlockStream();
             // Writes Cos objects, such as operands and the inline image dictionary, into
             // outputStream.
-            this.outputWriter = new FunctionStream(0, this.outputStream, new ContextCollection(), false);
+            this.outputWriter = new FunctionStream(0, this.outputStream, new PdfNullSecurityHandler(), false);
             this.extractionDepth = 0;
             insideTextObject = false;
 

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal void ProcessToolbar(string syncObjectAvailable)
         {
-            namesEnabled = new ContextCollection();
+            namesEnabled = new PdfNullSecurityHandler();
 
             PdfCosIndirectReference prevEncrypt = outputMap[0]["/Encrypt"] as PdfCosIndirectReference;
             if (prevEncrypt != null)
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl
         {
             bool b = true;
 
-            namesEnabled = new ContextCollection();
+            namesEnabled = new PdfNullSecurityHandler();
 
             PdfCosIndirectReference prevEncrypt = outputMap[0]["/Encrypt"] as PdfCosIndirectReference;
             if (prevEncrypt != null)

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl
         {
             this.syncObjectAvailable = syncObjectAvailable;
             outputLength = new DomainFactory(syncObjectAvailable);
-            namesEnabled = new ContextCollection();
+            namesEnabled = new PdfNullSecurityHandler();
         }
 
         internal PdfStream InsertMethod { get { return syncObjectAvailable; } }

@@ -657,7 +657,7 @@ namespace Mivoza.Pdf.Core.Security
         {
             if (encryptDictionary == null)
             {
-                return new ContextCollection();
+                return new PdfNullSecurityHandler();
             }
             
             byte[] userKeyValue;

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
     /// The security handler of a document that is not encrypted: data passes through unchanged and no
     /// /Encrypt dictionary is written.
     /// </summary>
-    internal class ContextCollection : PdfSecurityHandler
+    internal class PdfNullSecurityHandler : PdfSecurityHandler
     {
         internal override PdfCosDictionaryContainer ProcessComponent()
         {
