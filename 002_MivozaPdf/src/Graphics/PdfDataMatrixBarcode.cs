@@ -204,9 +204,9 @@ namespace Mivoza.Pdf.Graphics
 			return compaction;
 		}
 
-		private AssistantQueue CreateEncoder(DataMatrixEncoding encoding)
+		private DataMatrixEncoder CreateEncoder(DataMatrixEncoding encoding)
 		{
-			AssistantQueue encoder = null;
+			DataMatrixEncoder encoder = null;
 
 			switch (encoding)
 			{
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Graphics
 		private byte[] EncodeData()
 		{
 			DataMatrixEncoding encodingScheme = GetEncodingScheme();
-			AssistantQueue encoder = this.CreateEncoder(encodingScheme);
+			DataMatrixEncoder encoder = this.CreateEncoder(encodingScheme);
 			byte[] data = encoder.RebuildQueue(GetData());
 			return data;
 		}

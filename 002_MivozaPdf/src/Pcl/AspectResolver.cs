@@ -3,7 +3,7 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class AspectResolver : AssistantQueue
+    internal class AspectResolver : DataMatrixEncoder
 	{
 		internal AspectResolver()
         {

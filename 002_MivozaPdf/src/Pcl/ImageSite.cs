@@ -2,7 +2,7 @@ using System;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class ImageSite : AssistantQueue
+    internal class ImageSite : DataMatrixEncoder
 	{
 		internal ImageSite()
         {

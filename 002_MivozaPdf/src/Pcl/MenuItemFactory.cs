@@ -3,7 +3,7 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class MenuItemFactory : AssistantQueue
+    internal class MenuItemFactory : DataMatrixEncoder
 	{
         internal MenuItemFactory()
         {

@@ -1,8 +1,8 @@
 namespace Mivoza.Pdf.Pcl
 {
-    internal class AssistantQueue
+    internal class DataMatrixEncoder
     {
-        public AssistantQueue()
+        public DataMatrixEncoder()
         {
         }
 		
