@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Graphics
 				encoder = new ImageSite();
 				break;
 			default:
-				encoder = new AspectResolver();
+				encoder = new DataMatrixAsciiEncoder();
 				break;
 			}
 

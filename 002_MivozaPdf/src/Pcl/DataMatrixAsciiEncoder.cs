@@ -3,9 +3,9 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class AspectResolver : DataMatrixEncoder
+    internal class DataMatrixAsciiEncoder : DataMatrixEncoder
 	{
-		internal AspectResolver()
+		internal DataMatrixAsciiEncoder()
         {
         }
 		
