@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         /// <summary>
         /// Reads and writes go through this wrapper around the signature dictionary.
         /// </summary>
-        AddinResolver dictionaryWrapper;
+        PdfSignatureDictionary dictionaryWrapper;
         /// <summary>
         /// A size holder that code outside this class can read and set.
         /// </summary>
@@ -20,12 +20,12 @@ namespace Mivoza.Pdf.DigitalSignatures
 
         internal PdfDigitalSignature(PdfCosDictionary dictionaryCos)
         {
-            this.dictionaryWrapper = new AddinResolver(dictionaryCos);
+            this.dictionaryWrapper = new PdfSignatureDictionary(dictionaryCos);
             // The menu lookup of the wrapper is turned off for signature dictionaries.
             this.dictionaryWrapper.FindMenu = false;
         }
 
-        internal AddinResolver DictionaryWrapper
+        internal PdfSignatureDictionary DictionaryWrapper
         {
             get
             {

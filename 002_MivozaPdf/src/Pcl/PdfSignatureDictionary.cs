@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl {
 	/// <summary>
 	/// Represents signature dictionary.
 	/// </summary>
-	internal class AddinResolver : PdfCosDictionaryContainer
+	internal class PdfSignatureDictionary : PdfCosDictionaryContainer
     {
         
         private PdfDigitalSignature signature;
@@ -22,12 +22,12 @@ namespace Mivoza.Pdf.Pcl {
         /// <summary>
         /// The dictionary entries are filled in later, when the signature is being prepared.
         /// </summary>
-        internal AddinResolver(PdfDigitalSignature digitalSignature)
+        internal PdfSignatureDictionary(PdfDigitalSignature digitalSignature)
         {
             signature = digitalSignature;
         }
 
-        internal AddinResolver(PdfCosDictionary dictionary)
+        internal PdfSignatureDictionary(PdfCosDictionary dictionary)
         {
             string[] keys = dictionary.Keys;
             foreach (string key in keys)
