@@ -92,46 +92,46 @@ namespace Mivoza.Pdf.Pcl
             int genericFontIdDiv4 = genericFontId / 4;
 
             PdfCosDictionary panoseDict = new PdfCosDictionary();
-            panoseDict[PdfNames.Panose] = new PdfCosString(CommandResolver.outputLength[genericFontIdDiv4][3]);
+            panoseDict[PdfNames.Panose] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][3]);
 
             PdfCosDictionaryContainer fontDescriptorDict = new PdfCosDictionaryContainer();
             fontDescriptorDict[PdfNames.Type] = PdfNames.FontDescriptor;
-            fontDescriptorDict[PdfNames.FontName] = new PdfCosName(CommandResolver.syncObjectAvailable[genericFontId]);
-            fontDescriptorDict[PdfNames.Flags] = new PdfCosNumber(CommandResolver.values[genericFontIdDiv4]);
-            fontDescriptorDict[PdfNames.FontBBox] = new SolutionStack(CommandResolver.previousVariable[genericFontIdDiv4]);
-            fontDescriptorDict[PdfNames.ItalicAngle] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][0]);
-            fontDescriptorDict[PdfNames.Ascent] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][1]);
-            fontDescriptorDict[PdfNames.Descent] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][2]);
-            fontDescriptorDict[PdfNames.Leading] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][3]);
-            fontDescriptorDict[PdfNames.CapHeight] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][4]);
-            fontDescriptorDict[PdfNames.XHeight] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][5]);
-            fontDescriptorDict[PdfNames.StemV] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][6]);
-            fontDescriptorDict[PdfNames.StemH] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][7]);
-            fontDescriptorDict[PdfNames.AvgWidth] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][8]);
-            fontDescriptorDict[PdfNames.MaxWidth] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][9]);
-            fontDescriptorDict[PdfNames.MissingWidth] = new PdfCosNumber(CommandResolver.outputMap[genericFontIdDiv4][10]);
+            fontDescriptorDict[PdfNames.FontName] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
+            fontDescriptorDict[PdfNames.Flags] = new PdfCosNumber(CjkStandardFontMetrics.values[genericFontIdDiv4]);
+            fontDescriptorDict[PdfNames.FontBBox] = new SolutionStack(CjkStandardFontMetrics.previousVariable[genericFontIdDiv4]);
+            fontDescriptorDict[PdfNames.ItalicAngle] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][0]);
+            fontDescriptorDict[PdfNames.Ascent] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][1]);
+            fontDescriptorDict[PdfNames.Descent] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][2]);
+            fontDescriptorDict[PdfNames.Leading] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][3]);
+            fontDescriptorDict[PdfNames.CapHeight] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][4]);
+            fontDescriptorDict[PdfNames.XHeight] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][5]);
+            fontDescriptorDict[PdfNames.StemV] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][6]);
+            fontDescriptorDict[PdfNames.StemH] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][7]);
+            fontDescriptorDict[PdfNames.AvgWidth] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][8]);
+            fontDescriptorDict[PdfNames.MaxWidth] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][9]);
+            fontDescriptorDict[PdfNames.MissingWidth] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][10]);
             fontDescriptorDict[PdfNames.Style] = panoseDict;
 
             PdfCosDictionary cidSysInfoDict = new PdfCosDictionary();
-            cidSysInfoDict[PdfNames.Registry] = new PdfCosString(CommandResolver.outputLength[genericFontIdDiv4][0]);
-            cidSysInfoDict[PdfNames.Ordering] = new PdfCosString(CommandResolver.outputLength[genericFontIdDiv4][1]);
-            cidSysInfoDict[PdfNames.Supplement] = new SolutionStack(CommandResolver.outputLength[genericFontIdDiv4][2]);
+            cidSysInfoDict[PdfNames.Registry] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][0]);
+            cidSysInfoDict[PdfNames.Ordering] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][1]);
+            cidSysInfoDict[PdfNames.Supplement] = new SolutionStack(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][2]);
 
             PdfCosDictionaryContainer descendantFontDict = new PdfCosDictionaryContainer();
             descendantFontDict[PdfNames.Type] = PdfNames.Font;
             descendantFontDict[PdfNames.Subtype] = PdfNames.CIDFontType2;
-            descendantFontDict[PdfNames.BaseFont] = new PdfCosName(CommandResolver.syncObjectAvailable[genericFontId]);
+            descendantFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
             descendantFontDict[PdfNames.CIDSystemInfo] = cidSysInfoDict;
             descendantFontDict[PdfNames.FontDescriptor] = fontDescriptorDict;
-            descendantFontDict[PdfNames.W] = new SolutionStack(CommandResolver.parentFilter[genericFontIdDiv4]);
+            descendantFontDict[PdfNames.W] = new SolutionStack(CjkStandardFontMetrics.parentFilter[genericFontIdDiv4]);
             // DW 1000 is the default width for CIDs that /W does not list.
             descendantFontDict[PdfNames.DW] = new PdfCosNumber(1000);
 
             PdfCosDictionaryContainer parentFontDict = new PdfCosDictionaryContainer();
             parentFontDict[PdfNames.Type] = PdfNames.Font;
             parentFontDict[PdfNames.Subtype] = PdfNames.Type0;
-            parentFontDict[PdfNames.Encoding] = new PdfCosName(CommandResolver.namesEnabled[genericFontIdDiv4]);
-            parentFontDict[PdfNames.BaseFont] = new PdfCosName(CommandResolver.syncObjectAvailable[genericFontId]);
+            parentFontDict[PdfNames.Encoding] = new PdfCosName(CjkStandardFontMetrics.namesEnabled[genericFontIdDiv4]);
+            parentFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
 
             PdfCosArray descendantFontArray = new PdfCosArray();
             descendantFontArray.Add(descendantFontDict);
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
                 int genericFontIdDiv4 = genericFontId / 4;
                 // Scales the table's cap height to the font size. Example: 700 at Size 12 gives
                 // 8.4.
-                return (Size * CommandResolver.outputMap[genericFontIdDiv4][4] / (double)1000);
+                return (Size * CjkStandardFontMetrics.outputMap[genericFontIdDiv4][4] / (double)1000);
             }
         }
 
