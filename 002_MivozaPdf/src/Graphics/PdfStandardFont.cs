@@ -407,7 +407,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // try to get from standard font static metrics data
                 byte[] chars = CommandList.ProcessToolbar.TestToolbox(ch.ToString());
-                return ActivityDesigner.parentMessage[(int)fontFace][chars[0]];
+                return StandardFontMetrics.parentMessage[(int)fontFace][chars[0]];
             }
 
             return extendedFont.ProcessComponent(ch);
@@ -421,7 +421,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // The table holds the cap height in thousandths of the font size. For example,
                     // a value of 700 at size 10 gives 10 * 700 / 1000 = 7.
-                    return Size * ActivityDesigner.firstWrapper[(int)fontFace] / 1000;
+                    return Size * StandardFontMetrics.firstWrapper[(int)fontFace] / 1000;
                 }
 
                 return extendedFont.BuildOutline;
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.Graphics
                     pdfCosDictionaryContainer[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;
                 }
 
-                pdfCosDictionaryContainer[PdfNames.BaseFont] = new PdfCosName(ActivityDesigner.syncObjectAvailable[fontFaceIndex]);
+                pdfCosDictionaryContainer[PdfNames.BaseFont] = new PdfCosName(StandardFontMetrics.syncObjectAvailable[fontFaceIndex]);
                 encoding = new CommandList();
             }
             else
@@ -513,16 +513,16 @@ namespace Mivoza.Pdf.Graphics
 
                 // Substring(1) drops the leading character of the stored base font name, the slash
                 // of a PDF name, so the metrics hold the bare name.
-                string baseFont = ActivityDesigner.syncObjectAvailable[fontFaceIndex].Substring(1);
-                double[] fontBBox = ActivityDesigner.timerPosition[fontFaceIndex];
-                double ascent = ActivityDesigner.cancelSet[fontFaceIndex];
-                double descent = ActivityDesigner.nextNode[fontFaceIndex];
+                string baseFont = StandardFontMetrics.syncObjectAvailable[fontFaceIndex].Substring(1);
+                double[] fontBBox = StandardFontMetrics.timerPosition[fontFaceIndex];
+                double ascent = StandardFontMetrics.cancelSet[fontFaceIndex];
+                double descent = StandardFontMetrics.nextNode[fontFaceIndex];
                 double leading = 0;
-                double capHeight = ActivityDesigner.firstWrapper[fontFaceIndex];
-                double xHeight = ActivityDesigner.idCache[fontFaceIndex];
+                double capHeight = StandardFontMetrics.firstWrapper[fontFaceIndex];
+                double xHeight = StandardFontMetrics.idCache[fontFaceIndex];
                 double stemV = 0;
                 double stemH = 0;
-                double avgWidth = ActivityDesigner.pathInitialized[fontFaceIndex];
+                double avgWidth = StandardFontMetrics.pathInitialized[fontFaceIndex];
 
                 fontMetrics = new PdfFontMetrics(baseFont, ascent, descent, leading, capHeight, xHeight,
                     stemV, stemH, avgWidth, 0, fontBBox);

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
     /// as the metric files give them, ascent and descent from the tops of 'd' and the foot of 'p'
     /// (the font box for Symbol and ZapfDingbats), and the average of the non-zero widths.
     /// </summary>
-    internal static class ActivityDesigner
+    internal static class StandardFontMetrics
     {
         /// <summary>
         /// PDF base font names, with the leading slash.
