@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Graphics
                     // falls through to the /DescendantFonts check.
                     if (global::System.Array.IndexOf<string>(global::Mivoza.Pdf.Pcl.CjkStandardFontMetrics.syncObjectAvailable, str2) > 0)
                     {
-                        result = new global::Mivoza.Pdf.Pcl.DeviceTree(fontDictionary);
+                        result = new global::Mivoza.Pdf.Pcl.CjkStandardFont(fontDictionary);
                         break;
                     }
                     var array = fontDictionary.SortPlugin("/DescendantFonts", null);

@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Graphics
             TestSymbol = CreateFontDictionary();
         }
 
-        private DeviceTree extendedFont;
+        private CjkStandardFont extendedFont;
         private PdfStandardFontFace fontFace;
 
         /// <summary>
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Builds the font dictionary for the current face. Faces numbered below 100 are written
         /// directly as Type1 fonts from the static tables; faces at 100 or above are delegated to a
-        /// DeviceTree, whose dictionary and metrics are reused. In both branches the text encoder
+        /// CjkStandardFont, whose dictionary and metrics are reused. In both branches the text encoder
         /// is replaced to match.
         /// </summary>
         private PdfCosDictionaryContainer CreateFontDictionary()
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // From here on every width, height, metric and encoding call forwards to
                 // extendedFont, because all of them test it for null first.
-                extendedFont = new DeviceTree(fontFace, Size);
+                extendedFont = new CjkStandardFont(fontFace, Size);
                 pdfCosDictionaryContainer = extendedFont.TestSymbol as PdfCosDictionaryContainer;
                 encoding = new NetworkSerializer();
             }

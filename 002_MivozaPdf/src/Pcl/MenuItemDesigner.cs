@@ -596,13 +596,13 @@ namespace Mivoza.Pdf.Pcl
                         {
                             if (ariaText.ContainsKey("Font:HanyangSystemsGothicMedium"))
                             {
-                                font = ariaText["Font:HanyangSystemsGothicMedium"] as DeviceTree;
+                                font = ariaText["Font:HanyangSystemsGothicMedium"] as CjkStandardFont;
                             }
                             else
                             {
                                 // The new font takes the size of the current font; later cache
                                 // hits reuse it at that size.
-                                font = new DeviceTree(ConnectionEditor.parentSession, radialPattern.Size);
+                                font = new CjkStandardFont(ConnectionEditor.parentSession, radialPattern.Size);
 
                                 // add to the cache
                                 ariaText["Font:HanyangSystemsGothicMedium"] = font;
@@ -621,11 +621,11 @@ namespace Mivoza.Pdf.Pcl
                         {
                             if (ariaText.ContainsKey("Font:KozMinProVIRegular"))
                             {
-                                font = ariaText["Font:KozMinProVIRegular"] as DeviceTree;
+                                font = ariaText["Font:KozMinProVIRegular"] as CjkStandardFont;
                             }
                             else
                             {
-                                font = new DeviceTree(ConnectionEditor.versionInstance, radialPattern.Size);
+                                font = new CjkStandardFont(ConnectionEditor.versionInstance, radialPattern.Size);
 
                                 // add to the cache
                                 ariaText["Font:KozMinProVIRegular"] = font;
@@ -643,11 +643,11 @@ namespace Mivoza.Pdf.Pcl
                         {
                             if (ariaText.ContainsKey("Font:SinoTypeSongLight"))
                             {
-                                font = ariaText["Font:SinoTypeSongLight"] as DeviceTree;
+                                font = ariaText["Font:SinoTypeSongLight"] as CjkStandardFont;
                             }
                             else
                             {
-                                font = new DeviceTree(ConnectionEditor.activeWindow, radialPattern.Size);
+                                font = new CjkStandardFont(ConnectionEditor.activeWindow, radialPattern.Size);
 
                                 // add to the cache
                                 ariaText["Font:SinoTypeSongLight"] = font;

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
     /// Built-in Type0 font that builds its own font, descendant and descriptor dictionaries.
     /// Character widths are fixed at 500 or 1000 units.
     /// </summary>
-    internal class DeviceTree : PdfFont
+    internal class CjkStandardFont : PdfFont
     {
 
         #region Private Fields
@@ -24,11 +24,11 @@ namespace Mivoza.Pdf.Pcl
         #region Constructors and Destructor
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="DeviceTree" /> class.
+        /// Initializes a new instance of the <see cref="CjkStandardFont" /> class.
         /// </summary>
         /// <param name="standardFontFace">The standard font face.</param>
         /// <param name="size">The size of the PDF font in points.</param>
-        internal DeviceTree(PdfStandardFontFace standardFontFace, double size)
+        internal CjkStandardFont(PdfStandardFontFace standardFontFace, double size)
         {
             int fontIndex = (int)standardFontFace;
             // PdfStandardFontFace values for these faces sit 100 above the matching
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
             BuildReference();
         }
 
-        internal DeviceTree(ConnectionEditor genericFontFace, double size)
+        internal CjkStandardFont(ConnectionEditor genericFontFace, double size)
         {
 
             fontFace = genericFontFace;
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
         /// fontFace keeps its default value here, so BuildOutline reads the table row for that
         /// default face.
         /// </summary>
-        internal DeviceTree(PdfCosDictionary fontDictionary)
+        internal CjkStandardFont(PdfCosDictionary fontDictionary)
         {
             TestSymbol = fontDictionary;
             BuildReference();
