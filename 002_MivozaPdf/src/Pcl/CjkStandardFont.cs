@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
 
         #region Private Fields
 
-        private ConnectionEditor fontFace;
+        private CjkFontFace fontFace;
 
         #endregion
 
@@ -32,14 +32,14 @@ namespace Mivoza.Pdf.Pcl
         {
             int fontIndex = (int)standardFontFace;
             // PdfStandardFontFace values for these faces sit 100 above the matching
-            // ConnectionEditor values.
-            fontFace = (ConnectionEditor)(fontIndex - 100);
+            // CjkFontFace values.
+            fontFace = (CjkFontFace)(fontIndex - 100);
             Size = size;
             TestSymbol = NavigateEmulator();
             BuildReference();
         }
 
-        internal CjkStandardFont(ConnectionEditor genericFontFace, double size)
+        internal CjkStandardFont(CjkFontFace genericFontFace, double size)
         {
 
             fontFace = genericFontFace;
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Pcl
 
         #region Internal Properties
 
-        internal ConnectionEditor SearchNode
+        internal CjkFontFace SearchNode
         {
             get { return fontFace; }
             // The dictionary is rebuilt only when the face actually changes.

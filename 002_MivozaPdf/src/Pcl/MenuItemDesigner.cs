@@ -602,7 +602,7 @@ namespace Mivoza.Pdf.Pcl
                             {
                                 // The new font takes the size of the current font; later cache
                                 // hits reuse it at that size.
-                                font = new CjkStandardFont(ConnectionEditor.parentSession, radialPattern.Size);
+                                font = new CjkStandardFont(CjkFontFace.parentSession, radialPattern.Size);
 
                                 // add to the cache
                                 ariaText["Font:HanyangSystemsGothicMedium"] = font;
@@ -625,7 +625,7 @@ namespace Mivoza.Pdf.Pcl
                             }
                             else
                             {
-                                font = new CjkStandardFont(ConnectionEditor.versionInstance, radialPattern.Size);
+                                font = new CjkStandardFont(CjkFontFace.versionInstance, radialPattern.Size);
 
                                 // add to the cache
                                 ariaText["Font:KozMinProVIRegular"] = font;
@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.Pcl
                             }
                             else
                             {
-                                font = new CjkStandardFont(ConnectionEditor.activeWindow, radialPattern.Size);
+                                font = new CjkStandardFont(CjkFontFace.activeWindow, radialPattern.Size);
 
                                 // add to the cache
                                 ariaText["Font:SinoTypeSongLight"] = font;

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
     /// ToString cannot tell them apart. Counting resumes from there, so activeData is 22 and
     /// keywordsPosition is 30.
     /// </summary>
-    internal enum ConnectionEditor
+    internal enum CjkFontFace
     {
         syncObjectAvailable, outputLength, namesEnabled, parentFilter, values,
         previousVariable, outputMap, idHandle, versionInstance, colorSet, childName, previousOptions,
