@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
 			PdfCosNumber pdfCosNumber = new PdfCosNumber();
 			// Length is held as a separate numbered object, so the dictionary can be written
 			// before the body size is known.
-			ContextFactory value = new ContextFactory(pdfCosNumber);
+			PdfCosIndirectObject value = new PdfCosIndirectObject(pdfCosNumber);
 			this[PdfNames.Length] = value;
 		}
 
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl
 				long position2 = syncObjectAvailable.ListDirectory.Position;
 				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
 				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
-				ContextFactory contextFactory = this[PdfNames.Length] as ContextFactory;
+				PdfCosIndirectObject contextFactory = this[PdfNames.Length] as PdfCosIndirectObject;
 				PdfCosNumber pdfCosNumber = contextFactory.ProcessNetwork as PdfCosNumber;
 				pdfCosNumber.Value = position2 - position;
 				// The source stream is disposed after writing only when ownership was passed in at

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl {
                 {
                     // Stream containers are recorded, but their contents are not walked.
                     case PdfCosObjectType.CosContainer:
-                        ContextFactory streamContainer = current as ContextFactory;
+                        PdfCosIndirectObject streamContainer = current as PdfCosIndirectObject;
                         if (!visited.ContainsKey(streamContainer))
                         {
                             visited[streamContainer] = true;
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Pcl {
                 switch (current.Type)
                 {
                     case PdfCosObjectType.CosContainer:
-                        ContextFactory streamContainer = current as ContextFactory;
+                        PdfCosIndirectObject streamContainer = current as PdfCosIndirectObject;
                         if (!visited.ContainsKey(streamContainer))
                         {
                             visited[streamContainer] = true;

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Wraps one value as its own numbered object, so a dictionary can point at it with "N 0 R" and
 	/// fill the value in later.
 	/// </summary>
-	internal class ContextFactory : PdfCosObject, MethodHelper
+	internal class PdfCosIndirectObject : PdfCosObject, MethodHelper
 	{
 		private PdfCosObject outputLength;
 
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal ContextFactory(PdfCosObject syncObjectAvailable)
+		internal PdfCosIndirectObject(PdfCosObject syncObjectAvailable)
 		{
 			this.syncObjectAvailable = PdfCosObjectType.CosContainer;
 			outputLength = syncObjectAvailable;
