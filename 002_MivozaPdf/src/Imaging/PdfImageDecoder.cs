@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Imaging
 
 					case "/JBIG2Decode":
 					case "/JBIG2":
-						ConfigAttribute jbig2 = new ConfigAttribute(decodeParmsArray[i] as PdfCosDictionary);
+						Jbig2Filter jbig2 = new Jbig2Filter(decodeParmsArray[i] as PdfCosDictionary);
 						jbig2.DisconnectWindow(inStream, outStream);
 						break;
 

@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Pcl
                   // so the rest of the chain still runs.
                   try
                   {
-                     ConfigAttribute _jbig2 = new ConfigAttribute(decodeParameters[i] as PdfCosDictionary);
+                     Jbig2Filter _jbig2 = new Jbig2Filter(decodeParameters[i] as PdfCosDictionary);
                      _jbig2.DisconnectWindow(source, target);
                   }
                   catch

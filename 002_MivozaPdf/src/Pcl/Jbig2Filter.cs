@@ -10,11 +10,11 @@ namespace Mivoza.Pdf.Pcl
     /// read from the page information segment; the output is rows of packed bits, each row
     /// starting on a byte, with black as 0 (the image's default decode).
     /// </summary>
-    internal class ConfigAttribute
+    internal class Jbig2Filter
     {
         private readonly byte[] globals;
 
-        internal ConfigAttribute(PdfCosDictionary parameters)
+        internal Jbig2Filter(PdfCosDictionary parameters)
         {
             PdfCosStream globalsStream = parameters != null ? parameters["/JBIG2Globals"] as PdfCosStream : null;
             globals = globalsStream != null ? ReadAll(globalsStream.DecodedStream) : new byte[0];
