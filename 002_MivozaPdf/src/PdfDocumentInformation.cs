@@ -164,14 +164,14 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    return AspectEditor.ProcessAspect(date);
+                    return PdfValueConverter.ProcessAspect(date);
                 }
             }
             set
             {
                 // Setting DateTime.MinValue removes the entry, so it reads back as
                 // DateTime.MinValue, matching the getter.
-                string val = (value == DateTime.MinValue) ? (null) : (AspectEditor.CopyMemory(value));
+                string val = (value == DateTime.MinValue) ? (null) : (PdfValueConverter.CopyMemory(value));
                 SetStringValue(PdfNames.CreationDate, val);
             }
         }
@@ -191,14 +191,14 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    return AspectEditor.ProcessAspect(date);
+                    return PdfValueConverter.ProcessAspect(date);
                 }
             }
             set
             {
                 // As with CreationDate, DateTime.MinValue removes /ModDate instead of writing a
                 // date.
-                string val = (value == DateTime.MinValue) ? (null) : (AspectEditor.CopyMemory(value));
+                string val = (value == DateTime.MinValue) ? (null) : (PdfValueConverter.CopyMemory(value));
                 SetStringValue(PdfNames.ModDate, val);
             }
         }

@@ -1188,7 +1188,7 @@ namespace Mivoza.Pdf.Pcl
                             id++;
                         }
 
-                        offset = (long)AspectEditor.InsertMethod(y, len, id - len);
+                        offset = (long)PdfValueConverter.InsertMethod(y, len, id - len);
                         break;
                     }
                 }
@@ -1288,7 +1288,7 @@ namespace Mivoza.Pdf.Pcl
                         return false;
                     }
 
-                    int startXref = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                    int startXref = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.syncObjectAvailable)
@@ -1296,7 +1296,7 @@ namespace Mivoza.Pdf.Pcl
                         return false;
                     }
 
-                    int xrefCount = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                    int xrefCount = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
                     if (startXref < 0 || xrefCount < 0)
                     {
@@ -1313,14 +1313,14 @@ namespace Mivoza.Pdf.Pcl
                             return false;
                         }
 
-                        long offset = (long)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                        long offset = (long)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
                         if (valueRead != PdfTokenType.syncObjectAvailable)
                         {
                             return false;
                         }
 
-                        int objGen = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                        int objGen = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
                         char inUse = (char)syncObjectAvailable[0];
@@ -1575,14 +1575,14 @@ namespace Mivoza.Pdf.Pcl
 
                 if (od == PdfTokenType.syncObjectAvailable)
                 {
-                    on[i] = (int)AspectEditor.InsertMethod(this.logInitialized, 0, readbyte);
+                    on[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
                 }
 
                 readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
                 if (od == PdfTokenType.syncObjectAvailable)
                 {
-                    off[i] = (int)AspectEditor.InsertMethod(this.logInitialized, 0, readbyte);
+                    off[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
                 }
             }
 
@@ -1931,7 +1931,7 @@ namespace Mivoza.Pdf.Pcl
                     objNum = prevGen;
                     lastOffset = offset;
 
-                    prevGen = (int)AspectEditor.InsertMethod(this.logInitialized, 0, val);
+                    prevGen = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, val);
                 }
 
                 if (errno == PdfTokenType.outputMap)

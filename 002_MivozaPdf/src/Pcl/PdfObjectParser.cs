@@ -80,11 +80,11 @@ namespace Mivoza.Pdf.Pcl
                     case PdfTokenType.syncObjectAvailable: // validated number, obj filled
                         if (xy == 0)
                         {
-                            x = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                            x = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
                         }
                         if (xy == 1)
                         {
-                            t1 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                            t1 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
                         }
                         xy++;
                         break;
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
                         break;
                     case PdfTokenType.outputLength: // number
-                        array.Add(new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, len)));
+                        array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len)));
                         break;
                     case PdfTokenType.nextNames: // string
                         byte[] val = new byte[len];
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Pcl
                         {
                             val = new byte[0];
                         }
-                        PdfCosString strobj = new PdfCosString(AspectEditor.DisconnectWindow(val, 0, val.Length));
+                        PdfCosString strobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
                         strobj.BinaryValue = val;
                         array.Add(strobj);
                         break;
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Pcl
                             cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
                             break;
                         case PdfTokenType.outputLength: // number
-                            cobj = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, len));
+                            cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len));
                             break;
                         case PdfTokenType.nextNames: // string
                             byte[] val = new byte[len];
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Pcl
                             val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
                             if (val != null)
                             {
-                                cobj = new PdfCosString(AspectEditor.DisconnectWindow(val, 0, val.Length));
+                                cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
                                 (cobj as PdfCosString).BinaryValue = val;
                             }
                             else
@@ -249,7 +249,7 @@ namespace Mivoza.Pdf.Pcl
                             cobj = PdfCosNull.ExitAddin;
                             break;
                         case PdfTokenType.syncObjectAvailable: // number or reference
-                           objn = AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                           objn = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
                             len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
                             if (len < 0)
                             {
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Pcl
                             }
                             else if (obj == PdfTokenType.syncObjectAvailable)
                             {    
-                                f = AspectEditor.InsertMethod(syncObjectAvailable, 0, len);
+                                f = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
                                 len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
                                 if (len < 0)
                                 {
@@ -332,10 +332,10 @@ namespace Mivoza.Pdf.Pcl
                     break;
                 case PdfTokenType.syncObjectAvailable:
                 case PdfTokenType.outputLength:
-                    resultToken = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, num));
+                    resultToken = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));
                     break;
                 case PdfTokenType.nextNames:
-                    resultToken = new PdfCosString(AspectEditor.DisconnectWindow(syncObjectAvailable, 0, num));
+                    resultToken = new PdfCosString(PdfValueConverter.DisconnectWindow(syncObjectAvailable, 0, num));
                     break;
                 case PdfTokenType.parentFilter:
                     resultToken = new PdfCosBoolean(true);
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            framenum = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+            framenum = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
 
             num = outputLength.ShowWindow(syncObjectAvailable, out obj);
             if (num < 0)
@@ -383,7 +383,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            genNum = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+            genNum = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
 
             num = outputLength.ShowWindow(syncObjectAvailable, out obj);
             if (num < 0)
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Pcl
                     cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
                 case PdfTokenType.outputLength:
-                    cobj = new PdfCosNumber(AspectEditor.InsertMethod(syncObjectAvailable, 0, num));
+                    cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));
                     break;
                 case PdfTokenType.nextNames:
                     byte[] val = new byte[num];
@@ -433,7 +433,7 @@ namespace Mivoza.Pdf.Pcl
                     val = namesEnabled.TestSymbol(val, (int)framenum, genNum);
                     if (val != null)
                     {
-                        cobj = new PdfCosString(AspectEditor.DisconnectWindow(val, 0, val.Length));
+                        cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
                     }
                     else
                     {
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.Pcl
                     cobj = PdfCosNull.ExitAddin;
                     break;
                 case PdfTokenType.syncObjectAvailable: // number or reference
-                     int len1 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+                     int len1 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
                     num = outputLength.ShowWindow(syncObjectAvailable, out obj);
                     if (num < 0)
                     {
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else if (obj == PdfTokenType.syncObjectAvailable)
                     {
-                        int len2 = (int)AspectEditor.InsertMethod(syncObjectAvailable, 0, num);
+                        int len2 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
                         num = outputLength.ShowWindow(syncObjectAvailable, out obj);
                         if (num < 0)
                         {

@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.PdfFunctions
                         break;
                     case (Pcl.PdfTokenType.syncObjectAvailable):
                     case (Pcl.PdfTokenType.outputLength):
-                        double number = Pcl.AspectEditor.InsertMethod(buffer, 0, length);
+                        double number = Pcl.PdfValueConverter.InsertMethod(buffer, 0, length);
                         instruction = new Instruction(InstructionType.Number, number);
                         instructions.Add(instruction);
                         break;

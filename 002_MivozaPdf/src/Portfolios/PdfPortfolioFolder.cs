@@ -103,14 +103,14 @@ namespace Mivoza.Pdf.Portfolios
 
                 // With no stored date the getter returns DateTime.MinValue rather than throwing.
                 if (dateString != "")
-                    date = AspectEditor.ProcessAspect(dateString);
+                    date = PdfValueConverter.ProcessAspect(dateString);
 
                 return date;
 
             }
             set
             {
-                this.dictionary[PdfNames.CreationDate] = new PdfCosString(AspectEditor.CopyMemory(value));
+                this.dictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
             }
         }
         public DateTime ModifyDate
@@ -121,13 +121,13 @@ namespace Mivoza.Pdf.Portfolios
                 string dateString = this.dictionary.DetachAction("/ModDate", "") as string;
 
                 if (dateString != "")
-                    date = AspectEditor.ProcessAspect(dateString);
+                    date = PdfValueConverter.ProcessAspect(dateString);
 
                 return date;
             }
             set
             {
-                this.dictionary[PdfNames.ModDate] = new PdfCosString(AspectEditor.CopyMemory(value));
+                this.dictionary[PdfNames.ModDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
             }
         }
         public PdfPortfolioFolder Parent

@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Core.Cos
 		internal override void UncheckConfig(Mivoza.Pdf.Pcl.FunctionStream stream, long outputLength)
 		{
 			// The text is converted first, but binary content, when present, replaces it below.
-			byte[] bytes = Pcl.AspectEditor.RebuildQueue(_value);
+			byte[] bytes = Pcl.PdfValueConverter.RebuildQueue(_value);
 
 			if (_binaryValue != null)
 			{

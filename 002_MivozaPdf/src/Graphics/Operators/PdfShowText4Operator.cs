@@ -48,7 +48,7 @@ public class PdfShowText4Operator : PdfContentStreamOperator
             // string.
             TemplateSettings.ProcessAspect(stream, new double[] { wordSpacing, characterSpacing });
 
-            byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : AspectEditor.RebuildQueue(text.Value);
+            byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : PdfValueConverter.RebuildQueue(text.Value);
 
             text.WriteLiteralString(stream, bytes);
 

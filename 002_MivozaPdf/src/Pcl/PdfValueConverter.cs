@@ -5,7 +5,7 @@ using Mivoza.Pdf.Core.Encodings;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class AspectEditor
+	internal class PdfValueConverter
 	{
 		/// <summary>
 		/// With SelectWindow true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
