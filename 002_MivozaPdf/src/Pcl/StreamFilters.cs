@@ -364,7 +364,7 @@ namespace Mivoza.Pdf.Pcl
       {         
          int bufferSize = 4096;
          byte[] buffer = new byte[bufferSize];
-         BookmarkOptions flate = new BookmarkOptions(output, mode, PartitionDictionary.versionInstance);
+         ZlibCodec flate = new ZlibCodec(output, mode, PartitionDictionary.versionInstance);
          try
          {
             int read = input.Read(buffer, 0, bufferSize);
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.Pcl
          int bufferSize = 4096;
          int remaining = 0;
          byte[] buffer = new byte[bufferSize];
-         BookmarkOptions inflater = new BookmarkOptions(output, BitmapOptions.outputLength, PartitionDictionary.versionInstance);
+         ZlibCodec inflater = new ZlibCodec(output, BitmapOptions.outputLength, PartitionDictionary.versionInstance);
          int read = input.Read(buffer, 0, bufferSize);
          while (read > 0)
          {

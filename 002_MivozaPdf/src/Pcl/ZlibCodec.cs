@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
     /// are deflated into the output, in decompress mode they are inflated into it. Hands the work on to
     /// System.IO.Compression.
     /// </summary>
-    internal class BookmarkOptions
+    internal class ZlibCodec
     {
         private Stream output;
         private BitmapOptions mode;
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
         private uint adler = 1;
         private bool finished;
 
-        internal BookmarkOptions(Stream output, BitmapOptions mode, PartitionDictionary level)
+        internal ZlibCodec(Stream output, BitmapOptions mode, PartitionDictionary level)
         {
             this.output = output;
             this.mode = mode;
