@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Pcl
       /// Any failure during inflation or deflation is swallowed, so the output holds whatever was
       /// written before the error.
       /// </summary>
-      private static void RunFlate(System.IO.Stream input, PdfBlockStream output, BitmapOptions mode)
+      private static void RunFlate(System.IO.Stream input, PdfBlockStream output, ZlibCodecMode mode)
       {         
          int bufferSize = 4096;
          byte[] buffer = new byte[bufferSize];
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.Pcl
          int bufferSize = 4096;
          int remaining = 0;
          byte[] buffer = new byte[bufferSize];
-         ZlibCodec inflater = new ZlibCodec(output, BitmapOptions.outputLength, PartitionDictionary.versionInstance);
+         ZlibCodec inflater = new ZlibCodec(output, ZlibCodecMode.outputLength, PartitionDictionary.versionInstance);
          int read = input.Read(buffer, 0, bufferSize);
          while (read > 0)
          {
@@ -408,24 +408,24 @@ namespace Mivoza.Pdf.Pcl
       internal static PdfBlockStream ProcessAspect(Stream input)
       {
          PdfBlockStream output = new PdfBlockStream();
-         RunFlate(input, output, BitmapOptions.outputLength);
+         RunFlate(input, output, ZlibCodecMode.outputLength);
          return output;
       }
       internal static void ProcessAspect(Stream input, PdfBlockStream output)
       {
-         RunFlate(input, output, BitmapOptions.outputLength);
+         RunFlate(input, output, ZlibCodecMode.outputLength);
       }
       internal static PdfBlockStream ListDirectory(Stream input)
       {
          input.Position = 0;
          PdfBlockStream output = new PdfBlockStream();
-         RunFlate(input, output, BitmapOptions.syncObjectAvailable);
+         RunFlate(input, output, ZlibCodecMode.syncObjectAvailable);
          return output;
       }
       internal static void ListDirectory(Stream input, PdfBlockStream output)
       {
          input.Position = 0;
-         RunFlate(input, output, BitmapOptions.syncObjectAvailable);
+         RunFlate(input, output, ZlibCodecMode.syncObjectAvailable);
       }
       /// <summary>
       /// Undoes the TIFF (2) or PNG (10-15) predictor after inflation. 0 and 1 copy the data as is;

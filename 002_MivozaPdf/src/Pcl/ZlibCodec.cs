@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
     internal class ZlibCodec
     {
         private Stream output;
-        private BitmapOptions mode;
+        private ZlibCodecMode mode;
         private CompressionLevel level;
 
         // Compress mode.
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
         private uint adler = 1;
         private bool finished;
 
-        internal ZlibCodec(Stream output, BitmapOptions mode, PartitionDictionary level)
+        internal ZlibCodec(Stream output, ZlibCodecMode mode, PartitionDictionary level)
         {
             this.output = output;
             this.mode = mode;
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal int FindTreeNode(byte[] buffer, int offset, int count)
         {
-            if (mode == BitmapOptions.syncObjectAvailable)
+            if (mode == ZlibCodecMode.syncObjectAvailable)
             {
                 if (deflater == null)
                 {
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal void SelectWindow()
         {
-            if (mode == BitmapOptions.syncObjectAvailable && deflater == null)
+            if (mode == ZlibCodecMode.syncObjectAvailable && deflater == null)
             {
                 deflater = new ZLibStream(output, level, true);
             }

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Two values, 0 and 1.
     /// </summary>
-    internal enum BitmapOptions
+    internal enum ZlibCodecMode
     {
         syncObjectAvailable = 0,
         outputLength
