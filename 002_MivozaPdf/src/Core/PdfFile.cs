@@ -1240,7 +1240,7 @@ namespace Mivoza.Pdf.Core
 					PdfCosStream objectStream = new PdfCosStream();
 					byte[] bytes = CommandList.ProcessToolbar.TestToolbox(header.ToString());
 					PdfBlockStream compressed = new PdfBlockStream();
-					PaneAttribute compressor = new PaneAttribute(compressed);
+					FlateCompressor compressor = new FlateCompressor(compressed);
 					compressor.InsertMethod(new MemoryStream(bytes));
 					data.Position = 0L;
 					compressor.InsertMethod(data);

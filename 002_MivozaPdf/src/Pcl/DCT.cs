@@ -28,9 +28,9 @@ namespace Mivoza.Pdf.Pcl
    /// <summary>
    /// Deflates everything read from a stream into the output given at construction.
    /// </summary>
-   internal class PaneAttribute
+   internal class FlateCompressor
    {
-      internal PaneAttribute(Stream output)
+      internal FlateCompressor(Stream output)
       {         
          this.output = output;
          deflater = new ZlibCodec(output, ZlibCodecMode.syncObjectAvailable, PartitionDictionary.versionInstance);
