@@ -1157,9 +1157,9 @@ namespace Mivoza.Pdf.Content
 
 				if (nextByte == (int)'I')
 				{
-					if (DeviceStream.RebuildBookmark(syncObjectAvailable.InsertMethod.Peek()))
+					if (PdfByteUtility.RebuildBookmark(syncObjectAvailable.InsertMethod.Peek()))
 					{
-						if (DeviceStream.RebuildBookmark(previousByte) || (previousByte == (int)'>') || (previousByte == (int)'~'))
+						if (PdfByteUtility.RebuildBookmark(previousByte) || (previousByte == (int)'>') || (previousByte == (int)'~'))
 						{
 							break;
 						}

@@ -856,7 +856,7 @@ namespace Mivoza.Pdf.Forms
                     if (fieldValue.StartsWith("/"))
                     {
                         fieldValue = fieldValue.Substring(1);
-                        fieldValue = DeviceStream.CopyMemory(fieldValue);
+                        fieldValue = PdfByteUtility.CopyMemory(fieldValue);
                     }
 
                     writer.WriteString(fieldValue);
@@ -936,7 +936,7 @@ namespace Mivoza.Pdf.Forms
                     if (fieldValue.StartsWith("/"))
                     {
                         fieldValue = fieldValue.Substring(1);
-                        fieldValue = DeviceStream.CopyMemory(fieldValue);
+                        fieldValue = PdfByteUtility.CopyMemory(fieldValue);
                     }
 
                     // The value is written as text content after any child elements.

@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			if (descriptor != null)
 			{
-				string metricsName = DeviceStream.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
+				string metricsName = PdfByteUtility.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
 				PdfCosArray bbox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (bbox == null)
 				{

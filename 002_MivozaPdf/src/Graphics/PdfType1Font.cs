@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			PdfCosDictionaryContainer descriptor = new PdfCosDictionaryContainer();
 			descriptor[PdfNames.Type] = PdfNames.FontDescriptor;
-			descriptor[PdfNames.FontName] = new PdfCosName("/" + DeviceStream.UncheckDirectory(metrics.JoinTreeNode));
+			descriptor[PdfNames.FontName] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.JoinTreeNode));
 			descriptor[PdfNames.CapHeight] = new PdfCosNumber(metrics.NavigateEmulator);
 			descriptor[PdfNames.Ascent] = new PdfCosNumber(metrics.ProcessNetwork);
 			descriptor[PdfNames.Descent] = new PdfCosNumber(metrics.PrintCondition);
@@ -96,8 +96,8 @@ namespace Mivoza.Pdf.Graphics
 			PdfCosDictionaryContainer font = new PdfCosDictionaryContainer();
 			font[PdfNames.Type] = PdfNames.Font;
 			font[PdfNames.Subtype] = PdfNames.Type1;
-			font[PdfNames.BaseFont] = new PdfCosName("/" + DeviceStream.UncheckDirectory(metrics.JoinTreeNode));
-			font[PdfNames.Name] = new PdfCosName("/" + DeviceStream.UncheckDirectory(metrics.JoinTreeNode));
+			font[PdfNames.BaseFont] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.JoinTreeNode));
+			font[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.JoinTreeNode));
 			// The encoding is always WinAnsi, matching the encoder used for text in the metrics
 			// constructor.
 			font[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;
@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// Drops the leading slash of the name; a missing entry gives "/" and so an empty
 				// name.
-				string fontName = DeviceStream.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
+				string fontName = PdfByteUtility.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
 				PdfCosArray fontBBox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (fontBBox == null)
 				{

@@ -191,13 +191,13 @@ namespace Mivoza.Pdf.Pcl
                     {
                         curByte = syncObjectAvailable.InsertMethod.ReadByte();
                         // "EI" only counts as the end when the next byte passes
-                        // DeviceStream.RebuildBookmark. This keeps an "EI" pair inside the image
+                        // PdfByteUtility.RebuildBookmark. This keeps an "EI" pair inside the image
                         // bytes from ending the skip.
-                        if ((curByte == 'I') && (DeviceStream.RebuildBookmark(syncObjectAvailable.InsertMethod.Peek())))  //EI must be followed by SPACE.
+                        if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(syncObjectAvailable.InsertMethod.Peek())))  //EI must be followed by SPACE.
                         {
                             // The byte before "E" must also pass that check or be '>'; otherwise
                             // scanning goes on.
-                            if ((DeviceStream.RebuildBookmark(byteBefore1)) || (byteBefore1 == '>'))
+                            if ((PdfByteUtility.RebuildBookmark(byteBefore1)) || (byteBefore1 == '>'))
                             {
                                 break;
                             }

@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Pcl
             var fontDescDict = descDict[PdfNames.FontDescriptor] as PdfCosDictionary;
             // Strips the leading slash from the name. A missing /FontName defaults to "/" and
             // becomes an empty name.
-            var fontName = DeviceStream.CopyMemory(fontDescDict.DetachAction("/FontName", "/").Substring(1));
+            var fontName = PdfByteUtility.CopyMemory(fontDescDict.DetachAction("/FontName", "/").Substring(1));
             var fontBBox = fontDescDict[PdfNames.FontBBox] as PdfCosArray;
             var fontBBoxTextObj = fontDescDict[PdfNames.FontBBox] as SolutionStack;
             if (fontBBox == null && fontBBoxTextObj != null)

@@ -1221,13 +1221,13 @@ namespace Mivoza.Pdf.Pcl
         internal static void LoadDirectory(Stream stream, string tag)
         {
             // The second argument tells the name writer whether tag already starts with a slash.
-            string name = DeviceStream.UncheckDirectory(tag, tag.StartsWith("/"));
+            string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
             TemplateSettings.InsertMethod(stream, name + " BMC\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag, PdfCosDictionary properties)
         {
-            string name = DeviceStream.UncheckDirectory(tag, tag.StartsWith("/"));
+            string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
             TemplateSettings.InsertMethod(stream, name + " ");
 
             // The property dictionary is written straight into the content stream inline, between

@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				// The leading slash is cut from the name, and a missing /FontName yields an empty
 				// string.
-				string fontName = DeviceStream.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
+				string fontName = PdfByteUtility.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
 				PdfCosArray bbox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (bbox == null)
 				{

@@ -1152,7 +1152,7 @@ namespace Mivoza.Pdf.Pcl
             this.syncObjectAvailable.Read(this.logInitialized, 0, 1024);
             byte[] government = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D };
 
-            int pos = DeviceStream.RebuildQueue(this.logInitialized, 0, government);
+            int pos = PdfByteUtility.RebuildQueue(this.logInitialized, 0, government);
             if (pos >= 0)
             {
                 this.parentFilter = CommandList.ProcessToolbar.ShowFunction(this.logInitialized, pos + 5, 3);
@@ -1174,10 +1174,10 @@ namespace Mivoza.Pdf.Pcl
                 byte[] x = new byte[] { 0x73, 0x74, 0x61, 0x72, 0x74, 0x78, 0x72, 0x65, 0x66 };
                 for (int id = ch - x.Length; id >= 0; id--)
                 {
-                    if (DeviceStream.DisconnectWindow(y, id, x, 0, x.Length))
+                    if (PdfByteUtility.DisconnectWindow(y, id, x, 0, x.Length))
                     {
                         id = id + 9;
-                        while (DeviceStream.RebuildBookmark(y[id]) && id < ch)
+                        while (PdfByteUtility.RebuildBookmark(y[id]) && id < ch)
                         {
                             id++;
                         }
@@ -1239,7 +1239,7 @@ namespace Mivoza.Pdf.Pcl
             this.syncObjectAvailable.Seek(outputLength, SeekOrigin.Begin);
 
             int val = this.syncObjectAvailable.ReadByte();
-            while (DeviceStream.RebuildBookmark(val))
+            while (PdfByteUtility.RebuildBookmark(val))
             {
                 val = this.syncObjectAvailable.ReadByte();
             }
@@ -1266,7 +1266,7 @@ namespace Mivoza.Pdf.Pcl
             this.syncObjectAvailable.QuoteOptions(syncObjectAvailable);
 
             // trim xref token
-            if (DeviceStream.RebuildQueue(syncObjectAvailable, 0, xref) == -1)
+            if (PdfByteUtility.RebuildQueue(syncObjectAvailable, 0, xref) == -1)
             {
                 return false;
             }
@@ -1896,7 +1896,7 @@ namespace Mivoza.Pdf.Pcl
 
             byte[] s = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D };
 
-            int usno = DeviceStream.RebuildQueue(this.logInitialized, 0, s);
+            int usno = PdfByteUtility.RebuildQueue(this.logInitialized, 0, s);
 
             if (usno >= 0)
             {
@@ -2132,7 +2132,7 @@ namespace Mivoza.Pdf.Pcl
 
                         // read bytes 
                         this.syncObjectAvailable.Read(this.logInitialized, 0, minLen);
-                        while ((!DeviceStream.DisconnectWindow(this.logInitialized, 0, szEndstream, 0, minLen)) && (!DeviceStream.DisconnectWindow(this.logInitialized, 0, szEndobj, 0, minLen)))
+                        while ((!PdfByteUtility.DisconnectWindow(this.logInitialized, 0, szEndstream, 0, minLen)) && (!PdfByteUtility.DisconnectWindow(this.logInitialized, 0, szEndobj, 0, minLen)))
                         {
                             valch = this.syncObjectAvailable.ReadByte();
                             if (valch == -1)

@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Pcl
                output.WriteByte((byte)value);
                break;
             }
-            else if (!DeviceStream.RebuildBookmark(character))
+            else if (!PdfByteUtility.RebuildBookmark(character))
             {
                break; 
             }
@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Pcl
                break;
             }
 
-            else if (!DeviceStream.RebuildBookmark(character))
+            else if (!PdfByteUtility.RebuildBookmark(character))
             {
                break; 
             }

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // The key gets the same conversion and leading slash as the setter applies, so
                 // both sides produce identical dictionary keys.
-                key = "/" + DeviceStream.UncheckDirectory(key);
+                key = "/" + PdfByteUtility.UncheckDirectory(key);
 
                 if (definitions.ContainsKey(key))
                 {
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Portfolios
                     throw new ArgumentException("'Type' is a reserved key.", "key");
                 }
 
-                key = "/" + DeviceStream.UncheckDirectory(key);
+                key = "/" + PdfByteUtility.UncheckDirectory(key);
                 if (value != null)
                 {
                     // set valueg
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Portfolios
                 {
                     // Removes the leading slash and converts back with CopyMemory, the counterpart
                     // to the conversion used by the indexer.
-                    keys[i] = DeviceStream.CopyMemory(keys[i].Substring(1));
+                    keys[i] = PdfByteUtility.CopyMemory(keys[i].Substring(1));
                 }
 
                 return keys;

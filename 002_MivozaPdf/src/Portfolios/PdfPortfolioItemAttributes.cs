@@ -33,8 +33,8 @@ namespace Mivoza.Pdf.Portfolios
                     throw new ArgumentNullException("attributeKey", "Attribute key cannot be null or empty.");
 
                 // Public keys are plain strings, while the stored keys are names with a leading
-                // slash, encoded through DeviceStream.
-                attributeKey = "/" + DeviceStream.UncheckDirectory(attributeKey);
+                // slash, encoded through PdfByteUtility.
+                attributeKey = "/" + PdfByteUtility.UncheckDirectory(attributeKey);
                 return this.dictionary[attributeKey];
             }
             set
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Portfolios
                 if (attributeKey == "Type")
                     throw new ArgumentException("'Type' is a reserved key, it cannot be used as an attribute key.", "attributeKey");
 
-                attributeKey = "/" + DeviceStream.UncheckDirectory(attributeKey);
+                attributeKey = "/" + PdfByteUtility.UncheckDirectory(attributeKey);
 
                 if (value != null)
                 {
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Portfolios
 
                     // The key is decoded after its leading slash is stripped, reversing the
                     // encoding done in the indexer.
-                    string key = DeviceStream.CopyMemory(cosKeys[i].Substring(1));
+                    string key = PdfByteUtility.CopyMemory(cosKeys[i].Substring(1));
                     keys.Add(key);
                 }
 

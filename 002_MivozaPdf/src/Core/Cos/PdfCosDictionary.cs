@@ -387,7 +387,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, DeviceStream.UncheckDirectory(item.Key.Value, true));
+				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
 				syncObjectAvailable.ListDirectory.WriteByte(32);
 				MethodHelper methodHelper = item.Value as MethodHelper;
 				if (methodHelper != null)

@@ -3,11 +3,11 @@ namespace Mivoza.Pdf.Pcl
 	using System;
 	using System.Text;
 
-	internal class DeviceStream
+	internal class PdfByteUtility
 	{
 		#region constructors
 
-		private DeviceStream()
+		private PdfByteUtility()
 		{
 		}
 
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Pcl
 			StringBuilder stringbuilder = new StringBuilder(hasLeadingSlash ? "/" : "");
 			for (int index = hasLeadingSlash ? 1 : 0; index < name.Length; ++index)
 			{
-				if (DeviceStream.InsertMethod((int)name[index]) || DeviceStream.RebuildBookmark((int)name[index]) || ((int)name[index] > 127 || name[index] == '#') || name[index] == '%')
+				if (PdfByteUtility.InsertMethod((int)name[index]) || PdfByteUtility.RebuildBookmark((int)name[index]) || ((int)name[index] > 127 || name[index] == '#') || name[index] == '%')
 				{
 					stringbuilder.AppendFormat((IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, "#{0:X2}", (object)(byte)name[index]);
 				}
