@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Builds the font dictionary with the widths for codes 0..255. Codes missing from the AFM
 		/// get the space width.
 		/// </summary>
-		private PdfCosDictionaryContainer CreateFontDictionary(AssemblyEventArgs metrics, Stream fontStream)
+		private PdfCosDictionaryContainer CreateFontDictionary(AfmFontMetrics metrics, Stream fontStream)
 		{
 			charWidths = new double[256];
 			int code = 0;
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Graphics
 		internal PdfType1Font(Stream metricsStream, bool isAfm, Stream fontStream, double size, bool embed)
 		{
 			Size = size;
-			AssemblyEventArgs metrics;
+			AfmFontMetrics metrics;
 			if (isAfm)
 			{
 				metrics = DialogSite.RebuildQueue(metricsStream);

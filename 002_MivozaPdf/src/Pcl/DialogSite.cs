@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Parses an AFM stream in three phases: header keys up to StartCharMetrics, per-character
 		/// widths up to EndCharMetrics, then a scan for EndFontMetrics. A missing section throws.
 		/// </summary>
-		internal static AssemblyEventArgs RebuildQueue(Stream stream)
+		internal static AfmFontMetrics RebuildQueue(Stream stream)
 		{
 			StreamReader reader = new StreamReader(stream, Encoding.UTF8);
 			string line = reader.ReadLine();
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				throw new Exception("The AFM Stream is not valid because it does not starts with StartFontMetrics tag.");
 			}
-			AssemblyEventArgs metrics = new AssemblyEventArgs();
+			AfmFontMetrics metrics = new AfmFontMetrics();
 			bool startFound = false;
 			do
 			{

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
 
-        internal AssemblyEventArgs DisconnectWindow(Stream syncObject)
+        internal AfmFontMetrics DisconnectWindow(Stream syncObject)
         {
             DiskTable docuStream = new DiskTable(syncObject);
             SolutionInfo soCtrlArea = ReadHeader(docuStream);
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
                     , soCtrlArea.firstChar
                     , soCtrlArea.lastChar);
 
-            AssemblyEventArgs retStat = new AssemblyEventArgs();
+            AfmFontMetrics retStat = new AfmFontMetrics();
             retStat.JoinTreeNode = fileName;
             retStat.TestSymbol = (soCtrlArea.pitchAndFamily & 1) == 1 || soCtrlArea.avgWidth == soCtrlArea.maxWidth;
 

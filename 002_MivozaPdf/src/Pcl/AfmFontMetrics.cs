@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Type 1 font metrics in glyph units of 1000 per em. The constructor's defaults stand in when
 	/// the AFM omits a key.
 	/// </summary>
-	internal class AssemblyEventArgs
+	internal class AfmFontMetrics
 	{
 		private string fontName;
 		private string fullName;
@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.Pcl
 				lastChar = value;
 			}
 		}
-		internal AssemblyEventArgs()
+		internal AfmFontMetrics()
 		{
 			fontName = "";
 			fullName = "";
