@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Graphics
 			AfmFontMetrics metrics;
 			if (isAfm)
 			{
-				metrics = DialogSite.RebuildQueue(metricsStream);
+				metrics = AfmParser.RebuildQueue(metricsStream);
 			}
 			else
 			{

@@ -4,9 +4,9 @@ using System.Text;
 using System.Globalization;
 namespace Mivoza.Pdf.Pcl
 {
-	internal class DialogSite
+	internal class AfmParser
 	{
-		public DialogSite()
+		public AfmParser()
 		{
 		}
 		/// <summary>
