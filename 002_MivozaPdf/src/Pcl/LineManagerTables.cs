@@ -4,7 +4,7 @@ using System.Globalization;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Fills the stringprep tables (RFC 3454) that DatabaseDesigner applies to AES-256 passwords
+    /// Fills the stringprep tables (RFC 3454) that SaslPrep applies to AES-256 passwords
     /// (SASLprep, RFC 4013). The short tables are listed here; the unassigned code points (A.1) and
     /// the left-to-right characters (D.2) are derived from the runtime's Unicode data. Only the
     /// Basic Multilingual Plane is covered, as the checks work on UTF-16 chars.

@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Core.Security
         /// </summary>
         private static byte[] PreparePassword(string password)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(DatabaseDesigner.RebuildQueue(password ?? ""));
+            byte[] bytes = Encoding.UTF8.GetBytes(SaslPrep.RebuildQueue(password ?? ""));
             return bytes.Length > 127 ? Slice(bytes, 0, 127) : bytes;
         }
 

@@ -919,7 +919,7 @@ namespace Mivoza.Pdf.Core.Security
                 Array.Copy(userKeyValue, 40, keySalt, 0, 8);
 
                 string passwordText = this.userPassword ?? "";
-                string preparedPassword = Pcl.DatabaseDesigner.RebuildQueue(passwordText);
+                string preparedPassword = Pcl.SaslPrep.RebuildQueue(passwordText);
 
                 byte[] passwordBytes = Encoding.UTF8.GetBytes(preparedPassword);
                 int passwordLength = passwordBytes.Length > 127 ? 127 : passwordBytes.Length;
@@ -983,7 +983,7 @@ namespace Mivoza.Pdf.Core.Security
                 Array.Copy(ownerKeyValue, 40, keySalt, 0, 8);
 
                 string passwordText = ownerPassword ?? "";
-                string preparedPassword = Pcl.DatabaseDesigner.RebuildQueue(passwordText);
+                string preparedPassword = Pcl.SaslPrep.RebuildQueue(passwordText);
 
                 byte[] passwordBytes = Encoding.UTF8.GetBytes(preparedPassword);
                 int passwordLength = passwordBytes.Length > 127 ? 127 : passwordBytes.Length;

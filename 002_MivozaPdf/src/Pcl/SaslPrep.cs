@@ -3,9 +3,9 @@ using System.Text;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class DatabaseDesigner
+    internal class SaslPrep
     {
-        public DatabaseDesigner()
+        public SaslPrep()
         {
         }
 
