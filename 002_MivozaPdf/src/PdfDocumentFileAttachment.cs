@@ -10,7 +10,7 @@ namespace Mivoza.Pdf
     /// </summary>
     public class PdfDocumentFileAttachment
     {
-        DirectoryProvider fileWrapper;
+        PdfFileSpecification fileWrapper;
         PdfCosString descCos;
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf
             FunctionAttribute paCos = new FunctionAttribute();
             DirectoryInvoker fileSpecCos = new DirectoryInvoker();
             fileSpecCos.InsertMethod = paCos;
-            this.fileWrapper = new DirectoryProvider();
+            this.fileWrapper = new PdfFileSpecification();
             this.fileWrapper.CopyMemory = fileSpecCos;
             // The relationship is written explicitly as Unspecified.
             this.RelationshipToOwner = PdfFileAttachmentRelationship.Unspecified;
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf
         internal PdfDocumentFileAttachment(PdfCosDictionary cosFileAttachment)
         {
             this.descCos = new PdfCosString();
-            this.fileWrapper = new DirectoryProvider(cosFileAttachment);
+            this.fileWrapper = new PdfFileSpecification(cosFileAttachment);
 
             DateTime now = DateTime.Now;
             if (this.CreationDate == DateTime.MinValue)
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf
             this.Payload = fileData;
         }
 
-        internal DirectoryProvider FileSpec
+        internal PdfFileSpecification FileSpec
         {
             get
             {
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf
                 // Any missing link in the chain is created before writing.
                 if (this.fileWrapper == null)
                 {
-                    this.fileWrapper = new DirectoryProvider();
+                    this.fileWrapper = new PdfFileSpecification();
                 }
 
                 if (this.fileWrapper.CopyMemory == null)
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf
             {
                 if (this.fileWrapper == null)
                 {
-                    this.fileWrapper = new DirectoryProvider();
+                    this.fileWrapper = new PdfFileSpecification();
                 }
 
                 if (this.fileWrapper.CopyMemory == null)
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf
             {
                 if (this.fileWrapper == null)
                 {
-                    this.fileWrapper = new DirectoryProvider();
+                    this.fileWrapper = new PdfFileSpecification();
                 }
 
                 if (this.fileWrapper.CopyMemory == null)
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf
             {
                 if (this.fileWrapper == null)
                 {
-                    this.fileWrapper = new DirectoryProvider();
+                    this.fileWrapper = new PdfFileSpecification();
                 }
 
                 if (this.fileWrapper.CopyMemory == null)

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Annotations
 	/// </summary>
 	public class PdfRichMediaAsset
 	{
-		private DirectoryProvider _coreObject;
+		private PdfFileSpecification _coreObject;
 		private string _assetName;
 
 		/// <summary>
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// The wrapper chain is built up front so AssetData and MimeType can dereference
 			// EmbeddedFile.EmbeddedStream without null checks.
-			_coreObject = new DirectoryProvider();
+			_coreObject = new PdfFileSpecification();
 			_coreObject.CopyMemory = new DirectoryInvoker();
 			_coreObject.CopyMemory.InsertMethod = new FunctionAttribute();
 		}
@@ -43,11 +43,11 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		internal PdfRichMediaAsset(string assetName, PdfCosDictionary streamDict)
 		{
-			_coreObject = new DirectoryProvider(streamDict);
+			_coreObject = new PdfFileSpecification(streamDict);
 			this.AssetName = assetName;
 		}
 
-		internal DirectoryProvider CoreObject
+		internal PdfFileSpecification CoreObject
 		{
 			get { return _coreObject; }
 			set { _coreObject = value; }

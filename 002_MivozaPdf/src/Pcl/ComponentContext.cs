@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosDictionary fileSpecification = clip[PdfNames.D] as PdfCosDictionary;
             if (fileSpecification != null)
             {
-                outputLength = new DirectoryProvider(fileSpecification);
+                outputLength = new PdfFileSpecification(fileSpecification);
             }
         }
 
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Keeps the wrapper and its dictionary under D in step; setting null also writes null to
 		/// D.
 		/// </summary>
-		internal DirectoryProvider CopyMemory
+		internal PdfFileSpecification CopyMemory
         {
 			get{return(outputLength);}
 			set
@@ -69,6 +69,6 @@ namespace Mivoza.Pdf.Pcl
 					syncObjectAvailable[PdfNames.D] = null;
 			}
 		}
-		private DirectoryProvider outputLength;
+		private PdfFileSpecification outputLength;
     }
 }

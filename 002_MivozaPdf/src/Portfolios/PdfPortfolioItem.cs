@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Portfolios
     /// </summary>
     public class PdfPortfolioItem
     {
-        private DirectoryProvider fileSpecification;
+        private PdfFileSpecification fileSpecification;
         private PdfCosString nameKey;
         private PdfPortfolioItemAttributes attributes;
         private PdfPortfolioFolder folder;
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Portfolios
             DirectoryInvoker data = new DirectoryInvoker();
             data.InsertMethod = descriptor;
 
-            this.fileSpecification = new DirectoryProvider();
+            this.fileSpecification = new PdfFileSpecification();
             this.fileSpecification.CopyMemory = data;
 
             this.nameKey = new PdfCosString();
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             this.nameKey = new PdfCosString();
 
-            this.fileSpecification = new DirectoryProvider(dictionary);
+            this.fileSpecification = new PdfFileSpecification(dictionary);
 
             // Get Collection Item Info if exists.
             PdfCosDictionary ciDictionary = dictionary[PdfNames.CI] as PdfCosDictionary;
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Portfolios
             // Setting Payload in the constructor stamps both dates with DateTime.Now again.
             this.Payload = data;
         }
-        internal DirectoryProvider FileSpecification
+        internal PdfFileSpecification FileSpecification
         {
             get { return this.fileSpecification; }
             set { this.fileSpecification = value; }
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Portfolios
                 // Each missing level is created in turn so that the assignment below cannot hit a
                 // null.
                 if (this.fileSpecification == null)
-                    this.fileSpecification = new DirectoryProvider();
+                    this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
                     this.fileSpecification.CopyMemory = new DirectoryInvoker();
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Portfolios
             set
             {
                 if (this.fileSpecification == null)
-                    this.fileSpecification = new DirectoryProvider();
+                    this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
                     this.fileSpecification.CopyMemory = new DirectoryInvoker();
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Portfolios
             set
             {
                 if (this.fileSpecification == null)
-                    this.fileSpecification = new DirectoryProvider();
+                    this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
                     this.fileSpecification.CopyMemory = new DirectoryInvoker();
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Portfolios
             set
             {
                 if (this.fileSpecification == null)
-                    this.fileSpecification = new DirectoryProvider();
+                    this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
                     this.fileSpecification.CopyMemory = new DirectoryInvoker();

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Represents a PDF file specification.
 	/// </summary>
-	internal class DirectoryProvider
+	internal class PdfFileSpecification
 	{
         private PdfCosDictionary m_filespec;
         private DirectoryInvoker m_params;
@@ -15,9 +15,9 @@ namespace Mivoza.Pdf.Pcl
         #region constructors
 
         /// <summary>
-        /// Creates new instance of the DirectoryProvider class.
+        /// Creates new instance of the PdfFileSpecification class.
         /// </summary>
-        internal DirectoryProvider()
+        internal PdfFileSpecification()
             : this(new PdfCosDictionaryContainer())
         {
             // Only a new specification gets /Type /Filespec; one read from a file is left
@@ -26,9 +26,9 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Creates new instance of the DirectoryProvider class.
+        /// Creates new instance of the PdfFileSpecification class.
         /// </summary>
-        internal DirectoryProvider(PdfCosDictionary filespec)
+        internal PdfFileSpecification(PdfCosDictionary filespec)
         {
             m_filespec = filespec;
 
