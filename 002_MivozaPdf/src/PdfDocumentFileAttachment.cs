@@ -21,7 +21,7 @@ namespace Mivoza.Pdf
             // A new attachment builds the chain of file specification and embedded file objects,
             // so the property setters below always find it.
             FunctionAttribute paCos = new FunctionAttribute();
-            DirectoryInvoker fileSpecCos = new DirectoryInvoker();
+            PdfEmbeddedFileDictionary fileSpecCos = new PdfEmbeddedFileDictionary();
             fileSpecCos.InsertMethod = paCos;
             this.fileWrapper = new PdfFileSpecification();
             this.fileWrapper.CopyMemory = fileSpecCos;
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory == null)
                 {
-                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
                 }
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory == null)
                 {
-                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
                 }
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
@@ -275,7 +275,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory == null)
                 {
-                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
                 }
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
@@ -312,7 +312,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory == null)
                 {
-                    this.fileWrapper.CopyMemory = new DirectoryInvoker();
+                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
                 }
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Annotations
 			// The wrapper chain is built up front so AssetData and MimeType can dereference
 			// EmbeddedFile.EmbeddedStream without null checks.
 			_coreObject = new PdfFileSpecification();
-			_coreObject.CopyMemory = new DirectoryInvoker();
+			_coreObject.CopyMemory = new PdfEmbeddedFileDictionary();
 			_coreObject.CopyMemory.InsertMethod = new FunctionAttribute();
 		}
 

@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Annotations
             this.mediaAction.TestToolbox = new Mivoza.Pdf.Pcl.Emulator();
             this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.ComponentContext();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory = new Mivoza.Pdf.Pcl.PdfFileSpecification();
-            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory = new Mivoza.Pdf.Pcl.DirectoryInvoker();
+            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.FunctionAttribute();
             // The action dictionary is linked into the annotation right away, so later changes
             // through mediaAction appear in /A.

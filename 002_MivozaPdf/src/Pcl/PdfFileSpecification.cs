@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
 	internal class PdfFileSpecification
 	{
         private PdfCosDictionary m_filespec;
-        private DirectoryInvoker m_params;
+        private PdfEmbeddedFileDictionary m_params;
 
         #region constructors
 
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
             if (fileParams != null)
             {
                 // Without /EF, Params stays null until one is assigned.
-                m_params = new DirectoryInvoker(fileParams);
+                m_params = new PdfEmbeddedFileDictionary(fileParams);
             }
         }
 
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the additional information of the file.
         /// </summary>
-        internal DirectoryInvoker CopyMemory
+        internal PdfEmbeddedFileDictionary CopyMemory
         {
             get
             {

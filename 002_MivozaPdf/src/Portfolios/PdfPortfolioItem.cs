@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Portfolios
         public PdfPortfolioItem()
         {
             FunctionAttribute descriptor = new FunctionAttribute();
-            DirectoryInvoker data = new DirectoryInvoker();
+            PdfEmbeddedFileDictionary data = new PdfEmbeddedFileDictionary();
             data.InsertMethod = descriptor;
 
             this.fileSpecification = new PdfFileSpecification();
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
                     this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
                     this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
                     this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification = new PdfFileSpecification();
 
                 if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new DirectoryInvoker();
+                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
                     this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Represents the embedded file dictionary of a file specification.
 	/// </summary>
-	internal class DirectoryInvoker
+	internal class PdfEmbeddedFileDictionary
 	{
         /// <summary>
         /// The embedded file dictionary; its /F entry holds the file stream.
@@ -17,17 +17,17 @@ namespace Mivoza.Pdf.Pcl
         #region constructors
 
         /// <summary>
-        /// Creates new instance of the DirectoryInvoker class.
+        /// Creates new instance of the PdfEmbeddedFileDictionary class.
         /// </summary>
-        internal DirectoryInvoker()
+        internal PdfEmbeddedFileDictionary()
         {
             m_params = new PdfCosDictionary();
         }
 
         /// <summary>
-        /// Creates new instance of the DirectoryInvoker class.
+        /// Creates new instance of the PdfEmbeddedFileDictionary class.
         /// </summary>
-        internal DirectoryInvoker(PdfCosDictionary filespec)
+        internal PdfEmbeddedFileDictionary(PdfCosDictionary filespec)
         {
             m_params = filespec;
             PdfCosStream fileData = filespec[PdfNames.F] as PdfCosStream;
