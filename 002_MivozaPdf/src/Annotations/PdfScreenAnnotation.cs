@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Annotations
             this.mediaAction = new Mivoza.Pdf.Pcl.MemoryLoader();
             this.mediaAction.ShowFunction = this;
             this.mediaAction.TestToolbox = new Mivoza.Pdf.Pcl.Emulator();
-            this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.ComponentContext();
+            this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.PdfMediaClipData();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory = new Mivoza.Pdf.Pcl.PdfFileSpecification();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.FunctionAttribute();

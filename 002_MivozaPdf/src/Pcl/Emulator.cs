@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Pcl
             syncObjectAvailable[PdfNames.S] = PdfNames.MR;
             
             // Goes through the setter so the clip's dictionary is also linked under C.
-            UncheckDirectory = new ComponentContext();
+            UncheckDirectory = new PdfMediaClipData();
             // Has no effect on a fresh dictionary, since the getter already reads false and the
             // setter only writes on change.
             CopyMemory = false;
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Pcl
 			PdfCosDictionaryContainer clip = syncObjectAvailable[PdfNames.C] as PdfCosDictionaryContainer;
 			if (clip != null)
 			{
-				outputLength = new ComponentContext(clip);
+				outputLength = new PdfMediaClipData(clip);
 			}
         }
 
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 		
-		internal ComponentContext UncheckDirectory
+		internal PdfMediaClipData UncheckDirectory
         {
 			get{return(outputLength);}
 			set
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 					syncObjectAvailable[PdfNames.C] = null;
 			}
 		}
-		private ComponentContext outputLength;
+		private PdfMediaClipData outputLength;
 		private PdfCosDictionaryContainer syncObjectAvailable;
 
 		/// <summary>

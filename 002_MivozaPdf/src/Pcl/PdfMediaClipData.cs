@@ -6,9 +6,9 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Wraps a media clip dictionary whose subtype is MCD, exposed through RebuildBookmark.
 	/// </summary>
-	internal class ComponentContext
+	internal class PdfMediaClipData
 	{
-        internal ComponentContext()
+        internal PdfMediaClipData()
         {
             syncObjectAvailable = new PdfCosDictionaryContainer();
             syncObjectAvailable[PdfNames.S] = PdfNames.MCD;
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Wraps a loaded media clip, with its file specification (D).
         /// </summary>
-        internal ComponentContext(PdfCosDictionaryContainer clip)
+        internal PdfMediaClipData(PdfCosDictionaryContainer clip)
         {
             syncObjectAvailable = clip;
             PdfCosDictionary fileSpecification = clip[PdfNames.D] as PdfCosDictionary;
