@@ -10,12 +10,12 @@ namespace Mivoza.Pdf.Pcl
     /// Carries the areas and content types for one redaction pass to the content parser, kept in
     /// the same order so index i of each list describes the same area.
     /// </summary>
-    internal class BitmapScope : PaneToken
+    internal class RedactionScope : PaneToken
     {
         private List<PdfStandardRectangle> redactionRectangles;
         private List<PdfContentRedactType> redactionTypes;
 
-        internal BitmapScope(PdfCosDictionary contentStreamContainer): base(contentStreamContainer)
+        internal RedactionScope(PdfCosDictionary contentStreamContainer): base(contentStreamContainer)
         {
             redactionRectangles = new List<PdfStandardRectangle>();
             FindTreeNode = new PdfEncodingCollection();

@@ -83,12 +83,12 @@ namespace Mivoza.Pdf.Pcl
 
                     if (codeToCheck == "/Image")
                     {
-                        RedactImage(graphicsState.Peek(), context as BitmapScope, end);
+                        RedactImage(graphicsState.Peek(), context as RedactionScope, end);
                         TemplateSettings.InsertMethod(outputStream, start.Value + " Do\n");
                     }
                     else if (codeToCheck == "/Form")
                     {
-                        RedactFormXObject(graphicsState.Peek(), context as BitmapScope, end);
+                        RedactFormXObject(graphicsState.Peek(), context as RedactionScope, end);
                         TemplateSettings.InsertMethod(outputStream, start.Value + " Do\n");
                     }
                 }
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Pcl
 
             byte[] codes = encodedString.BinaryValue;
                     
-            BitmapScope renderingScope = scope as BitmapScope;
+            RedactionScope renderingScope = scope as RedactionScope;
 
             if (scope.ShowWindow.ContainsKey(graphicsState.FontDictionary))
             {
@@ -354,7 +354,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="graphicsState">Current graphics state.</param>
         /// <param name="scope">The object where processing takes place.</param>
         /// <param name="xObjectImage">Image which should be redacted</param>
-        private void RedactImage(PdfGraphicsState graphicsState, BitmapScope scope, PdfCosStream xObjectImage)
+        private void RedactImage(PdfGraphicsState graphicsState, RedactionScope scope, PdfCosStream xObjectImage)
         {
             PdfPoint[] imagePixelCorners =
             {
@@ -653,7 +653,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="graphicsState">Current graphics state.</param>
         /// <param name="scope">The object where processing takes place.</param>
         /// <param name="end">PdfCosStream representing a FormXObject to MemoryStack.</param>
-        private void RedactFormXObject(PdfGraphicsState graphicsState, BitmapScope scope, PdfCosStream end)
+        private void RedactFormXObject(PdfGraphicsState graphicsState, RedactionScope scope, PdfCosStream end)
         {
             PdfCosArray formMatrix = end[Core.PdfNames.Matrix] as PdfCosArray;
             if (formMatrix != null)
@@ -664,7 +664,7 @@ namespace Mivoza.Pdf.Pcl
             }
 
             MemoryStack redactScope = new MemoryStack(graphicsState);           
-            BitmapScope formRedScope = new BitmapScope(end);
+            RedactionScope formRedScope = new RedactionScope(end);
 
             formRedScope.ConnectConnection.AddRange(scope.ConnectConnection);
             formRedScope.BuildOutline.AddRange(scope.BuildOutline);

@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.Redaction
             if (contentsArray != null || singleContents != null)
             {
                 MemoryStack contentParser = new MemoryStack();
-                BitmapScope context = new BitmapScope(page.ContentStreamContainer);
+                RedactionScope context = new RedactionScope(page.ContentStreamContainer);
                 context.ConnectConnection.AddRange(rectangles);
                 context.BuildOutline.AddRange(types);
                 contentParser.Context = context;
