@@ -8,9 +8,9 @@ using Mivoza.Pdf.Graphics.Operators;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Class BookmarkStack.
+    /// Class BatesContentParser.
     /// </summary>
-    internal class BookmarkStack : PdfContentParser
+    internal class BatesContentParser : PdfContentParser
     {
         /// <summary>
         /// The _enable bookmark stack
@@ -42,9 +42,9 @@ namespace Mivoza.Pdf.Pcl
         private List<Object> _formStack;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="BookmarkStack"/> class.
+        /// Initializes a new instance of the <see cref="BatesContentParser"/> class.
         /// </summary>
-        internal BookmarkStack()
+        internal BatesContentParser()
         {
             _bookmarkNames = new List<String>();
             _formStack = new List<Object>();
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Pcl
                     // form that draws itself cannot recurse without end.
                     if (subtype == "/Form" && !IsFormOpen(xObject))
                     {
-                        var contentStreamParser = new BookmarkStack();
+                        var contentStreamParser = new BatesContentParser();
                         // The nested parser sees the current context as the form's Parent only
                         // while it runs. The link is removed again afterwards.
                         xObject[PdfNames.Parent] = Context as PdfCosDictionary;
