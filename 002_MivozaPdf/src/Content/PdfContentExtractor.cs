@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Content
 			PdfCosArray contents = _parentPage.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 			if (contents != null)
 			{
-				AspectProvider content = new AspectProvider();
+				LayerContentExtractor content = new LayerContentExtractor();
 
 				content.SearchDirectory = ocgName;
 

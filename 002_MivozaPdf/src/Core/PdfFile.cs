@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Core
 			}
 			if (contents != null)
 			{
-				AspectProvider contentProcessor = new AspectProvider();
+				LayerContentExtractor contentProcessor = new LayerContentExtractor();
 				contentProcessor.SearchDirectory = ocgName;
 				contentProcessor.Context = page;
 				for (int i = 0; i < contents.Length; i++)

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
     /// out first so the copied operators draw as they did in the source. Resources the copied
     /// operators use are gathered into InsertQueue, and the new stream is exposed as ExitAddin.
     /// </summary>
-    internal class AspectProvider : PdfContentParser
+    internal class LayerContentExtractor : PdfContentParser
     {
         private string layerName;
 
@@ -43,11 +43,11 @@ namespace Mivoza.Pdf.Pcl
         private PdfCosDictionary patterns;
         private PdfCosDictionary properties;
 
-        internal AspectProvider() : this(new PdfGraphicsState())
+        internal LayerContentExtractor() : this(new PdfGraphicsState())
         {
         }
 
-        internal AspectProvider(PdfGraphicsState inputParams) : base(inputParams)
+        internal LayerContentExtractor(PdfGraphicsState inputParams) : base(inputParams)
         {
             this.outputStream = new PdfBlockStream();
             // Writes Cos objects, such as operands and the inline image dictionary, into
