@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Graphics
 
             ShowFunction[PdfNames.Decode] = decodeArray;
 
-            ShowWindow = (ControlConverter)jpegImage.SplitQueue;
+            ShowWindow = (ImageOrientation)jpegImage.SplitQueue;
 
             // These setters throw if the header parse produced zero or negative dimensions.
             Width = jpegImage.IncreaseProject;
@@ -269,7 +269,7 @@ namespace Mivoza.Pdf.Graphics
             }
 
             ShowFunction[PdfNames.Decode] = decodeArray;
-            ShowWindow = (ControlConverter)jpegImage.SplitQueue;
+            ShowWindow = (ImageOrientation)jpegImage.SplitQueue;
 
 
             Width = jpegImage.IncreaseProject;

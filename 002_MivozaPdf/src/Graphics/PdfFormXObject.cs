@@ -105,38 +105,38 @@ namespace Mivoza.Pdf.Graphics
 
 			// The orientation is reset to the default while drawing so that DrawImage does not
 			// apply it a second time, and it is restored afterwards.
-			ControlConverter orientation = image.ShowWindow;
-			image.ShowWindow = ControlConverter.syncObjectAvailable;
+			ImageOrientation orientation = image.ShowWindow;
+			image.ShowWindow = ImageOrientation.syncObjectAvailable;
 			switch( orientation )
 			{
-				case ControlConverter.syncObjectAvailable:
+				case ImageOrientation.syncObjectAvailable:
 					drawFlow.DrawImage( image, 0.0, 0.0, width, height );
 					break;
-				case ControlConverter.outputLength:
+				case ImageOrientation.outputLength:
 					drawFlow.DrawImage( image, 0.0, 0.0, width, height, 0.0, PdfFlipDirection.HorizontalFlip );
 					break;
-				case ControlConverter.namesEnabled:
+				case ImageOrientation.namesEnabled:
 					// A 180 degree turn about the far corner (width, height) keeps the image
 					// inside the box.
 					drawFlow.DrawImage( image, width, height, width, height, 180.0 );
 					break;
-				case ControlConverter.parentFilter:
+				case ImageOrientation.parentFilter:
 					drawFlow.DrawImage( image, 0.0, 0.0, width, height, 0.0, PdfFlipDirection.HorizontalFlip );
 					break;
-				case ControlConverter.values:
+				case ImageOrientation.values:
 					// For -90 and 90 degree turns the anchor moves to the opposite edge so the
 					// rotated image stays inside the bounding box.
 					drawFlow.DrawImage( image, width, 0.0, width, height, -90.0, PdfFlipDirection.HorizontalFlip );
 					break;
-				case ControlConverter.previousVariable:
+				case ImageOrientation.previousVariable:
 					// Width and height are swapped here, so the drawn size is height by width
 					// before the rotation.
 					drawFlow.DrawImage( image, width, 0.0, height, width, -90.0 );
 					break;
-				case ControlConverter.outputMap:
+				case ImageOrientation.outputMap:
 					drawFlow.DrawImage( image, 0.0, height, width, height, 90.0, PdfFlipDirection.HorizontalFlip );
 					break;
-				case ControlConverter.idHandle:
+				case ImageOrientation.idHandle:
 					drawFlow.DrawImage( image, 0.0, height, width, height, 90.0 );
 					break;
 				default:

@@ -888,7 +888,7 @@ namespace Mivoza.Pdf.Graphics
             // Images of this kind are placed directly as XObjects. Any other kind is wrapped in a
             // form XObject and drawn through DrawFormXObject, which applies its own zero-size
             // checks.
-            if (image.ShowWindow == ControlConverter.syncObjectAvailable)
+            if (image.ShowWindow == ImageOrientation.syncObjectAvailable)
             {
                 string xobjectResourceName = graphicsContainer.NavigateEmulator(image.ShowFunction);
 

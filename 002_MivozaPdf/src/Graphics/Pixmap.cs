@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Graphics
     public class PdfImage
     {
         private PdfCosStream _stream;
-        private Pcl.ControlConverter _controlConverter;
+        private Pcl.ImageOrientation _controlConverter;
         protected PdfColorSpace colorSpace;
         private PdfImageMask _mask;
         private PdfAlternateImageCollection _alternateImages;
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Graphics
         {
             _stream = new PdfCosStream();
             _stream[PdfNames.Subtype] = PdfNames.Image;
-            _controlConverter = Pcl.ControlConverter.syncObjectAvailable;
+            _controlConverter = Pcl.ImageOrientation.syncObjectAvailable;
         }
 
         internal PdfCosStream ShowFunction
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal Pcl.ControlConverter ShowWindow
+        internal Pcl.ImageOrientation ShowWindow
         {
             get
             {
@@ -166,10 +166,10 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                if (_controlConverter == Pcl.ControlConverter.syncObjectAvailable ||
-                    _controlConverter == Pcl.ControlConverter.outputLength ||
-                    _controlConverter == Pcl.ControlConverter.namesEnabled ||
-                    _controlConverter == Pcl.ControlConverter.parentFilter)
+                if (_controlConverter == Pcl.ImageOrientation.syncObjectAvailable ||
+                    _controlConverter == Pcl.ImageOrientation.outputLength ||
+                    _controlConverter == Pcl.ImageOrientation.namesEnabled ||
+                    _controlConverter == Pcl.ImageOrientation.parentFilter)
                 {
                     return Width;
                 }
@@ -182,10 +182,10 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                if (_controlConverter == Pcl.ControlConverter.syncObjectAvailable ||
-                    _controlConverter == Pcl.ControlConverter.outputLength ||
-                    _controlConverter == Pcl.ControlConverter.namesEnabled ||
-                    _controlConverter == Pcl.ControlConverter.parentFilter)
+                if (_controlConverter == Pcl.ImageOrientation.syncObjectAvailable ||
+                    _controlConverter == Pcl.ImageOrientation.outputLength ||
+                    _controlConverter == Pcl.ImageOrientation.namesEnabled ||
+                    _controlConverter == Pcl.ImageOrientation.parentFilter)
                 {
                     return Height;
                 }

@@ -17,13 +17,13 @@ namespace Mivoza.Pdf.Pcl
         internal const int syncObjectAvailable = 15;
         internal const int outputLength = 15;
         /// <summary>
-        /// Tied to ControlConverter, so it tracks any change there. With
-        /// ControlConverter.namesEnabled at 3, this gives 0. parentFilter gives 1 and values gives
+        /// Tied to ImageOrientation, so it tracks any change there. With
+        /// ImageOrientation.namesEnabled at 3, this gives 0. parentFilter gives 1 and values gives
         /// 2.
         /// </summary>
-        internal const int namesEnabled = (int)ControlConverter.namesEnabled - 3;
-        internal const int parentFilter = (int)ControlConverter.parentFilter - 3;
-        internal const int values = (int)ControlConverter.values - 3;
+        internal const int namesEnabled = (int)ImageOrientation.namesEnabled - 3;
+        internal const int parentFilter = (int)ImageOrientation.parentFilter - 3;
+        internal const int values = (int)ImageOrientation.values - 3;
         /// <summary>
         /// previousVariable, outputMap and idHandle are fixed negatives, so they can never collide
         /// with the non-negative values above.

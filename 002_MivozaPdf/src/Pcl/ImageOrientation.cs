@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Pcl
     /// Starts at 1, so namesEnabled is 3, parentFilter 4 and values 5. ControlInfo subtracts 3 from
     /// these.
     /// </summary>
-    internal enum ControlConverter
+    internal enum ImageOrientation
     {
         syncObjectAvailable = 1,
         outputLength,
