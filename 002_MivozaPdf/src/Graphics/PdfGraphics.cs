@@ -1493,7 +1493,7 @@ namespace Mivoza.Pdf.Graphics
         }
         private void DrawFormattedContentCore(PdfFormattedContent content, double x, double y, double width, double height, double rotation)
         {
-            DeploymentConverter textBlocks = content.BuildWrappedLines(width);
+            WrappedLineCollection textBlocks = content.BuildWrappedLines(width);
             double contentHeight = textBlocks.TotalHeight;
 
             // Empty content returns before any state is pushed or written. This keeps the stack
@@ -1572,7 +1572,7 @@ namespace Mivoza.Pdf.Graphics
         /// The lineCount parameter receives the count of lines that fit, not the layout's full
         /// count. Paragraph backgrounds are drawn only for lines within it.
         /// </summary>
-        private void DrawParagraphBackgrounds(DeploymentConverter lines, int lineCount, double width)
+        private void DrawParagraphBackgrounds(WrappedLineCollection lines, int lineCount, double width)
         {
             double currentY = 0.0;
             double blockBackgroundStartY = 0.0;
@@ -1632,7 +1632,7 @@ namespace Mivoza.Pdf.Graphics
                 }
             }
         }
-        private void DrawTextBlockBackgrounds(DeploymentConverter lines, int lineCount)
+        private void DrawTextBlockBackgrounds(WrappedLineCollection lines, int lineCount)
         {
             PdfFormattedTextBlock textBlock = null;
             PdfFormattedBlockCollection textLine = null;
@@ -1749,7 +1749,7 @@ namespace Mivoza.Pdf.Graphics
         /// Text is drawn in one text object with relative moves. The indent variable tracks the
         /// cursor's x within the line, so each line break can move back by -indent.
         /// </summary>
-        private void DrawTextLines(DeploymentConverter lines, int lineCount, double contentWidth)
+        private void DrawTextLines(WrappedLineCollection lines, int lineCount, double contentWidth)
         {
             PdfFormattedTextBlock textBlock = null;
             string txt = "";
@@ -2017,7 +2017,7 @@ namespace Mivoza.Pdf.Graphics
         /// Decorations are plain path lines in the coordinates set up by DrawFormattedContentCore,
         /// drawn after the text object has closed.
         /// </summary>
-        private void DrawTextDecorations(DeploymentConverter lines, int lineCount)
+        private void DrawTextDecorations(WrappedLineCollection lines, int lineCount)
         {
             PdfFormattedTextBlock textBlock = null;
 
@@ -2182,7 +2182,7 @@ namespace Mivoza.Pdf.Graphics
         /// <param name="y">Y coordinate.</param>
         /// <param name="lineCount">Number of lines to process.</param>
         /// <param name="contentWidth">Formatted content width.</param>
-        private void AddLinkAnnotations(DeploymentConverter lines, double x, double y, int lineCount, double contentWidth)
+        private void AddLinkAnnotations(WrappedLineCollection lines, double x, double y, int lineCount, double contentWidth)
         {
             PdfFormattedTextBlock textBlock = null;
 

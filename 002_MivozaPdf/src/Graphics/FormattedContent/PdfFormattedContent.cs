@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
     {
         #region Fields
 
-        private DeploymentConverter m_wrapped;
+        private WrappedLineCollection m_wrapped;
         private double m_wrapWidth;
         private PdfFormattedParagraphCollection m_paragraphs;
         private bool m_parentsContent;
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             }
         }
 
-        internal DeploymentConverter WrapLines
+        internal WrappedLineCollection WrapLines
         {
             get { return m_wrapped; }
         }
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             m_wrapped = BuildWrappedLines(width);
             if (m_wrapped.Count == 0) return null;
 
-            DeploymentConverter remainder = new DeploymentConverter();
+            WrappedLineCollection remainder = new WrappedLineCollection();
             // Lines are taken from the front of the list in order. A line that goes past the
             // height stays here, so the returned part can be empty if even the first line is too
             // tall.
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             if (m_wrapped != null) m_wrapped.Clear();
         }
 
-        internal void SetWrappedLines(DeploymentConverter lines, double wrapWidth)
+        internal void SetWrappedLines(WrappedLineCollection lines, double wrapWidth)
         {
             m_wrapped = lines;
             m_wrapWidth = wrapWidth;
@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// Building the lines changes m_wrapWidth and m_wrapped. It also trims the text of the
         /// blocks it receives.
         /// </summary>
-        internal DeploymentConverter BuildWrappedLines(double width)
+        internal WrappedLineCollection BuildWrappedLines(double width)
         {
             if (width == 0)
             {
@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             int i = 0;
             double maxW = width;
             double remW = maxW;
-            m_wrapped = new DeploymentConverter();
+            m_wrapped = new WrappedLineCollection();
             bool firstBlock = true;
             PdfStringLayoutOptions slo = new PdfStringLayoutOptions();
             for (int p = 0; p < m_paragraphs.Count; p++)

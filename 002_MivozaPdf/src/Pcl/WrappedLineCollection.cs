@@ -5,11 +5,11 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// An ordered list of wrapped lines.
     /// </summary>
-    internal class DeploymentConverter : Collection<OutlineToken>
+    internal class WrappedLineCollection : Collection<OutlineToken>
     {
         #region Constructors
 
-        internal DeploymentConverter()
+        internal WrappedLineCollection()
         {
         }
 
