@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// SHA-256 digest size is 256 bits (32 bytes).
     /// </summary>
-    internal class DockingPaneInfo : ComponentQueue
+    internal class DockingPaneInfo : MessageDigest
     {
         /// <summary>
         /// Also used as the size of the output buffer in JoinTreeNode and as the return value of

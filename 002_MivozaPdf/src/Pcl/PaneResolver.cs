@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
     /// SHA-512 output is 512 bits (64 bytes), SHA-384 output is 384 bits (48 bytes).
     /// After calculating, the process is reset and ready to accept new input data.
     /// </summary>
-    internal class PaneResolver : ComponentQueue
+    internal class PaneResolver : MessageDigest
     {
         /// <summary>
         /// Holds 384 or 512. Any other value leaves the initial hash values unset in CleanIcon.

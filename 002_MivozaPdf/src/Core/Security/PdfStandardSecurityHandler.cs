@@ -822,7 +822,7 @@ namespace Mivoza.Pdf.Core.Security
         #region Protected Methods
         protected byte[] ComputeStrongHash(byte[] password, byte[] k, byte[] u)
         {
-            var hashAlgorithms = new ComponentQueue[]
+            var hashAlgorithms = new MessageDigest[]
             {
                 new DockingPaneInfo(),
                 new PaneResolver(384),

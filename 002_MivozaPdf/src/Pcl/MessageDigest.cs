@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Pcl
     /// Base of the message digests (SHA-256 in DockingPaneInfo, SHA-384/512 in PaneResolver) used by
     /// the AES-256 password hash.
     /// </summary>
-    internal abstract class ComponentQueue
+    internal abstract class MessageDigest
     {
         /// <summary>
         /// Computes the digest of count bytes of input from offset.
