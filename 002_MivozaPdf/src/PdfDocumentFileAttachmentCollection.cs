@@ -203,7 +203,7 @@ namespace Mivoza.Pdf
         internal void CopyMemory()
         {
             bool sorted = false;
-            CommandList encoder = CommandList.ProcessToolbar;
+            PdfWinAnsiEncoding encoder = PdfWinAnsiEncoding.ProcessToolbar;
 
             for (int i = 0; i < this.Count; i++)
             {

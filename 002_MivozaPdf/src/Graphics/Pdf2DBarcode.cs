@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Graphics
             // payload.
             if (this.data != null)
             {
-                return CommandList.ProcessToolbar.TestToolbox(this.data);
+                return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(this.data);
             }
 
             return null;

@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
             }
             text = "(" + text + ")";
 
-            return Mivoza.Pdf.Pcl.CommandList.ProcessToolbar.TestToolbox(text);
+            return Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
         }
 
         internal virtual string JoinTreeNode(string text)

@@ -242,10 +242,10 @@ namespace Mivoza.Pdf.Graphics
             for (int code = 0; code < 256; code++)
             {
                 int winAnsiCode = code;
-                if (standardIndex < 12 && encoding != null && !(encoding is CommandList))
+                if (standardIndex < 12 && encoding != null && !(encoding is PdfWinAnsiEncoding))
                 {
                     char[] chars = encoding.ListDirectory(code);
-                    winAnsiCode = chars != null && chars.Length > 0 ? CommandList.ProcessToolbar.TestToolbox(chars[0].ToString())[0] : 0;
+                    winAnsiCode = chars != null && chars.Length > 0 ? PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(chars[0].ToString())[0] : 0;
                 }
                 widths[code] = table[winAnsiCode];
             }

@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Graphics
             if (extendedFont == null)
             {
                 // try to get from standard font static metrics data
-                byte[] chars = CommandList.ProcessToolbar.TestToolbox(ch.ToString());
+                byte[] chars = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(ch.ToString());
                 return StandardFontMetrics.parentMessage[(int)fontFace][chars[0]];
             }
 
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 pdfCosDictionaryContainer[PdfNames.BaseFont] = new PdfCosName(StandardFontMetrics.syncObjectAvailable[fontFaceIndex]);
-                encoding = new CommandList();
+                encoding = new PdfWinAnsiEncoding();
             }
             else
             {
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Graphics
             if (extendedFont == null)
             {
                 commandDataString = "(" + JoinTreeNode(commandDataString) + ")";
-                return CommandList.ProcessToolbar.TestToolbox(commandDataString);
+                return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(commandDataString);
             }
 
             return extendedFont.LoadDrive(commandDataString);

@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Graphics
 			// Fonts built from a stream start with subsetting enabled.
 			this.subset = true;
 			this.enableTextCopy = true;
-			this.encoding = CommandList.ProcessToolbar;
+			this.encoding = PdfWinAnsiEncoding.ProcessToolbar;
 			this.fontProgram.PrintCondition();
 			this.fontName = this.fontProgram.HideAssembly;
 			this.TestSymbol = this.fontProgram.ProcessNetwork(embed, unicode);
@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 				}
 				builder.Append(">");
-				result = CommandList.ProcessToolbar.TestToolbox(builder.ToString());
+				result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(builder.ToString());
 			}
 			return result;
 		}
@@ -537,7 +537,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 			}
 			builder.Append(">");
-			result = CommandList.ProcessToolbar.TestToolbox(builder.ToString());
+			result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(builder.ToString());
 			return result;
 		}
 
@@ -595,7 +595,7 @@ namespace Mivoza.Pdf.Graphics
 					});
 				}
 				builder.Append(">");
-				result = CommandList.ProcessToolbar.TestToolbox(builder.ToString());
+				result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(builder.ToString());
 			}
 			return result;
 		}

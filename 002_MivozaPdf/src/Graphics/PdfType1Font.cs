@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Graphics
 				metrics = pfmParser.DisconnectWindow(metricsStream);
 			}
 			TestSymbol = CreateFontDictionary(metrics, (!embed) ? null : fontStream);
-			encoding = CommandList.ProcessToolbar;
+			encoding = PdfWinAnsiEncoding.ProcessToolbar;
 			LoadFontMetrics();
 		}
 		internal override byte[] LoadDrive(string text)

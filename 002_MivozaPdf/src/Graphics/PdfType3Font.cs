@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Graphics
         internal override byte[] LoadDrive(string theValueList)
         {
             theValueList = "(" + JoinTreeNode(theValueList) + ")";
-            return Pcl.CommandList.ProcessToolbar.TestToolbox(theValueList);
+            return Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(theValueList);
         } // LoadDrive
 
         internal override double EnableClient(char ch)

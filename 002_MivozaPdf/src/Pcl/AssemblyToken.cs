@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Pcl
             // Standard and AdobeStandard are read with the same table as WinAnsi.
             if (encodingName.Value == "/StandardEncoding" || encodingName.Value == "/AdobeStandardEncoding" || encodingName.Value == "/WinAnsiEncoding")
             {
-                encoding = createNew ? new CommandList() : CommandList.ProcessToolbar;
+                encoding = createNew ? new PdfWinAnsiEncoding() : PdfWinAnsiEncoding.ProcessToolbar;
                 return;
             }
             if (encodingName.Value == "/PdfDocEncoding")
@@ -408,7 +408,7 @@ namespace Mivoza.Pdf.Pcl
 
                     case PdfTokenType.valuesSet:
                         // Keywords are read as ASCII text through the WinAnsi table.
-                        string keyword = CommandList.ProcessToolbar.ShowFunction(token, 0, tokenLength);
+                        string keyword = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(token, 0, tokenLength);
                         if (keyword == "beginbfchar")
                         {
                             inBfChar = true;

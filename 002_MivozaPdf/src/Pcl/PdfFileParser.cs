@@ -1155,7 +1155,7 @@ namespace Mivoza.Pdf.Pcl
             int pos = PdfByteUtility.RebuildQueue(this.logInitialized, 0, government);
             if (pos >= 0)
             {
-                this.parentFilter = CommandList.ProcessToolbar.ShowFunction(this.logInitialized, pos + 5, 3);
+                this.parentFilter = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(this.logInitialized, pos + 5, 3);
             }
 
             return pos >= 0 ? true : false;

@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(dic);
                         break;
                     case PdfTokenType.activeData: // name
-                        array.Add(PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
+                        array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
                         break;
                     case PdfTokenType.outputLength: // number
                         array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len)));
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Pcl
                         return null;
                     }
 
-                    ckey = CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len);
+                    ckey = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len);
                     len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
                     if (len < 0)
                     {
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Pcl
 
                             break;
                         case PdfTokenType.activeData: // name
-                            cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
+                            cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
                             break;
                         case PdfTokenType.outputLength: // number
                             cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len));
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.Pcl
                     (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = outputLength;
                     break;
                 case PdfTokenType.activeData:
-                    resultToken = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
+                    resultToken = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
                 case PdfTokenType.syncObjectAvailable:
                 case PdfTokenType.outputLength:
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Pcl
 
                     break;
                 case PdfTokenType.activeData:
-                    cobj = PdfNames.GetMatchingName("/" + CommandList.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
+                    cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
                 case PdfTokenType.outputLength:
                     cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));

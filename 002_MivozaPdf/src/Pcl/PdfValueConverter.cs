@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
 				}
 				else
 				{
-					byteString = CommandList.ProcessToolbar.TestToolbox(text);
+					byteString = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
 				}
 			}
 
@@ -58,11 +58,11 @@ namespace Mivoza.Pdf.Pcl
 						
 					}
 
-					return CommandList.ProcessToolbar.ShowFunction(content, offset, length);
+					return PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(content, offset, length);
 				}
 				else
 				{
-					return CommandList.ProcessToolbar.ShowFunction(content, offset, length);
+					return PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(content, offset, length);
 				}
 			}
 

@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Portfolios
         /// </summary>
         internal void UncheckDirectory()
         {
-            CommandList resources = CommandList.ProcessToolbar;
+            PdfWinAnsiEncoding resources = PdfWinAnsiEncoding.ProcessToolbar;
 
             for (int i = 0; i < this.Count; i++)
             {

@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Core.Encodings
             PdfCosDictionary encodingDictionary = encodingObject as PdfCosDictionary;
             if (encodingDictionary == null)
             {
-                return CommandList.ProcessToolbar;
+                return PdfWinAnsiEncoding.ProcessToolbar;
             }
 
             PdfEncoding encoding = Create(encodingDictionary.DetachAction("/BaseEncoding", ""));
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Core.Encodings
                 case "/Identity-V":
                     return NetworkSerializer.ProcessToolbar;
                 default:
-                    return CommandList.ProcessToolbar;
+                    return PdfWinAnsiEncoding.ProcessToolbar;
             }
         }
 
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// </summary>
         internal static bool SelectWindow(string text)
         {
-            return !CommandList.ProcessToolbar.ShowWindow(text);
+            return !PdfWinAnsiEncoding.ProcessToolbar.ShowWindow(text);
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Core.Encodings
                 case "/PdfDocEncoding":
                     return new ToolbarQueue();
                 default:
-                    return new CommandList();
+                    return new PdfWinAnsiEncoding();
             }
         }
     }

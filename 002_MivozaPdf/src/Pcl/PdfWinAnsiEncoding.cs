@@ -8,16 +8,16 @@ namespace Mivoza.Pdf.Pcl
     /// of the library's own ASCII work. The five codes that 1252 leaves unused map to the characters
     /// with the same number, so any byte string decodes and encodes back unchanged.
     /// </summary>
-    internal class CommandList : FileSet
+    internal class PdfWinAnsiEncoding : FileSet
     {
         private static readonly char[] winAnsiTable = BuildTable();
 
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly CommandList ProcessToolbar = new CommandList();
+        internal static readonly PdfWinAnsiEncoding ProcessToolbar = new PdfWinAnsiEncoding();
 
-        internal CommandList() : base("/WinAnsiEncoding", winAnsiTable)
+        internal PdfWinAnsiEncoding() : base("/WinAnsiEncoding", winAnsiTable)
         {
         }
 
