@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Pcl
                     glyphs.Add(glyph);
                 }
             }
-            else if (encoding is BitmapSerializer)
+            else if (encoding is PdfMixedByteEncoding)
             {
                 for (int i = 0; i < data.Length; i++)
                 {

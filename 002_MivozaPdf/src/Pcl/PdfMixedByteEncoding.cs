@@ -6,9 +6,9 @@ namespace Mivoza.Pdf.Pcl
     /// A mixed one- and two-byte encoding, as the Shift-JIS CMaps use: a lead byte of 128 or more starts a two-byte code. Text extraction tells the glyph byte width by this type; codes are mapped with
     /// CopyMemory.
     /// </summary>
-    internal class BitmapSerializer : PdfEncoding
+    internal class PdfMixedByteEncoding : PdfEncoding
     {
-        internal BitmapSerializer() : base(null, null)
+        internal PdfMixedByteEncoding() : base(null, null)
         {
         }
     }
