@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (scope.ShowWindow.ContainsKey(graphicsState.FontDictionary))
             {
-                AssemblyToken textFont = scope.ShowWindow[graphicsState.FontDictionary];
+                PdfFontDecoder textFont = scope.ShowWindow[graphicsState.FontDictionary];
 
                 List<PdfTextGlyph> glyphs = textFont.RebuildBookmark(codes);
                 for (int i = 0; i < glyphs.Count; i++)

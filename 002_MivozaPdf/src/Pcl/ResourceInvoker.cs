@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
 	{
 
 		private PdfPageTransform filterPosition;
-        private AssemblyToken urlHeader;
+        private PdfFontDecoder urlHeader;
 
 		internal ResourceInvoker(PdfPageTransform syncObjectAvailable)
 		{
@@ -341,7 +341,7 @@ namespace Mivoza.Pdf.Pcl
 					result.Context = context as PdfContentStreamContainer;
 					if (fres != null)
 					{
-						urlHeader = new AssemblyToken(fres.TestSymbol, null);
+						urlHeader = new PdfFontDecoder(fres.TestSymbol, null);
 					}
 					else
 					{

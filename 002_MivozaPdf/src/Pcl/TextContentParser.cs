@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Pcl
 					// font are skipped.
 					if (!extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 					{
-						extractionContext.ShowWindow[state.FontDictionary] = new AssemblyToken(state.FontDictionary, extractionContext.FindTreeNode);
+						extractionContext.ShowWindow[state.FontDictionary] = new PdfFontDecoder(state.FontDictionary, extractionContext.FindTreeNode);
 					}
 
 					if (!extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.Pcl
 				if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 				{
 					List<PdfTextGlyph> glyphs = new List<PdfTextGlyph>();
-					AssemblyToken fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
+					PdfFontDecoder fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
 					double offset = 0.0;
 					double trailingOffset = 0.0;
 					for (int i = 0; i < cosText.Length; i++)
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Pcl
 
 			if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 			{
-				AssemblyToken fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
+				PdfFontDecoder fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
 				List<PdfTextGlyph> glyphs = fontDecoder.RebuildBookmark(binaryValue);
 				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 				pdfMatrix.Multiply(state.Tm);

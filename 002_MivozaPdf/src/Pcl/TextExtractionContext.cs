@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
 	{
 		private PdfCosDictionary resources;
 
-		private Dictionary<PdfCosDictionary, AssemblyToken> fontDecoders;
+		private Dictionary<PdfCosDictionary, PdfFontDecoder> fontDecoders;
 
 		private Dictionary<PdfCosDictionary, PdfFontMetrics> fontMetrics;
 
@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal Dictionary<PdfCosDictionary, AssemblyToken> ShowWindow => fontDecoders;
+		internal Dictionary<PdfCosDictionary, PdfFontDecoder> ShowWindow => fontDecoders;
 
 		internal Dictionary<PdfCosDictionary, PdfFontMetrics> ReduceConfig => fontMetrics;
 
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			this.resources = resources;
 
-			fontDecoders = new Dictionary<PdfCosDictionary, AssemblyToken>();
+			fontDecoders = new Dictionary<PdfCosDictionary, PdfFontDecoder>();
 
 			fontMetrics = new Dictionary<PdfCosDictionary, PdfFontMetrics>();
 

@@ -12,11 +12,11 @@ namespace Mivoza.Pdf.Pcl
     /// Works out a font's encoding from its font dictionary and splits string bytes into glyphs; a
     /// ToUnicode stream, when present, replaces any encoding named by /Encoding.
     /// </summary>
-    internal class AssemblyToken
+    internal class PdfFontDecoder
     {
         private PdfEncoding encoding;
 
-        internal AssemblyToken(PdfCosDictionary fontDictionary, PdfEncodingCollection encodings)
+        internal PdfFontDecoder(PdfCosDictionary fontDictionary, PdfEncodingCollection encodings)
         {
             encoding = LoadEncoding(fontDictionary, encodings);
         }
