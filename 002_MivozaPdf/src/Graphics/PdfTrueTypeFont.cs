@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics
                 // before the "+" removed.
                 if ((fontFileStream != null) && (loadFontProgram != false))
                 {
-                    this.fontProgram = new DeviceFactory(fontFileStream.DecodedStream);
+                    this.fontProgram = new TrueTypeFontFile(fontFileStream.DecodedStream);
                     this.fontProgram.PrintCondition();
                     this.fontName = this.fontProgram.HideAssembly;
                 }
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Graphics
 		internal PdfTrueTypeFont(Stream stream, double size, bool embed, bool unicode)
 		{
 			this.Size = size;
-			this.fontProgram = new DeviceFactory(stream);
+			this.fontProgram = new TrueTypeFontFile(stream);
 			this.InitializeFont(embed, unicode);
 		}
 
@@ -99,8 +99,8 @@ namespace Mivoza.Pdf.Graphics
 		internal PdfTrueTypeFont(Stream stream, int index, double size, bool embed, bool unicode)
 		{
 			this.Size = size;
-			this.fontProgram = new DeviceFactory(stream);
-			(this.fontProgram as DeviceFactory).ProcessActivity = index;
+			this.fontProgram = new TrueTypeFontFile(stream);
+			(this.fontProgram as TrueTypeFontFile).ProcessActivity = index;
 			this.InitializeFont(embed, unicode);
 		}
 
@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.Graphics
 					PdfCosStream fontFile = descriptor[PdfNames.FontFile2] as PdfCosStream;
 					if (fontFile != null)
 					{
-						this.fontProgram = new DeviceFactory(fontFile.DecodedStream);
+						this.fontProgram = new TrueTypeFontFile(fontFile.DecodedStream);
 						this.fontProgram.PrintCondition();
 					}
 					else
@@ -419,7 +419,7 @@ namespace Mivoza.Pdf.Graphics
 						Stream stream = DriveSettings.RegisterServer(this.AddForm, 0);
 						if (stream != null)
 						{
-							this.fontProgram = new DeviceFactory(stream);
+							this.fontProgram = new TrueTypeFontFile(stream);
 							this.fontProgram.PrintCondition();
 							stream = null;
 						}

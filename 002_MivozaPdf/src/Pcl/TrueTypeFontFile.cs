@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Reads the sfnt table directory of a TrueType or OpenType font, or of one font picked from a
 	/// collection by ProcessActivity.
 	/// </summary>
-	internal class DeviceFactory : DriveSettings
+	internal class TrueTypeFontFile : DriveSettings
 	{
 		private int fontIndex;
 		/// <summary>
@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
 				fontIndex = value;
 			}
 		}
-		internal DeviceFactory(Stream stream)
+		internal TrueTypeFontFile(Stream stream)
 		{
 			outputLength = stream;
 		}
