@@ -23,12 +23,12 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private WindowManager syncObjectAvailable;
 
-        internal BookmarkSite CopyMemory
+        internal TiffFieldType CopyMemory
         {
             get{return outputLength;}
             set{outputLength = value;}
         }
-        private BookmarkSite outputLength;
+        private TiffFieldType outputLength;
 
         internal uint ProcessAspect
         {

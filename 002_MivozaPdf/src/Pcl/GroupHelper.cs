@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Pcl
 
 					for (int i = 0; i < stripOffsetsMap.Length; i++)
 					{
-						if (offsetsDirectory.CopyMemory == BookmarkSite.namesEnabled)
+						if (offsetsDirectory.CopyMemory == TiffFieldType.namesEnabled)
 						{
 							stripOffsetsMap[i] = this.reader.ProcessAspect();
 						}
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.Pcl
 
 					for (int i = 0; i < stripByteCountsMap.Length; i++)
 					{
-						if (countsDirectory.CopyMemory == BookmarkSite.namesEnabled)
+						if (countsDirectory.CopyMemory == TiffFieldType.namesEnabled)
 						{
 							stripByteCountsMap[i] = this.reader.ProcessAspect();
 						}
@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.Pcl
 
 					for (int i = 0; i < this.stripOffsets.Length; i++)
 					{
-						if (offsetsDirectory.CopyMemory == BookmarkSite.namesEnabled)
+						if (offsetsDirectory.CopyMemory == TiffFieldType.namesEnabled)
 						{
 							this.stripOffsets[i] = this.reader.ProcessAspect();
 						}
@@ -313,7 +313,7 @@ namespace Mivoza.Pdf.Pcl
 
 					for (int i = 0; i < this.stripByteCounts.Length; i++)
 					{
-						if (countsDirectory.CopyMemory == BookmarkSite.namesEnabled)
+						if (countsDirectory.CopyMemory == TiffFieldType.namesEnabled)
 						{
 							this.stripByteCounts[i] = this.reader.ProcessAspect();
 						}
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Pcl
 
 					for (int i = 0; i < sampleFormatDirectory.ListDirectory; i++)
 					{
-						if (sampleFormatDirectory.CopyMemory == BookmarkSite.outputLength)
+						if (sampleFormatDirectory.CopyMemory == TiffFieldType.outputLength)
 						{
 							this.bitsPerSample[i] = this.reader.UncheckDirectory();
 						}
@@ -453,7 +453,7 @@ namespace Mivoza.Pdf.Pcl
 
 					for (int i = 0; i < extraSamplesDirectory.ListDirectory; i++)
 					{
-						if (extraSamplesDirectory.CopyMemory == BookmarkSite.outputLength)
+						if (extraSamplesDirectory.CopyMemory == TiffFieldType.outputLength)
 						{
 							this.extraSamples[i] = this.reader.UncheckDirectory();
 						}

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
     /// Starts at 2, so the members are 2, 3, 4 and 5. Neither 0 nor 1 is named, and the default is
     /// unnamed.
     /// </summary>
-    internal enum BookmarkSite 
+    internal enum TiffFieldType 
     {
         syncObjectAvailable = 2,
         outputLength,
