@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
 	/// "default".
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Parameter | AttributeTargets.Delegate, AllowMultiple = true, Inherited = false)]
-	public class DialogDictionary : Attribute
+	public class ObfuscationAttribute : Attribute
 	{
 		private bool _applyToMembers = true;
 
@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private bool _strip = true;
 
-		public DialogDictionary()
+		public ObfuscationAttribute()
 		{
 		}
 
