@@ -492,7 +492,7 @@ namespace Mivoza.Pdf.Pcl
                 }
                 else if (inHexString)
                 {
-                    value = (value << 4) + DomainFactory.RebuildBookmark(data[i]);
+                    value = (value << 4) + PdfTokenizer.RebuildBookmark(data[i]);
                     digitCount++;
                     if (digitCount == 4 && inDestination)
                     {
@@ -590,7 +590,7 @@ namespace Mivoza.Pdf.Pcl
                 }
                 else if (inHexString)
                 {
-                    value = (value << 4) + DomainFactory.RebuildBookmark(data[i]);
+                    value = (value << 4) + PdfTokenizer.RebuildBookmark(data[i]);
                     digitCount++;
                     if (digitCount == 4 && inDestination)
                     {

@@ -8,18 +8,18 @@ namespace Mivoza.Pdf.Pcl
     internal class PdfObjectParser
     {
         private PdfStream syncObjectAvailable;
-        private DomainFactory outputLength;
+        private PdfTokenizer outputLength;
         private PdfSecurityHandler namesEnabled;
 
         internal PdfObjectParser(PdfStream syncObjectAvailable)
         {
             this.syncObjectAvailable = syncObjectAvailable;
-            outputLength = new DomainFactory(syncObjectAvailable);
+            outputLength = new PdfTokenizer(syncObjectAvailable);
             namesEnabled = new PdfNullSecurityHandler();
         }
 
         internal PdfStream InsertMethod { get { return syncObjectAvailable; } }
-        internal DomainFactory UncheckDirectory { get { return outputLength; } }
+        internal PdfTokenizer UncheckDirectory { get { return outputLength; } }
         internal PdfSecurityHandler CopyMemory { get { return namesEnabled; } set { namesEnabled = value; } }
 
         internal PdfCosArray ProcessAspect(byte[] syncObjectAvailable, long outputLength, int namesEnabled)

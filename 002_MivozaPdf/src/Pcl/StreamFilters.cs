@@ -249,16 +249,16 @@ namespace Mivoza.Pdf.Pcl
             {
                break;
             }
-            if (DomainFactory.DisconnectWindow(character))
+            if (PdfTokenizer.DisconnectWindow(character))
             {
                if (!hasHighNibble)
                {
-                  highNibble = DomainFactory.RebuildBookmark(character);
+                  highNibble = PdfTokenizer.RebuildBookmark(character);
                   hasHighNibble = true;
                }
                else
                {
-                  value = DomainFactory.RebuildBookmark(character);
+                  value = PdfTokenizer.RebuildBookmark(character);
                   value = (highNibble << 4) | value;
                   output.WriteByte((byte)value);
                   hasHighNibble = false;

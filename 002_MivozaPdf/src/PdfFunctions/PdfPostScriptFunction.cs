@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.PdfFunctions
             {
                 instructions = new List<Instruction>();
                 byte[] buffer = new byte[64];
-                Pcl.DomainFactory parser = new Pcl.DomainFactory(((PdfCosStream)CosDictionary).DecodedStream);
+                Pcl.PdfTokenizer parser = new Pcl.PdfTokenizer(((PdfCosStream)CosDictionary).DecodedStream);
                 ParseProcedure(parser, buffer);
             }
         }
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.PdfFunctions
             return output;
         }
 
-        private bool ParseProcedure(Pcl.DomainFactory parser, byte[] buffer)
+        private bool ParseProcedure(Pcl.PdfTokenizer parser, byte[] buffer)
         {
             bool success = true;
 

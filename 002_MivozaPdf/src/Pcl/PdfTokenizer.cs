@@ -9,11 +9,11 @@ namespace Mivoza.Pdf.Pcl
     /// Tokenizer over a PdfStream: each ShowWindow call reads one token into a caller-supplied
     /// buffer and reports its kind through tokenType.
     /// </summary>
-    internal class DomainFactory
+    internal class PdfTokenizer
     {
         private PdfStream stream;
 
-        internal DomainFactory(PdfStream stream)
+        internal PdfTokenizer(PdfStream stream)
         {
             this.stream = stream;
         }
