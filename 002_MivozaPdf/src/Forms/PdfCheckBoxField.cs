@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Forms
 			}
 		}
 
-		internal override void SetFlags(BuilderSet flags)
+		internal override void SetFlags(FdfField flags)
 		{
 			bool updateInProgress = ReadOnly;
 

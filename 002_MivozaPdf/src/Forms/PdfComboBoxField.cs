@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Forms
         /// Applies imported form data to the field.
         /// </summary>
         /// <param name="flags">Flags</param>
-        internal override void SetFlags(BuilderSet flags)
+        internal override void SetFlags(FdfField flags)
         {
             // The imported value is applied with ReadOnly lifted, and the original setting is then
             // restored.

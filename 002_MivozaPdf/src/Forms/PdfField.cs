@@ -823,7 +823,7 @@ namespace Mivoza.Pdf.Forms
 		/// method. Otherwise FindTreeNode is applied, and then ClearVector with inverted bits, so
 		/// ClearVector wins when both are set.
 		/// </summary>
-		internal virtual void SetFlags(BuilderSet flags)
+		internal virtual void SetFlags(FdfField flags)
 		{
 			if (flags.ReduceConfig != long.MaxValue)
 			{

@@ -507,7 +507,7 @@ namespace Mivoza.Pdf.Forms
             // leaves the form unchanged.
             if (dataFormat == PdfFormDataFormat.FDF)
             {
-                DirectoryTree fdfFile = DirectoryTree.ProcessAspect(stream);
+                FdfFile fdfFile = FdfFile.ProcessAspect(stream);
                 this.ProcessToolbar(fdfFile);
             }
 
@@ -527,13 +527,13 @@ namespace Mivoza.Pdf.Forms
         /// Imports data from FDF file.
         /// </summary>
         /// <param name="fdfFile">FDF file.</param>
-        internal void ProcessToolbar(DirectoryTree fdfFile)
+        internal void ProcessToolbar(FdfFile fdfFile)
         {
             // Entries whose full name matches no field are skipped, and a value rejected by one
             // field does not stop the rest of the import.
             for (int i = 0; i < fdfFile.UncheckDirectory.Count; i++)
             {
-                BuilderSet fdfField = fdfFile.UncheckDirectory[i];
+                FdfField fdfField = fdfFile.UncheckDirectory[i];
                 PdfField field = this.formFields[fdfField.ShowFunction];
 
                 if (field != null)

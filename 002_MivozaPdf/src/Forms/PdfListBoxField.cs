@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Forms
             this.PopulateField();
         }
 
-        internal override void SetFlags(BuilderSet fdfField)
+        internal override void SetFlags(FdfField fdfField)
         {
             // ReadOnly is lifted only for the value update and restored before base.SetFlags
             // runs.

@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal override void SetFlags(BuilderSet reader)
+        internal override void SetFlags(FdfField reader)
         {
             var readOnly = this.ReadOnly;
 

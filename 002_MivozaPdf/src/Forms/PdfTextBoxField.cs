@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal override void SetFlags(BuilderSet fdfField)
+        internal override void SetFlags(FdfField fdfField)
         {
             // Read-only is lifted for the duration of the import, presumably so the value can be
             // written. It is then restored.

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Form field information.
     /// </summary>
-    internal class BuilderSet
+    internal class FdfField
     {
         private string fieldName;
         private string fieldValue = "";
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Constructor
         /// </summary>
-        internal BuilderSet() { }
+        internal FdfField() { }
 
         /// <summary>
         /// Field name.
@@ -115,24 +115,24 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Flat list of terminal fields in the order they are read from the FDF.
     /// </summary>
-    internal class TreeNodeManager : List<BuilderSet>
+    internal class FdfFieldCollection : List<FdfField>
     {
         /// <summary>
         /// Constructor.
         /// </summary>
-        internal TreeNodeManager() { }
+        internal FdfFieldCollection() { }
     }
 
-    internal class DirectoryTree
+    internal class FdfFile
     {
         private string documentFile;
-        private TreeNodeManager fields;
+        private FdfFieldCollection fields;
         private string fileSpec;
 
-        protected DirectoryTree()
+        protected FdfFile()
         {
             documentFile = "";
-            fields = new TreeNodeManager();
+            fields = new FdfFieldCollection();
         }
 
         internal string InsertMethod
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Pcl
             set { documentFile = value; }
         }
 
-        public TreeNodeManager UncheckDirectory
+        public FdfFieldCollection UncheckDirectory
         {
             get
             {
@@ -150,18 +150,18 @@ namespace Mivoza.Pdf.Pcl
         }
         internal string CopyMemory { get { return fileSpec; } }
 
-        internal static DirectoryTree ProcessAspect(Stream handle)
+        internal static FdfFile ProcessAspect(Stream handle)
         {
-            return DirectoryTree.ProcessAspect("", handle);
+            return FdfFile.ProcessAspect("", handle);
         }
 
         /// <summary>
         /// A null documentFile skips ListDirectory. It also makes the later `documentFile != ""`
         /// check true, so the stream is disposed.
         /// </summary>
-        internal static DirectoryTree ProcessAspect(string documentFile, Stream handle)
+        internal static FdfFile ProcessAspect(string documentFile, Stream handle)
         {
-            DirectoryTree result = new DirectoryTree();
+            FdfFile result = new FdfFile();
             result.InsertMethod = documentFile;
 
             try
@@ -233,7 +233,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="fieldsArray"></param>
         /// <param name="parentFieldName"></param>
         /// <param name="fieldsList"></param>
-        internal void ShowFunction(PdfCosArray fieldsArray, string parentFieldName, TreeNodeManager fieldsList)
+        internal void ShowFunction(PdfCosArray fieldsArray, string parentFieldName, FdfFieldCollection fieldsList)
         {
             // Walks the tree depth first. Only leaves become entries, and their full names are
             // parent names joined with '.', for example "a.b.c".
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.Pcl
                 }
                 else
                 {
-                    BuilderSet set = new BuilderSet();
+                    FdfField set = new FdfField();
                     set.ShowFunction = fieldName;
                     set.ShowWindow = fieldDict.DetachAction("/V", "");
 
