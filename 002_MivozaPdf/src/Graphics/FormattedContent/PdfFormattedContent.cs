@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 m_wrapped[m_wrapped.Count - 1].AvailableWidth = remW;
                 firstBlock = true;
                 slo.HorizontalAlign = m_paragraphs[p].HorizontalAlign;
-                List<DiskCollection> lines = m_paragraphs[p].FindTreeNode;
+                List<PdfFormattedWord> lines = m_paragraphs[p].FindTreeNode;
 
                 // An empty paragraph still produces one line holding a single space, so it keeps a
                 // line height.
@@ -348,7 +348,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 bool newLine = false;
                 for (i = 0; i < lines.Count; i++)
                 {
-                    DiskCollection line = lines[i];
+                    PdfFormattedWord line = lines[i];
                     // A new line starts when a piece does not fit, or after a hard break. The
                     // first piece never wraps, even when it is wider than the line.
                     if ((line.FindTreeNode > remW && i > 0) || newLine)

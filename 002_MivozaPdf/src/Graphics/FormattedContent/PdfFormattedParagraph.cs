@@ -252,12 +252,12 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// Groups text runs into words for layout. A run joins the previous word only when neither
         /// side has whitespace at the boundary; every other run starts its own group.
         /// </summary>
-        internal List<DiskCollection> FindTreeNode
+        internal List<PdfFormattedWord> FindTreeNode
         {
             get
             {
                 PdfFormattedTextBlock textBlock = null;
-                var list = new List<DiskCollection>();
+                var list = new List<PdfFormattedWord>();
                 // Every block is cast with "as", so a block that is not a PdfFormattedTextBlock
                 // yields null and the next call throws.
                 if (_blocks.Count > 0)
@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                             {
                                 for (; num < list1.Count;)
                                 {
-                                    var diskCollection = new DiskCollection();
+                                    var diskCollection = new PdfFormattedWord();
                                     list.Add(diskCollection);
                                     diskCollection.EnableClient.Add(list1[num]);
                                     num++;
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                                 {
                                     for (; num < list1.Count;)
                                     {
-                                        var diskCollection = new DiskCollection();
+                                        var diskCollection = new PdfFormattedWord();
                                         list.Add(diskCollection);
                                         diskCollection.EnableClient.Add(list1[num]);
                                         num++;
@@ -313,7 +313,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                                     num++;
                                     for (; num < list1.Count;)
                                     {
-                                        var diskCollection = new DiskCollection();
+                                        var diskCollection = new PdfFormattedWord();
                                         list.Add(diskCollection);
                                         diskCollection.EnableClient.Add(list1[num]);
                                         num++;

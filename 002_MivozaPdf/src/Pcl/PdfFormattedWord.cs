@@ -6,11 +6,11 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// One layout word: consecutive text runs that must stay together on a line.
     /// </summary>
-    internal class DiskCollection : PdfFormattedBlock
+    internal class PdfFormattedWord : PdfFormattedBlock
     {
         private List<PdfFormattedTextBlock> _textBlocks;
 
-        internal DiskCollection()
+        internal PdfFormattedWord()
         {
             _textBlocks = new List<PdfFormattedTextBlock>();
         }
