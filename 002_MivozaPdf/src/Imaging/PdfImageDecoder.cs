@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Imaging
 		{
 			PdfArgbStream argbStream = new PdfArgbStream(checked(imageWidth * imageHeight));
 			imageObject.InternalStream.Position = 0;
-			DiskSet inputStream = new DiskSet(imageObject);
+			ArgbImageDecoder inputStream = new ArgbImageDecoder(imageObject);
 			inputStream.InsertMethod = false;
 			inputStream.CopyMemory(imageObject.InternalStream, argbStream, true);
 			return argbStream;

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
     /// Reads the samples of an 8-bit DeviceRGB or DeviceCMYK image XObject through its filters and
     /// writes them as ARGB pixels, for images decoded for rendering.
     /// </summary>
-    internal class DiskSet
+    internal class ArgbImageDecoder
     {
         private PdfCosStream image;
 
@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal bool InsertMethod;
 
-        internal DiskSet(PdfCosStream image)
+        internal ArgbImageDecoder(PdfCosStream image)
         {
             this.image = image;
         }
