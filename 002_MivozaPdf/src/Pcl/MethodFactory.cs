@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal AfmFontMetrics DisconnectWindow(Stream syncObject)
         {
-            DiskTable docuStream = new DiskTable(syncObject);
+            LittleEndianReader docuStream = new LittleEndianReader(syncObject);
             SolutionInfo soCtrlArea = ReadHeader(docuStream);
             ToolboxSite soScrlArea = ReadExtendedMetrics(docuStream, (long)soCtrlArea.extMetricsOffset);
 

@@ -6,11 +6,11 @@ namespace Mivoza.Pdf.Pcl
 	/// Little-endian readers: low byte first, e.g. bytes 34 12 -&gt; 0x1234. They share one scratch
 	/// array.
 	/// </summary>
-	internal class DiskTable : ToolboxDictionary
+	internal class LittleEndianReader : ToolboxDictionary
 	{
 		private byte[] handle;
 
-		internal DiskTable(Stream stream)
+		internal LittleEndianReader(Stream stream)
 			: base(stream)
 		{
 			handle = new byte[8];
