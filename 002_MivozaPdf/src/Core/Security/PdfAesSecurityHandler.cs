@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Core.Security
                 Buffer.BlockCopy(u, 0, input, password.Length + 8, 48);
             }
 
-            byte[] hash = new DockingPaneInfo().JoinTreeNode(input);
+            byte[] hash = new Sha256Digest().JoinTreeNode(input);
 
             if (this.ProcessNetwork == 6)
             {

@@ -824,7 +824,7 @@ namespace Mivoza.Pdf.Core.Security
         {
             var hashAlgorithms = new MessageDigest[]
             {
-                new DockingPaneInfo(),
+                new Sha256Digest(),
                 new PaneResolver(384),
                 new PaneResolver(512)
             };
@@ -929,7 +929,7 @@ namespace Mivoza.Pdf.Core.Security
                 Array.Copy(passwordBytes, 0, hashInput, 0, passwordLength);
                 Array.Copy(validationSalt, 0, hashInput, passwordLength, 8);
 
-                DockingPaneInfo sha256 = new DockingPaneInfo();
+                Sha256Digest sha256 = new Sha256Digest();
 
                 byte[] hash = sha256.JoinTreeNode(hashInput);
 
@@ -994,7 +994,7 @@ namespace Mivoza.Pdf.Core.Security
                 Array.Copy(validationSalt, 0, hashInput, passwordLength, 8);
                 Array.Copy(userKeyValue, 0, hashInput, passwordLength + 8, 48);
 
-                var sha256 = new DockingPaneInfo();
+                var sha256 = new Sha256Digest();
 
                 byte[] hash = sha256.JoinTreeNode(hashInput);
 

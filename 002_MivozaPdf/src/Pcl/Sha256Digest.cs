@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// SHA-256 digest size is 256 bits (32 bytes).
     /// </summary>
-    internal class DockingPaneInfo : MessageDigest
+    internal class Sha256Digest : MessageDigest
     {
         /// <summary>
         /// Also used as the size of the output buffer in JoinTreeNode and as the return value of
@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
         /// The state must be initialised before Update can run, because Reset allocates both
         /// buffers.
         /// </summary>
-        internal DockingPaneInfo()
+        internal Sha256Digest()
         {
             Reset();
         }
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal override byte[] JoinTreeNode(byte[] input, int offset, int count)
         {
-            byte[] result = new byte[DockingPaneInfo.DigestLength];
+            byte[] result = new byte[Sha256Digest.DigestLength];
 
             Reset();
 
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Pcl
             EnableClient(hash6, output, offset + 24);
             EnableClient(hash7, output, offset + 28);
 
-            return DockingPaneInfo.DigestLength;
+            return Sha256Digest.DigestLength;
         }
 
         private void ProcessBlock()
