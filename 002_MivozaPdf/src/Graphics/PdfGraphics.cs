@@ -1224,7 +1224,7 @@ namespace Mivoza.Pdf.Graphics
                 MemoryProvider fTypeDef = font.TestSymbol["/XFPDF:P"] as MemoryProvider;
 
                 if (fTypeDef != null)
-                    trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as DriveSettings;
+                    trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
                 trueTypeFont.CleanIcon(text);
             }
@@ -1342,7 +1342,7 @@ namespace Mivoza.Pdf.Graphics
                 MemoryProvider fTypeDef = appearanceOptions.Font.TestSymbol["/XFPDF:P"] as MemoryProvider;
 
                 if (fTypeDef != null)
-                    trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as DriveSettings;
+                    trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
                 trueTypeFont.CleanIcon(text);
             }
@@ -1808,7 +1808,7 @@ namespace Mivoza.Pdf.Graphics
                         MemoryProvider fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as MemoryProvider;
 
                         if (fTypeDef != null)
-                            trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as DriveSettings;
+                            trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
                         trueTypeFont.CleanIcon(txt);
                     }
@@ -1984,7 +1984,7 @@ namespace Mivoza.Pdf.Graphics
                         MemoryProvider fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as MemoryProvider;
 
                         if (fTypeDef != null)
-                            trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as DriveSettings;
+                            trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
                         trueTypeFont.CleanIcon(textBlock.Text);
                     }

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Graphics
 	/// </summary>
 	public class PdfTrueTypeFont : PdfFont
 	{
-		private DriveSettings fontProgram;
+		private TrueTypeFontProgram fontProgram;
 
         private ushort[] widthRanges;
 
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
 			this.InitializeFont(embed, unicode);
 		}
 
-		internal DriveSettings ProcessNetwork
+		internal TrueTypeFontProgram ProcessNetwork
 		{
 			get
 			{
@@ -416,7 +416,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 					else
 					{
-						Stream stream = DriveSettings.RegisterServer(this.AddForm, 0);
+						Stream stream = TrueTypeFontProgram.RegisterServer(this.AddForm, 0);
 						if (stream != null)
 						{
 							this.fontProgram = new TrueTypeFontFile(stream);

@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Pcl
 
 						if (customFontProvider != null)
 						{
-							var fontFace = customFontProvider.AttachForm as DriveSettings;
+							var fontFace = customFontProvider.AttachForm as TrueTypeFontProgram;
 							var encoding = fontObject.DetachAction("/Encoding", "");
 							if (encoding == "/Identity-H")
 							{

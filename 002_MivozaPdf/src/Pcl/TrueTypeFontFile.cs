@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Reads the sfnt table directory of a TrueType or OpenType font, or of one font picked from a
 	/// collection by ProcessActivity.
 	/// </summary>
-	internal class TrueTypeFontFile : DriveSettings
+	internal class TrueTypeFontFile : TrueTypeFontProgram
 	{
 		private int fontIndex;
 		/// <summary>

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Pcl
 	/// maps characters to glyphs, measures glyphs, builds the PDF font dictionaries and writes the
 	/// font program to embed, reduced to the glyphs used when subsetting.
 	/// </summary>
-	internal abstract class DriveSettings
+	internal abstract class TrueTypeFontProgram
 	{
 		/// <summary>
 		/// The font file.
