@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Annotations
             this.annotationType = PdfAnnotationType.Screen;
             this.mediaAction = new Mivoza.Pdf.Pcl.MemoryLoader();
             this.mediaAction.ShowFunction = this;
-            this.mediaAction.TestToolbox = new Mivoza.Pdf.Pcl.Emulator();
+            this.mediaAction.TestToolbox = new Mivoza.Pdf.Pcl.PdfMediaRendition();
             this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.PdfMediaClipData();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory = new Mivoza.Pdf.Pcl.PdfFileSpecification();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
     {
         #region protected memebers
 
-        protected Emulator m_rendition;
+        protected PdfMediaRendition m_rendition;
 
         #endregion
 
@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
             this.CosAction[PdfNames.Type] = PdfNames.Action;
             this.CosAction[PdfNames.S] = PdfNames.Rendition;
 
-            this.TestToolbox = new Emulator();
+            this.TestToolbox = new PdfMediaRendition();
             // Sets /OP to 0 explicitly rather than relying on the getter's default.
             this.Operation = 0;
             this.CosAction[PdfNames.Next] = null;
@@ -40,11 +40,11 @@ namespace Mivoza.Pdf.Pcl
             PdfCosDictionaryContainer cosRendition = cosMemory[PdfNames.R] as PdfCosDictionaryContainer;
             if (cosRendition != null)
             {
-                m_rendition = new Emulator(cosRendition);
+                m_rendition = new PdfMediaRendition(cosRendition);
             }
         }
 
-        internal Emulator TestToolbox
+        internal PdfMediaRendition TestToolbox
         {
             get
             {

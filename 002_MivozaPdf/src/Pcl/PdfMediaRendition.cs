@@ -8,9 +8,9 @@ namespace Mivoza.Pdf.Pcl
 	/// Wraps a rendition dictionary; the parameterless form builds a new media rendition, the other
 	/// adopts an existing one.
 	/// </summary>
-	internal class Emulator
+	internal class PdfMediaRendition
 	{
-        internal Emulator():this(new PdfCosDictionaryContainer())
+        internal PdfMediaRendition():this(new PdfCosDictionaryContainer())
         {
             syncObjectAvailable[PdfNames.Type] = PdfNames.Rendition;
             syncObjectAvailable[PdfNames.S] = PdfNames.MR;
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
             CopyMemory = false;
         }
 
-        internal Emulator(PdfCosDictionaryContainer syncObjectAvailable)
+        internal PdfMediaRendition(PdfCosDictionaryContainer syncObjectAvailable)
         {
 			this.syncObjectAvailable = syncObjectAvailable;
 
