@@ -546,17 +546,17 @@ namespace Mivoza.Pdf
 
         internal override void LoadRegistry()
         {
-            EmulatorFactory.JoinTreeNode(graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.JoinTreeNode(graphics.ProcessAspect.InternalStream);
         }
 
         internal override void UncheckConfig()
         {
-            EmulatorFactory.CloneVector(graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.CloneVector(graphics.ProcessAspect.InternalStream);
 
             // The clip and transform use the crop box when present, otherwise the media box,
             // together with the page rotation.
             PdfStandardRectangle box = this.cropBox != null ? this.cropBox : this.mediaBox;
-            EmulatorFactory.ClearVector(graphics.ProcessAspect.InternalStream, box.LLX, box.LLY, box.URX, box.URY, this.Rotation);
+            PdfContentStreamUtility.ClearVector(graphics.ProcessAspect.InternalStream, box.LLX, box.LLY, box.URX, box.URY, this.Rotation);
         }
 
         /// <summary>

@@ -565,8 +565,8 @@ namespace Mivoza.Pdf.Annotations
             double[] borderOffsets = DrawBorder(this.appearance, false);
             // The area inside the border is the box minus both offsets. For example, width 100
             // with a border of 1 gives 1, 1, 98 and a height reduced by 2.
-            EmulatorFactory.SplitStub(this.appearance.Graphics.ProcessAspect.InternalStream, borderOffsets[0], borderOffsets[1], annotationWidth- borderOffsets[0] - borderOffsets[2], annotationHeight - borderOffsets[1] - borderOffsets[3], 0);
-            EmulatorFactory.CleanIcon(this.appearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ProcessAspect.InternalStream, borderOffsets[0], borderOffsets[1], annotationWidth- borderOffsets[0] - borderOffsets[2], annotationHeight - borderOffsets[1] - borderOffsets[3], 0);
+            PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ProcessAspect.InternalStream);
 
             // The interior color is read from the /C entry. When it is null, no background is
             // painted.
@@ -711,19 +711,19 @@ namespace Mivoza.Pdf.Annotations
 
                 // The path is inset by half the width, so the stroke stays fully inside the box.
                 // For example, width 2 gives corners at 1 and at W-1.
-                EmulatorFactory.UnregisterQueue(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, borderWidth / 2);
-                EmulatorFactory.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, annotationrWidth - borderWidth / 2, borderWidth / 2);
-                EmulatorFactory.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, annotationrWidth - borderWidth / 2, annotationrHeight - borderWidth / 2);
-                EmulatorFactory.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
-                EmulatorFactory.SearchNetwork(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+                PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, borderWidth / 2);
+                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, annotationrWidth - borderWidth / 2, borderWidth / 2);
+                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, annotationrWidth - borderWidth / 2, annotationrHeight - borderWidth / 2);
+                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
+                PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ProcessAspect.InternalStream);
 
-                EmulatorFactory.EnableClient(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace.FindTreeNode);
+                PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace.FindTreeNode);
 
                 int colorOffset = borderColor.BuildOutline(doubleBuffer, 0);
-                EmulatorFactory.TestSymbol(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
+                PdfContentStreamUtility.TestSymbol(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
 
-                EmulatorFactory.SelectWindow(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth);
-                EmulatorFactory.SearchNode(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+                PdfContentStreamUtility.SelectWindow(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth);
+                PdfContentStreamUtility.SearchNode(annotationAppearance.Graphics.ProcessAspect.InternalStream);
 
                 // The full width, not half of it, is returned, so that the text area clears the
                 // whole stroke.
@@ -740,17 +740,17 @@ namespace Mivoza.Pdf.Annotations
             double backgroundWidth  = annotationAppearance.Width;
             double backgroundHeight = annotationAppearance.Height;
 
-            EmulatorFactory.UnregisterQueue(annotationAppearance.Graphics.ProcessAspect.InternalStream, 0, 0);
-            EmulatorFactory.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundWidth, 0);
-            EmulatorFactory.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundWidth, backgroundHeight);
-            EmulatorFactory.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, 0, backgroundHeight);
-            EmulatorFactory.SearchNetwork(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ProcessAspect.InternalStream, 0, 0);
+            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundWidth, 0);
+            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundWidth, backgroundHeight);
+            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, 0, backgroundHeight);
+            PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ProcessAspect.InternalStream);
 
-            EmulatorFactory.ClearXmlFile(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
+            PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
 
             int colorOffset = backgroundColor.BuildOutline(doubleBuffer, 0);
-            EmulatorFactory.LoadRegistry(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
-            EmulatorFactory.ProcessComponent(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.LoadRegistry(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
+            PdfContentStreamUtility.ProcessComponent(annotationAppearance.Graphics.ProcessAspect.InternalStream);
         }
 
         #endregion

@@ -739,15 +739,15 @@ namespace Mivoza.Pdf.Forms
 				double height = appearance.Height;
 				// Fills the full appearance rectangle from (0,0) to (width,height) with the
 				// background colour.
-				EmulatorFactory.UnregisterQueue(appearance.Graphics.ProcessAspect.InternalStream, 0, 0);
-				EmulatorFactory.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width, 0);
-				EmulatorFactory.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width, height);
-				EmulatorFactory.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, 0, height);
-				EmulatorFactory.SearchNetwork(appearance.Graphics.ProcessAspect.InternalStream);
-				EmulatorFactory.ClearXmlFile(appearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
+				PdfContentStreamUtility.UnregisterQueue(appearance.Graphics.ProcessAspect.InternalStream, 0, 0);
+				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width, 0);
+				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width, height);
+				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, 0, height);
+				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ProcessAspect.InternalStream);
+				PdfContentStreamUtility.ClearXmlFile(appearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
 				int size = backgroundColor.BuildOutline(doubleBuffer, 0);
-				EmulatorFactory.LoadRegistry(appearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, size);
-				EmulatorFactory.ProcessComponent(appearance.Graphics.ProcessAspect.InternalStream);
+				PdfContentStreamUtility.LoadRegistry(appearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, size);
+				PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ProcessAspect.InternalStream);
 			}
 		}
 
@@ -766,16 +766,16 @@ namespace Mivoza.Pdf.Forms
 				double height = appearance.Height;
 				// The path is inset by half the border width so the stroke stays inside the box;
 				// for width 2 on a 100x20 box the corners are (1,1) and (99,19).
-				EmulatorFactory.UnregisterQueue(appearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, borderWidth / 2);
-				EmulatorFactory.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width - borderWidth / 2, borderWidth / 2);
-				EmulatorFactory.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width - borderWidth / 2, height - borderWidth / 2);
-				EmulatorFactory.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, height - borderWidth / 2);
-				EmulatorFactory.SearchNetwork(appearance.Graphics.ProcessAspect.InternalStream);
-				EmulatorFactory.EnableClient(appearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace.FindTreeNode);
+				PdfContentStreamUtility.UnregisterQueue(appearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, borderWidth / 2);
+				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width - borderWidth / 2, borderWidth / 2);
+				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, width - borderWidth / 2, height - borderWidth / 2);
+				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, height - borderWidth / 2);
+				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ProcessAspect.InternalStream);
+				PdfContentStreamUtility.EnableClient(appearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace.FindTreeNode);
 				int size = borderColor.BuildOutline(doubleBuffer, 0);
-				EmulatorFactory.TestSymbol(appearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, size);
-				EmulatorFactory.SelectWindow(appearance.Graphics.ProcessAspect.InternalStream, borderWidth);
-				EmulatorFactory.SearchNode(appearance.Graphics.ProcessAspect.InternalStream);
+				PdfContentStreamUtility.TestSymbol(appearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, size);
+				PdfContentStreamUtility.SelectWindow(appearance.Graphics.ProcessAspect.InternalStream, borderWidth);
+				PdfContentStreamUtility.SearchNode(appearance.Graphics.ProcessAspect.InternalStream);
 				// Returns the space the border takes on each side, in order left, top, right,
 				// bottom; all zero when nothing is drawn.
 				left = right = top = bottom = borderWidth;

@@ -462,8 +462,8 @@ namespace Mivoza.Pdf.Forms
             LoadDirectory(appearance);
 
             double[] margin = UpdateEventHandler(appearance, apState == PdfNames.D.Value);
-            EmulatorFactory.SplitStub(appearance.Graphics.ProcessAspect.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0d);
-            EmulatorFactory.ProcessComponent(appearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.SplitStub(appearance.Graphics.ProcessAspect.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0d);
+            PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ProcessAspect.InternalStream);
 
             var text = Caption;
 

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics
 			drawFlow.ProcessAspect = contentStreamContainer as Mivoza.Pdf.Core.Cos.PdfCosStream;
 			drawFlow.ProcessAspect.InternalStream = new PdfBlockStream();
 			// The new stream starts with the bounding box rectangle passed to ClearVector.
-			Mivoza.Pdf.Pcl.EmulatorFactory.ClearVector( drawFlow.ProcessAspect.InternalStream, 0.0, 0.0, width, height, 0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ProcessAspect.InternalStream, 0.0, 0.0, width, height, 0 );
 		}
 
 		[EditorBrowsable( EditorBrowsableState.Never )]
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
 			drawFlow = new PdfGraphics( this );
 			drawFlow.ProcessAspect = contentStreamContainer as Mivoza.Pdf.Core.Cos.PdfCosStream;
 			drawFlow.ProcessAspect.InternalStream = new PdfBlockStream();
-			Mivoza.Pdf.Pcl.EmulatorFactory.ClearVector( drawFlow.ProcessAspect.InternalStream, 0.0, 0.0, width, height, 0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ProcessAspect.InternalStream, 0.0, 0.0, width, height, 0 );
 
 			// The orientation is reset to the default while drawing so that DrawImage does not
 			// apply it a second time, and it is restored afterwards.
@@ -153,8 +153,8 @@ namespace Mivoza.Pdf.Graphics
 		/// </summary>
 		internal override void LoadRegistry()
 		{
-			Mivoza.Pdf.Pcl.EmulatorFactory.ConnectResource( drawFlow.ProcessAspect.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, Height );
-			Mivoza.Pdf.Pcl.EmulatorFactory.ConnectResource( drawFlow.ProcessAspect.InternalStream, 1.0, 0.0, 0.0, -1.0, 0.0, 0.0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConnectResource( drawFlow.ProcessAspect.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, Height );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConnectResource( drawFlow.ProcessAspect.InternalStream, 1.0, 0.0, 0.0, -1.0, 0.0, 0.0 );
 		}
 
 		internal override void UncheckConfig()
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Graphics
 
 			// The stored bounding box is written again, using its actual corners rather than the
 			// origin.
-			Mivoza.Pdf.Pcl.EmulatorFactory.ClearVector( drawFlow.ProcessAspect.InternalStream, left, bottom, right, top, 0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ProcessAspect.InternalStream, left, bottom, right, top, 0 );
 		}
 
 		/// <summary>

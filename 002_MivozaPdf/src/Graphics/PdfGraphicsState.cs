@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Graphics
 					if(pen.Color.ColorSpace.Equals(this.strokeColorSpace) == false)
 					{
 						//set color space
-						EmulatorFactory.EnableClient(stream, colorSpaceID);
+						PdfContentStreamUtility.EnableClient(stream, colorSpaceID);
 					}
 					this.strokeColor = pen.Color.QuoteOptions;
 					this.strokeColorSpace = pen.Color.ColorSpace;
@@ -558,17 +558,17 @@ namespace Mivoza.Pdf.Graphics
                     // uncoloured pattern.
                     if (patternID == null)
 					{
-                        EmulatorFactory.TestSymbol(stream, this.strokeColorSpace, this.strokeColor, 0, this.strokeColor.Length);
+                        PdfContentStreamUtility.TestSymbol(stream, this.strokeColorSpace, this.strokeColor, 0, this.strokeColor.Length);
 					}
 					else
                     {
                         if (patternPaintColor == null)
                         {
-                            EmulatorFactory.AddForm(stream, this.strokeColorSpace, patternID, null, 0, 0);
+                            PdfContentStreamUtility.AddForm(stream, this.strokeColorSpace, patternID, null, 0, 0);
                         }
                         else
                         {
-                            EmulatorFactory.AddForm(stream, this.strokeColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
+                            PdfContentStreamUtility.AddForm(stream, this.strokeColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
                         }
                     }
 				}
@@ -578,21 +578,21 @@ namespace Mivoza.Pdf.Graphics
 			if(pen.Width != this.lineWidth)
 			{
 				this.lineWidth = pen.Width;
-				EmulatorFactory.SelectWindow(stream, this.lineWidth);
+				PdfContentStreamUtility.SelectWindow(stream, this.lineWidth);
 			}
 
 			//emit line cap
 			if(pen.LineCap != this.lineCap)
 			{
 				this.lineCap = pen.LineCap;
-				EmulatorFactory.ConnectConnection(stream, (int)this.lineCap);
+				PdfContentStreamUtility.ConnectConnection(stream, (int)this.lineCap);
 			}
 
 			//emit line join
 			if(pen.LineJoin != this.lineJoin)
 			{
 				this.lineJoin = pen.LineJoin;
-				EmulatorFactory.BuildOutline(stream, (int)this.lineJoin);
+				PdfContentStreamUtility.BuildOutline(stream, (int)this.lineJoin);
 			}
 
 			//emit dash pattern
@@ -601,7 +601,7 @@ namespace Mivoza.Pdf.Graphics
 				this.dashPhase = pen.DashOffset;
 				// A private copy keeps later edits to the pen's array out of this state.
 				this.dashPattern = pen.DashPattern != null ? (double[])pen.DashPattern.Clone() : null;
-				EmulatorFactory.QuoteOptions(stream, this.dashPattern, this.dashPhase);
+				PdfContentStreamUtility.QuoteOptions(stream, this.dashPattern, this.dashPhase);
 			}
 		}
 
@@ -658,23 +658,23 @@ namespace Mivoza.Pdf.Graphics
 				if(brush.Color.ColorSpace.Equals(this.fillColorSpace) == false)
 				{
 					//set color space
-                    EmulatorFactory.ClearXmlFile(stream, colorSpaceID);
+                    PdfContentStreamUtility.ClearXmlFile(stream, colorSpaceID);
 				}
 				this.fillColor = brush.Color.QuoteOptions;
 				this.fillColorSpace = brush.Color.ColorSpace;
                 if (patternID == null)
 				{
-					EmulatorFactory.LoadRegistry(stream, this.fillColorSpace, this.fillColor, 0, this.fillColor.Length);
+					PdfContentStreamUtility.LoadRegistry(stream, this.fillColorSpace, this.fillColor, 0, this.fillColor.Length);
 				}
 				else
                 {
                     if (patternPaintColor == null)
                     {
-                        EmulatorFactory.UncheckConfig(stream, this.fillColorSpace, patternID, null, 0, 0);
+                        PdfContentStreamUtility.UncheckConfig(stream, this.fillColorSpace, patternID, null, 0, 0);
                     }
                     else
                     {
-                        EmulatorFactory.UncheckConfig(stream, this.fillColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
+                        PdfContentStreamUtility.UncheckConfig(stream, this.fillColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
                     }
                 }
 			}

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Graphics
 
             }
 
-            EmulatorFactory.ClearVector(_g.ProcessAspect.InternalStream, 0, 0, size.Width, size.Height, 0);
+            PdfContentStreamUtility.ClearVector(_g.ProcessAspect.InternalStream, 0, 0, size.Width, size.Height, 0);
         } // ctor
 
         internal byte ChangeAssembly

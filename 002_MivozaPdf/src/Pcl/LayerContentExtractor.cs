@@ -750,43 +750,43 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private void WriteGraphicsState(Stream stream, PdfGraphicsState state)
         {
-            EmulatorFactory.ConnectResource(stream, state.CTM.M11, state.CTM.M12, state.CTM.M21, state.CTM.M22, state.CTM.TX, state.CTM.TY);
+            PdfContentStreamUtility.ConnectResource(stream, state.CTM.M11, state.CTM.M12, state.CTM.M21, state.CTM.M22, state.CTM.TX, state.CTM.TY);
 
-            EmulatorFactory.ConnectConnection(stream, (int)state.LineCap);
+            PdfContentStreamUtility.ConnectConnection(stream, (int)state.LineCap);
 
-            EmulatorFactory.BuildOutline(stream, (int)state.LineJoin);
+            PdfContentStreamUtility.BuildOutline(stream, (int)state.LineJoin);
 
-            EmulatorFactory.SelectWindow(stream, state.LineWidth);
+            PdfContentStreamUtility.SelectWindow(stream, state.LineWidth);
 
-            EmulatorFactory.ProcessToolbar(stream, state.MiterLimit);
+            PdfContentStreamUtility.ProcessToolbar(stream, state.MiterLimit);
 
-            EmulatorFactory.EnableClient(stream, state.StrokeColorSpaceID);
+            PdfContentStreamUtility.EnableClient(stream, state.StrokeColorSpaceID);
 
             // Pattern colors are written with the pattern name. Other color spaces are written
             // with plain components.
             if (state.StrokeColorSpaceID == "/Pattern" ||
                 (state.StrokeColorSpace != null && state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                EmulatorFactory.AddForm(stream, state.StrokeColorSpace, state.StrokePatternColorID, state.StrokeColor, 0, state.StrokeColor.Length);
+                PdfContentStreamUtility.AddForm(stream, state.StrokeColorSpace, state.StrokePatternColorID, state.StrokeColor, 0, state.StrokeColor.Length);
             }
             else
             {
-                EmulatorFactory.TestSymbol(stream, state.StrokeColorSpace, state.StrokeColor, 0, state.StrokeColor.Length);
+                PdfContentStreamUtility.TestSymbol(stream, state.StrokeColorSpace, state.StrokeColor, 0, state.StrokeColor.Length);
             }
 
-            EmulatorFactory.ClearXmlFile(stream, state.FillColorSpaceID);
+            PdfContentStreamUtility.ClearXmlFile(stream, state.FillColorSpaceID);
 
             if (state.FillColorSpaceID == "/Pattern" ||
                 (state.FillColorSpace != null && state.FillColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                EmulatorFactory.UncheckConfig(stream, state.FillColorSpace, state.FillPatternColorID, state.FillColor, 0, state.FillColor.Length);
+                PdfContentStreamUtility.UncheckConfig(stream, state.FillColorSpace, state.FillPatternColorID, state.FillColor, 0, state.FillColor.Length);
             }
             else
             {
-                EmulatorFactory.LoadRegistry(stream, state.FillColorSpace, state.FillColor, 0, state.FillColor.Length);
+                PdfContentStreamUtility.LoadRegistry(stream, state.FillColorSpace, state.FillColor, 0, state.FillColor.Length);
             }
 
-            EmulatorFactory.QuoteOptions(stream, state.DashPattern, state.DashPhase);
+            PdfContentStreamUtility.QuoteOptions(stream, state.DashPattern, state.DashPhase);
 
             TemplateSettings.InsertMethod(stream, "BT\n");
 

@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Pcl
                         for (int idx2 = 0; idx2 < renderingScope.ConnectConnection.Count; idx2++)
                         {
                             if ((renderingScope.BuildOutline[idx2] & PdfContentRedactType.Text) != 0 &&
-                              EmulatorFactory.InsertMethod(renderingScope.ConnectConnection[idx2], glyphs[idx].GlyphCorners))
+                              PdfContentStreamUtility.InsertMethod(renderingScope.ConnectConnection[idx2], glyphs[idx].GlyphCorners))
                             {
                                 if (texts.Count == 0)
                                 {

@@ -8,7 +8,7 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class EmulatorFactory
+    internal class PdfContentStreamUtility
     {
         #region --- Static methods --------------------------------------------------------------
 
