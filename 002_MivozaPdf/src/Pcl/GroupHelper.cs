@@ -848,7 +848,7 @@ namespace Mivoza.Pdf.Pcl
 					for (int i = 0; i < this.stripOffsets.Length; i++)
 					{
 						tiffStream.Seek(this.stripOffsets[i], SeekOrigin.Begin);
-						EmulatorTable rleDecodeStream = new EmulatorTable(tiffStream, this.stripByteCounts[i]);
+						WindowedStream rleDecodeStream = new WindowedStream(tiffStream, this.stripByteCounts[i]);
 						inputBytesLength = rleDecodeStream.Read(inputBytes, 0, inputBytes.Length);
 
 						while (inputBytesLength > 0)
@@ -898,7 +898,7 @@ namespace Mivoza.Pdf.Pcl
 					for (int i = 0; i < this.stripOffsets.Length; i++)
 					{
 						tiffStream.Seek(this.stripOffsets[i], SeekOrigin.Begin);
-						EmulatorTable rleDecodeStream = new EmulatorTable(tiffStream, this.stripByteCounts[i]);
+						WindowedStream rleDecodeStream = new WindowedStream(tiffStream, this.stripByteCounts[i]);
 						inputBytesLength = rleDecodeStream.Read(inputBytes, 0, inputBytes.Length);
 
 						while (inputBytesLength > 0)
@@ -1029,7 +1029,7 @@ namespace Mivoza.Pdf.Pcl
 						lzwDecoder.ListDirectory(null, true);
 						lzwDecoder.ShowFunction();
 						tiffStream.Seek(this.stripOffsets[i], SeekOrigin.Begin);
-						EmulatorTable lzwDecodeStream = new EmulatorTable(tiffStream, this.stripByteCounts[i]);
+						WindowedStream lzwDecodeStream = new WindowedStream(tiffStream, this.stripByteCounts[i]);
 						inputBytesLength = lzwDecodeStream.Read(inputBytes, 0, inputBytes.Length);
 
 						while (inputBytesLength > 0)
@@ -1139,7 +1139,7 @@ namespace Mivoza.Pdf.Pcl
 					for (int i = 0; i < this.stripOffsets.Length; i++)
 					{
 						tiffStream.Seek(this.stripOffsets[i], SeekOrigin.Begin);
-						EmulatorTable rleDecodeStream = new EmulatorTable(tiffStream, this.stripByteCounts[i]);
+						WindowedStream rleDecodeStream = new WindowedStream(tiffStream, this.stripByteCounts[i]);
 						inputBytesLength = rleDecodeStream.Read(inputBytes, 0, inputBytes.Length);
 
 						while (inputBytesLength > 0)
@@ -1178,7 +1178,7 @@ namespace Mivoza.Pdf.Pcl
 					for (int i = 0; i < this.stripOffsets.Length; i++)
 					{
 						tiffStream.Seek(this.stripOffsets[i], SeekOrigin.Begin);
-						EmulatorTable rleDecodeStream = new EmulatorTable(tiffStream, this.stripByteCounts[i]);
+						WindowedStream rleDecodeStream = new WindowedStream(tiffStream, this.stripByteCounts[i]);
 						inputBytesLength = rleDecodeStream.Read(inputBytes, 0, inputBytes.Length);
 
 						while (inputBytesLength > 0)
@@ -1266,7 +1266,7 @@ namespace Mivoza.Pdf.Pcl
 						lzwDecoder.ListDirectory(null, true);
 						lzwDecoder.ShowFunction();
 						tiffStream.Seek(this.stripOffsets[i], SeekOrigin.Begin);
-						EmulatorTable lzwDecodeStream = new EmulatorTable(tiffStream, this.stripByteCounts[i]);
+						WindowedStream lzwDecodeStream = new WindowedStream(tiffStream, this.stripByteCounts[i]);
 						inputBytesLength = lzwDecodeStream.Read(inputBytes, 0, inputBytes.Length);
 
 						while (inputBytesLength > 0)

@@ -2,14 +2,14 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class EmulatorTable : Stream
+	internal class WindowedStream : Stream
 	{
 		private long size;
 		private long position;
 		private long length;
 		private Stream stream;
 
-		internal EmulatorTable(Stream stream, long length)
+		internal WindowedStream(Stream stream, long length)
 		{
 			this.stream = stream;
 			this.length = length;
