@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
 			byte[] codewords = AddErrorCorrection(data, version, levelIndex);
 
 			int size = version * 4 + 17;
-			var matrix = new FileInvoker(size, size);
+			var matrix = new ByteMatrix(size, size);
 			matrix.ShowFunction((sbyte)-1);
 			DrawFunctionPatterns(matrix, version);
 			// Reserve the format areas so that data skips them; they are written with the mask.
@@ -384,12 +384,12 @@ namespace Mivoza.Pdf.Pcl
 			return result;
 		}
 
-		private static void SetModule(FileInvoker matrix, int x, int y, bool dark)
+		private static void SetModule(ByteMatrix matrix, int x, int y, bool dark)
 		{
 			matrix.TestToolbox(x, y, dark ? 0 : 1);
 		}
 
-		private static void DrawFunctionPatterns(FileInvoker matrix, int version)
+		private static void DrawFunctionPatterns(ByteMatrix matrix, int version)
 		{
 			int size = matrix.CopyMemory();
 			for (int i = 0; i < size; i++)
@@ -442,7 +442,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		private static void DrawFinderPattern(FileInvoker matrix, int centerX, int centerY)
+		private static void DrawFinderPattern(ByteMatrix matrix, int centerX, int centerY)
 		{
 			int size = matrix.CopyMemory();
 			for (int dy = -4; dy <= 4; dy++)
@@ -482,7 +482,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Writes the 15 format bits (level and mask with their BCH bits, XOR 5412h) in both copies,
 		/// and the dark module beside the lower left finder.
 		/// </summary>
-		private static void DrawFormatBits(FileInvoker matrix, int levelBits, int mask)
+		private static void DrawFormatBits(ByteMatrix matrix, int levelBits, int mask)
 		{
 			int size = matrix.CopyMemory();
 			int data = levelBits << 3 | mask;
@@ -520,7 +520,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Places the codeword bits in two-module columns from the right, going up and down in turn
 		/// and skipping the vertical timing column; modules left over stay light.
 		/// </summary>
-		private static void DrawCodewords(FileInvoker matrix, bool[][] isFunction, byte[] codewords)
+		private static void DrawCodewords(ByteMatrix matrix, bool[][] isFunction, byte[] codewords)
 		{
 			int size = matrix.CopyMemory();
 			int bitIndex = 0;
@@ -552,7 +552,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		private static void ApplyMask(FileInvoker matrix, bool[][] isFunction, int mask)
+		private static void ApplyMask(ByteMatrix matrix, bool[][] isFunction, int mask)
 		{
 			int size = matrix.CopyMemory();
 			for (int y = 0; y < size; y++)
@@ -579,7 +579,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		private static bool IsDark(FileInvoker matrix, int x, int y)
+		private static bool IsDark(ByteMatrix matrix, int x, int y)
 		{
 			return matrix.ProcessAspect(x, y) == 0;
 		}
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Pcl
 		/// the excess), 2 x 2 blocks of one colour (3 each), finder-like 1011101 runs beside four
 		/// light modules (40 each), and 10 for each 5% that the dark share strays from half.
 		/// </summary>
-		private static int Penalty(FileInvoker matrix)
+		private static int Penalty(ByteMatrix matrix)
 		{
 			int size = matrix.CopyMemory();
 			int penalty = 0;
@@ -653,7 +653,7 @@ namespace Mivoza.Pdf.Pcl
 			return penalty;
 		}
 
-		private static bool IsFinderLike(FileInvoker matrix, int pass, int line, int start)
+		private static bool IsFinderLike(ByteMatrix matrix, int pass, int line, int start)
 		{
 			bool[] pattern = new bool[] { true, false, true, true, true, false, true };
 			for (int k = 0; k < 7; k++)
@@ -667,7 +667,7 @@ namespace Mivoza.Pdf.Pcl
 			return true;
 		}
 
-		private static bool IsLightRange(FileInvoker matrix, int pass, int line, int from, int to)
+		private static bool IsLightRange(ByteMatrix matrix, int pass, int line, int from, int to)
 		{
 			int size = matrix.CopyMemory();
 			from = Math.Max(from, 0);

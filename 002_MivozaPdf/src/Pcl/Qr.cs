@@ -5,9 +5,9 @@ namespace Mivoza.Pdf.Pcl
 	/// </summary>
 	internal sealed class Qr
 	{
-		private FileInvoker matrix;
+		private ByteMatrix matrix;
 
-		internal Qr(FileInvoker matrix)
+		internal Qr(ByteMatrix matrix)
 		{
 			this.matrix = matrix;
 		}

@@ -3,7 +3,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Represents a class that handles two-dimensional (matrix) byte array.
 	/// </summary>
-	internal sealed class FileInvoker
+	internal sealed class ByteMatrix
 	{
 		/// <summary>
 		/// Stored row by row as bytes[y][x], while the accessors take x first.
@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Represents a class that handles two-dimensional (matrix) byte array.
 		/// </summary>
-		internal FileInvoker(int width, int height)
+		internal ByteMatrix(int width, int height)
 		{
 			this.bytes = new sbyte[height][];
 			for (int i = 0; i < height; i++)
