@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// MacRomanEncoding (Mac OS Roman, code page 10000).
     /// </summary>
-    internal class NetworkTree : FileSet
+    internal class NetworkTree : PdfSingleByteEncoding
     {
         private static readonly char[] macRomanTable = BuildTable();
 

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
         internal List<PdfTextGlyph> RebuildBookmark(byte[] data)
         {
             List<PdfTextGlyph> glyphs = new List<PdfTextGlyph>();
-            if (encoding is FileSet)
+            if (encoding is PdfSingleByteEncoding)
             {
                 for (int i = 0; i < data.Length; i++)
                 {

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
     /// of the library's own ASCII work. The five codes that 1252 leaves unused map to the characters
     /// with the same number, so any byte string decodes and encodes back unchanged.
     /// </summary>
-    internal class PdfWinAnsiEncoding : FileSet
+    internal class PdfWinAnsiEncoding : PdfSingleByteEncoding
     {
         private static readonly char[] winAnsiTable = BuildTable();
 

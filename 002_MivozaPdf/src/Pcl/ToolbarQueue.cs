@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
     /// except for codes 18h-1Fh (spacing accents), 80h-A0h (punctuation, ligatures and a few
     /// letters) and the unused 7Fh, 9Fh and ADh, which map to the characters with the same number.
     /// </summary>
-    internal class ToolbarQueue : FileSet
+    internal class ToolbarQueue : PdfSingleByteEncoding
     {
         private static readonly char[] pdfDocTable = BuildTable();
 

@@ -7,13 +7,13 @@ namespace Mivoza.Pdf.Pcl
     /// program (a symbolic font's own code map). Text extraction tells the glyph byte width by this type; codes are mapped
     /// with CopyMemory.
     /// </summary>
-    internal class FileSet : PdfEncoding
+    internal class PdfSingleByteEncoding : PdfEncoding
     {
-        internal FileSet() : base(null, null)
+        internal PdfSingleByteEncoding() : base(null, null)
         {
         }
 
-        internal FileSet(string name, char[] table) : base(name, table)
+        internal PdfSingleByteEncoding(string name, char[] table) : base(name, table)
         {
         }
     }
