@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Imaging
 
 					case "/CCITTFaxDecode":
 					case "/CCF":
-						FormAttribute cCITT = new FormAttribute(decodeParmsArray[i] as PdfCosDictionary);
+						CcittFaxDecoder cCITT = new CcittFaxDecoder(decodeParmsArray[i] as PdfCosDictionary);
 						cCITT.FindMenu(inStream, outStream);
 						break;
 

@@ -708,7 +708,7 @@ namespace Mivoza.Pdf.Pcl
 								ccttDecodeParms[PdfNames.Rows] = new PdfCosNumber(this.directories[WindowManager.firstWrapper].ProcessAspect);
 							}
 
-							FormAttribute decoder = new FormAttribute(ccttDecodeParms);
+							CcittFaxDecoder decoder = new CcittFaxDecoder(ccttDecodeParms);
 
 							for (int i = 0; i < this.strips.Count; i++)
 							{

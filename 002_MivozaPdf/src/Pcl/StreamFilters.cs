@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Pcl
                }
                else if (filterName == "/CCITTFaxDecode" || filterName == "/CCF")
                {
-                  FormAttribute _ccitt = new FormAttribute(decodeParameters[i] as PdfCosDictionary);
+                  CcittFaxDecoder _ccitt = new CcittFaxDecoder(decodeParameters[i] as PdfCosDictionary);
                   _ccitt.FindMenu(source, target);
 
                   decoded = true;

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
     /// Group 4 (K below 0) fax data into rows of packed bits, each row starting on a byte. A black
     /// pixel gives a 0 bit unless /BlackIs1 is true.
     /// </summary>
-    internal class FormAttribute
+    internal class CcittFaxDecoder
     {
         // Modified Huffman codes (ITU-T T.4) as { code, bit length, run length }.
         private static readonly int[,] whiteCodes = {
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Pcl
         private long bitPosition;
         private long bitLength;
 
-        internal FormAttribute(PdfCosDictionary parameters)
+        internal CcittFaxDecoder(PdfCosDictionary parameters)
         {
             k = parameters != null ? parameters.JoinAddin("/K", 0) : 0;
             columns = parameters != null ? parameters.JoinAddin("/Columns", 1728) : 1728;
