@@ -20,7 +20,7 @@ namespace Mivoza.Pdf
         {
             // A new attachment builds the chain of file specification and embedded file objects,
             // so the property setters below always find it.
-            FunctionAttribute paCos = new FunctionAttribute();
+            PdfEmbeddedFileStream paCos = new PdfEmbeddedFileStream();
             PdfEmbeddedFileDictionary fileSpecCos = new PdfEmbeddedFileDictionary();
             fileSpecCos.InsertMethod = paCos;
             this.fileWrapper = new PdfFileSpecification();
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
                 }
 
                 // A new payload resets both the creation and the modification dates.
@@ -225,7 +225,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
                 }
 
                 this.fileWrapper.CopyMemory.InsertMethod.InsertMethod = value;
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
                 }
 
                 this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory = value;
@@ -317,7 +317,7 @@ namespace Mivoza.Pdf
 
                 if (this.fileWrapper.CopyMemory.InsertMethod == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
                 }
 
                 this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = value;

@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Annotations
 			// EmbeddedFile.EmbeddedStream without null checks.
 			_coreObject = new PdfFileSpecification();
 			_coreObject.CopyMemory = new PdfEmbeddedFileDictionary();
-			_coreObject.CopyMemory.InsertMethod = new FunctionAttribute();
+			_coreObject.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
 		}
 
 		/// <summary>

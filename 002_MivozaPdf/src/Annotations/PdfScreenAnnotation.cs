@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Annotations
             this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.PdfMediaClipData();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory = new Mivoza.Pdf.Pcl.PdfFileSpecification();
             this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
-            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.FunctionAttribute();
+            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.PdfEmbeddedFileStream();
             // The action dictionary is linked into the annotation right away, so later changes
             // through mediaAction appear in /A.
             this.ProcessActivity[Mivoza.Pdf.Core.PdfNames.A] = this.mediaAction.CosAction;

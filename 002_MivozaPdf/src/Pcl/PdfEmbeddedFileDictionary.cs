@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
         /// The embedded file dictionary; its /F entry holds the file stream.
         /// </summary>
         private PdfCosDictionary m_params;
-        private FunctionAttribute m_stream;
+        private PdfEmbeddedFileStream m_stream;
 
         #region constructors
 
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Pcl
             // With no /F stream, Stream stays null until one is assigned.
             if (fileData != null)
             {
-                m_stream = new FunctionAttribute(fileData);
+                m_stream = new PdfEmbeddedFileStream(fileData);
             }
         }
 
@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal FunctionAttribute InsertMethod
+        internal PdfEmbeddedFileStream InsertMethod
         {
             get
             {

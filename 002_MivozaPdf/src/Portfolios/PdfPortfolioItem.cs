@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Portfolios
         private PdfPortfolioFolder folder;
         public PdfPortfolioItem()
         {
-            FunctionAttribute descriptor = new FunctionAttribute();
+            PdfEmbeddedFileStream descriptor = new PdfEmbeddedFileStream();
             PdfEmbeddedFileDictionary data = new PdfEmbeddedFileDictionary();
             data.InsertMethod = descriptor;
 
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
 
                 this.fileSpecification.CopyMemory.InsertMethod.RebuildBookmark = value;
 
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
 
                 this.fileSpecification.CopyMemory.InsertMethod.InsertMethod = value;
                 this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
 
                 this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory = value;
             }
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
 
                 if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new FunctionAttribute();
+                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
 
                 this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = value;
             }

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Contains stream of the file and additional properties depending on the subtype.
     /// </summary>
-    internal class FunctionAttribute
+    internal class PdfEmbeddedFileStream
     {
         /// <summary>
         /// The embedded file stream; its /Params dictionary holds size and dates.
@@ -18,17 +18,17 @@ namespace Mivoza.Pdf.Pcl
         #region constructors
 
         /// <summary>
-        /// Creates new instance of the FunctionAttribute class.
+        /// Creates new instance of the PdfEmbeddedFileStream class.
         /// </summary>
-        internal FunctionAttribute()
+        internal PdfEmbeddedFileStream()
         {
             m_stream = new PdfCosStream();
         }
 
         /// <summary>
-        /// Creates new instance of the FunctionAttribute class.
+        /// Creates new instance of the PdfEmbeddedFileStream class.
         /// </summary>
-        internal FunctionAttribute(PdfCosStream fileData)
+        internal PdfEmbeddedFileStream(PdfCosStream fileData)
         {
             m_stream = fileData;
         }
