@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Represents a class that processes and stores bits.
 	/// </summary>
-	internal sealed class FunctionContext
+	internal sealed class PackedBitArray
 	{
 		/// <summary>
 		/// Bit i lives in word i &gt;&gt; 5 at position i &amp; 31. outputLength is the bit count,
@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Represents a class that processes and stores bits.
 		/// </summary>
-		internal FunctionContext(int size)
+		internal PackedBitArray(int size)
 		{
 			// Sizes below 1 throw; a size of 1 is accepted.
 			if (size < 1)
@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
 				throw new ArgumentException("Array size must be greater than 1.");
 			}
 			this.outputLength = size;
-			this.syncObjectAvailable = FunctionContext.FindTreeNode(size);
+			this.syncObjectAvailable = PackedBitArray.FindTreeNode(size);
 		}
 
 		internal int InsertMethod()
