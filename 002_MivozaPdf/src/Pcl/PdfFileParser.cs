@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
     // Reads the cross-reference data of an existing pdf file and loads its objects on demand.
     internal class PdfFileParser
     {
-        private GroupToken syncObjectAvailable;
+        private PdfCachedStream syncObjectAvailable;
         private PdfObjectParser outputLength;
         private PdfSecurityHandler namesEnabled;
         private string parentFilter;
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal PdfFileParser(Stream syncObjectAvailable)
         {
-            this.syncObjectAvailable = new GroupToken(syncObjectAvailable);
+            this.syncObjectAvailable = new PdfCachedStream(syncObjectAvailable);
             this.outputLength = new PdfObjectParser(this.syncObjectAvailable);
             this.outputMap = new List<PdfCosStream>();
             this.previousOptions = new List<PdfCosObject>();

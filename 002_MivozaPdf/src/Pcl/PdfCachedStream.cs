@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Read cache over another stream: a 64 KiB window beginning at _cacheBoundary. Writes go to
 	/// the inner stream and leave the cache as it is.
 	/// </summary>
-	internal class GroupToken : PdfStream
+	internal class PdfCachedStream : PdfStream
 	{
 		private Stream _stream;
 
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private long _cacheBoundary;
 
-		internal GroupToken(Stream stream)
+		internal PdfCachedStream(Stream stream)
 		{
 			_stream = stream;
 			_cachePointer = 0;
