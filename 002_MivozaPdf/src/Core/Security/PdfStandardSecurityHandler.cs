@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Core.Security
 
         private bool printCondition;
 
-        internal IconConverter childName;
+        internal Md5Digest childName;
 
         /// <summary>
         /// Stores the user password bytes.
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Core.Security
 
         internal virtual void NavigateEmulator(byte[] ownerKeyValue)
         {
-            this.childName = new IconConverter();
+            this.childName = new Md5Digest();
 
             this.PadPasswords();
 
@@ -1032,7 +1032,7 @@ namespace Mivoza.Pdf.Core.Security
             else
             {
                 //for rc4 and aes:
-                var hasher = new IconConverter();
+                var hasher = new Md5Digest();
                 this.childName = hasher;
 
                 this.PadPasswords();

@@ -6,9 +6,9 @@ namespace Mivoza.Pdf.Pcl
     /// The MD5 digest the standard security handler derives its RC4 and AES-128 keys with; hands on
     /// to the BCL's MD5.
     /// </summary>
-    internal class IconConverter
+    internal class Md5Digest
     {
-        internal IconConverter()
+        internal Md5Digest()
         {
         }
 
