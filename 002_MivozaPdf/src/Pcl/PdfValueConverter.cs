@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Pcl
 
 			string dateText = dateTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
 
-			TimeSpan timeZone = IconHelper.RebuildQueue(dateTime);
+			TimeSpan timeZone = TimeZoneHelper.RebuildQueue(dateTime);
 
 			// The sign comes from the whole span and the magnitudes from its parts. Hours -5 and
 			// Minutes -30 print as "-05:30", not "-5:-30".
@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.Pcl
 			// PDF date form "D:yyyyMMddHHmmss" followed by an offset like +hh'mm'.
 			string dateText = "D:" + dateTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 
-			TimeSpan timeZone = IconHelper.RebuildQueue(dateTime);
+			TimeSpan timeZone = TimeZoneHelper.RebuildQueue(dateTime);
 
 			string timeZoneSign = timeZone.Ticks < 0 ? "-" : "+";
 			int timeZoneHour = timeZone.Hours < 0 ? -timeZone.Hours : timeZone.Hours;

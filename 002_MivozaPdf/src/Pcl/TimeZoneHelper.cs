@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Time zone help for PDF date strings.
 	/// </summary>
-	internal static class IconHelper
+	internal static class TimeZoneHelper
 	{
 		/// <summary>
 		/// The offset from UTC of the time zone a date is in: zero for a UTC date, otherwise the
