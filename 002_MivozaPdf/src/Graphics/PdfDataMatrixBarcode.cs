@@ -29,41 +29,41 @@ namespace Mivoza.Pdf.Graphics
 		/// order must stay in step with that enum. In Auto mode the first entry that fits wins, so
 		/// order also decides which size is picked.
 		/// </summary>
-		private static IconOptions[] symbolSizes =
+		private static DataMatrixSymbolSize[] symbolSizes =
 		{
-			new IconOptions(10, 10, 1, 1, 3, 5, 1, 3),
-			new IconOptions(12, 12, 1, 1, 5, 7, 1, 5),
-			new IconOptions(14, 14, 1, 1, 8, 10, 1, 8),
-			new IconOptions(16, 16, 1, 1, 12, 12, 1, 12),
-			new IconOptions(18, 18, 1, 1, 18, 14, 1, 18),
-			new IconOptions(20, 20, 1, 1, 22, 18, 1, 22),
-			new IconOptions(22, 22, 1, 1, 30, 20, 1, 30),
-			new IconOptions(24, 24, 1, 1, 36, 24, 1, 32),
-			new IconOptions(26, 26, 1, 1, 44, 28, 1, 44),
+			new DataMatrixSymbolSize(10, 10, 1, 1, 3, 5, 1, 3),
+			new DataMatrixSymbolSize(12, 12, 1, 1, 5, 7, 1, 5),
+			new DataMatrixSymbolSize(14, 14, 1, 1, 8, 10, 1, 8),
+			new DataMatrixSymbolSize(16, 16, 1, 1, 12, 12, 1, 12),
+			new DataMatrixSymbolSize(18, 18, 1, 1, 18, 14, 1, 18),
+			new DataMatrixSymbolSize(20, 20, 1, 1, 22, 18, 1, 22),
+			new DataMatrixSymbolSize(22, 22, 1, 1, 30, 20, 1, 30),
+			new DataMatrixSymbolSize(24, 24, 1, 1, 36, 24, 1, 32),
+			new DataMatrixSymbolSize(26, 26, 1, 1, 44, 28, 1, 44),
 
-			new IconOptions(32, 32, 2, 2, 62, 36, 1, 62),
-			new IconOptions(36, 36, 2, 2, 86, 42, 1, 86),
-			new IconOptions(40, 40, 2, 2, 114, 48, 1, 114),
-			new IconOptions(44, 44, 2, 2, 144, 56, 1, 144),
-			new IconOptions(48, 48, 2, 2, 174, 68, 1, 174),
-			new IconOptions(52, 52, 2, 2, 204, 84, 2, 102),
-			new IconOptions(64, 64, 4, 4, 280, 112, 2, 140),
-			new IconOptions(72, 72, 4, 4, 368, 144, 4, 92),	
-			new IconOptions(80, 80, 4, 4, 456, 192, 4, 114),
-			new IconOptions(88, 88, 4, 4, 576, 224, 4, 144),
-			new IconOptions(96, 96, 4, 4, 696, 272, 4, 174),
+			new DataMatrixSymbolSize(32, 32, 2, 2, 62, 36, 1, 62),
+			new DataMatrixSymbolSize(36, 36, 2, 2, 86, 42, 1, 86),
+			new DataMatrixSymbolSize(40, 40, 2, 2, 114, 48, 1, 114),
+			new DataMatrixSymbolSize(44, 44, 2, 2, 144, 56, 1, 144),
+			new DataMatrixSymbolSize(48, 48, 2, 2, 174, 68, 1, 174),
+			new DataMatrixSymbolSize(52, 52, 2, 2, 204, 84, 2, 102),
+			new DataMatrixSymbolSize(64, 64, 4, 4, 280, 112, 2, 140),
+			new DataMatrixSymbolSize(72, 72, 4, 4, 368, 144, 4, 92),	
+			new DataMatrixSymbolSize(80, 80, 4, 4, 456, 192, 4, 114),
+			new DataMatrixSymbolSize(88, 88, 4, 4, 576, 224, 4, 144),
+			new DataMatrixSymbolSize(96, 96, 4, 4, 696, 272, 4, 174),
 
-			new IconOptions(104, 104, 4, 4, 816, 336, 6, 136),
-			new IconOptions(120, 120, 6, 6, 1050, 408, 6, 175),
-			new IconOptions(132, 132, 6, 6, 1304, 496, 8, 163),
-			new IconOptions(144, 144, 6, 6, 1558, 620, 10, 156),
+			new DataMatrixSymbolSize(104, 104, 4, 4, 816, 336, 6, 136),
+			new DataMatrixSymbolSize(120, 120, 6, 6, 1050, 408, 6, 175),
+			new DataMatrixSymbolSize(132, 132, 6, 6, 1304, 496, 8, 163),
+			new DataMatrixSymbolSize(144, 144, 6, 6, 1558, 620, 10, 156),
 
-			new IconOptions(8, 18, 1, 1, 5, 7, 1, 5),
-			new IconOptions(8, 32, 2, 1, 10, 11, 1, 10),
-			new IconOptions(12, 26, 1, 1, 16, 14, 1, 16),
-			new IconOptions(12, 36, 2, 1, 22, 18, 1, 22),
-			new IconOptions(16, 36, 2, 1, 32, 24, 1, 32),
-			new IconOptions(16, 48, 2, 1, 49, 28, 1, 49)
+			new DataMatrixSymbolSize(8, 18, 1, 1, 5, 7, 1, 5),
+			new DataMatrixSymbolSize(8, 32, 2, 1, 10, 11, 1, 10),
+			new DataMatrixSymbolSize(12, 26, 1, 1, 16, 14, 1, 16),
+			new DataMatrixSymbolSize(12, 36, 2, 1, 22, 18, 1, 22),
+			new DataMatrixSymbolSize(16, 36, 2, 1, 32, 24, 1, 32),
+			new DataMatrixSymbolSize(16, 48, 2, 1, 49, 28, 1, 49)
 		};
 
 		/// <summary>
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Graphics
 			double width = 0;
 
 			byte[] data = this.EncodeData();
-			IconOptions options = this.FindSymbolSize(data);
+			DataMatrixSymbolSize options = this.FindSymbolSize(data);
 			if (options != null)
 			{
 				// The symbol's modules plus the two quiet-zone terms, all counted in modules. For
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Graphics
 			double height = 0;
 
 			byte[] data = this.EncodeData();
-			IconOptions options = this.FindSymbolSize(data);
+			DataMatrixSymbolSize options = this.FindSymbolSize(data);
 
 			if (options != null)
 			{
@@ -235,9 +235,9 @@ namespace Mivoza.Pdf.Graphics
 			return data;
 		}
 
-		private IconOptions FindSymbolSize(byte[] codewords)
+		private DataMatrixSymbolSize FindSymbolSize(byte[] codewords)
 		{
-			IconOptions options = null;
+			DataMatrixSymbolSize options = null;
 
 			if (this.barcodeSize != DataMatrixBarcodeSize.Auto)
 			{
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Graphics
 			return options;
 		}
 
-		private byte[] PadCodewords(byte[] codewords, IconOptions symbol)
+		private byte[] PadCodewords(byte[] codewords, DataMatrixSymbolSize symbol)
 		{
 			byte[] ncw = codewords;
 
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.Graphics
 			return ncw;
 		}
 
-		private byte[] AddErrorCorrection(byte[] codewords, IconOptions symbol)
+		private byte[] AddErrorCorrection(byte[] codewords, DataMatrixSymbolSize symbol)
 		{
 			byte[] result = null;
 			byte[] ncw = this.PadCodewords(codewords, symbol);
@@ -373,7 +373,7 @@ namespace Mivoza.Pdf.Graphics
 		protected internal override void Render()
 		{
 			byte[] data = this.EncodeData();
-			IconOptions options = this.FindSymbolSize(data);
+			DataMatrixSymbolSize options = this.FindSymbolSize(data);
 			if (options == null)
 			{
 				throw new PdfBarcodeException("The data can not be encoded as a DataMatrix barcode.");

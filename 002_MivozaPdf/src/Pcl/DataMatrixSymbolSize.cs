@@ -1,6 +1,6 @@
 namespace Mivoza.Pdf.Pcl
 {
-    internal class IconOptions
+    internal class DataMatrixSymbolSize
     {
         private int symbolRows;
         private int symbolColumns;
@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
         private int dataBlockSize;
         private int errorBlockSize;
 
-		internal IconOptions(int symbolRows, int symbolColumns, int horizontalRegions, int verticalRegions, int dataCodewords, int errorCodewords, int dataBlockSize, int errorBlockSize)
+		internal DataMatrixSymbolSize(int symbolRows, int symbolColumns, int horizontalRegions, int verticalRegions, int dataCodewords, int errorCodewords, int dataBlockSize, int errorBlockSize)
         {
             this.symbolRows = symbolRows;
             this.symbolColumns = symbolColumns;
