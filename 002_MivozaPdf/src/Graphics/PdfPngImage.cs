@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void Load(Stream stream)
         {
-            IconTree decoder = new IconTree();
+            PngImageReader decoder = new PngImageReader();
             decoder.ListDirectory(stream);
             this.ShowFunction = decoder.TestToolbox();
             // "N" formatting gives 32 hex digits without dashes, upper-cased here, so each PNG

@@ -7,7 +7,7 @@ using Mivoza.Pdf.Imaging.Png;
 namespace Mivoza.Pdf.Pcl
 {
 
-	internal class IconTree
+	internal class PngImageReader
 	{
 		private int colorType;
 
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private PdfBlockStream imageData;
 
-		internal IconTree()
+		internal PngImageReader()
 		{
 			imageData = new PdfBlockStream();
 		}
