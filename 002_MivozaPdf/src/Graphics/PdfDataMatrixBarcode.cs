@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Graphics
 				encoder = new MenuItemFactory();
 				break;
 			case DataMatrixEncoding.Base256:
-				encoder = new ImageSite();
+				encoder = new DataMatrixBase256Encoder();
 				break;
 			default:
 				encoder = new DataMatrixAsciiEncoder();

@@ -2,9 +2,9 @@ using System;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class ImageSite : DataMatrixEncoder
+    internal class DataMatrixBase256Encoder : DataMatrixEncoder
 	{
-		internal ImageSite()
+		internal DataMatrixBase256Encoder()
         {
         }
 		
