@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.Graphics
 			switch (encoding)
 			{
 			case DataMatrixEncoding.Numeric:
-				encoder = new MenuItemFactory();
+				encoder = new DataMatrixNumericEncoder();
 				break;
 			case DataMatrixEncoding.Base256:
 				encoder = new DataMatrixBase256Encoder();

@@ -3,9 +3,9 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class MenuItemFactory : DataMatrixEncoder
+    internal class DataMatrixNumericEncoder : DataMatrixEncoder
 	{
-        internal MenuItemFactory()
+        internal DataMatrixNumericEncoder()
         {
         }
 		
