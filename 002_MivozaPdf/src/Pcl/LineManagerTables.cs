@@ -9,9 +9,9 @@ namespace Mivoza.Pdf.Pcl
     /// the left-to-right characters (D.2) are derived from the runtime's Unicode data. Only the
     /// Basic Multilingual Plane is covered, as the checks work on UTF-16 chars.
     /// </summary>
-    partial class LineManager
+    partial class StringPrepTables
     {
-        static LineManager()
+        static StringPrepTables()
         {
             // A.1: unassigned code points.
             syncObjectAvailable = Ranges(c => CharUnicodeInfo.GetUnicodeCategory(c) == UnicodeCategory.OtherNotAssigned);

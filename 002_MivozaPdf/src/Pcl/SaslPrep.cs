@@ -22,19 +22,19 @@ namespace Mivoza.Pdf.Pcl
 
             // The unassigned check runs on the raw input, before anything is removed, so such
             // characters are rejected even if a later step would have stripped them.
-            if (ContainsAny(processed, LineManager.syncObjectAvailable))
+            if (ContainsAny(processed, StringPrepTables.syncObjectAvailable))
                 throw new ArgumentException("Password contains unassigned codepoints.");
 
             // Removal happens before mapping, so a character listed in both tables is deleted
             // rather than turned into a space.
-            RemoveAll(processed, LineManager.outputLength);
+            RemoveAll(processed, StringPrepTables.outputLength);
 
             // replace mapped characters with space
             for (int index = 0; index < processed.Length; ++index)
             {
                 // Each character is replaced in place with a single space, so the length does not
                 // change during this loop.
-                if (Array.IndexOf(LineManager.idHandle, processed[index]) != -1)
+                if (Array.IndexOf(StringPrepTables.idHandle, processed[index]) != -1)
                     processed[index] = ' ';
             }
 
@@ -43,23 +43,23 @@ namespace Mivoza.Pdf.Pcl
             processed = new StringBuilder(processed.ToString().Normalize(NormalizationForm.FormC));
 
             // final check for prohibited characters
-            if (ContainsAny(processed, LineManager.idHandle) || 
-                ContainsAny(processed, LineManager.versionInstance) || 
-                ContainsAny(processed, LineManager.colorSet) || 
-                ContainsAny(processed, LineManager.childName) || 
-                ContainsAny(processed, LineManager.previousOptions) ||
-                ContainsAny(processed, LineManager.parentSession) ||
-                ContainsAny(processed, LineManager.valuesSet) ||
-                ContainsAny(processed, LineManager.logInitialized) ||
-                ContainsAny(processed, LineManager.parentMessage))
+            if (ContainsAny(processed, StringPrepTables.idHandle) || 
+                ContainsAny(processed, StringPrepTables.versionInstance) || 
+                ContainsAny(processed, StringPrepTables.colorSet) || 
+                ContainsAny(processed, StringPrepTables.childName) || 
+                ContainsAny(processed, StringPrepTables.previousOptions) ||
+                ContainsAny(processed, StringPrepTables.parentSession) ||
+                ContainsAny(processed, StringPrepTables.valuesSet) ||
+                ContainsAny(processed, StringPrepTables.logInitialized) ||
+                ContainsAny(processed, StringPrepTables.parentMessage))
             {
                 throw new ArgumentException("Password contains prohibited characters.");
             }
 
             // Only the LTR and RTL tables decide this rule; a password with neither kind of
             // character passes unchanged.
-            bool containsLTR = ContainsAny(processed, LineManager.cancelSet);
-            bool containsRTL = ContainsAny(processed, LineManager.nextNode);
+            bool containsLTR = ContainsAny(processed, StringPrepTables.cancelSet);
+            bool containsRTL = ContainsAny(processed, StringPrepTables.nextNode);
             if (containsLTR && containsRTL) throw new ArgumentException("Password contains an invalid combination or LTR and RTL characters.");
 
             if (containsRTL)
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl
                 // When RTL characters are present, the first and the last character must both be
                 // in that table. An empty result never reaches this line, because neither flag can
                 // be set for an empty string.
-                if (!ContainsAny(processed[0], LineManager.nextNode) || !ContainsAny(processed[processed.Length - 1], LineManager.nextNode))
+                if (!ContainsAny(processed[0], StringPrepTables.nextNode) || !ContainsAny(processed[processed.Length - 1], StringPrepTables.nextNode))
                     throw new ArgumentException("Password contains an invalid combination or LTR and RTL characters.");
             }
 

@@ -1,6 +1,6 @@
 namespace Mivoza.Pdf.Pcl
 {
-    partial class LineManager
+    partial class StringPrepTables
     {
         /// <summary>
         /// Jagged array: each inner array is a separate reference, so one inner entry can be null
