@@ -1221,7 +1221,7 @@ namespace Mivoza.Pdf.Graphics
             // the characters used are known to the font before LoadDrive encodes them.
             if (trueTypeFont != null)
             {
-                MemoryProvider fTypeDef = font.TestSymbol["/XFPDF:P"] as MemoryProvider;
+                PdfCosAttachedObject fTypeDef = font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
 
                 if (fTypeDef != null)
                     trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
@@ -1339,7 +1339,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (trueTypeFont != null)
             {
-                MemoryProvider fTypeDef = appearanceOptions.Font.TestSymbol["/XFPDF:P"] as MemoryProvider;
+                PdfCosAttachedObject fTypeDef = appearanceOptions.Font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
 
                 if (fTypeDef != null)
                     trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
@@ -1805,7 +1805,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (trueTypeFont != null)
                     {
-                        MemoryProvider fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as MemoryProvider;
+                        PdfCosAttachedObject fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
 
                         if (fTypeDef != null)
                             trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
@@ -1981,7 +1981,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (trueTypeFont != null)
                     {
-                        MemoryProvider fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as MemoryProvider;
+                        PdfCosAttachedObject fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
 
                         if (fTypeDef != null)
                             trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;

@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Pcl
 
 					if (fontObject != null)
 					{
-						var customFontProvider = fontObject["/XFPDF:P"] as MemoryProvider;
+						var customFontProvider = fontObject["/XFPDF:P"] as PdfCosAttachedObject;
 
 						if (customFontProvider != null)
 						{

@@ -667,7 +667,7 @@ namespace Mivoza.Pdf.Pcl
 
 			if (embed)
 			{
-				font["/XFPDF:P"] = new MemoryProvider(this);
+				font["/XFPDF:P"] = new PdfCosAttachedObject(this);
 			}
 			return font;
 		}

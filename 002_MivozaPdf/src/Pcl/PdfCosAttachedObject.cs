@@ -4,16 +4,16 @@ namespace Mivoza.Pdf.Pcl {
 	/// <summary>
 	/// Represents null  object.
 	/// </summary>
-	internal class MemoryProvider : PdfCosObject
+	internal class PdfCosAttachedObject : PdfCosObject
     {
         /// <summary>
         /// Carried along with the object and never written out, since the output is always "null".
         /// </summary>
         private object attachedObject;
 
-		internal MemoryProvider() { }
+		internal PdfCosAttachedObject() { }
 
-        internal MemoryProvider(object attached)
+        internal PdfCosAttachedObject(object attached)
         {
             attachedObject = attached;
         }
