@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Redaction
 
             if (contentsArray != null || singleContents != null)
             {
-                MemoryStack contentParser = new MemoryStack();
+                RedactionContentParser contentParser = new RedactionContentParser();
                 RedactionScope context = new RedactionScope(page.ContentStreamContainer);
                 context.ConnectConnection.AddRange(rectangles);
                 context.BuildOutline.AddRange(types);

@@ -16,20 +16,20 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// This scope is derived from common scope and contains additional information about objects in the list.
     /// </summary>
-    internal class MemoryStack : XmlFileInfo
+    internal class RedactionContentParser : XmlFileInfo
     {
         private byte[] copyBuffer = new byte[16384];
         private PdfBlockStream outputStream;
 
         /// <summary>
-        /// Creates a new instance of the MemoryStack class.
+        /// Creates a new instance of the RedactionContentParser class.
         /// </summary>
-        internal MemoryStack()
+        internal RedactionContentParser()
         {
             outputStream = new PdfBlockStream();
         }
 
-        internal MemoryStack(PdfGraphicsState initialGraphicsState) : base(initialGraphicsState)
+        internal RedactionContentParser(PdfGraphicsState initialGraphicsState) : base(initialGraphicsState)
         {
             outputStream = new PdfBlockStream();
         }
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         /// <param name="graphicsState">Current graphics state.</param>
         /// <param name="scope">The object where processing takes place.</param>
-        /// <param name="end">PdfCosStream representing a FormXObject to MemoryStack.</param>
+        /// <param name="end">PdfCosStream representing a FormXObject to RedactionContentParser.</param>
         private void RedactFormXObject(PdfGraphicsState graphicsState, RedactionScope scope, PdfCosStream end)
         {
             PdfCosArray formMatrix = end[Core.PdfNames.Matrix] as PdfCosArray;
@@ -663,7 +663,7 @@ namespace Mivoza.Pdf.Pcl
                 graphicsState.CTM.Multiply(graphicsMatrix);
             }
 
-            MemoryStack redactScope = new MemoryStack(graphicsState);           
+            RedactionContentParser redactScope = new RedactionContentParser(graphicsState);           
             RedactionScope formRedScope = new RedactionScope(end);
 
             formRedScope.ConnectConnection.AddRange(scope.ConnectConnection);
