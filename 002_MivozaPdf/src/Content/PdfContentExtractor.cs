@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Content
 			PdfCosArray contents = _parentPage.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 			if (contents != null)
 			{
-				MenuAttribute content = new MenuAttribute();
+				ImageContentParser content = new ImageContentParser();
 				content.RegisterServer = includeImageData;
 
 				content.Context = _parentPage.ContentStreamContainer;

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
     /// Collects images from one content stream, descending into form XObjects with a child parser
     /// that shares this parser's list of active forms.
     /// </summary>
-    internal class MenuAttribute : PdfContentParser
+    internal class ImageContentParser : PdfContentParser
     {
         bool childName;
         List<PdfVisualImage> previousOptions;
@@ -23,13 +23,13 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         List<PdfCosStream> activeForms;
 
-        internal MenuAttribute()
+        internal ImageContentParser()
         {
             this.previousOptions = new List<PdfVisualImage>();
             this.activeForms = new List<PdfCosStream>();
         }
 
-        internal MenuAttribute(PdfGraphicsState syncObjectAvailable) : base(syncObjectAvailable)
+        internal ImageContentParser(PdfGraphicsState syncObjectAvailable) : base(syncObjectAvailable)
         {
             this.previousOptions = new List<PdfVisualImage>();
             this.activeForms = new List<PdfCosStream>();
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Pcl
                             state.CTM.Multiply(formMatrix);
                         }
 
-                        MenuAttribute parser = new MenuAttribute(state);
+                        ImageContentParser parser = new ImageContentParser(state);
                         // /Parent is set only while the form is parsed and is cleared again
                         // afterwards.
                         xobject[PdfNames.Parent] = context as PdfCosDictionary;
