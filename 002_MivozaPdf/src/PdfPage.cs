@@ -436,11 +436,11 @@ namespace Mivoza.Pdf
 
                 if (subtype == "/Widget")
                 {
-                    PdfCosDictionary fieldDictionary = MenuItemDesigner.UncheckDirectory(this.annotations[i].ProcessActivity);
+                    PdfCosDictionary fieldDictionary = PdfFieldUtility.UncheckDirectory(this.annotations[i].ProcessActivity);
 
                     if (fieldDictionary != null)
                     {
-                        PdfField field = MenuItemDesigner.ListDirectory(fieldDictionary, true);
+                        PdfField field = PdfFieldUtility.ListDirectory(fieldDictionary, true);
 
                         this.annotations[i] = field.Widgets[0];
                         this.fields.Add(field);

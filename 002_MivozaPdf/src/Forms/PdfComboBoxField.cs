@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Forms
 
             FieldDictionary[PdfNames.BS] = border;
 
-            ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
+            ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
 
             LoadField();
 
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Forms
             if (namesEnabled)
             {
                 this.name = name;
-                ParentFieldDictionary = MenuItemDesigner.ProcessAspect(FieldDictionary);
+                ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
             }
 
             LoadField();

@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Forms
 				// which may contain dots.
 				fieldDictionary[PdfNames.T] = new PdfCosString(value);
 
-				parentFieldDictionary = MenuItemDesigner.ProcessAspect(fieldDictionary);
+				parentFieldDictionary = PdfFieldUtility.ProcessAspect(fieldDictionary);
 
 				if (Form != null)
 				{
@@ -603,7 +603,7 @@ namespace Mivoza.Pdf.Forms
 					i = widgets[0].Page.Annotations.IndexOf(widgets[0]);
 				}
 
-				PdfCosDictionary widgetDictionary = MenuItemDesigner.RebuildQueue(fieldDictionary);
+				PdfCosDictionary widgetDictionary = PdfFieldUtility.RebuildQueue(fieldDictionary);
 
 				if (widgetDictionary != null)
 				{

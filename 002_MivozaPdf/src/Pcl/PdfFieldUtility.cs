@@ -10,10 +10,10 @@ using Mivoza.Pdf.Forms;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class MenuItemDesigner
+    internal class PdfFieldUtility
     {
         #region Contructors
-        public MenuItemDesigner()
+        public PdfFieldUtility()
         {
         }
         #endregion
