@@ -856,7 +856,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 long origNum = ((PdfCosDictionaryContainer)page).OriginalObjectNumber;
 
-                page = MenuStream.RebuildQueue(page);
+                page = PageDictionaryCopier.RebuildQueue(page);
 
                 ((PdfCosDictionaryContainer)page).OriginalObjectNumber = origNum;
 

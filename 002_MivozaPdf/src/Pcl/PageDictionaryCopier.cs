@@ -8,9 +8,9 @@ namespace Mivoza.Pdf.Pcl
     /// Builds a page dictionary copy whose annotation and Contents arrays are new arrays. The
     /// contained values are shared, apart from annotation dictionaries, which are shallow-copied.
     /// </summary>
-    internal class MenuStream
+    internal class PageDictionaryCopier
     {
-        public MenuStream()
+        public PageDictionaryCopier()
         {
         }
 
