@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			else
 			{
-				MethodFactory pfmParser = new MethodFactory("");
+				PfmParser pfmParser = new PfmParser("");
 				metrics = pfmParser.DisconnectWindow(metricsStream);
 			}
 			TestSymbol = CreateFontDictionary(metrics, (!embed) ? null : fontStream);

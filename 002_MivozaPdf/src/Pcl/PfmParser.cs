@@ -3,12 +3,12 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-    class MethodFactory
+    class PfmParser
     {
 
 
         protected string valueList;
-        internal MethodFactory(string theValueList)
+        internal PfmParser(string theValueList)
         {
             this.valueList = theValueList;
         }
