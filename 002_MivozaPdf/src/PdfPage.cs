@@ -1042,7 +1042,7 @@ namespace Mivoza.Pdf
             // Collects the objects reachable from the page dictionary; all of them get object
             // numbers first, then they are written, so references between them resolve to numbers
             // already assigned.
-            Dictionary<MethodHelper, bool> holder = this.document.SearchNetwork.ReduceConfig.SearchDirectory(this.contentStreamContainer);
+            Dictionary<IPdfNumberedObject, bool> holder = this.document.SearchNetwork.ReduceConfig.SearchDirectory(this.contentStreamContainer);
 
             long start = this.document.HideOptions.ShowWindow;
 
@@ -1117,7 +1117,7 @@ namespace Mivoza.Pdf
 
             // Gathers every object reachable from the page's XObjects, numbers them all, writes
             // them, then drops stream data so image bytes are not kept in memory.
-            List<MethodHelper> cosObjectList = new List<MethodHelper>();
+            List<IPdfNumberedObject> cosObjectList = new List<IPdfNumberedObject>();
 
             PdfCosDictionary resourcesDictionary = contentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
 
@@ -1135,7 +1135,7 @@ namespace Mivoza.Pdf
 
                         if (xObjectStream != null)
                         {
-                            Dictionary<MethodHelper, bool> list = this.document.SearchNetwork.ReduceConfig.SearchDirectory(xObjectStream);
+                            Dictionary<IPdfNumberedObject, bool> list = this.document.SearchNetwork.ReduceConfig.SearchDirectory(xObjectStream);
 
                             foreach(var item in list)
                             {

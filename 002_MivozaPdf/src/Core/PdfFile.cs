@@ -780,8 +780,8 @@ namespace Mivoza.Pdf.Core
 			{
 				encryptDictionary = null;
 			}
-			Dictionary<MethodHelper, bool> objectMap = catalog.ProcessActivity();
-			foreach (KeyValuePair<MethodHelper, bool> item in objectMap)
+			Dictionary<IPdfNumberedObject, bool> objectMap = catalog.ProcessActivity();
+			foreach (KeyValuePair<IPdfNumberedObject, bool> item in objectMap)
 			{
 				objectNumber = item.Key.AssignObjectNumber(output, objectNumber);
 			}
@@ -803,9 +803,9 @@ namespace Mivoza.Pdf.Core
 			}
 			if (compressObjects)
 			{
-				List<MethodHelper> objects = new List<MethodHelper>();
-				List<MethodHelper> streams = new List<MethodHelper>();
-				foreach (KeyValuePair<MethodHelper, bool> item2 in objectMap)
+				List<IPdfNumberedObject> objects = new List<IPdfNumberedObject>();
+				List<IPdfNumberedObject> streams = new List<IPdfNumberedObject>();
+				foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in objectMap)
 				{
 					PdfCosStream pdfCosStream = item2.Key as PdfCosStream;
 					if (pdfCosStream != null)
@@ -833,7 +833,7 @@ namespace Mivoza.Pdf.Core
 			}
 			else
 			{
-				foreach (KeyValuePair<MethodHelper, bool> item3 in objectMap)
+				foreach (KeyValuePair<IPdfNumberedObject, bool> item3 in objectMap)
 				{
 					item3.Key.Write(output, item3.Key.Number);
 				}
@@ -960,8 +960,8 @@ namespace Mivoza.Pdf.Core
 			{
 				objectNumber = encryptDictionary.NavigateEmulator(output, objectNumber);
 			}
-			Dictionary<MethodHelper, bool> dictionary = catalog.ProcessActivity();
-			foreach (KeyValuePair<MethodHelper, bool> item in dictionary)
+			Dictionary<IPdfNumberedObject, bool> dictionary = catalog.ProcessActivity();
+			foreach (KeyValuePair<IPdfNumberedObject, bool> item in dictionary)
 			{
 				objectNumber = item.Key.AssignObjectNumber(output, objectNumber);
 			}
@@ -978,7 +978,7 @@ namespace Mivoza.Pdf.Core
 				encryptDictionary.UncheckConfig(output, encryptDictionary.PrintCondition);
 				output.TestToolbox = writeHandler;
 			}
-			foreach (KeyValuePair<MethodHelper, bool> item2 in dictionary)
+			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
 			{
 				item2.Key.Write(output, item2.Key.Number);
 			}
@@ -1015,8 +1015,8 @@ namespace Mivoza.Pdf.Core
 			{
 				objectNumber = info.NavigateEmulator(output, objectNumber);
 			}
-			Dictionary<MethodHelper, bool> dictionary = catalog.ProcessActivity();
-			foreach (KeyValuePair<MethodHelper, bool> item in dictionary)
+			Dictionary<IPdfNumberedObject, bool> dictionary = catalog.ProcessActivity();
+			foreach (KeyValuePair<IPdfNumberedObject, bool> item in dictionary)
 			{
 				objectNumber = item.Key.AssignObjectNumber(output, objectNumber);
 			}
@@ -1035,7 +1035,7 @@ namespace Mivoza.Pdf.Core
 			{
 				info.UncheckConfig(output, info.PrintCondition);
 			}
-			foreach (KeyValuePair<MethodHelper, bool> item2 in dictionary)
+			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
 			{
 				item2.Key.Write(output, item2.Key.Number);
 			}
@@ -1213,7 +1213,7 @@ namespace Mivoza.Pdf.Core
 			return xrefStream;
 		}
 
-		private List<PdfCosStream> CreateObjectStreams(FunctionStream output, List<MethodHelper> objects, ref long objectNumber)
+		private List<PdfCosStream> CreateObjectStreams(FunctionStream output, List<IPdfNumberedObject> objects, ref long objectNumber)
 		{
 			List<PdfCosStream> list = new List<PdfCosStream>();
 			int count = 0;

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private bool logInitialized;
 
-		internal NetworkDictionary parentMessage;
+		internal StreamDataWriter parentMessage;
 
 		internal bool SortIcon
 		{

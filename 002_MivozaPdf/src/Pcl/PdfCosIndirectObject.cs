@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Wraps one value as its own numbered object, so a dictionary can point at it with "N 0 R" and
 	/// fill the value in later.
 	/// </summary>
-	internal class PdfCosIndirectObject : PdfCosObject, MethodHelper
+	internal class PdfCosIndirectObject : PdfCosObject, IPdfNumberedObject
 	{
 		private PdfCosObject outputLength;
 

@@ -19,12 +19,12 @@ namespace Mivoza.Pdf.Pcl {
         /// cannot overflow the call stack. Returns the set of containers reached, including this
         /// one.
         /// </summary>
-        internal Dictionary<MethodHelper, bool> ProcessActivity()
+        internal Dictionary<IPdfNumberedObject, bool> ProcessActivity()
         {
             Stack<PdfCosObject> pending = new Stack<PdfCosObject>();
             pending.Push(this);
 
-            Dictionary<MethodHelper, bool> visited = new Dictionary<MethodHelper, bool>();
+            Dictionary<IPdfNumberedObject, bool> visited = new Dictionary<IPdfNumberedObject, bool>();
 
             while (pending.Count > 0)
             {
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Pcl {
         /// <summary>
         /// Collects what a single page depends on without following links back into the page tree.
         /// </summary>
-        internal Dictionary<MethodHelper, bool> SearchDirectory(PdfCosDictionary page)
+        internal Dictionary<IPdfNumberedObject, bool> SearchDirectory(PdfCosDictionary page)
         {
             Stack<PdfCosObject> pending = new Stack<PdfCosObject>();
             pending.Push(page);
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Pcl {
             // before.
             page[PdfNames.Type] = null;
 
-            Dictionary<MethodHelper, bool> visited = new Dictionary<MethodHelper, bool>();
+            Dictionary<IPdfNumberedObject, bool> visited = new Dictionary<IPdfNumberedObject, bool>();
 
             while (pending.Count > 0)
             {

@@ -389,7 +389,7 @@ namespace Mivoza.Pdf.Core.Cos
 			{
 				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
 				syncObjectAvailable.ListDirectory.WriteByte(32);
-				MethodHelper methodHelper = item.Value as MethodHelper;
+				IPdfNumberedObject methodHelper = item.Value as IPdfNumberedObject;
 				if (methodHelper != null)
 				{
 					TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, methodHelper.Number);

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// <summary>
 	/// A dictionary that is written as its own numbered object and referenced from elsewhere.
 	/// </summary>
-	public class PdfCosDictionaryContainer : PdfCosDictionary, MethodHelper
+	public class PdfCosDictionaryContainer : PdfCosDictionary, IPdfNumberedObject
 	{
 		private long namesEnabled;
 

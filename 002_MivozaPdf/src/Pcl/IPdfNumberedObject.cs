@@ -5,12 +5,12 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Gets the source stream, a FunctionStream context and a long object number.
     /// </summary>
-    internal delegate void NetworkDictionary(Stream sourceStream, FunctionStream saveContext, long objectNumber);
+    internal delegate void StreamDataWriter(Stream sourceStream, FunctionStream saveContext, long objectNumber);
 
     /// <summary>
     /// Number is read-write. AssignObjectNumber returns a long.
     /// </summary>
-    internal interface MethodHelper
+    internal interface IPdfNumberedObject
     {
         long Number { get; set; }
 
