@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
     {
         private const int BlockSize = 16;
 
-        private Network cipher;
+        private AesCbcBlockCipher cipher;
         private bool encrypt;
         private byte[] buffer = new byte[BlockSize];
         private int bufferLength;
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
         internal void Initialize(bool encrypt, byte[] iv, byte[] key)
         {
             this.encrypt = encrypt;
-            this.cipher = new Network();
+            this.cipher = new AesCbcBlockCipher();
             this.cipher.ListDirectory(encrypt, iv, key);
             this.bufferLength = 0;
         }

@@ -863,7 +863,7 @@ namespace Mivoza.Pdf.Core.Security
                 Buffer.BlockCopy(k, 0, aesKey, 0, 16);
                 Buffer.BlockCopy(k, 16, aesIv, 0, 16);
 
-                var c = new Network();
+                var c = new AesCbcBlockCipher();
                 c.ListDirectory(true, aesIv, aesKey);
 
                 i = 0;

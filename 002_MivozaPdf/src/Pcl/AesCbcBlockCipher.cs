@@ -7,13 +7,13 @@ namespace Mivoza.Pdf.Pcl
     /// AES in CBC mode, one 16-byte block at a time, with no padding: the chaining value carries over
     /// from block to block. Used by the AES-256 (revision 6) password hash. Hands on to the BCL's Aes.
     /// </summary>
-    internal class Network
+    internal class AesCbcBlockCipher
     {
         private Aes aes;
         private bool encrypt;
         private byte[] chain = new byte[16];
 
-        internal Network()
+        internal AesCbcBlockCipher()
         {
         }
 
