@@ -492,7 +492,7 @@ namespace Mivoza.Pdf.Graphics
                 // extendedFont, because all of them test it for null first.
                 extendedFont = new CjkStandardFont(fontFace, Size);
                 pdfCosDictionaryContainer = extendedFont.TestSymbol as PdfCosDictionaryContainer;
-                encoding = new NetworkSerializer();
+                encoding = new PdfIdentityHEncoding();
             }
             // Metrics are reloaded after extendedFont may have been set, so LoadMetrics takes its
             // values from the right source.

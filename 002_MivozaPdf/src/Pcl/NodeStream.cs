@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Pcl
             byte[] result = null;
 			// The text is written as a literal string operand in parentheses.
 			text = "(" + this.JoinTreeNode(text) + ")";
-			result = NetworkSerializer.ProcessToolbar.TestToolbox(text);
+			result = PdfIdentityHEncoding.ProcessToolbar.TestToolbox(text);
 			return result;
         }
 

@@ -588,7 +588,7 @@ namespace Mivoza.Pdf.Pcl
 
                     case 2:
                         // check the cache first
-                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is NetworkSerializer)
+                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is PdfIdentityHEncoding)
                         {
                             font = radialPattern;
                         }
@@ -613,7 +613,7 @@ namespace Mivoza.Pdf.Pcl
 
                     case 4:
                         // check the cache first
-                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is NetworkSerializer)
+                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is PdfIdentityHEncoding)
                         {
                             font = radialPattern;
                         }
@@ -635,7 +635,7 @@ namespace Mivoza.Pdf.Pcl
 
                     case 3:
                         // check the cache first
-                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is NetworkSerializer)
+                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is PdfIdentityHEncoding)
                         {
                             font = radialPattern;
                         }

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Pcl
                     glyphs.Add(glyph);
                 }
             }
-            else if (encoding is ResourceOptions || encoding is NetworkSerializer)
+            else if (encoding is ResourceOptions || encoding is PdfIdentityHEncoding)
             {
                 // Codes are always two bytes wide; an odd trailing byte is dropped.
                 for (int i = 0; i < data.Length / 2; i++)
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Pcl
                 encodingName.Value == "/UniKS-UCS2-H" || encodingName.Value == "/UniKS-UCS2-V" ||
                 encodingName.Value == "/Identity-H" || encodingName.Value == "/Identity-V")
             {
-                encoding = NetworkSerializer.ProcessToolbar;
+                encoding = PdfIdentityHEncoding.ProcessToolbar;
             }
         }
 

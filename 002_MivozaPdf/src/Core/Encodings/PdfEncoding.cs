@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Core.Encodings
                     return ToolbarQueue.ProcessToolbar;
                 case "/Identity-H":
                 case "/Identity-V":
-                    return NetworkSerializer.ProcessToolbar;
+                    return PdfIdentityHEncoding.ProcessToolbar;
                 default:
                     return PdfWinAnsiEncoding.ProcessToolbar;
             }

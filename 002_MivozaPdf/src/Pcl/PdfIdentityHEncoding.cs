@@ -7,14 +7,14 @@ namespace Mivoza.Pdf.Pcl
     /// Two-byte encoding whose codes are the UTF-16 values of the characters, big-endian, as the
     /// Identity-H and the Uni*-UCS2 CMaps use them.
     /// </summary>
-    internal class NetworkSerializer : PdfEncoding
+    internal class PdfIdentityHEncoding : PdfEncoding
     {
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly NetworkSerializer ProcessToolbar = new NetworkSerializer();
+        internal static readonly PdfIdentityHEncoding ProcessToolbar = new PdfIdentityHEncoding();
 
-        internal NetworkSerializer() : base("/Identity-H", null)
+        internal PdfIdentityHEncoding() : base("/Identity-H", null)
         {
         }
 
