@@ -197,7 +197,7 @@ namespace Mivoza.Pdf.Pcl
             }
             if (encodingName.Value == "/MacRomanEncoding")
             {
-                encoding = createNew ? new NetworkTree() : NetworkTree.ProcessToolbar;
+                encoding = createNew ? new PdfMacRomanEncoding() : PdfMacRomanEncoding.ProcessToolbar;
                 return;
             }
             if (encodingName.Value == "/UniGB-UCS2-H" || encodingName.Value == "/UniGB-UCS2-V" ||

@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.Core.Encodings
             switch (name)
             {
                 case "/MacRomanEncoding":
-                    return NetworkTree.ProcessToolbar;
+                    return PdfMacRomanEncoding.ProcessToolbar;
                 case "/PDFDocEncoding":
                 case "/PdfDocEncoding":
                     return ToolbarQueue.ProcessToolbar;
@@ -235,7 +235,7 @@ namespace Mivoza.Pdf.Core.Encodings
             switch (name)
             {
                 case "/MacRomanEncoding":
-                    return new NetworkTree();
+                    return new PdfMacRomanEncoding();
                 case "/PDFDocEncoding":
                 case "/PdfDocEncoding":
                     return new ToolbarQueue();

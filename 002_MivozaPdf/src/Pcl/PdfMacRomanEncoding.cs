@@ -6,16 +6,16 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// MacRomanEncoding (Mac OS Roman, code page 10000).
     /// </summary>
-    internal class NetworkTree : PdfSingleByteEncoding
+    internal class PdfMacRomanEncoding : PdfSingleByteEncoding
     {
         private static readonly char[] macRomanTable = BuildTable();
 
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly NetworkTree ProcessToolbar = new NetworkTree();
+        internal static readonly PdfMacRomanEncoding ProcessToolbar = new PdfMacRomanEncoding();
 
-        internal NetworkTree() : base("/MacRomanEncoding", macRomanTable)
+        internal PdfMacRomanEncoding() : base("/MacRomanEncoding", macRomanTable)
         {
         }
 
