@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Graphics
             // for the later write.
             var streamPosition = stream.Position;
 
-            var nativeStream = new NodeSite(stream, disposeStream);
+            var nativeStream = new PdfCallbackStream(stream, disposeStream);
             nativeStream.parentMessage += WriteImageData;
 
             ShowFunction = nativeStream;

@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 			else
 			{
-				NodeSite st = new NodeSite(this.reader.ListDirectory, this.extraSamples == null ? streamOption : false);
+				PdfCallbackStream st = new PdfCallbackStream(this.reader.ListDirectory, this.extraSamples == null ? streamOption : false);
 				st.parentMessage += this.WriteImageData;
 				tiffFrame = st;
 			}
@@ -744,7 +744,7 @@ namespace Mivoza.Pdf.Pcl
 				PdfCosStream maskFrame = null;
 				if (this.lazyLoad)
 				{
-					NodeSite sm = new NodeSite(this.reader.ListDirectory, streamOption);
+					PdfCallbackStream sm = new PdfCallbackStream(this.reader.ListDirectory, streamOption);
 					sm.parentMessage += this.WriteMaskData;
 					maskFrame = sm;
 				}

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
 	/// A stream whose body is written by a callback while the file is saved; its length is known
 	/// only after the body is written.
 	/// </summary>
-	internal class NodeSite : PdfCosStream
+	internal class PdfCallbackStream : PdfCosStream
 	{
 		protected Stream valuesSet;
 
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal NodeSite(Stream syncObjectAvailable, bool outputLength)
+		internal PdfCallbackStream(Stream syncObjectAvailable, bool outputLength)
 		{
 			valuesSet = syncObjectAvailable;
 			logInitialized = outputLength;
