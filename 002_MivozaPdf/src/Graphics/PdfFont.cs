@@ -476,7 +476,7 @@ namespace Mivoza.Pdf.Graphics
                         }
                         else
                         {
-                            result = new global::Mivoza.Pdf.Pcl.NodeStream(fontDictionary);
+                            result = new global::Mivoza.Pdf.Pcl.PdfLoadedCompositeFont(fontDictionary);
                         }
                     }
                     break;

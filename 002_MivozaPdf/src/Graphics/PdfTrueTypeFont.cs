@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		/// <summary>
-		/// Height is computed the same way as in NodeStream, but /Ascent is tried before
+		/// Height is computed the same way as in PdfLoadedCompositeFont, but /Ascent is tried before
 		/// /CapHeight. Simple fonts read their own descriptor, and composite fonts read the first
 		/// descendant's descriptor.
 		/// </summary>

@@ -12,13 +12,13 @@ namespace Mivoza.Pdf.Pcl
     /// Font read from an existing composite font dictionary; widths come from the first descendant
     /// font's /W array, falling back to /DW or 1000 units.
     /// </summary>
-    internal class NodeStream : PdfFont
+    internal class PdfLoadedCompositeFont : PdfFont
     {
         private Dictionary<int, int> widths;
 
 		private int defaultWidth;
 
-        internal NodeStream(PdfCosDictionary fontDictionary)
+        internal PdfLoadedCompositeFont(PdfCosDictionary fontDictionary)
         {
             this.TestSymbol = fontDictionary;
 			this.widths = new Dictionary<int, int>();
