@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// An ordered list of wrapped lines.
     /// </summary>
-    internal class WrappedLineCollection : Collection<OutlineToken>
+    internal class WrappedLineCollection : Collection<WrappedLine>
     {
         #region Constructors
 

@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             PdfStringLayoutOptions slo = new PdfStringLayoutOptions();
             for (int p = 0; p < m_paragraphs.Count; p++)
             {
-                m_wrapped.Add(new OutlineToken());
+                m_wrapped.Add(new WrappedLine());
                 m_wrapped[m_wrapped.Count - 1].Paragraph = m_paragraphs[p];
                 m_wrapped[m_wrapped.Count - 1].IsFirstLine = true;
 
@@ -353,7 +353,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     // first piece never wraps, even when it is wider than the line.
                     if ((line.FindTreeNode > remW && i > 0) || newLine)
                     {
-                        m_wrapped.Add(new OutlineToken());
+                        m_wrapped.Add(new WrappedLine());
                         m_wrapped[m_wrapped.Count - 1].Paragraph = m_paragraphs[p];
                         remW = maxW;
                         if (m_paragraphs[p].FirstLineIndent < 0) remW += m_paragraphs[p].FirstLineIndent;
@@ -370,7 +370,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     remW -= line.FindTreeNode;
                     firstBlock = false;
 
-                    OutlineToken wp = m_wrapped[m_wrapped.Count - 1];
+                    WrappedLine wp = m_wrapped[m_wrapped.Count - 1];
                     wp.Paragraph = m_paragraphs[p];
                     for (int j = 0; j < line.EnableClient.Count; j++)
                     {
@@ -388,7 +388,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 m_wrapped[i].MergeBlocks();
                 // The offset is worked out after blocks merge, because alignment depends on the
                 // merged line width.
-                m_wrapped[i].OffsetX = OutlineToken.GetOffsetX(m_wrapped[i], width);
+                m_wrapped[i].OffsetX = WrappedLine.GetOffsetX(m_wrapped[i], width);
                 remW = m_wrapped[i].AvailableWidth;
                 drawQueue = m_wrapped[i].Blocks;
                 ((PdfFormattedTextBlock) drawQueue[drawQueue.Count - 1]).Text =

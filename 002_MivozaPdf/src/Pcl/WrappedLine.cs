@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
     /// One wrapped line: its blocks, the paragraph it belongs to, first and last line flags, and
     /// its x offset.
     /// </summary>
-    internal class OutlineToken
+    internal class WrappedLine
     {
         #region Fields
 
@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
 
         #region Constructors
 
-        internal OutlineToken()
+        internal WrappedLine()
         {
             blocks = new PdfFormattedBlockCollection();
         }
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Pcl
         /// Continuation lines move in by the bullet width so they line up with the first line's
         /// text.
         /// </summary>
-        internal static double GetOffsetX(OutlineToken ln, double remWidth)
+        internal static double GetOffsetX(WrappedLine ln, double remWidth)
         {
             double firstBlockBulletWidthA = ln.Paragraph.Bullet != null && !ln.IsFirstLine ? ln.Paragraph.Bullet.FindTreeNode : 0;
             double remW = remWidth - ln.Paragraph.LeftIndentation - ln.Paragraph.RightIndentation - firstBlockBulletWidthA;
