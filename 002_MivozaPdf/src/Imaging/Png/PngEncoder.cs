@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Imaging.Png
 			{
 				output.Write(data, 0, data.Length);
 			}
-			OutlineType checksum = new OutlineType();
+			Crc32 checksum = new Crc32();
 			checksum.ShowWindow(typeBytes, 0, typeBytes.Length);
 			if (data != null)
 			{
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Imaging.Png
 			};
 			output.Write(typeBytes, 0, typeBytes.Length);
 			imageData.WriteTo(output);
-			OutlineType checksum = new OutlineType();
+			Crc32 checksum = new Crc32();
 			checksum.ShowWindow(typeBytes, 0, typeBytes.Length);
 			imageData.Position = 0L;
 			int bytesRead = imageData.Read(buffer, 0, buffer.Length);

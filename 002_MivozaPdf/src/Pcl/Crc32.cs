@@ -3,7 +3,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// The CRC-32 checksum that closes each PNG chunk (the ISO 3309 polynomial, reflected, 0xEDB88320).
     /// </summary>
-    internal class OutlineType
+    internal class Crc32
     {
         private static readonly uint[] table = CreateTable();
 
