@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
     internal class LzwDecoder
     {
 
-        private PageCollection state;
+        private LzwDecoderState state;
         private Mivoza.Pdf.Core.BitStreamReader bitReader;
         private int codeLength;
         private int code;
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
         {
             if (this.state == null)
             {
-                this.state = new PageCollection();
+                this.state = new LzwDecoderState();
             }
 
             this.state.ShowWindow = false;

@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Pcl
     /// The state of the LZW decoder (LzwDecoder): the string table of 12-bit codes and the
     /// bytes of the sequence being written out.
     /// </summary>
-    internal class PageCollection
+    internal class LzwDecoderState
     {
         /// <summary>
         /// One string table entry: a prefix code and the last byte, with the first byte and the
