@@ -380,7 +380,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 
 			byte[] dataWithWreed = this.AddErrorCorrection(data, options);
-			PageSettings objPageSettings = new PageSettings();
+			DataMatrixPlacement objPageSettings = new DataMatrixPlacement();
 
 			// Row-major, ProcessToolbar cells per row. 0 means light, 1 means always dark, and any
 			// other value names a codeword and bit (see below).

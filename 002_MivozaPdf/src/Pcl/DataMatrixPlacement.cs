@@ -1,12 +1,12 @@
 namespace Mivoza.Pdf.Pcl
 {
-    internal class PageSettings
+    internal class DataMatrixPlacement
     {
         private int rows;
         private int columns;
         private int [] placement;
 
-		internal PageSettings()
+		internal DataMatrixPlacement()
         {
         }
 
