@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Content
         /// accessors always return the same objects.
         /// </summary>
         readonly PaneToken textExtractionState;
-        readonly PaneList contentList;
+        readonly ContentExtractionContext contentList;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PdfContentExtractionContext"/> class.
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Content
         public PdfContentExtractionContext()
         {
             this.textExtractionState = new PaneToken(null);
-            this.contentList = new PaneList(null);
+            this.contentList = new ContentExtractionContext(null);
         }
 
         internal PaneToken RebuildBookmark
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Content
             set { this.textExtractionState.ClearVector = value; }
         }
 
-        internal PaneList InsertMethod
+        internal ContentExtractionContext InsertMethod
         {
             get { return this.contentList; }
         }

@@ -48,7 +48,7 @@ internal class ViewStream : PdfContentParser {
 	///   h - close subpath (adds new point the path (using start position)
 	/// </summary>
 	public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands) {
-		PaneList ownerPage = context as PaneList;
+		ContentExtractionContext ownerPage = context as ContentExtractionContext;
 		textParser.Context = ownerPage;
 
 		// The top of the state stack is fetched before the operator is dispatched. q pushes a copy
@@ -66,7 +66,7 @@ internal class ViewStream : PdfContentParser {
 		} else if (op == PdfContentStreamOperatorType.SetGraphicsState) {
 			PdfCosName name = objectOperands[0] as PdfCosName;
 			graphicsState.JoinAddin = name.Value;
-			PdfCosDictionary extendedGraphicsState = this.FindExtGStateInResources((context as PaneList).ShowFunction, name);
+			PdfCosDictionary extendedGraphicsState = this.FindExtGStateInResources((context as ContentExtractionContext).ShowFunction, name);
 			if (extendedGraphicsState != null) {
 				// Missing ca or CA keys fall back to the current alpha, so an ExtGState that omits
 				// them keeps the inherited transparency.

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Wraps a dictionary passed to the base type and adds two flags; this class only stores them
 	/// and never reads them.
 	/// </summary>
-	internal class PaneList : PaneToken
+	internal class ContentExtractionContext : PaneToken
 	{
 		private bool previousVariable;
 
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PaneList(PdfCosDictionary syncObjectAvailable)
+		internal ContentExtractionContext(PdfCosDictionary syncObjectAvailable)
 			: base(syncObjectAvailable)
 		{
 		}
