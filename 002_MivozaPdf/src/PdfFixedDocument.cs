@@ -18,7 +18,7 @@ namespace Mivoza.Pdf
     /// </summary>
     public class PdfFixedDocument : PdfDocument
     {
-        private FunctionStream fileStreamDictionary;
+        private PdfWriteContext fileStreamDictionary;
 
         private PdfDocumentFeatures documentFeatures;
 
@@ -444,7 +444,7 @@ namespace Mivoza.Pdf
         #endregion IO methods
 
         #region Property Getters and Setters
-        internal FunctionStream HideOptions
+        internal PdfWriteContext HideOptions
         {
             get { return this.fileStreamDictionary; }
         }

@@ -743,7 +743,7 @@ namespace Mivoza.Pdf.Core
 		internal void ConnectResource(Stream stream, byte[] fileId, PdfSecurityHandler handler, bool useXrefStream)
 		{
 			WriteHeader(stream);
-			FunctionStream output = WriteObjects(stream, handler, useXrefStream);
+			PdfWriteContext output = WriteObjects(stream, handler, useXrefStream);
 			long position = 0L;
 			if (!useXrefStream)
 			{
@@ -761,10 +761,10 @@ namespace Mivoza.Pdf.Core
 			TemplateSettings.RebuildQueue(stream, text);
 		}
 
-		private FunctionStream WriteObjects(Stream stream, PdfSecurityHandler handler, bool compressObjects)
+		private PdfWriteContext WriteObjects(Stream stream, PdfSecurityHandler handler, bool compressObjects)
 		{
 			PdfSecurityHandler writeHandler = handler ?? new PdfNullSecurityHandler();
-			FunctionStream output = new FunctionStream(random.Next(), stream, writeHandler, false);
+			PdfWriteContext output = new PdfWriteContext(random.Next(), stream, writeHandler, false);
 			long objectNumber = 1L;
 			output.ShowWindow = objectNumber;
 			if (info != null)
@@ -841,7 +841,7 @@ namespace Mivoza.Pdf.Core
 			return output;
 		}
 
-		private long WriteXrefTable(FunctionStream output)
+		private long WriteXrefTable(PdfWriteContext output)
 		{
 			long position = output.ListDirectory.Position;
 			string header = string.Format(CultureInfo.InvariantCulture, "xref\r\n0 {0}\r\n", output.ShowFunction.Length);
@@ -855,7 +855,7 @@ namespace Mivoza.Pdf.Core
 			return position;
 		}
 
-		private void WriteTrailer(FunctionStream output, long xrefPosition, long previousXref, byte[] fileId, bool useXrefStream)
+		private void WriteTrailer(PdfWriteContext output, long xrefPosition, long previousXref, byte[] fileId, bool useXrefStream)
 		{
 			// fileId must have at least 16 bytes. Only the first 16 bytes are used, and the same
 			// value fills both ID entries.
@@ -920,7 +920,7 @@ namespace Mivoza.Pdf.Core
 			TemplateSettings.InsertMethod(output.ListDirectory, "\r\n%%EOF\r\n");
 		}
 
-		internal FunctionStream HideAssembly(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
+		internal PdfWriteContext HideAssembly(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
 		{
 			bool appendMode = true;
 			// Object number 1 means a new file, so the header is written and the stream is not in
@@ -940,7 +940,7 @@ namespace Mivoza.Pdf.Core
 			}
 			Random streamRandom = new Random();
 			handler = (handler ?? new PdfNullSecurityHandler());
-			FunctionStream output = new FunctionStream(streamRandom.Next(), stream, handler, appendMode);
+			PdfWriteContext output = new PdfWriteContext(streamRandom.Next(), stream, handler, appendMode);
 			PdfCosDictionaryContainer pages = catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
 			// Page objects are numbered first, and the numbering returns the next free number for
 			// the objects written by EnableClient.
@@ -949,7 +949,7 @@ namespace Mivoza.Pdf.Core
 			return output;
 		}
 
-		internal void EnableClient(FunctionStream output, byte[] fileId)
+		internal void EnableClient(PdfWriteContext output, byte[] fileId)
 		{
 			long objectNumber = output.ShowWindow;
 			if (info != null)
@@ -1000,16 +1000,16 @@ namespace Mivoza.Pdf.Core
 			// separates the new objects from the old %%EOF.
 			stream.Seek(0L, SeekOrigin.End);
 			stream.WriteByte(10);
-			FunctionStream output = WriteIncrementalObjects(stream, handler, firstObjectNumber);
+			PdfWriteContext output = WriteIncrementalObjects(stream, handler, firstObjectNumber);
 			long position = WriteIncrementalXrefTable(output, previousXrefOffset < 0);
 			WriteTrailer(output, position, previousXrefOffset, fileId, false);
 		}
 
-		private FunctionStream WriteIncrementalObjects(Stream stream, PdfSecurityHandler handler, long objectNumber)
+		private PdfWriteContext WriteIncrementalObjects(Stream stream, PdfSecurityHandler handler, long objectNumber)
 		{
 			Random streamRandom = new Random();
 			handler = (handler ?? new PdfNullSecurityHandler());
-			FunctionStream output = new FunctionStream(streamRandom.Next(), stream, handler, true);
+			PdfWriteContext output = new PdfWriteContext(streamRandom.Next(), stream, handler, true);
 			output.ShowWindow = objectNumber;
 			if (info != null)
 			{
@@ -1042,7 +1042,7 @@ namespace Mivoza.Pdf.Core
 			return output;
 		}
 
-		private long WriteIncrementalXrefTable(FunctionStream output, bool useXrefStream)
+		private long WriteIncrementalXrefTable(PdfWriteContext output, bool useXrefStream)
 		{
 			long position = output.ListDirectory.Position;
 			if (!useXrefStream)
@@ -1090,7 +1090,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		private PdfCosStream CreateXrefStream(FunctionStream output, long xrefPosition)
+		private PdfCosStream CreateXrefStream(PdfWriteContext output, long xrefPosition)
 		{
 			// The last slot of the offset table is reserved for the xref stream itself. Its
 			// position is the largest offset in the file, so it sets the byte width of every
@@ -1157,7 +1157,7 @@ namespace Mivoza.Pdf.Core
 			return xrefStream;
 		}
 
-		private PdfCosStream CreateIncrementalXrefStream(FunctionStream output)
+		private PdfCosStream CreateIncrementalXrefStream(PdfWriteContext output)
 		{
 			// The second-to-last slot is taken as the largest offset, and the last slot is left
 			// for the xref stream's own entry.
@@ -1213,12 +1213,12 @@ namespace Mivoza.Pdf.Core
 			return xrefStream;
 		}
 
-		private List<PdfCosStream> CreateObjectStreams(FunctionStream output, List<IPdfNumberedObject> objects, ref long objectNumber)
+		private List<PdfCosStream> CreateObjectStreams(PdfWriteContext output, List<IPdfNumberedObject> objects, ref long objectNumber)
 		{
 			List<PdfCosStream> list = new List<PdfCosStream>();
 			int count = 0;
 			PdfBlockStream data = new PdfBlockStream();
-			FunctionStream dataOutput = new FunctionStream(random.Next(), data, new PdfNullSecurityHandler(), false);
+			PdfWriteContext dataOutput = new PdfWriteContext(random.Next(), data, new PdfNullSecurityHandler(), false);
 			StringBuilder header = new StringBuilder();
 			for (int i = 0; i < objects.Count; i++)
 			{

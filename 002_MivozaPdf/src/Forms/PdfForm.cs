@@ -692,7 +692,7 @@ namespace Mivoza.Pdf.Forms
         private void ExportFdfData(Stream stream, string pdfFileName)
         {
             // A context other than 0, which a new dictionary already holds, so that it takes its number and is written.
-            FunctionStream filter = new FunctionStream(1, stream, new PdfNullSecurityHandler(), false);
+            PdfWriteContext filter = new PdfWriteContext(1, stream, new PdfNullSecurityHandler(), false);
             filter.ShowFunction = new long[2];
 
             // header

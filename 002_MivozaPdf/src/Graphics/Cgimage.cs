@@ -333,7 +333,7 @@ namespace Mivoza.Pdf.Graphics
         /// Callback that copies size bytes of image data from the source stream when the object is
         /// written.
         /// </summary>
-        private void WriteImageData(Stream stream, FunctionStream functionStream, long size)
+        private void WriteImageData(Stream stream, PdfWriteContext functionStream, long size)
         {
             functionStream.TestToolbox.SearchNode(stream, functionStream.ListDirectory, (int) size, 0);
         }

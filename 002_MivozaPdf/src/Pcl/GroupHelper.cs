@@ -821,7 +821,7 @@ namespace Mivoza.Pdf.Pcl
 			return result;
 		}
 
-		void WriteImageData(Stream tiffStream, FunctionStream layer, long offset)
+		void WriteImageData(Stream tiffStream, PdfWriteContext layer, long offset)
 		{
 			this.ReadStripLocations();
 
@@ -1108,7 +1108,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		void WriteMaskData(Stream tiffStream, FunctionStream layer, long offset)
+		void WriteMaskData(Stream tiffStream, PdfWriteContext layer, long offset)
 		{
 			// decoding will be performed only if mask is required
 			if (this.stripOffsets == null)

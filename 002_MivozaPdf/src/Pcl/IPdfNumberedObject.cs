@@ -3,9 +3,9 @@ using System.IO;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Gets the source stream, a FunctionStream context and a long object number.
+    /// Gets the source stream, a PdfWriteContext context and a long object number.
     /// </summary>
-    internal delegate void StreamDataWriter(Stream sourceStream, FunctionStream saveContext, long objectNumber);
+    internal delegate void StreamDataWriter(Stream sourceStream, PdfWriteContext saveContext, long objectNumber);
 
     /// <summary>
     /// Number is read-write. AssignObjectNumber returns a long.

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Pcl
 
         private bool insideTextObject;
 
-        private FunctionStream outputWriter;
+        private PdfWriteContext outputWriter;
 
         private PdfBlockStream outputStream;
         private PdfCosDictionary resources;
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
             this.outputStream = new PdfBlockStream();
             // Writes Cos objects, such as operands and the inline image dictionary, into
             // outputStream.
-            this.outputWriter = new FunctionStream(0, this.outputStream, new PdfNullSecurityHandler(), false);
+            this.outputWriter = new PdfWriteContext(0, this.outputStream, new PdfNullSecurityHandler(), false);
             this.extractionDepth = 0;
             insideTextObject = false;
 

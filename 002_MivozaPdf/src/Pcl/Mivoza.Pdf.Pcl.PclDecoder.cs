@@ -10,20 +10,20 @@ namespace Mivoza.Pdf.Pcl
 	/// Holds the reading state for one stream: the remaining byte count, an optional security
 	/// handler, and an array of offsets that grows through FindTreeNode.
 	/// </summary>
-	internal class FunctionStream
+	internal class PdfWriteContext
 	{
-		private int bytesLeft;
+		private int saveId;
 		private Stream stream;
 		private PdfSecurityHandler securityHandler;
-		private long[] deltaX;
-		private long mediaIndex;
-		private bool deepSearch;
+		private long[] objectOffsets;
+		private long baseObjectNumber;
+		private bool incrementalSave;
 
-		internal FunctionStream(int bytesLeft, Stream stream, PdfSecurityHandler securityHandler, bool deepSearch)
+		internal PdfWriteContext(int saveId, Stream stream, PdfSecurityHandler securityHandler, bool incrementalSave)
 		{
-			this.bytesLeft = bytesLeft;
+			this.saveId = saveId;
 			this.stream = stream;
-			this.deepSearch = deepSearch;
+			this.incrementalSave = incrementalSave;
 			this.securityHandler = securityHandler;
 		}
 
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			get
 			{
-				return bytesLeft;
+				return saveId;
 			}
 		}
 
@@ -60,12 +60,12 @@ namespace Mivoza.Pdf.Pcl
 		{
 			get
 			{
-				return deltaX;
+				return objectOffsets;
 			}
 
 			set
 			{
-				deltaX = value;
+				objectOffsets = value;
 			}
 		}
 
@@ -73,12 +73,12 @@ namespace Mivoza.Pdf.Pcl
 		{
 			get
 			{
-				return mediaIndex;
+				return baseObjectNumber;
 			}
 
 			set
 			{
-				mediaIndex = value;
+				baseObjectNumber = value;
 			}
 		}
 
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			get
 			{
-				return deepSearch;
+				return incrementalSave;
 			}
 		}
 
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			// The array is resized to capacity + 1 so that index capacity itself is valid.
 			// Existing entries are kept, and the cast to int truncates values above int.MaxValue.
-			Array.Resize(ref deltaX, (int)(capacity + 1));
+			Array.Resize(ref objectOffsets, (int)(capacity + 1));
 		}
 	}
 

@@ -1232,7 +1232,7 @@ namespace Mivoza.Pdf.Pcl
 
             // The property dictionary is written straight into the content stream inline, between
             // the tag name and BDC.
-            FunctionStream codecStream = new FunctionStream(0, stream, new PdfNullSecurityHandler(), false);
+            PdfWriteContext codecStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
             properties.UncheckConfig(codecStream, 0);
             TemplateSettings.InsertMethod(stream, " BDC\n");
         }

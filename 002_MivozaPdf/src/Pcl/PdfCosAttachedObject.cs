@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Pcl {
 		/// <summary>
 		/// Always writes the null keyword, whatever object is attached.
 		/// </summary>
-		internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
 		{
 			TemplateSettings.InsertMethod(writer.ListDirectory, "null");
 		}

@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Pcl
 		/// A number is given once per context id: a second call with the same context returns the
 		/// counter unchanged. Example: counter 7 gives this object 7 and returns 8.
 		/// </summary>
-		internal long NavigateEmulator(FunctionStream syncObjectAvailable, long outputLength)
+		internal long NavigateEmulator(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if (syncObjectAvailable.ProcessAspect != values)
 			{
@@ -89,14 +89,14 @@ namespace Mivoza.Pdf.Pcl
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public long AssignObjectNumber(object saveContext, long objectNumber)
 		{
-			return NavigateEmulator(saveContext as FunctionStream, objectNumber);
+			return NavigateEmulator(saveContext as PdfWriteContext, objectNumber);
 		}
 
 		/// <summary>
 		/// Writes "N 0 obj", the wrapped value and "endobj" once per context, and records the byte
 		/// offset first so the cross-reference entry points at the header.
 		/// </summary>
-		internal override void UncheckConfig(FunctionStream syncObjectAvailable, long outputLength)
+		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if (syncObjectAvailable.ProcessAspect != previousVariable)
 			{
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Pcl
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public void Write(object saveContext, long objectNumber)
 		{
-			UncheckConfig(saveContext as FunctionStream, objectNumber);
+			UncheckConfig(saveContext as PdfWriteContext, objectNumber);
 		}
 	}
 }

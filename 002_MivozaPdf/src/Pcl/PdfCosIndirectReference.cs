@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Pcl {
 		
 		#region PdfCosObject members
 				
-		internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
 		{
             // Number and generation are written by the helper, followed by the "R" keyword.
             TemplateSettings.ListDirectory(writer.ListDirectory, number, generation);

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Writes the operator text as is, with no delimiters or escaping, unlike strings;
 		/// outputLength is not used here.
 		/// </summary>
-		internal override void UncheckConfig(FunctionStream stream, long outputLength)
+		internal override void UncheckConfig(PdfWriteContext stream, long outputLength)
 		{
 			TemplateSettings.InsertMethod(stream.ListDirectory, this.ToString());
 		}

@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Pcl {
 
 		#region PdfCosObject members
 
-		internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
 		{
 			const int contentsSize = 4096;
 

@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Pcl
             
             if (arrayToWrite != null)
             {
-                FunctionStream stream = new FunctionStream(0, outputStream, new PdfNullSecurityHandler(), false);
+                PdfWriteContext stream = new PdfWriteContext(0, outputStream, new PdfNullSecurityHandler(), false);
 
                 arrayToWrite.UncheckConfig(stream, 0);
 
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            FunctionStream stream = new FunctionStream(0, outputStream, new PdfNullSecurityHandler(), false);
+            PdfWriteContext stream = new PdfWriteContext(0, outputStream, new PdfNullSecurityHandler(), false);
 
             resultArray.UncheckConfig(stream, 0);
 

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
             return text;
         }
 
-        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
             TemplateSettings.InsertMethod(writer.ListDirectory, text);
         }

@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// Containers are written as indirect references. Each reference is followed by a trailing
         /// space, and so is every other element, for example "[1 0 R 5 ]".
         /// </summary>
-        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
             TemplateSettings.InsertMethod(writer.ListDirectory, "[");
 

@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Core.Cos
             return "<" + builder.ToString() + ">";
         }
 
-        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
             string hexDigits = "0123456789ABCDEF";
             int digit = 0;

@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         #region PdfCosObject members
 
-        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
             // The literal is written from the flag, so output always matches Value even after a
             // change.

@@ -367,12 +367,12 @@ namespace Mivoza.Pdf.Core.Cos
 			}
 		}
 
-		internal override void UncheckConfig(FunctionStream syncObjectAvailable, long outputLength)
+		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			IncreaseProject(syncObjectAvailable, outputLength);
 		}
 
-		internal void IncreaseProject(FunctionStream syncObjectAvailable, long outputLength)
+		internal void IncreaseProject(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "<<");
 			PrintReference(syncObjectAvailable, outputLength);
@@ -383,7 +383,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// Each entry is written as the key, a space, then either a reference for a numbered object
 		/// or the value written inline.
 		/// </summary>
-		internal void PrintReference(FunctionStream syncObjectAvailable, long outputLength)
+		internal void PrintReference(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{

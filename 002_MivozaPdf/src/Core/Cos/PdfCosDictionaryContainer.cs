@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// counter does not move; otherwise the next number is taken. Example: counter 12 gives 12
 		/// and returns 13.
 		/// </summary>
-		internal virtual long NavigateEmulator(FunctionStream syncObjectAvailable, long outputLength)
+		internal virtual long NavigateEmulator(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if (syncObjectAvailable.ProcessAspect != setObjectNumberContextID)
 			{
@@ -147,14 +147,14 @@ namespace Mivoza.Pdf.Core.Cos
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public long AssignObjectNumber(object saveContext, long objectNumber)
 		{
-			return NavigateEmulator(saveContext as FunctionStream, objectNumber);
+			return NavigateEmulator(saveContext as PdfWriteContext, objectNumber);
 		}
 
 		/// <summary>
 		/// When only changes are saved, an unchanged object is skipped entirely. The offset must be
 		/// stored before the header is written.
 		/// </summary>
-		internal override void UncheckConfig(FunctionStream syncObjectAvailable, long outputLength)
+		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Core.Cos
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public void Write(object saveContext, long objectNumber)
 		{
-			UncheckConfig(saveContext as FunctionStream, objectNumber);
+			UncheckConfig(saveContext as PdfWriteContext, objectNumber);
 		}
 	}
 }

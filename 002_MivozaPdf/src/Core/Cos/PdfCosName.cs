@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         #region PdfCosObject members
 
-        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
             // The name is passed through an escaping helper before being written, while ToString
             // returns it raw.

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Core.Cos
             return "null";
         }
 
-        internal override void UncheckConfig(FunctionStream writer, long objectNumber)
+        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
             TemplateSettings.InsertMethod(writer.ListDirectory, "null");
         }

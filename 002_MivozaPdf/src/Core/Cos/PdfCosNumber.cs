@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return this._value.ToString("0.#########", CultureInfo.InvariantCulture);
 		}
 
-		internal override void UncheckConfig(Mivoza.Pdf.Pcl.FunctionStream stream, long outputLength)
+		internal override void UncheckConfig(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
 		{
 			// Hands over the raw double, not ToString(), so the written form depends on
 			// ProcessAspect rather than the nine-decimal format above.

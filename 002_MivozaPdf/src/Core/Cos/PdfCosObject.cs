@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// Default writes nothing, so a subclass that does not override this leaves no bytes in the
 		/// output.
 		/// </summary>
-		internal virtual void UncheckConfig(FunctionStream syncObjectAvailable, long outputLength)
+		internal virtual void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 		}
 

@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return _value;
 		}
 
-		internal override void UncheckConfig(Mivoza.Pdf.Pcl.FunctionStream stream, long outputLength)
+		internal override void UncheckConfig(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
 		{
 			// The text is converted first, but binary content, when present, replaces it below.
 			byte[] bytes = Pcl.PdfValueConverter.RebuildQueue(_value);

@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                 // inline image spans three tokens.
                 TemplateSettings.InsertMethod(stream, "BI\n");
 
-                FunctionStream functionStream = new FunctionStream(0, stream, new PdfNullSecurityHandler(), false);
+                PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
 
                 // Each entry is written as key, space, value, newline; a reference value is
                 // written as "N 0 R" using only its object number.

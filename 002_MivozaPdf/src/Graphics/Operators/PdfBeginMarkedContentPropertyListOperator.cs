@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             {
                 // Properties go through the common object serializer, so a dictionary is written
                 // inline rather than by reference.
-                FunctionStream functionStream = new FunctionStream(0, stream, new PdfNullSecurityHandler(), false);
+                PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
                 m_properties.UncheckConfig(functionStream, 0);
                 stream.WriteByte((byte)' ');
             }

@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             if (m_properties != null)
             {
                 // The dictionary is written inline through a temporary writer on the same stream.
-                FunctionStream functionStream = new FunctionStream(0, stream, new PdfNullSecurityHandler(), false);
+                PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
                 m_properties.UncheckConfig(functionStream, 0);
                 stream.WriteByte((byte)' ');
             }
