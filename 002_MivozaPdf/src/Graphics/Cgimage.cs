@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Graphics
 
             ShowFunction[PdfNames.Filter] = PdfNames.DCTDecode;
 
-            var jpegImage = new PaneQueue(ShowFunction.InternalStream);
+            var jpegImage = new JpegDecoder(ShowFunction.InternalStream);
             jpegImage.UpdateDatabase();
 
             var decodeValue1 = 0;
@@ -247,7 +247,7 @@ namespace Mivoza.Pdf.Graphics
             ShowFunction[PdfNames.Subtype] = PdfNames.Image;
             ShowFunction[PdfNames.Filter] = PdfNames.DCTDecode;
 
-            var jpegImage = new PaneQueue(stream);
+            var jpegImage = new JpegDecoder(stream);
             jpegImage.UpdateDatabase();
 
             stream.Position = streamPosition;

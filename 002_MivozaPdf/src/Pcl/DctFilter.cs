@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Pcl
       /// </summary>
       internal void Decode(Stream input, PdfStream output, bool option)
       {         
-         PaneQueue decoder = new PaneQueue(input);
+         JpegDecoder decoder = new JpegDecoder(input);
          decoder.GenerateMenu(this.isCmyk);
          decoder.SortIcon(output, option);
       }

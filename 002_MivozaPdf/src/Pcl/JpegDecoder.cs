@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
    /// Adobe marker and the Exif orientation. SortIcon decodes the whole image, baseline or
    /// progressive Huffman coded, into interleaved 8-bit samples.
    /// </summary>
-   internal class PaneQueue
+   internal class JpegDecoder
    {
       private static readonly int[] ZigZag = new int[]
       {
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
       private int endOfBandRun;
       private int[] dcPredictors = new int[4];
 
-      internal PaneQueue(Stream input)
+      internal JpegDecoder(Stream input)
       {
          this.input = input;
       }
