@@ -1,7 +1,7 @@
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Base of the message digests (SHA-256 in Sha256Digest, SHA-384/512 in PaneResolver) used by
+    /// Base of the message digests (SHA-256 in Sha256Digest, SHA-384/512 in Sha512Digest) used by
     /// the AES-256 password hash.
     /// </summary>
     internal abstract class MessageDigest

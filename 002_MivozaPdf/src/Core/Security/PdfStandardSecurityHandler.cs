@@ -825,8 +825,8 @@ namespace Mivoza.Pdf.Core.Security
             var hashAlgorithms = new MessageDigest[]
             {
                 new Sha256Digest(),
-                new PaneResolver(384),
-                new PaneResolver(512)
+                new Sha512Digest(384),
+                new Sha512Digest(512)
             };
 
             var k1 = new byte[65536];

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
     /// SHA-512 output is 512 bits (64 bytes), SHA-384 output is 384 bits (48 bytes).
     /// After calculating, the process is reset and ready to accept new input data.
     /// </summary>
-    internal class PaneResolver : MessageDigest
+    internal class Sha512Digest : MessageDigest
     {
         /// <summary>
         /// Holds 384 or 512. Any other value leaves the initial hash values unset in CleanIcon.
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private ulong[] words = new ulong[80];
 
-        internal PaneResolver(int digestBits)
+        internal Sha512Digest(int digestBits)
         {
             parentMessage = digestBits;
             wordBuffer = new byte[8];
