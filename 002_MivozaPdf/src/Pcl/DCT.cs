@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
       internal FlateCompressor(Stream output)
       {         
          this.output = output;
-         deflater = new ZlibCodec(output, ZlibCodecMode.syncObjectAvailable, PartitionDictionary.versionInstance);
+         deflater = new ZlibCodec(output, ZlibCodecMode.syncObjectAvailable, ZlibCompressionLevel.versionInstance);
       }
       /// <summary>
       /// Reads in 16384-byte chunks until Read returns zero, so a stream that reports short reads

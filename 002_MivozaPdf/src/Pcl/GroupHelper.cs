@@ -835,7 +835,7 @@ namespace Mivoza.Pdf.Pcl
 			byte[] buffer = new byte[5 * (1024 * 1024)]; // 5Mb cause size of one page is not limited
 			MemoryStream bufferStream = new MemoryStream(buffer);
 
-			ZlibCodec clientEmulatorDecoder = new ZlibCodec(bufferStream, ZlibCodecMode.syncObjectAvailable, PartitionDictionary.versionInstance);
+			ZlibCodec clientEmulatorDecoder = new ZlibCodec(bufferStream, ZlibCodecMode.syncObjectAvailable, ZlibCompressionLevel.versionInstance);
 
 			int outputBytesLength = 0;
 			int inputBytesLength = 0;
@@ -892,7 +892,7 @@ namespace Mivoza.Pdf.Pcl
 					long length = 0;
 
 					PdfMemoryStream uncompressedStream = new PdfMemoryStream(8 * 1024 * 1024);
-					ZlibCodec uncompressedDecoder = new ZlibCodec(uncompressedStream, ZlibCodecMode.outputLength, PartitionDictionary.versionInstance);
+					ZlibCodec uncompressedDecoder = new ZlibCodec(uncompressedStream, ZlibCodecMode.outputLength, ZlibCompressionLevel.versionInstance);
 					layer.TestToolbox.AddForm((int)offset, 0);
 
 					for (int i = 0; i < this.stripOffsets.Length; i++)
@@ -1127,7 +1127,7 @@ namespace Mivoza.Pdf.Pcl
 			byte[] buffer = new byte[90000];
 			MemoryStream bufferStream = new MemoryStream(buffer);
 
-			ZlibCodec clientEmulatorDecoder = new ZlibCodec(bufferStream, ZlibCodecMode.syncObjectAvailable, PartitionDictionary.versionInstance);
+			ZlibCodec clientEmulatorDecoder = new ZlibCodec(bufferStream, ZlibCodecMode.syncObjectAvailable, ZlibCompressionLevel.versionInstance);
 
 			int inputBytesLength = 0;
 
@@ -1172,7 +1172,7 @@ namespace Mivoza.Pdf.Pcl
 					long length = 0;
 
 					PdfMemoryStream uncompressedStream = new PdfMemoryStream(8 * 1024 * 1024);
-					ZlibCodec uncompressedDecoder = new ZlibCodec(uncompressedStream, ZlibCodecMode.outputLength, PartitionDictionary.versionInstance);
+					ZlibCodec uncompressedDecoder = new ZlibCodec(uncompressedStream, ZlibCodecMode.outputLength, ZlibCompressionLevel.versionInstance);
 					layer.TestToolbox.AddForm((int)offset, 0);
 
 					for (int i = 0; i < this.stripOffsets.Length; i++)

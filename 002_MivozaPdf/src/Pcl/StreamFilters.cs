@@ -364,7 +364,7 @@ namespace Mivoza.Pdf.Pcl
       {         
          int bufferSize = 4096;
          byte[] buffer = new byte[bufferSize];
-         ZlibCodec flate = new ZlibCodec(output, mode, PartitionDictionary.versionInstance);
+         ZlibCodec flate = new ZlibCodec(output, mode, ZlibCompressionLevel.versionInstance);
          try
          {
             int read = input.Read(buffer, 0, bufferSize);
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.Pcl
          int bufferSize = 4096;
          int remaining = 0;
          byte[] buffer = new byte[bufferSize];
-         ZlibCodec inflater = new ZlibCodec(output, ZlibCodecMode.outputLength, PartitionDictionary.versionInstance);
+         ZlibCodec inflater = new ZlibCodec(output, ZlibCodecMode.outputLength, ZlibCompressionLevel.versionInstance);
          int read = input.Read(buffer, 0, bufferSize);
          while (read > 0)
          {

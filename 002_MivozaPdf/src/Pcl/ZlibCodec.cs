@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
         private uint adler = 1;
         private bool finished;
 
-        internal ZlibCodec(Stream output, ZlibCodecMode mode, PartitionDictionary level)
+        internal ZlibCodec(Stream output, ZlibCodecMode mode, ZlibCompressionLevel level)
         {
             this.output = output;
             this.mode = mode;
