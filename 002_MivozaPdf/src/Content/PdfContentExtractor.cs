@@ -562,7 +562,7 @@ namespace Mivoza.Pdf.Content
 		/// <returns></returns>
 		public PdfContentStreamOperatorCollection ExtractContentStreamOperators()
 		{
-			PathStream operatorsStream = new PathStream();
+			PdfExtractOperatorsTransform operatorsStream = new PdfExtractOperatorsTransform();
 			PdfPageTransformer transformer = new PdfPageTransformer(_parentPage);
 			transformer.ApplyTransform(operatorsStream);
 			return operatorsStream.CloneVector;

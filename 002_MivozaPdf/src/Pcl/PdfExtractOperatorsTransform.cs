@@ -13,11 +13,11 @@ namespace Mivoza.Pdf.Pcl
     /// Records every operator on the page into CloneVector, and passes through only form XObject
     /// display operators.
     /// </summary>
-    class PathStream : PdfPageTransform
+    class PdfExtractOperatorsTransform : PdfPageTransform
     {
 		PdfContentStreamOperatorCollection operators;
         
-        internal PathStream()
+        internal PdfExtractOperatorsTransform()
         {
 			this.operators = new PdfContentStreamOperatorCollection();
         }
