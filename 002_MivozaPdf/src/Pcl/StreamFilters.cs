@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Pcl
                {
                   try
                   {
-                     PcitureSettings _jpx = new PcitureSettings();
+                     JpxFilter _jpx = new JpxFilter();
                      _jpx.InsertMethod(source, target);
                   }
                   catch (Exception)

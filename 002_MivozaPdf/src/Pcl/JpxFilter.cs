@@ -7,9 +7,9 @@ namespace Mivoza.Pdf.Pcl
     /// The JPXDecode filter, handed on to the Sdcb.SimdCodecs.Jpeg2000 decoder: the output is the
     /// image's components interleaved, 8 bits each.
     /// </summary>
-    internal class PcitureSettings
+    internal class JpxFilter
     {
-        internal PcitureSettings()
+        internal JpxFilter()
         {
         }
 
