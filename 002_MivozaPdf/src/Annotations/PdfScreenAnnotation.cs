@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Annotations
     /// </summary>
     public class PdfScreenAnnotation : PdfAnnotation
     {
-        private Mivoza.Pdf.Pcl.MemoryLoader mediaAction;
+        private Mivoza.Pdf.Pcl.PdfRenditionAction mediaAction;
         private Mivoza.Pdf.Graphics.PdfFormXObject placeholderForm;
 
         /// <summary>
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Annotations
         {
             this.ProcessActivity[Mivoza.Pdf.Core.PdfNames.Subtype] = Mivoza.Pdf.Core.PdfNames.Screen;
             this.annotationType = PdfAnnotationType.Screen;
-            this.mediaAction = new Mivoza.Pdf.Pcl.MemoryLoader();
+            this.mediaAction = new Mivoza.Pdf.Pcl.PdfRenditionAction();
             this.mediaAction.ShowFunction = this;
             this.mediaAction.TestToolbox = new Mivoza.Pdf.Pcl.PdfMediaRendition();
             this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.PdfMediaClipData();
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Annotations
             // defaults and the setters do nothing after validating their arguments.
             if (cosActionDictionary != null)
             {
-                this.mediaAction = new Mivoza.Pdf.Pcl.MemoryLoader(cosActionDictionary);
+                this.mediaAction = new Mivoza.Pdf.Pcl.PdfRenditionAction(cosActionDictionary);
                 this.mediaAction.ShowFunction = this;
             }
 

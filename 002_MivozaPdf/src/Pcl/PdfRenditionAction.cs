@@ -5,7 +5,7 @@ using Mivoza.Pdf.Annotations;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class MemoryLoader : PdfAction
+    internal class PdfRenditionAction : PdfAction
     {
         #region protected memebers
 
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Pcl
         /// Chains to the dictionary constructor, then sets the defaults. /Next is cleared
         /// explicitly so that a new action never chains.
         /// </summary>
-        internal MemoryLoader()
+        internal PdfRenditionAction()
             : this(new PdfCosDictionaryContainer())
         {
             this.CosAction[PdfNames.Type] = PdfNames.Action;
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Pcl
             this.CosAction[PdfNames.Next] = null;
         }
 
-        internal MemoryLoader(PdfCosDictionary cosMemory)
+        internal PdfRenditionAction(PdfCosDictionary cosMemory)
             : base(cosMemory)
         {
             // Only a PdfCosDictionaryContainer under /R is wrapped. Otherwise Rendition stays null
