@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics
 				int[] lengths = new int[3];
 				// lengths receives the clear-text, encrypted and trailer sizes written as
 				// Length1..Length3.
-				PdfBlockStream blockStream = PluginDesigner.RebuildQueue(fontStream, out lengths);
+				PdfBlockStream blockStream = PfbReader.RebuildQueue(fontStream, out lengths);
 				PdfCosStream fontFile = new PdfCosStream();
 				fontFile.InternalStream = StreamType.ListDirectory(blockStream);
 				blockStream.Dispose();

@@ -3,9 +3,9 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-    class PluginDesigner
+    class PfbReader
     {
-        public PluginDesigner() { }
+        public PfbReader() { }
 
         static internal Core.PdfBlockStream RebuildQueue(Stream stream, out int[] areaStartOffesets)
         {
