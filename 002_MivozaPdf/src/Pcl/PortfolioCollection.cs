@@ -8,14 +8,14 @@ namespace Mivoza.Pdf.Pcl
     /// Wraps the portfolio's Collection dictionary, which holds the view mode, sort, schema and
     /// root folder.
     /// </summary>
-    internal class PluginEventArgs
+    internal class PortfolioCollectionDictionary
     {
         private PdfCosDictionary dictionary;
         private PdfPortfolioItem initialItem;
         private PdfPortfolioSortInformation sortInformation;
         private PdfPortfolioAttributeDefinitions attributeDefinitions;
         private PdfPortfolioFolder rootFolder;
-        internal PluginEventArgs()
+        internal PortfolioCollectionDictionary()
         {
             this.dictionary = new PdfCosDictionary();
             this.dictionary[PdfNames.Type] = PdfNames.Collection;
@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
             // key.
             this.ShowWindow = new PdfPortfolioFolder();
         }
-        internal PluginEventArgs(PdfCosDictionary dictionary)
+        internal PortfolioCollectionDictionary(PdfCosDictionary dictionary)
         {
             this.dictionary = dictionary;
 

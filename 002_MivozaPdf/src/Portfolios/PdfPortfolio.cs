@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Portfolios
     /// </summary>
     public class PdfPortfolio : PdfDocument
     {
-        private PluginEventArgs collection;
+        private PortfolioCollectionDictionary collection;
         private PdfVersionExtension versionExtension;
         private PdfPortfolioItemCollection items;
         #region CONSTRUCTORS
@@ -387,7 +387,7 @@ namespace Mivoza.Pdf.Portfolios
             PdfCosDictionary collectionDictionary = (pdfFile.ReduceConfig[PdfNames.Collection] as PdfCosDictionary);
             if (collectionDictionary != null)
             {
-                collection = new PluginEventArgs(collectionDictionary);
+                collection = new PortfolioCollectionDictionary(collectionDictionary);
 
                 // search for the current item
                 string startupName = collection.CopyMemory.DetachAction("/D", "");
@@ -437,7 +437,7 @@ namespace Mivoza.Pdf.Portfolios
             else
             {
                 // create the collection dictionary object and initialize it
-                collection = new PluginEventArgs();
+                collection = new PortfolioCollectionDictionary();
 
                 // set the view mode
                 this.collection.ProcessAspect = PdfPortfolioDisplayMode.Details;
