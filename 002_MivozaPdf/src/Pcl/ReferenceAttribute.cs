@@ -5,25 +5,25 @@ namespace Mivoza.Pdf.Pcl
 	/// </summary>
 	internal sealed class ReferenceAttribute
 	{
-		private ReferenceDesigner first;
-		private ReferenceDesigner second;
+		private ByteBuffer first;
+		private ByteBuffer second;
 
 		/// <summary>
 		/// The two buffers are kept as given. RebuildBookmark returns first and InsertMethod
 		/// returns second.
 		/// </summary>
-		internal ReferenceAttribute(ReferenceDesigner first, ReferenceDesigner second)
+		internal ReferenceAttribute(ByteBuffer first, ByteBuffer second)
 		{
 			this.first = first;
 			this.second = second;
 		}
 
-		internal ReferenceDesigner RebuildBookmark()
+		internal ByteBuffer RebuildBookmark()
 		{
 			return this.first;
 		}
 
-		internal ReferenceDesigner InsertMethod()
+		internal ByteBuffer InsertMethod()
 		{
 			return this.second;
 		}

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Represents a class that handles byte (byte) buffer.
 	/// </summary>
-	internal sealed class ReferenceDesigner
+	internal sealed class ByteBuffer
 	{
 		private const int MinimumCapacity = 32;
 		private byte[] buffer;
@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Represents a class that handles byte (byte) buffer.
 		/// </summary>
-		internal ReferenceDesigner()
+		internal ByteBuffer()
 		{
 			this.buffer = null;
 			this.size = 0;
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Represents a class that handles byte (byte) buffer.
 		/// </summary>
-		internal ReferenceDesigner(int size)
+		internal ByteBuffer(int size)
 		{
 			this.buffer = new byte[size];
 			this.size = size;
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Represents a class that handles byte (byte) buffer.
 		/// </summary>
-		internal ReferenceDesigner(byte[] buffer)
+		internal ByteBuffer(byte[] buffer)
 		{
 			// Wraps the given array without copying, so size equals its full length.
 			this.buffer = buffer;
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Pcl
 			// buffer that is already large enough.
 			if (this.size == 0 || this.size >= this.buffer.Length)
 			{
-				var newCapacity = Math.Max(ReferenceDesigner.MinimumCapacity, size << 1);
+				var newCapacity = Math.Max(ByteBuffer.MinimumCapacity, size << 1);
 				this.TestToolbox(newCapacity);
 			}
 			this.buffer[size] = (byte)value;
