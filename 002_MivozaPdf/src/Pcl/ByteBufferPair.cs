@@ -3,7 +3,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Encapsulates two byte buffers.
 	/// </summary>
-	internal sealed class ReferenceAttribute
+	internal sealed class ByteBufferPair
 	{
 		private ByteBuffer first;
 		private ByteBuffer second;
@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
 		/// The two buffers are kept as given. RebuildBookmark returns first and InsertMethod
 		/// returns second.
 		/// </summary>
-		internal ReferenceAttribute(ByteBuffer first, ByteBuffer second)
+		internal ByteBufferPair(ByteBuffer first, ByteBuffer second)
 		{
 			this.first = first;
 			this.second = second;
