@@ -1840,14 +1840,14 @@ namespace Mivoza.Pdf.Graphics
 
                     // A tab block fills from the cursor to the far edge. This section width is the
                     // space left once the block's own width is taken off.
-                    if (textBlock is ReferenceList)
+                    if (textBlock is PdfFormattedTabBlock)
                     {
                         //add tab leader.
                         double sectionWidth = contentWidth - indent - width;
 
-                        if (((ReferenceList)textBlock).ListItemCharacter != 0)
+                        if (((PdfFormattedTabBlock)textBlock).LeaderCharacter != 0)
                         {
-                            double leaderWidth = textBlock.Font.HideAssembly(((ReferenceList)textBlock).ListItemCharacter.ToString());
+                            double leaderWidth = textBlock.Font.HideAssembly(((PdfFormattedTabBlock)textBlock).LeaderCharacter.ToString());
                             // As many leader characters as fit whole. The remainder is skipped
                             // first, so the leaders end flush against the text. For example a
                             // section of 50 with leader width 3 gives 16 characters after a
@@ -1858,8 +1858,8 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, sectionWidth - count * leaderWidth, 0.0);
 
-                                string leader = "".PadLeft(count, ((ReferenceList)textBlock).ListItemCharacter);
-                                byte[] tabGlyphs = ((ReferenceList)textBlock).Font.LoadDrive(leader);
+                                string leader = "".PadLeft(count, ((PdfFormattedTabBlock)textBlock).LeaderCharacter);
+                                byte[] tabGlyphs = ((PdfFormattedTabBlock)textBlock).Font.LoadDrive(leader);
 
                                 PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, tabGlyphs);
 
@@ -2215,7 +2215,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (textBlock.Action != null)
                     {
-                        if (textBlock is ReferenceList)
+                        if (textBlock is PdfFormattedTabBlock)
                         {
                             // A tab block's link runs from the cursor to the content's right edge,
                             // covering the leaders as well as the text.

@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 equal = equal && m_superscripts.Count == 0 && m_subscripts.Count == 0 && ftb.m_superscripts.Count == 0 &&
                         ftb.m_superscripts.Count == 0;
             }
-            if (next is ReferenceList) equal = false;
+            if (next is PdfFormattedTabBlock) equal = false;
             return equal;
         }
 

@@ -3,42 +3,42 @@ namespace Mivoza.Pdf.Pcl
     using Graphics;
     using Graphics.FormattedContent;
 
-    internal class ReferenceList : PdfFormattedTextBlock
+    internal class PdfFormattedTabBlock : PdfFormattedTextBlock
     {
-        private char _listItemCharacter;
+        private char _leaderCharacter;
 
-        internal ReferenceList()
+        internal PdfFormattedTabBlock()
             : base("")
         {
         }
 
-        internal ReferenceList(string text)
+        internal PdfFormattedTabBlock(string text)
             : base(text)
         {
         }
 
-        internal ReferenceList(string text, PdfFont font)
+        internal PdfFormattedTabBlock(string text, PdfFont font)
             : base(text, font)
         {
         }
 
-        internal ReferenceList(ReferenceList block) : base(block)
+        internal PdfFormattedTabBlock(PdfFormattedTabBlock block) : base(block)
         {
             // The base copy cannot reach this field.
-            _listItemCharacter = block._listItemCharacter;
+            _leaderCharacter = block._leaderCharacter;
         }
 
-        internal char ListItemCharacter
+        internal char LeaderCharacter
         {
-            get { return _listItemCharacter; }
-            set { _listItemCharacter = value; }
+            get { return _leaderCharacter; }
+            set { _leaderCharacter = value; }
         }
 
         internal override PdfFormattedTextBlock BuildOutline(int textStartIndex, int textLength)
         {
             // Copy first so the piece keeps this block's marker and settings; only its text
             // changes.
-            ReferenceList newBlock = new ReferenceList(this);
+            PdfFormattedTabBlock newBlock = new PdfFormattedTabBlock(this);
             // Substring throws if the range lies outside Text.
             newBlock.Text = this.Text.Substring(textStartIndex, textLength);
             return newBlock;
