@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Core
 
 		private long previousXrefOffset;
 
-		private RegistryFactory catalog;
+		private PdfCatalog catalog;
 
 		private PdfCosDictionaryContainer info;
 
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Core
 			PdfCosDictionaryContainer pages = new PdfCosDictionaryContainer();
 			pages[PdfNames.Type] = PdfNames.Pages;
 			pages[PdfNames.Count] = new PdfCosNumber(0.0);
-			catalog = new RegistryFactory();
+			catalog = new PdfCatalog();
 			catalog[PdfNames.Type] = PdfNames.Catalog;
 			catalog[PdfNames.Version] = new PdfCosName("/1.4");
 			catalog[PdfNames.Pages] = pages;
@@ -534,7 +534,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal RegistryFactory ReduceConfig
+		internal PdfCatalog ReduceConfig
 		{
 			get
 			{

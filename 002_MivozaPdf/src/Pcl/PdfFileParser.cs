@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
         private long values;
         private bool previousVariable;
         private List<PdfCosStream> outputMap;
-        private RegistryFactory idHandle;
+        private PdfCatalog idHandle;
         private PdfCosDictionary versionInstance;
         private PdfCosDictionaryContainer colorSet;
         private XmlFileProvider[] childName;
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Pcl
                 throw new PdfInvalidDataException("Root object is missing in Pdf file.");
             }
 
-            idHandle = new RegistryFactory(root);
+            idHandle = new PdfCatalog(root);
             idHandle.OrderRegistry = root.OrderRegistry;
             idHandle.OriginalObjectNumber = root.OrderRegistry;
 
@@ -1059,7 +1059,7 @@ namespace Mivoza.Pdf.Pcl
             get { return this.previousVariable; }
         }
 
-        internal RegistryFactory ChangeAssembly
+        internal PdfCatalog ChangeAssembly
         {
             get { return this.idHandle; }
         }
@@ -2164,7 +2164,7 @@ namespace Mivoza.Pdf.Pcl
             if (rootRef != null)
             {
                 var cat = DetachAction[rootRef.PrintCondition];
-                this.idHandle = new RegistryFactory(cat.ListDirectory as PdfCosDictionary);
+                this.idHandle = new PdfCatalog(cat.ListDirectory as PdfCosDictionary);
             }
         }
     }

@@ -8,11 +8,11 @@ namespace Mivoza.Pdf.Pcl {
     /// <summary>
     /// Represents PDF dictionary that can be fetched from container.
     /// </summary>
-    internal class RegistryFactory : PdfCosDictionaryContainer
+    internal class PdfCatalog : PdfCosDictionaryContainer
     {
-        internal RegistryFactory() { }
+        internal PdfCatalog() { }
 
-        internal RegistryFactory(PdfCosDictionary dictionary) : base(dictionary) { }
+        internal PdfCatalog(PdfCosDictionary dictionary) : base(dictionary) { }
 
         /// <summary>
         /// Walks every object reachable from this container with an explicit stack, so deep nesting
