@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Pcl
 			return RawDataModules(version) / 8 - EccCodewordsPerBlock[levelIndex][version] * ErrorCorrectionBlocks[levelIndex][version];
 		}
 
-		private static void AppendSegment(ResourceCollection bits, Segment segment, int version)
+		private static void AppendSegment(BitQueue bits, Segment segment, int version)
 		{
 			if (segment.Eci > 0)
 			{
@@ -229,7 +229,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			int levelIndex = (int)level;
 			int version;
-			ResourceCollection bits = null;
+			BitQueue bits = null;
 			for (version = 1; ; version++)
 			{
 				if (version > 40)
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Pcl
 					throw new PdfBarcodeException("The data is too long to be encoded as a QR barcode.");
 				}
 
-				bits = new ResourceCollection();
+				bits = new BitQueue();
 				AppendSegment(bits, segment, version);
 				if (segment.CharacterCount < (1 << CharacterCountBits(segment.Mode, version)) && bits.CopyMemory() <= DataCodewords(version, levelIndex) * 8)
 				{

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
 	/// <summary>
 	/// Represents a class that handles byte queue.
 	/// </summary>
-	internal sealed class ResourceCollection
+	internal sealed class BitQueue
 	{
 		private const int DefaultSize = 32;
 		private int bitCount; // number of bits actually added to array carefully maintained.
@@ -19,10 +19,10 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Represents a class that handles byte queue.
 		/// </summary>
-		internal ResourceCollection()
+		internal BitQueue()
 		{
 			this.bitCount = 0;
-			this.bytes = new byte[ResourceCollection.DefaultSize];
+			this.bytes = new byte[BitQueue.DefaultSize];
 		}
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Pcl
 			// Accepts 0..32 bits, taken from the top of the requested width down. For example,
 			// value 0x1A5 with 9 bits on a byte boundary writes byte 0xD2 whole, then the single
 			// bit 1.
-			if (numberOfBits < 0 || numberOfBits > ResourceCollection.DefaultSize)
+			if (numberOfBits < 0 || numberOfBits > BitQueue.DefaultSize)
 			{
 				throw new ArgumentOutOfRangeException("numberOfBits");
 			}
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Adds queue to the queue.
 		/// </summary>
-		internal void ShowFunction(ResourceCollection other)
+		internal void ShowFunction(BitQueue other)
 		{
 			int queueSize = other.CopyMemory();
 			for (int i = 0; i < queueSize; i++)
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Combines the queue with another queue by XOR.
 		/// </summary>
-		internal void ShowWindow(ResourceCollection other)
+		internal void ShowWindow(BitQueue other)
 		{			
 			// Covers this queue's used bytes; other must have at least that many bytes in its
 			// array.
