@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosArray pageContent = this.context.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
             if (pageContent != null)
             {
-               ResourceInvoker invoker = new ResourceInvoker(this);
+               TransformContentParser invoker = new TransformContentParser(this);
                invoker.Context = this.context;
 
                for (int i = 0; i < pageContent.Length; i++)
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Pcl
                PdfCosStream singleContent = this.context.ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
                if (singleContent != null)
                {
-                  ResourceInvoker invoker = new ResourceInvoker(this);
+                  TransformContentParser invoker = new TransformContentParser(this);
                   invoker.Context = this.context;
                   invoker.ParseContent(singleContent.DecodedStream, false, false);
                   invoker.HandleEndParsing();

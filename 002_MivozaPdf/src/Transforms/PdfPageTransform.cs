@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Transforms
 			}
 			if(contentArray != null)
 			{
-				var defInvoker = new ResourceInvoker(this);
+				var defInvoker = new TransformContentParser(this);
 				defInvoker.Context = context;
 				PdfCosStream stream = null;
 				for (int h = 0; h < contentArray.Length; h++)

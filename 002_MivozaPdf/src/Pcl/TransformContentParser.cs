@@ -10,13 +10,13 @@ using Mivoza.Pdf.Transforms;
 namespace Mivoza.Pdf.Pcl
 {
 
-	internal class ResourceInvoker : PdfContentParser
+	internal class TransformContentParser : PdfContentParser
 	{
 
 		private PdfPageTransform filterPosition;
         private PdfFontDecoder urlHeader;
 
-		internal ResourceInvoker(PdfPageTransform syncObjectAvailable)
+		internal TransformContentParser(PdfPageTransform syncObjectAvailable)
 		{
 			filterPosition = syncObjectAvailable;
 		}
