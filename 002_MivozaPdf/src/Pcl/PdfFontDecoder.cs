@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Pcl
                     glyphs.Add(glyph);
                 }
             }
-            else if (encoding is ResourceOptions || encoding is PdfIdentityHEncoding)
+            else if (encoding is PdfCjkCMapEncoding || encoding is PdfIdentityHEncoding)
             {
                 // Codes are always two bytes wide; an odd trailing byte is dropped.
                 for (int i = 0; i < data.Length / 2; i++)

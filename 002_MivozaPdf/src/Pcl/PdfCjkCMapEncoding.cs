@@ -6,9 +6,9 @@ namespace Mivoza.Pdf.Pcl
     /// A two-byte encoding of a predefined CJK CMap other than the UCS2 and Identity ones. Text extraction tells the glyph byte width by this type; codes are mapped with
     /// CopyMemory.
     /// </summary>
-    internal class ResourceOptions : PdfEncoding
+    internal class PdfCjkCMapEncoding : PdfEncoding
     {
-        internal ResourceOptions() : base(null, null)
+        internal PdfCjkCMapEncoding() : base(null, null)
         {
         }
     }
