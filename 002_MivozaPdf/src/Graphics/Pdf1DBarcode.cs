@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Graphics
     public abstract class Pdf1DBarcode
         : PdfBarcode
     {
-        internal Dictionary<Char, SelectionEditor> cancelCache;
+        internal Dictionary<Char, BarcodeSymbol> cancelCache;
         protected double barWidthReduction;
         protected bool enableCheckSum;
         protected PdfFont font;
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
             this.startSymbol = '\0';
             this.stopSymbol = '\0';
             this.allowedSymbols = "";
-            this.cancelCache = new Dictionary<Char, SelectionEditor>();
+            this.cancelCache = new Dictionary<Char, BarcodeSymbol>();
             this.barWidthReduction = 0;
 
             // Runs after all defaults are set so a subclass override can replace them, such as the
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Graphics
             set { allowedSymbols = value; }
         }
 
-        internal System.Collections.Generic.Dictionary<char, Mivoza.Pdf.Pcl.SelectionEditor> PublishTemplate
+        internal System.Collections.Generic.Dictionary<char, Mivoza.Pdf.Pcl.BarcodeSymbol> PublishTemplate
         {
             get { return cancelCache; }
             set { cancelCache = value; }
@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // The symbol must be in the table; the dictionary indexer throws when the key is
             // missing.
-            SelectionEditor code128 = cancelCache[syncObjectAvailable];
+            BarcodeSymbol code128 = cancelCache[syncObjectAvailable];
 
             double savedLeft = outputLength;
 
@@ -301,7 +301,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal virtual double SplitQueue(Char syncObjectAvailable)
         {
-            SelectionEditor code128 = this.cancelCache[syncObjectAvailable];
+            BarcodeSymbol code128 = this.cancelCache[syncObjectAvailable];
 
             if (code128 == null)
                 return 0;

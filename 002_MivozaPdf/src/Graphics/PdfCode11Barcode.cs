@@ -35,18 +35,18 @@ namespace Mivoza.Pdf.Graphics
 
             // The second argument is the value used in the check sum: digits count as themselves
             // and '-' counts as 10.
-            this.cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 1, 1, 1, 2 });
-            this.cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 2, 1, 1, 1, 2 });
-            this.cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 2, 1, 1, 2 });
-            this.cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 2, 2, 1, 1, 1 });
-            this.cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 1, 2, 1, 2 });
-            this.cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 2, 1, 2, 1, 1 });
-            this.cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 2, 2, 1, 1 });
-            this.cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 1, 1, 2, 2 });
-            this.cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 2, 1, 1, 2, 1 });
-            this.cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 2, 1, 1, 1, 1 });
-            this.cancelCache['-'] = new SelectionEditor('-', 10, new byte[] { 1, 1, 2, 1, 1 });
-            this.cancelCache['*'] = new SelectionEditor('*', 0, new byte[] { 1, 1, 2, 2, 1 });
+            this.cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 2 });
+            this.cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 2, 1, 1, 1, 2 });
+            this.cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 2, 1, 1, 2 });
+            this.cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 2, 2, 1, 1, 1 });
+            this.cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 2, 1, 2 });
+            this.cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 2, 1, 2, 1, 1 });
+            this.cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+            this.cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 2, 2 });
+            this.cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+            this.cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 2, 1, 1, 1, 1 });
+            this.cancelCache['-'] = new BarcodeSymbol('-', 10, new byte[] { 1, 1, 2, 1, 1 });
+            this.cancelCache['*'] = new BarcodeSymbol('*', 0, new byte[] { 1, 1, 2, 2, 1 });
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
                 // before the start symbol is looked up.
                 string data = this.GetDataToEncode(this.data);
 
-                SelectionEditor code128 = this.cancelCache[this.startSymbol];
+                BarcodeSymbol code128 = this.cancelCache[this.startSymbol];
 
                 int checkValue = code128.CopyMemory;
 
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Graphics
         protected override string GetDataToEncode(string originalData)
         {
             int checksum = 0;
-            SelectionEditor symbol = null;
+            BarcodeSymbol symbol = null;
             PdfCode128ABarcode code128A = new PdfCode128ABarcode();
             PdfCode128BBarcode code128B = new PdfCode128BBarcode();
             PdfCode128CBarcode codeC = new PdfCode128CBarcode();

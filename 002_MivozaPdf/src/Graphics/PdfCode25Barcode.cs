@@ -50,19 +50,19 @@ namespace Mivoza.Pdf.Graphics
 
       // Each digit has nine elements alternating bar and space, starting with a bar; 3 means wide
       // and 1 means narrow.
-      cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
-      cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
-      cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
-      cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
-      cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
-      cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
-      cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
-      cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
-      cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
-      cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
+      cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
+      cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
+      cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
+      cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
+      cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
+      cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
+      cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
+      cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
+      cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
+      cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
 
-      cancelCache['\x00fe'] = new SelectionEditor('\x00fe', 0, new byte[] { 3, 1, 3, 1, 1 });
-      cancelCache['\x00ff'] = new SelectionEditor('\x00ff', 0, new byte[] { 3, 1, 1, 1, 3 });
+      cancelCache['\x00fe'] = new BarcodeSymbol('\x00fe', 0, new byte[] { 3, 1, 3, 1, 1 });
+      cancelCache['\x00ff'] = new BarcodeSymbol('\x00ff', 0, new byte[] { 3, 1, 1, 1, 3 });
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Graphics
     /// </summary>
     internal override double SplitQueue(char symbol)
     {
-      SelectionEditor editor = cancelCache[symbol];
+      BarcodeSymbol editor = cancelCache[symbol];
 
       return editor == null ? 0 : editor.InsertMethod(wideToNarrowRatio);
     }
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Graphics
     internal override double OrderRegistry(char symbol, double x, double y,
       double height, double narrowWidth)
     {
-      SelectionEditor editor = cancelCache[symbol];
+      BarcodeSymbol editor = cancelCache[symbol];
 
       double startX = x;
 

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics
             // pattern has ten widths (1 = narrow, 2 = wide), which is one five-element width set
             // per digit of the pair. A pair code with no entry here cannot be drawn, so the table
             // must cover all 100 values.
-            cancelCache['\u0000'] = new SelectionEditor('\0', 0, new byte[]
+            cancelCache['\u0000'] = new BarcodeSymbol('\0', 0, new byte[]
             {
                 1,
                 1,
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u0001'] = new SelectionEditor('\u0001', 1, new byte[]
+            cancelCache['\u0001'] = new BarcodeSymbol('\u0001', 1, new byte[]
             {
                 1,
                 2,
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\u0002'] = new SelectionEditor('\u0002', 2, new byte[]
+            cancelCache['\u0002'] = new BarcodeSymbol('\u0002', 2, new byte[]
             {
                 1,
                 1,
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\u0003'] = new SelectionEditor('\u0003', 3, new byte[]
+            cancelCache['\u0003'] = new BarcodeSymbol('\u0003', 3, new byte[]
             {
                 1,
                 2,
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u0004'] = new SelectionEditor('\u0004', 4, new byte[]
+            cancelCache['\u0004'] = new BarcodeSymbol('\u0004', 4, new byte[]
             {
                 1,
                 1,
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\u0005'] = new SelectionEditor('\u0005', 5, new byte[]
+            cancelCache['\u0005'] = new BarcodeSymbol('\u0005', 5, new byte[]
             {
                 1,
                 2,
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u0006'] = new SelectionEditor('\u0006', 6, new byte[]
+            cancelCache['\u0006'] = new BarcodeSymbol('\u0006', 6, new byte[]
             {
                 1,
                 1,
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\a'] = new SelectionEditor('\a', 7, new byte[]
+            cancelCache['\a'] = new BarcodeSymbol('\a', 7, new byte[]
             {
                 1,
                 1,
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\b'] = new SelectionEditor('\b', 8, new byte[]
+            cancelCache['\b'] = new BarcodeSymbol('\b', 8, new byte[]
             {
                 1,
                 2,
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\t'] = new SelectionEditor('\t', 9, new byte[]
+            cancelCache['\t'] = new BarcodeSymbol('\t', 9, new byte[]
             {
                 1,
                 1,
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\n'] = new SelectionEditor('\n', 10, new byte[]
+            cancelCache['\n'] = new BarcodeSymbol('\n', 10, new byte[]
             {
                 2,
                 1,
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\v'] = new SelectionEditor('\v', 11, new byte[]
+            cancelCache['\v'] = new BarcodeSymbol('\v', 11, new byte[]
             {
                 2,
                 2,
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\f'] = new SelectionEditor('\f', 12, new byte[]
+            cancelCache['\f'] = new BarcodeSymbol('\f', 12, new byte[]
             {
                 2,
                 1,
@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\r'] = new SelectionEditor('\r', 13, new byte[]
+            cancelCache['\r'] = new BarcodeSymbol('\r', 13, new byte[]
             {
                 2,
                 2,
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u000e'] = new SelectionEditor('\u000e', 14, new byte[]
+            cancelCache['\u000e'] = new BarcodeSymbol('\u000e', 14, new byte[]
             {
                 2,
                 1,
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u000f'] = new SelectionEditor('\u000f', 15, new byte[]
+            cancelCache['\u000f'] = new BarcodeSymbol('\u000f', 15, new byte[]
             {
                 2,
                 2,
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0010'] = new SelectionEditor('\u0010', 16, new byte[]
+            cancelCache['\u0010'] = new BarcodeSymbol('\u0010', 16, new byte[]
             {
                 2,
                 1,
@@ -269,7 +269,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0011'] = new SelectionEditor('\u0011', 17, new byte[]
+            cancelCache['\u0011'] = new BarcodeSymbol('\u0011', 17, new byte[]
             {
                 2,
                 1,
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0012'] = new SelectionEditor('\u0012', 18, new byte[]
+            cancelCache['\u0012'] = new BarcodeSymbol('\u0012', 18, new byte[]
             {
                 2,
                 2,
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0013'] = new SelectionEditor('\u0013', 19, new byte[]
+            cancelCache['\u0013'] = new BarcodeSymbol('\u0013', 19, new byte[]
             {
                 2,
                 1,
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0014'] = new SelectionEditor('\u0014', 20, new byte[]
+            cancelCache['\u0014'] = new BarcodeSymbol('\u0014', 20, new byte[]
             {
                 1,
                 1,
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0015'] = new SelectionEditor('\u0015', 21, new byte[]
+            cancelCache['\u0015'] = new BarcodeSymbol('\u0015', 21, new byte[]
             {
                 1,
                 2,
@@ -334,7 +334,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0016'] = new SelectionEditor('\u0016', 22, new byte[]
+            cancelCache['\u0016'] = new BarcodeSymbol('\u0016', 22, new byte[]
             {
                 1,
                 1,
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0017'] = new SelectionEditor('\u0017', 23, new byte[]
+            cancelCache['\u0017'] = new BarcodeSymbol('\u0017', 23, new byte[]
             {
                 1,
                 2,
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0018'] = new SelectionEditor('\u0018', 24, new byte[]
+            cancelCache['\u0018'] = new BarcodeSymbol('\u0018', 24, new byte[]
             {
                 1,
                 1,
@@ -373,7 +373,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0019'] = new SelectionEditor('\u0019', 25, new byte[]
+            cancelCache['\u0019'] = new BarcodeSymbol('\u0019', 25, new byte[]
             {
                 1,
                 2,
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001a'] = new SelectionEditor('\u001a', 26, new byte[]
+            cancelCache['\u001a'] = new BarcodeSymbol('\u001a', 26, new byte[]
             {
                 1,
                 1,
@@ -399,7 +399,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001b'] = new SelectionEditor('\u001b', 27, new byte[]
+            cancelCache['\u001b'] = new BarcodeSymbol('\u001b', 27, new byte[]
             {
                 1,
                 1,
@@ -412,7 +412,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u001c'] = new SelectionEditor('\u001c', 28, new byte[]
+            cancelCache['\u001c'] = new BarcodeSymbol('\u001c', 28, new byte[]
             {
                 1,
                 2,
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001d'] = new SelectionEditor('\u001d', 29, new byte[]
+            cancelCache['\u001d'] = new BarcodeSymbol('\u001d', 29, new byte[]
             {
                 1,
                 1,
@@ -438,7 +438,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001e'] = new SelectionEditor('\u001e', 30, new byte[]
+            cancelCache['\u001e'] = new BarcodeSymbol('\u001e', 30, new byte[]
             {
                 2,
                 1,
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u001f'] = new SelectionEditor('\u001f', 31, new byte[]
+            cancelCache['\u001f'] = new BarcodeSymbol('\u001f', 31, new byte[]
             {
                 2,
                 2,
@@ -464,7 +464,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache[' '] = new SelectionEditor(' ', 32, new byte[]
+            cancelCache[' '] = new BarcodeSymbol(' ', 32, new byte[]
             {
                 2,
                 1,
@@ -477,7 +477,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['!'] = new SelectionEditor('!', 33, new byte[]
+            cancelCache['!'] = new BarcodeSymbol('!', 33, new byte[]
             {
                 2,
                 2,
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['"'] = new SelectionEditor('"', 34, new byte[]
+            cancelCache['"'] = new BarcodeSymbol('"', 34, new byte[]
             {
                 2,
                 1,
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['#'] = new SelectionEditor('#', 35, new byte[]
+            cancelCache['#'] = new BarcodeSymbol('#', 35, new byte[]
             {
                 2,
                 2,
@@ -516,7 +516,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['$'] = new SelectionEditor('$', 36, new byte[]
+            cancelCache['$'] = new BarcodeSymbol('$', 36, new byte[]
             {
                 2,
                 1,
@@ -529,7 +529,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['%'] = new SelectionEditor('%', 37, new byte[]
+            cancelCache['%'] = new BarcodeSymbol('%', 37, new byte[]
             {
                 2,
                 1,
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['&'] = new SelectionEditor('&', 38, new byte[]
+            cancelCache['&'] = new BarcodeSymbol('&', 38, new byte[]
             {
                 2,
                 2,
@@ -555,7 +555,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\''] = new SelectionEditor('\'', 39, new byte[]
+            cancelCache['\''] = new BarcodeSymbol('\'', 39, new byte[]
             {
                 2,
                 1,
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['('] = new SelectionEditor('(', 40, new byte[]
+            cancelCache['('] = new BarcodeSymbol('(', 40, new byte[]
             {
                 1,
                 1,
@@ -581,7 +581,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache[')'] = new SelectionEditor(')', 41, new byte[]
+            cancelCache[')'] = new BarcodeSymbol(')', 41, new byte[]
             {
                 1,
                 2,
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['*'] = new SelectionEditor('*', 42, new byte[]
+            cancelCache['*'] = new BarcodeSymbol('*', 42, new byte[]
             {
                 1,
                 1,
@@ -607,7 +607,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['+'] = new SelectionEditor('+', 43, new byte[]
+            cancelCache['+'] = new BarcodeSymbol('+', 43, new byte[]
             {
                 1,
                 2,
@@ -620,7 +620,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache[','] = new SelectionEditor(',', 44, new byte[]
+            cancelCache[','] = new BarcodeSymbol(',', 44, new byte[]
             {
                 1,
                 1,
@@ -633,7 +633,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['-'] = new SelectionEditor('-', 45, new byte[]
+            cancelCache['-'] = new BarcodeSymbol('-', 45, new byte[]
             {
                 1,
                 2,
@@ -646,7 +646,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['.'] = new SelectionEditor('.', 46, new byte[]
+            cancelCache['.'] = new BarcodeSymbol('.', 46, new byte[]
             {
                 1,
                 1,
@@ -659,7 +659,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['/'] = new SelectionEditor('/', 47, new byte[]
+            cancelCache['/'] = new BarcodeSymbol('/', 47, new byte[]
             {
                 1,
                 1,
@@ -672,7 +672,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['0'] = new SelectionEditor('0', 48, new byte[]
+            cancelCache['0'] = new BarcodeSymbol('0', 48, new byte[]
             {
                 1,
                 2,
@@ -685,7 +685,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['1'] = new SelectionEditor('1', 49, new byte[]
+            cancelCache['1'] = new BarcodeSymbol('1', 49, new byte[]
             {
                 1,
                 1,
@@ -698,7 +698,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['2'] = new SelectionEditor('2', 50, new byte[]
+            cancelCache['2'] = new BarcodeSymbol('2', 50, new byte[]
             {
                 2,
                 1,
@@ -711,7 +711,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['3'] = new SelectionEditor('3', 51, new byte[]
+            cancelCache['3'] = new BarcodeSymbol('3', 51, new byte[]
             {
                 2,
                 2,
@@ -724,7 +724,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['4'] = new SelectionEditor('4', 52, new byte[]
+            cancelCache['4'] = new BarcodeSymbol('4', 52, new byte[]
             {
                 2,
                 1,
@@ -737,7 +737,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['5'] = new SelectionEditor('5', 53, new byte[]
+            cancelCache['5'] = new BarcodeSymbol('5', 53, new byte[]
             {
                 2,
                 2,
@@ -750,7 +750,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['6'] = new SelectionEditor('6', 54, new byte[]
+            cancelCache['6'] = new BarcodeSymbol('6', 54, new byte[]
             {
                 2,
                 1,
@@ -763,7 +763,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['7'] = new SelectionEditor('7', 55, new byte[]
+            cancelCache['7'] = new BarcodeSymbol('7', 55, new byte[]
             {
                 2,
                 2,
@@ -776,7 +776,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['8'] = new SelectionEditor('8', 56, new byte[]
+            cancelCache['8'] = new BarcodeSymbol('8', 56, new byte[]
             {
                 2,
                 1,
@@ -789,7 +789,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['9'] = new SelectionEditor('9', 57, new byte[]
+            cancelCache['9'] = new BarcodeSymbol('9', 57, new byte[]
             {
                 2,
                 1,
@@ -802,7 +802,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache[':'] = new SelectionEditor(':', 58, new byte[]
+            cancelCache[':'] = new BarcodeSymbol(':', 58, new byte[]
             {
                 2,
                 2,
@@ -815,7 +815,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache[';'] = new SelectionEditor(';', 59, new byte[]
+            cancelCache[';'] = new BarcodeSymbol(';', 59, new byte[]
             {
                 2,
                 1,
@@ -828,7 +828,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['<'] = new SelectionEditor('<', 60, new byte[]
+            cancelCache['<'] = new BarcodeSymbol('<', 60, new byte[]
             {
                 1,
                 1,
@@ -841,7 +841,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['='] = new SelectionEditor('=', 61, new byte[]
+            cancelCache['='] = new BarcodeSymbol('=', 61, new byte[]
             {
                 1,
                 2,
@@ -854,7 +854,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['>'] = new SelectionEditor('>', 62, new byte[]
+            cancelCache['>'] = new BarcodeSymbol('>', 62, new byte[]
             {
                 1,
                 1,
@@ -867,7 +867,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['?'] = new SelectionEditor('?', 63, new byte[]
+            cancelCache['?'] = new BarcodeSymbol('?', 63, new byte[]
             {
                 1,
                 2,
@@ -880,7 +880,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['@'] = new SelectionEditor('@', 64, new byte[]
+            cancelCache['@'] = new BarcodeSymbol('@', 64, new byte[]
             {
                 1,
                 1,
@@ -893,7 +893,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['A'] = new SelectionEditor('A', 65, new byte[]
+            cancelCache['A'] = new BarcodeSymbol('A', 65, new byte[]
             {
                 1,
                 2,
@@ -906,7 +906,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['B'] = new SelectionEditor('B', 66, new byte[]
+            cancelCache['B'] = new BarcodeSymbol('B', 66, new byte[]
             {
                 1,
                 1,
@@ -919,7 +919,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['C'] = new SelectionEditor('C', 67, new byte[]
+            cancelCache['C'] = new BarcodeSymbol('C', 67, new byte[]
             {
                 1,
                 1,
@@ -932,7 +932,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['D'] = new SelectionEditor('D', 68, new byte[]
+            cancelCache['D'] = new BarcodeSymbol('D', 68, new byte[]
             {
                 1,
                 2,
@@ -945,7 +945,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['E'] = new SelectionEditor('E', 69, new byte[]
+            cancelCache['E'] = new BarcodeSymbol('E', 69, new byte[]
             {
                 1,
                 1,
@@ -958,7 +958,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['F'] = new SelectionEditor('F', 70, new byte[]
+            cancelCache['F'] = new BarcodeSymbol('F', 70, new byte[]
             {
                 1,
                 1,
@@ -971,7 +971,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['G'] = new SelectionEditor('G', 71, new byte[]
+            cancelCache['G'] = new BarcodeSymbol('G', 71, new byte[]
             {
                 1,
                 2,
@@ -984,7 +984,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['H'] = new SelectionEditor('H', 72, new byte[]
+            cancelCache['H'] = new BarcodeSymbol('H', 72, new byte[]
             {
                 1,
                 1,
@@ -997,7 +997,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['I'] = new SelectionEditor('I', 73, new byte[]
+            cancelCache['I'] = new BarcodeSymbol('I', 73, new byte[]
             {
                 1,
                 2,
@@ -1010,7 +1010,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['J'] = new SelectionEditor('J', 74, new byte[]
+            cancelCache['J'] = new BarcodeSymbol('J', 74, new byte[]
             {
                 1,
                 1,
@@ -1023,7 +1023,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['K'] = new SelectionEditor('K', 75, new byte[]
+            cancelCache['K'] = new BarcodeSymbol('K', 75, new byte[]
             {
                 1,
                 2,
@@ -1036,7 +1036,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['L'] = new SelectionEditor('L', 76, new byte[]
+            cancelCache['L'] = new BarcodeSymbol('L', 76, new byte[]
             {
                 1,
                 1,
@@ -1049,7 +1049,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['M'] = new SelectionEditor('M', 77, new byte[]
+            cancelCache['M'] = new BarcodeSymbol('M', 77, new byte[]
             {
                 1,
                 1,
@@ -1062,7 +1062,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['N'] = new SelectionEditor('N', 78, new byte[]
+            cancelCache['N'] = new BarcodeSymbol('N', 78, new byte[]
             {
                 1,
                 2,
@@ -1075,7 +1075,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['O'] = new SelectionEditor('O', 79, new byte[]
+            cancelCache['O'] = new BarcodeSymbol('O', 79, new byte[]
             {
                 1,
                 1,
@@ -1088,7 +1088,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['P'] = new SelectionEditor('P', 80, new byte[]
+            cancelCache['P'] = new BarcodeSymbol('P', 80, new byte[]
             {
                 2,
                 1,
@@ -1101,7 +1101,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['Q'] = new SelectionEditor('Q', 81, new byte[]
+            cancelCache['Q'] = new BarcodeSymbol('Q', 81, new byte[]
             {
                 2,
                 2,
@@ -1114,7 +1114,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['R'] = new SelectionEditor('R', 82, new byte[]
+            cancelCache['R'] = new BarcodeSymbol('R', 82, new byte[]
             {
                 2,
                 1,
@@ -1127,7 +1127,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['S'] = new SelectionEditor('S', 83, new byte[]
+            cancelCache['S'] = new BarcodeSymbol('S', 83, new byte[]
             {
                 2,
                 2,
@@ -1140,7 +1140,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['T'] = new SelectionEditor('T', 84, new byte[]
+            cancelCache['T'] = new BarcodeSymbol('T', 84, new byte[]
             {
                 2,
                 1,
@@ -1153,7 +1153,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['U'] = new SelectionEditor('U', 85, new byte[]
+            cancelCache['U'] = new BarcodeSymbol('U', 85, new byte[]
             {
                 2,
                 2,
@@ -1166,7 +1166,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['V'] = new SelectionEditor('V', 86, new byte[]
+            cancelCache['V'] = new BarcodeSymbol('V', 86, new byte[]
             {
                 2,
                 1,
@@ -1179,7 +1179,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['W'] = new SelectionEditor('W', 87, new byte[]
+            cancelCache['W'] = new BarcodeSymbol('W', 87, new byte[]
             {
                 2,
                 1,
@@ -1192,7 +1192,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['X'] = new SelectionEditor('X', 88, new byte[]
+            cancelCache['X'] = new BarcodeSymbol('X', 88, new byte[]
             {
                 2,
                 2,
@@ -1205,7 +1205,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['Y'] = new SelectionEditor('Y', 89, new byte[]
+            cancelCache['Y'] = new BarcodeSymbol('Y', 89, new byte[]
             {
                 2,
                 1,
@@ -1218,7 +1218,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['Z'] = new SelectionEditor('Z', 90, new byte[]
+            cancelCache['Z'] = new BarcodeSymbol('Z', 90, new byte[]
             {
                 1,
                 1,
@@ -1231,7 +1231,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['['] = new SelectionEditor('[', 91, new byte[]
+            cancelCache['['] = new BarcodeSymbol('[', 91, new byte[]
             {
                 1,
                 2,
@@ -1244,7 +1244,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\\'] = new SelectionEditor('\\', 92, new byte[]
+            cancelCache['\\'] = new BarcodeSymbol('\\', 92, new byte[]
             {
                 1,
                 1,
@@ -1257,7 +1257,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache[']'] = new SelectionEditor(']', 93, new byte[]
+            cancelCache[']'] = new BarcodeSymbol(']', 93, new byte[]
             {
                 1,
                 2,
@@ -1270,7 +1270,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['^'] = new SelectionEditor('^', 94, new byte[]
+            cancelCache['^'] = new BarcodeSymbol('^', 94, new byte[]
             {
                 1,
                 1,
@@ -1283,7 +1283,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['_'] = new SelectionEditor('_', 95, new byte[]
+            cancelCache['_'] = new BarcodeSymbol('_', 95, new byte[]
             {
                 1,
                 2,
@@ -1296,7 +1296,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['`'] = new SelectionEditor('`', 96, new byte[]
+            cancelCache['`'] = new BarcodeSymbol('`', 96, new byte[]
             {
                 1,
                 1,
@@ -1309,7 +1309,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['a'] = new SelectionEditor('a', 97, new byte[]
+            cancelCache['a'] = new BarcodeSymbol('a', 97, new byte[]
             {
                 1,
                 1,
@@ -1322,7 +1322,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['b'] = new SelectionEditor('b', 98, new byte[]
+            cancelCache['b'] = new BarcodeSymbol('b', 98, new byte[]
             {
                 1,
                 2,
@@ -1335,7 +1335,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['c'] = new SelectionEditor('c', 99, new byte[]
+            cancelCache['c'] = new BarcodeSymbol('c', 99, new byte[]
             {
                 1,
                 1,
@@ -1352,11 +1352,11 @@ namespace Mivoza.Pdf.Graphics
             // The start pattern is keyed by '\xfe', the same value assigned to startSymbol in
             // Initialize. It sits outside the range 0 to 99 so it can never collide with a packed
             // digit pair. Its four widths are all narrow.
-            cancelCache['\xfe'] = new SelectionEditor('\xfe', 0, new byte[] { 1, 1, 1, 1 });
+            cancelCache['\xfe'] = new BarcodeSymbol('\xfe', 0, new byte[] { 1, 1, 1, 1 });
             // The stop pattern is keyed by '\xff' to match stopSymbol, which likewise cannot
             // collide with a pair code. Its widths are one wide element followed by two narrow
             // ones.
-            cancelCache['\xff'] = new SelectionEditor('\xff', 0, new byte[] { 2, 1, 1 });
+            cancelCache['\xff'] = new BarcodeSymbol('\xff', 0, new byte[] { 2, 1, 1 });
         }
 
         /// <summary>

@@ -47,39 +47,39 @@ namespace Mivoza.Pdf.Graphics
             
             // Every character that GetDataToEncode can emit needs an entry here, and so do the
             // start and stop symbols.
-            cancelCache		    ['0'] = new SelectionEditor('0', 0,  new byte[]{ 1,1,1,3,3,1,3,1,1 });
-            cancelCache		    ['1'] = new SelectionEditor('1', 1,  new byte[]{ 3,1,1,3,1,1,1,1,3 });
-            cancelCache		    ['2'] = new SelectionEditor('2', 2,  new byte[]{ 1,1,3,3,1,1,1,1,3 });
-            cancelCache		    ['3'] = new SelectionEditor('3', 3,  new byte[]{ 3,1,3,3,1,1,1,1,1 });
-            cancelCache		    ['4'] = new SelectionEditor('4', 4,  new byte[]{ 1,1,1,3,3,1,1,1,3 });
-            cancelCache		    ['5'] = new SelectionEditor('5', 5,  new byte[]{ 3,1,1,3,3,1,1,1,1 });
-            cancelCache		    ['6'] = new SelectionEditor('6', 6,  new byte[]{ 1,1,3,3,3,1,1,1,1 });
-            cancelCache		    ['7'] = new SelectionEditor('7', 7,  new byte[]{ 1,1,1,3,1,1,3,1,3 });
-            cancelCache		    ['8'] = new SelectionEditor('8', 8,  new byte[]{ 3,1,1,3,1,1,3,1,1 });
-            cancelCache		    ['9'] = new SelectionEditor('9', 9,  new byte[]{ 1,1,3,3,1,1,3,1,1 });
-            cancelCache		    ['B'] = new SelectionEditor('B', 10, new byte[]{ 1,1,3,1,1,3,1,1,3 });
-            cancelCache		    ['C'] = new SelectionEditor('C', 11, new byte[]{ 3,1,3,1,1,3,1,1,1 });
-            cancelCache		    ['D'] = new SelectionEditor('D', 12, new byte[]{ 1,1,1,1,3,3,1,1,3 });
-            cancelCache		    ['F'] = new SelectionEditor('F', 13, new byte[]{ 1,1,3,1,3,3,1,1,1 });
-            cancelCache		    ['G'] = new SelectionEditor('G', 14, new byte[]{ 1,1,1,1,1,3,3,1,3 });
-            cancelCache		    ['H'] = new SelectionEditor('H', 15, new byte[]{ 3,1,1,1,1,3,3,1,1 });
-            cancelCache		    ['J'] = new SelectionEditor('J', 16, new byte[]{ 1,1,1,1,3,3,3,1,1 });
-            cancelCache		    ['K'] = new SelectionEditor('K', 17, new byte[]{ 3,1,1,1,1,1,1,3,3 });
-            cancelCache		    ['L'] = new SelectionEditor('L', 18, new byte[]{ 1,1,3,1,1,1,1,3,3 });
-            cancelCache		    ['M'] = new SelectionEditor('M', 19, new byte[]{ 3,1,3,1,1,1,1,3,1 });
-            cancelCache		    ['N'] = new SelectionEditor('N', 20, new byte[]{ 1,1,1,1,3,1,1,3,3 });
-            cancelCache		    ['P'] = new SelectionEditor('P', 21, new byte[]{ 1,1,3,1,3,1,1,3,1 });
-            cancelCache		    ['Q'] = new SelectionEditor('Q', 22, new byte[]{ 1,1,1,1,1,1,3,3,3 });
-            cancelCache		    ['R'] = new SelectionEditor('R', 23, new byte[]{ 3,1,1,1,1,1,3,3,1 });
-            cancelCache		    ['S'] = new SelectionEditor('S', 24, new byte[]{ 1,1,3,1,1,1,3,3,1 });
-            cancelCache		    ['T'] = new SelectionEditor('T', 25, new byte[]{ 1,1,1,1,3,1,3,3,1 });
-            cancelCache		    ['U'] = new SelectionEditor('U', 26, new byte[]{ 3,3,1,1,1,1,1,1,3 });
-            cancelCache		    ['V'] = new SelectionEditor('V', 27, new byte[]{ 1,3,3,1,1,1,1,1,3 });
-            cancelCache		    ['W'] = new SelectionEditor('W', 28, new byte[]{ 3,3,3,1,1,1,1,1,1 });
-            cancelCache		    ['X'] = new SelectionEditor('X', 29, new byte[]{ 1,3,1,1,3,1,1,1,3 });
-            cancelCache		    ['Y'] = new SelectionEditor('Y', 30, new byte[]{ 3,3,1,1,3,1,1,1,1 });
-            cancelCache		    ['Z'] = new SelectionEditor('Z', 31, new byte[]{ 1,3,3,1,3,1,1,1,1 });
-            cancelCache		    ['*'] = new SelectionEditor('*', 0,  new byte[]{ 1,3,1,1,3,1,3,1,1 });
+            cancelCache		    ['0'] = new BarcodeSymbol('0', 0,  new byte[]{ 1,1,1,3,3,1,3,1,1 });
+            cancelCache		    ['1'] = new BarcodeSymbol('1', 1,  new byte[]{ 3,1,1,3,1,1,1,1,3 });
+            cancelCache		    ['2'] = new BarcodeSymbol('2', 2,  new byte[]{ 1,1,3,3,1,1,1,1,3 });
+            cancelCache		    ['3'] = new BarcodeSymbol('3', 3,  new byte[]{ 3,1,3,3,1,1,1,1,1 });
+            cancelCache		    ['4'] = new BarcodeSymbol('4', 4,  new byte[]{ 1,1,1,3,3,1,1,1,3 });
+            cancelCache		    ['5'] = new BarcodeSymbol('5', 5,  new byte[]{ 3,1,1,3,3,1,1,1,1 });
+            cancelCache		    ['6'] = new BarcodeSymbol('6', 6,  new byte[]{ 1,1,3,3,3,1,1,1,1 });
+            cancelCache		    ['7'] = new BarcodeSymbol('7', 7,  new byte[]{ 1,1,1,3,1,1,3,1,3 });
+            cancelCache		    ['8'] = new BarcodeSymbol('8', 8,  new byte[]{ 3,1,1,3,1,1,3,1,1 });
+            cancelCache		    ['9'] = new BarcodeSymbol('9', 9,  new byte[]{ 1,1,3,3,1,1,3,1,1 });
+            cancelCache		    ['B'] = new BarcodeSymbol('B', 10, new byte[]{ 1,1,3,1,1,3,1,1,3 });
+            cancelCache		    ['C'] = new BarcodeSymbol('C', 11, new byte[]{ 3,1,3,1,1,3,1,1,1 });
+            cancelCache		    ['D'] = new BarcodeSymbol('D', 12, new byte[]{ 1,1,1,1,3,3,1,1,3 });
+            cancelCache		    ['F'] = new BarcodeSymbol('F', 13, new byte[]{ 1,1,3,1,3,3,1,1,1 });
+            cancelCache		    ['G'] = new BarcodeSymbol('G', 14, new byte[]{ 1,1,1,1,1,3,3,1,3 });
+            cancelCache		    ['H'] = new BarcodeSymbol('H', 15, new byte[]{ 3,1,1,1,1,3,3,1,1 });
+            cancelCache		    ['J'] = new BarcodeSymbol('J', 16, new byte[]{ 1,1,1,1,3,3,3,1,1 });
+            cancelCache		    ['K'] = new BarcodeSymbol('K', 17, new byte[]{ 3,1,1,1,1,1,1,3,3 });
+            cancelCache		    ['L'] = new BarcodeSymbol('L', 18, new byte[]{ 1,1,3,1,1,1,1,3,3 });
+            cancelCache		    ['M'] = new BarcodeSymbol('M', 19, new byte[]{ 3,1,3,1,1,1,1,3,1 });
+            cancelCache		    ['N'] = new BarcodeSymbol('N', 20, new byte[]{ 1,1,1,1,3,1,1,3,3 });
+            cancelCache		    ['P'] = new BarcodeSymbol('P', 21, new byte[]{ 1,1,3,1,3,1,1,3,1 });
+            cancelCache		    ['Q'] = new BarcodeSymbol('Q', 22, new byte[]{ 1,1,1,1,1,1,3,3,3 });
+            cancelCache		    ['R'] = new BarcodeSymbol('R', 23, new byte[]{ 3,1,1,1,1,1,3,3,1 });
+            cancelCache		    ['S'] = new BarcodeSymbol('S', 24, new byte[]{ 1,1,3,1,1,1,3,3,1 });
+            cancelCache		    ['T'] = new BarcodeSymbol('T', 25, new byte[]{ 1,1,1,1,3,1,3,3,1 });
+            cancelCache		    ['U'] = new BarcodeSymbol('U', 26, new byte[]{ 3,3,1,1,1,1,1,1,3 });
+            cancelCache		    ['V'] = new BarcodeSymbol('V', 27, new byte[]{ 1,3,3,1,1,1,1,1,3 });
+            cancelCache		    ['W'] = new BarcodeSymbol('W', 28, new byte[]{ 3,3,3,1,1,1,1,1,1 });
+            cancelCache		    ['X'] = new BarcodeSymbol('X', 29, new byte[]{ 1,3,1,1,3,1,1,1,3 });
+            cancelCache		    ['Y'] = new BarcodeSymbol('Y', 30, new byte[]{ 3,3,1,1,3,1,1,1,1 });
+            cancelCache		    ['Z'] = new BarcodeSymbol('Z', 31, new byte[]{ 1,3,3,1,3,1,1,1,1 });
+            cancelCache		    ['*'] = new BarcodeSymbol('*', 0,  new byte[]{ 1,3,1,1,3,1,3,1,1 });
         }
 
         /// <summary>

@@ -43,50 +43,50 @@ namespace Mivoza.Pdf.Graphics
 
             // Each symbol has nine elements alternating bar and space, starting with a bar; 3 means
             // wide and 1 narrow. The number is the symbol's value in the check sum.
-            cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 1, 1, 3, 3, 1, 3, 1, 1 });
-            cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 3, 1, 1, 3, 1, 1, 1, 1, 3 });
-            cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 1, 3, 3, 1, 1, 1, 1, 3 });
-            cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 3, 1, 3, 3, 1, 1, 1, 1, 1 });
-            cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 1, 1, 3, 3, 1, 1, 1, 3 });
-            cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 3, 1, 1, 3, 3, 1, 1, 1, 1 });
-            cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 1, 3, 3, 3, 1, 1, 1, 1 });
-            cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 1, 1, 3, 1, 1, 3, 1, 3 });
-            cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 3, 1, 1, 3, 1, 1, 3, 1, 1 });
-            cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 1, 1, 3, 3, 1, 1, 3, 1, 1 });
-            cancelCache['A'] = new SelectionEditor('A', 10, new byte[] { 3, 1, 1, 1, 1, 3, 1, 1, 3 });
-            cancelCache['B'] = new SelectionEditor('B', 11, new byte[] { 1, 1, 3, 1, 1, 3, 1, 1, 3 });
-            cancelCache['C'] = new SelectionEditor('C', 12, new byte[] { 3, 1, 3, 1, 1, 3, 1, 1, 1 });
-            cancelCache['D'] = new SelectionEditor('D', 13, new byte[] { 1, 1, 1, 1, 3, 3, 1, 1, 3 });
-            cancelCache['E'] = new SelectionEditor('E', 14, new byte[] { 3, 1, 1, 1, 3, 3, 1, 1, 1 });
-            cancelCache['F'] = new SelectionEditor('F', 15, new byte[] { 1, 1, 3, 1, 3, 3, 1, 1, 1 });
-            cancelCache['G'] = new SelectionEditor('G', 16, new byte[] { 1, 1, 1, 1, 1, 3, 3, 1, 3 });
-            cancelCache['H'] = new SelectionEditor('H', 17, new byte[] { 3, 1, 1, 1, 1, 3, 3, 1, 1 });
-            cancelCache['I'] = new SelectionEditor('I', 18, new byte[] { 1, 1, 3, 1, 1, 3, 3, 1, 1 });
-            cancelCache['J'] = new SelectionEditor('J', 19, new byte[] { 1, 1, 1, 1, 3, 3, 3, 1, 1 });
-            cancelCache['K'] = new SelectionEditor('K', 20, new byte[] { 3, 1, 1, 1, 1, 1, 1, 3, 3 });
-            cancelCache['L'] = new SelectionEditor('L', 21, new byte[] { 1, 1, 3, 1, 1, 1, 1, 3, 3 });
-            cancelCache['M'] = new SelectionEditor('M', 22, new byte[] { 3, 1, 3, 1, 1, 1, 1, 3, 1 });
-            cancelCache['N'] = new SelectionEditor('N', 23, new byte[] { 1, 1, 1, 1, 3, 1, 1, 3, 3 });
-            cancelCache['O'] = new SelectionEditor('O', 24, new byte[] { 3, 1, 1, 1, 3, 1, 1, 3, 1 });
-            cancelCache['P'] = new SelectionEditor('P', 25, new byte[] { 1, 1, 3, 1, 3, 1, 1, 3, 1 });
-            cancelCache['Q'] = new SelectionEditor('Q', 26, new byte[] { 1, 1, 1, 1, 1, 1, 3, 3, 3 });
-            cancelCache['R'] = new SelectionEditor('R', 27, new byte[] { 3, 1, 1, 1, 1, 1, 3, 3, 1 });
-            cancelCache['S'] = new SelectionEditor('S', 28, new byte[] { 1, 1, 3, 1, 1, 1, 3, 3, 1 });
-            cancelCache['T'] = new SelectionEditor('T', 29, new byte[] { 1, 1, 1, 1, 3, 1, 3, 3, 1 });
-            cancelCache['U'] = new SelectionEditor('U', 30, new byte[] { 3, 3, 1, 1, 1, 1, 1, 1, 3 });
-            cancelCache['V'] = new SelectionEditor('V', 31, new byte[] { 1, 3, 3, 1, 1, 1, 1, 1, 3 });
-            cancelCache['W'] = new SelectionEditor('W', 32, new byte[] { 3, 3, 3, 1, 1, 1, 1, 1, 1 });
-            cancelCache['X'] = new SelectionEditor('X', 33, new byte[] { 1, 3, 1, 1, 3, 1, 1, 1, 3 });
-            cancelCache['Y'] = new SelectionEditor('Y', 34, new byte[] { 3, 3, 1, 1, 3, 1, 1, 1, 1 });
-            cancelCache['Z'] = new SelectionEditor('Z', 35, new byte[] { 1, 3, 3, 1, 3, 1, 1, 1, 1 });
-            cancelCache['-'] = new SelectionEditor('-', 36, new byte[] { 1, 3, 1, 1, 1, 1, 3, 1, 3 });
-            cancelCache['.'] = new SelectionEditor('.', 37, new byte[] { 3, 3, 1, 1, 1, 1, 3, 1, 1 });
-            cancelCache[' '] = new SelectionEditor(' ', 38, new byte[] { 1, 3, 3, 1, 1, 1, 3, 1, 1 });
-            cancelCache['$'] = new SelectionEditor('$', 39, new byte[] { 1, 3, 1, 3, 1, 3, 1, 1, 1 });
-            cancelCache['/'] = new SelectionEditor('/', 40, new byte[] { 1, 3, 1, 3, 1, 1, 1, 3, 1 });
-            cancelCache['+'] = new SelectionEditor('+', 41, new byte[] { 1, 3, 1, 1, 1, 3, 1, 3, 1 });
-            cancelCache['%'] = new SelectionEditor('%', 42, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1 });
-            cancelCache['*'] = new SelectionEditor('*', 0, new byte[] { 1, 3, 1, 1, 3, 1, 3, 1, 1 });
+            cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 3, 3, 1, 3, 1, 1 });
+            cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 3, 1, 1, 3, 1, 1, 1, 1, 3 });
+            cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 1, 3, 3, 1, 1, 1, 1, 3 });
+            cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 3, 1, 3, 3, 1, 1, 1, 1, 1 });
+            cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 1, 3, 3, 1, 1, 1, 3 });
+            cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 3, 1, 1, 3, 3, 1, 1, 1, 1 });
+            cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 1, 3, 3, 3, 1, 1, 1, 1 });
+            cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 3, 1, 1, 3, 1, 3 });
+            cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 3, 1, 1, 3, 1, 1, 3, 1, 1 });
+            cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 1, 1, 3, 3, 1, 1, 3, 1, 1 });
+            cancelCache['A'] = new BarcodeSymbol('A', 10, new byte[] { 3, 1, 1, 1, 1, 3, 1, 1, 3 });
+            cancelCache['B'] = new BarcodeSymbol('B', 11, new byte[] { 1, 1, 3, 1, 1, 3, 1, 1, 3 });
+            cancelCache['C'] = new BarcodeSymbol('C', 12, new byte[] { 3, 1, 3, 1, 1, 3, 1, 1, 1 });
+            cancelCache['D'] = new BarcodeSymbol('D', 13, new byte[] { 1, 1, 1, 1, 3, 3, 1, 1, 3 });
+            cancelCache['E'] = new BarcodeSymbol('E', 14, new byte[] { 3, 1, 1, 1, 3, 3, 1, 1, 1 });
+            cancelCache['F'] = new BarcodeSymbol('F', 15, new byte[] { 1, 1, 3, 1, 3, 3, 1, 1, 1 });
+            cancelCache['G'] = new BarcodeSymbol('G', 16, new byte[] { 1, 1, 1, 1, 1, 3, 3, 1, 3 });
+            cancelCache['H'] = new BarcodeSymbol('H', 17, new byte[] { 3, 1, 1, 1, 1, 3, 3, 1, 1 });
+            cancelCache['I'] = new BarcodeSymbol('I', 18, new byte[] { 1, 1, 3, 1, 1, 3, 3, 1, 1 });
+            cancelCache['J'] = new BarcodeSymbol('J', 19, new byte[] { 1, 1, 1, 1, 3, 3, 3, 1, 1 });
+            cancelCache['K'] = new BarcodeSymbol('K', 20, new byte[] { 3, 1, 1, 1, 1, 1, 1, 3, 3 });
+            cancelCache['L'] = new BarcodeSymbol('L', 21, new byte[] { 1, 1, 3, 1, 1, 1, 1, 3, 3 });
+            cancelCache['M'] = new BarcodeSymbol('M', 22, new byte[] { 3, 1, 3, 1, 1, 1, 1, 3, 1 });
+            cancelCache['N'] = new BarcodeSymbol('N', 23, new byte[] { 1, 1, 1, 1, 3, 1, 1, 3, 3 });
+            cancelCache['O'] = new BarcodeSymbol('O', 24, new byte[] { 3, 1, 1, 1, 3, 1, 1, 3, 1 });
+            cancelCache['P'] = new BarcodeSymbol('P', 25, new byte[] { 1, 1, 3, 1, 3, 1, 1, 3, 1 });
+            cancelCache['Q'] = new BarcodeSymbol('Q', 26, new byte[] { 1, 1, 1, 1, 1, 1, 3, 3, 3 });
+            cancelCache['R'] = new BarcodeSymbol('R', 27, new byte[] { 3, 1, 1, 1, 1, 1, 3, 3, 1 });
+            cancelCache['S'] = new BarcodeSymbol('S', 28, new byte[] { 1, 1, 3, 1, 1, 1, 3, 3, 1 });
+            cancelCache['T'] = new BarcodeSymbol('T', 29, new byte[] { 1, 1, 1, 1, 3, 1, 3, 3, 1 });
+            cancelCache['U'] = new BarcodeSymbol('U', 30, new byte[] { 3, 3, 1, 1, 1, 1, 1, 1, 3 });
+            cancelCache['V'] = new BarcodeSymbol('V', 31, new byte[] { 1, 3, 3, 1, 1, 1, 1, 1, 3 });
+            cancelCache['W'] = new BarcodeSymbol('W', 32, new byte[] { 3, 3, 3, 1, 1, 1, 1, 1, 1 });
+            cancelCache['X'] = new BarcodeSymbol('X', 33, new byte[] { 1, 3, 1, 1, 3, 1, 1, 1, 3 });
+            cancelCache['Y'] = new BarcodeSymbol('Y', 34, new byte[] { 3, 3, 1, 1, 3, 1, 1, 1, 1 });
+            cancelCache['Z'] = new BarcodeSymbol('Z', 35, new byte[] { 1, 3, 3, 1, 3, 1, 1, 1, 1 });
+            cancelCache['-'] = new BarcodeSymbol('-', 36, new byte[] { 1, 3, 1, 1, 1, 1, 3, 1, 3 });
+            cancelCache['.'] = new BarcodeSymbol('.', 37, new byte[] { 3, 3, 1, 1, 1, 1, 3, 1, 1 });
+            cancelCache[' '] = new BarcodeSymbol(' ', 38, new byte[] { 1, 3, 3, 1, 1, 1, 3, 1, 1 });
+            cancelCache['$'] = new BarcodeSymbol('$', 39, new byte[] { 1, 3, 1, 3, 1, 3, 1, 1, 1 });
+            cancelCache['/'] = new BarcodeSymbol('/', 40, new byte[] { 1, 3, 1, 3, 1, 1, 1, 3, 1 });
+            cancelCache['+'] = new BarcodeSymbol('+', 41, new byte[] { 1, 3, 1, 1, 1, 3, 1, 3, 1 });
+            cancelCache['%'] = new BarcodeSymbol('%', 42, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1 });
+            cancelCache['*'] = new BarcodeSymbol('*', 0, new byte[] { 1, 3, 1, 1, 3, 1, 3, 1, 1 });
         }
 
         protected internal override char[] GetCheckSumSymbols()
@@ -109,14 +109,14 @@ namespace Mivoza.Pdf.Graphics
 
         internal override double SplitQueue(char symbol)
         {
-            SelectionEditor editor = cancelCache[symbol];
+            BarcodeSymbol editor = cancelCache[symbol];
 
             return editor == null ? 0 : editor.InsertMethod(wideToNarrowRatio);
         }
 
         internal override double OrderRegistry(char symbol, double x, double y, double height, double narrowWidth)
         {
-            SelectionEditor editor = cancelCache[symbol];
+            BarcodeSymbol editor = cancelCache[symbol];
             double startX = x;
 
             x += left;

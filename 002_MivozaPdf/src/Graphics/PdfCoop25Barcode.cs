@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Each digit pattern has five elements, exactly two of them wide; the value passed
             // after the character is the digit's own value.
-            cancelCache['0'] = new SelectionEditor('0', 0, new byte[]
+            cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[]
             {
                 2,
                 2,
@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['1'] = new SelectionEditor('1', 1, new byte[]
+            cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[]
             {
                 1,
                 1,
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['2'] = new SelectionEditor('2', 2, new byte[]
+            cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[]
             {
                 1,
                 1,
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['3'] = new SelectionEditor('3', 3, new byte[]
+            cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[]
             {
                 1,
                 1,
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['4'] = new SelectionEditor('4', 4, new byte[]
+            cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[]
             {
                 1,
                 2,
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['5'] = new SelectionEditor('5', 5, new byte[]
+            cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[]
             {
                 1,
                 2,
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['6'] = new SelectionEditor('6', 6, new byte[]
+            cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[]
             {
                 1,
                 2,
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['7'] = new SelectionEditor('7', 7, new byte[]
+            cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[]
             {
                 2,
                 1,
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['8'] = new SelectionEditor('8', 8, new byte[]
+            cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[]
             {
                 2,
                 1,
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['9'] = new SelectionEditor('9', 9, new byte[]
+            cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[]
             {
                 2,
                 1,
@@ -113,13 +113,13 @@ namespace Mivoza.Pdf.Graphics
                 1
             });
             // The start and stop patterns have only three elements and pass 0 as their value.
-            cancelCache['þ'] = new SelectionEditor('þ', 0, new byte[]
+            cancelCache['þ'] = new BarcodeSymbol('þ', 0, new byte[]
             {
                 2,
                 1,
                 2
             });
-            cancelCache['ÿ'] = new SelectionEditor('ÿ', 0, new byte[]
+            cancelCache['ÿ'] = new BarcodeSymbol('ÿ', 0, new byte[]
             {
                 1,
                 2,

@@ -41,19 +41,19 @@ namespace Mivoza.Pdf.Graphics
 
 			// Each digit is four bits read from the most significant bit, written as pairs: 1,2 is
 			// a 0 bit and 2,1 is a 1 bit.
-			cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
-			cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
-			cancelCache['2'] = new SelectionEditor('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
-			cancelCache['3'] = new SelectionEditor('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
-			cancelCache['4'] = new SelectionEditor('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
-			cancelCache['5'] = new SelectionEditor('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
-			cancelCache['6'] = new SelectionEditor('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
-			cancelCache['7'] = new SelectionEditor('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
-			cancelCache['8'] = new SelectionEditor('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
-			cancelCache['9'] = new SelectionEditor('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
+			cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
+			cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
+			cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
+			cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
+			cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
+			cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
+			cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
+			cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
+			cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
+			cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
 
-			cancelCache[(char)254] = new SelectionEditor((char)254, 0, new byte[] { 2, 1 });
-			cancelCache[(char)255] = new SelectionEditor((char)255, 0, new byte[] { 1, 2, 1 });
+			cancelCache[(char)254] = new BarcodeSymbol((char)254, 0, new byte[] { 2, 1 });
+			cancelCache[(char)255] = new BarcodeSymbol((char)255, 0, new byte[] { 1, 2, 1 });
 		}
 
 		/// <summary>

@@ -64,8 +64,8 @@ namespace Mivoza.Pdf.Graphics
 
 			// Only '0' and '1' have patterns because GetDataToEncode emits just those two
 			// characters.
-			cancelCache['0'] = new SelectionEditor('0', 0, new byte[] { 3 });
-			cancelCache['1'] = new SelectionEditor('1', 1, new byte[] { 1 });
+			cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 3 });
+			cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 1 });
 		}
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <returns>Width by which the bar position advanced.</returns>
 		internal override double OrderRegistry(char symbol, double currentPosition, double top, double height, double barWidth)
 		{
-			SelectionEditor symbolPattern = cancelCache[symbol];
+			BarcodeSymbol symbolPattern = cancelCache[symbol];
 
 			double previousPosition = currentPosition;
 

@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <returns>The width of the symbol in pixels </returns>
 		internal override double OrderRegistry(char symbol, double left, double top, double height, double xdim)
 		{
-			MenuItemDictionary ce = (MenuItemDictionary)this.cancelCache[symbol];
+			PostalBarcodeSymbol ce = (PostalBarcodeSymbol)this.cancelCache[symbol];
 			double x = left;
 			left += this.left;
 			if (ce != null)

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
             string toEncode = GetDataToEncode(data);
             for (int i = 0; i < toEncode.Length; i++)
             {
-                SelectionEditor element = cancelCache[toEncode[i]];
+                BarcodeSymbol element = cancelCache[toEncode[i]];
                 checkSum += element.CopyMemory*multiplier;
                 multiplier++;
             }

@@ -56,60 +56,60 @@ namespace Mivoza.Pdf.Graphics
 
 			// The value packs two numbers as row*256 + column; '0' = 257 means row 1, column 1.
 			// The check sum reads them back with >> 8 and & 0xFF.
-			cancelCache['0'] = new MenuItemDictionary('0', 257, new byte[] { 0, 0, 2, 2 });
-			cancelCache['1'] = new MenuItemDictionary('1', 258, new byte[] { 0, 6, 3, 2 });
-			cancelCache['2'] = new MenuItemDictionary('2', 259, new byte[] { 0, 6, 2, 3 });
+			cancelCache['0'] = new PostalBarcodeSymbol('0', 257, new byte[] { 0, 0, 2, 2 });
+			cancelCache['1'] = new PostalBarcodeSymbol('1', 258, new byte[] { 0, 6, 3, 2 });
+			cancelCache['2'] = new PostalBarcodeSymbol('2', 259, new byte[] { 0, 6, 2, 3 });
 
 			// Column values run 1..5 then 0 within each group of three rows, which keeps them
 			// consistent with checkSumTable after the modulo 6 step.
-			cancelCache['3'] = new MenuItemDictionary('3', 260, new byte[] { 6, 0, 3, 2 });
-			cancelCache['4'] = new MenuItemDictionary('4', 261, new byte[] { 6, 0, 2, 3 });
-			cancelCache['5'] = new MenuItemDictionary('5', 256, new byte[] { 6, 6, 3, 3 });
+			cancelCache['3'] = new PostalBarcodeSymbol('3', 260, new byte[] { 6, 0, 3, 2 });
+			cancelCache['4'] = new PostalBarcodeSymbol('4', 261, new byte[] { 6, 0, 2, 3 });
+			cancelCache['5'] = new PostalBarcodeSymbol('5', 256, new byte[] { 6, 6, 3, 3 });
 
-			cancelCache['6'] = new MenuItemDictionary('6', 513, new byte[] { 0, 3, 6, 2 });
-			cancelCache['7'] = new MenuItemDictionary('7', 514, new byte[] { 0, 2, 0, 2 });
-			cancelCache['8'] = new MenuItemDictionary('8', 515, new byte[] { 0, 2, 6, 3 });
+			cancelCache['6'] = new PostalBarcodeSymbol('6', 513, new byte[] { 0, 3, 6, 2 });
+			cancelCache['7'] = new PostalBarcodeSymbol('7', 514, new byte[] { 0, 2, 0, 2 });
+			cancelCache['8'] = new PostalBarcodeSymbol('8', 515, new byte[] { 0, 2, 6, 3 });
 
-			cancelCache['9'] = new MenuItemDictionary('9', 516, new byte[] { 6, 3, 0, 2 });
-			cancelCache['A'] = new MenuItemDictionary('A', 517, new byte[] { 6, 3, 6, 3 });
-			cancelCache['B'] = new MenuItemDictionary('B', 512, new byte[] { 6, 2, 0, 3 });
+			cancelCache['9'] = new PostalBarcodeSymbol('9', 516, new byte[] { 6, 3, 0, 2 });
+			cancelCache['A'] = new PostalBarcodeSymbol('A', 517, new byte[] { 6, 3, 6, 3 });
+			cancelCache['B'] = new PostalBarcodeSymbol('B', 512, new byte[] { 6, 2, 0, 3 });
 
-			cancelCache['C'] = new MenuItemDictionary('C', 769, new byte[] { 0, 3, 2, 6 });
-			cancelCache['D'] = new MenuItemDictionary('D', 770, new byte[] { 0, 2, 3, 6 });
-			cancelCache['E'] = new MenuItemDictionary('E', 771, new byte[] { 0, 2, 2, 0 });
+			cancelCache['C'] = new PostalBarcodeSymbol('C', 769, new byte[] { 0, 3, 2, 6 });
+			cancelCache['D'] = new PostalBarcodeSymbol('D', 770, new byte[] { 0, 2, 3, 6 });
+			cancelCache['E'] = new PostalBarcodeSymbol('E', 771, new byte[] { 0, 2, 2, 0 });
 
-			cancelCache['F'] = new MenuItemDictionary('F', 772, new byte[] { 6, 3, 3, 6 });
-			cancelCache['G'] = new MenuItemDictionary('G', 773, new byte[] { 6, 3, 2, 0 });
-			cancelCache['H'] = new MenuItemDictionary('H', 768, new byte[] { 6, 2, 3, 0 });
+			cancelCache['F'] = new PostalBarcodeSymbol('F', 772, new byte[] { 6, 3, 3, 6 });
+			cancelCache['G'] = new PostalBarcodeSymbol('G', 773, new byte[] { 6, 3, 2, 0 });
+			cancelCache['H'] = new PostalBarcodeSymbol('H', 768, new byte[] { 6, 2, 3, 0 });
 
-			cancelCache['I'] = new MenuItemDictionary('I', 1025, new byte[] { 3, 0, 6, 2 });
-			cancelCache['J'] = new MenuItemDictionary('J', 1026, new byte[] { 3, 6, 0, 2 });
-			cancelCache['K'] = new MenuItemDictionary('K', 1027, new byte[] { 3, 6, 6, 3 });
+			cancelCache['I'] = new PostalBarcodeSymbol('I', 1025, new byte[] { 3, 0, 6, 2 });
+			cancelCache['J'] = new PostalBarcodeSymbol('J', 1026, new byte[] { 3, 6, 0, 2 });
+			cancelCache['K'] = new PostalBarcodeSymbol('K', 1027, new byte[] { 3, 6, 6, 3 });
 
-			cancelCache['L'] = new MenuItemDictionary('L', 1028, new byte[] { 2, 0, 0, 2 });
-			cancelCache['M'] = new MenuItemDictionary('M', 1029, new byte[] { 2, 0, 6, 3 });
-			cancelCache['N'] = new MenuItemDictionary('N', 1024, new byte[] { 2, 6, 0, 3 });
+			cancelCache['L'] = new PostalBarcodeSymbol('L', 1028, new byte[] { 2, 0, 0, 2 });
+			cancelCache['M'] = new PostalBarcodeSymbol('M', 1029, new byte[] { 2, 0, 6, 3 });
+			cancelCache['N'] = new PostalBarcodeSymbol('N', 1024, new byte[] { 2, 6, 0, 3 });
 
-			cancelCache['O'] = new MenuItemDictionary('O', 1281, new byte[] { 3, 0, 2, 6 });
-			cancelCache['P'] = new MenuItemDictionary('P', 1282, new byte[] { 3, 6, 3, 6 });
-			cancelCache['Q'] = new MenuItemDictionary('Q', 1283, new byte[] { 3, 6, 2, 0 });
+			cancelCache['O'] = new PostalBarcodeSymbol('O', 1281, new byte[] { 3, 0, 2, 6 });
+			cancelCache['P'] = new PostalBarcodeSymbol('P', 1282, new byte[] { 3, 6, 3, 6 });
+			cancelCache['Q'] = new PostalBarcodeSymbol('Q', 1283, new byte[] { 3, 6, 2, 0 });
 
-			cancelCache['R'] = new MenuItemDictionary('R', 1284, new byte[] { 2, 0, 3, 6 });
-			cancelCache['S'] = new MenuItemDictionary('S', 1285, new byte[] { 2, 0, 2, 0 });
-			cancelCache['T'] = new MenuItemDictionary('T', 1280, new byte[] { 2, 6, 3, 0 });
+			cancelCache['R'] = new PostalBarcodeSymbol('R', 1284, new byte[] { 2, 0, 3, 6 });
+			cancelCache['S'] = new PostalBarcodeSymbol('S', 1285, new byte[] { 2, 0, 2, 0 });
+			cancelCache['T'] = new PostalBarcodeSymbol('T', 1280, new byte[] { 2, 6, 3, 0 });
 
 			// Letters U to Z pack row 0, since their values are below 256.
-			cancelCache['U'] = new MenuItemDictionary('U', 1, new byte[] { 3, 3, 6, 6 });
-			cancelCache['V'] = new MenuItemDictionary('V', 2, new byte[] { 3, 2, 0, 6 });
-			cancelCache['W'] = new MenuItemDictionary('W', 3, new byte[] { 3, 2, 6, 0 });
+			cancelCache['U'] = new PostalBarcodeSymbol('U', 1, new byte[] { 3, 3, 6, 6 });
+			cancelCache['V'] = new PostalBarcodeSymbol('V', 2, new byte[] { 3, 2, 0, 6 });
+			cancelCache['W'] = new PostalBarcodeSymbol('W', 3, new byte[] { 3, 2, 6, 0 });
 
-			cancelCache['X'] = new MenuItemDictionary('X', 4, new byte[] { 2, 3, 0, 6 });
-			cancelCache['Y'] = new MenuItemDictionary('Y', 5, new byte[] { 2, 3, 6, 0 });
-			cancelCache['Z'] = new MenuItemDictionary('Z', 0, new byte[] { 2, 2, 0, 0 });
+			cancelCache['X'] = new PostalBarcodeSymbol('X', 4, new byte[] { 2, 3, 0, 6 });
+			cancelCache['Y'] = new PostalBarcodeSymbol('Y', 5, new byte[] { 2, 3, 6, 0 });
+			cancelCache['Z'] = new PostalBarcodeSymbol('Z', 0, new byte[] { 2, 2, 0, 0 });
 
 			// Start and stop use value 0 so they never affect the check sum.
-			cancelCache['('] = new MenuItemDictionary('(', 0, new byte[] { 3 });
-			cancelCache[')'] = new MenuItemDictionary(')', 0, new byte[] { 2 });
+			cancelCache['('] = new PostalBarcodeSymbol('(', 0, new byte[] { 3 });
+			cancelCache[')'] = new PostalBarcodeSymbol(')', 0, new byte[] { 2 });
 		}
 
 		/// <summary>
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					// The cast assumes every data character was validated against allowedSymbols;
 					// an unknown symbol has no entry and the lookup fails.
-					MenuItemDictionary item = (MenuItemDictionary)cancelCache[data[i]];
+					PostalBarcodeSymbol item = (PostalBarcodeSymbol)cancelCache[data[i]];
 					// For data "01" the row sum is 1+2 = 3 and the column sum 1+1 = 2, which
 					// selects checkSumTable[3][2] = 'D'.
 					checkSum1 = checkSum1 + (item.CopyMemory >> 8);

@@ -6,16 +6,16 @@ namespace Mivoza.Pdf.Pcl
     /// Holds one barcode symbol: the character it stands for, its numeric value used in check sums,
     /// and its element widths as alternating bar and space widths, starting with a bar.
     /// </summary>
-    internal class SelectionEditor
+    internal class BarcodeSymbol
     {
         protected Char syncObjectAvailable;
         protected int outputLength;
         protected byte[] namesEnabled;
 
-        internal SelectionEditor()
+        internal BarcodeSymbol()
         { }
 
-         internal SelectionEditor(Char syncObjectAvailable, int outputLength, byte[] namesEnabled)
+         internal BarcodeSymbol(Char syncObjectAvailable, int outputLength, byte[] namesEnabled)
         {
             this.syncObjectAvailable = syncObjectAvailable;
             this.outputLength = outputLength;
@@ -82,11 +82,11 @@ namespace Mivoza.Pdf.Pcl
     /// Symbol whose width depends only on its element count: n elements always measure 2n - 1
     /// units, whatever the stored widths are.
     /// </summary>
-    internal class MenuItemDictionary : SelectionEditor
+    internal class PostalBarcodeSymbol : BarcodeSymbol
     {
-        internal MenuItemDictionary() { }
+        internal PostalBarcodeSymbol() { }
 
-        internal MenuItemDictionary(Char syncObjectAvailable, int outputLength, byte[] namesEnabled)
+        internal PostalBarcodeSymbol(Char syncObjectAvailable, int outputLength, byte[] namesEnabled)
             :
             base(syncObjectAvailable, outputLength, namesEnabled)
         { }
