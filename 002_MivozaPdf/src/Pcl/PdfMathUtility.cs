@@ -2,7 +2,7 @@ using Mivoza.Pdf.Core;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class SelectionManager
+	internal class PdfMathUtility
 	{
 		/// <summary>
 		/// Multiplies two 0-255 values and divides by 255 with rounding, using shifts: 255 * 255
