@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
         internal AfmFontMetrics DisconnectWindow(Stream syncObject)
         {
             LittleEndianReader docuStream = new LittleEndianReader(syncObject);
-            SolutionInfo soCtrlArea = ReadHeader(docuStream);
+            PfmHeader soCtrlArea = ReadHeader(docuStream);
             ToolboxSite soScrlArea = ReadExtendedMetrics(docuStream, (long)soCtrlArea.extMetricsOffset);
 
             string fileName = ReadFontName(docuStream, (long)soCtrlArea.driverInfo);
@@ -72,9 +72,9 @@ namespace Mivoza.Pdf.Pcl
             return retStat;
         }
 
-        private SolutionInfo ReadHeader(ToolboxDictionary posnStream)
+        private PfmHeader ReadHeader(ToolboxDictionary posnStream)
         {
-            SolutionInfo retStat = new SolutionInfo();
+            PfmHeader retStat = new PfmHeader();
             retStat.version = posnStream.UncheckDirectory();
             retStat.size = posnStream.ProcessAspect();
             retStat.copyright = posnStream.TestToolbox(60);

@@ -2,7 +2,7 @@ using System;
 
 namespace Mivoza.Pdf.Pcl
 {
-    class SolutionInfo
+    class PfmHeader
     {
         internal UInt16 version;
         internal UInt64 size;
