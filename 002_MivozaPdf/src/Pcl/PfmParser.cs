@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
         {
             LittleEndianReader docuStream = new LittleEndianReader(syncObject);
             PfmHeader soCtrlArea = ReadHeader(docuStream);
-            ToolboxSite soScrlArea = ReadExtendedMetrics(docuStream, (long)soCtrlArea.extMetricsOffset);
+            PfmExtendedMetrics soScrlArea = ReadExtendedMetrics(docuStream, (long)soCtrlArea.extMetricsOffset);
 
             string fileName = ReadFontName(docuStream, (long)soCtrlArea.driverInfo);
 
@@ -114,10 +114,10 @@ namespace Mivoza.Pdf.Pcl
             return retStat;
         }
 
-        private ToolboxSite ReadExtendedMetrics(ToolboxDictionary posnStream, long theoffset)
+        private PfmExtendedMetrics ReadExtendedMetrics(ToolboxDictionary posnStream, long theoffset)
         {
             posnStream.ListDirectory.Seek(theoffset, SeekOrigin.Begin);
-            ToolboxSite retStat = new ToolboxSite();
+            PfmExtendedMetrics retStat = new PfmExtendedMetrics();
             retStat.size = posnStream.UncheckDirectory();
             retStat.scaling = posnStream.TestToolbox(12);
             retStat.capHeight = posnStream.UncheckDirectory();

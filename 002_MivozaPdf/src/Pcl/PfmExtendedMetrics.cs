@@ -2,7 +2,7 @@ using System;
 
 namespace Mivoza.Pdf.Pcl
 {
-    class ToolboxSite
+    class PfmExtendedMetrics
     {
         internal UInt16 size;
         internal byte[] scaling;
