@@ -861,8 +861,8 @@ namespace Mivoza.Pdf.Core
 			// value fills both ID entries.
 			string text = string.Format(CultureInfo.InvariantCulture, "<{0:X02}{1:X02}{2:X02}{3:X02}{4:X02}{5:X02}{6:X02}{7:X02}{8:X02}{9:X02}{10:X02}{11:X02}{12:X02}{13:X02}{14:X02}{15:X02}>", fileId[0], fileId[1], fileId[2], fileId[3], fileId[4], fileId[5], fileId[6], fileId[7], fileId[8], fileId[9], fileId[10], fileId[11], fileId[12], fileId[13], fileId[14], fileId[15]);
 			PdfCosArray ids = new PdfCosArray();
-			ids.Add(new SolutionStack(text));
-			ids.Add(new SolutionStack(text));
+			ids.Add(new PdfCosRawValue(text));
+			ids.Add(new PdfCosRawValue(text));
 			// A classic trailer is written only for table-based output. With xref streams, the
 			// stream dictionary carries the trailer keys instead.
 			if (previousXref >= 0 && !useXrefStream)

@@ -710,7 +710,7 @@ namespace Mivoza.Pdf.Forms
 
             PdfCosArray id = new PdfCosArray();
             // The same document ID is used as both the first and second /ID element.
-            SolutionStack documentId = new SolutionStack(PdfValueConverter.RebuildBookmark(this.document.ID));
+            PdfCosRawValue documentId = new PdfCosRawValue(PdfValueConverter.RebuildBookmark(this.document.ID));
 
             id.Add(documentId);
             id.Add(documentId);

@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Pcl
             fontDescriptorDict[PdfNames.Type] = PdfNames.FontDescriptor;
             fontDescriptorDict[PdfNames.FontName] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
             fontDescriptorDict[PdfNames.Flags] = new PdfCosNumber(CjkStandardFontMetrics.values[genericFontIdDiv4]);
-            fontDescriptorDict[PdfNames.FontBBox] = new SolutionStack(CjkStandardFontMetrics.previousVariable[genericFontIdDiv4]);
+            fontDescriptorDict[PdfNames.FontBBox] = new PdfCosRawValue(CjkStandardFontMetrics.previousVariable[genericFontIdDiv4]);
             fontDescriptorDict[PdfNames.ItalicAngle] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][0]);
             fontDescriptorDict[PdfNames.Ascent] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][1]);
             fontDescriptorDict[PdfNames.Descent] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][2]);
@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosDictionary cidSysInfoDict = new PdfCosDictionary();
             cidSysInfoDict[PdfNames.Registry] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][0]);
             cidSysInfoDict[PdfNames.Ordering] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][1]);
-            cidSysInfoDict[PdfNames.Supplement] = new SolutionStack(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][2]);
+            cidSysInfoDict[PdfNames.Supplement] = new PdfCosRawValue(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][2]);
 
             PdfCosDictionaryContainer descendantFontDict = new PdfCosDictionaryContainer();
             descendantFontDict[PdfNames.Type] = PdfNames.Font;
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Pcl
             descendantFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
             descendantFontDict[PdfNames.CIDSystemInfo] = cidSysInfoDict;
             descendantFontDict[PdfNames.FontDescriptor] = fontDescriptorDict;
-            descendantFontDict[PdfNames.W] = new SolutionStack(CjkStandardFontMetrics.parentFilter[genericFontIdDiv4]);
+            descendantFontDict[PdfNames.W] = new PdfCosRawValue(CjkStandardFontMetrics.parentFilter[genericFontIdDiv4]);
             // DW 1000 is the default width for CIDs that /W does not list.
             descendantFontDict[PdfNames.DW] = new PdfCosNumber(1000);
 
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Pcl
             // becomes an empty name.
             var fontName = PdfByteUtility.CopyMemory(fontDescDict.DetachAction("/FontName", "/").Substring(1));
             var fontBBox = fontDescDict[PdfNames.FontBBox] as PdfCosArray;
-            var fontBBoxTextObj = fontDescDict[PdfNames.FontBBox] as SolutionStack;
+            var fontBBoxTextObj = fontDescDict[PdfNames.FontBBox] as PdfCosRawValue;
             if (fontBBox == null && fontBBoxTextObj != null)
             {
                 // The bounding box may be stored as text such as "[a b c d]". It is converted only

@@ -48,12 +48,12 @@ namespace Mivoza.Pdf.Pcl {
                         // An existing Contents entry is re-encoded as hex and stored as a raw
                         // value, so its length stays fixed.
                         hexContents = PdfValueConverter.RebuildBookmark(contents.BinaryValue);
-                        this[PdfNames.Contents] = new SolutionStack(hexContents);
+                        this[PdfNames.Contents] = new PdfCosRawValue(hexContents);
                     }
                     
                     // ByteRange gets a fixed-width blank placeholder of 32 spaces inside brackets,
                     // so real offsets can be patched in later without moving any bytes.
-                    this[PdfNames.ByteRange] = new SolutionStack("[                                ]");
+                    this[PdfNames.ByteRange] = new PdfCosRawValue("[                                ]");
                 }
             }
         }
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl {
 			// overwrites any Contents copied in the constructor.
 			string placeholder = PdfValueConverter.RebuildBookmark(new byte[contentsSize]);
 
-			this[PdfNames.Contents] = new SolutionStack(placeholder);
+			this[PdfNames.Contents] = new PdfCosRawValue(placeholder);
 
 			// Records this object's offset in the cross-reference table before writing its header.
 			writer.ShowFunction[PrintCondition] = writer.ListDirectory.Position;

@@ -6,16 +6,16 @@ namespace Mivoza.Pdf.Pcl
     /// A value that is already in its PDF form, such as "[0 0 100 100]" or a hexadecimal string, and is written
     /// to the file exactly as it stands.
     /// </summary>
-    internal class SolutionStack : PdfCosObject
+    internal class PdfCosRawValue : PdfCosObject
     {
         private string text;
 
-        internal SolutionStack()
+        internal PdfCosRawValue()
             : this(string.Empty)
         {
         }
 
-        internal SolutionStack(string text)
+        internal PdfCosRawValue(string text)
         {
             this.text = text;
             syncObjectAvailable = PdfCosObjectType.String;
@@ -42,12 +42,12 @@ namespace Mivoza.Pdf.Pcl
 
         internal override PdfCosObject ProcessComponent()
         {
-            return new SolutionStack(text);
+            return new PdfCosRawValue(text);
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)
         {
-            SolutionStack other = objectToMatch as SolutionStack;
+            PdfCosRawValue other = objectToMatch as PdfCosRawValue;
             return other != null && other.text == text;
         }
     }
