@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Graphics
 
 			if (symbol.QuoteOptions == 1)
 			{
-				byte[] ecw = StoreLoader.DisconnectWindow(ncw, symbol.BuildOutline, 256, PdfDataMatrixBarcode.primitivePolynomial);
+				byte[] ecw = ReedSolomonEncoder.DisconnectWindow(ncw, symbol.BuildOutline, 256, PdfDataMatrixBarcode.primitivePolynomial);
 
 				result = new byte[ncw.Length + ecw.Length - 1];
 
@@ -344,7 +344,7 @@ namespace Mivoza.Pdf.Graphics
 					{
 						dataLength--;
 					}
-					ecws[i] = StoreLoader.DisconnectWindow(ncws[i], dataLength, errorsCount, 256, PdfDataMatrixBarcode.primitivePolynomial);
+					ecws[i] = ReedSolomonEncoder.DisconnectWindow(ncws[i], dataLength, errorsCount, 256, PdfDataMatrixBarcode.primitivePolynomial);
 				}
 
 				byte[] ecAll = new byte[symbol.BuildOutline];

@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Reed-Solomon check codewords for Data Matrix: the generator polynomial has the roots
 	/// a^1 ... a^n in GF(fieldSize) built on the given primitive polynomial (301 for Data Matrix).
 	/// </summary>
-	internal static class StoreLoader
+	internal static class ReedSolomonEncoder
 	{
 		/// <summary>
 		/// Check codewords of all of data. The array has one slot more than ecCount, the highest
