@@ -1062,7 +1062,7 @@ namespace Mivoza.Pdf
                                 {
                                     // Each field's resource dictionary is merged into the
                                     // form-level /DR, which is written back once after all fields.
-                                    drMerge = StreamDictionary.CopyMemory(drMerge, fieldDR);
+                                    drMerge = PdfPageUtility.CopyMemory(drMerge, fieldDR);
                                 }
                             }
                         }

@@ -135,7 +135,7 @@ namespace Mivoza.Pdf
         /// </summary>
         void ReadPageBoxes(PdfCosDictionaryContainer cosDictionaryFromParser)
         {
-            PdfCosArray mediaBoxArray = StreamDictionary.ProcessAspect(cosDictionaryFromParser, PdfNames.MediaBox) as PdfCosArray;
+            PdfCosArray mediaBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.MediaBox) as PdfCosArray;
 
             if (mediaBoxArray != null)
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf
                 this.MediaBox = new PdfStandardRectangle(0, 0, 612, 792);
             }
 
-            PdfCosArray cropBoxArray = StreamDictionary.ProcessAspect(cosDictionaryFromParser, PdfNames.CropBox) as PdfCosArray;
+            PdfCosArray cropBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.CropBox) as PdfCosArray;
 
             if (cropBoxArray != null)
             {
@@ -169,21 +169,21 @@ namespace Mivoza.Pdf
                 }
             }
 
-            PdfCosArray artBoxArray = StreamDictionary.ProcessAspect(cosDictionaryFromParser, PdfNames.ArtBox) as PdfCosArray;
+            PdfCosArray artBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.ArtBox) as PdfCosArray;
 
             if ((artBoxArray != null) && (artBoxArray.Length == 4))
             {
                 this.artBox = new PdfStandardRectangle(artBoxArray);
             }
 
-            PdfCosArray trimBoxArray = StreamDictionary.ProcessAspect(cosDictionaryFromParser, PdfNames.TrimBox) as PdfCosArray;
+            PdfCosArray trimBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.TrimBox) as PdfCosArray;
 
             if ((trimBoxArray != null) && (trimBoxArray.Length == 4))
             {
                 this.trimBox = new PdfStandardRectangle(trimBoxArray);
             }
 
-            PdfCosArray bleedBoxArray = StreamDictionary.ProcessAspect(cosDictionaryFromParser, PdfNames.BleedBox) as PdfCosArray;
+            PdfCosArray bleedBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.BleedBox) as PdfCosArray;
 
             if ((bleedBoxArray != null) && (bleedBoxArray.Length == 4))
             {
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf
 
             if (resourcesDictionary != null)
             {
-                StreamDictionary.UncheckDirectory(resourcesDictionary);
+                PdfPageUtility.UncheckDirectory(resourcesDictionary);
             }
 
             if (this.annotations != null)
@@ -1233,7 +1233,7 @@ namespace Mivoza.Pdf
         /// <returns>The corresponding standard point (PdfPoint) start or end.</returns>
         public PdfPoint ConvertVisualPointToStandardPoint(PdfPoint point)
         {
-            return StreamDictionary.DisconnectWindow(point, this);
+            return PdfPageUtility.DisconnectWindow(point, this);
         }
 
         /// <summary>
@@ -1244,7 +1244,7 @@ namespace Mivoza.Pdf
         /// <returns>The starting or ending visual coordinates point.</returns>
         public PdfPoint ConvertStandardPointToVisualPoint(PdfPoint point)
         {
-            return StreamDictionary.RebuildQueue(point, this);
+            return PdfPageUtility.RebuildQueue(point, this);
         }
 
         /// <summary>

@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         // Page coordinates depend on the page, so the stored visual rectangle is
                         // converted into Rect once a page is attached.
-                        this.ListFunction = StreamDictionary.InsertMethod(this.visualRectangle, value);
+                        this.ListFunction = PdfPageUtility.InsertMethod(this.visualRectangle, value);
                     }
 
                     // A new annotation inherits the page rotation only if it has none of its own
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Annotations
                 }
                 else
                 {
-                    return StreamDictionary.RebuildBookmark(this.ListFunction, this.Page);
+                    return PdfPageUtility.RebuildBookmark(this.ListFunction, this.Page);
                 }
 
             }
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Annotations
                 this.visualRectangle = value;
                 if (this.page != null)
                 {
-                        this.ListFunction = StreamDictionary.InsertMethod(value, this.page);
+                        this.ListFunction = PdfPageUtility.InsertMethod(value, this.page);
                 }
             }
         }
@@ -1096,7 +1096,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosDictionary swResources = dictionary[PdfNames.Resources] as PdfCosDictionary;
                 if (swResources != null)
                 {
-                    StreamDictionary.UncheckDirectory(swResources);
+                    PdfPageUtility.UncheckDirectory(swResources);
                 }
             }
             else
@@ -1111,7 +1111,7 @@ namespace Mivoza.Pdf.Annotations
                         PdfCosDictionary swResources = wrnDictionary[PdfNames.Resources] as PdfCosDictionary;
                         if (swResources != null)
                         {
-                            StreamDictionary.UncheckDirectory(swResources);
+                            PdfPageUtility.UncheckDirectory(swResources);
                         }
                     }
                 }

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Annotations
                                     // Stored coordinates are converted back through the page. When
                                     // the annotation has no page, the raw stored values are
                                     // returned.
-                                    retval[i][p] = StreamDictionary.RebuildQueue(new PdfPoint(x, y), Page);
+                                    retval[i][p] = PdfPageUtility.RebuildQueue(new PdfPoint(x, y), Page);
                                 }
                                 else
                                 {
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Annotations
 								// min/max are taken from the converted values, so Rect is in the
 								// same space as InkList. The getter reverses this with
 								// RebuildQueue.
-								PdfPoint point = StreamDictionary.DisconnectWindow(value[i][p], Page);
+								PdfPoint point = PdfPageUtility.DisconnectWindow(value[i][p], Page);
 
                                 points.Add(new PdfCosNumber(point.X));
 								points.Add(new PdfCosNumber(point.Y));

@@ -361,7 +361,7 @@ namespace Mivoza.Pdf.Annotations
                     point.Y = coordinates.GetElementAsNumber(1);
                     if (this.Page != null)
                     {
-                        point = StreamDictionary.RebuildQueue(point, this.Page);
+                        point = PdfPageUtility.RebuildQueue(point, this.Page);
                     }
                 }
 
@@ -396,7 +396,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // Page coordinates are converted to the stored form before writing; the getters
                 // convert them back with RebuildQueue.
-                value = StreamDictionary.DisconnectWindow(value, this.Page);
+                value = PdfPageUtility.DisconnectWindow(value, this.Page);
 
                 coordinates[0] = new PdfCosNumber(value.X);
                 coordinates[1] = new PdfCosNumber(value.Y);
@@ -430,7 +430,7 @@ namespace Mivoza.Pdf.Annotations
 
                     if (this.Page != null)
                     {
-                        point = StreamDictionary.RebuildQueue(point, this.Page);
+                        point = PdfPageUtility.RebuildQueue(point, this.Page);
                     }
                 }
 
@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Annotations
                     this.ProcessActivity[PdfNames.L] = coordinates;
                 }
 
-                value = StreamDictionary.DisconnectWindow(value, this.Page);
+                value = PdfPageUtility.DisconnectWindow(value, this.Page);
 
                 coordinates[2] = new PdfCosNumber(value.X);
                 coordinates[3] = new PdfCosNumber(value.Y);

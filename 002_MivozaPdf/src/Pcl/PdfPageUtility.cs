@@ -6,7 +6,7 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class StreamDictionary
+	internal class PdfPageUtility
 	{
 		/// <summary>
 		/// Maps a page-space point to top-left visual coordinates using the crop box, or the media
