@@ -153,7 +153,7 @@ namespace Mivoza.Pdf
                 // shorter ones are stored as they are.
                 if (ms.Length > 32)
                 {
-                    ms = StreamType.ListDirectory(ms);
+                    ms = StreamFilters.ListDirectory(ms);
                     stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 }
                 else

@@ -402,7 +402,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The content is compressed here, and the Filter entry is set to match. These two
             // lines must stay together.
-            appearanceStream.InternalStream = StreamType.ListDirectory(appearanceStream.InternalStream);
+            appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
             appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary ap = new PdfCosDictionary();

@@ -592,7 +592,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The stream is compressed, so Filter must name FlateDecode; otherwise viewers would
             // read raw compressed bytes.
-            appearanceStream.InternalStream = StreamType.ListDirectory(appearanceStream.InternalStream);
+            appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
             appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary appearanceDictionary = new PdfCosDictionary();

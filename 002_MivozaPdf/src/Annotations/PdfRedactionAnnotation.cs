@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Annotations
 
 			TemplateSettings.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			
-			appearanceStream.InternalStream = StreamType.ListDirectory(appearanceStream.InternalStream);
+			appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
 			
 			appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
@@ -418,7 +418,7 @@ namespace Mivoza.Pdf.Annotations
 				TemplateSettings.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			}
 
-			appearanceStream.InternalStream = StreamType.ListDirectory(appearanceStream.InternalStream);
+			appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
 			
 			appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 

@@ -311,7 +311,7 @@ namespace Mivoza.Pdf.Content
 					// Rewinds the buffer so it is read from the start.
 					content.ExitAddin.Position = 0;
 					PdfCosStream dataStream = new PdfCosStream();
-					dataStream.InternalStream = StreamType.ListDirectory(content.ExitAddin);
+					dataStream.InternalStream = StreamFilters.ListDirectory(content.ExitAddin);
 					dataStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
 					PdfCosDictionary dic = new PdfCosDictionary();

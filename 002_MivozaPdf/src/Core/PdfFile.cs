@@ -319,7 +319,7 @@ namespace Mivoza.Pdf.Core
 				{
 					contentProcessor.ExitAddin.Position = 0L;
 					PdfCosStream optionalContentStream = new PdfCosStream();
-					optionalContentStream.InternalStream = StreamType.ListDirectory(contentProcessor.ExitAddin);
+					optionalContentStream.InternalStream = StreamFilters.ListDirectory(contentProcessor.ExitAddin);
 					optionalContentStream[PdfNames.Filter] = PdfNames.FlateDecode;
 					PdfCosDictionary optionalContentPage = new PdfCosDictionary();
 					optionalContentPage[PdfNames.Contents] = optionalContentStream;
@@ -1136,7 +1136,7 @@ namespace Mivoza.Pdf.Core
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
 			output.ShowWindow = xrefStream.NavigateEmulator(output, output.ShowWindow);
-			xrefStream.InternalStream = StreamType.ListDirectory(data);
+			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
 			double[] widths = new double[3]
@@ -1195,7 +1195,7 @@ namespace Mivoza.Pdf.Core
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
 			output.ShowWindow = xrefStream.NavigateEmulator(output, output.ShowWindow);
-			xrefStream.InternalStream = StreamType.ListDirectory(data);
+			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
 			double[] widths = new double[3]

@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Graphics
             // then inserted right after it, so later drawing goes uncompressed into a separate
             // stream.
             ProcessAspect[PdfNames.Filter] = PdfNames.FlateDecode;
-            ProcessAspect.InternalStream = StreamType.ListDirectory(ProcessAspect.InternalStream);
+            ProcessAspect.InternalStream = StreamFilters.ListDirectory(ProcessAspect.InternalStream);
 
             PdfCosArray contentsArray = (PdfCosArray)graphicsContainer.ContentStreamContainer[PdfNames.Contents];
             // IndexOf returns -1 if ProcessAspect is not in Contents, and the insert then goes to

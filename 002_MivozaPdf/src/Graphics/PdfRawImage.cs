@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void Load(Stream stream)
         {
-            this.ShowFunction.InternalStream = StreamType.ListDirectory(stream);
+            this.ShowFunction.InternalStream = StreamFilters.ListDirectory(stream);
             // The data is tagged as Flate-compressed as it stands, so the stream given must
             // already hold Flate-encoded bytes.
             this.ShowFunction[PdfNames.Filter] = PdfNames.FlateDecode;

@@ -266,22 +266,22 @@ namespace Mivoza.Pdf.Imaging
 				{
 					case "/ASCIIHexDecode":
 					case "/AHx":
-						StreamType.RebuildBookmark(inStream, outStream);
+						StreamFilters.RebuildBookmark(inStream, outStream);
 						break;
 
 					case "/ASCII85Decode":
 					case "/A85":
-						StreamType.InsertMethod(inStream, outStream);
+						StreamFilters.InsertMethod(inStream, outStream);
 						break;
 
 					case "/RunLengthDecode":
 					case "/RL":
-						StreamType.DisconnectWindow(inStream, outStream);
+						StreamFilters.DisconnectWindow(inStream, outStream);
 						break;
 
 					case "/FlateDecode":
 					case "/Fl":
-						StreamType.ProcessAspect((Stream)inStream, outStream);
+						StreamFilters.ProcessAspect((Stream)inStream, outStream);
 
 						PdfCosDictionary cosDict = decodeParmsArray[i] as PdfCosDictionary;
 
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Imaging
 						outStream = tmpStream;
 						outStream.SetLength(0, false);
 
-						StreamType.TestToolbox(inStream, cosDict, outStream);
+						StreamFilters.TestToolbox(inStream, cosDict, outStream);
 						break;
 
 					case "/CCITTFaxDecode":

@@ -514,7 +514,7 @@ namespace Mivoza.Pdf.Pcl
 						PdfCosStream indexStream = new PdfCosStream();
 
 						indexStream[PdfNames.Filter] = PdfNames.FlateDecode;
-						indexStream.InternalStream = StreamType.ListDirectory(new MemoryStream(this.colorMap));
+						indexStream.InternalStream = StreamFilters.ListDirectory(new MemoryStream(this.colorMap));
 
 						PdfCosArray indexedColorSpace = new PdfCosArray();
 						indexedColorSpace.Add(PdfNames.Indexed);
@@ -605,7 +605,7 @@ namespace Mivoza.Pdf.Pcl
 						}
 
 						encodedFrame.Position = 0;
-						tiffFrame.InternalStream = StreamType.ListDirectory(encodedFrame);
+						tiffFrame.InternalStream = StreamFilters.ListDirectory(encodedFrame);
 					}
 
 					tiffFrame[PdfNames.Filter] = PdfNames.FlateDecode;
@@ -616,7 +616,7 @@ namespace Mivoza.Pdf.Pcl
 					{
 						for (int i = 0; i < this.strips.Count; i++)
 						{
-							PdfBlockStream decodedFrame = StreamType.ProcessAspect(new MemoryStream(this.strips[i]));
+							PdfBlockStream decodedFrame = StreamFilters.ProcessAspect(new MemoryStream(this.strips[i]));
 
 							if (this.extraSamples != null)
 							{
@@ -627,7 +627,7 @@ namespace Mivoza.Pdf.Pcl
 						}
 
 						encodedFrame.Position = 0;
-						tiffFrame.InternalStream = StreamType.ListDirectory(encodedFrame);
+						tiffFrame.InternalStream = StreamFilters.ListDirectory(encodedFrame);
 					}
 
 					tiffFrame[PdfNames.Filter] = PdfNames.FlateDecode;
@@ -651,7 +651,7 @@ namespace Mivoza.Pdf.Pcl
 							if (predictor == 2)
 							{
 								PdfBlockStream predecodedFrame = new PdfBlockStream();
-								StreamType.TestToolbox(decodedFrame, decodeParms, predecodedFrame);
+								StreamFilters.TestToolbox(decodedFrame, decodeParms, predecodedFrame);
 
 								decodedFrame = predecodedFrame;
 							}
@@ -665,7 +665,7 @@ namespace Mivoza.Pdf.Pcl
 						}
 
 						encodedFrame.Position = 0;
-						tiffFrame.InternalStream = StreamType.ListDirectory(encodedFrame);
+						tiffFrame.InternalStream = StreamFilters.ListDirectory(encodedFrame);
 					}
 
 					tiffFrame[PdfNames.Filter] = PdfNames.FlateDecode;
@@ -762,7 +762,7 @@ namespace Mivoza.Pdf.Pcl
 
 				if (!this.lazyLoad)
 				{
-					maskFrame.InternalStream = StreamType.ListDirectory(maskStream);
+					maskFrame.InternalStream = StreamFilters.ListDirectory(maskStream);
 				}
 
 				tiffFrame[PdfNames.SMask] = maskFrame;

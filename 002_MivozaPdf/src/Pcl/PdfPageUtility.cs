@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Pcl
 
 								var fontFileStreamDictionary = new PdfCosStream();
 
-								fontFileStreamDictionary.InternalStream = StreamType.ListDirectory(fontFileStream);
+								fontFileStreamDictionary.InternalStream = StreamFilters.ListDirectory(fontFileStream);
 								fontFileStreamDictionary[PdfNames.Filter] = PdfNames.FlateDecode;
 								fontFileStreamDictionary[PdfNames.Length1] = new PdfCosNumber(fontFileStream.Length);
 
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Pcl
 								{
 									var cidSetStreamDictionary = new PdfCosStream();
 
-									cidSetStreamDictionary.InternalStream = StreamType.ListDirectory(cidSetStream);
+									cidSetStreamDictionary.InternalStream = StreamFilters.ListDirectory(cidSetStream);
 									cidSetStreamDictionary[PdfNames.Filter] = PdfNames.FlateDecode;
 
 									fontDescriptorDictionary[PdfNames.CIDSet] = cidSetStreamDictionary;

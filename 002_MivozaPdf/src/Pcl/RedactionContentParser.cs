@@ -474,14 +474,14 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        xObjectImage.InternalStream = StreamType.ListDirectory(newVisualImage.ImageStream);
+                        xObjectImage.InternalStream = StreamFilters.ListDirectory(newVisualImage.ImageStream);
                         xObjectImage[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
                         xObjectImage[Core.PdfNames.DecodeParms] = null;
                     }
                 }
                 else
                 {
-                    xObjectImage.InternalStream = StreamType.ListDirectory(newVisualImage.ImageStream);
+                    xObjectImage.InternalStream = StreamFilters.ListDirectory(newVisualImage.ImageStream);
                     xObjectImage[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
                     xObjectImage[Core.PdfNames.DecodeParms] = null;
                 }
@@ -677,7 +677,7 @@ namespace Mivoza.Pdf.Pcl
             redactScope.RebuildNode.Position = 0;
             end[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
             end[Core.PdfNames.DecodeParms] = null;
-            end.InternalStream = StreamType.ListDirectory(redactScope.RebuildNode);
+            end.InternalStream = StreamFilters.ListDirectory(redactScope.RebuildNode);
         }
     }
 }

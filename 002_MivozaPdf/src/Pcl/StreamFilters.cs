@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-   internal class StreamType
+   internal class StreamFilters
    {      
       /// <summary>
       /// Runs the filter chain and returns the decoded data in a new block stream.

@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.Redaction
 
                                 PdfCosStream mergedStream = new PdfCosStream();
                                 mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                                mergedStream.InternalStream = StreamType.ListDirectory(contentParser.RebuildNode);
+                                mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.RebuildNode);
 
                                 // Removing at start each time works because the run is contiguous.
                                 // Example: start 1, count 3 removes entries 1, 2, 3 and inserts
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.Redaction
 
                                 if (contentStream[PdfNames.Filter] != null)
                                 {
-                                    contentStream.InternalStream = StreamType.ListDirectory(contentParser.RebuildNode);
+                                    contentStream.InternalStream = StreamFilters.ListDirectory(contentParser.RebuildNode);
                                 }
                                 else
                                 {
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Redaction
 
                     PdfCosStream mergedStream = new PdfCosStream();
                     mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                    mergedStream.InternalStream = StreamType.ListDirectory(contentParser.RebuildNode);
+                    mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.RebuildNode);
 
                     for (; count > 0; count--)
                     {

@@ -503,9 +503,9 @@ namespace Mivoza.Pdf.Transforms
             {
                 output[PdfNames.Filter] = PdfNames.FlateDecode;
                 // With compression on, the stream is declared FlateDecode and wrapped by
-                // StreamType.ListDirectory. The Filter entry and the stored bytes must stay in
+                // StreamFilters.ListDirectory. The Filter entry and the stored bytes must stay in
                 // step, so one must never be changed without the other.
-                output.InternalStream = StreamType.ListDirectory(stream);
+                output.InternalStream = StreamFilters.ListDirectory(stream);
             }
             else
             {

@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Transforms
             if (compress)
             {
                 imgDictionary[PdfNames.Filter] = PdfNames.FlateDecode;
-                imgDictionary.InternalStream = StreamType.ListDirectory(newImage);
+                imgDictionary.InternalStream = StreamFilters.ListDirectory(newImage);
             }
             else
             {

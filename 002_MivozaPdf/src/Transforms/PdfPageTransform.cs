@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Transforms
 			PdfCosName opName = null;
 			if(ownerStream.Length > 16)
 			{
-				ownerStream = StreamType.ListDirectory(ownerStream);
+				ownerStream = StreamFilters.ListDirectory(ownerStream);
 				opName = PdfNames.FlateDecode;
 			}
 			if(context.ContentStreamContainer[PdfNames.Contents] != null || context is PdfPage)

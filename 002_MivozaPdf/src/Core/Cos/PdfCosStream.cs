@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Core.Cos
 					pdfStream.Position = parentSession.Position;
 				}
 				PdfBlockStream streamOut = new PdfBlockStream();
-				StreamType.RebuildQueue(pdfStream, pdfCosArray, pdfCosArray2, childName, ref streamOut);
+				StreamFilters.RebuildQueue(pdfStream, pdfCosArray, pdfCosArray2, childName, ref streamOut);
 				if (childName)
 				{
 					parentSession.Position = pdfStream.Position;
