@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.Content
 			{
 				throw new ArgumentNullException("context");
 			}
-			return ExtractPageTextFragments<XmlFileInfo>(context);
+			return ExtractPageTextFragments<StyledTextContentParser>(context);
 		}
 
 		PdfTextFragmentCollection ExtractPageTextFragments<T>(PdfContentExtractionContext context) where T : TreeNodeTree, new()

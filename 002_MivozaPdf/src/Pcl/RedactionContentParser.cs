@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// This scope is derived from common scope and contains additional information about objects in the list.
     /// </summary>
-    internal class RedactionContentParser : XmlFileInfo
+    internal class RedactionContentParser : StyledTextContentParser
     {
         private byte[] copyBuffer = new byte[16384];
         private PdfBlockStream outputStream;

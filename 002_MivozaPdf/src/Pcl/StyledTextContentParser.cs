@@ -8,13 +8,13 @@ using System.Collections.Generic;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class XmlFileInfo : TreeNodeTree
+	internal class StyledTextContentParser : TreeNodeTree
 	{
-		public XmlFileInfo()
+		public StyledTextContentParser()
 		{
 		}
 
-		internal XmlFileInfo(PdfGraphicsState initialState)
+		internal StyledTextContentParser(PdfGraphicsState initialState)
 			: base(initialState)
 		{
 		}

@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Pcl
 							state.CTM.Multiply(formMatrix);
 						}
 
-						XmlFileInfo formParser = new XmlFileInfo(state);
+						StyledTextContentParser formParser = new StyledTextContentParser(state);
 
 						// The parent link lets lookups inside the form fall back to the enclosing
 						// resources. It is cleared and the resources are put back after parsing,

@@ -22,7 +22,7 @@ internal class ViewStream : PdfContentParser {
 	internal ViewStream(PdfGraphicsState state)
 		: base(state) {
 		visualObjects = new List<PdfVisualObject>();
-		textParser = new XmlFileInfo(state);
+		textParser = new StyledTextContentParser(state);
 		currentPath = new List<PdfPathItem>();
 		openForms = new List<PdfCosStream>();
 	}
@@ -732,7 +732,7 @@ internal class ViewStream : PdfContentParser {
 		currentPath = new List<PdfPathItem>();
 	}
 
-	private XmlFileInfo textParser;
+	private StyledTextContentParser textParser;
 	private List<PdfPathItem> currentPath;
 	private List<PdfVisualObject> visualObjects;
 	private List<PdfCosStream> openForms;
