@@ -1234,13 +1234,13 @@ namespace Mivoza.Pdf.Graphics
             // Automatic rendering mode is resolved from which of pen and brush is present, so a
             // font left on Automatic follows the colours passed in.
             if (renderMode == (int)PdfTextRenderingMode.Default)
-                renderMode = SymbolEventArgs.DisconnectWindow(pen, brush);
+                renderMode = TextLayoutUtility.DisconnectWindow(pen, brush);
 
             byte[] fontGlyphs = font.LoadDrive(text);
 
             // x and y are passed by reference and shifted for alignment. Every later position,
             // including decorations, is measured from the aligned point.
-            SymbolEventArgs.RebuildBookmark(text, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
+            TextLayoutUtility.RebuildBookmark(text, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
 
             PdfContentStreamUtility.SplitQueue(this.pdfStream.InternalStream, fontGlyphs, fontResourceName, font.Size, renderMode, x, y, rotation);
 
@@ -1350,15 +1350,15 @@ namespace Mivoza.Pdf.Graphics
             int renderMode = (int)appearanceOptions.Font.TextRenderingMode;
 
             if (renderMode == (int)PdfTextRenderingMode.Default)
-                renderMode = SymbolEventArgs.DisconnectWindow(appearanceOptions.Pen, appearanceOptions.Brush);
+                renderMode = TextLayoutUtility.DisconnectWindow(appearanceOptions.Pen, appearanceOptions.Brush);
 
             // The text is split into lines for the layout width, then trimmed to what fits.
             // textHeight comes back from the second call and places the first baseline.
-            List<string> strLines = SymbolEventArgs.UncheckDirectory(text, appearanceOptions.Font, layoutOptions);
+            List<string> strLines = TextLayoutUtility.UncheckDirectory(text, appearanceOptions.Font, layoutOptions);
 
             double textHeight = 0.0;
 
-            strLines = SymbolEventArgs.CopyMemory(strLines, appearanceOptions, layoutOptions, out textHeight);
+            strLines = TextLayoutUtility.CopyMemory(strLines, appearanceOptions, layoutOptions, out textHeight);
 
             if (strLines.Count > 0)
             {
@@ -1372,7 +1372,7 @@ namespace Mivoza.Pdf.Graphics
 
                 // The block start is moved down by textHeight and turned by the rotation. The text
                 // object starts on the first line's baseline, not on the top of the block.
-                SymbolEventArgs.InsertMethod(ref calcBlockStartX, ref calcBlockStartY, 0.0, textHeight, layoutOptions.Rotation);
+                TextLayoutUtility.InsertMethod(ref calcBlockStartX, ref calcBlockStartY, 0.0, textHeight, layoutOptions.Rotation);
 
                 double lineHeight = 0.0;
 
@@ -1793,7 +1793,7 @@ namespace Mivoza.Pdf.Graphics
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
 
                     if (renderingMode == (int)PdfTextRenderingMode.Default)
-                        renderingMode = SymbolEventArgs.DisconnectWindow(null, textBlock.TextColor);
+                        renderingMode = TextLayoutUtility.DisconnectWindow(null, textBlock.TextColor);
 
                     // The rendering mode is set per block, because blocks in one line can differ
                     // in font and colour.
@@ -1971,7 +1971,7 @@ namespace Mivoza.Pdf.Graphics
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
 
                     if (renderingMode == (int)PdfTextRenderingMode.Default)
-                        renderingMode = SymbolEventArgs.DisconnectWindow(null, textBlock.TextColor);
+                        renderingMode = TextLayoutUtility.DisconnectWindow(null, textBlock.TextColor);
 
                     PdfContentStreamUtility.GenerateMenu(this.pdfStream.InternalStream, renderingMode);
 

@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Pcl
             // mapping from standard fonts to TrueType fonts for Japanese/Korean/etc. languages
             if (!string.IsNullOrEmpty(designSettings))
             {
-                int buildLayoutModel = SymbolEventArgs.RebuildQueue(designSettings);
+                int buildLayoutModel = TextLayoutUtility.RebuildQueue(designSettings);
 
                 switch (buildLayoutModel)
                 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class SymbolEventArgs
+	internal class TextLayoutUtility
 	{
 		/// <summary>
 		/// Picks a script class from the text: 1 for any character above 255, 2 for Hangul (stops
