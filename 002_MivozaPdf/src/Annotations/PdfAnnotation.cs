@@ -993,13 +993,13 @@ namespace Mivoza.Pdf.Annotations
                 // it, later content would inherit the clip and transform.
                 stream.InsertMethod(" q\n");
 
-                TemplateSettings.ProcessAspect(stream, new double[] { xOffset, yOffset, width, height });
+                PdfTokenWriter.ProcessAspect(stream, new double[] { xOffset, yOffset, width, height });
 
                 // Clips to the annotation rectangle so appearance content outside its box is not
                 // painted onto the page.
                 stream.InsertMethod(" re W n\n");
 
-                TemplateSettings.ProcessAspect(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
+                PdfTokenWriter.ProcessAspect(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
 
                 stream.InsertMethod(" cm\n");
 

@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // This "gs" must come before any drawing so that the border, the background and
                 // the text all pick up the same CA/ca value.
-                TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Opacity gs\r\n");
+                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Opacity gs\r\n");
             }
 
             // The offsets are all zero when no border is drawn. Otherwise each one equals the
@@ -627,11 +627,11 @@ namespace Mivoza.Pdf.Annotations
 
             // The text is wrapped in a /Tx marked-content section and a BT/ET text object. These
             // must stay paired with the "ET\nEMC\n" written at the end.
-            TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
 
             string textColorAppearance = this.CreateDefaultAppearanceString(fontWithNewSize, this.TextColor);
-            TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, textColorAppearance);
-            TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "\n");
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, textColorAppearance);
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "\n");
 
             // Process wrapping
             List<string> lines = null;
@@ -671,20 +671,20 @@ namespace Mivoza.Pdf.Annotations
                 // Td moves relative to the previous line start. The x offset is applied once, and
                 // later lines get 0 because previousOffsetX cancels it, while y steps down by one
                 // line height, for example -14.4 at size 12.
-                TemplateSettings.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
-                TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
+                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
 
                 // Trailing CR/LF characters are removed before encoding, so that line breaks are
                 // not drawn as glyphs.
                 byte[] line = fontResult.LoadDrive(lines[lineNumber].TrimEnd('\r', '\n'));
                 this.appearance.Graphics.ProcessAspect.InternalStream.Write(line, 0, line.Length);
-                TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
 
                 previousOffsetX = secondTextOffsetX;
                 textdeltaY      = -fontWithNewSize.Size * lineSpacingFactor;
             }
 
-            TemplateSettings.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
             // The form is compressed and closed only after every operator has been written, so
             // nothing may be appended after this call.
             this.appearance.Graphics.CompressAndClose();

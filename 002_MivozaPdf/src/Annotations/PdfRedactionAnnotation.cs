@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Annotations
 			appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 
 			appearanceStream.InternalStream = new PdfBlockStream();
-			TemplateSettings.InsertMethod(appearanceStream.InternalStream, setGS);
+			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, setGS);
 
 			double wid = this.BorderWidth;
 
@@ -306,23 +306,23 @@ namespace Mivoza.Pdf.Annotations
 			if ((this.BorderColor != null) && (wid > 0.0))
 			{
 				int cPos = this.BorderColor.BuildOutline(doubleBuffer, 0);
-				TemplateSettings.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, true);
+				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, true);
 				drawPos = 2;
 			}
 
 			if (wid > 0.0)
 			{
-				TemplateSettings.ProcessAspect(appearanceStream.InternalStream, new double[] { wid }); //Set the line width to the appropriate width
-				TemplateSettings.InsertMethod(appearanceStream.InternalStream, "w\n");
+				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { wid }); //Set the line width to the appropriate width
+				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "w\n");
 			}
 
 			// The rectangle is inset by half the line width on each side so a stroke centred on
 			// the path stays inside the BBox; with width 100, height 50 and wid 4 it is drawn at
 			// 2,2 sized 96 by 46.
-			TemplateSettings.ProcessAspect(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
-			TemplateSettings.InsertMethod(appearanceStream.InternalStream, "re\n"); //append rectangle
+			PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
+			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "re\n"); //append rectangle
 
-			TemplateSettings.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
+			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			
 			appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
 			
@@ -395,8 +395,8 @@ namespace Mivoza.Pdf.Annotations
 
 				// Scales the overlay form so its own size maps onto the box; a form 50 wide drawn
 				// into a box 100 wide gets a factor of 2.
-				TemplateSettings.ProcessAspect(appearanceStream.InternalStream, new double[] { width / overlayAppearance.Width, 0.0, 0.0, height / overlayAppearance.Height, 0.0, 0.0 }); // scale
-				TemplateSettings.InsertMethod(appearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
+				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { width / overlayAppearance.Width, 0.0, 0.0, height / overlayAppearance.Height, 0.0, 0.0 }); // scale
+				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
 			}
 			else
 			{
@@ -408,14 +408,14 @@ namespace Mivoza.Pdf.Annotations
 				if (this.OverlayInteriorColor != null)
 				{
 					int cPos = this.OverlayInteriorColor.BuildOutline(doubleBuffer, 0);
-					TemplateSettings.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, false);
+					PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, false);
 					drawPos++;
 				}
 
-				TemplateSettings.ProcessAspect(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
-				TemplateSettings.InsertMethod(appearanceStream.InternalStream, "re\n"); //append rectangle
+				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
+				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "re\n"); //append rectangle
 				
-				TemplateSettings.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
+				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			}
 
 			appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);

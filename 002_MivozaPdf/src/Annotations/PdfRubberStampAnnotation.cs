@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Annotations
 			form.InternalStream = new PdfBlockStream();
 			// The gs operator, when present, is written first so it applies to the frame and the
 			// text alike.
-			TemplateSettings.InsertMethod(form.InternalStream, opacityCommand);
+			PdfTokenWriter.InsertMethod(form.InternalStream, opacityCommand);
 
 			// calculate attributes for box array
 			double[] bookmarkList = this.ListFunction.ConvertToDoubleArray();

@@ -758,7 +758,7 @@ namespace Mivoza.Pdf.Core
 			// The stored version is a name such as "/1.4". The leading slash is dropped before it
 			// is written into the header.
 			text = text.Substring(1);
-			TemplateSettings.RebuildQueue(stream, text);
+			PdfTokenWriter.RebuildQueue(stream, text);
 		}
 
 		private PdfWriteContext WriteObjects(Stream stream, PdfSecurityHandler handler, bool compressObjects)
@@ -845,12 +845,12 @@ namespace Mivoza.Pdf.Core
 		{
 			long position = output.ListDirectory.Position;
 			string header = string.Format(CultureInfo.InvariantCulture, "xref\r\n0 {0}\r\n", output.ShowFunction.Length);
-			TemplateSettings.InsertMethod(output.ListDirectory, header);
-			TemplateSettings.InsertMethod(output.ListDirectory, "0000000000 65535 f\r\n");
+			PdfTokenWriter.InsertMethod(output.ListDirectory, header);
+			PdfTokenWriter.InsertMethod(output.ListDirectory, "0000000000 65535 f\r\n");
 			for (int i = 1; i < output.ShowFunction.Length; i++)
 			{
 				string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ShowFunction[i]);
-				TemplateSettings.InsertMethod(output.ListDirectory, entry);
+				PdfTokenWriter.InsertMethod(output.ListDirectory, entry);
 			}
 			return position;
 		}
@@ -867,7 +867,7 @@ namespace Mivoza.Pdf.Core
 			// stream dictionary carries the trailer keys instead.
 			if (previousXref >= 0 && !useXrefStream)
 			{
-				TemplateSettings.InsertMethod(output.ListDirectory, "trailer\r\n");
+				PdfTokenWriter.InsertMethod(output.ListDirectory, "trailer\r\n");
 				PdfCosDictionary trailer = new PdfCosDictionary();
 				trailer[PdfNames.Size] = new PdfCosNumber(output.ShowFunction.Length);
 				trailer[PdfNames.Root] = catalog;
@@ -915,9 +915,9 @@ namespace Mivoza.Pdf.Core
 				output.TestToolbox = new PdfNullSecurityHandler();
 				xrefStream.UncheckConfig(output, 0L);
 			}
-			TemplateSettings.InsertMethod(output.ListDirectory, "\r\nstartxref\r\n");
-			TemplateSettings.ProcessAspect(output.ListDirectory, new double[] { xrefPosition });
-			TemplateSettings.InsertMethod(output.ListDirectory, "\r\n%%EOF\r\n");
+			PdfTokenWriter.InsertMethod(output.ListDirectory, "\r\nstartxref\r\n");
+			PdfTokenWriter.ProcessAspect(output.ListDirectory, new double[] { xrefPosition });
+			PdfTokenWriter.InsertMethod(output.ListDirectory, "\r\n%%EOF\r\n");
 		}
 
 		internal PdfWriteContext HideAssembly(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
@@ -1047,7 +1047,7 @@ namespace Mivoza.Pdf.Core
 			long position = output.ListDirectory.Position;
 			if (!useXrefStream)
 			{
-				TemplateSettings.InsertMethod(output.ListDirectory, "xref\n");
+				PdfTokenWriter.InsertMethod(output.ListDirectory, "xref\n");
 				for (int i = 1; i < output.ShowFunction.Length; i++)
 				{
 					if (output.ShowFunction[i] != 0)
@@ -1058,11 +1058,11 @@ namespace Mivoza.Pdf.Core
 							count++;
 						}
 						string section = string.Format(CultureInfo.InvariantCulture, "{0} {1}\n", i, count);
-						TemplateSettings.InsertMethod(output.ListDirectory, section);
+						PdfTokenWriter.InsertMethod(output.ListDirectory, section);
 						for (int k = i; k < i + count; k++)
 						{
 							string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ShowFunction[k]);
-							TemplateSettings.InsertMethod(output.ListDirectory, entry);
+							PdfTokenWriter.InsertMethod(output.ListDirectory, entry);
 						}
 						// The loop's own i++ also skips the zero entry that ended the run, so each
 						// contiguous run of written objects becomes one subsection.
@@ -1073,7 +1073,7 @@ namespace Mivoza.Pdf.Core
 				// subsection keeps the section well formed.
 				if (output.ListDirectory.Position - position <= 5)
 				{
-					TemplateSettings.InsertMethod(output.ListDirectory, "0 0\n");
+					PdfTokenWriter.InsertMethod(output.ListDirectory, "0 0\n");
 				}
 			}
 			return position;

@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Forms
 
             resources[PdfNames.ProcSet] = procSet;
 
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
 
             var dsz = RegisterVector(Font, TextColor);
 
@@ -150,8 +150,8 @@ namespace Mivoza.Pdf.Forms
                 Font.Size = 0;
             }
 
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, dsz);
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, dsz);
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "\n");
 
             // Centres the text vertically. For example, height 20 and BuildOutline 12 give ty 4; a
             // negative result is clamped to 1.
@@ -166,16 +166,16 @@ namespace Mivoza.Pdf.Forms
             // a border of 3 gives 6.
             var tx = System.Math.Max(borders[0] * 2d, 2d);
 
-            TemplateSettings.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, new double[] { tx, ty });
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+            PdfTokenWriter.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, new double[] { tx, ty });
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
 
             // The item's display name is drawn, not its export value.
             var ts = Font.LoadDrive(BuildTreeNode.SelectedItem.Name);
 
             appearance.Graphics.ProcessAspect.InternalStream.Write(ts, 0, ts.Length);
 
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
 
             appearance.Graphics.CompressAndClose();
         }

@@ -696,7 +696,7 @@ namespace Mivoza.Pdf.Forms
             filter.ShowFunction = new long[2];
 
             // header
-            TemplateSettings.InsertMethod(stream, "%FDF-1.2\n");
+            PdfTokenWriter.InsertMethod(stream, "%FDF-1.2\n");
 
             // build document dictionary.
             PdfCosDictionaryContainer dictionary = new PdfCosDictionaryContainer();
@@ -736,7 +736,7 @@ namespace Mivoza.Pdf.Forms
             dictionary.UncheckConfig(filter, 1);
 
             // trailer
-            TemplateSettings.InsertMethod(stream, "trailer\n<</Root 1 0 R>>\n");
+            PdfTokenWriter.InsertMethod(stream, "trailer\n<</Root 1 0 R>>\n");
 
             stream.Flush();
         }

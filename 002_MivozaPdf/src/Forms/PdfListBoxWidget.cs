@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Forms
                     }
                 }
 
-                Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\n");
 
                 // draw highlight if selected
                 if (AllocateClient.SelectedIndex != -1)
@@ -199,13 +199,13 @@ namespace Mivoza.Pdf.Forms
                     appearance.Graphics.DrawRectangle(brush, 0, highlightTop, width, lineHeight);
                 }
 
-                Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "BT\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "BT\n");
 
                 var tc1 = RegisterVector(Font, TextColor);
 
-                Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, tc1);
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, tc1);
 
-                Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "\n");
 
                 // Only the first Td is absolute and uses at least 2 units of left inset. Td
                 // offsets are relative, so later moves have no x shift.
@@ -213,15 +213,15 @@ namespace Mivoza.Pdf.Forms
 
                 for (int i = startIndex; i <= endIndex; i++)
                 {
-                    Pcl.TemplateSettings.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, offset, y);
+                    Pcl.PdfTokenWriter.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, offset, y);
 
-                    Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
 
                     var utf8Bytes = Font.LoadDrive(AllocateClient.Items[i].Name);
 
                     appearance.Graphics.ProcessAspect.InternalStream.Write(utf8Bytes, 0, utf8Bytes.Length);
 
-                    Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
 
                     offset = 0;
                     // Each later move goes one line pitch down relative to the previous line.
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Forms
 
                 // This closes the text object and the /Tx marked content opened above. It must be
                 // written before the stream is compressed.
-                Pcl.TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
 
                 appearance.Graphics.CompressAndClose();
             }

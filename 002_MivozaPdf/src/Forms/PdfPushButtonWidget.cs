@@ -514,7 +514,7 @@ namespace Mivoza.Pdf.Forms
 
             resources[PdfNames.ProcSet] = procsets;
 
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "BT\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "BT\n");
 
             var colorOperator = RegisterVector(currendFont, TextColor);
 
@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.Forms
                 colorOperator = RegisterVector(currendFont, TextColor);
             }
 
-            TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, colorOperator + "\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, colorOperator + "\n");
             
             // The caption is centred vertically. When the line is taller than the box it is pinned
             // one unit above the bottom instead of going negative; for example a height of 8 and a
@@ -644,16 +644,16 @@ namespace Mivoza.Pdf.Forms
             // this block only.
             if (this.IconLayout != PdfPushButtonIconLayout.IconOnly)
             {
-                TemplateSettings.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, new double[] { textOffsetX, textOffsetY });
-                TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                PdfTokenWriter.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, new double[] { textOffsetX, textOffsetY });
+                PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
 
                 var stringBytes = currendFont.LoadDrive(text);
 
                 appearance.Graphics.ProcessAspect.InternalStream.Write(stringBytes, 0, stringBytes.Length);
 
-                TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
 
-                TemplateSettings.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\n");
+                PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\n");
             }
 
             // This must come last, because later writes to the content stream would not be part of

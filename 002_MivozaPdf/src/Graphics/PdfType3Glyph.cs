@@ -41,13 +41,13 @@ namespace Mivoza.Pdf.Graphics
             _g.ProcessAspect.InternalStream = new PdfBlockStream();
             if (coloredGlyph)
             {
-                TemplateSettings.ProcessAspect((Stream)_g.ProcessAspect.InternalStream, new double[] { size.Width });
-                TemplateSettings.InsertMethod(_g.ProcessAspect.InternalStream, " 0 d0\n");
+                PdfTokenWriter.ProcessAspect((Stream)_g.ProcessAspect.InternalStream, new double[] { size.Width });
+                PdfTokenWriter.InsertMethod(_g.ProcessAspect.InternalStream, " 0 d0\n");
             }
             else
             {
-                TemplateSettings.ProcessAspect((Stream)_g.ProcessAspect.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
-                TemplateSettings.InsertMethod(_g.ProcessAspect.InternalStream, " d1\n");
+                PdfTokenWriter.ProcessAspect((Stream)_g.ProcessAspect.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
+                PdfTokenWriter.InsertMethod(_g.ProcessAspect.InternalStream, " d1\n");
 
             }
 

@@ -298,11 +298,11 @@ namespace Mivoza.Pdf.Pcl
 
                 if (this.extractionDepth > 0)
                 {
-                    TemplateSettings.InsertMethod(this.outputStream, "\nBI\n");
+                    PdfTokenWriter.InsertMethod(this.outputStream, "\nBI\n");
 
                     imageDictionary.PrintReference(this.outputWriter, 0);
 
-                    TemplateSettings.InsertMethod(this.outputStream, "\nID");
+                    PdfTokenWriter.InsertMethod(this.outputStream, "\nID");
                 }
 
                 // One whitespace byte follows ID. A CR LF pair counts as a single separator.
@@ -562,7 +562,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (this.extractionDepth == 0)
                         {
-                            TemplateSettings.InsertMethod(this.outputStream, "\n");
+                            PdfTokenWriter.InsertMethod(this.outputStream, "\n");
 
                             int cIndex = this.graphicsState.Count;
 
@@ -582,7 +582,7 @@ namespace Mivoza.Pdf.Pcl
                             {
                                 this.WriteGraphicsState(this.outputStream, stack[t]);
 
-                                TemplateSettings.InsertMethod(this.outputStream, "q\n");
+                                PdfTokenWriter.InsertMethod(this.outputStream, "q\n");
                             }
 
                             for (int z = 0; z < stack.Count; z++)
@@ -598,22 +598,22 @@ namespace Mivoza.Pdf.Pcl
                             // object. The text matrix is repeated after it because BT resets it.
                             if (this.insideTextObject)
                             {
-                                TemplateSettings.InsertMethod(this.outputStream, "BT\n");
+                                PdfTokenWriter.InsertMethod(this.outputStream, "BT\n");
 
                                 if (!string.IsNullOrEmpty(gs.FontDictionaryID))
                                 {
-                                    TemplateSettings.InsertMethod(this.outputStream, gs.FontDictionaryID + " ");
+                                    PdfTokenWriter.InsertMethod(this.outputStream, gs.FontDictionaryID + " ");
 
-                                    TemplateSettings.ProcessAspect(this.outputStream, new double[1] { gs.FontSize });
+                                    PdfTokenWriter.ProcessAspect(this.outputStream, new double[1] { gs.FontSize });
 
-                                    TemplateSettings.InsertMethod(this.outputStream, "Tf\n");
+                                    PdfTokenWriter.InsertMethod(this.outputStream, "Tf\n");
                                 }
 
-                                TemplateSettings.ListDirectory(this.outputStream, new long[1] { (int)gs.TextRenderingMode });
+                                PdfTokenWriter.ListDirectory(this.outputStream, new long[1] { (int)gs.TextRenderingMode });
 
-                                TemplateSettings.InsertMethod(this.outputStream, "Tr\n");
+                                PdfTokenWriter.InsertMethod(this.outputStream, "Tr\n");
 
-                                TemplateSettings.ProcessAspect(this.outputStream, new double[6]
+                                PdfTokenWriter.ProcessAspect(this.outputStream, new double[6]
                                 {
                                     gs.Tm.M11,
                                     gs.Tm.M12,
@@ -623,7 +623,7 @@ namespace Mivoza.Pdf.Pcl
                                     gs.Tm.TY
                                 });
 
-                                TemplateSettings.InsertMethod(this.outputStream, "Tm\n");
+                                PdfTokenWriter.InsertMethod(this.outputStream, "Tm\n");
                             }
                         }
                     }
@@ -658,18 +658,18 @@ namespace Mivoza.Pdf.Pcl
                 {
                     if (insideTextObject)
                     {
-                        TemplateSettings.InsertMethod(this.outputStream, "ET\n");
+                        PdfTokenWriter.InsertMethod(this.outputStream, "ET\n");
                     }
 
                     // EMC is written before the Q operators so the marked content closes inside
                     // the same q level it opened in. The Q count is the stack size less the
                     // initial state, which matches the q operators written when the layer started.
                     // ET comes first so a text object opened for the layer is closed before EMC.
-                    TemplateSettings.InsertMethod(this.outputStream, "\nEMC\n");
+                    PdfTokenWriter.InsertMethod(this.outputStream, "\nEMC\n");
 
                     for (int za = 0; za < this.graphicsState.Count - 1; za++)
                     {
-                        TemplateSettings.InsertMethod(this.outputStream, "Q\n");
+                        PdfTokenWriter.InsertMethod(this.outputStream, "Q\n");
                     }
                 }
 
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     if (doubleOperands[0] > 0)
                     {
-                        TemplateSettings.ProcessAspect(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
+                        PdfTokenWriter.ProcessAspect(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
 
                     for (int za = 0; za < objectOperands.Count; za++)
@@ -712,13 +712,13 @@ namespace Mivoza.Pdf.Pcl
 
                     if (doubleOperands[0] > 0)
                     {
-                        TemplateSettings.ProcessAspect(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
+                        PdfTokenWriter.ProcessAspect(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
                 }
 
                 string operatorName = PdfContentStreamOperator.UpdateDatabase(op);
 
-                TemplateSettings.InsertMethod(this.outputStream, operatorName + "\n");
+                PdfTokenWriter.InsertMethod(this.outputStream, operatorName + "\n");
             }
         }
 
@@ -788,22 +788,22 @@ namespace Mivoza.Pdf.Pcl
 
             PdfContentStreamUtility.QuoteOptions(stream, state.DashPattern, state.DashPhase);
 
-            TemplateSettings.InsertMethod(stream, "BT\n");
+            PdfTokenWriter.InsertMethod(stream, "BT\n");
 
             if (!string.IsNullOrEmpty(state.FontDictionaryID))
             {
-                TemplateSettings.InsertMethod(stream, state.FontDictionaryID + " ");
+                PdfTokenWriter.InsertMethod(stream, state.FontDictionaryID + " ");
 
-                TemplateSettings.ProcessAspect(stream, new double[1] { state.FontSize });
+                PdfTokenWriter.ProcessAspect(stream, new double[1] { state.FontSize });
 
-                TemplateSettings.InsertMethod(stream, "Tf\n");
+                PdfTokenWriter.InsertMethod(stream, "Tf\n");
             }
 
-            TemplateSettings.ListDirectory(stream, new long[1] { (int)state.TextRenderingMode });
+            PdfTokenWriter.ListDirectory(stream, new long[1] { (int)state.TextRenderingMode });
 
-            TemplateSettings.InsertMethod(stream, "Tr\n");
+            PdfTokenWriter.InsertMethod(stream, "Tr\n");
 
-            TemplateSettings.ProcessAspect(stream, new double[6]
+            PdfTokenWriter.ProcessAspect(stream, new double[6]
             {
                 state.Tm.M11,
                 state.Tm.M12,
@@ -813,9 +813,9 @@ namespace Mivoza.Pdf.Pcl
                 state.Tm.TY
             });
 
-            TemplateSettings.InsertMethod(stream, "Tm\n");
+            PdfTokenWriter.InsertMethod(stream, "Tm\n");
 
-            TemplateSettings.InsertMethod(stream, "ET\n");
+            PdfTokenWriter.InsertMethod(stream, "ET\n");
         }
     }
 }

@@ -53,10 +53,10 @@ namespace Mivoza.Pdf.Pcl
 			{
 				saveContextID = syncObjectAvailable.ProcessAspect;
 				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
-				TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
 				IncreaseProject(syncObjectAvailable, PrintCondition);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
 				// The length is the number of bytes the callback writes between the two positions;
 				// for example, offsets 500 and 820 give 320.
 				long position = syncObjectAvailable.ListDirectory.Position;
@@ -65,8 +65,8 @@ namespace Mivoza.Pdf.Pcl
 					parentMessage(valuesSet, syncObjectAvailable, PrintCondition);
 				}
 				long position2 = syncObjectAvailable.ListDirectory.Position;
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
 				PdfCosIndirectObject contextFactory = this[PdfNames.Length] as PdfCosIndirectObject;
 				PdfCosNumber pdfCosNumber = contextFactory.ProcessNetwork as PdfCosNumber;
 				pdfCosNumber.Value = position2 - position;

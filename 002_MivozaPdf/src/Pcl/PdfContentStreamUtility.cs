@@ -423,64 +423,64 @@ namespace Mivoza.Pdf.Pcl
             // content stays inside the page.
             if (angle == 0)
             {
-                TemplateSettings.InsertMethod(stream, "1 0 0 1 ");
-                TemplateSettings.ProcessAspect(stream, x, height);
-                TemplateSettings.InsertMethod(stream, "cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
+                PdfTokenWriter.ProcessAspect(stream, x, height);
+                PdfTokenWriter.InsertMethod(stream, "cm\n");
                 // The last flip makes y point downwards, the orientation the emulator draws in.
-                TemplateSettings.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
             }
 
             if (angle == 90)
             {
-                TemplateSettings.InsertMethod(stream, "1 0 0 1 ");
-                TemplateSettings.ProcessAspect(stream, x, y);
-                TemplateSettings.InsertMethod(stream, "cm\n");
-                TemplateSettings.InsertMethod(stream, "0 1 -1 0 0 0 cm\n");
-                TemplateSettings.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
+                PdfTokenWriter.ProcessAspect(stream, x, y);
+                PdfTokenWriter.InsertMethod(stream, "cm\n");
+                PdfTokenWriter.InsertMethod(stream, "0 1 -1 0 0 0 cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
             }
 
             if (angle == 180)
             {
-                TemplateSettings.InsertMethod(stream, "1 0 0 1 ");
-                TemplateSettings.ProcessAspect(stream, width, y);
-                TemplateSettings.InsertMethod(stream, "cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
+                PdfTokenWriter.ProcessAspect(stream, width, y);
+                PdfTokenWriter.InsertMethod(stream, "cm\n");
                 // Unlike the other cases, 180 mirrors x with no extra y flip; the result equals
                 // rotating a y-down system by 180°.
-                TemplateSettings.InsertMethod(stream, "-1 0 0 1 0 0 cm\n");
+                PdfTokenWriter.InsertMethod(stream, "-1 0 0 1 0 0 cm\n");
             }
 
             if ((angle == 270) || (angle == -90))
             {
-                TemplateSettings.InsertMethod(stream, "1 0 0 1 ");
-                TemplateSettings.ProcessAspect(stream, width, height);
-                TemplateSettings.InsertMethod(stream, "cm\n");
-                TemplateSettings.InsertMethod(stream, "0 -1 1 0 0 0 cm\n");
-                TemplateSettings.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
+                PdfTokenWriter.ProcessAspect(stream, width, height);
+                PdfTokenWriter.InsertMethod(stream, "cm\n");
+                PdfTokenWriter.InsertMethod(stream, "0 -1 1 0 0 0 cm\n");
+                PdfTokenWriter.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
             }
         }
 
         internal static void SelectWindow(Stream stream, double width)
         {
-            TemplateSettings.ProcessAspect(stream, width);
-            TemplateSettings.InsertMethod(stream, "w\n");
+            PdfTokenWriter.ProcessAspect(stream, width);
+            PdfTokenWriter.InsertMethod(stream, "w\n");
         }
 
         internal static void ProcessToolbar(Stream stream, double miterLimit)
         {
-            TemplateSettings.ProcessAspect(stream, miterLimit);
-            TemplateSettings.InsertMethod(stream, "M\n");
+            PdfTokenWriter.ProcessAspect(stream, miterLimit);
+            PdfTokenWriter.InsertMethod(stream, "M\n");
         }
 
         internal static void ConnectConnection(Stream stream, int lineCap)
         {
-            TemplateSettings.ProcessAspect(stream, lineCap);
-            TemplateSettings.InsertMethod(stream, "J\n");
+            PdfTokenWriter.ProcessAspect(stream, lineCap);
+            PdfTokenWriter.InsertMethod(stream, "J\n");
         }
 
         internal static void BuildOutline(Stream stream, int lineJoin)
         {
-            TemplateSettings.ProcessAspect(stream, lineJoin);
-            TemplateSettings.InsertMethod(stream, "j\n");
+            PdfTokenWriter.ProcessAspect(stream, lineJoin);
+            PdfTokenWriter.InsertMethod(stream, "j\n");
         }
 
         internal static void QuoteOptions(Stream stream, double[] dash, double phase)
@@ -489,68 +489,68 @@ namespace Mivoza.Pdf.Pcl
             // through the array writer instead.
             if (dash == null)
             {
-                TemplateSettings.InsertMethod(stream, "[] 0 d\n");
+                PdfTokenWriter.InsertMethod(stream, "[] 0 d\n");
             }
             else
             {
-                TemplateSettings.InsertMethod(stream, "[");
-                TemplateSettings.ProcessAspect(stream, dash);
-                TemplateSettings.InsertMethod(stream, "] ");
-                TemplateSettings.ProcessAspect(stream, phase);
-                TemplateSettings.InsertMethod(stream, "d\n");
+                PdfTokenWriter.InsertMethod(stream, "[");
+                PdfTokenWriter.ProcessAspect(stream, dash);
+                PdfTokenWriter.InsertMethod(stream, "] ");
+                PdfTokenWriter.ProcessAspect(stream, phase);
+                PdfTokenWriter.InsertMethod(stream, "d\n");
             }
         }
 
         internal static void ConnectResource(Stream stream, double scaleX, double shearY, double shearX, double scaleY, double transateX, double translateY)
         {
-            TemplateSettings.ProcessAspect(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
-            TemplateSettings.InsertMethod(stream, "cm\n");
+            PdfTokenWriter.ProcessAspect(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
+            PdfTokenWriter.InsertMethod(stream, "cm\n");
         }
 
         internal static void LoadDrive(Stream stream, string parameterName)
         {
-            TemplateSettings.InsertMethod(stream, parameterName);
-            TemplateSettings.InsertMethod(stream, " gs\n");
+            PdfTokenWriter.InsertMethod(stream, parameterName);
+            PdfTokenWriter.InsertMethod(stream, " gs\n");
         }
 
         internal static void CloneVector(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "q\n");
+            PdfTokenWriter.InsertMethod(stream, "q\n");
         }
 
         internal static void JoinTreeNode(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "Q\n");
+            PdfTokenWriter.InsertMethod(stream, "Q\n");
         }
 
         internal static void CleanIcon(Stream stream)
         {
             // The n after W ends the path without painting it, so the clip takes effect without
             // drawing an outline.
-            TemplateSettings.InsertMethod(stream, "W\nn\n");
+            PdfTokenWriter.InsertMethod(stream, "W\nn\n");
         }
 
         internal static void HideAssembly(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "W*\nn\n");
+            PdfTokenWriter.InsertMethod(stream, "W*\nn\n");
         }
 
         internal static void EnableClient(Stream stream, string resourceKey)
         {
-            TemplateSettings.InsertMethod(stream, resourceKey);
-            TemplateSettings.InsertMethod(stream, " CS\n");
+            PdfTokenWriter.InsertMethod(stream, resourceKey);
+            PdfTokenWriter.InsertMethod(stream, " CS\n");
         }
 
         internal static void ClearXmlFile(Stream stream, string resourceKey)
         {
-            TemplateSettings.InsertMethod(stream, resourceKey);
-            TemplateSettings.InsertMethod(stream, " cs\n");
+            PdfTokenWriter.InsertMethod(stream, resourceKey);
+            PdfTokenWriter.InsertMethod(stream, " cs\n");
         }
 
         internal static void TestSymbol(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
-            TemplateSettings.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
-            TemplateSettings.InsertMethod(stream, colorSpace.StrokeOperator + "\n");
+            PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
+            PdfTokenWriter.InsertMethod(stream, colorSpace.StrokeOperator + "\n");
         }
 
         internal static void AddForm(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
@@ -559,109 +559,109 @@ namespace Mivoza.Pdf.Pcl
             // a coloured pattern only the name, and with neither present SCN is written bare.
             if (colorComponents != null)
             {
-                TemplateSettings.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
+                PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
             }
 
             if (patternCode != null)
             {
-                TemplateSettings.InsertMethod(stream, patternCode + " ");
+                PdfTokenWriter.InsertMethod(stream, patternCode + " ");
             }
 
-            TemplateSettings.InsertMethod(stream, "SCN\n");
+            PdfTokenWriter.InsertMethod(stream, "SCN\n");
         }
 
         internal static void LoadRegistry(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
-            TemplateSettings.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
-            TemplateSettings.InsertMethod(stream, colorSpace.FillOperator + "\n");
+            PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
+            PdfTokenWriter.InsertMethod(stream, colorSpace.FillOperator + "\n");
         }
 
         internal static void UncheckConfig(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
         {
             if (colorComponents != null)
             {
-                TemplateSettings.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
+                PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
             }
 
             if (patternCode != null)
             {
-                TemplateSettings.InsertMethod(stream, patternCode + " ");
+                PdfTokenWriter.InsertMethod(stream, patternCode + " ");
             }
 
-            TemplateSettings.InsertMethod(stream, "scn\n");
+            PdfTokenWriter.InsertMethod(stream, "scn\n");
         }
 
         // Graphics operators..................................................................
 
         internal static void SearchNode(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "S\n");
+            PdfTokenWriter.InsertMethod(stream, "S\n");
         }
 
         internal static void ProcessComponent(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "f\n");
+            PdfTokenWriter.InsertMethod(stream, "f\n");
         }
 
         internal static void NavigateEmulator(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "f*\n");
+            PdfTokenWriter.InsertMethod(stream, "f*\n");
         }
 
         internal static void BuildReference(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "B\n");
+            PdfTokenWriter.InsertMethod(stream, "B\n");
         }
 
         internal static void ProcessNetwork(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "B*\n");
+            PdfTokenWriter.InsertMethod(stream, "B*\n");
         }
 
         internal static void PrintCondition(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "n\n");
+            PdfTokenWriter.InsertMethod(stream, "n\n");
         }
 
         internal static void FormatDisk(Stream stream, string shadingName)
         {
-            TemplateSettings.InsertMethod(stream, shadingName);
-            TemplateSettings.InsertMethod(stream, " sh\n");
+            PdfTokenWriter.InsertMethod(stream, shadingName);
+            PdfTokenWriter.InsertMethod(stream, " sh\n");
         }
 
         internal static void SearchNetwork(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "h\n");
+            PdfTokenWriter.InsertMethod(stream, "h\n");
         }
 
         internal static void UnregisterQueue(Stream stream, double x, double y)
         {
-            TemplateSettings.ProcessAspect(stream, x, y);
-            TemplateSettings.InsertMethod(stream, "m\n");
+            PdfTokenWriter.ProcessAspect(stream, x, y);
+            PdfTokenWriter.InsertMethod(stream, "m\n");
         }
 
         internal static void SortPlugin(Stream stream, double x, double y)
         {
-            TemplateSettings.ProcessAspect(stream, x, y);
-            TemplateSettings.InsertMethod(stream, "l\n");
+            PdfTokenWriter.ProcessAspect(stream, x, y);
+            PdfTokenWriter.InsertMethod(stream, "l\n");
         }
 
         internal static void ChangeAssembly(Stream stream, double x2, double y2, double x3, double y3, double x4, double y4)
         {
-            TemplateSettings.ProcessAspect(stream, x2, y2, x3, y3, x4, y4);
-            TemplateSettings.InsertMethod(stream, "c\n");
+            PdfTokenWriter.ProcessAspect(stream, x2, y2, x3, y3, x4, y4);
+            PdfTokenWriter.InsertMethod(stream, "c\n");
         }
 
         internal static void AddDatabase(Stream stream, double x3, double y3, double x4, double y4)
         {
-            TemplateSettings.ProcessAspect(stream, x3, y3, x4, y4);
-            TemplateSettings.InsertMethod(stream, "v\n");
+            PdfTokenWriter.ProcessAspect(stream, x3, y3, x4, y4);
+            PdfTokenWriter.InsertMethod(stream, "v\n");
         }
 
         internal static void JoinAddin(Stream stream, double x2, double y2, double x3, double y3)
         {
-            TemplateSettings.ProcessAspect(stream, x2, y2, x3, y3);
-            TemplateSettings.InsertMethod(stream, "y\n");
+            PdfTokenWriter.ProcessAspect(stream, x2, y2, x3, y3);
+            PdfTokenWriter.InsertMethod(stream, "y\n");
         }
 
         internal static void DetachAction(Stream stream, double x, double y, double x2, double y2)
@@ -1124,15 +1124,15 @@ namespace Mivoza.Pdf.Pcl
                 RebuildQueue(x, y, x + width, y + height, -angle, out kx, out ky);
             }
 
-            TemplateSettings.InsertMethod(stream, "q\n");
-            TemplateSettings.ProcessAspect(stream, c, s, -s, c, kx, ky);
-            TemplateSettings.InsertMethod(stream, "cm\n");
+            PdfTokenWriter.InsertMethod(stream, "q\n");
+            PdfTokenWriter.ProcessAspect(stream, c, s, -s, c, kx, ky);
+            PdfTokenWriter.InsertMethod(stream, "cm\n");
             // The mirror factors are swapped on purpose: verticalMirror scales x and
             // horizontalMirror scales y, and y is also negated to undo the page's y-down
             // orientation.
-            TemplateSettings.ProcessAspect(stream, sx * verticalMirror, 0, 0, (-1) * sy * horizontalMirror, 0, 0);
-            TemplateSettings.InsertMethod(stream, "cm\n");
-            TemplateSettings.InsertMethod(stream, symbol + " Do\nQ\n");
+            PdfTokenWriter.ProcessAspect(stream, sx * verticalMirror, 0, 0, (-1) * sy * horizontalMirror, 0, 0);
+            PdfTokenWriter.InsertMethod(stream, "cm\n");
+            PdfTokenWriter.InsertMethod(stream, symbol + " Do\nQ\n");
         }
 
         internal static void SplitQueue(
@@ -1159,16 +1159,16 @@ namespace Mivoza.Pdf.Pcl
             double rs = Math.Sin(Math.PI * r / 180);
             double rc = Math.Cos(Math.PI * r / 180);
 
-            TemplateSettings.InsertMethod(stream, "BT\n");
-            TemplateSettings.ProcessAspect(stream, rc, rs, rs, -rc, x, y);
-            TemplateSettings.InsertMethod(stream, "Tm\n");
-            TemplateSettings.InsertMethod(stream, renderMode + " Tr\n");
+            PdfTokenWriter.InsertMethod(stream, "BT\n");
+            PdfTokenWriter.ProcessAspect(stream, rc, rs, rs, -rc, x, y);
+            PdfTokenWriter.InsertMethod(stream, "Tm\n");
+            PdfTokenWriter.InsertMethod(stream, renderMode + " Tr\n");
         }
 
         internal static void GenerateMenu(Stream stream, int value)
         {
-            TemplateSettings.ListDirectory(stream, value);
-            TemplateSettings.InsertMethod(stream, "Tr\n");
+            PdfTokenWriter.ListDirectory(stream, value);
+            PdfTokenWriter.InsertMethod(stream, "Tr\n");
         }
 
         internal static void SortIcon(Stream stream, byte[] text)
@@ -1177,76 +1177,76 @@ namespace Mivoza.Pdf.Pcl
             // content, such as strings and kerning numbers.
             stream.WriteByte((byte)'[');
             stream.Write(text, 0, text.Length);
-            TemplateSettings.InsertMethod(stream, "] TJ\n");
+            PdfTokenWriter.InsertMethod(stream, "] TJ\n");
         }
 
         internal static void ListFunction(Stream stream, double value)
         {
-            TemplateSettings.ProcessAspect(stream, value);
-            TemplateSettings.InsertMethod(stream, "Tw\n");
+            PdfTokenWriter.ProcessAspect(stream, value);
+            PdfTokenWriter.InsertMethod(stream, "Tw\n");
         }
 
         internal static void Disable(Stream stream, double tx, double ty)
         {
-            TemplateSettings.ProcessAspect(stream, tx, ty);
-            TemplateSettings.InsertMethod(stream, "Td\n");
+            PdfTokenWriter.ProcessAspect(stream, tx, ty);
+            PdfTokenWriter.InsertMethod(stream, "Td\n");
         }
 
         internal static void InsertDomain(Stream stream, string resourceKey, double size)
         {
-            TemplateSettings.InsertMethod(stream, resourceKey + " ");
-            TemplateSettings.ProcessAspect(stream, size);
-            TemplateSettings.InsertMethod(stream, "Tf\n");
+            PdfTokenWriter.InsertMethod(stream, resourceKey + " ");
+            PdfTokenWriter.ProcessAspect(stream, size);
+            PdfTokenWriter.InsertMethod(stream, "Tf\n");
         }
 
         internal static void OrderPartition(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "ET\n");
+            PdfTokenWriter.InsertMethod(stream, "ET\n");
         }
 
         internal static void AttachForm(Stream stream, double charSpacing)
         {
-            TemplateSettings.ProcessAspect(stream, charSpacing);
-            TemplateSettings.InsertMethod(stream, "Tc\n");
+            PdfTokenWriter.ProcessAspect(stream, charSpacing);
+            PdfTokenWriter.InsertMethod(stream, "Tc\n");
         }
 
         internal static void RegisterVector(Stream stream, double wordSpaceSpacing)
         {
-            TemplateSettings.ProcessAspect(stream, wordSpaceSpacing);
+            PdfTokenWriter.ProcessAspect(stream, wordSpaceSpacing);
             // Tz sets horizontal scaling as a percentage, so the value is applied as that rather
             // than as a word space.
-            TemplateSettings.InsertMethod(stream, "Tz\n");
+            PdfTokenWriter.InsertMethod(stream, "Tz\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag)
         {
             // The second argument tells the name writer whether tag already starts with a slash.
             string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
-            TemplateSettings.InsertMethod(stream, name + " BMC\n");
+            PdfTokenWriter.InsertMethod(stream, name + " BMC\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag, PdfCosDictionary properties)
         {
             string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
-            TemplateSettings.InsertMethod(stream, name + " ");
+            PdfTokenWriter.InsertMethod(stream, name + " ");
 
             // The property dictionary is written straight into the content stream inline, between
             // the tag name and BDC.
             PdfWriteContext codecStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
             properties.UncheckConfig(codecStream, 0);
-            TemplateSettings.InsertMethod(stream, " BDC\n");
+            PdfTokenWriter.InsertMethod(stream, " BDC\n");
         }
 
         internal static void RegisterServer(Stream stream, string propertyListResourceKey)
         {
             // propertyListResourceKey must be a name from the page's Properties resources,
             // including its leading slash. The marked section has to be closed later with EMC.
-            TemplateSettings.InsertMethod(stream, "/OC " + propertyListResourceKey + " BDC\n");
+            PdfTokenWriter.InsertMethod(stream, "/OC " + propertyListResourceKey + " BDC\n");
         }
 
         internal static void ProcessActivity(Stream stream)
         {
-            TemplateSettings.InsertMethod(stream, "EMC\n");
+            PdfTokenWriter.InsertMethod(stream, "EMC\n");
         }
 
         #endregion

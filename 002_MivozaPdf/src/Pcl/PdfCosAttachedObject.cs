@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Pcl {
 		/// </summary>
 		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
 		{
-			TemplateSettings.InsertMethod(writer.ListDirectory, "null");
+			PdfTokenWriter.InsertMethod(writer.ListDirectory, "null");
 		}
 		#endregion PdfCosObject members
     }

@@ -102,10 +102,10 @@ namespace Mivoza.Pdf.Pcl
 			{
 				previousVariable = syncObjectAvailable.ProcessAspect;
 				syncObjectAvailable.ShowFunction[namesEnabled] = syncObjectAvailable.ListDirectory.Position;
-				TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
 				ProcessNetwork.UncheckConfig(syncObjectAvailable, namesEnabled);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
 			}
 		}
 

@@ -67,8 +67,8 @@ namespace Mivoza.Pdf.Pcl {
 		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
 		{
             // Number and generation are written by the helper, followed by the "R" keyword.
-            TemplateSettings.ListDirectory(writer.ListDirectory, number, generation);
-            TemplateSettings.InsertMethod(writer.ListDirectory, "R");
+            PdfTokenWriter.ListDirectory(writer.ListDirectory, number, generation);
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "R");
 		}
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal override void UncheckConfig(PdfWriteContext stream, long outputLength)
 		{
-			TemplateSettings.InsertMethod(stream.ListDirectory, this.ToString());
+			PdfTokenWriter.InsertMethod(stream.ListDirectory, this.ToString());
 		}
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
-            TemplateSettings.InsertMethod(writer.ListDirectory, text);
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, text);
         }
 
         internal override PdfCosObject ProcessComponent()

@@ -125,23 +125,23 @@ namespace Mivoza.Pdf.Pcl {
 			// Records this object's offset in the cross-reference table before writing its header.
 			writer.ShowFunction[PrintCondition] = writer.ListDirectory.Position;
 
-            TemplateSettings.ListDirectory(writer.ListDirectory, PrintCondition);
-            TemplateSettings.InsertMethod(writer.ListDirectory, "0 obj\n");
+            PdfTokenWriter.ListDirectory(writer.ListDirectory, PrintCondition);
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "0 obj\n");
 
-            TemplateSettings.InsertMethod(writer.ListDirectory, "<<\n");
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "<<\n");
 
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in HideOptions)
 			{
                 PdfCosDictionaryContainer container = entry.Value as PdfCosDictionaryContainer;
 				if (container != null)
 				{
-                    TemplateSettings.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
-                    TemplateSettings.ListDirectory(writer.ListDirectory, container.PrintCondition);
-                    TemplateSettings.InsertMethod(writer.ListDirectory, "0 R\n");
+                    PdfTokenWriter.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
+                    PdfTokenWriter.ListDirectory(writer.ListDirectory, container.PrintCondition);
+                    PdfTokenWriter.InsertMethod(writer.ListDirectory, "0 R\n");
 				}
 				else
 				{
-                    TemplateSettings.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
+                    PdfTokenWriter.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
 
 					// Offsets are taken after the key and its space have been written, so they
 					// point exactly at the value.
@@ -166,8 +166,8 @@ namespace Mivoza.Pdf.Pcl {
 				} 
 			}
 
-            TemplateSettings.InsertMethod(writer.ListDirectory, ">>");
-            TemplateSettings.InsertMethod(writer.ListDirectory, "\nendobj\r\n");
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, ">>");
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "\nendobj\r\n");
 		}
 		#endregion PdfCosObject members
     }

@@ -84,12 +84,12 @@ namespace Mivoza.Pdf.Pcl
                     if (codeToCheck == "/Image")
                     {
                         RedactImage(graphicsState.Peek(), context as RedactionScope, end);
-                        TemplateSettings.InsertMethod(outputStream, start.Value + " Do\n");
+                        PdfTokenWriter.InsertMethod(outputStream, start.Value + " Do\n");
                     }
                     else if (codeToCheck == "/Form")
                     {
                         RedactFormXObject(graphicsState.Peek(), context as RedactionScope, end);
-                        TemplateSettings.InsertMethod(outputStream, start.Value + " Do\n");
+                        PdfTokenWriter.InsertMethod(outputStream, start.Value + " Do\n");
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Pcl
 
                 arrayToWrite.UncheckConfig(stream, 0);
 
-                TemplateSettings.InsertMethod(outputStream, "TJ\n");
+                PdfTokenWriter.InsertMethod(outputStream, "TJ\n");
             }
             else
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="encodedStringsArray">Text operands.</param>
         private void WriteRedactedTextArray(PdfGraphicsState graphicsState, PaneToken scope, PdfCosArray encodedStringsArray)
         {
-            TemplateSettings.InsertMethod(outputStream, "\n");
+            PdfTokenWriter.InsertMethod(outputStream, "\n");
 
             PdfCosArray resultArray = new PdfCosArray();
             double parent_count = 0;
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
 
             resultArray.UncheckConfig(stream, 0);
 
-            TemplateSettings.InsertMethod(outputStream, "TJ\n");
+            PdfTokenWriter.InsertMethod(outputStream, "TJ\n");
         }
 
         /// <summary>

@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// </summary>
         internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
-            TemplateSettings.InsertMethod(writer.ListDirectory, "[");
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "[");
 
             for (int i = 0; i < elements.Count; i++)
             {
@@ -404,17 +404,17 @@ namespace Mivoza.Pdf.Core.Cos
                 {
                     // Only the object number is written here. The generation is always 0, and the
                     // "0 R " string supplies it along with the separator.
-                    TemplateSettings.ListDirectory(writer.ListDirectory, container.PrintCondition);
-                    TemplateSettings.InsertMethod(writer.ListDirectory, "0 R ");
+                    PdfTokenWriter.ListDirectory(writer.ListDirectory, container.PrintCondition);
+                    PdfTokenWriter.InsertMethod(writer.ListDirectory, "0 R ");
                 }
                 else
                 {
                     elements[i].UncheckConfig(writer, objectNumber);
-                    TemplateSettings.InsertMethod(writer.ListDirectory, " ");
+                    PdfTokenWriter.InsertMethod(writer.ListDirectory, " ");
                 }
             }
 
-            TemplateSettings.InsertMethod(writer.ListDirectory, "]");
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "]");
         }
 
         /// <summary>

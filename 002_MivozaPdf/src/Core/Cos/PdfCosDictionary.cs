@@ -374,9 +374,9 @@ namespace Mivoza.Pdf.Core.Cos
 
 		internal void IncreaseProject(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "<<");
+			PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "<<");
 			PrintReference(syncObjectAvailable, outputLength);
-			TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, ">>");
+			PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, ">>");
 		}
 
 		/// <summary>
@@ -387,13 +387,13 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
 				syncObjectAvailable.ListDirectory.WriteByte(32);
 				IPdfNumberedObject methodHelper = item.Value as IPdfNumberedObject;
 				if (methodHelper != null)
 				{
-					TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, methodHelper.Number);
-					TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 R");
+					PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, methodHelper.Number);
+					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 R");
 				}
 				else
 				{

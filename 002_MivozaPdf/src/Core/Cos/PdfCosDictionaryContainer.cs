@@ -161,10 +161,10 @@ namespace Mivoza.Pdf.Core.Cos
 			{
 				saveContextID = syncObjectAvailable.ProcessAspect;
 				syncObjectAvailable.ShowFunction[namesEnabled] = syncObjectAvailable.ListDirectory.Position;
-				TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
 				base.UncheckConfig(syncObjectAvailable, namesEnabled);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
 			}
 		}
 

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
         {
-            TemplateSettings.InsertMethod(writer.ListDirectory, "null");
+            PdfTokenWriter.InsertMethod(writer.ListDirectory, "null");
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			// Hands over the raw double, not ToString(), so the written form depends on
 			// ProcessAspect rather than the nine-decimal format above.
-			Mivoza.Pdf.Pcl.TemplateSettings.ProcessAspect(stream.ListDirectory, _value);
+			Mivoza.Pdf.Pcl.PdfTokenWriter.ProcessAspect(stream.ListDirectory, _value);
 		}
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

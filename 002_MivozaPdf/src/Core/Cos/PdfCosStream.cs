@@ -204,16 +204,16 @@ namespace Mivoza.Pdf.Core.Cos
 					this["/Length"] = new PdfCosNumber(pdfStream.Length);
 				}
 				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
-				TemplateSettings.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
 				IncreaseProject(syncObjectAvailable, PrintCondition);
 				if (pdfStream != null)
 				{
-					TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
+					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
 					pdfStream.WriteTo(syncObjectAvailable.ListDirectory);
-					TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
+					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
 				}
-				TemplateSettings.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
 			}
 		}
 	}

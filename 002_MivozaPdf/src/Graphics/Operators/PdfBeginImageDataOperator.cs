@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             {
                 // Writes BI, ID and EI itself instead of calling the base writer, because an
                 // inline image spans three tokens.
-                TemplateSettings.InsertMethod(stream, "BI\n");
+                PdfTokenWriter.InsertMethod(stream, "BI\n");
 
                 PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
 
@@ -79,14 +79,14 @@ namespace Mivoza.Pdf.Graphics.Operators
                 // written as "N 0 R" using only its object number.
                 foreach (KeyValuePair<PdfCosName, PdfCosObject> item in m_imageDictionary.HideOptions)
                 {
-                    TemplateSettings.InsertMethod(stream, item.Key.Value);
+                    PdfTokenWriter.InsertMethod(stream, item.Key.Value);
                     stream.WriteByte((byte)' ');
 
                     PdfCosDictionaryContainer itemObjectReference = item.Value as PdfCosDictionaryContainer;
                     if (itemObjectReference != null)
                     {
-                        TemplateSettings.ListDirectory(stream, itemObjectReference.PrintCondition);
-                        TemplateSettings.InsertMethod(stream, "0 R");
+                        PdfTokenWriter.ListDirectory(stream, itemObjectReference.PrintCondition);
+                        PdfTokenWriter.InsertMethod(stream, "0 R");
                     }
                     else
                     {
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                     stream.WriteByte((byte)'\n');
                 }
 
-                TemplateSettings.InsertMethod(stream, "ID\n");
+                PdfTokenWriter.InsertMethod(stream, "ID\n");
 
                 // Throws when ImageData is null while the dictionary is set; the setter does not
                 // guard against this.
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                 // The newline keeps the final data byte apart from the EI token.
                 stream.WriteByte((byte)'\n');
 
-                TemplateSettings.InsertMethod(stream, "EI\n");
+                PdfTokenWriter.InsertMethod(stream, "EI\n");
             }
         }
     }

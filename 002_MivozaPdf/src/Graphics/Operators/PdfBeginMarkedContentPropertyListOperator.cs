@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // requires.
             if (m_tag != null)
             {
-                TemplateSettings.InsertMethod(stream, m_tag.Value);
+                PdfTokenWriter.InsertMethod(stream, m_tag.Value);
                 stream.WriteByte((byte)' ');
             }
 

@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // A null tag is skipped, which writes a bare MP with no operand.
             if (m_tag != null)
             {
-                TemplateSettings.InsertMethod(stream, m_tag.Value);
+                PdfTokenWriter.InsertMethod(stream, m_tag.Value);
                 stream.WriteByte((byte)' ');
             }
 

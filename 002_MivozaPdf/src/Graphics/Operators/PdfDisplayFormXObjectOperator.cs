@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // Without an ID neither the name nor the opcode is written.
             if (m_formXObjectID != null)
             {
-                TemplateSettings.InsertMethod(stream, m_formXObjectID.Value);
+                PdfTokenWriter.InsertMethod(stream, m_formXObjectID.Value);
                 stream.WriteByte((byte)' ');
 
                 base.CheckPciture(stream);

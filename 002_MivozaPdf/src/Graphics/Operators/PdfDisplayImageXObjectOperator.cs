@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // Without an ID neither the name nor the opcode is written.
             if (m_imageID != null)
             {
-                TemplateSettings.InsertMethod(stream, m_imageID.Value);
+                PdfTokenWriter.InsertMethod(stream, m_imageID.Value);
                 stream.WriteByte((byte)' ');
 
                 base.CheckPciture(stream);

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void CheckPciture(Stream stream)
         {
             // Writes "tx ty Td", e.g. "0 -14 Td" moves down one 14-unit line.
-            TemplateSettings.ProcessAspect(stream, m_tx, m_ty);
+            PdfTokenWriter.ProcessAspect(stream, m_tx, m_ty);
 
             base.CheckPciture(stream);
         }

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void CheckPciture(Stream stream)
         {
             // Writes "tx ty TD", e.g. "0 -14 TD" moves down and sets leading to 14.
-            TemplateSettings.ProcessAspect(stream, m_tx, m_ty);
+            PdfTokenWriter.ProcessAspect(stream, m_tx, m_ty);
 
             base.CheckPciture(stream);
         }

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void CheckPciture(Stream stream)
         {
             // Writes "x y" before the opcode, e.g. "10 10 m".
-            TemplateSettings.ProcessAspect(stream, m_x, m_y);
+            PdfTokenWriter.ProcessAspect(stream, m_x, m_y);
 
             base.CheckPciture(stream);
         }

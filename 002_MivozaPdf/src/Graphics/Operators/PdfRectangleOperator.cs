@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void CheckPciture(Stream stream)
         {
             // Operand order x y width height, e.g. "0 0 100 50 re".
-            TemplateSettings.ProcessAspect(stream, m_x, m_y, m_width, m_height);
+            PdfTokenWriter.ProcessAspect(stream, m_x, m_y, m_width, m_height);
 
             base.CheckPciture(stream);
         }

@@ -64,12 +64,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (filterPosition != null)
 			{
-				TemplateSettings.ProcessAspect(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterPosition);
 			}
 
 			if (urlHeader != null)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable, urlHeader.Value);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable, urlHeader.Value);
 				// A space separates the name from the keyword that the base call writes next.
 				syncObjectAvailable.WriteByte(0x20);
 			}

@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (pathLength != null)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable, pathLength.Value);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable, pathLength.Value);
 				syncObjectAvailable.WriteByte(0x20);
 
 				base.CheckPciture(syncObjectAvailable);

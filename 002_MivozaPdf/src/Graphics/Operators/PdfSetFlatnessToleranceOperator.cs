@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void CheckPciture(Stream syncObjectAvailable)
 		{
-			TemplateSettings.ProcessAspect(syncObjectAvailable, cancelCache);
+			PdfTokenWriter.ProcessAspect(syncObjectAvailable, cancelCache);
 			base.CheckPciture(syncObjectAvailable);
 		}
 	}

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The width is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
-			TemplateSettings.ProcessAspect(syncObjectAvailable, lineLength);
+			PdfTokenWriter.ProcessAspect(syncObjectAvailable, lineLength);
 			base.CheckPciture(syncObjectAvailable);
 		}
 	}

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The limit is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
-			TemplateSettings.ProcessAspect(syncObjectAvailable, filterID);
+			PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterID);
 			base.CheckPciture(syncObjectAvailable);
 		}
 	}

@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal override void CheckPciture(Stream syncObjectAvailable)
 		{
 			// Writes the operands in R, G, B order ahead of the RG keyword.
-			TemplateSettings.ProcessAspect(syncObjectAvailable, activeNames, activeCaption, childPath);
+			PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeNames, activeCaption, childPath);
             base.CheckPciture(syncObjectAvailable);
 		}
 	}

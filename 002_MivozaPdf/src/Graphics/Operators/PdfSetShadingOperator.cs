@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// then sh.
 			if (activeManager != null)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable, activeManager.Value);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable, activeManager.Value);
 				syncObjectAvailable.WriteByte(0x20);
 				base.CheckPciture(syncObjectAvailable);
 			}

@@ -62,12 +62,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (filterPosition != null)
 			{
-				TemplateSettings.ProcessAspect(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterPosition);
 			}
 
 			if (urlHeader != null)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable, urlHeader.Value);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable, urlHeader.Value);
 				syncObjectAvailable.WriteByte(0x20);
 			}
 

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void CheckPciture(Stream syncObjectAvailable)
 		{
-			TemplateSettings.ProcessAspect(syncObjectAvailable, filterPosition);
+			PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterPosition);
 			base.CheckPciture(syncObjectAvailable);
 		}
 	}

@@ -101,9 +101,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// the size, then Tf, for example "/F1 12 Tf".
 			if (queryPosition != null)
 			{
-				TemplateSettings.InsertMethod(syncObjectAvailable, queryPosition.Value);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable, queryPosition.Value);
 				syncObjectAvailable.WriteByte(0x20);
-				TemplateSettings.ProcessAspect(syncObjectAvailable, activeQuery);
+				PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeQuery);
 				base.CheckPciture(syncObjectAvailable);
 				
 				// Writes the font into Resources/Font under the same ID used in the operator,

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal override void CheckPciture(Stream syncObjectAvailable)
 		{
 			// The scaling value is written as given, unclamped, ahead of the Tz keyword.
-			TemplateSettings.ProcessAspect(syncObjectAvailable, versionCollection);
+			PdfTokenWriter.ProcessAspect(syncObjectAvailable, versionCollection);
 			base.CheckPciture(syncObjectAvailable);
 		}
 	}

@@ -26,7 +26,7 @@ public class PdfSetTextRenderingOperator : PdfContentStreamOperator
     internal override void CheckPciture(Stream stream)
     {
         // The mode is an integer, so it goes through the long overload instead of the double one.
-        TemplateSettings.ListDirectory(stream, new long[] { textRendering });
+        PdfTokenWriter.ListDirectory(stream, new long[] { textRendering });
 
         base.CheckPciture(stream);
     }

@@ -26,7 +26,7 @@ public class PdfSetTextRiseOperator : PdfContentStreamOperator
     internal override void CheckPciture(Stream stream)
     {
         // The rise is the single operand and is written before the operator.
-        TemplateSettings.ProcessAspect(stream, new double[] { textRise });
+        PdfTokenWriter.ProcessAspect(stream, new double[] { textRise });
         base.CheckPciture(stream);
 
     }

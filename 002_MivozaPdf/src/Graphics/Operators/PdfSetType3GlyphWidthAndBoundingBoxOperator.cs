@@ -68,7 +68,7 @@ public class PdfSetType3GlyphWidthAndBoundingBoxOperator : PdfContentStreamOpera
     {
         // All six operands are written in one call, in the order width first and box second,
         // before the operator.
-        TemplateSettings.ProcessAspect(stream, new double[] { wx, wy, llx, lly, urx, ury });
+        PdfTokenWriter.ProcessAspect(stream, new double[] { wx, wy, llx, lly, urx, ury });
         base.CheckPciture(stream);
     }
 }

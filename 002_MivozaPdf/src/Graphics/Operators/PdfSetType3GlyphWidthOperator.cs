@@ -33,7 +33,7 @@ public class PdfSetType3GlyphWidthOperator : PdfContentStreamOperator
 
     internal override void CheckPciture(Stream stream)
     {
-        TemplateSettings.ProcessAspect(stream, new double[] { wx, wy });
+        PdfTokenWriter.ProcessAspect(stream, new double[] { wx, wy });
         base.CheckPciture(stream);
 
     }

@@ -23,7 +23,7 @@ public class PdfSetWordSpacingOperator : PdfContentStreamOperator
     internal override void CheckPciture(Stream stream)
     {
         // The word spacing is the single operand and is written before the operator.
-        TemplateSettings.ProcessAspect(stream, new double[] { wordSpacing });
+        PdfTokenWriter.ProcessAspect(stream, new double[] { wordSpacing });
 
         base.CheckPciture(stream);
     }

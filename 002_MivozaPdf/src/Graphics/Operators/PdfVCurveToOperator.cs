@@ -50,7 +50,7 @@ public class PdfVCurveToOperator : PdfContentStreamOperator
 
     internal override void CheckPciture(Stream stream)
     {
-        TemplateSettings.ProcessAspect(stream, new double[] { x2, y2, x3, y3 });
+        PdfTokenWriter.ProcessAspect(stream, new double[] { x2, y2, x3, y3 });
         base.CheckPciture(stream);
     }
 

@@ -50,7 +50,7 @@ public class PdfYCurveToOperator : PdfContentStreamOperator
 
     internal override void CheckPciture(Stream stream)
     {
-        TemplateSettings.ProcessAspect(stream, new double[] { x1, y1, x3, y3 });
+        PdfTokenWriter.ProcessAspect(stream, new double[] { x1, y1, x3, y3 });
         base.CheckPciture(stream);
     }
 }

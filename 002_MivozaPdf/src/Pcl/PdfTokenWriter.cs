@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
     /// Writes the tokens of PDF files and content streams: keywords and other text as single bytes, and numbers
     /// each followed by a space, so that the operator or keyword written next is separated from them.
     /// </summary>
-    internal static class TemplateSettings
+    internal static class PdfTokenWriter
     {
         /// <summary>
         /// Writes the text one byte per character (the low 8 bits of each character).
