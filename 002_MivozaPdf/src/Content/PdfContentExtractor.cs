@@ -353,7 +353,7 @@ namespace Mivoza.Pdf.Content
 			return ExtractPageTextFragments<StyledTextContentParser>(context);
 		}
 
-		PdfTextFragmentCollection ExtractPageTextFragments<T>(PdfContentExtractionContext context) where T : TreeNodeTree, new()
+		PdfTextFragmentCollection ExtractPageTextFragments<T>(PdfContentExtractionContext context) where T : TextContentParser, new()
 		{
 			PdfTextFragmentCollection textFragments = new PdfTextFragmentCollection(new List<PdfTextFragment>());
 
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Content
 			}
 			StringBuilder buffer = new StringBuilder();
 
-			PdfTextFragmentCollection textFragments = ExtractPageTextFragments<TreeNodeTree>(context);
+			PdfTextFragmentCollection textFragments = ExtractPageTextFragments<TextContentParser>(context);
 
 			for (int i = 0; i < textFragments.Count; i++)
 			{

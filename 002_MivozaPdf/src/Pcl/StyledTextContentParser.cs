@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class StyledTextContentParser : TreeNodeTree
+	internal class StyledTextContentParser : TextContentParser
 	{
 		public StyledTextContentParser()
 		{

@@ -10,20 +10,20 @@ using System.Text;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class TreeNodeTree : PdfContentParser
+	internal class TextContentParser : PdfContentParser
 	{
 		protected List<PdfTextFragment> textFragments;
 
 		private PdfContentStreamOperatorType lastOperator;
 
-		public TreeNodeTree()
+		public TextContentParser()
 		{
 			textFragments = new List<PdfTextFragment>();
 
 			lastOperator = PdfContentStreamOperatorType.Stroke;
 		}
 
-		internal TreeNodeTree(PdfGraphicsState initialState)
+		internal TextContentParser(PdfGraphicsState initialState)
 			: base(initialState)
 		{
 			textFragments = new List<PdfTextFragment>();
