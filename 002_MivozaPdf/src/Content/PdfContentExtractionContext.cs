@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Content
         /// Both members are created once in the constructor and never replaced, so the internal
         /// accessors always return the same objects.
         /// </summary>
-        readonly PaneToken textExtractionState;
+        readonly TextExtractionContext textExtractionState;
         readonly ContentExtractionContext contentList;
 
         /// <summary>
@@ -22,11 +22,11 @@ namespace Mivoza.Pdf.Content
         /// </summary>
         public PdfContentExtractionContext()
         {
-            this.textExtractionState = new PaneToken(null);
+            this.textExtractionState = new TextExtractionContext(null);
             this.contentList = new ContentExtractionContext(null);
         }
 
-        internal PaneToken RebuildBookmark
+        internal TextExtractionContext RebuildBookmark
         {
             get { return this.textExtractionState; }
         }

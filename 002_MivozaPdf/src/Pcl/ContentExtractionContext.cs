@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Wraps a dictionary passed to the base type and adds two flags; this class only stores them
 	/// and never reads them.
 	/// </summary>
-	internal class ContentExtractionContext : PaneToken
+	internal class ContentExtractionContext : TextExtractionContext
 	{
 		private bool previousVariable;
 

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
     /// Carries the areas and content types for one redaction pass to the content parser, kept in
     /// the same order so index i of each list describes the same area.
     /// </summary>
-    internal class RedactionScope : PaneToken
+    internal class RedactionScope : TextExtractionContext
     {
         private List<PdfStandardRectangle> redactionRectangles;
         private List<PdfContentRedactType> redactionTypes;

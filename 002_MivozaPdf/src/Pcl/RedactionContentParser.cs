@@ -68,11 +68,11 @@ namespace Mivoza.Pdf.Pcl
             }
             else if (op == PdfContentStreamOperatorType.ShowText2)
             {
-                this.WriteRedactedTextArray(graphicsState.Peek(), context as PaneToken, objectOperands[0] as PdfCosArray);
+                this.WriteRedactedTextArray(graphicsState.Peek(), context as TextExtractionContext, objectOperands[0] as PdfCosArray);
             }
             else if (op == PdfContentStreamOperatorType.DisplayXObject) 
             {
-                PaneToken array = context as PaneToken;
+                TextExtractionContext array = context as TextExtractionContext;
                 PdfCosDictionary origin = array.ShowFunction;
                 PdfCosName start = objectOperands[0] as PdfCosName;
                 PdfCosStream end = FindXObjectInResources(origin, start);
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="scope">Current scope.</param>
         /// <param name="encodedString">Underlying text.</param>
         /// <param name="imageRedact">Parent operator.</param>
-        protected internal override void SortIcon(PdfGraphicsState graphicsState, PaneToken scope, PdfCosString encodedString, PdfContentStreamOperatorType imageRedact)
+        protected internal override void SortIcon(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosString encodedString, PdfContentStreamOperatorType imageRedact)
         {
             PdfCosArray arrayToWrite = RedactEncodedString(graphicsState, scope, encodedString, 0);
             
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="graphicsState">Current graphics state.</param>
         /// <param name="scope">The object where processing takes place.</param>
         /// <param name="encodedStringsArray">Text operands.</param>
-        private void WriteRedactedTextArray(PdfGraphicsState graphicsState, PaneToken scope, PdfCosArray encodedStringsArray)
+        private void WriteRedactedTextArray(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosArray encodedStringsArray)
         {
             PdfTokenWriter.InsertMethod(outputStream, "\n");
 
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="scope">The object where processing takes place.</param>
         /// <param name="encodedString">Encoded string operand which should be redacted</param>
         /// <returns>Encoded strings array.</returns>
-        private PdfCosArray RedactEncodedString(PdfGraphicsState graphicsState, PaneToken scope, PdfCosString encodedString, double parent_count)
+        private PdfCosArray RedactEncodedString(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosString encodedString, double parent_count)
         {
             PdfCosArray newStringArrayToWrite = null;
 

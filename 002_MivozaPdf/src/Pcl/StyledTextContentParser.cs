@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
 			if (!IsValidOperator(op, doubleOperands, objectOperands))
 				return;
 
-			PaneToken extractionContext = context as PaneToken;
+			TextExtractionContext extractionContext = context as TextExtractionContext;
 			PdfGraphicsState state = graphicsState.Peek() as PdfGraphicsState;
 
 			if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Pcl
 			if (!IsValidOperator(op, doubleOperands, objectOperands))
 				return;
 
-			PaneToken extractionContext = context as PaneToken;
+			TextExtractionContext extractionContext = context as TextExtractionContext;
 			PdfGraphicsState state = graphicsState.Peek() as PdfGraphicsState;
 
 			if (op == PdfContentStreamOperatorType.SaveGraphicsState)
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 			else if (op == PdfContentStreamOperatorType.DisplayXObject)
 			{
-				extractionContext = context as PaneToken;
+				extractionContext = context as TextExtractionContext;
 				PdfCosDictionary resources = extractionContext.ShowFunction;
 
 				PdfCosName xObjectName = objectOperands[0] as PdfCosName;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 			else if (op == PdfContentStreamOperatorType.SetTextFontAndSize)
 			{
-				extractionContext = context as PaneToken;
+				extractionContext = context as TextExtractionContext;
 				state.FontSize = doubleOperands[1];
 				PdfCosName fontName = objectOperands[0] as PdfCosName;
 
@@ -179,14 +179,14 @@ namespace Mivoza.Pdf.Pcl
 			else if (op == PdfContentStreamOperatorType.ShowText)
 			{
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				SortIcon(state, context as PaneToken, cosText, op);
+				SortIcon(state, context as TextExtractionContext, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText3)
 			{
 				HandleMoveStartNextTextLine(state);
 
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				SortIcon(state, context as PaneToken, cosText, op);
+				SortIcon(state, context as TextExtractionContext, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText4)
 			{
@@ -199,12 +199,12 @@ namespace Mivoza.Pdf.Pcl
 				HandleMoveStartNextTextLine(state);
 
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				SortIcon(state, context as PaneToken, cosText, op);
+				SortIcon(state, context as TextExtractionContext, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText2)
 			{
 				PdfCosArray cosText = objectOperands[0] as PdfCosArray;
-				extractionContext = context as PaneToken;
+				extractionContext = context as TextExtractionContext;
 				if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 				{
 					List<PdfTextGlyph> glyphs = new List<PdfTextGlyph>();
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Pcl
 			lastOperator = op;
 		}
 
-		protected internal virtual void SortIcon(PdfGraphicsState state, PaneToken extractionContext, PdfCosString text, PdfContentStreamOperatorType op)
+		protected internal virtual void SortIcon(PdfGraphicsState state, TextExtractionContext extractionContext, PdfCosString text, PdfContentStreamOperatorType op)
 		{
 			byte[] binaryValue = text.BinaryValue;
 

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Shared state for one extraction pass, including nested forms: the current resources, caches
 	/// keyed by font dictionary, and the set of forms being drawn.
 	/// </summary>
-	internal class PaneToken
+	internal class TextExtractionContext
 	{
 		private PdfCosDictionary resources;
 
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PaneToken(PdfCosDictionary resources)
+		internal TextExtractionContext(PdfCosDictionary resources)
 		{
 			this.resources = resources;
 
