@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Barcode renderer.
         /// </summary>
-        internal TextFileOptions renderer;
+        internal BarcodeRenderer renderer;
 
         /// <summary>
         /// Barcode output left.
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Graphics
             this.backgroundColor = new PdfRgbColor(255, 255, 255);
             this.barColor = new PdfRgbColor(0, 0, 0);
             this.textColor = new PdfRgbColor(0, 0, 0);
-            this.renderer = new TextFileOptions();
+            this.renderer = new BarcodeRenderer();
             // 0.864pt is 0.3048mm at 72 points per inch, which is 0.012 inch.
             this.xDimension = 0.864;
             this.yDimension = 50;

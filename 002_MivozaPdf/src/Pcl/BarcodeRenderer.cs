@@ -2,11 +2,11 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class TextFileOptions
+    internal class BarcodeRenderer
     {
 		private PdfGraphics graphics;
 
-		internal TextFileOptions()
+		internal BarcodeRenderer()
         {
         }
 
