@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Pcl
             }
             if (encodingName.Value == "/PdfDocEncoding")
             {
-                encoding = createNew ? new ToolbarQueue() : ToolbarQueue.ProcessToolbar;
+                encoding = createNew ? new PdfPdfDocEncoding() : PdfPdfDocEncoding.ProcessToolbar;
                 return;
             }
             if (encodingName.Value == "/MacRomanEncoding")

@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Core.Encodings
                     return PdfMacRomanEncoding.ProcessToolbar;
                 case "/PDFDocEncoding":
                 case "/PdfDocEncoding":
-                    return ToolbarQueue.ProcessToolbar;
+                    return PdfPdfDocEncoding.ProcessToolbar;
                 case "/Identity-H":
                 case "/Identity-V":
                     return PdfIdentityHEncoding.ProcessToolbar;
@@ -238,7 +238,7 @@ namespace Mivoza.Pdf.Core.Encodings
                     return new PdfMacRomanEncoding();
                 case "/PDFDocEncoding":
                 case "/PdfDocEncoding":
-                    return new ToolbarQueue();
+                    return new PdfPdfDocEncoding();
                 default:
                     return new PdfWinAnsiEncoding();
             }

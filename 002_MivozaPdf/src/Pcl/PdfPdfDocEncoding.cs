@@ -7,16 +7,16 @@ namespace Mivoza.Pdf.Pcl
     /// except for codes 18h-1Fh (spacing accents), 80h-A0h (punctuation, ligatures and a few
     /// letters) and the unused 7Fh, 9Fh and ADh, which map to the characters with the same number.
     /// </summary>
-    internal class ToolbarQueue : PdfSingleByteEncoding
+    internal class PdfPdfDocEncoding : PdfSingleByteEncoding
     {
         private static readonly char[] pdfDocTable = BuildTable();
 
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly ToolbarQueue ProcessToolbar = new ToolbarQueue();
+        internal static readonly PdfPdfDocEncoding ProcessToolbar = new PdfPdfDocEncoding();
 
-        internal ToolbarQueue() : base("/PDFDocEncoding", pdfDocTable)
+        internal PdfPdfDocEncoding() : base("/PDFDocEncoding", pdfDocTable)
         {
         }
 
