@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Standards
             bool usesRGB = false;
             bool usesCMYK = false;
             bool usesTints = false;
-            ToolbarSet handler = new ToolbarSet();
+            ColorUsageContentParser handler = new ColorUsageContentParser();
             handler.Context = page;
 
             //  Parse the Contents stream(s) to determine if the page uses RGB or CMYK colors.

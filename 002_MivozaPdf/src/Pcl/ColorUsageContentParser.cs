@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
     /// CMYK (DisposeMemory) or with tints of separation / DeviceN colour spaces (EnableReference),
     /// through colour operators, colour spaces and image XObjects. Context is the page.
     /// </summary>
-    internal class ToolbarSet : PdfContentParser
+    internal class ColorUsageContentParser : PdfContentParser
     {
         /// <summary>True when the content uses RGB colour.</summary>
         internal bool AllocateClient;
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>True when the content uses separation or DeviceN tints.</summary>
         internal bool EnableReference;
 
-        internal ToolbarSet()
+        internal ColorUsageContentParser()
         {
         }
 
