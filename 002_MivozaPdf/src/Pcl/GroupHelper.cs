@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
 		uint[] bitsPerSample = null;
 		uint[] extraSamples = null;
 
-		ToolboxDictionary reader;
+		BinaryStreamReader reader;
 		bool lazyLoad = false;
 
 		uint[] stripOffsets = null;
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl
 		int predictor;
 		bool maskHasAlpha = false;
 
-		internal GroupHelper(ToolboxDictionary reader, bool lazyLoad)
+		internal GroupHelper(BinaryStreamReader reader, bool lazyLoad)
 		{
 			this.reader = reader;
 			this.lazyLoad = lazyLoad;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
 	/// Little-endian readers: low byte first, e.g. bytes 34 12 -&gt; 0x1234. They share one scratch
 	/// array.
 	/// </summary>
-	internal class LittleEndianReader : ToolboxDictionary
+	internal class LittleEndianReader : BinaryStreamReader
 	{
 		private byte[] handle;
 

@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Pcl
             return retStat;
         }
 
-        private PfmHeader ReadHeader(ToolboxDictionary posnStream)
+        private PfmHeader ReadHeader(BinaryStreamReader posnStream)
         {
             PfmHeader retStat = new PfmHeader();
             retStat.version = posnStream.UncheckDirectory();
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Pcl
             return retStat;
         }
 
-        private PfmExtendedMetrics ReadExtendedMetrics(ToolboxDictionary posnStream, long theoffset)
+        private PfmExtendedMetrics ReadExtendedMetrics(BinaryStreamReader posnStream, long theoffset)
         {
             posnStream.ListDirectory.Seek(theoffset, SeekOrigin.Begin);
             PfmExtendedMetrics retStat = new PfmExtendedMetrics();
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Pcl
             return retStat;
         }
 
-        private string ReadFontName(ToolboxDictionary posnStream, long theoffset)
+        private string ReadFontName(BinaryStreamReader posnStream, long theoffset)
         {
             posnStream.ListDirectory.Seek(theoffset, SeekOrigin.Begin);
             byte[] filename = posnStream.TestToolbox(256);
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Pcl
             return str;
         }
 
-        private int[] ReadWidths(ToolboxDictionary posnStream, long startPosition, byte startIndex, byte vector)
+        private int[] ReadWidths(BinaryStreamReader posnStream, long startPosition, byte startIndex, byte vector)
         {
             int[] retStat = new int[vector - startIndex + 1];
 

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Pcl
 			decodeParameters[PdfNames.Predictor] = new PdfCosNumber(15.0);
 			PdfCosNumber colors = new PdfCosNumber(3.0);
 			decodeParameters[PdfNames.Colors] = colors;
-			TreeNodeSite reader = new TreeNodeSite(input);
+			BigEndianReader reader = new BigEndianReader(input);
 			int count = buffer.Length;
 			int bytesRead = 0;
 			int interlaceMethod = 0;

@@ -3,11 +3,11 @@ using System.IO;
 
 namespace Mivoza.Pdf.Pcl
 {
-    internal class ToolboxDictionary
+    internal class BinaryStreamReader
     {
         protected Stream syncObjectAvailable;
 
-        internal ToolboxDictionary(Stream stream)
+        internal BinaryStreamReader(Stream stream)
         {
             this.syncObjectAvailable = stream;
         }
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// The base class has no byte order, so it returns fixed values; TreeNodeSite overrides
+        /// The base class has no byte order, so it returns fixed values; BigEndianReader overrides
         /// these methods.
         /// </summary>
         internal virtual short InsertMethod()
@@ -73,11 +73,11 @@ namespace Mivoza.Pdf.Pcl
     /// Reads big-endian integers through a reused 8-byte buffer. The number of bytes Read returns
     /// is not checked, so a short read leaves old buffer contents in the result.
     /// </summary>
-    internal class TreeNodeSite : ToolboxDictionary
+    internal class BigEndianReader : BinaryStreamReader
     {
         private byte[] buffer;
 
-        internal TreeNodeSite(Stream stream)
+        internal BigEndianReader(Stream stream)
             : base(stream)
         {
             buffer = new byte[8];
