@@ -9,14 +9,14 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// Helper methods for reading SVG content.
     /// </summary>
-    internal class ToolboxStack
+    internal class SvgHelper
     {
         #region Constructors
 
         /// <summary>
-        /// Initializes a new instance of the ToolboxStack class.
+        /// Initializes a new instance of the SvgHelper class.
         /// </summary>
-        public ToolboxStack()
+        public SvgHelper()
         {
         }
 
