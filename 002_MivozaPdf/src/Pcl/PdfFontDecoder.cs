@@ -67,9 +67,9 @@ namespace Mivoza.Pdf.Pcl
                     glyphs.Add(glyph);
                 }
             }
-            else if (encoding is ViewProvider)
+            else if (encoding is PdfToUnicodeEncoding)
             {
-                ViewProvider toUnicodeEncoding = encoding as ViewProvider;
+                PdfToUnicodeEncoding toUnicodeEncoding = encoding as PdfToUnicodeEncoding;
                 for (int i = 0; i < data.Length; i++)
                 {
                     PdfTextGlyph glyph = new PdfTextGlyph();
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Pcl
             if (toUnicode != null)
             {
                 // ToUnicode is applied last, so it replaces whatever encoding was chosen above.
-                encoding = new ViewProvider();
+                encoding = new PdfToUnicodeEncoding();
                 LoadToUnicodeMap(toUnicode);
             }
             return encoding;
@@ -524,7 +524,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     string text = new string(chars.ToArray());
                     encoding.CopyMemory(code, text);
-                    (encoding as ViewProvider).QuoteOptions(code, codeLengths[0]);
+                    (encoding as PdfToUnicodeEncoding).QuoteOptions(code, codeLengths[0]);
                     lastChar++;
                     chars[chars.Count - 1] = (char)lastChar;
                 }
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Pcl
                 codeChars = destinations[code - codes[0]];
                 string text = new string(codeChars.ToArray());
                 encoding.CopyMemory(code, text);
-                (encoding as ViewProvider).QuoteOptions(code, codeLengths[0]);
+                (encoding as PdfToUnicodeEncoding).QuoteOptions(code, codeLengths[0]);
             }
         }
 
@@ -605,7 +605,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 string text = new string(destinations[0].ToArray());
                 encoding.CopyMemory(codes[0], text);
-                (encoding as ViewProvider).QuoteOptions(codes[0], codeLengths[0]);
+                (encoding as PdfToUnicodeEncoding).QuoteOptions(codes[0], codeLengths[0]);
             }
         }
     }

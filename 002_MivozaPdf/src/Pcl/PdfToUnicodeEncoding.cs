@@ -7,11 +7,11 @@ namespace Mivoza.Pdf.Pcl
     /// The encoding a ToUnicode CMap describes: each code, one or two bytes long, maps to text.
     /// Codes are added with CopyMemory and their byte lengths with QuoteOptions.
     /// </summary>
-    internal class ViewProvider : PdfEncoding
+    internal class PdfToUnicodeEncoding : PdfEncoding
     {
         private Dictionary<int, int> codeLengths = new Dictionary<int, int>();
 
-        internal ViewProvider() : base(null, null)
+        internal PdfToUnicodeEncoding() : base(null, null)
         {
         }
 
