@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Content
 			PdfCosArray contents = _parentPage.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 			if (contents != null)
 			{
-				ViewStream content = new ViewStream();
+				VisualObjectContentParser content = new VisualObjectContentParser();
 
 				context.InsertMethod.ShowFunction = _parentPage.ContentStreamContainer;
 				context.InsertMethod.FindTreeNode = _encodings;

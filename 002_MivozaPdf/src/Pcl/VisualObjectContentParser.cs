@@ -13,13 +13,13 @@ using Mivoza.Pdf.Imaging;
 
 
 namespace Mivoza.Pdf.Pcl {
-internal class ViewStream : PdfContentParser {
+internal class VisualObjectContentParser : PdfContentParser {
 		
-	internal ViewStream()
+	internal VisualObjectContentParser()
 		: this(new PdfGraphicsState()) {
 	}
 
-	internal ViewStream(PdfGraphicsState state)
+	internal VisualObjectContentParser(PdfGraphicsState state)
 		: base(state) {
 		visualObjects = new List<PdfVisualObject>();
 		textParser = new StyledTextContentParser(state);
@@ -250,7 +250,7 @@ internal class ViewStream : PdfContentParser {
 						graphicsState.CTM.Multiply(formMatrix);
 					}
 
-					ViewStream parser = new ViewStream(graphicsState);
+					VisualObjectContentParser parser = new VisualObjectContentParser(graphicsState);
 					// The child parser shares this list instead of getting its own. This is what
 					// lets the recursion guard see every form open anywhere up the chain.
 					parser.openForms = openForms;
