@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Core
 			// Out-of-range numbers yield null and not an exception.
 			if (objectNumber < parser.DetachAction.Length)
 			{
-				XmlFileProvider entry = parser.DetachAction[objectNumber];
+				CrossReferenceEntry entry = parser.DetachAction[objectNumber];
 				if (entry != null)
 				{
 					if (entry.ListDirectory != null)

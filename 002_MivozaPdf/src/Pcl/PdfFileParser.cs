@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
         private PdfCatalog idHandle;
         private PdfCosDictionary versionInstance;
         private PdfCosDictionaryContainer colorSet;
-        private XmlFileProvider[] childName;
+        private CrossReferenceEntry[] childName;
         private List<PdfCosObject> previousOptions;
         private List<long> parentSession;
         private int valuesSet;
@@ -836,12 +836,12 @@ namespace Mivoza.Pdf.Pcl
             //copy merging offset
             if (outputLength && !namesEnabled)
             {
-                var mergingOffsets = new XmlFileProvider[childName.Length];
+                var mergingOffsets = new CrossReferenceEntry[childName.Length];
                 for (int i = 0; i < mergingOffsets.Length; i++)
                 {
                     if (childName[i] != null)
                     {
-                        mergingOffsets[i] = new XmlFileProvider(childName[i]);
+                        mergingOffsets[i] = new CrossReferenceEntry(childName[i]);
                     }
                 }
 
@@ -1074,7 +1074,7 @@ namespace Mivoza.Pdf.Pcl
             get { return this.colorSet; }
         }
 
-        internal XmlFileProvider[] DetachAction
+        internal CrossReferenceEntry[] DetachAction
         {
             get { return this.childName; }
         }
@@ -1133,13 +1133,13 @@ namespace Mivoza.Pdf.Pcl
 
             if (this.childName == null)
             {
-                this.childName = new XmlFileProvider[syncObjectAvailable];
+                this.childName = new CrossReferenceEntry[syncObjectAvailable];
             }
             else
             {
                 if (syncObjectAvailable > this.childName.Length)
                 {
-                    var pbn = new XmlFileProvider[syncObjectAvailable];
+                    var pbn = new CrossReferenceEntry[syncObjectAvailable];
                     System.Array.Copy(this.childName, 0, pbn, 0, this.childName.Length);
                     this.childName = pbn;
                 }
@@ -1333,7 +1333,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (this.childName[i] == null)
                         {
-                            this.childName[i] = new XmlFileProvider(offset, objGen, inUse);
+                            this.childName[i] = new CrossReferenceEntry(offset, objGen, inUse);
                         }
                     }
                 }
@@ -1471,7 +1471,7 @@ namespace Mivoza.Pdf.Pcl
                     long offset = values != 0 ? offset_2 : 0;
                     int gen = previousVariable != 0 ? _gen : 0;
 
-                    this.childName[i] = new XmlFileProvider(offset, gen, inUse);
+                    this.childName[i] = new CrossReferenceEntry(offset, gen, inUse);
                 }
             }
 
@@ -2043,10 +2043,10 @@ namespace Mivoza.Pdf.Pcl
                 objNum = entry[0];
                 prevGen = entry[1];
                 prevOffset = entry[2];
-                this.childName[objNum] = new XmlFileProvider(prevOffset, (int)prevGen, 'n');
+                this.childName[objNum] = new CrossReferenceEntry(prevOffset, (int)prevGen, 'n');
             }
 
-            this.childName[0] = new XmlFileProvider(0, 65536, 'f');
+            this.childName[0] = new CrossReferenceEntry(0, 65536, 'f');
 
             return true;
         }

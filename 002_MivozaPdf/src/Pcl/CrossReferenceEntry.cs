@@ -7,21 +7,21 @@ namespace Mivoza.Pdf.Pcl
     /// number of the object stream that holds it, 'f' a free entry), its generation, and the object once
     /// it has been loaded.
     /// </summary>
-    internal class XmlFileProvider
+    internal class CrossReferenceEntry
     {
         private long offset;
         private int generation;
         private char entryType;
         private PdfCosObject loadedObject;
 
-        internal XmlFileProvider(long offset, int generation, char entryType)
+        internal CrossReferenceEntry(long offset, int generation, char entryType)
         {
             this.offset = offset;
             this.generation = generation;
             this.entryType = entryType;
         }
 
-        internal XmlFileProvider(XmlFileProvider entry)
+        internal CrossReferenceEntry(CrossReferenceEntry entry)
         {
             this.offset = entry.offset;
             this.generation = entry.generation;
