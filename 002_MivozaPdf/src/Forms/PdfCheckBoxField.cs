@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Forms
 			base.SetFlags(flags);
 		}
 
-		internal override void SetNonEmptyFlags(AssemblyInfo flattenSettings)
+		internal override void SetNonEmptyFlags(XfdfField flattenSettings)
 		{
 			bool tempReadOnly = ReadOnly;
 

@@ -851,7 +851,7 @@ namespace Mivoza.Pdf.Forms
 			}
 		}
 
-		internal virtual void SetNonEmptyFlags(AssemblyInfo flattenSettings)
+		internal virtual void SetNonEmptyFlags(XfdfField flattenSettings)
 		{
 			Value = flattenSettings.UncheckDirectory;
 		}

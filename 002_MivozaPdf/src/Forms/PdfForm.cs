@@ -513,7 +513,7 @@ namespace Mivoza.Pdf.Forms
 
             if (dataFormat == PdfFormDataFormat.XFDF)
             {
-                PluginFactory xfdfFile = PluginFactory.ListDirectory(stream);
+                XfdfFile xfdfFile = XfdfFile.ListDirectory(stream);
                 this.ProcessToolbar(xfdfFile);
             }
 
@@ -554,10 +554,10 @@ namespace Mivoza.Pdf.Forms
         /// Imports data from XFDF file.
         /// </summary>
         /// <param name="xfdfFile">XFDF file.</param>
-        internal void ProcessToolbar(PluginFactory xfdfFile)
+        internal void ProcessToolbar(XfdfFile xfdfFile)
         {
             // A file without field data imports nothing.
-            ComponentSettings fields = xfdfFile.ProcessAspect;
+            XfdfFieldCollection fields = xfdfFile.ProcessAspect;
             if (fields != null)
             {
                 for (int i = 0; i < fields.Count; i++)

@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Forms
         /// Clears the form field.
         /// </summary>
         /// <param name="flags">Flags</param>
-        internal override void SetNonEmptyFlags(AssemblyInfo flags)
+        internal override void SetNonEmptyFlags(XfdfField flags)
         {
             // ReadOnly is lifted only for the reset and then restored, so clearing also works on
             // read-only fields.

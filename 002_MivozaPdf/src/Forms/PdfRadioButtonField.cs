@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
         
-        internal override void SetNonEmptyFlags(AssemblyInfo writer)
+        internal override void SetNonEmptyFlags(XfdfField writer)
         {
             bool readOnly = this.ReadOnly;
             this.ReadOnly = false;

@@ -344,7 +344,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal override void SetNonEmptyFlags(AssemblyInfo xfdfField)
+        internal override void SetNonEmptyFlags(XfdfField xfdfField)
         {
             // XFDF import sets only the value. Field flags are left unchanged.
             var readonlyFlag = ReadOnly;

@@ -8,15 +8,15 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// One node of the form data: a name and value, or child fields when it is a group.
     /// </summary>
-    internal class AssemblyInfo
+    internal class XfdfField
     {
         private string da;
 
         private string defaultValue;
 
-        private ComponentSettings kids;
+        private XfdfFieldCollection kids;
 
-        internal AssemblyInfo(string fieldName, string value)
+        internal XfdfField(string fieldName, string value)
         {
             this.da = fieldName;
             this.defaultValue = value;
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal ComponentSettings Fields
+        internal XfdfFieldCollection Fields
         {
             get
             {
@@ -62,25 +62,25 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// The form argument is ignored; instances are built with null.
     /// </summary>
-    internal sealed class ComponentSettings : List<AssemblyInfo>
+    internal sealed class XfdfFieldCollection : List<XfdfField>
     {
-        internal ComponentSettings(PluginFactory form) :
+        internal XfdfFieldCollection(XfdfFile form) :
             base()
         {
         }
     }
 
-    internal class PluginFactory
+    internal class XfdfFile
     {
         private string da;
 
         private string href;
 
-        private ComponentSettings kids;
+        private XfdfFieldCollection kids;
 
         private bool trim = true;
 
-        internal PluginFactory()
+        internal XfdfFile()
         {
             da = "";
         }
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Loads fields at once; the stream is left open for the caller.
         /// </summary>
-        internal PluginFactory(Stream stream)
+        internal XfdfFile(Stream stream)
         {
             this.da = "";
             PopulateFields(stream);
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal ComponentSettings ProcessAspect
+        internal XfdfFieldCollection ProcessAspect
         {
             get
             {
@@ -122,14 +122,14 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal static PluginFactory ListDirectory(Stream stream)
+        internal static XfdfFile ListDirectory(Stream stream)
         {
             return ListDirectory("", stream);
         }
 
-        internal static PluginFactory ListDirectory(string path, Stream stream)
+        internal static XfdfFile ListDirectory(string path, Stream stream)
         {
-            PluginFactory factory = new PluginFactory();
+            XfdfFile factory = new XfdfFile();
 
             try
             {
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Pcl
     {
         private Xml.XmlDocument xmlDocument;
 
-        private ComponentSettings fields;
+        private XfdfFieldCollection fields;
 
         private string href;
 
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
             this.xmlDocument = xmlDocument;
         }
 
-        internal ComponentSettings Fields
+        internal XfdfFieldCollection Fields
         {
             get
             {
@@ -234,9 +234,9 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        private ComponentSettings BuildTree(List<Xml.XmlNode> targetElements)
+        private XfdfFieldCollection BuildTree(List<Xml.XmlNode> targetElements)
         {
-            ComponentSettings tmpFields = TreeWalk(targetElements);
+            XfdfFieldCollection tmpFields = TreeWalk(targetElements);
             tmpFields = BuildMap(tmpFields);
             return tmpFields;
         }
@@ -245,9 +245,9 @@ namespace Mivoza.Pdf.Pcl
         /// Elements with no name or only whitespace in it are skipped together with their children,
         /// and field values start as empty strings.
         /// </summary>
-        private ComponentSettings TreeWalk(List<Xml.XmlNode> targetElements)
+        private XfdfFieldCollection TreeWalk(List<Xml.XmlNode> targetElements)
         {
-            ComponentSettings list = new ComponentSettings(null);
+            XfdfFieldCollection list = new XfdfFieldCollection(null);
 
             Xml.XmlName nameAttribute = new Xml.XmlName("name");
 
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (fieldName.Length > 0)
                 {
-                    AssemblyInfo nextField = new AssemblyInfo(fieldName, fieldValue);
+                    XfdfField nextField = new XfdfField(fieldName, fieldValue);
                     list.Add(nextField);
 
                     List<Xml.XmlNode> childElements;
@@ -296,9 +296,9 @@ namespace Mivoza.Pdf.Pcl
         /// Flattens the tree into leaf pairs named by dotted paths, so a field b inside a gives
         /// "a.b"; duplicate paths are kept as separate entries.
         /// </summary>
-        private ComponentSettings BuildMap(ComponentSettings fields)
+        private XfdfFieldCollection BuildMap(XfdfFieldCollection fields)
         {
-            ComponentSettings list = new ComponentSettings(null);
+            XfdfFieldCollection list = new XfdfFieldCollection(null);
 
             for (int i = 0; i < fields.Count; i++)
             {
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Pcl
             return list;
         }
 
-        private void PopulateElement(ComponentSettings list, string key, AssemblyInfo value)
+        private void PopulateElement(XfdfFieldCollection list, string key, XfdfField value)
         {
             // An empty child collection counts as a leaf and keeps the node's own value.
             if (value.Fields != null && value.Fields.Count > 0)
@@ -320,7 +320,7 @@ namespace Mivoza.Pdf.Pcl
             }
             else
             {
-                AssemblyInfo pair = new AssemblyInfo(key, value.UncheckDirectory);
+                XfdfField pair = new XfdfField(key, value.UncheckDirectory);
                 list.Add(pair);
             }
         }
