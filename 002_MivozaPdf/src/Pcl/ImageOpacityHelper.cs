@@ -4,7 +4,7 @@ using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Pcl
 {
-	internal class ProcessService
+	internal class ImageOpacityHelper
 	{
 		/// <summary>
 		/// Builds or rewrites the image's soft mask so every pixel gets the given opacity. Opacity
