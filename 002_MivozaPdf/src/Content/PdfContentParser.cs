@@ -172,26 +172,26 @@ namespace Mivoza.Pdf.Content
 
 				switch (token)
 				{
-					case PdfTokenType.childName:
-					case PdfTokenType.logInitialized:
+					case PdfTokenType.EndStream:
+					case PdfTokenType.EndOfFile:
 						endOfStream = true;
 						break;
-					case PdfTokenType.firstWrapper:
+					case PdfTokenType.ArrayStart:
 						operand = syncObjectAvailable.ProcessAspect(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
-					case PdfTokenType.cancelSet:
+					case PdfTokenType.DictionaryStart:
 						operand = syncObjectAvailable.ListDirectory(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
-					case PdfTokenType.activeData:
+					case PdfTokenType.Name:
 						// The leading slash is added back so the name matches the form that
 						// PdfNames uses, such as "/Font".
 						operand = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(workBuffer, 0, tokenLength));
 						operandsList.Add(operand);
 						break;
-					case PdfTokenType.syncObjectAvailable:
-					case PdfTokenType.outputLength:
+					case PdfTokenType.Integer:
+					case PdfTokenType.Real:
 						// This throws when a 65th number would be stored. For example, with a
 						// count of 64, 64 + 1 >= 65.
 						if (doubleOperands[0] + 1 >= doubleOperands.Length)
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Content
 						doubleOperands[0] = doubleOperands[0] + 1;
 						doubleOperands[(int) doubleOperands[0]] = PdfValueConverter.InsertMethod(workBuffer, 0, tokenLength);
 						break;
-					case PdfTokenType.nextNames:
+					case PdfTokenType.String:
 						// The bytes are copied because workBuffer is overwritten by the next
 						// token.
 						byte[] bytes = new byte[tokenLength];
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Content
 
 						operandsList.Add(operand);
 						break;
-					case PdfTokenType.valuesSet:
+					case PdfTokenType.Keyword:
 						// An operator's span runs from the end of the previous operator to the
 						// stream position after this one, so it includes that operator's operands.
 						operatorStartIndex = operatorEndIndex;
@@ -230,13 +230,13 @@ namespace Mivoza.Pdf.Content
 						doubleOperands[0] = 0;
 
 						break;
-					case PdfTokenType.previousOptions:
+					case PdfTokenType.StartXref:
 						break;
-					case PdfTokenType.parentSession:
+					case PdfTokenType.Xref:
 						break;
-					case PdfTokenType.parentMessage:
+					case PdfTokenType.Error:
 						break;
-					case PdfTokenType.nextNode:
+					case PdfTokenType.DictionaryEnd:
 						break;
 				}
 			}

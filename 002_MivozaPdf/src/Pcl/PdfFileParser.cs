@@ -1283,7 +1283,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // reads xref segment
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != PdfTokenType.syncObjectAvailable)
+                    if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
                     }
@@ -1291,7 +1291,7 @@ namespace Mivoza.Pdf.Pcl
                     int startXref = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != PdfTokenType.syncObjectAvailable)
+                    if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
                     }
@@ -1308,14 +1308,14 @@ namespace Mivoza.Pdf.Pcl
                     for (int i = startXref; i < startXref + xrefCount; i++)
                     {
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                        if (valueRead != PdfTokenType.syncObjectAvailable)
+                        if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
 
                         long offset = (long)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
                         bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                        if (valueRead != PdfTokenType.syncObjectAvailable)
+                        if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
@@ -1340,13 +1340,13 @@ namespace Mivoza.Pdf.Pcl
                 else
                 {
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != PdfTokenType.previousVariable)
+                    if (valueRead != PdfTokenType.Trailer)
                     {
                         return false;
                     }
 
                     bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
-                    if (valueRead != PdfTokenType.cancelSet)
+                    if (valueRead != PdfTokenType.DictionaryStart)
                     {
                         return false;
                     }
@@ -1567,20 +1567,20 @@ namespace Mivoza.Pdf.Pcl
             PdfBlockStream stm = syncObjectAvailable.DecodedStream as PdfBlockStream;
             PdfObjectParser newcop = new PdfObjectParser(stm);
 
-            PdfTokenType od = PdfTokenType.syncObjectAvailable;
+            PdfTokenType od = PdfTokenType.Integer;
 
             for (int i = 0; i < N; i++)
             {
                 int readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
-                if (od == PdfTokenType.syncObjectAvailable)
+                if (od == PdfTokenType.Integer)
                 {
                     on[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
                 }
 
                 readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
 
-                if (od == PdfTokenType.syncObjectAvailable)
+                if (od == PdfTokenType.Integer)
                 {
                     off[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
                 }
@@ -1925,7 +1925,7 @@ namespace Mivoza.Pdf.Pcl
                 offset = this.syncObjectAvailable.Position;
 
                 val = this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
-                if (errno == PdfTokenType.syncObjectAvailable)
+                if (errno == PdfTokenType.Integer)
                 {
                     prevOffset = lastOffset;
                     objNum = prevGen;
@@ -1934,7 +1934,7 @@ namespace Mivoza.Pdf.Pcl
                     prevGen = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, val);
                 }
 
-                if (errno == PdfTokenType.outputMap)
+                if (errno == PdfTokenType.Obj)
                 {
                     long[] entry = new long[] { objNum, prevGen, prevOffset };
                     entries.Add(entry);
@@ -1989,7 +1989,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                if (errno == PdfTokenType.cancelSet)
+                if (errno == PdfTokenType.DictionaryStart)
                 {
                     PdfCosDictionary triler = this.outputLength.ListDirectory(this.logInitialized, 0, 0);
                     if (triler[PdfNames.Encrypt] != null)
@@ -2028,12 +2028,12 @@ namespace Mivoza.Pdf.Pcl
                     this.outputMap.Insert(0, newTriler);
                 }
 
-                if (errno == PdfTokenType.parentMessage)
+                if (errno == PdfTokenType.Error)
                 {
                     this.syncObjectAvailable.ReadByte();
                 }
             }
-            while (errno != PdfTokenType.logInitialized);
+            while (errno != PdfTokenType.EndOfFile);
 
             FindMenu(maxObj + 1);
 
@@ -2060,7 +2060,7 @@ namespace Mivoza.Pdf.Pcl
 
             this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
 
-            if (errno == PdfTokenType.cancelSet)
+            if (errno == PdfTokenType.DictionaryStart)
             {
                 dic = this.outputLength.ListDirectory(this.logInitialized, 0, 0);
 
@@ -2094,13 +2094,13 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            while (errno != PdfTokenType.colorSet && errno != PdfTokenType.idHandle &&
-                    errno != PdfTokenType.parentMessage && errno != PdfTokenType.logInitialized)
+            while (errno != PdfTokenType.Stream && errno != PdfTokenType.EndObj &&
+                    errno != PdfTokenType.Error && errno != PdfTokenType.EndOfFile)
             {
                 this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
             }
 
-            if (errno == PdfTokenType.colorSet)
+            if (errno == PdfTokenType.Stream)
             {
                 // handle stream, we need to find endstream token
                 int valch = this.syncObjectAvailable.ReadByte();
@@ -2121,7 +2121,7 @@ namespace Mivoza.Pdf.Pcl
                     this.syncObjectAvailable.Position = offset + length;
                     this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
 
-                    if (errno != PdfTokenType.childName)
+                    if (errno != PdfTokenType.EndStream)
                     {
                         this.syncObjectAvailable.Position = offset;
 

@@ -304,19 +304,19 @@ namespace Mivoza.Pdf.Pcl
 
                 switch (tokenType)
                 {
-                    case PdfTokenType.childName:
-                    case PdfTokenType.logInitialized:
+                    case PdfTokenType.EndStream:
+                    case PdfTokenType.EndOfFile:
                         done = true;
                         break;
 
                     // A bfrange destination array: the tokens up to its closing token are
                     // gathered, then the whole range entry is handled at once.
-                    case PdfTokenType.firstWrapper:
-                        while (tokenType != PdfTokenType.idCache &&
-                            tokenType != PdfTokenType.childName &&
-                            tokenType != PdfTokenType.logInitialized)
+                    case PdfTokenType.ArrayStart:
+                        while (tokenType != PdfTokenType.ArrayEnd &&
+                            tokenType != PdfTokenType.EndStream &&
+                            tokenType != PdfTokenType.EndOfFile)
                         {
-                            if (tokenType == PdfTokenType.firstWrapper)
+                            if (tokenType == PdfTokenType.ArrayStart)
                             {
                                 if (tokenLength > entry.Length - entryLength)
                                 {
@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.Pcl
                                 Array.Copy(token, 0, entry, entryLength, tokenLength);
                                 entryLength += tokenLength;
                             }
-                            else if (tokenType == PdfTokenType.nextNames)
+                            else if (tokenType == PdfTokenType.String)
                             {
                                 if (2 * tokenLength + 2 > entry.Length - entryLength)
                                 {
@@ -345,7 +345,7 @@ namespace Mivoza.Pdf.Pcl
                             tokenLength = parser.UncheckDirectory.ShowWindow(token, out tokenType);
                         }
 
-                        if (tokenType == PdfTokenType.idCache)
+                        if (tokenType == PdfTokenType.ArrayEnd)
                         {
                             if (tokenLength > entry.Length - entryLength)
                             {
@@ -366,7 +366,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         break;
 
-                    case PdfTokenType.nextNames:
+                    case PdfTokenType.String:
                         if (2 * tokenLength + 2 > entry.Length - entryLength)
                         {
                             return;
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         break;
 
-                    case PdfTokenType.valuesSet:
+                    case PdfTokenType.Keyword:
                         // Keywords are read as ASCII text through the WinAnsi table.
                         string keyword = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(token, 0, tokenLength);
                         if (keyword == "beginbfchar")

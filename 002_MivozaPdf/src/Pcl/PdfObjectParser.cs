@@ -40,8 +40,8 @@ namespace Mivoza.Pdf.Pcl
 
                 switch (obj)
                 {
-                    case PdfTokenType.syncObjectAvailable:
-                    case PdfTokenType.namesEnabled:
+                    case PdfTokenType.Integer:
+                    case PdfTokenType.Reference:
                         break;
                     default:
                         if (xy > 0)
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Pcl
 
                 }
 
-                if (obj == PdfTokenType.syncObjectAvailable && xy == 2)
+                if (obj == PdfTokenType.Integer && xy == 2)
                 {
                     array.Add(new PdfCosNumber(x));
                     x = t1;
@@ -66,18 +66,18 @@ namespace Mivoza.Pdf.Pcl
 
                 switch (obj)
                 {
-                    case PdfTokenType.previousVariable:
-                    case PdfTokenType.outputMap:
-                    case PdfTokenType.idHandle:
-                    case PdfTokenType.nextNode:
-                    case PdfTokenType.pathInitialized:
-                    case PdfTokenType.timerPosition:
+                    case PdfTokenType.Trailer:
+                    case PdfTokenType.Obj:
+                    case PdfTokenType.EndObj:
+                    case PdfTokenType.DictionaryEnd:
+                    case PdfTokenType.ProcedureStart:
+                    case PdfTokenType.ProcedureEnd:
                         return null;
 
-                    case PdfTokenType.idCache: // unknown item reached,ignore
+                    case PdfTokenType.ArrayEnd: // unknown item reached,ignore
                         array.FindMenu = false; return array;
 
-                    case PdfTokenType.syncObjectAvailable: // validated number, obj filled
+                    case PdfTokenType.Integer: // validated number, obj filled
                         if (xy == 0)
                         {
                             x = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                         xy++;
                         break;
-                    case PdfTokenType.namesEnabled: // validated object is reference
+                    case PdfTokenType.Reference: // validated object is reference
 
                         if (xy != 2)
                         {
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Pcl
 
                         xy = 0;
                         break;
-                    case PdfTokenType.firstWrapper: // array
+                    case PdfTokenType.ArrayStart: // array
                         PdfCosArray inArray = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
                         if (inArray == null)
                         {
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Pcl
 
                         array.Add(inArray);
                         break;
-                    case PdfTokenType.cancelSet: // dictionary        
+                    case PdfTokenType.DictionaryStart: // dictionary        
                         PdfCosDictionary dic = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
                         if (dic == null)
                         {
@@ -116,13 +116,13 @@ namespace Mivoza.Pdf.Pcl
                         }
                         array.Add(dic);
                         break;
-                    case PdfTokenType.activeData: // name
+                    case PdfTokenType.Name: // name
                         array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
                         break;
-                    case PdfTokenType.outputLength: // number
+                    case PdfTokenType.Real: // number
                         array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len)));
                         break;
-                    case PdfTokenType.nextNames: // string
+                    case PdfTokenType.String: // string
                         byte[] val = new byte[len];
                         System.Array.Copy(syncObjectAvailable, val, len);
                         val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
@@ -134,13 +134,13 @@ namespace Mivoza.Pdf.Pcl
                         strobj.BinaryValue = val;
                         array.Add(strobj);
                         break;
-                    case PdfTokenType.parentFilter:
+                    case PdfTokenType.True:
                         array.Add(new PdfCosBoolean(true));
                         break;
-                    case PdfTokenType.values:
+                    case PdfTokenType.False:
                         array.Add(new PdfCosBoolean(false));
                         break;
-                    case PdfTokenType.versionInstance:
+                    case PdfTokenType.Null:
                         array.Add(PdfCosNull.ExitAddin);
                         break;
                     default: // badly formedobj, exit
@@ -180,15 +180,15 @@ namespace Mivoza.Pdf.Pcl
                 while (swt)
                 {
                     swt = false;
-                    if (obj == PdfTokenType.nextNode)
+                    if (obj == PdfTokenType.DictionaryEnd)
                     {
                         return dic;
                     }
-                    else if (obj == PdfTokenType.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D'))
+                    else if (obj == PdfTokenType.Keyword && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D'))
                     {
                         return dic;
                     }
-                    else if (obj != PdfTokenType.activeData)
+                    else if (obj != PdfTokenType.Name)
                     {
                         return null;
                     }
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Pcl
 
                     switch (obj)
                     {
-                        case PdfTokenType.firstWrapper: // array
+                        case PdfTokenType.ArrayStart: // array
                             cobj = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
                             if (cobj == null)
                             {
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Pcl
                             }
 
                             break;
-                        case PdfTokenType.cancelSet: // dictionary
+                        case PdfTokenType.DictionaryStart: // dictionary
                             cobj = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
                             if (cobj == null)
                             {
@@ -218,13 +218,13 @@ namespace Mivoza.Pdf.Pcl
                             }
 
                             break;
-                        case PdfTokenType.activeData: // name
+                        case PdfTokenType.Name: // name
                             cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
                             break;
-                        case PdfTokenType.outputLength: // number
+                        case PdfTokenType.Real: // number
                             cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len));
                             break;
-                        case PdfTokenType.nextNames: // string
+                        case PdfTokenType.String: // string
                             byte[] val = new byte[len];
                             System.Array.Copy(syncObjectAvailable, val, len);
                             val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
@@ -239,23 +239,23 @@ namespace Mivoza.Pdf.Pcl
                             }
 
                             break;
-                        case PdfTokenType.parentFilter:
+                        case PdfTokenType.True:
                             cobj = new PdfCosBoolean(true);
                             break;
-                        case PdfTokenType.values:
+                        case PdfTokenType.False:
                             cobj = new PdfCosBoolean(false);
                             break;
-                        case PdfTokenType.versionInstance:
+                        case PdfTokenType.Null:
                             cobj = PdfCosNull.ExitAddin;
                             break;
-                        case PdfTokenType.syncObjectAvailable: // number or reference
+                        case PdfTokenType.Integer: // number or reference
                            objn = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
                             len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
                             if (len < 0)
                             {
                                 return null;
                             }
-                            if ((obj == PdfTokenType.nextNode || obj == PdfTokenType.activeData) || (obj == PdfTokenType.valuesSet && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D')))
+                            if ((obj == PdfTokenType.DictionaryEnd || obj == PdfTokenType.Name) || (obj == PdfTokenType.Keyword && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D')))
                             {
                                 PdfCosName key;
                                 key = PdfNames.GetMatchingName("/" + ckey);
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Pcl
                                 swt = true;
                                 continue;
                             }
-                            else if (obj == PdfTokenType.syncObjectAvailable)
+                            else if (obj == PdfTokenType.Integer)
                             {    
                                 f = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
                                 len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
@@ -271,7 +271,7 @@ namespace Mivoza.Pdf.Pcl
                                 {
                                     return null;
                                 }
-                                if (obj == PdfTokenType.namesEnabled)
+                                if (obj == PdfTokenType.Reference)
                                 {
                                     cobj = new PdfCosIndirectReference((int)objn, (int)f);
                                     break;
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Pcl
 
             switch (obj)
             {
-                case PdfTokenType.firstWrapper:
+                case PdfTokenType.ArrayStart:
                     resultToken = ProcessAspect(syncObjectAvailable, 0, 0);
                     if (resultToken == null)
                     {
@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case PdfTokenType.cancelSet:
+                case PdfTokenType.DictionaryStart:
                     var valueDictionary = TestToolbox(syncObjectAvailable, 0, 0);
                     if (valueDictionary == null)
                     {
@@ -327,23 +327,23 @@ namespace Mivoza.Pdf.Pcl
                     (resultToken as PdfCosDictionaryContainer).OrderRegistry = outputLength;
                     (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = outputLength;
                     break;
-                case PdfTokenType.activeData:
+                case PdfTokenType.Name:
                     resultToken = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
-                case PdfTokenType.syncObjectAvailable:
-                case PdfTokenType.outputLength:
+                case PdfTokenType.Integer:
+                case PdfTokenType.Real:
                     resultToken = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));
                     break;
-                case PdfTokenType.nextNames:
+                case PdfTokenType.String:
                     resultToken = new PdfCosString(PdfValueConverter.DisconnectWindow(syncObjectAvailable, 0, num));
                     break;
-                case PdfTokenType.parentFilter:
+                case PdfTokenType.True:
                     resultToken = new PdfCosBoolean(true);
                     break;
-                case PdfTokenType.values:
+                case PdfTokenType.False:
                     resultToken = new PdfCosBoolean(false);
                     break;
-                case PdfTokenType.versionInstance:
+                case PdfTokenType.Null:
                     resultToken = new PdfCosNull();
                     break;
                 default:
@@ -368,7 +368,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            if (obj != PdfTokenType.syncObjectAvailable)
+            if (obj != PdfTokenType.Integer)
             {
                 return null;
             }
@@ -379,7 +379,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            if (obj != PdfTokenType.syncObjectAvailable)
+            if (obj != PdfTokenType.Integer)
             {
                 return null;
             }
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Pcl
                 return null;
             }
           
-            if (obj != PdfTokenType.outputMap )
+            if (obj != PdfTokenType.Obj )
             {
                 return null;
             }
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Pcl
             bool invalidToken = false;
             switch (obj)
             {
-                case PdfTokenType.firstWrapper:
+                case PdfTokenType.ArrayStart:
                     cobj = ProcessAspect(syncObjectAvailable, framenum, genNum);
                     if (cobj == null)
                     {
@@ -413,7 +413,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case PdfTokenType.cancelSet:
+                case PdfTokenType.DictionaryStart:
                     cobj = ListDirectory(syncObjectAvailable, framenum, genNum);
                     if (cobj == null)
                     {
@@ -421,13 +421,13 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case PdfTokenType.activeData:
+                case PdfTokenType.Name:
                     cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
                     break;
-                case PdfTokenType.outputLength:
+                case PdfTokenType.Real:
                     cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));
                     break;
-                case PdfTokenType.nextNames:
+                case PdfTokenType.String:
                     byte[] val = new byte[num];
                     System.Array.Copy(syncObjectAvailable, val, num);
                     val = namesEnabled.TestSymbol(val, (int)framenum, genNum);
@@ -441,29 +441,29 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     break;
-                case PdfTokenType.parentFilter:
+                case PdfTokenType.True:
                     cobj = new PdfCosBoolean(true);
                     break;
-                case PdfTokenType.values:
+                case PdfTokenType.False:
                     cobj = new PdfCosBoolean(false); 
                     break;
-                case PdfTokenType.versionInstance:
+                case PdfTokenType.Null:
                     cobj = PdfCosNull.ExitAddin;
                     break;
-                case PdfTokenType.syncObjectAvailable: // number or reference
+                case PdfTokenType.Integer: // number or reference
                      int len1 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
                     num = outputLength.ShowWindow(syncObjectAvailable, out obj);
                     if (num < 0)
                     {
                         return null;
                     }
-                    if (obj == PdfTokenType.colorSet || obj == PdfTokenType.idHandle)
+                    if (obj == PdfTokenType.Stream || obj == PdfTokenType.EndObj)
                     {
                         cobj = new PdfCosNumber(len1);
                         invalidToken = true;
                         break;
                     }
-                    else if (obj == PdfTokenType.syncObjectAvailable)
+                    else if (obj == PdfTokenType.Integer)
                     {
                         int len2 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
                         num = outputLength.ShowWindow(syncObjectAvailable, out obj);
@@ -471,7 +471,7 @@ namespace Mivoza.Pdf.Pcl
                         {
                             return null;
                         }
-                        if (obj == PdfTokenType.namesEnabled)
+                        if (obj == PdfTokenType.Reference)
                         {
                             cobj = new PdfCosIndirectReference(len1, len2);
                             break;
@@ -479,7 +479,7 @@ namespace Mivoza.Pdf.Pcl
                         
                     }
                     return null;
-                case PdfTokenType.idHandle:
+                case PdfTokenType.EndObj:
                     cobj = PdfCosNull.ExitAddin;
                     invalidToken = true;
                     break;
@@ -497,7 +497,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            if (obj == PdfTokenType.colorSet)
+            if (obj == PdfTokenType.Stream)
             {
                 int ch; // skip EOL since this marks stream begin
                 ch = this.syncObjectAvailable.ReadByte();
@@ -522,7 +522,7 @@ namespace Mivoza.Pdf.Pcl
                     h = ReduceConfig(len, (int)framenum, genNum, namesEnabled, syncObjectAvailable);
                 }
             }
-            else if (obj == PdfTokenType.idHandle)
+            else if (obj == PdfTokenType.EndObj)
             {
                 fpos = 0;
             }

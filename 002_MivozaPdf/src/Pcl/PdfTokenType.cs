@@ -5,10 +5,10 @@ namespace Mivoza.Pdf.Pcl
     /// </summary>
     internal enum PdfTokenType
     {
-        syncObjectAvailable = 0, outputLength, namesEnabled, parentFilter, values,
-        previousVariable, outputMap, idHandle, versionInstance, colorSet, childName,
-        previousOptions, parentSession, valuesSet, logInitialized, parentMessage, cancelSet,
-        nextNode, firstWrapper, idCache, pathInitialized, timerPosition, activeData,
-        nextNames
+        Integer = 0, Real, Reference, True, False,
+        Trailer, Obj, EndObj, Null, Stream, EndStream,
+        StartXref, Xref, Keyword, EndOfFile, Error, DictionaryStart,
+        DictionaryEnd, ArrayStart, ArrayEnd, ProcedureStart, ProcedureEnd, Name,
+        String
     }
 }

@@ -57,13 +57,13 @@ namespace Mivoza.Pdf.Pcl
 
         /// <summary>
         /// Maps a bare token of `length` bytes to its keyword kind. The match is exact and
-        /// case-sensitive: "nulls" or "Null" gives valuesSet, not versionInstance. The first byte
+        /// case-sensitive: "nulls" or "Null" gives Keyword, not Null. The first byte
         /// picks the case, and the length check stops a longer token that shares a prefix from
         /// matching.
         /// </summary>
         internal static PdfTokenType InsertMethod(byte[] token, int length)
         {
-            // A zero length never reads token[0] and gives valuesSet.
+            // A zero length never reads token[0] and gives Keyword.
             if (length > 0)
             {
                 switch (token[0])
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Pcl
                     case (byte)'R':
                         if (length == 1 && token[0] == (byte)'R')
                         {
-                            return PdfTokenType.namesEnabled;
+                            return PdfTokenType.Reference;
                         }
                         break;
                     case (byte)'f':
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'a' && token[2] == (Byte)'l' &&
                             token[3] == (byte)'s' && token[4] == (byte)'e')
                         {
-                            return PdfTokenType.values;
+                            return PdfTokenType.False;
                         }
                         break;
                     case (byte)'e':
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
                             token[3] == (byte)'o' && token[4] == (byte)'b' &&
                             token[5] == (byte)'j')
                         {
-                            return PdfTokenType.idHandle;
+                            return PdfTokenType.EndObj;
                         }
                         if (length == 9 && token[0] == (byte)'e' &&
                             token[1] == (byte)'n' && token[2] == (Byte)'d' &&
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Pcl
                             token[5] == (byte)'r' && token[6] == (byte)'e' &&
                             token[7] == (byte)'a' && token[8] == (byte)'m')
                         {
-                            return PdfTokenType.childName;
+                            return PdfTokenType.EndStream;
                         }
                         break;
                     case (byte)'n':
@@ -104,14 +104,14 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'u' && token[2] == (Byte)'l' &&
                             token[3] == (byte)'l')
                         {
-                            return PdfTokenType.versionInstance;
+                            return PdfTokenType.Null;
                         }
                         break;
                     case (byte)'o':
                         if (length == 3 && token[0] == (byte)'o' &&
                             token[1] == (byte)'b' && token[2] == (Byte)'j')
                         {
-                            return PdfTokenType.outputMap;
+                            return PdfTokenType.Obj;
                         }
                         break;
                     case (byte)'s':
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl
                             token[3] == (byte)'e' && token[4] == (byte)'a' &&
                             token[5] == (byte)'m')
                         {
-                            return PdfTokenType.colorSet;
+                            return PdfTokenType.Stream;
                         }
                         if (length == 9 && token[0] == (byte)'s' &&
                             token[1] == (byte)'t' && token[2] == (Byte)'a' &&
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Pcl
                             token[5] == (byte)'x' && token[6] == (byte)'r' &&
                             token[7] == (byte)'e' && token[8] == (byte)'f')
                         {
-                            return PdfTokenType.previousOptions;
+                            return PdfTokenType.StartXref;
                         }
                         break;
                     case (byte)'t':
@@ -136,14 +136,14 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'r' && token[2] == (Byte)'u' &&
                             token[3] == (byte)'e')
                         {
-                            return PdfTokenType.parentFilter;
+                            return PdfTokenType.True;
                         }
                         if (length == 7 && token[0] == (byte)'t' &&
                             token[1] == (byte)'r' && token[2] == (Byte)'a' &&
                             token[3] == (byte)'i' && token[4] == (byte)'l' &&
                             token[5] == (byte)'e' && token[6] == (byte)'r')
                         {
-                            return PdfTokenType.previousVariable;
+                            return PdfTokenType.Trailer;
                         }
                         break;
                     case (byte)'x':
@@ -151,13 +151,13 @@ namespace Mivoza.Pdf.Pcl
                             token[1] == (byte)'r' && token[2] == (Byte)'e' &&
                             token[3] == (byte)'f')
                         {
-                            return PdfTokenType.parentSession;
+                            return PdfTokenType.Xref;
                         }
                         break;
                 }
             }
-            // Any bare word that is not one of the listed keywords falls through to valuesSet.
-            return PdfTokenType.valuesSet;
+            // Any bare word that is not one of the listed keywords falls through to Keyword.
+            return PdfTokenType.Keyword;
         }
 
         /// <summary>
@@ -197,15 +197,15 @@ namespace Mivoza.Pdf.Pcl
 
         /// <summary>
         /// Reads a number such as "-12", "3.5" or ".25". It takes an optional sign or digit, then
-        /// digits, then at most one '.', then fraction digits. tokenType stays syncObjectAvailable
-        /// for integers and becomes outputLength once a '.' is seen. Returns the byte count, capped
+        /// digits, then at most one '.', then fraction digits. tokenType stays Integer
+        /// for integers and becomes Real once a '.' is seen. Returns the byte count, capped
         /// by buffer.Length. If the first byte starts no number, it is pushed back and 0 is
         /// returned.
         /// </summary>
         internal int ProcessAspect(byte[] buffer, out PdfTokenType tokenType)
         {
             int num = 0;
-            tokenType = PdfTokenType.syncObjectAvailable;
+            tokenType = PdfTokenType.Integer;
             bool flag = false;
             bool flag2 = false;
             int num2 = this.stream.ReadByte();
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Pcl
                 // A leading '.' skips the integer part and goes straight to the fraction loop.
                 case '.':
                     buffer[num++] = (byte)num2;
-                    tokenType = PdfTokenType.outputLength;
+                    tokenType = PdfTokenType.Real;
                     flag = true;
                     break;
                 case '+':
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Pcl
                         // stays in the stream.
                         case '.':
                             buffer[num++] = (byte)num2;
-                            tokenType = PdfTokenType.outputLength;
+                            tokenType = PdfTokenType.Real;
                             flag = true;
                             flag3 = true;
                             break;
@@ -681,7 +681,7 @@ namespace Mivoza.Pdf.Pcl
         /// Returns the next token, first skipping whitespace and comments. For strings, names,
         /// numbers and keywords, the bytes go into buffer and the length is returned. Delimiters
         /// return 0 and report only their kind. A stray ')' or a single '&gt;' makes it return -1
-        /// with parentMessage.
+        /// with Error.
         /// </summary>
         internal int ShowWindow(byte[] buffer, out PdfTokenType tokenType)
         {
@@ -695,7 +695,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     case -1:
                         {
-                            tokenType = PdfTokenType.logInitialized;
+                            tokenType = PdfTokenType.EndOfFile;
                             return result;
                         }
                     case 0:
@@ -718,18 +718,18 @@ namespace Mivoza.Pdf.Pcl
                     case 47:
                         {
                             result = ListDirectory(buffer);
-                            tokenType = PdfTokenType.activeData;
+                            tokenType = PdfTokenType.Name;
                             return result;
                         }
                     case 40:
                         {
                             result = TestToolbox(buffer);
-                            tokenType = PdfTokenType.nextNames;
+                            tokenType = PdfTokenType.String;
                             return result;
                         }
                     case 41:
                         {
-                            tokenType = PdfTokenType.parentMessage;
+                            tokenType = PdfTokenType.Error;
                             flag = false;
                             break;
                         }
@@ -741,12 +741,12 @@ namespace Mivoza.Pdf.Pcl
                             num = this.stream.ReadByte();
                             if (num == 60)
                             {
-                                tokenType = PdfTokenType.cancelSet;
+                                tokenType = PdfTokenType.DictionaryStart;
                                 return result;
                             }
                             this.stream.Seek(-1, SeekOrigin.Current);
                             result = ShowFunction(buffer);
-                            tokenType = PdfTokenType.nextNames;
+                            tokenType = PdfTokenType.String;
                             return result;
                         }
                     case 62:
@@ -756,31 +756,31 @@ namespace Mivoza.Pdf.Pcl
                             num = this.stream.ReadByte();
                             if (num == 62)
                             {
-                                tokenType = PdfTokenType.nextNode;
+                                tokenType = PdfTokenType.DictionaryEnd;
                                 return result;
                             }
-                            tokenType = PdfTokenType.parentMessage;
+                            tokenType = PdfTokenType.Error;
                             flag = false;
                             break;
                         }
                     case 91:
                         {
-                            tokenType = PdfTokenType.firstWrapper;
+                            tokenType = PdfTokenType.ArrayStart;
                             return result;
                         }
                     case 93:
                         {
-                            tokenType = PdfTokenType.idCache;
+                            tokenType = PdfTokenType.ArrayEnd;
                             return result;
                         }
                     case 123:
                         {
-                            tokenType = PdfTokenType.pathInitialized;
+                            tokenType = PdfTokenType.ProcedureStart;
                             return result;
                         }
                     case 125:
                         {
-                            tokenType = PdfTokenType.timerPosition;
+                            tokenType = PdfTokenType.ProcedureEnd;
                             return result;
                         }
                     case 43:
@@ -814,7 +814,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                 }
             }
-            tokenType = PdfTokenType.parentMessage;
+            tokenType = PdfTokenType.Error;
             return -1;
         }
     }

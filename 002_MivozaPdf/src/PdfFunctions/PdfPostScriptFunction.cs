@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.PdfFunctions
             bool success = true;
 
             int length = 0;
-            Pcl.PdfTokenType tokenType = Pcl.PdfTokenType.versionInstance;
+            Pcl.PdfTokenType tokenType = Pcl.PdfTokenType.Null;
 
             int operatorIndex;
             string name;
@@ -122,16 +122,16 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 switch(tokenType)
                 {
-                    case (Pcl.PdfTokenType.logInitialized):
+                    case (Pcl.PdfTokenType.EndOfFile):
                         success = false;
                         break;
-                    case (Pcl.PdfTokenType.syncObjectAvailable):
-                    case (Pcl.PdfTokenType.outputLength):
+                    case (Pcl.PdfTokenType.Integer):
+                    case (Pcl.PdfTokenType.Real):
                         double number = Pcl.PdfValueConverter.InsertMethod(buffer, 0, length);
                         instruction = new Instruction(InstructionType.Number, number);
                         instructions.Add(instruction);
                         break;
-                    case (Pcl.PdfTokenType.pathInitialized):
+                    case (Pcl.PdfTokenType.ProcedureStart):
                         // opening '{'
                         start = instructions.Count;
                         secondStart = -1;
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.PdfFunctions
                                 break;
                             }
 
-                            if(tokenType == Pcl.PdfTokenType.pathInitialized)
+                            if(tokenType == Pcl.PdfTokenType.ProcedureStart)
                             {
                                 // opening '{'
                                 secondStart = instructions.Count;
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.PdfFunctions
                                 }
                             }
 
-                            if (tokenType == Pcl.PdfTokenType.valuesSet)
+                            if (tokenType == Pcl.PdfTokenType.Keyword)
                             {
                                 name = Pcl.PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, length);
                                 if (name == "if")
@@ -218,14 +218,14 @@ namespace Mivoza.Pdf.PdfFunctions
                             }
                         }
                         break;
-                    case (Pcl.PdfTokenType.timerPosition):
+                    case (Pcl.PdfTokenType.ProcedureEnd):
                         instruction = new Instruction();
                         instruction.Type = (InstructionType.Operator);
                         instruction.Value = (Array.IndexOf<string>(operatorNames, "return"));
                         instructions.Add(instruction);
                         return true;
 
-                    case (Pcl.PdfTokenType.valuesSet):
+                    case (Pcl.PdfTokenType.Keyword):
                         name = Pcl.PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, length);
 
                         operatorIndex = Array.IndexOf<string>(operatorNames, name);
