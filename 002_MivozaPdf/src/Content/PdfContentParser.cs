@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Content
 
 				// A negative length means the tokenizer failed. Other tokens are sorted by the
 				// kind reported in token.
-				tokenLength = syncObjectAvailable.UncheckDirectory.ShowWindow(workBuffer, out token);
+				tokenLength = syncObjectAvailable.UncheckDirectory.NextToken(workBuffer, out token);
 
 				if (tokenLength < 0)
 				{

@@ -1276,13 +1276,13 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                this.outputLength.UncheckDirectory.UncheckDirectory();
+                this.outputLength.UncheckDirectory.SkipWhitespace();
                 int ch = this.syncObjectAvailable.Peek();
 
                 if (ch >= '0' && ch <= '9')
                 {
                     // reads xref segment
-                    bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
@@ -1290,7 +1290,7 @@ namespace Mivoza.Pdf.Pcl
 
                     int startXref = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
-                    bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
@@ -1307,14 +1307,14 @@ namespace Mivoza.Pdf.Pcl
 
                     for (int i = startXref; i < startXref + xrefCount; i++)
                     {
-                        bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                        bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
 
                         long offset = (long)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
-                        bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                        bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
@@ -1322,7 +1322,7 @@ namespace Mivoza.Pdf.Pcl
 
                         int objGen = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
-                        bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                        bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                         char inUse = (char)syncObjectAvailable[0];
 
                         if (offset == 0 && objGen == 65535 && inUse == 'f' && i == 1)
@@ -1339,13 +1339,13 @@ namespace Mivoza.Pdf.Pcl
                 }
                 else
                 {
-                    bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.Trailer)
                     {
                         return false;
                     }
 
-                    bytesRead = this.outputLength.UncheckDirectory.ShowWindow(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.DictionaryStart)
                     {
                         return false;
@@ -1571,14 +1571,14 @@ namespace Mivoza.Pdf.Pcl
 
             for (int i = 0; i < N; i++)
             {
-                int readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
+                int readbyte = newcop.UncheckDirectory.NextToken(this.logInitialized, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
                     on[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
                 }
 
-                readbyte = newcop.UncheckDirectory.ShowWindow(this.logInitialized, out od);
+                readbyte = newcop.UncheckDirectory.NextToken(this.logInitialized, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
@@ -1924,7 +1924,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 offset = this.syncObjectAvailable.Position;
 
-                val = this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
+                val = this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
                 if (errno == PdfTokenType.Integer)
                 {
                     prevOffset = lastOffset;
@@ -2058,7 +2058,7 @@ namespace Mivoza.Pdf.Pcl
             long offset = 0;
             PdfCosDictionary dic = null;
 
-            this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
+            this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
 
             if (errno == PdfTokenType.DictionaryStart)
             {
@@ -2097,7 +2097,7 @@ namespace Mivoza.Pdf.Pcl
             while (errno != PdfTokenType.Stream && errno != PdfTokenType.EndObj &&
                     errno != PdfTokenType.Error && errno != PdfTokenType.EndOfFile)
             {
-                this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
+                this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
             }
 
             if (errno == PdfTokenType.Stream)
@@ -2119,7 +2119,7 @@ namespace Mivoza.Pdf.Pcl
                 if (length > 0)
                 {
                     this.syncObjectAvailable.Position = offset + length;
-                    this.outputLength.UncheckDirectory.ShowWindow(this.logInitialized, out errno);
+                    this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
 
                     if (errno != PdfTokenType.EndStream)
                     {

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                if ((len = this.outputLength.ShowWindow(syncObjectAvailable, out obj)) < 0)
+                if ((len = this.outputLength.NextToken(syncObjectAvailable, out obj)) < 0)
                 {
                     return null;
                 }
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                if ((len = this.outputLength.ShowWindow(syncObjectAvailable, out obj)) < 0)
+                if ((len = this.outputLength.NextToken(syncObjectAvailable, out obj)) < 0)
                 {
                     return null;
                 }
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     ckey = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len);
-                    len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+                    len = this.outputLength.NextToken(syncObjectAvailable, out obj);
                     if (len < 0)
                     {
                         return null;
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
                         case PdfTokenType.Integer: // number or reference
                            objn = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
-                            len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+                            len = this.outputLength.NextToken(syncObjectAvailable, out obj);
                             if (len < 0)
                             {
                                 return null;
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.Pcl
                             else if (obj == PdfTokenType.Integer)
                             {    
                                 f = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
-                                len = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+                                len = this.outputLength.NextToken(syncObjectAvailable, out obj);
                                 if (len < 0)
                                 {
                                     return null;
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Pcl
         {
             PdfTokenType obj;
             PdfCosObject resultToken = null;
-            int num = this.outputLength.ShowWindow(syncObjectAvailable, out obj);
+            int num = this.outputLength.NextToken(syncObjectAvailable, out obj);
             if (num < 0)
             {
                 return null;
@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Pcl
             PdfBlockStream h = null;
 
             PdfTokenType obj;
-            int num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            int num = outputLength.NextToken(syncObjectAvailable, out obj);
             if (num < 0)
             {
                 return null;
@@ -374,7 +374,7 @@ namespace Mivoza.Pdf.Pcl
             }
             framenum = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
 
-            num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            num = outputLength.NextToken(syncObjectAvailable, out obj);
             if (num < 0)
             {
                 return null;
@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Pcl
             }
             genNum = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
 
-            num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            num = outputLength.NextToken(syncObjectAvailable, out obj);
             if (num < 0)
             {
                 return null;
@@ -396,7 +396,7 @@ namespace Mivoza.Pdf.Pcl
                 return null;
             }
 
-            num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+            num = outputLength.NextToken(syncObjectAvailable, out obj);
             if (num < 0)
             {
                 return null;
@@ -452,7 +452,7 @@ namespace Mivoza.Pdf.Pcl
                     break;
                 case PdfTokenType.Integer: // number or reference
                      int len1 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
-                    num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+                    num = outputLength.NextToken(syncObjectAvailable, out obj);
                     if (num < 0)
                     {
                         return null;
@@ -466,7 +466,7 @@ namespace Mivoza.Pdf.Pcl
                     else if (obj == PdfTokenType.Integer)
                     {
                         int len2 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
-                        num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+                        num = outputLength.NextToken(syncObjectAvailable, out obj);
                         if (num < 0)
                         {
                             return null;
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (!invalidToken)
             {
-                num = outputLength.ShowWindow(syncObjectAvailable, out obj);
+                num = outputLength.NextToken(syncObjectAvailable, out obj);
                 if (num < 0)
                 {
                     return null;

@@ -6,7 +6,7 @@ using System.IO;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Tokenizer over a PdfStream: each ShowWindow call reads one token into a caller-supplied
+    /// Tokenizer over a PdfStream: each NextToken call reads one token into a caller-supplied
     /// buffer and reports its kind through tokenType.
     /// </summary>
     internal class PdfTokenizer
@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
         /// True only for the hex digits 0-9, A-F and a-f; every other value, including -1 for end
         /// of stream, gives false.
         /// </summary>
-        internal static bool DisconnectWindow(int c)
+        internal static bool IsHexDigit(int c)
         {
             if (!(c >= '0' && c <= '9'))
             {
@@ -36,9 +36,9 @@ namespace Mivoza.Pdf.Pcl
 
         /// <summary>
         /// Value of one hex digit, for example 'C' or 'c' gives 12. Any non-hex input gives 0, so
-        /// callers should check with DisconnectWindow first when that matters.
+        /// callers should check with IsHexDigit first when that matters.
         /// </summary>
-        internal static int RebuildBookmark(int c)
+        internal static int HexDigitValue(int c)
         {
             if (c >= '0' && c <= '9')
             {
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Pcl
         /// picks the case, and the length check stops a longer token that shares a prefix from
         /// matching.
         /// </summary>
-        internal static PdfTokenType InsertMethod(byte[] token, int length)
+        internal static PdfTokenType GetKeywordType(byte[] token, int length)
         {
             // A zero length never reads token[0] and gives Keyword.
             if (length > 0)
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Pcl
         /// one byte so the byte that stopped the loop is read next. At end of stream there is
         /// nothing to step back over.
         /// </summary>
-        internal void UncheckDirectory()
+        internal void SkipWhitespace()
         {
             int num = 0;
             do
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Pcl
         /// Skips the rest of a comment, up to and including the first LF or CR. With CR LF, the LF
         /// is left and later read as whitespace.
         /// </summary>
-        internal void CopyMemory()
+        internal void SkipComment()
         {
             int num = 0;
             do
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Pcl
         /// by buffer.Length. If the first byte starts no number, it is pushed back and 0 is
         /// returned.
         /// </summary>
-        internal int ProcessAspect(byte[] buffer, out PdfTokenType tokenType)
+        internal int ReadNumber(byte[] buffer, out PdfTokenType tokenType)
         {
             int num = 0;
             tokenType = PdfTokenType.Integer;
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Pcl
         /// decoded to one byte, for example "#20" gives 32 and "#2F" gives 47. Returns the number
         /// of decoded bytes, at most buffer.Length.
         /// </summary>
-        internal int ListDirectory(byte[] buffer)
+        internal int ReadName(byte[] buffer)
         {
             int num = 0;
             bool flag = false;
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.Pcl
                     case 123:
                     case 125:
                         {
-                            // The delimiter stays in the stream so ShowWindow sees it as the start
+                            // The delimiter stays in the stream so NextToken sees it as the start
                             // of the next token.
                             this.stream.Seek(-1, SeekOrigin.Current);
                             flag = true;
@@ -480,7 +480,7 @@ namespace Mivoza.Pdf.Pcl
         /// stored. Backslash escapes are decoded. The return value is the string length when the
         /// string ends at ')' or at end of stream.
         /// </summary>
-        internal int TestToolbox(byte[] buffer)
+        internal int ReadLiteralString(byte[] buffer)
         {
             int num = 0;
             int result = 0;
@@ -615,7 +615,7 @@ namespace Mivoza.Pdf.Pcl
         /// Whitespace and any non-hex byte are ignored. An odd final digit is dropped, because it
         /// is only stored in num2 and never written.
         /// </summary>
-        internal int ShowFunction(byte[] buffer)
+        internal int ReadHexString(byte[] buffer)
         {
             int num = 0;
             int result = 0;
@@ -663,11 +663,11 @@ namespace Mivoza.Pdf.Pcl
                     case 'f':
                         if (flag)
                         {
-                            buffer[num++] = (byte)(num2 * 16 + RebuildBookmark(num3));
+                            buffer[num++] = (byte)(num2 * 16 + HexDigitValue(num3));
                         }
                         else
                         {
-                            num2 = RebuildBookmark(num3);
+                            num2 = HexDigitValue(num3);
                         }
                         // flag is true while a high nibble is waiting for its partner.
                         flag = !flag;
@@ -683,7 +683,7 @@ namespace Mivoza.Pdf.Pcl
         /// return 0 and report only their kind. A stray ')' or a single '&gt;' makes it return -1
         /// with Error.
         /// </summary>
-        internal int ShowWindow(byte[] buffer, out PdfTokenType tokenType)
+        internal int NextToken(byte[] buffer, out PdfTokenType tokenType)
         {
             int result = 0;
             int num = 0;
@@ -705,25 +705,25 @@ namespace Mivoza.Pdf.Pcl
                     case 13:
                     case 32:
                         {
-                            // The whitespace byte is already consumed. UncheckDirectory skips
+                            // The whitespace byte is already consumed. SkipWhitespace skips
                             // whatever follows it, and then the loop goes on to the next byte.
-                            UncheckDirectory();
+                            SkipWhitespace();
                             break;
                         }
                     case 37:
                         {
-                            CopyMemory();
+                            SkipComment();
                             break;
                         }
                     case 47:
                         {
-                            result = ListDirectory(buffer);
+                            result = ReadName(buffer);
                             tokenType = PdfTokenType.Name;
                             return result;
                         }
                     case 40:
                         {
-                            result = TestToolbox(buffer);
+                            result = ReadLiteralString(buffer);
                             tokenType = PdfTokenType.String;
                             return result;
                         }
@@ -737,7 +737,7 @@ namespace Mivoza.Pdf.Pcl
                         {
                             // Needs one byte of lookahead: "<<" opens a dictionary, while a single
                             // '<' starts a hex string. The peeked byte is pushed back so
-                            // ShowFunction sees it.
+                            // ReadHexString sees it.
                             num = this.stream.ReadByte();
                             if (num == 60)
                             {
@@ -745,7 +745,7 @@ namespace Mivoza.Pdf.Pcl
                                 return result;
                             }
                             this.stream.Seek(-1, SeekOrigin.Current);
-                            result = ShowFunction(buffer);
+                            result = ReadHexString(buffer);
                             tokenType = PdfTokenType.String;
                             return result;
                         }
@@ -797,19 +797,19 @@ namespace Mivoza.Pdf.Pcl
                     case 56:
                     case 57:
                         {
-                            // The sign, dot or digit is pushed back because ProcessAspect reads
+                            // The sign, dot or digit is pushed back because ReadNumber reads
                             // the number from its first byte.
                             this.stream.Seek(-1, SeekOrigin.Current);
-                            result = ProcessAspect(buffer, out tokenType);
+                            result = ReadNumber(buffer, out tokenType);
                             return result;
                         }
                     default:
                         {
                             // Any other byte starts a bare word, such as true, obj or R. It is
-                            // read like a name body and then classified by InsertMethod.
+                            // read like a name body and then classified by GetKeywordType.
                             this.stream.Seek(-1, SeekOrigin.Current);
-                            result = ListDirectory(buffer);
-                            tokenType = InsertMethod(buffer, result);
+                            result = ReadName(buffer);
+                            tokenType = GetKeywordType(buffer, result);
                             return result;
                         }
                 }

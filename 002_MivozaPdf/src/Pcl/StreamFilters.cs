@@ -249,16 +249,16 @@ namespace Mivoza.Pdf.Pcl
             {
                break;
             }
-            if (PdfTokenizer.DisconnectWindow(character))
+            if (PdfTokenizer.IsHexDigit(character))
             {
                if (!hasHighNibble)
                {
-                  highNibble = PdfTokenizer.RebuildBookmark(character);
+                  highNibble = PdfTokenizer.HexDigitValue(character);
                   hasHighNibble = true;
                }
                else
                {
-                  value = PdfTokenizer.RebuildBookmark(character);
+                  value = PdfTokenizer.HexDigitValue(character);
                   value = (highNibble << 4) | value;
                   output.WriteByte((byte)value);
                   hasHighNibble = false;

@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
             while(success)
             {
-                length = parser.ShowWindow(buffer, out tokenType);
+                length = parser.NextToken(buffer, out tokenType);
 
                 if (length < 0)
                 {
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                         if (success)
                         {
-                            length = parser.ShowWindow(buffer, out tokenType);
+                            length = parser.NextToken(buffer, out tokenType);
 
                             if (length < 0)
                             {
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.PdfFunctions
                                 if (success == false)
                                     break;
 
-                                length = parser.ShowWindow(buffer, out tokenType);
+                                length = parser.NextToken(buffer, out tokenType);
 
                                 if (length < 0)
                                 {
