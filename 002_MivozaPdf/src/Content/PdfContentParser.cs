@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Content
 
 				// A negative length means the tokenizer failed. Other tokens are sorted by the
 				// kind reported in token.
-				tokenLength = syncObjectAvailable.UncheckDirectory.NextToken(workBuffer, out token);
+				tokenLength = syncObjectAvailable.Tokenizer.NextToken(workBuffer, out token);
 
 				if (tokenLength < 0)
 				{
@@ -177,11 +177,11 @@ namespace Mivoza.Pdf.Content
 						endOfStream = true;
 						break;
 					case PdfTokenType.ArrayStart:
-						operand = syncObjectAvailable.ProcessAspect(workBuffer, 0, 0);
+						operand = syncObjectAvailable.ReadArray(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
 					case PdfTokenType.DictionaryStart:
-						operand = syncObjectAvailable.ListDirectory(workBuffer, 0, 0);
+						operand = syncObjectAvailable.ReadDictionary(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
 					case PdfTokenType.Name:
@@ -970,21 +970,21 @@ namespace Mivoza.Pdf.Content
 			if (imageDictionary == null)
 			{
 				// When no dictionary is supplied, it is read from the stream.
-				imageDictionary = syncObjectAvailable.ListDirectory(workBuffer, 0, 0) as PdfCosDictionary;
+				imageDictionary = syncObjectAvailable.ReadDictionary(workBuffer, 0, 0) as PdfCosDictionary;
 			}
 
 			// One space, CR or LF after the ID marker is consumed. If an LF follows a CR, it
 			// is consumed too, so CR LF counts as a single separator. The image data begins after
 			// this.
-			int nextByte = syncObjectAvailable.InsertMethod.Peek();
+			int nextByte = syncObjectAvailable.Stream.Peek();
 
 			if ((nextByte == 32) || (nextByte == 13) || (nextByte == 10))
 			{
-				syncObjectAvailable.InsertMethod.ReadByte();
+				syncObjectAvailable.Stream.ReadByte();
 
-				if((nextByte == 13) && (syncObjectAvailable.InsertMethod.Peek() == 10))
+				if((nextByte == 13) && (syncObjectAvailable.Stream.Peek() == 10))
 				{
-					nextByte = syncObjectAvailable.InsertMethod.ReadByte();
+					nextByte = syncObjectAvailable.Stream.ReadByte();
 				}
 			}
 
@@ -1060,23 +1060,23 @@ namespace Mivoza.Pdf.Content
 
 			if (decodeImageData == true)
 			{
-				image.InternalStream = syncObjectAvailable.InsertMethod;
+				image.InternalStream = syncObjectAvailable.Stream;
 				image.ListStream = true;
 
 				// If the decoder did not move the stream, the position is advanced by the length
 				// of the decoded stream.
-				long originalPosition = syncObjectAvailable.InsertMethod.Position;
+				long originalPosition = syncObjectAvailable.Stream.Position;
 
 				visualImage = PdfImageDecoder.Decode(image, true, true, null);
 
-				long position = syncObjectAvailable.InsertMethod.Position;
+				long position = syncObjectAvailable.Stream.Position;
 
 				if (originalPosition == position)
 				{
-					syncObjectAvailable.InsertMethod.Position += visualImage.ImageStream.Length;
+					syncObjectAvailable.Stream.Position += visualImage.ImageStream.Length;
 				}
 
-				nextByte = syncObjectAvailable.InsertMethod.Peek();
+				nextByte = syncObjectAvailable.Stream.Peek();
 
 				// If the next byte is 'I', the 'E' of the end marker is treated as already read,
 				// so the scan below completes the marker with that 'I'. The previous byte is set
@@ -1089,7 +1089,7 @@ namespace Mivoza.Pdf.Content
 				else if (nextByte == (int)'E')
 				{
 					previousByte = (int)' ';
-					syncObjectAvailable.InsertMethod.ReadByte();
+					syncObjectAvailable.Stream.ReadByte();
 				}
 			}
 			else
@@ -1138,7 +1138,7 @@ namespace Mivoza.Pdf.Content
 						}
 					}
 
-					syncObjectAvailable.InsertMethod.Position += imageHeight * rowDataLength;
+					syncObjectAvailable.Stream.Position += imageHeight * rowDataLength;
 
 					nextByte = (int)' '; //will be switched to "E" on next cycle
 				}
@@ -1149,15 +1149,15 @@ namespace Mivoza.Pdf.Content
 				if (nextByte != (int)'E')
 				{
 					previousByte = nextByte;
-					nextByte = syncObjectAvailable.InsertMethod.ReadByte();
+					nextByte = syncObjectAvailable.Stream.ReadByte();
 					continue;
 				}
 
-				nextByte = syncObjectAvailable.InsertMethod.ReadByte();
+				nextByte = syncObjectAvailable.Stream.ReadByte();
 
 				if (nextByte == (int)'I')
 				{
-					if (PdfByteUtility.RebuildBookmark(syncObjectAvailable.InsertMethod.Peek()))
+					if (PdfByteUtility.RebuildBookmark(syncObjectAvailable.Stream.Peek()))
 					{
 						if (PdfByteUtility.RebuildBookmark(previousByte) || (previousByte == (int)'>') || (previousByte == (int)'~'))
 						{
@@ -1168,7 +1168,7 @@ namespace Mivoza.Pdf.Content
 
 				previousByte = nextByte;
 
-				nextByte = syncObjectAvailable.InsertMethod.ReadByte();
+				nextByte = syncObjectAvailable.Stream.ReadByte();
 			}
 
 			// The result is null unless decodeImageData is true.

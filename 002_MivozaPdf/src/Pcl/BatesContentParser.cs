@@ -178,22 +178,22 @@ namespace Mivoza.Pdf.Pcl
             {
                 #region INLINE IMAGES
                 //Skip the inline image data up to the EI operator.
-                syncObjectAvailable.ListDirectory(workBuffer, 0, 0);
+                syncObjectAvailable.ReadDictionary(workBuffer, 0, 0);
                 // Inline image data is skipped byte by byte. A CR directly followed by LF counts
                 // as one line break.
-                int curByte = syncObjectAvailable.InsertMethod.ReadByte();
-                if ((curByte == 13) && (syncObjectAvailable.InsertMethod.Peek() == 10)) //Skip!
-                    curByte = syncObjectAvailable.InsertMethod.ReadByte();
+                int curByte = syncObjectAvailable.Stream.ReadByte();
+                if ((curByte == 13) && (syncObjectAvailable.Stream.Peek() == 10)) //Skip!
+                    curByte = syncObjectAvailable.Stream.ReadByte();
                 int byteBefore1 = 0;							//byte before the EI
                 while (curByte != -1)
                 {
                     if (curByte == 'E')
                     {
-                        curByte = syncObjectAvailable.InsertMethod.ReadByte();
+                        curByte = syncObjectAvailable.Stream.ReadByte();
                         // "EI" only counts as the end when the next byte passes
                         // PdfByteUtility.RebuildBookmark. This keeps an "EI" pair inside the image
                         // bytes from ending the skip.
-                        if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(syncObjectAvailable.InsertMethod.Peek())))  //EI must be followed by SPACE.
+                        if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(syncObjectAvailable.Stream.Peek())))  //EI must be followed by SPACE.
                         {
                             // The byte before "E" must also pass that check or be '>'; otherwise
                             // scanning goes on.
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                     }
                     byteBefore1 = curByte;
-                    curByte = syncObjectAvailable.InsertMethod.ReadByte();
+                    curByte = syncObjectAvailable.Stream.ReadByte();
                 }
                 #endregion
             }
@@ -319,13 +319,13 @@ namespace Mivoza.Pdf.Pcl
 
                     // The stream is rewound to the operator's start so its exact source bytes are
                     // copied, not a re-serialised form.
-                    syncObjectAvailable.InsertMethod.Position = operatorStartIndex;
+                    syncObjectAvailable.Stream.Position = operatorStartIndex;
                     while (operatorLength > 0)
                     {
                         Int32 nLen = (Int32)Math.Min(operatorLength, _buffer.Length);
                         // Read may return fewer bytes than asked, so the remaining length is
                         // reduced by the count actually read.
-                        nLen = syncObjectAvailable.InsertMethod.Read(_buffer, 0, nLen);
+                        nLen = syncObjectAvailable.Stream.Read(_buffer, 0, nLen);
                         _outputStream.Write(_buffer, 0, nLen);
                         operatorLength = operatorLength - nLen;
                     }

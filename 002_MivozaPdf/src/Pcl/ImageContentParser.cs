@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 // The inline image dictionary is read straight from the operator buffer that was
                 // collected between BI and ID.
-                PdfCosDictionary imageDict = this.syncObjectAvailable.ListDirectory(this.workBuffer, 0L, 0);
+                PdfCosDictionary imageDict = this.syncObjectAvailable.ReadDictionary(this.workBuffer, 0L, 0);
                 PdfVisualImage image = new PdfVisualImage();
                 image.ImageID = null;
 

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     namesEnabled = PdfStandardSecurityHandler.DetachAction(encrypt, id, syncObjectAvailable);
-                    this.outputLength.CopyMemory = namesEnabled;
+                    this.outputLength.SecurityHandler = namesEnabled;
                 }
             }
         }
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.Pcl
                         case 'n':
                             // seek to obj pos
                             this.syncObjectAvailable.Seek(me.UncheckDirectory, SeekOrigin.Begin);
-                            me.ListDirectory = this.outputLength.ShowWindow(this.logInitialized);
+                            me.ListDirectory = this.outputLength.ReadIndirectObject(this.logInitialized);
 
                             PdfCosStream stream = me.ListDirectory as PdfCosStream;
                             // load encoded stream 
@@ -506,7 +506,7 @@ namespace Mivoza.Pdf.Pcl
                                 if (strLength != null)
                                 {
                                     this.syncObjectAvailable.Seek(stream.GenerateMenu, SeekOrigin.Begin);
-                                    stream.InternalStream = this.outputLength.ReduceConfig((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, namesEnabled, logInitialized);
+                                    stream.InternalStream = this.outputLength.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, namesEnabled, logInitialized);
                                 }
                             }
                             break;
@@ -1276,13 +1276,13 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                this.outputLength.UncheckDirectory.SkipWhitespace();
+                this.outputLength.Tokenizer.SkipWhitespace();
                 int ch = this.syncObjectAvailable.Peek();
 
                 if (ch >= '0' && ch <= '9')
                 {
                     // reads xref segment
-                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
@@ -1290,7 +1290,7 @@ namespace Mivoza.Pdf.Pcl
 
                     int startXref = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
-                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
@@ -1307,14 +1307,14 @@ namespace Mivoza.Pdf.Pcl
 
                     for (int i = startXref; i < startXref + xrefCount; i++)
                     {
-                        bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                        bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
 
                         long offset = (long)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
-                        bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                        bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
@@ -1322,7 +1322,7 @@ namespace Mivoza.Pdf.Pcl
 
                         int objGen = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
 
-                        bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                        bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                         char inUse = (char)syncObjectAvailable[0];
 
                         if (offset == 0 && objGen == 65535 && inUse == 'f' && i == 1)
@@ -1339,19 +1339,19 @@ namespace Mivoza.Pdf.Pcl
                 }
                 else
                 {
-                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.Trailer)
                     {
                         return false;
                     }
 
-                    bytesRead = this.outputLength.UncheckDirectory.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
                     if (valueRead != PdfTokenType.DictionaryStart)
                     {
                         return false;
                     }
 
-                    PdfCosDictionary trailer = this.outputLength.ListDirectory(syncObjectAvailable, 0, 0);
+                    PdfCosDictionary trailer = this.outputLength.ReadDictionary(syncObjectAvailable, 0, 0);
                     if (trailer == null)
                     {
                         return false;
@@ -1368,7 +1368,7 @@ namespace Mivoza.Pdf.Pcl
         internal bool SplitQueue(byte[] syncObjectAvailable)
         {
             bool b = false;
-            PdfCosStream stream = this.outputLength.ShowWindow(syncObjectAvailable) as PdfCosStream;
+            PdfCosStream stream = this.outputLength.ReadIndirectObject(syncObjectAvailable) as PdfCosStream;
 
             if (stream != null)
             {
@@ -1498,7 +1498,7 @@ namespace Mivoza.Pdf.Pcl
                                 //direct object
                                 // seek to obj pos
                                 this.syncObjectAvailable.Seek(offset.UncheckDirectory, SeekOrigin.Begin);
-                                o = this.outputLength.ShowWindow(this.logInitialized);
+                                o = this.outputLength.ReadIndirectObject(this.logInitialized);
 
                                 PdfCosStream stream = o as PdfCosStream;
                                 // load encoded stream 
@@ -1511,7 +1511,7 @@ namespace Mivoza.Pdf.Pcl
                                         if (strLength != null)
                                         {
                                             this.syncObjectAvailable.Seek(stream.GenerateMenu, SeekOrigin.Begin);
-                                            stream.InternalStream = this.outputLength.ReduceConfig((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, outputLength, this.logInitialized);
+                                            stream.InternalStream = this.outputLength.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, outputLength, this.logInitialized);
                                         }
                                     }
                                 }
@@ -1571,14 +1571,14 @@ namespace Mivoza.Pdf.Pcl
 
             for (int i = 0; i < N; i++)
             {
-                int readbyte = newcop.UncheckDirectory.NextToken(this.logInitialized, out od);
+                int readbyte = newcop.Tokenizer.NextToken(this.logInitialized, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
                     on[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
                 }
 
-                readbyte = newcop.UncheckDirectory.NextToken(this.logInitialized, out od);
+                readbyte = newcop.Tokenizer.NextToken(this.logInitialized, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
@@ -1596,7 +1596,7 @@ namespace Mivoza.Pdf.Pcl
                 stm.Seek(first + off[i], SeekOrigin.Begin);
 
                 // read object
-                PdfCosObject roce = newcop.ShowFunction(this.logInitialized, on[i]);
+                PdfCosObject roce = newcop.ReadObject(this.logInitialized, on[i]);
 
                 // set object
                 if (this.childName[on[i]].ProcessAspect == 'o' && this.childName[on[i]].UncheckDirectory == syncObjectAvailable.OrderRegistry)
@@ -1924,7 +1924,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 offset = this.syncObjectAvailable.Position;
 
-                val = this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
+                val = this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
                 if (errno == PdfTokenType.Integer)
                 {
                     prevOffset = lastOffset;
@@ -1991,7 +1991,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (errno == PdfTokenType.DictionaryStart)
                 {
-                    PdfCosDictionary triler = this.outputLength.ListDirectory(this.logInitialized, 0, 0);
+                    PdfCosDictionary triler = this.outputLength.ReadDictionary(this.logInitialized, 0, 0);
                     if (triler[PdfNames.Encrypt] != null)
                     {
                         encrypt = triler[PdfNames.Encrypt];
@@ -2058,11 +2058,11 @@ namespace Mivoza.Pdf.Pcl
             long offset = 0;
             PdfCosDictionary dic = null;
 
-            this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
+            this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
 
             if (errno == PdfTokenType.DictionaryStart)
             {
-                dic = this.outputLength.ListDirectory(this.logInitialized, 0, 0);
+                dic = this.outputLength.ReadDictionary(this.logInitialized, 0, 0);
 
                 if (dic == null)
                 {
@@ -2097,7 +2097,7 @@ namespace Mivoza.Pdf.Pcl
             while (errno != PdfTokenType.Stream && errno != PdfTokenType.EndObj &&
                     errno != PdfTokenType.Error && errno != PdfTokenType.EndOfFile)
             {
-                this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
+                this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
             }
 
             if (errno == PdfTokenType.Stream)
@@ -2119,7 +2119,7 @@ namespace Mivoza.Pdf.Pcl
                 if (length > 0)
                 {
                     this.syncObjectAvailable.Position = offset + length;
-                    this.outputLength.UncheckDirectory.NextToken(this.logInitialized, out errno);
+                    this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
 
                     if (errno != PdfTokenType.EndStream)
                     {

@@ -296,7 +296,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 // A negative length means the stream has ended or a token could not be read, and
                 // the map built so far is kept.
-                tokenLength = parser.UncheckDirectory.NextToken(token, out tokenType);
+                tokenLength = parser.Tokenizer.NextToken(token, out tokenType);
                 if (tokenLength < 0)
                 {
                     return;
@@ -342,7 +342,7 @@ namespace Mivoza.Pdf.Pcl
                                 }
                                 entry[entryLength++] = 62;
                             }
-                            tokenLength = parser.UncheckDirectory.NextToken(token, out tokenType);
+                            tokenLength = parser.Tokenizer.NextToken(token, out tokenType);
                         }
 
                         if (tokenType == PdfTokenType.ArrayEnd)

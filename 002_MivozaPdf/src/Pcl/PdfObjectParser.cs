@@ -7,22 +7,22 @@ namespace Mivoza.Pdf.Pcl
 
     internal class PdfObjectParser
     {
-        private PdfStream syncObjectAvailable;
-        private PdfTokenizer outputLength;
-        private PdfSecurityHandler namesEnabled;
+        private PdfStream stream;
+        private PdfTokenizer tokenizer;
+        private PdfSecurityHandler securityHandler;
 
         internal PdfObjectParser(PdfStream syncObjectAvailable)
         {
-            this.syncObjectAvailable = syncObjectAvailable;
-            outputLength = new PdfTokenizer(syncObjectAvailable);
-            namesEnabled = new PdfNullSecurityHandler();
+            this.stream = syncObjectAvailable;
+            tokenizer = new PdfTokenizer(syncObjectAvailable);
+            securityHandler = new PdfNullSecurityHandler();
         }
 
-        internal PdfStream InsertMethod { get { return syncObjectAvailable; } }
-        internal PdfTokenizer UncheckDirectory { get { return outputLength; } }
-        internal PdfSecurityHandler CopyMemory { get { return namesEnabled; } set { namesEnabled = value; } }
+        internal PdfStream Stream { get { return stream; } }
+        internal PdfTokenizer Tokenizer { get { return tokenizer; } }
+        internal PdfSecurityHandler SecurityHandler { get { return securityHandler; } set { securityHandler = value; } }
 
-        internal PdfCosArray ProcessAspect(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
+        internal PdfCosArray ReadArray(byte[] buffer, long objectNumber, int generation)
         {
             int x = 0;
             int t1 = 0;
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                if ((len = this.outputLength.NextToken(syncObjectAvailable, out obj)) < 0)
+                if ((len = this.tokenizer.NextToken(buffer, out obj)) < 0)
                 {
                     return null;
                 }
@@ -80,11 +80,11 @@ namespace Mivoza.Pdf.Pcl
                     case PdfTokenType.Integer: // validated number, obj filled
                         if (xy == 0)
                         {
-                            x = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
+                            x = (int)PdfValueConverter.InsertMethod(buffer, 0, len);
                         }
                         if (xy == 1)
                         {
-                            t1 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
+                            t1 = (int)PdfValueConverter.InsertMethod(buffer, 0, len);
                         }
                         xy++;
                         break;
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Pcl
                         xy = 0;
                         break;
                     case PdfTokenType.ArrayStart: // array
-                        PdfCosArray inArray = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
+                        PdfCosArray inArray = ReadArray(buffer, objectNumber, generation);
                         if (inArray == null)
                         {
                             return null;
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(inArray);
                         break;
                     case PdfTokenType.DictionaryStart: // dictionary        
-                        PdfCosDictionary dic = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
+                        PdfCosDictionary dic = ReadDictionary(buffer, objectNumber, generation);
                         if (dic == null)
                         {
                             return null;
@@ -117,15 +117,15 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(dic);
                         break;
                     case PdfTokenType.Name: // name
-                        array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len)));
+                        array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, len)));
                         break;
                     case PdfTokenType.Real: // number
-                        array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len)));
+                        array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, len)));
                         break;
                     case PdfTokenType.String: // string
                         byte[] val = new byte[len];
-                        System.Array.Copy(syncObjectAvailable, val, len);
-                        val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
+                        System.Array.Copy(buffer, val, len);
+                        val = this.securityHandler.TestSymbol(val, (int)objectNumber, generation);
                         if (val == null)
                         {
                             val = new byte[0];
@@ -149,14 +149,14 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfCosDictionary ListDirectory(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
+        internal PdfCosDictionary ReadDictionary(byte[] buffer, long objectNumber, int generation)
         {
-            Dictionary<PdfCosName, PdfCosObject> map = TestToolbox(syncObjectAvailable, outputLength, namesEnabled);
+            Dictionary<PdfCosName, PdfCosObject> map = ReadDictionaryEntries(buffer, objectNumber, generation);
 
             return new PdfCosDictionary(map);
         }
 
-        internal Dictionary<PdfCosName, PdfCosObject> TestToolbox(byte[] syncObjectAvailable, long outputLength, int namesEnabled)
+        internal Dictionary<PdfCosName, PdfCosObject> ReadDictionaryEntries(byte[] buffer, long objectNumber, int generation)
         {
             PdfTokenType obj;
             string ckey = null;
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                if ((len = this.outputLength.NextToken(syncObjectAvailable, out obj)) < 0)
+                if ((len = this.tokenizer.NextToken(buffer, out obj)) < 0)
                 {
                     return null;
                 }
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Pcl
                     {
                         return dic;
                     }
-                    else if (obj == PdfTokenType.Keyword && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D'))
+                    else if (obj == PdfTokenType.Keyword && len == 2 && (buffer[0] == 'I' && buffer[1] == 'D'))
                     {
                         return dic;
                     }
@@ -193,8 +193,8 @@ namespace Mivoza.Pdf.Pcl
                         return null;
                     }
 
-                    ckey = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len);
-                    len = this.outputLength.NextToken(syncObjectAvailable, out obj);
+                    ckey = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, len);
+                    len = this.tokenizer.NextToken(buffer, out obj);
                     if (len < 0)
                     {
                         return null;
@@ -203,7 +203,7 @@ namespace Mivoza.Pdf.Pcl
                     switch (obj)
                     {
                         case PdfTokenType.ArrayStart: // array
-                            cobj = ProcessAspect(syncObjectAvailable, outputLength, namesEnabled);
+                            cobj = ReadArray(buffer, objectNumber, generation);
                             if (cobj == null)
                             {
                                 return null;
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.Pcl
 
                             break;
                         case PdfTokenType.DictionaryStart: // dictionary
-                            cobj = ListDirectory(syncObjectAvailable, outputLength, namesEnabled);
+                            cobj = ReadDictionary(buffer, objectNumber, generation);
                             if (cobj == null)
                             {
                                 return null;
@@ -219,15 +219,15 @@ namespace Mivoza.Pdf.Pcl
 
                             break;
                         case PdfTokenType.Name: // name
-                            cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, len));
+                            cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, len));
                             break;
                         case PdfTokenType.Real: // number
-                            cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len));
+                            cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, len));
                             break;
                         case PdfTokenType.String: // string
                             byte[] val = new byte[len];
-                            System.Array.Copy(syncObjectAvailable, val, len);
-                            val = this.namesEnabled.TestSymbol(val, (int)outputLength, namesEnabled);
+                            System.Array.Copy(buffer, val, len);
+                            val = this.securityHandler.TestSymbol(val, (int)objectNumber, generation);
                             if (val != null)
                             {
                                 cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
@@ -249,13 +249,13 @@ namespace Mivoza.Pdf.Pcl
                             cobj = PdfCosNull.ExitAddin;
                             break;
                         case PdfTokenType.Integer: // number or reference
-                           objn = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
-                            len = this.outputLength.NextToken(syncObjectAvailable, out obj);
+                           objn = PdfValueConverter.InsertMethod(buffer, 0, len);
+                            len = this.tokenizer.NextToken(buffer, out obj);
                             if (len < 0)
                             {
                                 return null;
                             }
-                            if ((obj == PdfTokenType.DictionaryEnd || obj == PdfTokenType.Name) || (obj == PdfTokenType.Keyword && len == 2 && (syncObjectAvailable[0] == 'I' && syncObjectAvailable[1] == 'D')))
+                            if ((obj == PdfTokenType.DictionaryEnd || obj == PdfTokenType.Name) || (obj == PdfTokenType.Keyword && len == 2 && (buffer[0] == 'I' && buffer[1] == 'D')))
                             {
                                 PdfCosName key;
                                 key = PdfNames.GetMatchingName("/" + ckey);
@@ -265,8 +265,8 @@ namespace Mivoza.Pdf.Pcl
                             }
                             else if (obj == PdfTokenType.Integer)
                             {    
-                                f = PdfValueConverter.InsertMethod(syncObjectAvailable, 0, len);
-                                len = this.outputLength.NextToken(syncObjectAvailable, out obj);
+                                f = PdfValueConverter.InsertMethod(buffer, 0, len);
+                                len = this.tokenizer.NextToken(buffer, out obj);
                                 if (len < 0)
                                 {
                                     return null;
@@ -296,11 +296,11 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfCosObject ShowFunction(byte[] syncObjectAvailable, int outputLength)
+        internal PdfCosObject ReadObject(byte[] buffer, int objectNumber)
         {
             PdfTokenType obj;
             PdfCosObject resultToken = null;
-            int num = this.outputLength.NextToken(syncObjectAvailable, out obj);
+            int num = this.tokenizer.NextToken(buffer, out obj);
             if (num < 0)
             {
                 return null;
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Pcl
             switch (obj)
             {
                 case PdfTokenType.ArrayStart:
-                    resultToken = ProcessAspect(syncObjectAvailable, 0, 0);
+                    resultToken = ReadArray(buffer, 0, 0);
                     if (resultToken == null)
                     {
                         return null;
@@ -317,25 +317,25 @@ namespace Mivoza.Pdf.Pcl
 
                     break;
                 case PdfTokenType.DictionaryStart:
-                    var valueDictionary = TestToolbox(syncObjectAvailable, 0, 0);
+                    var valueDictionary = ReadDictionaryEntries(buffer, 0, 0);
                     if (valueDictionary == null)
                     {
                         return null;
                     }
 
                     resultToken = new PdfCosDictionaryContainer(valueDictionary);
-                    (resultToken as PdfCosDictionaryContainer).OrderRegistry = outputLength;
-                    (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = outputLength;
+                    (resultToken as PdfCosDictionaryContainer).OrderRegistry = objectNumber;
+                    (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = objectNumber;
                     break;
                 case PdfTokenType.Name:
-                    resultToken = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
+                    resultToken = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, num));
                     break;
                 case PdfTokenType.Integer:
                 case PdfTokenType.Real:
-                    resultToken = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));
+                    resultToken = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, num));
                     break;
                 case PdfTokenType.String:
-                    resultToken = new PdfCosString(PdfValueConverter.DisconnectWindow(syncObjectAvailable, 0, num));
+                    resultToken = new PdfCosString(PdfValueConverter.DisconnectWindow(buffer, 0, num));
                     break;
                 case PdfTokenType.True:
                     resultToken = new PdfCosBoolean(true);
@@ -354,7 +354,7 @@ namespace Mivoza.Pdf.Pcl
             return resultToken;
         }
 
-        internal PdfCosObject ShowWindow(byte[] syncObjectAvailable)
+        internal PdfCosObject ReadIndirectObject(byte[] buffer)
         {
             PdfCosObject cobj = null;
             long framenum = 0;
@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Pcl
             PdfBlockStream h = null;
 
             PdfTokenType obj;
-            int num = outputLength.NextToken(syncObjectAvailable, out obj);
+            int num = tokenizer.NextToken(buffer, out obj);
             if (num < 0)
             {
                 return null;
@@ -372,9 +372,9 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            framenum = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
+            framenum = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
 
-            num = outputLength.NextToken(syncObjectAvailable, out obj);
+            num = tokenizer.NextToken(buffer, out obj);
             if (num < 0)
             {
                 return null;
@@ -383,9 +383,9 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            genNum = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
+            genNum = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
 
-            num = outputLength.NextToken(syncObjectAvailable, out obj);
+            num = tokenizer.NextToken(buffer, out obj);
             if (num < 0)
             {
                 return null;
@@ -396,7 +396,7 @@ namespace Mivoza.Pdf.Pcl
                 return null;
             }
 
-            num = outputLength.NextToken(syncObjectAvailable, out obj);
+            num = tokenizer.NextToken(buffer, out obj);
             if (num < 0)
             {
                 return null;
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Pcl
             switch (obj)
             {
                 case PdfTokenType.ArrayStart:
-                    cobj = ProcessAspect(syncObjectAvailable, framenum, genNum);
+                    cobj = ReadArray(buffer, framenum, genNum);
                     if (cobj == null)
                     {
                         return null;
@@ -414,7 +414,7 @@ namespace Mivoza.Pdf.Pcl
 
                     break;
                 case PdfTokenType.DictionaryStart:
-                    cobj = ListDirectory(syncObjectAvailable, framenum, genNum);
+                    cobj = ReadDictionary(buffer, framenum, genNum);
                     if (cobj == null)
                     {
                         return null;
@@ -422,15 +422,15 @@ namespace Mivoza.Pdf.Pcl
 
                     break;
                 case PdfTokenType.Name:
-                    cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(syncObjectAvailable, 0, num));
+                    cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, num));
                     break;
                 case PdfTokenType.Real:
-                    cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num));
+                    cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, num));
                     break;
                 case PdfTokenType.String:
                     byte[] val = new byte[num];
-                    System.Array.Copy(syncObjectAvailable, val, num);
-                    val = namesEnabled.TestSymbol(val, (int)framenum, genNum);
+                    System.Array.Copy(buffer, val, num);
+                    val = securityHandler.TestSymbol(val, (int)framenum, genNum);
                     if (val != null)
                     {
                         cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
@@ -451,8 +451,8 @@ namespace Mivoza.Pdf.Pcl
                     cobj = PdfCosNull.ExitAddin;
                     break;
                 case PdfTokenType.Integer: // number or reference
-                     int len1 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
-                    num = outputLength.NextToken(syncObjectAvailable, out obj);
+                     int len1 = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
+                    num = tokenizer.NextToken(buffer, out obj);
                     if (num < 0)
                     {
                         return null;
@@ -465,8 +465,8 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else if (obj == PdfTokenType.Integer)
                     {
-                        int len2 = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, num);
-                        num = outputLength.NextToken(syncObjectAvailable, out obj);
+                        int len2 = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
+                        num = tokenizer.NextToken(buffer, out obj);
                         if (num < 0)
                         {
                             return null;
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (!invalidToken)
             {
-                num = outputLength.NextToken(syncObjectAvailable, out obj);
+                num = tokenizer.NextToken(buffer, out obj);
                 if (num < 0)
                 {
                     return null;
@@ -500,26 +500,26 @@ namespace Mivoza.Pdf.Pcl
             if (obj == PdfTokenType.Stream)
             {
                 int ch; // skip EOL since this marks stream begin
-                ch = this.syncObjectAvailable.ReadByte();
+                ch = this.stream.ReadByte();
                 while (ch == 32)
                 {
-                    ch = this.syncObjectAvailable.ReadByte();
+                    ch = this.stream.ReadByte();
                 }
                 if (ch == 13)
                 {
-                    ch = this.syncObjectAvailable.Peek();
+                    ch = this.stream.Peek();
                     if (ch == 10)
                     {
-                        ch = this.syncObjectAvailable.ReadByte(); // read EOL
+                        ch = this.stream.ReadByte(); // read EOL
                     }
                 }
 
-                fpos = this.syncObjectAvailable.Position; // remember stream position for future reference
+                fpos = this.stream.Position; // remember stream position for future reference
                 int len;
                 len = ((cobj as PdfCosDictionary)).JoinAddin("/Length", -1);
                 if (len >= 0)
                 {
-                    h = ReduceConfig(len, (int)framenum, genNum, namesEnabled, syncObjectAvailable);
+                    h = ReadStreamData(len, (int)framenum, genNum, securityHandler, buffer);
                 }
             }
             else if (obj == PdfTokenType.EndObj)
@@ -558,22 +558,22 @@ namespace Mivoza.Pdf.Pcl
             return cobj;
         }
 
-        internal PdfBlockStream ReduceConfig(int syncObjectAvailable, int outputLength, int namesEnabled, PdfSecurityHandler parentFilter, byte[] values)
+        internal PdfBlockStream ReadStreamData(int length, int objectNumber, int generation, PdfSecurityHandler securityHandler, byte[] buffer)
         {
             int rdlen = 0;
             int len = 0;
             PdfBlockStream sbmp = new PdfBlockStream();
             do
             {
-                rdlen = values.Length < syncObjectAvailable ? values.Length : syncObjectAvailable;
-                len = (int)this.syncObjectAvailable.Read(values, 0, rdlen);
-                sbmp.Write(values, 0, len);
-                syncObjectAvailable -= len;
+                rdlen = buffer.Length < length ? buffer.Length : length;
+                len = (int)this.stream.Read(buffer, 0, rdlen);
+                sbmp.Write(buffer, 0, len);
+                length -= len;
             }
-            while (syncObjectAvailable > 0 && rdlen == len);
+            while (length > 0 && rdlen == len);
 
             sbmp.Position = 0;
-            sbmp = parentFilter.TestSymbol(sbmp, outputLength, namesEnabled) as PdfBlockStream;
+            sbmp = securityHandler.TestSymbol(sbmp, objectNumber, generation) as PdfBlockStream;
 
             return sbmp;
         }

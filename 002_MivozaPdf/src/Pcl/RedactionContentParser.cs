@@ -97,13 +97,13 @@ namespace Mivoza.Pdf.Pcl
             {
                 base.HandleOperator(op, doubleOperands, objectOperands);
 
-                syncObjectAvailable.InsertMethod.Position = operatorStartIndex;              
+                syncObjectAvailable.Stream.Position = operatorStartIndex;              
                 
                 while (contentLength > 0)
                 {
                     int badgeCorners = (int)Math.Min(contentLength, copyBuffer.Length);
                     
-                    badgeCorners = syncObjectAvailable.InsertMethod.Read(copyBuffer, 0, badgeCorners);
+                    badgeCorners = syncObjectAvailable.Stream.Read(copyBuffer, 0, badgeCorners);
                     outputStream.Write(copyBuffer, 0, badgeCorners);
 
                     contentLength -= badgeCorners;
@@ -132,14 +132,14 @@ namespace Mivoza.Pdf.Pcl
             }
             else
             {
-                syncObjectAvailable.InsertMethod.Position = operatorStartIndex;
+                syncObjectAvailable.Stream.Position = operatorStartIndex;
                 long contentLength = operatorEndIndex - operatorStartIndex;
 
                 while (contentLength > 0)
                 {
                     int badgeCorners = (int)Math.Min(contentLength, copyBuffer.Length);
 
-                    badgeCorners = syncObjectAvailable.InsertMethod.Read(copyBuffer, 0, badgeCorners);
+                    badgeCorners = syncObjectAvailable.Stream.Read(copyBuffer, 0, badgeCorners);
                     outputStream.Write(copyBuffer, 0, badgeCorners);
 
                     contentLength -= badgeCorners;

@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.Pcl
 					break;
 				case PdfContentStreamOperatorType.BeginImage:
 					{
-						PdfCosDictionary lrawHeaders = syncObjectAvailable.ListDirectory(workBuffer, 0L, 0);
+						PdfCosDictionary lrawHeaders = syncObjectAvailable.ReadDictionary(workBuffer, 0L, 0);
 						PdfVisualImage lxobject = HandleInlineImage(context as PdfContentStreamContainer, lrawHeaders, true);
 						byte[] lbytes = new byte[lxobject.ImageStream.Length];
 						System.IO.MemoryStream lms = new System.IO.MemoryStream(lbytes);

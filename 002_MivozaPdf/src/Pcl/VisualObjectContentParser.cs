@@ -345,7 +345,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				}
 			}
 		} else if (op == PdfContentStreamOperatorType.BeginImage) {
-			PdfCosDictionary imageDictionary = syncObjectAvailable.ListDirectory(this.workBuffer, 0, 0) as PdfCosDictionary;
+			PdfCosDictionary imageDictionary = syncObjectAvailable.ReadDictionary(this.workBuffer, 0, 0) as PdfCosDictionary;
 			PdfVisualImage image = new PdfVisualImage();
 			image.ImageID = null;
 
