@@ -217,9 +217,9 @@ namespace Mivoza.Pdf
             }
 
             // import optional contents
-            if (this.optionalContentProperties != null && file.SelectWindow.AddDatabase != null)
+            if (this.optionalContentProperties != null && file.SelectWindow.OCProperties != null)
             {
-                PdfCosDictionary D = file.SelectWindow.AddDatabase[PdfNames.D] as PdfCosDictionary;
+                PdfCosDictionary D = file.SelectWindow.OCProperties[PdfNames.D] as PdfCosDictionary;
                 if (D != null)
                 {
                     PdfCosArray order = D[PdfNames.Order] as PdfCosArray;
@@ -463,7 +463,7 @@ namespace Mivoza.Pdf
                 string vStr = this.SearchNetwork.ReduceConfig.GetKeyValueAsString(PdfNames.Version, "");
                 if (vStr == "")
                 {
-                    vStr = "/" + this.pdfFile.SelectWindow.SearchNetwork;
+                    vStr = "/" + this.pdfFile.SelectWindow.PdfVersion;
                 }
 
                 // Any value not listed, such as a newer or malformed version, is reported as
@@ -1521,18 +1521,18 @@ namespace Mivoza.Pdf
             this.initLogTime = 1;
             if (this.documentFeatures != null)
             {
-                this.initLogTime = this.pdfFile.SelectWindow.LoadTreeNode;
+                this.initLogTime = this.pdfFile.SelectWindow.XrefEntryCount;
             }
 
             // always fill objects even if documentFeatures is null
             if (this.pdfFile.SelectWindow != null)
             {
-                this.objects = new PdfCosObject[this.pdfFile.SelectWindow.DetachAction.Length];
+                this.objects = new PdfCosObject[this.pdfFile.SelectWindow.XrefEntries.Length];
                 for (int i = 0; i < this.objects.Length; i++)
                 {
-                    if (this.pdfFile.SelectWindow.DetachAction[i] != null)
+                    if (this.pdfFile.SelectWindow.XrefEntries[i] != null)
                     {
-                        this.objects[i] = this.pdfFile.SelectWindow.DetachAction[i].ListDirectory;
+                        this.objects[i] = this.pdfFile.SelectWindow.XrefEntries[i].ListDirectory;
                     }
                 }
             }
@@ -1802,7 +1802,7 @@ namespace Mivoza.Pdf
                     {
                         // The page is found by object number through the loaded file. With pages
                         // disabled (pages null) the destination is left unresolved.
-                        int pageIndex = this.pdfFile.SelectWindow.OrderPartition(cosPage.OrderRegistry);
+                        int pageIndex = this.pdfFile.SelectWindow.GetPageIndex(cosPage.OrderRegistry);
                         if (pageIndex >= 0 && this.pages != null)
                         {
                             pageDirectDestination.Page = this.pages[pageIndex];

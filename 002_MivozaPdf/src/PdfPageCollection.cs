@@ -50,14 +50,14 @@ namespace Mivoza.Pdf
             // count in the file does not change how many pages are loaded.
             if (document.SearchNetwork.SelectWindow != null)
             {
-                pageCount = document.SearchNetwork.SelectWindow.SplitStub.Count;
+                pageCount = document.SearchNetwork.SelectWindow.Pages.Count;
             }
 
             // If /Count is above zero but no page source is attached, the loop dereferences a null
             // source and throws.
             for (int i = 0; i < pageCount; i++)
             {
-                PdfPage page = new PdfPage(document.SearchNetwork.SelectWindow.SplitStub[i] as PdfCosDictionaryContainer, readContent, namesEnabled, parentFilter);
+                PdfPage page = new PdfPage(document.SearchNetwork.SelectWindow.Pages[i] as PdfCosDictionaryContainer, readContent, namesEnabled, parentFilter);
                 page.Document = document;
                 page.ContentStreamContainer.FindMenu = false;
                 base.InsertItem(i, page);

@@ -39,9 +39,9 @@ namespace Mivoza.Pdf.Core
 		public PdfFile(Stream stream, string password)
 		{
 			OpenFile(stream, password);
-			catalog = parser.ChangeAssembly;
-			info = parser.JoinAddin;
-			securityHandler = parser.FormatDisk;
+			catalog = parser.Catalog;
+			info = parser.Info;
+			securityHandler = parser.SecurityHandler;
 			random = CreateRandom();
 		}
 
@@ -86,9 +86,9 @@ namespace Mivoza.Pdf.Core
 			{
 				throw new PdfException("Cannot load PDF file.", innerException);
 			}
-			catalog = parser.ChangeAssembly;
-			info = parser.JoinAddin;
-			securityHandler = parser.FormatDisk;
+			catalog = parser.Catalog;
+			info = parser.Info;
+			securityHandler = parser.SecurityHandler;
 			random = CreateRandom();
 		}
 
@@ -102,34 +102,34 @@ namespace Mivoza.Pdf.Core
 			PdfFileParser fileParser = new PdfFileParser(stream);
 			// If the primary load fails, loading from the directory at the starting position is
 			// tried as a fallback.
-			bool loaded = fileParser.EditAction();
+			bool loaded = fileParser.LoadCrossReference();
 			if (!loaded)
 			{
-				loaded = fileParser.LoadDirectory(position);
+				loaded = fileParser.RebuildCrossReference(position);
 			}
 			if (loaded)
 			{
 				// An empty password is tried only so that the security handler gets built. The
 				// result is ignored.
-				fileParser.ConnectConnection("", 0);
+				fileParser.CheckPassword("", 0);
 			}
 			stream.Position = position;
-			if (fileParser.FormatDisk != null)
+			if (fileParser.SecurityHandler != null)
 			{
 				// A pass-through handler means the document is not actually encrypted.
-				if (fileParser.FormatDisk is PdfNullSecurityHandler)
+				if (fileParser.SecurityHandler is PdfNullSecurityHandler)
 				{
 					result = PdfEncryptionAlgorithm.None;
 				}
-				else if (fileParser.FormatDisk is PdfRc4SecurityHandler)
+				else if (fileParser.SecurityHandler is PdfRc4SecurityHandler)
 				{
 					result = PdfEncryptionAlgorithm.RC4;
-					keySize = (fileParser.FormatDisk as PdfRc4SecurityHandler).KeySize;
+					keySize = (fileParser.SecurityHandler as PdfRc4SecurityHandler).KeySize;
 				}
-				else if (fileParser.FormatDisk is PdfAesSecurityHandler)
+				else if (fileParser.SecurityHandler is PdfAesSecurityHandler)
 				{
 					result = PdfEncryptionAlgorithm.AES;
-					keySize = (fileParser.FormatDisk as PdfAesSecurityHandler).KeySize;
+					keySize = (fileParser.SecurityHandler as PdfAesSecurityHandler).KeySize;
 				}
 				else
 				{
@@ -161,14 +161,14 @@ namespace Mivoza.Pdf.Core
 			bool result = false;
 			long position = stream.Position;
 			PdfFileParser fileParser = new PdfFileParser(stream);
-			bool loaded = fileParser.EditAction();
+			bool loaded = fileParser.LoadCrossReference();
 			if (!loaded)
 			{
-				loaded = fileParser.LoadDirectory(position);
+				loaded = fileParser.RebuildCrossReference(position);
 			}
 			if (loaded)
 			{
-				result = fileParser.ConnectConnection(password, passwordType);
+				result = fileParser.CheckPassword(password, passwordType);
 			}
 			stream.Position = position;
 			return result;
@@ -176,16 +176,16 @@ namespace Mivoza.Pdf.Core
 
 		public int GetCosObjectCount()
 		{
-			return parser.DetachAction.Length;
+			return parser.XrefEntries.Length;
 		}
 
 		public PdfCosObject GetCosObjectByNumber(uint objectNumber)
 		{
 			PdfCosObject pdfCosObject = null;
 			// Out-of-range numbers yield null and not an exception.
-			if (objectNumber < parser.DetachAction.Length)
+			if (objectNumber < parser.XrefEntries.Length)
 			{
-				CrossReferenceEntry entry = parser.DetachAction[objectNumber];
+				CrossReferenceEntry entry = parser.XrefEntries[objectNumber];
 				if (entry != null)
 				{
 					if (entry.ListDirectory != null)
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.Core
 					else
 					{
 						PdfCosIndirectReference objectReference = new PdfCosIndirectReference((int)objectNumber, 0);
-						pdfCosObject = parser.GenerateMenu(objectReference, securityHandler);
+						pdfCosObject = parser.LoadObject(objectReference, securityHandler);
 						// The parsed object is cached on its entry, so later calls skip parsing.
 						// Only generation 0 is looked up.
 						entry.ListDirectory = pdfCosObject;
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Core
 
 		public PdfPageContent ExtractPageContent(int pageNumber, PdfVisualRectangle clipRectangle)
 		{
-			PdfCosDictionary dictionary = parser.ProcessNetwork(pageNumber);
+			PdfCosDictionary dictionary = parser.LoadPageForContent(pageNumber);
 			if (clipRectangle != null)
 			{
 				PdfCosArray pageBox = dictionary[PdfNames.CropBox] as PdfCosArray;
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Core
 
 		public string[] ExtractPageOptionalContentGroupNames(int pageNumber)
 		{
-			PdfCosDictionary page = parser.ProcessComponent(pageNumber, true, false);
+			PdfCosDictionary page = parser.LoadPage(pageNumber, true, false);
 			List<string> list = new List<string>();
 			PdfCosDictionary resources = page[PdfNames.Resources] as PdfCosDictionary;
 			if (resources != null)
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Core
 		public PdfPageOptionalContent ExtractPageOptionalContentGroup(int pageNumber, string ocgName)
 		{
 			PdfPageOptionalContent result = null;
-			PdfCosDictionary page = parser.ProcessNetwork(pageNumber);
+			PdfCosDictionary page = parser.LoadPageForContent(pageNumber);
 			PdfCosArray contents = page[PdfNames.Contents] as PdfCosArray;
 			if (contents == null)
 			{
@@ -351,18 +351,18 @@ namespace Mivoza.Pdf.Core
 
 		public PdfPageInfo ExtractPageInfo(int pageNumber)
 		{
-			PdfCosDictionary pageObject = parser.ProcessComponent(pageNumber, false, false);
+			PdfCosDictionary pageObject = parser.LoadPage(pageNumber, false, false);
 			return new PdfPageInfo(pageObject);
 		}
 
 		internal PdfPage TestToolbox(int pageNumber, bool extendedLoad)
 		{
-			PdfCosDictionary pageObject = parser.ProcessComponent(pageNumber, true, extendedLoad);
+			PdfCosDictionary pageObject = parser.LoadPage(pageNumber, true, extendedLoad);
 			PdfPage pdfPage = new PdfPage(pageObject as PdfCosDictionaryContainer, true, true, true);
 			pdfPage.EnableActivity();
 			ConvertPageLinkDestinations(pdfPage);
 			pdfPage.AddActivity();
-			pdfPage.FormatGroup(parser.AddDatabase);
+			pdfPage.FormatGroup(parser.OCProperties);
 			return pdfPage;
 		}
 
@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Core
 						{
 							// A negative index means the referenced page is not in this document,
 							// so the destination stays as a direct reference.
-							int pageIndex = parser.OrderPartition(pageReference.PrintCondition);
+							int pageIndex = parser.GetPageIndex(pageReference.PrintCondition);
 							if (pageIndex >= 0)
 							{
 								directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Core
 								PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 								if (actionPageReference != null)
 								{
-									int actionPageIndex = parser.OrderPartition(actionPageReference.PrintCondition);
+									int actionPageIndex = parser.GetPageIndex(actionPageReference.PrintCondition);
 									if (actionPageIndex >= 0)
 									{
 										directDestination.CopyMemory[0] = new PdfCosNumber(actionPageIndex);
@@ -424,7 +424,7 @@ namespace Mivoza.Pdf.Core
 
 		public PdfJavaScriptBlockCollection ExtractJavaScriptFragments()
 		{
-			parser.AddForm();
+			parser.LoadJavaScript();
 			return new PdfJavaScriptBlockCollection(catalog);
 		}
 
@@ -435,7 +435,7 @@ namespace Mivoza.Pdf.Core
 
 		public PdfNamedDestinationCollection ExtractNamedDestinations(bool enableFastLookup)
 		{
-			parser.UncheckConfig();
+			parser.LoadDests();
 			PdfNamedDestinationCollection namedDestinations = new PdfNamedDestinationCollection(catalog, enableFastLookup);
 			for (int i = 0; i < namedDestinations.Count; i++)
 			{
@@ -445,7 +445,7 @@ namespace Mivoza.Pdf.Core
 					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
-						int pageIndex = parser.OrderPartition(pageReference.PrintCondition);
+						int pageIndex = parser.GetPageIndex(pageReference.PrintCondition);
 						if (pageIndex >= 0)
 						{
 							directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
@@ -461,14 +461,14 @@ namespace Mivoza.Pdf.Core
 
 		public PdfDocumentFileAttachmentCollection ExtractFileAttachments()
 		{
-			parser.LoadRegistry();
+			parser.LoadEmbeddedFiles();
 			return new PdfDocumentFileAttachmentCollection(catalog);
 		}
 
 		public PdfOutlineItemCollection ExtractOutlines()
 		{
 			PdfFixedDocument document = new PdfFixedDocument();
-			PdfCosDictionary outlines = parser.TestSymbol();
+			PdfCosDictionary outlines = parser.LoadOutlines();
 			if (outlines != null)
 			{
 				PdfCosDictionary first = outlines[PdfNames.First] as PdfCosDictionary;
@@ -497,7 +497,7 @@ namespace Mivoza.Pdf.Core
 					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
-						int pageIndex = parser.OrderPartition(pageReference.PrintCondition);
+						int pageIndex = parser.GetPageIndex(pageReference.PrintCondition);
 						if (pageIndex >= 0)
 						{
 							directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.Core
 							PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 							if (actionPageReference != null)
 							{
-								int actionPageIndex = parser.OrderPartition(actionPageReference.PrintCondition);
+								int actionPageIndex = parser.GetPageIndex(actionPageReference.PrintCondition);
 								if (actionPageIndex >= 0)
 								{
 									directDestination.CopyMemory[0] = new PdfCosNumber(actionPageIndex);
@@ -590,7 +590,7 @@ namespace Mivoza.Pdf.Core
 		{
 			get
 			{
-				return parser.CopyEmulator;
+				return parser.PageCount;
 			}
 		}
 
@@ -617,28 +617,28 @@ namespace Mivoza.Pdf.Core
 		private void LoadFullFile(Stream stream, string password)
 		{
 			OpenFile(stream, password);
-			parser.LoadDrive();
-			parser.EnableClient();
-			parser.ListFunction();
+			parser.LoadPageTree();
+			parser.LoadAllObjects();
+			parser.ResolveAllReferences();
 		}
 
 		private void OpenFile(Stream stream, string password)
 		{
 			long position = stream.Position;
 			parser = new PdfFileParser(stream);
-			bool loaded = parser.EditAction();
+			bool loaded = parser.LoadCrossReference();
 			if (!loaded)
 			{
-				loaded = parser.LoadDirectory(position);
+				loaded = parser.RebuildCrossReference(position);
 			}
 			if (loaded)
 			{
-				parser.ProcessToolbar(password);
-				parser.BuildOutline();
-				parser.ConnectResource();
-				parser.QuoteOptions();
-				parser.CloneVector();
-				parser.HideAssembly();
+				parser.LoadSecurityHandler(password);
+				parser.LoadCatalog();
+				parser.LoadInfo();
+				parser.LoadOCProperties();
+				parser.LoadPagesRoot();
+				parser.CollectPageObjectNumbers();
 			}
 		}
 
@@ -647,29 +647,29 @@ namespace Mivoza.Pdf.Core
 			long position = stream.Position;
 			parser = new PdfFileParser(stream);
 			long xrefOffset = 0L;
-			bool loaded = parser.EditAction();
+			bool loaded = parser.LoadCrossReference();
 			if (!loaded)
 			{
-				loaded = parser.LoadDirectory(position);
+				loaded = parser.RebuildCrossReference(position);
 			}
 			if (loaded)
 			{
-				xrefOffset = parser.UnregisterQueue;
-				if (parser.SortPlugin)
+				xrefOffset = parser.XrefOffset;
+				if (parser.HasXrefStream)
 				{
 					// The sign carries whether the last cross-reference section was a stream.
 					// Writers test previousXrefOffset < 0 and use Math.Abs for the Prev value.
 					xrefOffset = -xrefOffset;
 				}
-				parser.ProcessToolbar(password);
-				parser.BuildOutline();
-				parser.ConnectResource();
+				parser.LoadSecurityHandler(password);
+				parser.LoadCatalog();
+				parser.LoadInfo();
 				if (features.EnablePages)
 				{
-					parser.CloneVector();
-					parser.LoadDrive();
+					parser.LoadPagesRoot();
+					parser.LoadPageTree();
 				}
-				string[] keys = parser.ChangeAssembly.Keys;
+				string[] keys = parser.Catalog.Keys;
 				foreach (string key in keys)
 				{
 					switch (key)
@@ -679,63 +679,63 @@ namespace Mivoza.Pdf.Core
 						{
 							continue;
 						}
-						parser.ClearXmlFile(key);
+						parser.LoadCatalogEntry(key);
 						continue;
 					case "/Outlines":
 						if (!features.EnableDocumentOutline)
 						{
 							continue;
 						}
-						parser.ClearXmlFile("/Outlines");
+						parser.LoadCatalogEntry("/Outlines");
 						continue;
 					case "/AcroForm":
 						if (!features.EnableDocumentFormFields)
 						{
 							continue;
 						}
-						parser.ClearXmlFile("/AcroForm");
+						parser.LoadCatalogEntry("/AcroForm");
 						continue;
 					case "/Names":
 						if (features.EnableDocumentJavaScriptFragments)
 						{
-							parser.ClearXmlFile("/JavaScripts");
+							parser.LoadCatalogEntry("/JavaScripts");
 						}
 						if (features.EnableDocumentFileAttachments)
 						{
-							parser.ClearXmlFile("/EmbeddedFiles");
+							parser.LoadCatalogEntry("/EmbeddedFiles");
 						}
 						if (features.EnableDocumentNamedDestinations)
 						{
-							parser.ClearXmlFile("/Dests");
+							parser.LoadCatalogEntry("/Dests");
 						}
 						if (!features.ShowWindow)
 						{
 							continue;
 						}
-						parser.ClearXmlFile("/Threads");
+						parser.LoadCatalogEntry("/Threads");
 						continue;
 					case "/StructTreeRoot":
 						if (!features.ReduceConfig)
 						{
 							continue;
 						}
-						parser.ClearXmlFile("/StructTreeRoot");
+						parser.LoadCatalogEntry("/StructTreeRoot");
 						continue;
 					default:
-						parser.ClearXmlFile(key);
+						parser.LoadCatalogEntry(key);
 						continue;
 					}
 				}
 				if (features.EnablePages)
 				{
 					// Each page is preloaded with only the requested annotations and graphics.
-					for (int i = 0; i < parser.CopyEmulator; i++)
+					for (int i = 0; i < parser.PageCount; i++)
 					{
-						parser.SearchNode(i, features.EnablePageAnnotations, features.EnablePageGraphics);
+						parser.LoadPageEntries(i, features.EnablePageAnnotations, features.EnablePageGraphics);
 					}
 				}
 				// The catalog is marked as unchanged after loading.
-				parser.ChangeAssembly.FindMenu = false;
+				parser.Catalog.FindMenu = false;
 			}
 			return xrefOffset;
 		}

@@ -199,15 +199,15 @@ namespace Mivoza.Pdf.Pcl
             long pos = handle.Position;
 
             PdfFileParser doc = new PdfFileParser(handle);
-            doc.LoadDirectory(pos);
+            doc.RebuildCrossReference(pos);
 
             // These three steps run in this order after LoadDirectory and before the root
             // dictionary is read.
-            doc.EnableClient();
-            doc.ListFunction();
-            doc.ProcessActivity();
+            doc.LoadAllObjects();
+            doc.ResolveAllReferences();
+            doc.LoadCatalogFromTrailer();
 
-            PdfCosDictionary rootDict = doc.ChangeAssembly[PdfNames.FDF] as PdfCosDictionary;
+            PdfCosDictionary rootDict = doc.Catalog[PdfNames.FDF] as PdfCosDictionary;
             if (rootDict != null)
             {
                 PdfCosArray fieldsArray = rootDict[PdfNames.Fields] as PdfCosArray;

@@ -11,74 +11,74 @@ namespace Mivoza.Pdf.Pcl
     // Reads the cross-reference data of an existing pdf file and loads its objects on demand.
     internal class PdfFileParser
     {
-        private PdfCachedStream syncObjectAvailable;
-        private PdfObjectParser outputLength;
-        private PdfSecurityHandler namesEnabled;
-        private string parentFilter;
-        private long values;
-        private bool previousVariable;
-        private List<PdfCosStream> outputMap;
-        private PdfCatalog idHandle;
-        private PdfCosDictionary versionInstance;
-        private PdfCosDictionaryContainer colorSet;
-        private CrossReferenceEntry[] childName;
-        private List<PdfCosObject> previousOptions;
-        private List<long> parentSession;
-        private int valuesSet;
-        private byte[] logInitialized = new byte[1024 * 1024];
+        private PdfCachedStream stream;
+        private PdfObjectParser objectParser;
+        private PdfSecurityHandler securityHandler;
+        private string pdfVersion;
+        private long xrefOffset;
+        private bool hasXrefStream;
+        private List<PdfCosStream> trailers;
+        private PdfCatalog catalog;
+        private PdfCosDictionary ocProperties;
+        private PdfCosDictionaryContainer info;
+        private CrossReferenceEntry[] xrefEntries;
+        private List<PdfCosObject> pages;
+        private List<long> pageObjectNumbers;
+        private int pageCount;
+        private byte[] buffer = new byte[1024 * 1024];
         private HashSet<long> readSections = new HashSet<long>();
 
         internal PdfFileParser(Stream syncObjectAvailable)
         {
-            this.syncObjectAvailable = new PdfCachedStream(syncObjectAvailable);
-            this.outputLength = new PdfObjectParser(this.syncObjectAvailable);
-            this.outputMap = new List<PdfCosStream>();
-            this.previousOptions = new List<PdfCosObject>();
-            this.parentSession = new List<long>();
+            this.stream = new PdfCachedStream(syncObjectAvailable);
+            this.objectParser = new PdfObjectParser(this.stream);
+            this.trailers = new List<PdfCosStream>();
+            this.pages = new List<PdfCosObject>();
+            this.pageObjectNumbers = new List<long>();
         }
 
-        internal void ProcessToolbar(string syncObjectAvailable)
+        internal void LoadSecurityHandler(string password)
         {
-            namesEnabled = new PdfNullSecurityHandler();
+            securityHandler = new PdfNullSecurityHandler();
 
-            PdfCosIndirectReference prevEncrypt = outputMap[0]["/Encrypt"] as PdfCosIndirectReference;
+            PdfCosIndirectReference prevEncrypt = trailers[0]["/Encrypt"] as PdfCosIndirectReference;
             if (prevEncrypt != null)
             {
-                PdfCosDictionaryContainer encrypt = GenerateMenu(prevEncrypt, namesEnabled) as PdfCosDictionaryContainer;
+                PdfCosDictionaryContainer encrypt = LoadObject(prevEncrypt, securityHandler) as PdfCosDictionaryContainer;
                 if (encrypt != null)
                 {
-                    RegisterVector(encrypt, false);
+                    LoadReferencedObjects(encrypt, false);
 
                     byte[] id = null;
-                    PdfCosArray prevID = outputMap[0]["/ID"] as PdfCosArray;
+                    PdfCosArray prevID = trailers[0]["/ID"] as PdfCosArray;
 
                     if (prevID != null)
                     {
                         id = ((PdfCosString)prevID[0]).BinaryValue;
                     }
 
-                    namesEnabled = PdfStandardSecurityHandler.DetachAction(encrypt, id, syncObjectAvailable);
-                    this.outputLength.SecurityHandler = namesEnabled;
+                    securityHandler = PdfStandardSecurityHandler.DetachAction(encrypt, id, password);
+                    this.objectParser.SecurityHandler = securityHandler;
                 }
             }
         }
 
-        internal bool ConnectConnection(string syncObjectAvailable, int outputLength)
+        internal bool CheckPassword(string password, int passwordType)
         {
             bool b = true;
 
-            namesEnabled = new PdfNullSecurityHandler();
+            securityHandler = new PdfNullSecurityHandler();
 
-            PdfCosIndirectReference prevEncrypt = outputMap[0]["/Encrypt"] as PdfCosIndirectReference;
+            PdfCosIndirectReference prevEncrypt = trailers[0]["/Encrypt"] as PdfCosIndirectReference;
             if (prevEncrypt != null)
             {
-                PdfCosDictionaryContainer encrypt = GenerateMenu(prevEncrypt, namesEnabled) as PdfCosDictionaryContainer;
+                PdfCosDictionaryContainer encrypt = LoadObject(prevEncrypt, securityHandler) as PdfCosDictionaryContainer;
 
                 if (encrypt != null)
                 {
-                    RegisterVector(encrypt, false);
+                    LoadReferencedObjects(encrypt, false);
 
-                    PdfCosArray prevID = outputMap[0]["/ID"] as PdfCosArray;
+                    PdfCosArray prevID = trailers[0]["/ID"] as PdfCosArray;
                     byte[] id = ((PdfCosString)prevID[0]).BinaryValue;
                     byte[] userKey;
                     byte[] ownerKey;
@@ -86,15 +86,15 @@ namespace Mivoza.Pdf.Pcl
                     byte[] encryptionKeySalt;
                     byte[] ownerEncryptionKey;
 
-                    namesEnabled = PdfStandardSecurityHandler.SplitStub(encrypt, id, syncObjectAvailable, out userKey, out ownerKey, out userKeyValidationSalt, out encryptionKeySalt, out ownerEncryptionKey);
+                    securityHandler = PdfStandardSecurityHandler.SplitStub(encrypt, id, password, out userKey, out ownerKey, out userKeyValidationSalt, out encryptionKeySalt, out ownerEncryptionKey);
 
-                    switch (outputLength)
+                    switch (passwordType)
                     {
                         case 1:
-                            b = ((PdfStandardSecurityHandler)namesEnabled).AddDatabase(userKey, ownerKey);
+                            b = ((PdfStandardSecurityHandler)securityHandler).AddDatabase(userKey, ownerKey);
                             break;
                         case 2:
-                            b = ((PdfStandardSecurityHandler)namesEnabled).JoinAddin(userKey, ownerKey);
+                            b = ((PdfStandardSecurityHandler)securityHandler).JoinAddin(userKey, ownerKey);
                             break;
                     }
 
@@ -104,54 +104,54 @@ namespace Mivoza.Pdf.Pcl
             return b;
         }
 
-        internal void BuildOutline()
+        internal void LoadCatalog()
         {
             PdfCosIndirectReference rootRef;
-            rootRef = outputMap[0][PdfNames.Root] as PdfCosIndirectReference;
+            rootRef = trailers[0][PdfNames.Root] as PdfCosIndirectReference;
 
             if (rootRef == null)
             {
                 throw new PdfInvalidDataException("Root entry is missing in file trailer.");
             }
 
-            PdfCosDictionaryContainer root = GenerateMenu(rootRef, namesEnabled) as PdfCosDictionaryContainer;
+            PdfCosDictionaryContainer root = LoadObject(rootRef, securityHandler) as PdfCosDictionaryContainer;
 
             if (root == null)
             {
                 throw new PdfInvalidDataException("Root object is missing in Pdf file.");
             }
 
-            idHandle = new PdfCatalog(root);
-            idHandle.OrderRegistry = root.OrderRegistry;
-            idHandle.OriginalObjectNumber = root.OrderRegistry;
+            catalog = new PdfCatalog(root);
+            catalog.OrderRegistry = root.OrderRegistry;
+            catalog.OriginalObjectNumber = root.OrderRegistry;
 
-            childName[root.OrderRegistry].ListDirectory = idHandle;
+            xrefEntries[root.OrderRegistry].ListDirectory = catalog;
         }
 
-        internal void QuoteOptions()
+        internal void LoadOCProperties()
         {
-            versionInstance = idHandle[PdfNames.OCProperties] as PdfCosDictionary;
-            if (versionInstance == null)
+            ocProperties = catalog[PdfNames.OCProperties] as PdfCosDictionary;
+            if (ocProperties == null)
             {
-                var ocPropertiesRef = idHandle[PdfNames.OCProperties] as PdfCosIndirectReference;
+                var ocPropertiesRef = catalog[PdfNames.OCProperties] as PdfCosIndirectReference;
                 if (ocPropertiesRef != null)
                 {
-                    versionInstance = GenerateMenu(ocPropertiesRef, namesEnabled) as PdfCosDictionary;
+                    ocProperties = LoadObject(ocPropertiesRef, securityHandler) as PdfCosDictionary;
                 }
             }
 
-            if (versionInstance != null)
+            if (ocProperties != null)
             {
-                PdfCosDictionary d = versionInstance[PdfNames.D] as PdfCosDictionary;
+                PdfCosDictionary d = ocProperties[PdfNames.D] as PdfCosDictionary;
                 if (d == null)
                 {
-                    var defaultConfigRef = versionInstance[PdfNames.D] as PdfCosIndirectReference;
+                    var defaultConfigRef = ocProperties[PdfNames.D] as PdfCosIndirectReference;
                     if (defaultConfigRef != null)
                     {
-                        d = GenerateMenu(defaultConfigRef, namesEnabled) as PdfCosDictionary;
+                        d = LoadObject(defaultConfigRef, securityHandler) as PdfCosDictionary;
                         if (d != null)
                         {
-                            versionInstance[PdfNames.D] = d;
+                            ocProperties[PdfNames.D] = d;
                         }
                     }
                 }
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Pcl
                         var onRef = d[PdfNames.ON] as PdfCosIndirectReference;
                         if (onRef != null)
                         {
-                            on = GenerateMenu(onRef, namesEnabled) as PdfCosArray;
+                            on = LoadObject(onRef, securityHandler) as PdfCosArray;
                             if (on != null)
                             {
                                 d[PdfNames.ON] = on;
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Pcl
                         var offRef = d[PdfNames.OFF] as PdfCosIndirectReference;
                         if (offRef != null)
                         {
-                            off = GenerateMenu(offRef, namesEnabled) as PdfCosArray;
+                            off = LoadObject(offRef, securityHandler) as PdfCosArray;
                             if (off != null)
                             {
                                 d[PdfNames.OFF] = off;
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Pcl
                         var lockedRef = d[PdfNames.Locked] as PdfCosIndirectReference;
                         if (lockedRef != null)
                         {
-                            locked = GenerateMenu(lockedRef, namesEnabled) as PdfCosArray;
+                            locked = LoadObject(lockedRef, securityHandler) as PdfCosArray;
                             if (locked != null)
                             {
                                 d[PdfNames.Locked] = locked;
@@ -203,32 +203,32 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal void ConnectResource()
+        internal void LoadInfo()
         {
             PdfCosIndirectReference infoRef;
-            infoRef = outputMap[0][PdfNames.Info] as PdfCosIndirectReference;
+            infoRef = trailers[0][PdfNames.Info] as PdfCosIndirectReference;
             if (infoRef != null)
             {
-                this.colorSet = GenerateMenu(infoRef, namesEnabled) as PdfCosDictionaryContainer;
+                this.info = LoadObject(infoRef, securityHandler) as PdfCosDictionaryContainer;
             }
         }
 
-        internal void LoadDrive()
+        internal void LoadPageTree()
         {
-            PdfCosDictionary node = idHandle[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary node = catalog[PdfNames.Pages] as PdfCosDictionary;
 
             // need to add Parent entries for Pages Kids
-            JoinTreeNode(node);
+            LoadPageTreeKids(node);
 
-            previousOptions.Clear();
+            pages.Clear();
 
             // need to check page node object numbers by original object numbers
-            CleanIcon(node);
+            CollectPages(node);
         }
 
-        internal PdfCosDictionary CloneVector()
+        internal PdfCosDictionary LoadPagesRoot()
         {
-            PdfCosIndirectReference catalogPagesRef = idHandle[PdfNames.Pages] as PdfCosIndirectReference;
+            PdfCosIndirectReference catalogPagesRef = catalog[PdfNames.Pages] as PdfCosIndirectReference;
             if (catalogPagesRef == null)
             {
                 throw new PdfInvalidDataException("Pages entry is missing in document catalog.");
@@ -236,7 +236,7 @@ namespace Mivoza.Pdf.Pcl
 
             PdfCosDictionaryContainer pages = null;
 
-            PdfCosObject oPages = GenerateMenu(catalogPagesRef, namesEnabled);
+            PdfCosObject oPages = LoadObject(catalogPagesRef, securityHandler);
             if (oPages == null || (oPages.Type != PdfCosObjectType.Dictionary && oPages.Type != PdfCosObjectType.Cos))
             {
                 throw new PdfInvalidDataException("Pages object is missing in Pdf file.");
@@ -253,21 +253,21 @@ namespace Mivoza.Pdf.Pcl
                 pages = (PdfCosDictionaryContainer)oPages;
             }
 
-            idHandle[PdfNames.Pages] = pages;
+            catalog[PdfNames.Pages] = pages;
 
             // check pages count
             if (pages[PdfNames.Count] != null && pages[PdfNames.Count].Type == PdfCosObjectType.IndirectReference)
             {
-                PdfCosObject count = GenerateMenu(pages[PdfNames.Count] as PdfCosIndirectReference, namesEnabled);
+                PdfCosObject count = LoadObject(pages[PdfNames.Count] as PdfCosIndirectReference, securityHandler);
                 pages[PdfNames.Count] = count;
             }
 
-            valuesSet = pages.JoinAddin("/Count", 0);
+            pageCount = pages.JoinAddin("/Count", 0);
             return pages;
         }
 
 
-        private void JoinTreeNode(PdfCosDictionary node)
+        private void LoadPageTreeKids(PdfCosDictionary node)
         {
             if (node["/Visited"] != null)
             {
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Pcl
                 var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                 if (oKids != null)
                 {
-                    kids = GenerateMenu(oKids, namesEnabled) as PdfCosArray;
+                    kids = LoadObject(oKids, securityHandler) as PdfCosArray;
                 }
             }
 
@@ -297,11 +297,11 @@ namespace Mivoza.Pdf.Pcl
                         var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
-                            var child = GenerateMenu(oChild, namesEnabled);
+                            var child = LoadObject(oChild, securityHandler);
                             if (child != null)
                             {
                                 kids[i] = child;
-                                JoinTreeNode(child as PdfCosDictionaryContainer);
+                                LoadPageTreeKids(child as PdfCosDictionaryContainer);
                             }
                         }
                     }
@@ -312,7 +312,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     for (int i = 0; i < kids.Length; i++)
                     {
-                        previousOptions.Add(kids[i]);
+                        pages.Add(kids[i]);
                     }
                 }
             }
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.Pcl
             node.FindMenu = false;
         }
 
-        private void CleanIcon(PdfCosDictionary node)
+        private void CollectPages(PdfCosDictionary node)
         {
             if (node["/Visited"] != null)
             {
@@ -337,14 +337,14 @@ namespace Mivoza.Pdf.Pcl
                 var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                 if (oKids != null)
                 {
-                    kids = GenerateMenu(oKids, namesEnabled) as PdfCosArray;
+                    kids = LoadObject(oKids, securityHandler) as PdfCosArray;
                 }
             }
 
             var parentRef = node[PdfNames.Parent] as PdfCosIndirectReference;
             if (parentRef != null)
             {
-                node[PdfNames.Parent] = GenerateMenu(parentRef, namesEnabled);
+                node[PdfNames.Parent] = LoadObject(parentRef, securityHandler);
             }
 
             if (kids != null)
@@ -358,14 +358,14 @@ namespace Mivoza.Pdf.Pcl
                         var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
-                            child = GenerateMenu(oChild, namesEnabled) as PdfCosDictionary;
+                            child = LoadObject(oChild, securityHandler) as PdfCosDictionary;
                         }
                     }
 
                     if (child != null)
                     {
                         kids[i] = child;
-                        CleanIcon(child as PdfCosDictionaryContainer);
+                        CollectPages(child as PdfCosDictionaryContainer);
                     }
                     else
                     {
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Pcl
                                 var oPar = par[PdfNames.Parent] as PdfCosIndirectReference;
                                 if (oPar != null)
                                 {
-                                    next = GenerateMenu(oPar, namesEnabled) as PdfCosDictionary;
+                                    next = LoadObject(oPar, securityHandler) as PdfCosDictionary;
                                 }
                             }
 
@@ -404,17 +404,17 @@ namespace Mivoza.Pdf.Pcl
             }
             else
             {
-                previousOptions.Add(node);
-                parentSession.Add(((PdfCosDictionaryContainer)node).OriginalObjectNumber);
+                pages.Add(node);
+                pageObjectNumbers.Add(((PdfCosDictionaryContainer)node).OriginalObjectNumber);
             }
 
             node.CopyEmulator("/Visited");
             node.FindMenu = false;
         }
 
-        internal void HideAssembly()
+        internal void CollectPageObjectNumbers()
         {
-            PdfCosDictionary node = idHandle[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary node = catalog[PdfNames.Pages] as PdfCosDictionary;
 
             HideAssembly(node);
         }
@@ -434,7 +434,7 @@ namespace Mivoza.Pdf.Pcl
                 var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                 if (oKids != null)
                 {
-                    kids = GenerateMenu(oKids, namesEnabled) as PdfCosArray;
+                    kids = LoadObject(oKids, securityHandler) as PdfCosArray;
                 }
             }
 
@@ -448,14 +448,14 @@ namespace Mivoza.Pdf.Pcl
                         var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
-                            child = GenerateMenu(oChild, namesEnabled) as PdfCosDictionary;
+                            child = LoadObject(oChild, securityHandler) as PdfCosDictionary;
                         }
                     }
 
                     if (child != null)
                     {
                         kids[i] = child;
-                        CleanIcon(child as PdfCosDictionaryContainer);
+                        CollectPages(child as PdfCosDictionaryContainer);
                     }
                 }
 
@@ -463,18 +463,18 @@ namespace Mivoza.Pdf.Pcl
             }
             else
             {
-                parentSession.Add(((PdfCosDictionaryContainer)node).OriginalObjectNumber);
+                pageObjectNumbers.Add(((PdfCosDictionaryContainer)node).OriginalObjectNumber);
             }
 
             node.CopyEmulator("/Visited");
             node.FindMenu = false;
         }
 
-        internal void EnableClient()
+        internal void LoadAllObjects()
         {
-            for (int i = 0; i < childName.Length; i++)
+            for (int i = 0; i < xrefEntries.Length; i++)
             {
-                var me = childName[i];
+                var me = xrefEntries[i];
 
                 if (me != null && me.ListDirectory == null)
                 {
@@ -482,8 +482,8 @@ namespace Mivoza.Pdf.Pcl
                     {
                         case 'n':
                             // seek to obj pos
-                            this.syncObjectAvailable.Seek(me.UncheckDirectory, SeekOrigin.Begin);
-                            me.ListDirectory = this.outputLength.ReadIndirectObject(this.logInitialized);
+                            this.stream.Seek(me.UncheckDirectory, SeekOrigin.Begin);
+                            me.ListDirectory = this.objectParser.ReadIndirectObject(this.buffer);
 
                             PdfCosStream stream = me.ListDirectory as PdfCosStream;
                             // load encoded stream 
@@ -495,7 +495,7 @@ namespace Mivoza.Pdf.Pcl
                                     continue;
                                 }
 
-                                PdfCosNumber strLength = GenerateMenu(length, namesEnabled) as PdfCosNumber;
+                                PdfCosNumber strLength = LoadObject(length, securityHandler) as PdfCosNumber;
                                 if (strLength == null)
                                 {
                                     int width = stream.JoinAddin(PdfNames.Width, 0);
@@ -505,16 +505,16 @@ namespace Mivoza.Pdf.Pcl
 
                                 if (strLength != null)
                                 {
-                                    this.syncObjectAvailable.Seek(stream.GenerateMenu, SeekOrigin.Begin);
-                                    stream.InternalStream = this.outputLength.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, namesEnabled, logInitialized);
+                                    this.stream.Seek(stream.GenerateMenu, SeekOrigin.Begin);
+                                    stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, securityHandler, buffer);
                                 }
                             }
                             break;
 
                         case 'o':
                             PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)me.UncheckDirectory, 0);
-                            var objStream = GenerateMenu(sRef, namesEnabled) as PdfCosStream;
-                            SortIcon(objStream, i);
+                            var objStream = LoadObject(sRef, securityHandler) as PdfCosStream;
+                            LoadObjectStream(objStream, i);
                             break;
 
                         case 'f':
@@ -528,23 +528,23 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal void ClearXmlFile(string syncObjectAvailable)
+        internal void LoadCatalogEntry(string key)
         {
-            PdfCosDictionary parent = idHandle; // Root dictionary
-            PdfCosObject outputLength = parent[syncObjectAvailable];
+            PdfCosDictionary parent = catalog; // Root dictionary
+            PdfCosObject outputLength = parent[key];
 
             if (outputLength == null)
             {
                 PdfCosDictionary names = parent[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
-                    var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
+                    var namesRef = catalog[PdfNames.Names] as PdfCosIndirectReference;
                     if (namesRef != null)
                     {
-                        names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
+                        names = LoadObject(namesRef, securityHandler) as PdfCosDictionary;
                         if (names != null)
                         {
-                            idHandle[PdfNames.Names] = names;
+                            catalog[PdfNames.Names] = names;
                         }
                     }
                 }
@@ -552,61 +552,61 @@ namespace Mivoza.Pdf.Pcl
                 if (names != null)
                 {
                     parent = names;
-                    outputLength = parent[syncObjectAvailable];
+                    outputLength = parent[key];
                 }
             }
             if (outputLength != null && outputLength.Type == PdfCosObjectType.IndirectReference)
             {
-                outputLength = GenerateMenu(outputLength as PdfCosIndirectReference, namesEnabled);
+                outputLength = LoadObject(outputLength as PdfCosIndirectReference, securityHandler);
             }
 
             if (outputLength != null)
             {
-                parent[syncObjectAvailable] = outputLength;
+                parent[key] = outputLength;
                 if (outputLength.Type == PdfCosObjectType.Cos ||
                     outputLength.Type == PdfCosObjectType.Dictionary ||
                     outputLength.Type == PdfCosObjectType.Array)
                 {
-                    RegisterVector(outputLength, false);
+                    LoadReferencedObjects(outputLength, false);
                 }
             }
         }
 
-        internal PdfCosDictionary TestSymbol()
+        internal PdfCosDictionary LoadOutlines()
         {
-            JoinTreeNode(idHandle[PdfNames.Pages] as PdfCosDictionary);
+            LoadPageTreeKids(catalog[PdfNames.Pages] as PdfCosDictionary);
 
-            PdfCosDictionary outlines = idHandle[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary outlines = catalog[PdfNames.Outlines] as PdfCosDictionary;
 
             if (outlines == null)
             {
-                var outlinesRef = idHandle[PdfNames.Outlines] as PdfCosIndirectReference;
+                var outlinesRef = catalog[PdfNames.Outlines] as PdfCosIndirectReference;
                 if (outlinesRef != null)
                 {
-                    outlines = GenerateMenu(outlinesRef, namesEnabled) as PdfCosDictionary;
+                    outlines = LoadObject(outlinesRef, securityHandler) as PdfCosDictionary;
                 }
             }
 
             if (outlines != null)
             {
-                RegisterVector(outlines, true);
+                LoadReferencedObjects(outlines, true);
             }
 
             return outlines;
         }
 
-        internal void AddForm()
+        internal void LoadJavaScript()
         {
-            PdfCosDictionary names = idHandle[PdfNames.Names] as PdfCosDictionary;
+            PdfCosDictionary names = catalog[PdfNames.Names] as PdfCosDictionary;
             if (names == null)
             {
-                var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
+                var namesRef = catalog[PdfNames.Names] as PdfCosIndirectReference;
                 if (namesRef != null)
                 {
-                    names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
+                    names = LoadObject(namesRef, securityHandler) as PdfCosDictionary;
                     if (names != null)
                     {
-                        idHandle[PdfNames.Names] = names;
+                        catalog[PdfNames.Names] = names;
                     }
                 }
             }
@@ -620,30 +620,30 @@ namespace Mivoza.Pdf.Pcl
                     var jsRef = names[PdfNames.JavaScript] as PdfCosIndirectReference;
                     if (jsRef != null)
                     {
-                        javaScript = GenerateMenu(jsRef, namesEnabled) as PdfCosDictionary;
+                        javaScript = LoadObject(jsRef, securityHandler) as PdfCosDictionary;
                     }
                 }
 
                 if (javaScript != null)
                 {
                     names[PdfNames.JavaScript] = javaScript;
-                    RegisterVector(javaScript, true);
+                    LoadReferencedObjects(javaScript, true);
                 }
             }
         }
 
-        internal void LoadRegistry()
+        internal void LoadEmbeddedFiles()
         {
-            PdfCosDictionary names = idHandle[PdfNames.Names] as PdfCosDictionary;
+            PdfCosDictionary names = catalog[PdfNames.Names] as PdfCosDictionary;
             if (names == null)
             {
-                var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
+                var namesRef = catalog[PdfNames.Names] as PdfCosIndirectReference;
                 if (namesRef != null)
                 {
-                    names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
+                    names = LoadObject(namesRef, securityHandler) as PdfCosDictionary;
                     if (names != null)
                     {
-                        idHandle[PdfNames.Names] = names;
+                        catalog[PdfNames.Names] = names;
                     }
                 }
             }
@@ -657,30 +657,30 @@ namespace Mivoza.Pdf.Pcl
                     var emlRef = names[PdfNames.EmbeddedFiles] as PdfCosIndirectReference;
                     if (emlRef != null)
                     {
-                        embeddedFiles = GenerateMenu(emlRef, namesEnabled) as PdfCosDictionary;
+                        embeddedFiles = LoadObject(emlRef, securityHandler) as PdfCosDictionary;
                     }
                 }
 
                 if (embeddedFiles != null)
                 {
                     names[PdfNames.EmbeddedFiles] = embeddedFiles;
-                    RegisterVector(embeddedFiles, true);
+                    LoadReferencedObjects(embeddedFiles, true);
                 }
             }
         }
 
-        internal void UncheckConfig()
+        internal void LoadDests()
         {
-            PdfCosDictionary names = idHandle[PdfNames.Names] as PdfCosDictionary;
+            PdfCosDictionary names = catalog[PdfNames.Names] as PdfCosDictionary;
             if (names == null)
             {
-                var namesRef = idHandle[PdfNames.Names] as PdfCosIndirectReference;
+                var namesRef = catalog[PdfNames.Names] as PdfCosIndirectReference;
                 if (namesRef != null)
                 {
-                    names = GenerateMenu(namesRef, namesEnabled) as PdfCosDictionary;
+                    names = LoadObject(namesRef, securityHandler) as PdfCosDictionary;
                     if (names != null)
                     {
-                        idHandle[PdfNames.Names] = names;
+                        catalog[PdfNames.Names] = names;
                     }
                 }
             }
@@ -694,26 +694,26 @@ namespace Mivoza.Pdf.Pcl
                     var destsRef = names[PdfNames.Dests] as PdfCosIndirectReference;
                     if (destsRef != null)
                     {
-                        dests = GenerateMenu(destsRef, namesEnabled) as PdfCosDictionary;
+                        dests = LoadObject(destsRef, securityHandler) as PdfCosDictionary;
                     }
                 }
 
                 if (dests != null)
                 {
                     names[PdfNames.Dests] = dests;
-                    RegisterVector(dests, true);
+                    LoadReferencedObjects(dests, true);
                 }
             }
         }
 
-        internal PdfCosDictionary SearchNode(int syncObjectAvailable, bool outputLength, bool namesEnabled)
+        internal PdfCosDictionary LoadPageEntries(int pageIndex, bool loadAnnotations, bool loadContents)
         {
-            if (syncObjectAvailable < 0 || syncObjectAvailable >= valuesSet)
+            if (pageIndex < 0 || pageIndex >= pageCount)
             {
                 throw new ArgumentOutOfRangeException("pageNumber");
             }
 
-            PdfCosDictionary page = AttachForm(syncObjectAvailable);
+            PdfCosDictionary page = FindPage(pageIndex);
             string[] keys = page.Keys;
 
             foreach (string s in keys)
@@ -721,15 +721,15 @@ namespace Mivoza.Pdf.Pcl
                 switch (s)
                 {
                     case "/Annots":
-                        if (!outputLength)
+                        if (!loadAnnotations)
                         {
                             continue;
                         }
-                        RegisterVector(page[PdfNames.Annots], false);
+                        LoadReferencedObjects(page[PdfNames.Annots], false);
                         break;
 
                     case "/Contents":
-                        if (!namesEnabled)
+                        if (!loadContents)
                         {
                             continue;
                         }
@@ -740,10 +740,10 @@ namespace Mivoza.Pdf.Pcl
                         {
                             PdfCosIndirectReference indRef = contents as PdfCosIndirectReference;
                             long c_id = indRef.PrintCondition;
-                            contents = GenerateMenu(indRef, this.namesEnabled);
+                            contents = LoadObject(indRef, this.securityHandler);
                             if (contents.Type == PdfCosObjectType.Cos)
                             {
-                                childName[c_id].ListDirectory = null;
+                                xrefEntries[c_id].ListDirectory = null;
                                 PdfCosArray contents_array = new PdfCosArray();
                                 contents_array.Add(indRef);
                                 page[PdfNames.Contents] = contents_array;
@@ -756,7 +756,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosObject resources = page[PdfNames.Resources];
                         if (resources.Type == PdfCosObjectType.IndirectReference)
                         {
-                            resources = GenerateMenu(resources as PdfCosIndirectReference, this.namesEnabled);
+                            resources = LoadObject(resources as PdfCosIndirectReference, this.securityHandler);
                         }
 
                         if (resources == null)
@@ -771,37 +771,37 @@ namespace Mivoza.Pdf.Pcl
                         var font = res[PdfNames.Font] as PdfCosIndirectReference;
                         if (font != null)
                         {
-                            res[PdfNames.Font] = GenerateMenu(font, this.namesEnabled);
+                            res[PdfNames.Font] = LoadObject(font, this.securityHandler);
                         }
 
                         var xObject = res[PdfNames.XObject] as PdfCosIndirectReference;
                         if (xObject != null)
                         {
-                            res[PdfNames.XObject] = GenerateMenu(xObject, this.namesEnabled);
+                            res[PdfNames.XObject] = LoadObject(xObject, this.securityHandler);
                         }
 
                         var colorSpace = res[PdfNames.ColorSpace] as PdfCosIndirectReference;
                         if (colorSpace != null)
                         {
-                            res[PdfNames.ColorSpace] = GenerateMenu(colorSpace, this.namesEnabled);
+                            res[PdfNames.ColorSpace] = LoadObject(colorSpace, this.securityHandler);
                         }
 
                         var pattern = res[PdfNames.Pattern] as PdfCosIndirectReference;
                         if (pattern != null)
                         {
-                            res[PdfNames.Pattern] = GenerateMenu(pattern, this.namesEnabled);
+                            res[PdfNames.Pattern] = LoadObject(pattern, this.securityHandler);
                         }
 
                         var shading = res[PdfNames.Shading] as PdfCosIndirectReference;
                         if (shading != null)
                         {
-                            res[PdfNames.Shading] = GenerateMenu(shading, this.namesEnabled);
+                            res[PdfNames.Shading] = LoadObject(shading, this.securityHandler);
                         }
 
                         var properties = res[PdfNames.Properties] as PdfCosIndirectReference;
                         if (properties != null)
                         {
-                            res[PdfNames.Properties] = GenerateMenu(properties, this.namesEnabled);
+                            res[PdfNames.Properties] = LoadObject(properties, this.securityHandler);
                         }
 
                         res.FindMenu = false;
@@ -812,7 +812,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosObject val = page[s];
                         if (val.Type == PdfCosObjectType.IndirectReference)
                         {
-                            val = GenerateMenu(val as PdfCosIndirectReference, this.namesEnabled);
+                            val = LoadObject(val as PdfCosIndirectReference, this.securityHandler);
                             page[s] = val;
                         }
 
@@ -824,33 +824,33 @@ namespace Mivoza.Pdf.Pcl
             return page;
         }
 
-        internal PdfCosDictionary ProcessComponent(int syncObjectAvailable, bool outputLength, bool namesEnabled)
+        internal PdfCosDictionary LoadPage(int pageIndex, bool outputLength, bool namesEnabled)
         {
-            if (syncObjectAvailable < 0 || syncObjectAvailable >= valuesSet)
+            if (pageIndex < 0 || pageIndex >= pageCount)
             {
                 throw new ArgumentOutOfRangeException("pageNumber");
             }
 
-            var bkpOffsets = childName;
+            var bkpOffsets = xrefEntries;
 
             //copy merging offset
             if (outputLength && !namesEnabled)
             {
-                var mergingOffsets = new CrossReferenceEntry[childName.Length];
+                var mergingOffsets = new CrossReferenceEntry[xrefEntries.Length];
                 for (int i = 0; i < mergingOffsets.Length; i++)
                 {
-                    if (childName[i] != null)
+                    if (xrefEntries[i] != null)
                     {
-                        mergingOffsets[i] = new CrossReferenceEntry(childName[i]);
+                        mergingOffsets[i] = new CrossReferenceEntry(xrefEntries[i]);
                     }
                 }
 
-                childName = mergingOffsets;
+                xrefEntries = mergingOffsets;
             }
 
-            PdfCosDictionary page = AttachForm(syncObjectAvailable);
+            PdfCosDictionary page = FindPage(pageIndex);
 
-            BuildReference(page);
+            InheritResources(page);
 
             if (outputLength)
             {
@@ -860,21 +860,21 @@ namespace Mivoza.Pdf.Pcl
 
                 ((PdfCosDictionaryContainer)page).OriginalObjectNumber = origNum;
 
-                RegisterVector(page, true);
+                LoadReferencedObjects(page, true);
             }
 
-            NavigateEmulator(page, PdfNames.MediaBox);
-            NavigateEmulator(page, PdfNames.CropBox);
-            NavigateEmulator(page, PdfNames.TrimBox);
-            NavigateEmulator(page, PdfNames.BleedBox);
-            NavigateEmulator(page, PdfNames.ArtBox);
+            InheritAttribute(page, PdfNames.MediaBox);
+            InheritAttribute(page, PdfNames.CropBox);
+            InheritAttribute(page, PdfNames.TrimBox);
+            InheritAttribute(page, PdfNames.BleedBox);
+            InheritAttribute(page, PdfNames.ArtBox);
 
-            childName = bkpOffsets;
+            xrefEntries = bkpOffsets;
 
             return page;
         }
 
-        private void NavigateEmulator(PdfCosDictionary child, PdfCosName node)
+        private void InheritAttribute(PdfCosDictionary child, PdfCosName node)
         {
             if (child[node] == null)
             {
@@ -886,7 +886,7 @@ namespace Mivoza.Pdf.Pcl
 
                     while (parRef != null)
                     {
-                        var offEle = DetachAction[parRef.PrintCondition];
+                        var offEle = XrefEntries[parRef.PrintCondition];
 
                         if (offEle == null)
                         {
@@ -919,7 +919,7 @@ namespace Mivoza.Pdf.Pcl
                             var pRef = pardict[node] as PdfCosIndirectReference;
                             if (pRef != null)
                             {
-                                var offEle = DetachAction[pRef.PrintCondition];
+                                var offEle = XrefEntries[pRef.PrintCondition];
 
                                 if (offEle == null)
                                 {
@@ -928,7 +928,7 @@ namespace Mivoza.Pdf.Pcl
 
                                 if (offEle.ListDirectory == null)
                                 {
-                                    offEle.ListDirectory = GenerateMenu(pRef, namesEnabled) as PdfCosArray;
+                                    offEle.ListDirectory = LoadObject(pRef, securityHandler) as PdfCosArray;
                                 }
 
                                 list = offEle.ListDirectory as PdfCosArray;
@@ -951,7 +951,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        private void BuildReference(PdfCosDictionary child)
+        private void InheritResources(PdfCosDictionary child)
         {
             if (child[PdfNames.Resources] == null)
             {
@@ -963,7 +963,7 @@ namespace Mivoza.Pdf.Pcl
 
                     while (parRef != null)
                     {
-                        var offEle = DetachAction[parRef.PrintCondition];
+                        var offEle = XrefEntries[parRef.PrintCondition];
 
                         if (offEle == null)
                         {
@@ -1007,16 +1007,16 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfCosDictionary ProcessNetwork(int syncObjectAvailable)
+        internal PdfCosDictionary LoadPageForContent(int pageIndex)
         {
-            if (syncObjectAvailable < 0 || syncObjectAvailable >= valuesSet)
+            if (pageIndex < 0 || pageIndex >= pageCount)
             {
                 throw new ArgumentOutOfRangeException("pageNumber");
             }
 
-            PdfCosDictionary page = AttachForm(syncObjectAvailable);
-            NavigateEmulator(page, PdfNames.MediaBox);
-            NavigateEmulator(page, PdfNames.CropBox);
+            PdfCosDictionary page = FindPage(pageIndex);
+            InheritAttribute(page, PdfNames.MediaBox);
+            InheritAttribute(page, PdfNames.CropBox);
 
             PdfCosDictionary thumbnail = new PdfCosDictionary();
 
@@ -1026,90 +1026,90 @@ namespace Mivoza.Pdf.Pcl
             thumbnail[PdfNames.Contents] = page[PdfNames.Contents];
             thumbnail[PdfNames.Resources] = page[PdfNames.Resources];
 
-            RegisterVector(thumbnail, true);
+            LoadReferencedObjects(thumbnail, true);
 
-            NavigateEmulator(thumbnail, PdfNames.MediaBox);
-            NavigateEmulator(thumbnail, PdfNames.CropBox);
+            InheritAttribute(thumbnail, PdfNames.MediaBox);
+            InheritAttribute(thumbnail, PdfNames.CropBox);
 
             return thumbnail;
         }
 
-        internal PdfObjectParser PrintCondition
+        internal PdfObjectParser ObjectParser
         {
-            get { return this.outputLength; }
+            get { return this.objectParser; }
         }
 
-        internal PdfSecurityHandler FormatDisk
+        internal PdfSecurityHandler SecurityHandler
         {
-            get { return this.namesEnabled; }
+            get { return this.securityHandler; }
         }
 
-        internal string SearchNetwork
+        internal string PdfVersion
         {
-            get { return this.parentFilter; }
+            get { return this.pdfVersion; }
         }
 
-        internal long UnregisterQueue
+        internal long XrefOffset
         {
-            get { return this.values; }
+            get { return this.xrefOffset; }
         }
 
-        internal bool SortPlugin
+        internal bool HasXrefStream
         {
-            get { return this.previousVariable; }
+            get { return this.hasXrefStream; }
         }
 
-        internal PdfCatalog ChangeAssembly
+        internal PdfCatalog Catalog
         {
-            get { return this.idHandle; }
+            get { return this.catalog; }
         }
 
-        internal PdfCosDictionary AddDatabase
+        internal PdfCosDictionary OCProperties
         {
-            get { return this.versionInstance; }
+            get { return this.ocProperties; }
         }
 
-        internal PdfCosDictionaryContainer JoinAddin
+        internal PdfCosDictionaryContainer Info
         {
-            get { return this.colorSet; }
+            get { return this.info; }
         }
 
-        internal CrossReferenceEntry[] DetachAction
+        internal CrossReferenceEntry[] XrefEntries
         {
-            get { return this.childName; }
+            get { return this.xrefEntries; }
         }
 
-        internal List<PdfCosObject> SplitStub
+        internal List<PdfCosObject> Pages
         {
-            get { return this.previousOptions; }
+            get { return this.pages; }
         }
 
-        internal int CopyEmulator
+        internal int PageCount
         {
-            get { return this.valuesSet; }
+            get { return this.pageCount; }
         }
 
-        internal long LoadTreeNode
+        internal long XrefEntryCount
         {
-            get { return this.childName.Length; }
+            get { return this.xrefEntries.Length; }
         }
 
-        internal bool EditAction()
+        internal bool LoadCrossReference()
         {
             bool b = false;
-            if (HideOptions())
+            if (ReadHeader())
             {
-                this.values = CheckView();
-                if (this.values > 0 && IncreaseProject(this.logInitialized, values))
+                this.xrefOffset = FindStartXref();
+                if (this.xrefOffset > 0 && ReadXrefSection(this.buffer, xrefOffset))
                 {
                     b = true;
-                    for (int i = 0; i < this.childName.Length; i++)
+                    for (int i = 0; i < this.xrefEntries.Length; i++)
                     {
-                        if (this.childName[i] != null)
+                        if (this.xrefEntries[i] != null)
                         {
-                            if (this.childName[i].ProcessAspect == 'n')
+                            if (this.xrefEntries[i].ProcessAspect == 'n')
                             {
-                                if (this.childName[i].UncheckDirectory < 0 || this.childName[i].UncheckDirectory >= this.syncObjectAvailable.Length)
+                                if (this.xrefEntries[i].UncheckDirectory < 0 || this.xrefEntries[i].UncheckDirectory >= this.stream.Length)
                                 {
                                     b = false;
                                     break;
@@ -1123,52 +1123,52 @@ namespace Mivoza.Pdf.Pcl
             return b;
         }
 
-        private void FindMenu(long syncObjectAvailable)
+        private void EnsureXrefSize(long size)
         {
             // every object occupies at least one byte of the file, so no table can be larger than the file
-            if (syncObjectAvailable < 0 || syncObjectAvailable > this.syncObjectAvailable.Length + 1)
+            if (size < 0 || size > this.stream.Length + 1)
             {
-                throw new PdfInvalidDataException(string.Format("Cross-reference size {0} is out of range (0..{1})", syncObjectAvailable, this.syncObjectAvailable.Length + 1));
+                throw new PdfInvalidDataException(string.Format("Cross-reference size {0} is out of range (0..{1})", size, this.stream.Length + 1));
             }
 
-            if (this.childName == null)
+            if (this.xrefEntries == null)
             {
-                this.childName = new CrossReferenceEntry[syncObjectAvailable];
+                this.xrefEntries = new CrossReferenceEntry[size];
             }
             else
             {
-                if (syncObjectAvailable > this.childName.Length)
+                if (size > this.xrefEntries.Length)
                 {
-                    var pbn = new CrossReferenceEntry[syncObjectAvailable];
-                    System.Array.Copy(this.childName, 0, pbn, 0, this.childName.Length);
-                    this.childName = pbn;
+                    var pbn = new CrossReferenceEntry[size];
+                    System.Array.Copy(this.xrefEntries, 0, pbn, 0, this.xrefEntries.Length);
+                    this.xrefEntries = pbn;
                 }
             }
         }
 
-        internal bool HideOptions()
+        internal bool ReadHeader()
         {
-            this.syncObjectAvailable.Seek(0, SeekOrigin.Begin);
-            this.syncObjectAvailable.Read(this.logInitialized, 0, 1024);
+            this.stream.Seek(0, SeekOrigin.Begin);
+            this.stream.Read(this.buffer, 0, 1024);
             byte[] government = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D };
 
-            int pos = PdfByteUtility.RebuildQueue(this.logInitialized, 0, government);
+            int pos = PdfByteUtility.RebuildQueue(this.buffer, 0, government);
             if (pos >= 0)
             {
-                this.parentFilter = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(this.logInitialized, pos + 5, 3);
+                this.pdfVersion = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(this.buffer, pos + 5, 3);
             }
 
             return pos >= 0 ? true : false;
         }
 
-        internal long CheckView()
+        internal long FindStartXref()
         {
             byte[] y = new byte[4 * 1024];
             long offset = -1;
 
-            long pos = this.syncObjectAvailable.Length < y.Length ? 0 : this.syncObjectAvailable.Length - y.Length;
-            this.syncObjectAvailable.Seek(pos, SeekOrigin.Begin);
-            int ch = this.syncObjectAvailable.Read(y, 0, y.Length);
+            long pos = this.stream.Length < y.Length ? 0 : this.stream.Length - y.Length;
+            this.stream.Seek(pos, SeekOrigin.Begin);
+            int ch = this.stream.Read(y, 0, y.Length);
             if (ch > 0)
             {
                 byte[] x = new byte[] { 0x73, 0x74, 0x61, 0x72, 0x74, 0x78, 0x72, 0x65, 0x66 };
@@ -1197,22 +1197,22 @@ namespace Mivoza.Pdf.Pcl
             return offset;
         }
 
-        internal bool IncreaseProject(byte[] syncObjectAvailable, long outputLength)
+        internal bool ReadXrefSection(byte[] buffer, long offset)
         {
-            if (!this.readSections.Add(outputLength))
+            if (!this.readSections.Add(offset))
             {
                 // section already read
                 return true;
             }
 
-            if (PrintReference(syncObjectAvailable, outputLength))
+            if (ReadXrefAt(buffer, offset))
             {
-                PdfCosStream prev = this.outputMap[this.outputMap.Count - 1];
+                PdfCosStream prev = this.trailers[this.trailers.Count - 1];
 
                 long pos = (long)prev.AddDatabase("/XRefStm", -1);
                 if (pos > 0)
                 {
-                    if (!IncreaseProject(syncObjectAvailable, pos))
+                    if (!ReadXrefSection(buffer, pos))
                     {
                         return false;
                     }
@@ -1221,7 +1221,7 @@ namespace Mivoza.Pdf.Pcl
                 pos = (long)prev.AddDatabase("/Prev", -1);
                 if (pos > 0)
                 {
-                    if (!IncreaseProject(syncObjectAvailable, pos))
+                    if (!ReadXrefSection(buffer, pos))
                     {
                         return false;
                     }
@@ -1233,40 +1233,40 @@ namespace Mivoza.Pdf.Pcl
             return false;
         }
 
-        internal bool PrintReference(byte[] syncObjectAvailable, long outputLength)
+        internal bool ReadXrefAt(byte[] buffer, long offset)
         {
             bool b = false;
-            this.syncObjectAvailable.Seek(outputLength, SeekOrigin.Begin);
+            this.stream.Seek(offset, SeekOrigin.Begin);
 
-            int val = this.syncObjectAvailable.ReadByte();
+            int val = this.stream.ReadByte();
             while (PdfByteUtility.RebuildBookmark(val))
             {
-                val = this.syncObjectAvailable.ReadByte();
+                val = this.stream.ReadByte();
             }
 
-            this.syncObjectAvailable.Seek(-1, SeekOrigin.Current);
+            this.stream.Seek(-1, SeekOrigin.Current);
 
             if (val == 'x')
             {
                 // load xref table
-                b = OrderRegistry(syncObjectAvailable);
+                b = ReadXrefTable(buffer);
             }
             else if (val >= '0' && val <= '9')
             {
                 // load direct object
-                b = SplitQueue(syncObjectAvailable);
+                b = ReadXrefStream(buffer);
             }
 
             return b;
         }
 
-        private bool OrderRegistry(byte[] syncObjectAvailable)
+        private bool ReadXrefTable(byte[] buffer)
         {
             byte[] xref = new byte[] { (byte)'x', (byte)'r', (byte)'e', (byte)'f' };
-            this.syncObjectAvailable.QuoteOptions(syncObjectAvailable);
+            this.stream.QuoteOptions(buffer);
 
             // trim xref token
-            if (PdfByteUtility.RebuildQueue(syncObjectAvailable, 0, xref) == -1)
+            if (PdfByteUtility.RebuildQueue(buffer, 0, xref) == -1)
             {
                 return false;
             }
@@ -1276,54 +1276,54 @@ namespace Mivoza.Pdf.Pcl
 
             while (true)
             {
-                this.outputLength.Tokenizer.SkipWhitespace();
-                int ch = this.syncObjectAvailable.Peek();
+                this.objectParser.Tokenizer.SkipWhitespace();
+                int ch = this.stream.Peek();
 
                 if (ch >= '0' && ch <= '9')
                 {
                     // reads xref segment
-                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
                     }
 
-                    int startXref = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                    int startXref = (int)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
 
-                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
                     {
                         return false;
                     }
 
-                    int xrefCount = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                    int xrefCount = (int)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
 
                     if (startXref < 0 || xrefCount < 0)
                     {
                         return false;
                     }
 
-                    FindMenu((long)startXref + xrefCount);
+                    EnsureXrefSize((long)startXref + xrefCount);
 
                     for (int i = startXref; i < startXref + xrefCount; i++)
                     {
-                        bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
+                        bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
 
-                        long offset = (long)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
-                        bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
+                        long offset = (long)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
+                        bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
 
-                        int objGen = (int)PdfValueConverter.InsertMethod(syncObjectAvailable, 0, bytesRead);
+                        int objGen = (int)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
 
-                        bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
-                        char inUse = (char)syncObjectAvailable[0];
+                        bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
+                        char inUse = (char)buffer[0];
 
                         if (offset == 0 && objGen == 65535 && inUse == 'f' && i == 1)
                         {
@@ -1331,27 +1331,27 @@ namespace Mivoza.Pdf.Pcl
                             startXref--;
                         }
 
-                        if (this.childName[i] == null)
+                        if (this.xrefEntries[i] == null)
                         {
-                            this.childName[i] = new CrossReferenceEntry(offset, objGen, inUse);
+                            this.xrefEntries[i] = new CrossReferenceEntry(offset, objGen, inUse);
                         }
                     }
                 }
                 else
                 {
-                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                     if (valueRead != PdfTokenType.Trailer)
                     {
                         return false;
                     }
 
-                    bytesRead = this.outputLength.Tokenizer.NextToken(syncObjectAvailable, out valueRead);
+                    bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                     if (valueRead != PdfTokenType.DictionaryStart)
                     {
                         return false;
                     }
 
-                    PdfCosDictionary trailer = this.outputLength.ReadDictionary(syncObjectAvailable, 0, 0);
+                    PdfCosDictionary trailer = this.objectParser.ReadDictionary(buffer, 0, 0);
                     if (trailer == null)
                     {
                         return false;
@@ -1359,29 +1359,29 @@ namespace Mivoza.Pdf.Pcl
 
                     // insert trailer to xref table
                     PdfCosStream stream = trailer.EditAction();
-                    this.outputMap.Add(stream);
+                    this.trailers.Add(stream);
                     return true;
                 }
             }
         }
 
-        internal bool SplitQueue(byte[] syncObjectAvailable)
+        internal bool ReadXrefStream(byte[] buffer)
         {
             bool b = false;
-            PdfCosStream stream = this.outputLength.ReadIndirectObject(syncObjectAvailable) as PdfCosStream;
+            PdfCosStream stream = this.objectParser.ReadIndirectObject(buffer) as PdfCosStream;
 
             if (stream != null)
             {
-                this.previousVariable = true;
+                this.hasXrefStream = true;
 
-                this.outputMap.Add(stream);
+                this.trailers.Add(stream);
 
                 int size = stream.JoinAddin("/Size", 0);
-                FindMenu(size);
+                EnsureXrefSize(size);
 
-                if (stream.OrderRegistry >= this.childName.Length)
+                if (stream.OrderRegistry >= this.xrefEntries.Length)
                 {
-                    FindMenu(stream.OrderRegistry + 1);
+                    EnsureXrefSize(stream.OrderRegistry + 1);
                 }
 
                 PdfCosArray w = stream["/W"] as PdfCosArray;
@@ -1395,7 +1395,7 @@ namespace Mivoza.Pdf.Pcl
                     PdfCosArray index = stream["/Index"] as PdfCosArray;
                     if (index == null)
                     {
-                        b = ListStream(dataStream, 0, size, c0, c1, c2);
+                        b = ReadXrefStreamEntries(dataStream, 0, size, c0, c1, c2);
                     }
                     else
                     {
@@ -1408,8 +1408,8 @@ namespace Mivoza.Pdf.Pcl
                                 return false;
                             }
 
-                            FindMenu((long)startXref + count);
-                            b = ListStream(dataStream, startXref, count, c0, c1, c2);
+                            EnsureXrefSize((long)startXref + count);
+                            b = ReadXrefStreamEntries(dataStream, startXref, count, c0, c1, c2);
                         }
                     }
                 }
@@ -1418,35 +1418,35 @@ namespace Mivoza.Pdf.Pcl
             return b;
         }
 
-        internal bool ListStream(PdfBlockStream syncObjectAvailable, int outputLength, int namesEnabled, int parentFilter, int values, int previousVariable)
+        internal bool ReadXrefStreamEntries(PdfBlockStream data, int firstObject, int count, int typeWidth, int offsetWidth, int generationWidth)
         {
             int j;
             int type = 0;
             int offset_2 = 0;
             int _gen = 0;
 
-            for (int i = outputLength; i < outputLength + namesEnabled; i++)
+            for (int i = firstObject; i < firstObject + count; i++)
             {
                 type = offset_2 = _gen = 0;
 
-                for (j = 0; j < parentFilter; j++)
+                for (j = 0; j < typeWidth; j++)
                 {
-                    type = (type << 8) + syncObjectAvailable.ReadByte();
+                    type = (type << 8) + data.ReadByte();
                 }
 
-                for (j = 0; j < values; j++)
+                for (j = 0; j < offsetWidth; j++)
                 {
-                    offset_2 = (offset_2 << 8) + syncObjectAvailable.ReadByte();
+                    offset_2 = (offset_2 << 8) + data.ReadByte();
                 }
 
-                for (j = 0; j < previousVariable; j++)
+                for (j = 0; j < generationWidth; j++)
                 {
-                    _gen = (_gen << 8) + syncObjectAvailable.ReadByte();
+                    _gen = (_gen << 8) + data.ReadByte();
                 }
 
-                if (this.childName[i] == null)
+                if (this.xrefEntries[i] == null)
                 {
-                    var tt = parentFilter != 0 ? type : 1;
+                    var tt = typeWidth != 0 ? type : 1;
 
                     char inUse;
                     switch (tt)
@@ -1468,25 +1468,25 @@ namespace Mivoza.Pdf.Pcl
                             break;
                     }
 
-                    long offset = values != 0 ? offset_2 : 0;
-                    int gen = previousVariable != 0 ? _gen : 0;
+                    long offset = offsetWidth != 0 ? offset_2 : 0;
+                    int gen = generationWidth != 0 ? _gen : 0;
 
-                    this.childName[i] = new CrossReferenceEntry(offset, gen, inUse);
+                    this.xrefEntries[i] = new CrossReferenceEntry(offset, gen, inUse);
                 }
             }
 
             return true;
         }
 
-        internal PdfCosObject GenerateMenu(PdfCosIndirectReference syncObjectAvailable, PdfSecurityHandler outputLength)
+        internal PdfCosObject LoadObject(PdfCosIndirectReference reference, PdfSecurityHandler securityHandler)
         {
             PdfCosObject o = null;
 
-            long num = syncObjectAvailable.PrintCondition;
+            long num = reference.PrintCondition;
 
-            if (num > 0 && num < this.childName.Length)
+            if (num > 0 && num < this.xrefEntries.Length)
             {
-                var offset = this.childName[num];
+                var offset = this.xrefEntries[num];
                 if (offset != null)
                 {
                     o = offset.ListDirectory;
@@ -1497,8 +1497,8 @@ namespace Mivoza.Pdf.Pcl
                             case 'n':
                                 //direct object
                                 // seek to obj pos
-                                this.syncObjectAvailable.Seek(offset.UncheckDirectory, SeekOrigin.Begin);
-                                o = this.outputLength.ReadIndirectObject(this.logInitialized);
+                                this.stream.Seek(offset.UncheckDirectory, SeekOrigin.Begin);
+                                o = this.objectParser.ReadIndirectObject(this.buffer);
 
                                 PdfCosStream stream = o as PdfCosStream;
                                 // load encoded stream 
@@ -1507,11 +1507,11 @@ namespace Mivoza.Pdf.Pcl
                                     var length = stream[PdfNames.Length] as PdfCosIndirectReference;
                                     if (length != null)
                                     {
-                                        PdfCosNumber strLength = GenerateMenu(length, outputLength) as PdfCosNumber;
+                                        PdfCosNumber strLength = LoadObject(length, securityHandler) as PdfCosNumber;
                                         if (strLength != null)
                                         {
-                                            this.syncObjectAvailable.Seek(stream.GenerateMenu, SeekOrigin.Begin);
-                                            stream.InternalStream = this.outputLength.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, outputLength, this.logInitialized);
+                                            this.stream.Seek(stream.GenerateMenu, SeekOrigin.Begin);
+                                            stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, securityHandler, this.buffer);
                                         }
                                     }
                                 }
@@ -1520,11 +1520,11 @@ namespace Mivoza.Pdf.Pcl
                             case 'o':
                                 // compressed objects
                                 PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)offset.UncheckDirectory, 0);
-                                var objStream = GenerateMenu(sRef, outputLength) as PdfCosStream;
+                                var objStream = LoadObject(sRef, securityHandler) as PdfCosStream;
 
                                 // sort out all objects in stm and their offsets
-                                SortIcon(objStream, (int)num);
-                                o = this.childName[num].ListDirectory;
+                                LoadObjectStream(objStream, (int)num);
+                                o = this.xrefEntries[num].ListDirectory;
 
                                 PdfCosDictionary oDict = o as PdfCosDictionary;
                                 if (oDict != null)
@@ -1532,7 +1532,7 @@ namespace Mivoza.Pdf.Pcl
                                     PdfCosDictionaryContainer dictContainer = new PdfCosDictionaryContainer(oDict);
                                     dictContainer.OrderRegistry = num;
                                     dictContainer.OriginalObjectNumber = num;
-                                    this.childName[num].ListDirectory = dictContainer;
+                                    this.xrefEntries[num].ListDirectory = dictContainer;
                                     o = dictContainer;
                                 }
 
@@ -1551,76 +1551,76 @@ namespace Mivoza.Pdf.Pcl
             return o;
         }
 
-        private void SortIcon(PdfCosStream syncObjectAvailable, int outputLength)
+        private void LoadObjectStream(PdfCosStream objectStream, int outputLength)
         {
-            int N = syncObjectAvailable.JoinAddin("/N", 0);
-            int first = syncObjectAvailable.JoinAddin("/First", 0);
+            int N = objectStream.JoinAddin("/N", 0);
+            int first = objectStream.JoinAddin("/First", 0);
 
-            if (N < 0 || N > this.childName.Length)
+            if (N < 0 || N > this.xrefEntries.Length)
             {
-                throw new PdfInvalidDataException(string.Format("Object count {0} is out of range (0..{1})", N, this.childName.Length));
+                throw new PdfInvalidDataException(string.Format("Object count {0} is out of range (0..{1})", N, this.xrefEntries.Length));
             }
 
             int[] on = new int[N];
             int[] off = new int[N];
 
-            PdfBlockStream stm = syncObjectAvailable.DecodedStream as PdfBlockStream;
+            PdfBlockStream stm = objectStream.DecodedStream as PdfBlockStream;
             PdfObjectParser newcop = new PdfObjectParser(stm);
 
             PdfTokenType od = PdfTokenType.Integer;
 
             for (int i = 0; i < N; i++)
             {
-                int readbyte = newcop.Tokenizer.NextToken(this.logInitialized, out od);
+                int readbyte = newcop.Tokenizer.NextToken(this.buffer, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
-                    on[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
+                    on[i] = (int)PdfValueConverter.InsertMethod(this.buffer, 0, readbyte);
                 }
 
-                readbyte = newcop.Tokenizer.NextToken(this.logInitialized, out od);
+                readbyte = newcop.Tokenizer.NextToken(this.buffer, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
-                    off[i] = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, readbyte);
+                    off[i] = (int)PdfValueConverter.InsertMethod(this.buffer, 0, readbyte);
                 }
             }
 
             for (int i = 0; i < N; i++)
             {
-                if (on[i] < 1 || on[i] >= this.childName.Length)
+                if (on[i] < 1 || on[i] >= this.xrefEntries.Length)
                 {
-                    throw new PdfInvalidDataException(string.Format("Object {0} is out of range (1..{1})", on[i], this.childName.Length - 1));
+                    throw new PdfInvalidDataException(string.Format("Object {0} is out of range (1..{1})", on[i], this.xrefEntries.Length - 1));
                 }
 
                 stm.Seek(first + off[i], SeekOrigin.Begin);
 
                 // read object
-                PdfCosObject roce = newcop.ReadObject(this.logInitialized, on[i]);
+                PdfCosObject roce = newcop.ReadObject(this.buffer, on[i]);
 
                 // set object
-                if (this.childName[on[i]].ProcessAspect == 'o' && this.childName[on[i]].UncheckDirectory == syncObjectAvailable.OrderRegistry)
+                if (this.xrefEntries[on[i]].ProcessAspect == 'o' && this.xrefEntries[on[i]].UncheckDirectory == objectStream.OrderRegistry)
                 {
-                    this.childName[on[i]].ListDirectory = roce;
+                    this.xrefEntries[on[i]].ListDirectory = roce;
                 }
             }
         }
 
-        internal void ListFunction()
+        internal void ResolveAllReferences()
         {
-            for (int i = 0; i < this.childName.Length; i++)
+            for (int i = 0; i < this.xrefEntries.Length; i++)
             {
-                if (this.childName[i] != null && this.childName[i].ListDirectory != null)
+                if (this.xrefEntries[i] != null && this.xrefEntries[i].ListDirectory != null)
                 {
-                    switch (this.childName[i].ListDirectory.Type)
+                    switch (this.xrefEntries[i].ListDirectory.Type)
                     {
                         case PdfCosObjectType.Cos:
                         case PdfCosObjectType.Dictionary:
-                            Disable(this.childName[i].ListDirectory as PdfCosDictionary);
+                            ResolveDictionaryReferences(this.xrefEntries[i].ListDirectory as PdfCosDictionary);
                             break;
 
                         case PdfCosObjectType.Array:
-                            InsertDomain(this.childName[i].ListDirectory as PdfCosArray);
+                            ResolveArrayReferences(this.xrefEntries[i].ListDirectory as PdfCosArray);
                             break;
 
                         default:
@@ -1630,30 +1630,30 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        private void Disable(PdfCosDictionary syncObjectAvailable)
+        private void ResolveDictionaryReferences(PdfCosDictionary dictionary)
         {
-            string[] keys = syncObjectAvailable.Keys;
+            string[] keys = dictionary.Keys;
 
             foreach (string s in keys)
             {
-                switch (syncObjectAvailable[s].Type)
+                switch (dictionary[s].Type)
                 {
                     case PdfCosObjectType.IndirectReference:
-                        PdfCosObject o = GenerateMenu(syncObjectAvailable[s] as PdfCosIndirectReference, namesEnabled);
+                        PdfCosObject o = LoadObject(dictionary[s] as PdfCosIndirectReference, securityHandler);
                         if (o == null)
                         {
                             o = PdfCosNull.ExitAddin;
                         }
 
-                        syncObjectAvailable[s] = o;
+                        dictionary[s] = o;
                         break;
 
                     case PdfCosObjectType.Dictionary:
-                        Disable(syncObjectAvailable[s] as PdfCosDictionary);
+                        ResolveDictionaryReferences(dictionary[s] as PdfCosDictionary);
                         break;
 
                     case PdfCosObjectType.Array:
-                        InsertDomain(syncObjectAvailable[s] as PdfCosArray);
+                        ResolveArrayReferences(dictionary[s] as PdfCosArray);
                         break;
 
                     default:
@@ -1662,28 +1662,28 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        private void InsertDomain(PdfCosArray syncObjectAvailable)
+        private void ResolveArrayReferences(PdfCosArray array)
         {
-            for (int i = 0; i < syncObjectAvailable.Length; i++)
+            for (int i = 0; i < array.Length; i++)
             {
-                switch (syncObjectAvailable[i].Type)
+                switch (array[i].Type)
                 {
                     case PdfCosObjectType.IndirectReference:
-                        PdfCosObject o = GenerateMenu(syncObjectAvailable[i] as PdfCosIndirectReference, namesEnabled);
+                        PdfCosObject o = LoadObject(array[i] as PdfCosIndirectReference, securityHandler);
                         if (o == null)
                         {
                             o = PdfCosNull.ExitAddin;
                         }
 
-                        syncObjectAvailable[i] = o;
+                        array[i] = o;
                         break;
 
                     case PdfCosObjectType.Dictionary:
-                        Disable(syncObjectAvailable[i] as PdfCosDictionary);
+                        ResolveDictionaryReferences(array[i] as PdfCosDictionary);
                         break;
 
                     case PdfCosObjectType.Array:
-                        InsertDomain(syncObjectAvailable[i] as PdfCosArray);
+                        ResolveArrayReferences(array[i] as PdfCosArray);
                         break;
 
                     default:
@@ -1692,27 +1692,27 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int OrderPartition(long syncObjectAvailable)
+        internal int GetPageIndex(long objectNumber)
         {
-            return this.parentSession.IndexOf(syncObjectAvailable);
+            return this.pageObjectNumbers.IndexOf(objectNumber);
         }
 
-        internal PdfCosDictionary AttachForm(int syncObjectAvailable)
+        internal PdfCosDictionary FindPage(int pageIndex)
         {
-            if (syncObjectAvailable < 0 || syncObjectAvailable >= this.valuesSet)
+            if (pageIndex < 0 || pageIndex >= this.pageCount)
             {
                 throw new ArgumentOutOfRangeException("pageNumber");
             }
 
             PdfCosDictionary page = null;
-            PdfCosDictionary root = idHandle[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary root = catalog[PdfNames.Pages] as PdfCosDictionary;
             PdfCosArray parentStructure = new PdfCosArray();
 
             parentStructure.Add(root);
 
             int c = 0;
 
-            page = AttachForm(root, syncObjectAvailable, ref c);
+            page = AttachForm(root, pageIndex, ref c);
 
             return page;
         }
@@ -1736,7 +1736,7 @@ namespace Mivoza.Pdf.Pcl
                     var oKids = syncObjectAvailable[PdfNames.Kids] as PdfCosIndirectReference;
                     if (oKids != null)
                     {
-                        kids = GenerateMenu(oKids, this.namesEnabled) as PdfCosArray;
+                        kids = LoadObject(oKids, this.securityHandler) as PdfCosArray;
                     }
                 }
 
@@ -1756,7 +1756,7 @@ namespace Mivoza.Pdf.Pcl
                         var oChild = kids[i] as PdfCosIndirectReference;
                         if (oChild != null)
                         {
-                            child = GenerateMenu(oChild, this.namesEnabled) as PdfCosDictionary;
+                            child = LoadObject(oChild, this.securityHandler) as PdfCosDictionary;
                         }
                     }
 
@@ -1775,7 +1775,7 @@ namespace Mivoza.Pdf.Pcl
             return null;
         }
 
-        private void RegisterVector(PdfCosObject syncObjectAvailable, bool outputLength)
+        private void LoadReferencedObjects(PdfCosObject syncObjectAvailable, bool outputLength)
         {
             Stack<PdfCosObject> path = new Stack<PdfCosObject>();
             path.Push(syncObjectAvailable);
@@ -1809,7 +1809,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (type == PdfCosObjectType.IndirectReference)
                             {
-                                syncObjectAvailable = GenerateMenu(syncObjectAvailable as PdfCosIndirectReference, namesEnabled);
+                                syncObjectAvailable = LoadObject(syncObjectAvailable as PdfCosIndirectReference, securityHandler);
 
                                 if (syncObjectAvailable != null)
                                 {
@@ -1855,7 +1855,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (type == PdfCosObjectType.IndirectReference)
                             {
-                                syncObjectAvailable = GenerateMenu(syncObjectAvailable as PdfCosIndirectReference, namesEnabled);
+                                syncObjectAvailable = LoadObject(syncObjectAvailable as PdfCosIndirectReference, securityHandler);
 
                                 if (syncObjectAvailable != null)
                                 {
@@ -1887,20 +1887,20 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal bool LoadDirectory(long syncObjectAvailable)
+        internal bool RebuildCrossReference(long position)
         {
-            this.syncObjectAvailable.Position = syncObjectAvailable;
-            long pos = this.syncObjectAvailable.Position;
-            this.syncObjectAvailable.Read(this.logInitialized, 0, 1024);
-            this.syncObjectAvailable.Position = pos;
+            this.stream.Position = position;
+            long pos = this.stream.Position;
+            this.stream.Read(this.buffer, 0, 1024);
+            this.stream.Position = pos;
 
             byte[] s = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D };
 
-            int usno = PdfByteUtility.RebuildQueue(this.logInitialized, 0, s);
+            int usno = PdfByteUtility.RebuildQueue(this.buffer, 0, s);
 
             if (usno >= 0)
             {
-                this.syncObjectAvailable.Position = pos + usno + 8;
+                this.stream.Position = pos + usno + 8;
             }
 
             PdfCosObject encrypt = null;
@@ -1922,16 +1922,16 @@ namespace Mivoza.Pdf.Pcl
 
             do
             {
-                offset = this.syncObjectAvailable.Position;
+                offset = this.stream.Position;
 
-                val = this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
+                val = this.objectParser.Tokenizer.NextToken(this.buffer, out errno);
                 if (errno == PdfTokenType.Integer)
                 {
                     prevOffset = lastOffset;
                     objNum = prevGen;
                     lastOffset = offset;
 
-                    prevGen = (int)PdfValueConverter.InsertMethod(this.logInitialized, 0, val);
+                    prevGen = (int)PdfValueConverter.InsertMethod(this.buffer, 0, val);
                 }
 
                 if (errno == PdfTokenType.Obj)
@@ -1945,7 +1945,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     // treat as trailer
-                    PdfCosDictionary triler = RegisterServer(ref encrypt, ref id);
+                    PdfCosDictionary triler = ReadObjectDictionary(ref encrypt, ref id);
                     if (triler != null)
                     {
                         string type = triler.GetKeyValueAsString(PdfNames.Type, string.Empty);
@@ -1984,14 +1984,14 @@ namespace Mivoza.Pdf.Pcl
                             newTriler[PdfNames.Prev] = prev;
                             newTriler[PdfNames.ID] = id;
 
-                            this.outputMap.Insert(0, newTriler);
+                            this.trailers.Insert(0, newTriler);
                         }
                     }
                 }
 
                 if (errno == PdfTokenType.DictionaryStart)
                 {
-                    PdfCosDictionary triler = this.outputLength.ReadDictionary(this.logInitialized, 0, 0);
+                    PdfCosDictionary triler = this.objectParser.ReadDictionary(this.buffer, 0, 0);
                     if (triler[PdfNames.Encrypt] != null)
                     {
                         encrypt = triler[PdfNames.Encrypt];
@@ -2025,17 +2025,17 @@ namespace Mivoza.Pdf.Pcl
                     newTriler[PdfNames.Prev] = prev;
                     newTriler[PdfNames.ID] = id;
 
-                    this.outputMap.Insert(0, newTriler);
+                    this.trailers.Insert(0, newTriler);
                 }
 
                 if (errno == PdfTokenType.Error)
                 {
-                    this.syncObjectAvailable.ReadByte();
+                    this.stream.ReadByte();
                 }
             }
             while (errno != PdfTokenType.EndOfFile);
 
-            FindMenu(maxObj + 1);
+            EnsureXrefSize(maxObj + 1);
 
             for (int o = 0; o < entries.Count; o++)
             {
@@ -2043,26 +2043,26 @@ namespace Mivoza.Pdf.Pcl
                 objNum = entry[0];
                 prevGen = entry[1];
                 prevOffset = entry[2];
-                this.childName[objNum] = new CrossReferenceEntry(prevOffset, (int)prevGen, 'n');
+                this.xrefEntries[objNum] = new CrossReferenceEntry(prevOffset, (int)prevGen, 'n');
             }
 
-            this.childName[0] = new CrossReferenceEntry(0, 65536, 'f');
+            this.xrefEntries[0] = new CrossReferenceEntry(0, 65536, 'f');
 
             return true;
         }
 
-        private PdfCosDictionary RegisterServer(ref PdfCosObject syncObjectAvailable, ref PdfCosObject outputLength)
+        private PdfCosDictionary ReadObjectDictionary(ref PdfCosObject encrypt, ref PdfCosObject id)
         {
             PdfTokenType errno;
             long length = 0;
             long offset = 0;
             PdfCosDictionary dic = null;
 
-            this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
+            this.objectParser.Tokenizer.NextToken(this.buffer, out errno);
 
             if (errno == PdfTokenType.DictionaryStart)
             {
-                dic = this.outputLength.ReadDictionary(this.logInitialized, 0, 0);
+                dic = this.objectParser.ReadDictionary(this.buffer, 0, 0);
 
                 if (dic == null)
                 {
@@ -2076,12 +2076,12 @@ namespace Mivoza.Pdf.Pcl
                     {
                         if (dic[PdfNames.Encrypt] != null)
                         {
-                            syncObjectAvailable = dic[PdfNames.Encrypt];
+                            encrypt = dic[PdfNames.Encrypt];
                         }
 
                         if (dic[PdfNames.ID] != null)
                         {
-                            outputLength = dic[PdfNames.ID];
+                            id = dic[PdfNames.ID];
                         }
                     }
 
@@ -2097,33 +2097,33 @@ namespace Mivoza.Pdf.Pcl
             while (errno != PdfTokenType.Stream && errno != PdfTokenType.EndObj &&
                     errno != PdfTokenType.Error && errno != PdfTokenType.EndOfFile)
             {
-                this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
+                this.objectParser.Tokenizer.NextToken(this.buffer, out errno);
             }
 
             if (errno == PdfTokenType.Stream)
             {
                 // handle stream, we need to find endstream token
-                int valch = this.syncObjectAvailable.ReadByte();
+                int valch = this.stream.ReadByte();
                 if (valch == 0x0D)
                 {
-                    valch = this.syncObjectAvailable.Peek();
+                    valch = this.stream.Peek();
                     if (valch == 0x0A)
                     {
-                        this.syncObjectAvailable.ReadByte();
+                        this.stream.ReadByte();
                     }
                 }
 
-                offset = this.syncObjectAvailable.Position;
+                offset = this.stream.Position;
 
                 // seek for /Length property
                 if (length > 0)
                 {
-                    this.syncObjectAvailable.Position = offset + length;
-                    this.outputLength.Tokenizer.NextToken(this.logInitialized, out errno);
+                    this.stream.Position = offset + length;
+                    this.objectParser.Tokenizer.NextToken(this.buffer, out errno);
 
                     if (errno != PdfTokenType.EndStream)
                     {
-                        this.syncObjectAvailable.Position = offset;
+                        this.stream.Position = offset;
 
                         byte[] szEndstream = new byte[] { 0x65, 0x6E, 0x64, 0x73, 0x74, 0x72, 0x65, 0x61, 0x6D }; //endstream
                         byte[] szEndobj = new byte[] { 0x65, 0x6E, 0x64, 0x6F, 0x62, 0x6A }; // endobj
@@ -2131,10 +2131,10 @@ namespace Mivoza.Pdf.Pcl
                         int minLen = szEndobj.Length;
 
                         // read bytes 
-                        this.syncObjectAvailable.Read(this.logInitialized, 0, minLen);
-                        while ((!PdfByteUtility.DisconnectWindow(this.logInitialized, 0, szEndstream, 0, minLen)) && (!PdfByteUtility.DisconnectWindow(this.logInitialized, 0, szEndobj, 0, minLen)))
+                        this.stream.Read(this.buffer, 0, minLen);
+                        while ((!PdfByteUtility.DisconnectWindow(this.buffer, 0, szEndstream, 0, minLen)) && (!PdfByteUtility.DisconnectWindow(this.buffer, 0, szEndobj, 0, minLen)))
                         {
-                            valch = this.syncObjectAvailable.ReadByte();
+                            valch = this.stream.ReadByte();
                             if (valch == -1)
                             {
                                 break;
@@ -2143,13 +2143,13 @@ namespace Mivoza.Pdf.Pcl
                             // shift buffer by 1 character
                             for (int i = 0; i < minLen - 1; i++)
                             {
-                                this.logInitialized[i] = this.logInitialized[i + 1];
+                                this.buffer[i] = this.buffer[i + 1];
                             }
 
-                            this.logInitialized[minLen - 1] = (byte)valch;
+                            this.buffer[minLen - 1] = (byte)valch;
                         }
 
-                        length = this.syncObjectAvailable.Position - offset - minLen;
+                        length = this.stream.Position - offset - minLen;
                     }
                 }
             }
@@ -2157,14 +2157,14 @@ namespace Mivoza.Pdf.Pcl
             return dic;
         }
 
-        internal void ProcessActivity()
+        internal void LoadCatalogFromTrailer()
         {
-            PdfCosDictionary triler = this.outputMap[0];
+            PdfCosDictionary triler = this.trailers[0];
             PdfCosIndirectReference rootRef = triler[PdfNames.Root] as PdfCosIndirectReference;
             if (rootRef != null)
             {
-                var cat = DetachAction[rootRef.PrintCondition];
-                this.idHandle = new PdfCatalog(cat.ListDirectory as PdfCosDictionary);
+                var cat = XrefEntries[rootRef.PrintCondition];
+                this.catalog = new PdfCatalog(cat.ListDirectory as PdfCosDictionary);
             }
         }
     }
