@@ -255,7 +255,7 @@ namespace Mivoza.Pdf
                     {
                         // A reference is matched against this document's groups by their original
                         // object number. References with no match add no node.
-                        if ((this.optionalContentProperties.ListDirectory[j].UncheckDirectory as PdfCosDictionaryContainer).OriginalObjectNumber == ocgIndirectReference.PrintCondition)
+                        if ((this.optionalContentProperties.ListDirectory[j].UncheckDirectory as PdfCosDictionaryContainer).OriginalObjectNumber == ocgIndirectReference.ObjectNumber)
                         {
                             current = new PdfOptionalContentDisplayTreeNode(this.optionalContentProperties.ListDirectory[j]);
                             node.Nodes.Add(current);

@@ -250,7 +250,7 @@ namespace Mivoza.Pdf
                                     {
                                         PdfCosIndirectReference cosReference = onArray[i] as PdfCosIndirectReference;
 
-                                        if ((cosReference != null) && (cosReference.PrintCondition == ocgItem.OriginalObjectNumber))
+                                        if ((cosReference != null) && (cosReference.ObjectNumber == ocgItem.OriginalObjectNumber))
                                         {
                                             optionalContentGroup.DefaultState = PdfOptionalContentGroupDefaultState.On;
                                         }
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf
                                     {
                                         PdfCosIndirectReference cosReference = offArray[i] as PdfCosIndirectReference;
 
-                                        if ((cosReference != null) && (cosReference.PrintCondition == ocgItem.OriginalObjectNumber))
+                                        if ((cosReference != null) && (cosReference.ObjectNumber == ocgItem.OriginalObjectNumber))
                                         {
                                             optionalContentGroup.DefaultState = PdfOptionalContentGroupDefaultState.Off;
                                         }
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf
                                     {
                                         PdfCosIndirectReference cosReference = lockedArray[i] as PdfCosIndirectReference;
 
-                                        if ((cosReference != null) && (cosReference.PrintCondition == ocgItem.OriginalObjectNumber))
+                                        if ((cosReference != null) && (cosReference.ObjectNumber == ocgItem.OriginalObjectNumber))
                                         {
                                             optionalContentGroup.Locked = true;
                                         }

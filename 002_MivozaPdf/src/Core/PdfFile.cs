@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Core
 						{
 							// A negative index means the referenced page is not in this document,
 							// so the destination stays as a direct reference.
-							int pageIndex = parser.GetPageIndex(pageReference.PrintCondition);
+							int pageIndex = parser.GetPageIndex(pageReference.ObjectNumber);
 							if (pageIndex >= 0)
 							{
 								directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Core
 								PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 								if (actionPageReference != null)
 								{
-									int actionPageIndex = parser.GetPageIndex(actionPageReference.PrintCondition);
+									int actionPageIndex = parser.GetPageIndex(actionPageReference.ObjectNumber);
 									if (actionPageIndex >= 0)
 									{
 										directDestination.CopyMemory[0] = new PdfCosNumber(actionPageIndex);
@@ -445,7 +445,7 @@ namespace Mivoza.Pdf.Core
 					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
-						int pageIndex = parser.GetPageIndex(pageReference.PrintCondition);
+						int pageIndex = parser.GetPageIndex(pageReference.ObjectNumber);
 						if (pageIndex >= 0)
 						{
 							directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
@@ -497,7 +497,7 @@ namespace Mivoza.Pdf.Core
 					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
-						int pageIndex = parser.GetPageIndex(pageReference.PrintCondition);
+						int pageIndex = parser.GetPageIndex(pageReference.ObjectNumber);
 						if (pageIndex >= 0)
 						{
 							directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.Core
 							PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
 							if (actionPageReference != null)
 							{
-								int actionPageIndex = parser.GetPageIndex(actionPageReference.PrintCondition);
+								int actionPageIndex = parser.GetPageIndex(actionPageReference.ObjectNumber);
 								if (actionPageIndex >= 0)
 								{
 									directDestination.CopyMemory[0] = new PdfCosNumber(actionPageIndex);

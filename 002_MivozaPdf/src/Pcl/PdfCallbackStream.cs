@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Pcl
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
 				PdfCosIndirectObject contextFactory = this[PdfNames.Length] as PdfCosIndirectObject;
-				PdfCosNumber pdfCosNumber = contextFactory.ProcessNetwork as PdfCosNumber;
+				PdfCosNumber pdfCosNumber = contextFactory.Value as PdfCosNumber;
 				pdfCosNumber.Value = position2 - position;
 				// The source stream is disposed after writing only when ownership was passed in at
 				// construction.

@@ -11,21 +11,21 @@ namespace Mivoza.Pdf.Pcl
 	/// </summary>
 	internal class PdfCosIndirectObject : PdfCosObject, IPdfNumberedObject
 	{
-		private PdfCosObject outputLength;
+		private PdfCosObject value;
 
-		private long namesEnabled;
+		private long number;
 
-		private long parentFilter;
+		private long generation;
 
-		protected int values;
+		protected int numberedContextId;
 
-		protected int previousVariable;
+		protected int writtenContextId;
 
-		internal PdfCosObject ProcessNetwork
+		internal PdfCosObject Value
 		{
 			get
 			{
-				return outputLength;
+				return value;
 			}
 		}
 
@@ -34,62 +34,62 @@ namespace Mivoza.Pdf.Pcl
 		{
 			get
 			{
-				return PrintCondition;
+				return ObjectNumber;
 			}
 			set
 			{
 			}
 		}
 
-		internal long PrintCondition
+		internal long ObjectNumber
 		{
 			get
 			{
-				return namesEnabled;
+				return number;
 			}
 			set
 			{
-				namesEnabled = value;
+				number = value;
 			}
 		}
 
-		internal long FormatDisk
+		internal long Generation
 		{
 			get
 			{
-				return parentFilter;
+				return generation;
 			}
 			set
 			{
-				parentFilter = value;
+				generation = value;
 			}
 		}
 
 		internal PdfCosIndirectObject(PdfCosObject syncObjectAvailable)
 		{
 			this.syncObjectAvailable = PdfCosObjectType.CosContainer;
-			outputLength = syncObjectAvailable;
+			value = syncObjectAvailable;
 		}
 
 		/// <summary>
 		/// A number is given once per context id: a second call with the same context returns the
 		/// counter unchanged. Example: counter 7 gives this object 7 and returns 8.
 		/// </summary>
-		internal long NavigateEmulator(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal long AssignNumber(PdfWriteContext context, long nextNumber)
 		{
-			if (syncObjectAvailable.ProcessAspect != values)
+			if (context.ProcessAspect != numberedContextId)
 			{
-				values = syncObjectAvailable.ProcessAspect;
-				namesEnabled = outputLength;
-				outputLength++;
+				numberedContextId = context.ProcessAspect;
+				number = nextNumber;
+				nextNumber++;
 			}
-			return outputLength;
+			return nextNumber;
 		}
 
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public long AssignObjectNumber(object saveContext, long objectNumber)
 		{
-			return NavigateEmulator(saveContext as PdfWriteContext, objectNumber);
+			return AssignNumber(saveContext as PdfWriteContext, objectNumber);
 		}
 
 		/// <summary>
@@ -98,13 +98,13 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if (syncObjectAvailable.ProcessAspect != previousVariable)
+			if (syncObjectAvailable.ProcessAspect != writtenContextId)
 			{
-				previousVariable = syncObjectAvailable.ProcessAspect;
-				syncObjectAvailable.ShowFunction[namesEnabled] = syncObjectAvailable.ListDirectory.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
+				writtenContextId = syncObjectAvailable.ProcessAspect;
+				syncObjectAvailable.ShowFunction[number] = syncObjectAvailable.ListDirectory.Position;
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, number);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
-				ProcessNetwork.UncheckConfig(syncObjectAvailable, namesEnabled);
+				Value.UncheckConfig(syncObjectAvailable, number);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
 			}
 		}

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Pcl {
 		}
         
         /// <summary>
-        /// Only int object numbers are accepted here, though the PrintCondition property can hold a
+        /// Only int object numbers are accepted here, though the ObjectNumber property can hold a
         /// full long.
         /// </summary>
         public PdfCosIndirectReference(int objectNumber, int generationNumber):this()
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl {
 		#endregion Constructors
 
 		#region Public members
-        public long PrintCondition
+        public long ObjectNumber
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Pcl {
 			}
 		}
         
-        public int FormatDisk
+        public int GenerationNumber
 		{
 			get
 			{
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Pcl {
 				return false;
 			}
 			// Two references match only when both the object number and the generation are equal.
-			return other.PrintCondition == this.PrintCondition && other.FormatDisk == this.FormatDisk;
+			return other.ObjectNumber == this.ObjectNumber && other.GenerationNumber == this.GenerationNumber;
 		}
 
 		#endregion PdfCosObject members

@@ -245,8 +245,8 @@ namespace Mivoza.Pdf.Pcl
             if (oPages.Type == PdfCosObjectType.Dictionary)
             {
                 pages = new PdfCosDictionaryContainer(((PdfCosDictionary)oPages));
-                pages.OrderRegistry = catalogPagesRef.PrintCondition;
-                pages.OriginalObjectNumber = catalogPagesRef.PrintCondition;
+                pages.OrderRegistry = catalogPagesRef.ObjectNumber;
+                pages.OriginalObjectNumber = catalogPagesRef.ObjectNumber;
             }
             else
             {
@@ -739,7 +739,7 @@ namespace Mivoza.Pdf.Pcl
                         if (contents.Type == PdfCosObjectType.IndirectReference)
                         {
                             PdfCosIndirectReference indRef = contents as PdfCosIndirectReference;
-                            long c_id = indRef.PrintCondition;
+                            long c_id = indRef.ObjectNumber;
                             contents = LoadObject(indRef, this.securityHandler);
                             if (contents.Type == PdfCosObjectType.Cos)
                             {
@@ -886,7 +886,7 @@ namespace Mivoza.Pdf.Pcl
 
                     while (parRef != null)
                     {
-                        var offEle = XrefEntries[parRef.PrintCondition];
+                        var offEle = XrefEntries[parRef.ObjectNumber];
 
                         if (offEle == null)
                         {
@@ -919,7 +919,7 @@ namespace Mivoza.Pdf.Pcl
                             var pRef = pardict[node] as PdfCosIndirectReference;
                             if (pRef != null)
                             {
-                                var offEle = XrefEntries[pRef.PrintCondition];
+                                var offEle = XrefEntries[pRef.ObjectNumber];
 
                                 if (offEle == null)
                                 {
@@ -963,7 +963,7 @@ namespace Mivoza.Pdf.Pcl
 
                     while (parRef != null)
                     {
-                        var offEle = XrefEntries[parRef.PrintCondition];
+                        var offEle = XrefEntries[parRef.ObjectNumber];
 
                         if (offEle == null)
                         {
@@ -1482,7 +1482,7 @@ namespace Mivoza.Pdf.Pcl
         {
             PdfCosObject o = null;
 
-            long num = reference.PrintCondition;
+            long num = reference.ObjectNumber;
 
             if (num > 0 && num < this.xrefEntries.Length)
             {
@@ -2163,7 +2163,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosIndirectReference rootRef = triler[PdfNames.Root] as PdfCosIndirectReference;
             if (rootRef != null)
             {
-                var cat = XrefEntries[rootRef.PrintCondition];
+                var cat = XrefEntries[rootRef.ObjectNumber];
                 this.catalog = new PdfCatalog(cat.ListDirectory as PdfCosDictionary);
             }
         }
