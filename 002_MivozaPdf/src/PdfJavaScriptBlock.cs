@@ -131,7 +131,7 @@ namespace Mivoza.Pdf
                 string script = "";
                 PdfCosStream stream = m_javaScript[PdfNames.JS] as PdfCosStream;
                 // The stream is decoded before the bytes are turned back into text.
-                byte[] data = (stream.DecodedStream as PdfBlockStream).ConnectConnection();
+                byte[] data = (stream.DecodedStream as PdfBlockStream).ToArray();
                 script = PdfValueConverter.DisconnectWindow(data, 0, data.Length);
                 return script;
             }

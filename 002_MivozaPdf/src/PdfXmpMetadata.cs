@@ -77,7 +77,7 @@ namespace Mivoza.Pdf
 			{
 				// The decoded stream is read back as UTF-8, matching the encoding used by the
 				// setter and by the packet writer.
-				byte[] buffer = (xmpMetadataCosStream.DecodedStream as PdfBlockStream).ConnectConnection();
+				byte[] buffer = (xmpMetadataCosStream.DecodedStream as PdfBlockStream).ToArray();
 				string result = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
 				return result;
 			}

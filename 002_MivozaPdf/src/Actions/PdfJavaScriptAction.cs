@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Actions
                     return "";
                 }
 
-                byte[] encodedString = (scriptStream.DecodedStream as PdfBlockStream).ConnectConnection();
+                byte[] encodedString = (scriptStream.DecodedStream as PdfBlockStream).ToArray();
 
                 return PdfValueConverter.DisconnectWindow(encodedString, 0, encodedString.Length);
             }

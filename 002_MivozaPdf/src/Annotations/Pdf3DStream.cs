@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // Both casts assume the dictionary is a stream with a block-backed decoded stream.
-                return (((dictionary as PdfCosStream).DecodedStream as PdfBlockStream).ConnectConnection());
+                return (((dictionary as PdfCosStream).DecodedStream as PdfBlockStream).ToArray());
             }
             set
             {

@@ -436,7 +436,7 @@ namespace Mivoza.Pdf.Annotations
                 // it is not a PdfBlockStream.
                 PdfBlockStream soundBlcStrm = activeWindow.DecodedStream as PdfBlockStream;
 
-                return soundBlcStrm.ConnectConnection();
+                return soundBlcStrm.ToArray();
             }
 
             set

@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Core
 			_length = 0;
 		}
 
-		internal List<byte[]> ProcessToolbar
+		internal List<byte[]> Blocks
 		{
 			get
 			{
@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Core
 			return newStream;
 		}
 
-		internal byte[] ConnectConnection()
+		internal byte[] ToArray()
 		{
 			byte[] data = new byte[_length];
 			int offset = 0;
@@ -373,7 +373,7 @@ namespace Mivoza.Pdf.Core
 		/// <summary>
 		/// Copies min(Length, Data.Length) bytes to the start of Data.
 		/// </summary>
-		internal void BuildOutline(byte[] Data)
+		internal void CopyToArray(byte[] Data)
 		{
 			int offset = 0;
 			int blockIndex = 0;
@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.Core
 		/// Reads one line, keeping its terminator. CR LF, a lone CR or LF ends it, as does end of
 		/// stream. Returns the bytes stored. The buffer must hold the whole line.
 		/// </summary>
-		internal int QuoteOptions(byte[] buffer)
+		internal int ReadLine(byte[] buffer)
 		{
 			int counter = 0;
 

@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Graphics
                 if (colorTableStream != null)
                 {
                     // The stream is decoded through its filters before use.
-                    result = ((colorTableStream.DecodedStream as PdfBlockStream).ConnectConnection());
+                    result = ((colorTableStream.DecodedStream as PdfBlockStream).ToArray());
                 }
                 else
                 {

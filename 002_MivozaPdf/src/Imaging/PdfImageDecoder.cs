@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Imaging
 
 				if ((oImageFormat == PdfVisualImageFormat.Raw) && (imageStream != null))
 				{
-					if (imageStream.ProcessToolbar == (imageObject.InternalStream as PdfBlockStream).ProcessToolbar)
+					if (imageStream.Blocks == (imageObject.InternalStream as PdfBlockStream).Blocks)
 					{
 						PdfBlockStream trgStream = new PdfBlockStream();
 						byte[] buffer = new byte[imageDataLength];
@@ -129,11 +129,11 @@ namespace Mivoza.Pdf.Imaging
 
 					if (bImageMask)
 					{
-						for (int cs = 0; cs < imageStream.ProcessToolbar.Count; cs++)
+						for (int cs = 0; cs < imageStream.Blocks.Count; cs++)
 						{
-							for (int i = 0; i < imageStream.ProcessToolbar[cs].Length; i++)
+							for (int i = 0; i < imageStream.Blocks[cs].Length; i++)
 							{
-								imageStream.ProcessToolbar[cs][i] = (byte)~imageStream.ProcessToolbar[cs][i];
+								imageStream.Blocks[cs][i] = (byte)~imageStream.Blocks[cs][i];
 							}
 						}
 					}
@@ -155,15 +155,15 @@ namespace Mivoza.Pdf.Imaging
 			if (imageStream != null)
 			{
 				bool useBuffer = ((context != null) && (context.UseBuffer));
-				byte[] buffer = (useBuffer) ? context.Buffer : imageStream.ConnectConnection();
+				byte[] buffer = (useBuffer) ? context.Buffer : imageStream.ToArray();
 				if (buffer.Length < imageStream.Length)
 				{
-					buffer = imageStream.ConnectConnection();
+					buffer = imageStream.ToArray();
 					context.Buffer = buffer;
 				}
 				else if (useBuffer)
 				{
-					imageStream.BuildOutline(buffer);
+					imageStream.CopyToArray(buffer);
 				}
 
 				visualImage.ImageStream = new PdfMemoryStream(buffer);
@@ -402,11 +402,11 @@ namespace Mivoza.Pdf.Imaging
 
 			if ((YMin2 != 0) || (YMax2 != maxValue * 256))
 			{
-				for (int cs = 0; cs < stream.ProcessToolbar.Count; cs++)
+				for (int cs = 0; cs < stream.Blocks.Count; cs++)
 				{
-					for (int i = 0; i < stream.ProcessToolbar[cs].Length; i++)
+					for (int i = 0; i < stream.Blocks[cs].Length; i++)
 					{
-						stream.ProcessToolbar[cs][i] = (byte)((YMin + (((stream.ProcessToolbar[cs][i] << 8) * YRange) >> 8)) >> 8);
+						stream.Blocks[cs][i] = (byte)((YMin + (((stream.Blocks[cs][i] << 8) * YRange) >> 8)) >> 8);
 					}
 				}
 			}

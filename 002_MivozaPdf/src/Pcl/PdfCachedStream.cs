@@ -204,9 +204,9 @@ namespace Mivoza.Pdf.Pcl
 		}
 
 		/// <summary>
-		/// Like PdfBlockStream.QuoteOptions, but stops once buffer.Length bytes are stored.
+		/// Like PdfBlockStream.ReadLine, but stops once buffer.Length bytes are stored.
 		/// </summary>
-		internal int QuoteOptions(byte[] buffer)
+		internal int ReadLine(byte[] buffer)
 		{
 			int counter = 0;
 

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Pcl
             get
             {
                 // Returns the decoded bytes, so the caller never sees the Flate compression.
-                byte[] data = (m_stream.DecodedStream as PdfBlockStream).ConnectConnection();
+                byte[] data = (m_stream.DecodedStream as PdfBlockStream).ToArray();
                 return data;
             }
             set

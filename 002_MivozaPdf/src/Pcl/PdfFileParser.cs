@@ -1263,7 +1263,7 @@ namespace Mivoza.Pdf.Pcl
         private bool ReadXrefTable(byte[] buffer)
         {
             byte[] xref = new byte[] { (byte)'x', (byte)'r', (byte)'e', (byte)'f' };
-            this.stream.QuoteOptions(buffer);
+            this.stream.ReadLine(buffer);
 
             // trim xref token
             if (PdfByteUtility.RebuildQueue(buffer, 0, xref) == -1)

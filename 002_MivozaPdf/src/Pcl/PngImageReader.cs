@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Pcl
 				if (transparency != null)
 				{
 					alphaData = new PdfBlockStream();
-					byte[] alphaValues = transparency.ConnectConnection();
+					byte[] alphaValues = transparency.ToArray();
 					for (int j = 0; j < width * height; j++)
 					{
 						int index = imageData.ReadByte();

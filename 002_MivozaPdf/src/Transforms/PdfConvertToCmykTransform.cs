@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Transforms
                     check.InternalStream = new PdfBlockStream();
                     check.InternalStream.Write(namedColor1.ImageData, 0, namedColor1.ImageData.Length);
                     PdfCosStream vals = ConvertImage(check, namedColor2, false);
-                    namedColor1.ImageData = (vals.DecodedStream as PdfBlockStream).ConnectConnection();
+                    namedColor1.ImageData = (vals.DecodedStream as PdfBlockStream).ToArray();
                     namedColor1.ImageDictionary[PdfNames.ColorSpace] = vals[PdfNames.ColorSpace];
                 }
             }

@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.Transforms
                     // into the operator as raw inline data.
                     var img = ConvertImageToGray(imgStream, colorSpace, false);
 
-                    beginImgDataOperator.ImageData = ((PdfBlockStream)img.DecodedStream).ConnectConnection();
+                    beginImgDataOperator.ImageData = ((PdfBlockStream)img.DecodedStream).ToArray();
                     // The dictionary takes the colour space of the converted image, so it matches
                     // the new data.
                     beginImgDataOperator.ImageDictionary[PdfNames.ColorSpace] = img[PdfNames.ColorSpace];

@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.Transforms
                     imgStream.InternalStream.Write(setImageData.ImageData, 0, setImageData.ImageData.Length);
 
                     PdfCosStream newImgStream = this.ConvertImageToRgb(imgStream, imageColorSpace, false);
-                    setImageData.ImageData = (newImgStream.DecodedStream as PdfBlockStream).ConnectConnection();
+                    setImageData.ImageData = (newImgStream.DecodedStream as PdfBlockStream).ToArray();
                     setImageData.ImageDictionary[PdfNames.ColorSpace] = newImgStream[PdfNames.ColorSpace];
                 }
             }

@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Core.Cos
 				{
 					return null;
 				}
-				return (parentSession as PdfBlockStream).ConnectConnection();
+				return (parentSession as PdfBlockStream).ToArray();
 			}
 			set
 			{
