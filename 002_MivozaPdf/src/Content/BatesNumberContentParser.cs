@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Content
             if (RemoveBatesNumbers && outputStream != null && !skip)
             {
                 // The operator is copied as it stands in the source, with its operands.
-                PdfStream source = syncObjectAvailable.Stream;
+                PdfStream source = objectParser.Stream;
                 long position = source.Position;
                 source.Position = operatorStartIndex;
                 long length = operatorEndIndex - operatorStartIndex;

@@ -146,8 +146,8 @@ namespace Mivoza.Pdf.Content
 				blockStream.Position = 0L;
 
 				content.ParseContent(blockStream, true, true);
-				TransformVisualObjectCoordinates(content.ShowBuilder);
-				visualObjects = new PdfVisualObjectCollection(content.ShowBuilder);
+				TransformVisualObjectCoordinates(content.VisualObjects);
+				visualObjects = new PdfVisualObjectCollection(content.VisualObjects);
 			}
 
 			return visualObjects;
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Content
 			if (contents != null)
 			{
 				ImageContentParser content = new ImageContentParser();
-				content.RegisterServer = includeImageData;
+				content.DecodeImages = includeImageData;
 
 				content.Context = _parentPage.ContentStreamContainer;
 
@@ -258,15 +258,15 @@ namespace Mivoza.Pdf.Content
 				content.HandleEndParsing();
 
 				//convert image corners to page coordinates
-				for (int i = 0; i < content.ProcessActivity.Count; i++)
+				for (int i = 0; i < content.Images.Count; i++)
 				{
-					for (int a = 0; a < content.ProcessActivity[i].ImageCorners.Length; ++a)
+					for (int a = 0; a < content.Images[i].ImageCorners.Length; ++a)
 					{
-						content.ProcessActivity[i].ImageCorners[a] = PdfPageUtility.RebuildQueue(content.ProcessActivity[i].ImageCorners[a], _parentPage);
+						content.Images[i].ImageCorners[a] = PdfPageUtility.RebuildQueue(content.Images[i].ImageCorners[a], _parentPage);
 					}
 				}
 
-				visualImages = new PdfVisualImageCollection(content.ProcessActivity);
+				visualImages = new PdfVisualImageCollection(content.Images);
 			}
 
 			return visualImages;
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Content
 			{
 				LayerContentExtractor content = new LayerContentExtractor();
 
-				content.SearchDirectory = ocgName;
+				content.LayerName = ocgName;
 
 				content.Context = _parentPage.ContentStreamContainer;
 
@@ -306,17 +306,17 @@ namespace Mivoza.Pdf.Content
 
 				// A page is built only when some content was collected; otherwise null is
 				// returned.
-				if (content.ExitAddin.Length > 0)
+				if (content.OutputStream.Length > 0)
 				{
 					// Rewinds the buffer so it is read from the start.
-					content.ExitAddin.Position = 0;
+					content.OutputStream.Position = 0;
 					PdfCosStream dataStream = new PdfCosStream();
-					dataStream.InternalStream = StreamFilters.ListDirectory(content.ExitAddin);
+					dataStream.InternalStream = StreamFilters.ListDirectory(content.OutputStream);
 					dataStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
 					PdfCosDictionary dic = new PdfCosDictionary();
 					dic[PdfNames.Contents] = dataStream;
-					dic[PdfNames.Resources] = content.InsertQueue;
+					dic[PdfNames.Resources] = content.Resources;
 
 					//set page margins and rotation as-is
 					dic[PdfNames.MediaBox] = _parentPage.ContentStreamContainer[PdfNames.MediaBox];
@@ -396,14 +396,14 @@ namespace Mivoza.Pdf.Content
 				{
 					// With an extraction bounds set, fragments left with no glyphs are dropped;
 					// walking backwards keeps RemoveAt from skipping any.
-					for (int i = content.HideReference.Count - 1; i >= 0; i--)
+					for (int i = content.TextFragments.Count - 1; i >= 0; i--)
 					{
-						if (content.HideReference[i].Glyphs.Count == 0)
-							content.HideReference.RemoveAt(i);
+						if (content.TextFragments[i].Glyphs.Count == 0)
+							content.TextFragments.RemoveAt(i);
 					}
 				}
 
-				textFragments = new PdfTextFragmentCollection(content.HideReference);
+				textFragments = new PdfTextFragmentCollection(content.TextFragments);
 				// The crop box is used when present, else the media box.
 				PdfStandardRectangle mediaBox = _parentPage.CropBox;
 				if (mediaBox == null)

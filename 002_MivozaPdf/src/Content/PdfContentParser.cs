@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Content
 		/// <summary>
 		/// The content stream parser.
 		/// </summary>
-		internal PdfObjectParser syncObjectAvailable;
+		internal PdfObjectParser objectParser;
 
 		/// <summary>
 		/// Indicates whether parsing should stop.
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Content
 			// The reader exists only for the duration of this call and is set to null at the end.
 			// HandleInlineImage depends on it, so it can only run from inside a handler called
 			// during parsing.
-			syncObjectAvailable = new PdfObjectParser(stream);
+			objectParser = new PdfObjectParser(stream);
 
 			while (endOfStream == false)
 			{
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Content
 
 				// A negative length means the tokenizer failed. Other tokens are sorted by the
 				// kind reported in token.
-				tokenLength = syncObjectAvailable.Tokenizer.NextToken(workBuffer, out token);
+				tokenLength = objectParser.Tokenizer.NextToken(workBuffer, out token);
 
 				if (tokenLength < 0)
 				{
@@ -177,11 +177,11 @@ namespace Mivoza.Pdf.Content
 						endOfStream = true;
 						break;
 					case PdfTokenType.ArrayStart:
-						operand = syncObjectAvailable.ReadArray(workBuffer, 0, 0);
+						operand = objectParser.ReadArray(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
 					case PdfTokenType.DictionaryStart:
-						operand = syncObjectAvailable.ReadDictionary(workBuffer, 0, 0);
+						operand = objectParser.ReadDictionary(workBuffer, 0, 0);
 						operandsList.Add(operand);
 						break;
 					case PdfTokenType.Name:
@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Content
 				HandleEndParsing();
 			}
 
-			syncObjectAvailable = null;
+			objectParser = null;
 		}
 
 		/// <summary>
@@ -281,7 +281,7 @@ namespace Mivoza.Pdf.Content
 			stopRequested = true;
 		}
 
-		internal void Disable(PdfGraphicsState state)
+		internal void ResetGraphicsState(PdfGraphicsState state)
 		{
 			// This replaces the whole stack with one state, and any states saved earlier are
 			// discarded.
@@ -970,21 +970,21 @@ namespace Mivoza.Pdf.Content
 			if (imageDictionary == null)
 			{
 				// When no dictionary is supplied, it is read from the stream.
-				imageDictionary = syncObjectAvailable.ReadDictionary(workBuffer, 0, 0) as PdfCosDictionary;
+				imageDictionary = objectParser.ReadDictionary(workBuffer, 0, 0) as PdfCosDictionary;
 			}
 
 			// One space, CR or LF after the ID marker is consumed. If an LF follows a CR, it
 			// is consumed too, so CR LF counts as a single separator. The image data begins after
 			// this.
-			int nextByte = syncObjectAvailable.Stream.Peek();
+			int nextByte = objectParser.Stream.Peek();
 
 			if ((nextByte == 32) || (nextByte == 13) || (nextByte == 10))
 			{
-				syncObjectAvailable.Stream.ReadByte();
+				objectParser.Stream.ReadByte();
 
-				if((nextByte == 13) && (syncObjectAvailable.Stream.Peek() == 10))
+				if((nextByte == 13) && (objectParser.Stream.Peek() == 10))
 				{
-					nextByte = syncObjectAvailable.Stream.ReadByte();
+					nextByte = objectParser.Stream.ReadByte();
 				}
 			}
 
@@ -1060,23 +1060,23 @@ namespace Mivoza.Pdf.Content
 
 			if (decodeImageData == true)
 			{
-				image.InternalStream = syncObjectAvailable.Stream;
+				image.InternalStream = objectParser.Stream;
 				image.ListStream = true;
 
 				// If the decoder did not move the stream, the position is advanced by the length
 				// of the decoded stream.
-				long originalPosition = syncObjectAvailable.Stream.Position;
+				long originalPosition = objectParser.Stream.Position;
 
 				visualImage = PdfImageDecoder.Decode(image, true, true, null);
 
-				long position = syncObjectAvailable.Stream.Position;
+				long position = objectParser.Stream.Position;
 
 				if (originalPosition == position)
 				{
-					syncObjectAvailable.Stream.Position += visualImage.ImageStream.Length;
+					objectParser.Stream.Position += visualImage.ImageStream.Length;
 				}
 
-				nextByte = syncObjectAvailable.Stream.Peek();
+				nextByte = objectParser.Stream.Peek();
 
 				// If the next byte is 'I', the 'E' of the end marker is treated as already read,
 				// so the scan below completes the marker with that 'I'. The previous byte is set
@@ -1089,7 +1089,7 @@ namespace Mivoza.Pdf.Content
 				else if (nextByte == (int)'E')
 				{
 					previousByte = (int)' ';
-					syncObjectAvailable.Stream.ReadByte();
+					objectParser.Stream.ReadByte();
 				}
 			}
 			else
@@ -1138,7 +1138,7 @@ namespace Mivoza.Pdf.Content
 						}
 					}
 
-					syncObjectAvailable.Stream.Position += imageHeight * rowDataLength;
+					objectParser.Stream.Position += imageHeight * rowDataLength;
 
 					nextByte = (int)' '; //will be switched to "E" on next cycle
 				}
@@ -1149,15 +1149,15 @@ namespace Mivoza.Pdf.Content
 				if (nextByte != (int)'E')
 				{
 					previousByte = nextByte;
-					nextByte = syncObjectAvailable.Stream.ReadByte();
+					nextByte = objectParser.Stream.ReadByte();
 					continue;
 				}
 
-				nextByte = syncObjectAvailable.Stream.ReadByte();
+				nextByte = objectParser.Stream.ReadByte();
 
 				if (nextByte == (int)'I')
 				{
-					if (PdfByteUtility.RebuildBookmark(syncObjectAvailable.Stream.Peek()))
+					if (PdfByteUtility.RebuildBookmark(objectParser.Stream.Peek()))
 					{
 						if (PdfByteUtility.RebuildBookmark(previousByte) || (previousByte == (int)'>') || (previousByte == (int)'~'))
 						{
@@ -1168,7 +1168,7 @@ namespace Mivoza.Pdf.Content
 
 				previousByte = nextByte;
 
-				nextByte = syncObjectAvailable.Stream.ReadByte();
+				nextByte = objectParser.Stream.ReadByte();
 			}
 
 			// The result is null unless decodeImageData is true.

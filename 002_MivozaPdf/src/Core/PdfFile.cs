@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Core
 			if (contents != null)
 			{
 				LayerContentExtractor contentProcessor = new LayerContentExtractor();
-				contentProcessor.SearchDirectory = ocgName;
+				contentProcessor.LayerName = ocgName;
 				contentProcessor.Context = page;
 				for (int i = 0; i < contents.Length; i++)
 				{
@@ -315,15 +315,15 @@ namespace Mivoza.Pdf.Core
 				}
 				contentProcessor.HandleEndParsing();
 				// A null result means the group draws nothing on this page.
-				if (contentProcessor.ExitAddin.Length > 0)
+				if (contentProcessor.OutputStream.Length > 0)
 				{
-					contentProcessor.ExitAddin.Position = 0L;
+					contentProcessor.OutputStream.Position = 0L;
 					PdfCosStream optionalContentStream = new PdfCosStream();
-					optionalContentStream.InternalStream = StreamFilters.ListDirectory(contentProcessor.ExitAddin);
+					optionalContentStream.InternalStream = StreamFilters.ListDirectory(contentProcessor.OutputStream);
 					optionalContentStream[PdfNames.Filter] = PdfNames.FlateDecode;
 					PdfCosDictionary optionalContentPage = new PdfCosDictionary();
 					optionalContentPage[PdfNames.Contents] = optionalContentStream;
-					optionalContentPage[PdfNames.Resources] = contentProcessor.InsertQueue;
+					optionalContentPage[PdfNames.Resources] = contentProcessor.Resources;
 					optionalContentPage[PdfNames.MediaBox] = page[PdfNames.MediaBox];
 					optionalContentPage[PdfNames.CropBox] = page[PdfNames.CropBox];
 					optionalContentPage[PdfNames.Rotate] = page[PdfNames.Rotate];

@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Pcl
         /// Gets or sets a value indicating whether [filter bookmarks].
         /// </summary>
         /// <value><c>true</c> if [filter bookmarks]; otherwise, <c>false</c>.</value>
-        internal Boolean InsertDomain
+        internal Boolean EnableBookmarkStack
         {
             get
             {
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Pcl
         /// Gets or sets the output stream.
         /// </summary>
         /// <value>The output stream.</value>
-        internal PdfBlockStream OrderPartition
+        internal PdfBlockStream OutputStream
         {
             get
             {
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Pcl
         /// Gets the bookmark names.
         /// </summary>
         /// <value>The bookmark names.</value>
-        internal List<String> AttachForm
+        internal List<String> BookmarkNames
         {
             get
             {
@@ -110,15 +110,15 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="objectOperands">The object operands.</param>
         public override void HandleOperator(PdfContentStreamOperatorType op, Double[] doubleOperands, List<PdfCosObject> objectOperands)
         {
-            // InsertDomain picks the mode. When true, the parser copies content to the output and
+            // EnableBookmarkStack picks the mode. When true, the parser copies content to the output and
             // drops the Bates blocks. When false, it only collects the /BatesN contents.
             if (_enableBookmarkStack)
             {
-                LoadDirectory(op, doubleOperands, objectOperands);
+                StripBatesContent(op, doubleOperands, objectOperands);
             }
             else
             {
-                RegisterVector(op, doubleOperands, objectOperands);
+                CollectBatesContents(op, doubleOperands, objectOperands);
             }
         }
 
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="op">The op.</param>
         /// <param name="doubleOperands">The double operands.</param>
         /// <param name="objectOperands">The object operands.</param>
-        internal void RegisterVector(PdfContentStreamOperatorType op, Double[] doubleOperands, List<PdfCosObject> objectOperands)
+        internal void CollectBatesContents(PdfContentStreamOperatorType op, Double[] doubleOperands, List<PdfCosObject> objectOperands)
         {
             // Collect mode records the /Contents of /BatesN marked content, including inside form
             // XObjects drawn with Do.
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Pcl
                         // while it runs. The link is removed again afterwards.
                         xObject[PdfNames.Parent] = Context as PdfCosDictionary;
                         contentStreamParser.Context = xObject;
-                        contentStreamParser.InsertDomain = _enableBookmarkStack;
+                        contentStreamParser.EnableBookmarkStack = _enableBookmarkStack;
                         // The stack is shared by every nested parser, so the cycle check covers
                         // the whole chain of open forms.
                         contentStreamParser._formStack = _formStack;
@@ -167,9 +167,9 @@ namespace Mivoza.Pdf.Pcl
 
                         // Names from the form are appended after those already found, so document
                         // order is kept.
-                        for (Int32 i = 0; i < contentStreamParser.AttachForm.Count; i++)
+                        for (Int32 i = 0; i < contentStreamParser.BookmarkNames.Count; i++)
                         {
-                            _bookmarkNames.Add(contentStreamParser.AttachForm[i]);
+                            _bookmarkNames.Add(contentStreamParser.BookmarkNames[i]);
                         }
                     }
                 }
@@ -178,22 +178,22 @@ namespace Mivoza.Pdf.Pcl
             {
                 #region INLINE IMAGES
                 //Skip the inline image data up to the EI operator.
-                syncObjectAvailable.ReadDictionary(workBuffer, 0, 0);
+                objectParser.ReadDictionary(workBuffer, 0, 0);
                 // Inline image data is skipped byte by byte. A CR directly followed by LF counts
                 // as one line break.
-                int curByte = syncObjectAvailable.Stream.ReadByte();
-                if ((curByte == 13) && (syncObjectAvailable.Stream.Peek() == 10)) //Skip!
-                    curByte = syncObjectAvailable.Stream.ReadByte();
+                int curByte = objectParser.Stream.ReadByte();
+                if ((curByte == 13) && (objectParser.Stream.Peek() == 10)) //Skip!
+                    curByte = objectParser.Stream.ReadByte();
                 int byteBefore1 = 0;							//byte before the EI
                 while (curByte != -1)
                 {
                     if (curByte == 'E')
                     {
-                        curByte = syncObjectAvailable.Stream.ReadByte();
+                        curByte = objectParser.Stream.ReadByte();
                         // "EI" only counts as the end when the next byte passes
                         // PdfByteUtility.RebuildBookmark. This keeps an "EI" pair inside the image
                         // bytes from ending the skip.
-                        if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(syncObjectAvailable.Stream.Peek())))  //EI must be followed by SPACE.
+                        if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(objectParser.Stream.Peek())))  //EI must be followed by SPACE.
                         {
                             // The byte before "E" must also pass that check or be '>'; otherwise
                             // scanning goes on.
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                     }
                     byteBefore1 = curByte;
-                    curByte = syncObjectAvailable.Stream.ReadByte();
+                    curByte = objectParser.Stream.ReadByte();
                 }
                 #endregion
             }
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="op">The op.</param>
         /// <param name="doubleOperands">The double operands.</param>
         /// <param name="objectOperands">The object operands.</param>
-        internal void LoadDirectory(PdfContentStreamOperatorType op, Double[] doubleOperands, List<PdfCosObject> objectOperands)
+        internal void StripBatesContent(PdfContentStreamOperatorType op, Double[] doubleOperands, List<PdfCosObject> objectOperands)
         {
             // Strip mode copies every operator's original bytes to the output unless it lies
             // inside a /BatesN block. Nothing of such a block is written.
@@ -319,13 +319,13 @@ namespace Mivoza.Pdf.Pcl
 
                     // The stream is rewound to the operator's start so its exact source bytes are
                     // copied, not a re-serialised form.
-                    syncObjectAvailable.Stream.Position = operatorStartIndex;
+                    objectParser.Stream.Position = operatorStartIndex;
                     while (operatorLength > 0)
                     {
                         Int32 nLen = (Int32)Math.Min(operatorLength, _buffer.Length);
                         // Read may return fewer bytes than asked, so the remaining length is
                         // reduced by the count actually read.
-                        nLen = syncObjectAvailable.Stream.Read(_buffer, 0, nLen);
+                        nLen = objectParser.Stream.Read(_buffer, 0, nLen);
                         _outputStream.Write(_buffer, 0, nLen);
                         operatorLength = operatorLength - nLen;
                     }

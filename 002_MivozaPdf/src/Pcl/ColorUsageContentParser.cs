@@ -7,20 +7,20 @@ using Mivoza.Pdf.Graphics.Operators;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Scans a page's content for the PDF/A check: whether it paints in RGB (AllocateClient), in
-    /// CMYK (DisposeMemory) or with tints of separation / DeviceN colour spaces (EnableReference),
+    /// Scans a page's content for the PDF/A check: whether it paints in RGB (UsesRgb), in
+    /// CMYK (UsesCmyk) or with tints of separation / DeviceN colour spaces (UsesSeparation),
     /// through colour operators, colour spaces and image XObjects. Context is the page.
     /// </summary>
     internal class ColorUsageContentParser : PdfContentParser
     {
         /// <summary>True when the content uses RGB colour.</summary>
-        internal bool AllocateClient;
+        internal bool UsesRgb;
 
         /// <summary>True when the content uses CMYK colour.</summary>
-        internal bool DisposeMemory;
+        internal bool UsesCmyk;
 
         /// <summary>True when the content uses separation or DeviceN tints.</summary>
-        internal bool EnableReference;
+        internal bool UsesSeparation;
 
         internal ColorUsageContentParser()
         {
@@ -41,11 +41,11 @@ namespace Mivoza.Pdf.Pcl
             {
                 case PdfContentStreamOperatorType.SetRgbFill:
                 case PdfContentStreamOperatorType.SetRgbStroke:
-                    AllocateClient = true;
+                    UsesRgb = true;
                     break;
                 case PdfContentStreamOperatorType.SetCmykFill:
                 case PdfContentStreamOperatorType.SetCmykStroke:
-                    DisposeMemory = true;
+                    UsesCmyk = true;
                     break;
                 case PdfContentStreamOperatorType.SetFillColorSpace:
                 case PdfContentStreamOperatorType.SetStrokeColorSpace:
@@ -90,23 +90,23 @@ namespace Mivoza.Pdf.Pcl
                 case "/DeviceRGB":
                 case "/RGB":
                 case "/CalRGB":
-                    AllocateClient = true;
+                    UsesRgb = true;
                     break;
                 case "/DeviceCMYK":
                 case "/CMYK":
-                    DisposeMemory = true;
+                    UsesCmyk = true;
                     break;
                 case "/Separation":
                 case "/DeviceN":
-                    EnableReference = true;
+                    UsesSeparation = true;
                     break;
                 case "/ICCBased":
                     PdfCosStream profile = array != null && array.Length > 1 ? array[1] as PdfCosStream : null;
                     if (profile != null)
                     {
                         int components = profile.JoinAddin("/N", 0);
-                        AllocateClient |= components == 3;
-                        DisposeMemory |= components == 4;
+                        UsesRgb |= components == 3;
+                        UsesCmyk |= components == 4;
                     }
                     break;
                 case "/Indexed":

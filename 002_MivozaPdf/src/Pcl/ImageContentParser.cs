@@ -14,8 +14,8 @@ namespace Mivoza.Pdf.Pcl
     /// </summary>
     internal class ImageContentParser : PdfContentParser
     {
-        bool childName;
-        List<PdfVisualImage> previousOptions;
+        bool decodeImages;
+        List<PdfVisualImage> images;
         /// <summary>
         /// Forms currently being parsed, innermost last. It is one list shared with every nested
         /// parser, so a form that draws itself, directly or through other forms, is skipped instead
@@ -25,13 +25,13 @@ namespace Mivoza.Pdf.Pcl
 
         internal ImageContentParser()
         {
-            this.previousOptions = new List<PdfVisualImage>();
+            this.images = new List<PdfVisualImage>();
             this.activeForms = new List<PdfCosStream>();
         }
 
         internal ImageContentParser(PdfGraphicsState syncObjectAvailable) : base(syncObjectAvailable)
         {
-            this.previousOptions = new List<PdfVisualImage>();
+            this.images = new List<PdfVisualImage>();
             this.activeForms = new List<PdfCosStream>();
         }
 
@@ -51,15 +51,15 @@ namespace Mivoza.Pdf.Pcl
         /// When true, image data is fully decoded. When false, only the dictionary metadata is read
         /// and the stream object is kept.
         /// </summary>
-        internal bool RegisterServer
+        internal bool DecodeImages
         {
             get
             {
-                return this.childName;
+                return this.decodeImages;
             }
             set
             {
-                this.childName = value;
+                this.decodeImages = value;
             }
         }
 
@@ -67,11 +67,11 @@ namespace Mivoza.Pdf.Pcl
         /// Images found so far, in drawing order. Images from nested forms are appended after the
         /// form finishes.
         /// </summary>
-        internal List<PdfVisualImage> ProcessActivity
+        internal List<PdfVisualImage> Images
         {
             get
             {
-                return this.previousOptions;
+                return this.images;
             }
         }
 
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfVisualImage image = null;
                         // Full decoding is done only on request. The other branch copies the few
                         // header keys the results need.
-                        if (this.childName)
+                        if (this.decodeImages)
                         {
                             image = PdfImageDecoder.Decode(xobject, false, true, null);
                         }
@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Pcl
                             image.DpiY = image.Height * 72 / image.DisplayHeight;
                         }
 
-                        this.previousOptions.Add(image);
+                        this.images.Add(image);
                     }
                     else if (subtype == "/Form" && !IsFormActive(xobject))
                     {
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Pcl
                         // afterwards.
                         xobject[PdfNames.Parent] = context as PdfCosDictionary;
                         parser.Context = xobject;
-                        parser.RegisterServer = this.childName;
+                        parser.DecodeImages = this.decodeImages;
                         parser.activeForms = this.activeForms;
                         // Pushed before parsing and popped in finally, so the shared active list
                         // stays balanced even if parsing throws.
@@ -192,9 +192,9 @@ namespace Mivoza.Pdf.Pcl
 
                         // The nested results are merged after the form has been parsed, keeping
                         // page order.
-                        for (int i = 0; i < parser.ProcessActivity.Count; i++)
+                        for (int i = 0; i < parser.Images.Count; i++)
                         {
-                            this.previousOptions.Add(parser.ProcessActivity[i]);
+                            this.images.Add(parser.Images[i]);
                         }
                     }
                 }
@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 // The inline image dictionary is read straight from the operator buffer that was
                 // collected between BI and ID.
-                PdfCosDictionary imageDict = this.syncObjectAvailable.ReadDictionary(this.workBuffer, 0L, 0);
+                PdfCosDictionary imageDict = this.objectParser.ReadDictionary(this.workBuffer, 0L, 0);
                 PdfVisualImage image = new PdfVisualImage();
                 image.ImageID = null;
 
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Pcl
                 // HandleInlineImage consumes the whitespace byte (or CR LF pair) that follows ID.
                 // If the inline data could be read, its colour space and bit depth are used.
                 // Otherwise they fall back to the raw dictionary values.
-                PdfVisualImage inlineImage = HandleInlineImage(new PdfContentStreamContainer(context as PdfCosDictionaryContainer), imageDict, this.childName);
+                PdfVisualImage inlineImage = HandleInlineImage(new PdfContentStreamContainer(context as PdfCosDictionaryContainer), imageDict, this.decodeImages);
                 if (inlineImage != null)
                 {
                     image.ImageStream = inlineImage.ImageStream;
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                this.previousOptions.Add(image);
+                this.images.Add(image);
             }
 
         }

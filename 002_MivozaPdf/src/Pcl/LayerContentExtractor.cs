@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl
     /// stream while the parser walks every operator. Every operator, inside the layer or not,
     /// updates the tracked graphics and text state. When the layer starts, that state is written
     /// out first so the copied operators draw as they did in the source. Resources the copied
-    /// operators use are gathered into InsertQueue, and the new stream is exposed as ExitAddin.
+    /// operators use are gathered into Resources, and the new stream is exposed as OutputStream.
     /// </summary>
     internal class LayerContentExtractor : PdfContentParser
     {
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
             this.properties = new PdfCosDictionary();
 
             // Each resource kind is a shared dictionary registered once here. The operator
-            // handlers fill these dictionaries, so InsertQueue reflects everything gathered.
+            // handlers fill these dictionaries, so Resources reflects everything gathered.
             this.resources = new PdfCosDictionary();
 
             this.resources[PdfNames.XObject] = this.xObjects;
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Pcl
             this.resources[PdfNames.Properties] = this.properties;
         }
 
-        internal string SearchDirectory
+        internal string LayerName
         {
             get
             {
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfBlockStream ExitAddin
+        internal PdfBlockStream OutputStream
         {
             get
             {
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfCosDictionary InsertQueue
+        internal PdfCosDictionary Resources
         {
             get
             {
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Pcl
                 // The inline image is always consumed from the input, even outside the layer, so
                 // the parser resumes after EI. It is only written out when extractionDepth is
                 // above zero.
-                PdfCosDictionary imageDictionary = this.syncObjectAvailable.ReadDictionary(this.workBuffer, 0, 0);
+                PdfCosDictionary imageDictionary = this.objectParser.ReadDictionary(this.workBuffer, 0, 0);
 
                 if (this.extractionDepth > 0)
                 {
@@ -306,16 +306,16 @@ namespace Mivoza.Pdf.Pcl
                 }
 
                 // One whitespace byte follows ID. A CR LF pair counts as a single separator.
-                int c = this.syncObjectAvailable.Stream.ReadByte();
+                int c = this.objectParser.Stream.ReadByte();
 
                 if (this.extractionDepth > 0)
                 {
                     this.outputStream.WriteByte((byte)c);
                 }
 
-                if (c == (int)'\r' && this.syncObjectAvailable.Stream.Peek() == '\n')
+                if (c == (int)'\r' && this.objectParser.Stream.Peek() == '\n')
                 {
-                    c = this.syncObjectAvailable.Stream.ReadByte();
+                    c = this.objectParser.Stream.ReadByte();
 
                     if (this.extractionDepth > 0)
                     {
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Pcl
 
                     while (remaining > 0)
                     {
-                        int read = this.syncObjectAvailable.Stream.Read(imageData, 0, Math.Min(remaining, imageData.Length));
+                        int read = this.objectParser.Stream.Read(imageData, 0, Math.Min(remaining, imageData.Length));
 
                         if (read <= 0)
                         {
@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // With no known length, the first data byte is read here so the EI scan starts
                     // on it.
-                    c = this.syncObjectAvailable.Stream.ReadByte();
+                    c = this.objectParser.Stream.ReadByte();
 
                     if (this.extractionDepth > 0)
                     {
@@ -424,7 +424,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     if (c == (int)'E')
                     {
-                        c = this.syncObjectAvailable.Stream.ReadByte();
+                        c = this.objectParser.Stream.ReadByte();
 
                         if (this.extractionDepth > 0)
                         {
@@ -435,7 +435,7 @@ namespace Mivoza.Pdf.Pcl
                         // whitespace, '>' or '~'. This keeps EI bytes that occur inside binary
                         // data from ending the image too soon. '>' and '~' are the end markers of
                         // ASCIIHex and ASCII85 data.
-                        if (c == (int)'I' && PdfByteUtility.RebuildBookmark(this.syncObjectAvailable.Stream.Peek()))
+                        if (c == (int)'I' && PdfByteUtility.RebuildBookmark(this.objectParser.Stream.Peek()))
                         {
                             if (PdfByteUtility.RebuildBookmark(o) || o == (int)'>' || o == (int)'~')
                             {
@@ -452,7 +452,7 @@ namespace Mivoza.Pdf.Pcl
                     // o keeps the byte before the current one, for the check on what precedes EI.
                     o = c;
 
-                    c = this.syncObjectAvailable.Stream.ReadByte();
+                    c = this.objectParser.Stream.ReadByte();
 
                     if (this.extractionDepth > 0)
                     {

@@ -103,22 +103,22 @@ namespace Mivoza.Pdf.Pcl
             }
             else if (op == PdfContentStreamOperatorType.BeginImage)
             {
-                syncObjectAvailable.ReadDictionary(workBuffer, 0, 0);
-                int b0 = syncObjectAvailable.Stream.ReadByte();
+                objectParser.ReadDictionary(workBuffer, 0, 0);
+                int b0 = objectParser.Stream.ReadByte();
                 // A CR LF pair after the image data start is treated as one separator.
-                if (b0 == 0x0D && syncObjectAvailable.Stream.Peek() == 0x0A)
+                if (b0 == 0x0D && objectParser.Stream.Peek() == 0x0A)
                 {
-                    b0 = syncObjectAvailable.Stream.ReadByte();
+                    b0 = objectParser.Stream.ReadByte();
                 }
                 int b1 = 0;
                 while (b0 != -1)
                 {
                     if (b0 == 0x45) // E
                     {
-                        b0 = syncObjectAvailable.Stream.ReadByte();
+                        b0 = objectParser.Stream.ReadByte();
                         if (b0 == 0x49) // I
                         {
-                            var next = syncObjectAvailable.Stream.Peek();
+                            var next = objectParser.Stream.Peek();
                             if (IsWhiteSpace(next)) // next character is whitespace
                             {
                                 if (IsWhiteSpace(b1) || b1 == '>') // Check for '>EI' or 'EI' dictionary ends with '>EI' and inline image without dictionary starts with 'EI'. 
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     b1 = b0;
-                    b0 = syncObjectAvailable.Stream.ReadByte();
+                    b0 = objectParser.Stream.ReadByte();
                 }
             }
             else if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Pcl
         /// Gets or sets the rebuild node.
         /// </summary>
         /// <value>The rebuild node.</value>
-        internal PdfBlockStream RebuildNode
+        internal PdfBlockStream OutputStream
         {
             get
             {
@@ -97,13 +97,13 @@ namespace Mivoza.Pdf.Pcl
             {
                 base.HandleOperator(op, doubleOperands, objectOperands);
 
-                syncObjectAvailable.Stream.Position = operatorStartIndex;              
+                objectParser.Stream.Position = operatorStartIndex;              
                 
                 while (contentLength > 0)
                 {
                     int badgeCorners = (int)Math.Min(contentLength, copyBuffer.Length);
                     
-                    badgeCorners = syncObjectAvailable.Stream.Read(copyBuffer, 0, badgeCorners);
+                    badgeCorners = objectParser.Stream.Read(copyBuffer, 0, badgeCorners);
                     outputStream.Write(copyBuffer, 0, badgeCorners);
 
                     contentLength -= badgeCorners;
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="scope">Current scope.</param>
         /// <param name="encodedString">Underlying text.</param>
         /// <param name="imageRedact">Parent operator.</param>
-        protected internal override void SortIcon(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosString encodedString, PdfContentStreamOperatorType imageRedact)
+        protected internal override void AddTextFragment(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosString encodedString, PdfContentStreamOperatorType imageRedact)
         {
             PdfCosArray arrayToWrite = RedactEncodedString(graphicsState, scope, encodedString, 0);
             
@@ -132,14 +132,14 @@ namespace Mivoza.Pdf.Pcl
             }
             else
             {
-                syncObjectAvailable.Stream.Position = operatorStartIndex;
+                objectParser.Stream.Position = operatorStartIndex;
                 long contentLength = operatorEndIndex - operatorStartIndex;
 
                 while (contentLength > 0)
                 {
                     int badgeCorners = (int)Math.Min(contentLength, copyBuffer.Length);
 
-                    badgeCorners = syncObjectAvailable.Stream.Read(copyBuffer, 0, badgeCorners);
+                    badgeCorners = objectParser.Stream.Read(copyBuffer, 0, badgeCorners);
                     outputStream.Write(copyBuffer, 0, badgeCorners);
 
                     contentLength -= badgeCorners;
@@ -671,13 +671,13 @@ namespace Mivoza.Pdf.Pcl
 
             redactScope.Context = formRedScope;
 
-            redactScope.RebuildNode = new PdfBlockStream();
+            redactScope.OutputStream = new PdfBlockStream();
             redactScope.ParseContent(end.DecodedStream, true, true);
 
-            redactScope.RebuildNode.Position = 0;
+            redactScope.OutputStream.Position = 0;
             end[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
             end[Core.PdfNames.DecodeParms] = null;
-            end.InternalStream = StreamFilters.ListDirectory(redactScope.RebuildNode);
+            end.InternalStream = StreamFilters.ListDirectory(redactScope.OutputStream);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl
 			lastOperator = PdfContentStreamOperatorType.Stroke;
 		}
 
-		internal List<PdfTextFragment> HideReference => textFragments;
+		internal List<PdfTextFragment> TextFragments => textFragments;
 
 		public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands)
 		{
@@ -139,9 +139,9 @@ namespace Mivoza.Pdf.Pcl
 						extractionContext.ShowFunction = resources;
 						extractionContext.ActiveForms.Remove(xObject);
 
-						for (int fragmentIndex = 0; fragmentIndex < formParser.HideReference.Count; fragmentIndex++)
+						for (int fragmentIndex = 0; fragmentIndex < formParser.TextFragments.Count; fragmentIndex++)
 						{
-							textFragments.Add(formParser.HideReference[fragmentIndex]);
+							textFragments.Add(formParser.TextFragments[fragmentIndex]);
 						}
 					}
 				}
@@ -179,14 +179,14 @@ namespace Mivoza.Pdf.Pcl
 			else if (op == PdfContentStreamOperatorType.ShowText)
 			{
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				SortIcon(state, context as TextExtractionContext, cosText, op);
+				AddTextFragment(state, context as TextExtractionContext, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText3)
 			{
 				HandleMoveStartNextTextLine(state);
 
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				SortIcon(state, context as TextExtractionContext, cosText, op);
+				AddTextFragment(state, context as TextExtractionContext, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText4)
 			{
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Pcl
 				HandleMoveStartNextTextLine(state);
 
 				PdfCosString cosText = objectOperands[0] as PdfCosString;
-				SortIcon(state, context as TextExtractionContext, cosText, op);
+				AddTextFragment(state, context as TextExtractionContext, cosText, op);
 			}
 			else if (op == PdfContentStreamOperatorType.ShowText2)
 			{
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Pcl
 			lastOperator = op;
 		}
 
-		protected internal virtual void SortIcon(PdfGraphicsState state, TextExtractionContext extractionContext, PdfCosString text, PdfContentStreamOperatorType op)
+		protected internal virtual void AddTextFragment(PdfGraphicsState state, TextExtractionContext extractionContext, PdfCosString text, PdfContentStreamOperatorType op)
 		{
 			byte[] binaryValue = text.BinaryValue;
 

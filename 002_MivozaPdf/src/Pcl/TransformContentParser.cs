@@ -13,12 +13,12 @@ namespace Mivoza.Pdf.Pcl
 	internal class TransformContentParser : PdfContentParser
 	{
 
-		private PdfPageTransform filterPosition;
-        private PdfFontDecoder urlHeader;
+		private PdfPageTransform transform;
+        private PdfFontDecoder fontDecoder;
 
 		internal TransformContentParser(PdfPageTransform syncObjectAvailable)
 		{
-			filterPosition = syncObjectAvailable;
+			transform = syncObjectAvailable;
 		}
 
 		public override void HandleOperator(PdfContentStreamOperatorType operatorType, double[] doubleOperands, List<PdfCosObject> objectOperands)
@@ -341,11 +341,11 @@ namespace Mivoza.Pdf.Pcl
 					result.Context = context as PdfContentStreamContainer;
 					if (fres != null)
 					{
-						urlHeader = new PdfFontDecoder(fres.TestSymbol, null);
+						fontDecoder = new PdfFontDecoder(fres.TestSymbol, null);
 					}
 					else
 					{
-						urlHeader = null;
+						fontDecoder = null;
 					}
 					op = result;
 					}
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.Pcl
 					break;
 				case PdfContentStreamOperatorType.BeginImage:
 					{
-						PdfCosDictionary lrawHeaders = syncObjectAvailable.ReadDictionary(workBuffer, 0L, 0);
+						PdfCosDictionary lrawHeaders = objectParser.ReadDictionary(workBuffer, 0L, 0);
 						PdfVisualImage lxobject = HandleInlineImage(context as PdfContentStreamContainer, lrawHeaders, true);
 						byte[] lbytes = new byte[lxobject.ImageStream.Length];
 						System.IO.MemoryStream lms = new System.IO.MemoryStream(lbytes);
@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 			if (op != null)
 			{
-				filterPosition.ShowFunction(op);
+				transform.ShowFunction(op);
 			}
 		}
 	}

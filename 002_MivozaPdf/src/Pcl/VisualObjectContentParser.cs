@@ -27,7 +27,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		openForms = new List<PdfCosStream>();
 	}
 
-	internal List<PdfVisualObject> ShowBuilder {
+	internal List<PdfVisualObject> VisualObjects {
 		get {
 			return visualObjects;
 		}
@@ -313,8 +313,8 @@ internal class VisualObjectContentParser : PdfContentParser {
 						}
 
 						List<PdfVisualObject> visualObjects = new List<PdfVisualObject>();
-						for (int i = 0; i < parser.ShowBuilder.Count; i++) {
-							visualObjects.Add(parser.ShowBuilder[i]);
+						for (int i = 0; i < parser.VisualObjects.Count; i++) {
+							visualObjects.Add(parser.VisualObjects[i]);
 						}
 
 						PdfFormXObjectVisualObject formXObjectVisual = new PdfFormXObjectVisualObject();
@@ -337,15 +337,15 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 						this.visualObjects.Add(formXObjectVisual);
 					} else {
-						for (int i = 0; i < parser.ShowBuilder.Count; i++) {
-							this.visualObjects.Add(parser.ShowBuilder[i]);
+						for (int i = 0; i < parser.VisualObjects.Count; i++) {
+							this.visualObjects.Add(parser.VisualObjects[i]);
 						}
 					}
 					return;
 				}
 			}
 		} else if (op == PdfContentStreamOperatorType.BeginImage) {
-			PdfCosDictionary imageDictionary = syncObjectAvailable.ReadDictionary(this.workBuffer, 0, 0) as PdfCosDictionary;
+			PdfCosDictionary imageDictionary = objectParser.ReadDictionary(this.workBuffer, 0, 0) as PdfCosDictionary;
 			PdfVisualImage image = new PdfVisualImage();
 			image.ImageID = null;
 
@@ -514,18 +514,18 @@ internal class VisualObjectContentParser : PdfContentParser {
 		} else if (op == PdfContentStreamOperatorType.SetTextFontAndSize) {
 			// The text parser is given the current state before each call, since q/Q may have
 			// replaced the top of the stack since the last text operator.
-			textParser.Disable(graphicsState);
+			textParser.ResetGraphicsState(graphicsState);
 			textParser.HandleOperator(op, doubleOperands, objectOperands);
 
 			return;
 		} else if (op == PdfContentStreamOperatorType.ShowText || op == PdfContentStreamOperatorType.ShowText2 || op == PdfContentStreamOperatorType.ShowText3 || op == PdfContentStreamOperatorType.ShowText4) {
-			textParser.Disable(graphicsState);
+			textParser.ResetGraphicsState(graphicsState);
 			textParser.HandleOperator(op, doubleOperands, objectOperands);
 			// Each run the text parser produced gets a snapshot of CTM, Tm and the spacing values
 			// as they are at this moment. The buffer is then cleared so runs are not emitted
 			// twice.
-			for (int i = 0; i < textParser.HideReference.Count; i++) {
-				PdfTextVisualObject textVisual = new PdfTextVisualObject(textParser.HideReference[i]);
+			for (int i = 0; i < textParser.TextFragments.Count; i++) {
+				PdfTextVisualObject textVisual = new PdfTextVisualObject(textParser.TextFragments[i]);
 				textVisual.RenderingMode = graphicsState.TextRenderingMode;
 				textVisual.CTM = new PdfMatrix(graphicsState.CTM);
 				textVisual.TextMatrix = new PdfMatrix(graphicsState.Tm);
@@ -543,7 +543,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				textVisual.FormName = graphicsState.FontDictionaryID;
 				visualObjects.Add(textVisual);
 			}
-			textParser.HideReference.Clear();
+			textParser.TextFragments.Clear();
 			return;
 		}
 	}

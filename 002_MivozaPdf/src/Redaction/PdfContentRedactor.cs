@@ -225,13 +225,13 @@ namespace Mivoza.Pdf.Redaction
                             if (stream.Position > 0)
                             {
                                 stream.Position = 0;
-                                contentParser.RebuildNode = new PdfBlockStream();
+                                contentParser.OutputStream = new PdfBlockStream();
                                 contentParser.ParseContent(stream, true, true);
-                                contentParser.RebuildNode.Position = 0;
+                                contentParser.OutputStream.Position = 0;
 
                                 PdfCosStream mergedStream = new PdfCosStream();
                                 mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                                mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.RebuildNode);
+                                mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.OutputStream);
 
                                 // Removing at start each time works because the run is contiguous.
                                 // Example: start 1, count 3 removes entries 1, 2, 3 and inserts
@@ -252,17 +252,17 @@ namespace Mivoza.Pdf.Redaction
                                 // The split stream itself is then rewritten in place. It is
                                 // recompressed only if it already had a Filter; otherwise it stays
                                 // uncompressed.
-                                contentParser.RebuildNode = new PdfBlockStream();
+                                contentParser.OutputStream = new PdfBlockStream();
                                 contentParser.ParseContent(contentStream.DecodedStream, true, true);
-                                contentParser.RebuildNode.Position = 0;
+                                contentParser.OutputStream.Position = 0;
 
                                 if (contentStream[PdfNames.Filter] != null)
                                 {
-                                    contentStream.InternalStream = StreamFilters.ListDirectory(contentParser.RebuildNode);
+                                    contentStream.InternalStream = StreamFilters.ListDirectory(contentParser.OutputStream);
                                 }
                                 else
                                 {
-                                    contentStream.InternalStream = contentParser.RebuildNode;
+                                    contentStream.InternalStream = contentParser.OutputStream;
                                 }
                             }
                         }
@@ -276,13 +276,13 @@ namespace Mivoza.Pdf.Redaction
                 if (stream.Position > 0)
                 {
                     stream.Position = 0;
-                    contentParser.RebuildNode = new PdfBlockStream();
+                    contentParser.OutputStream = new PdfBlockStream();
                     contentParser.ParseContent(stream, true, true);
-                    contentParser.RebuildNode.Position = 0;
+                    contentParser.OutputStream.Position = 0;
 
                     PdfCosStream mergedStream = new PdfCosStream();
                     mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                    mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.RebuildNode);
+                    mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.OutputStream);
 
                     for (; count > 0; count--)
                     {

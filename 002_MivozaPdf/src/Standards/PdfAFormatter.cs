@@ -434,9 +434,9 @@ namespace Mivoza.Pdf.Standards
                 // The flags are ORed across all content streams, so one stream using RGB or CMYK
                 // marks the whole page. They are read after each parse, including for entries that
                 // are not streams and so were not parsed.
-                usesRGB = usesRGB || handler.AllocateClient;
-                usesCMYK = usesCMYK || handler.DisposeMemory;
-                usesTints = usesTints || handler.EnableReference;
+                usesRGB = usesRGB || handler.UsesRgb;
+                usesCMYK = usesCMYK || handler.UsesCmyk;
+                usesTints = usesTints || handler.UsesSeparation;
             }
 
             // This is called once, after every content stream of the page has been fed to the same
