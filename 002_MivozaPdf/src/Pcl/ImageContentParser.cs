@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Pcl
             this.activeForms = new List<PdfCosStream>();
         }
 
-        internal ImageContentParser(PdfGraphicsState syncObjectAvailable) : base(syncObjectAvailable)
+        internal ImageContentParser(PdfGraphicsState initialGraphicsState) : base(initialGraphicsState)
         {
             this.images = new List<PdfVisualImage>();
             this.activeForms = new List<PdfCosStream>();

@@ -65,10 +65,10 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PdfCosIndirectObject(PdfCosObject syncObjectAvailable)
+		internal PdfCosIndirectObject(PdfCosObject value)
 		{
 			this.syncObjectAvailable = PdfCosObjectType.CosContainer;
-			value = syncObjectAvailable;
+			this.value = value;
 		}
 
 		/// <summary>

@@ -28,9 +28,9 @@ namespace Mivoza.Pdf.Pcl
         private byte[] buffer = new byte[1024 * 1024];
         private HashSet<long> readSections = new HashSet<long>();
 
-        internal PdfFileParser(Stream syncObjectAvailable)
+        internal PdfFileParser(Stream stream)
         {
-            this.stream = new PdfCachedStream(syncObjectAvailable);
+            this.stream = new PdfCachedStream(stream);
             this.objectParser = new PdfObjectParser(this.stream);
             this.trailers = new List<PdfCosStream>();
             this.pages = new List<PdfCosObject>();

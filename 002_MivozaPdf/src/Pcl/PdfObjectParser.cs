@@ -11,10 +11,10 @@ namespace Mivoza.Pdf.Pcl
         private PdfTokenizer tokenizer;
         private PdfSecurityHandler securityHandler;
 
-        internal PdfObjectParser(PdfStream syncObjectAvailable)
+        internal PdfObjectParser(PdfStream stream)
         {
-            this.stream = syncObjectAvailable;
-            tokenizer = new PdfTokenizer(syncObjectAvailable);
+            this.stream = stream;
+            tokenizer = new PdfTokenizer(stream);
             securityHandler = new PdfNullSecurityHandler();
         }
 

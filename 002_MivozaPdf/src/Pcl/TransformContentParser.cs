@@ -16,9 +16,9 @@ namespace Mivoza.Pdf.Pcl
 		private PdfPageTransform transform;
         private PdfFontDecoder fontDecoder;
 
-		internal TransformContentParser(PdfPageTransform syncObjectAvailable)
+		internal TransformContentParser(PdfPageTransform transform)
 		{
-			transform = syncObjectAvailable;
+			this.transform = transform;
 		}
 
 		public override void HandleOperator(PdfContentStreamOperatorType operatorType, double[] doubleOperands, List<PdfCosObject> objectOperands)
