@@ -1091,7 +1091,7 @@ namespace Mivoza.Pdf
             // After writing, the page dictionary is emptied to release memory but Parent,
             // Resources and Type are put back, so the page tree can still be written; image
             // XObjects are then cleared from its resources.
-            this.contentStreamContainer.SearchNode();
+            this.contentStreamContainer.ClearContents();
             this.contentStreamContainer[PdfNames.Parent] = parentDictionary;
             this.contentStreamContainer[PdfNames.Resources] = resourcesDictionary;
             this.contentStreamContainer[PdfNames.Type] = PdfNames.Page;
@@ -1213,7 +1213,7 @@ namespace Mivoza.Pdf
 
                 if ((contentsStream != null) && (contentsStream[PdfNames.Filter] != null))
                 {
-                    contentsStream.UncheckConfig(this.document.HideOptions, contentsStream.PrintCondition);
+                    contentsStream.WriteTo(this.document.HideOptions, contentsStream.PrintCondition);
                     contentsStream.InternalStream = null;
                 }
             }

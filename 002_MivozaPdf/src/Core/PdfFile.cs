@@ -790,7 +790,7 @@ namespace Mivoza.Pdf.Core
 			output.ShowFunction = new long[objectNumber - output.ShowWindow + 1];
 			if (info != null)
 			{
-				info.UncheckConfig(output, info.PrintCondition);
+				info.WriteTo(output, info.PrintCondition);
 			}
 			if (encryptDictionary != null)
 			{
@@ -798,7 +798,7 @@ namespace Mivoza.Pdf.Core
 				// pass-through handler, and the real handler is restored afterwards.
 				writeHandler = output.TestToolbox;
 				output.TestToolbox = new PdfNullSecurityHandler();
-				encryptDictionary.UncheckConfig(output, encryptDictionary.PrintCondition);
+				encryptDictionary.WriteTo(output, encryptDictionary.PrintCondition);
 				output.TestToolbox = writeHandler;
 			}
 			if (compressObjects)
@@ -885,7 +885,7 @@ namespace Mivoza.Pdf.Core
 					trailer[PdfNames.Prev] = new PdfCosNumber((double)Math.Abs(previousXref));
 				}
 				trailer[PdfNames.ID] = ids;
-				trailer.UncheckConfig(output, 0L);
+				trailer.WriteTo(output, 0L);
 			}
 			else
 			{
@@ -913,7 +913,7 @@ namespace Mivoza.Pdf.Core
 				// The xref stream must be written unencrypted, so the handler is swapped to a
 				// pass-through one.
 				output.TestToolbox = new PdfNullSecurityHandler();
-				xrefStream.UncheckConfig(output, 0L);
+				xrefStream.WriteTo(output, 0L);
 			}
 			PdfTokenWriter.InsertMethod(output.ListDirectory, "\r\nstartxref\r\n");
 			PdfTokenWriter.ProcessAspect(output.ListDirectory, new double[] { xrefPosition });
@@ -969,13 +969,13 @@ namespace Mivoza.Pdf.Core
 			output.FindTreeNode(objectNumber - 1);
 			if (info != null)
 			{
-				info.UncheckConfig(output, info.PrintCondition);
+				info.WriteTo(output, info.PrintCondition);
 			}
 			if (encryptDictionary != null)
 			{
 				PdfSecurityHandler writeHandler = output.TestToolbox;
 				output.TestToolbox = new PdfNullSecurityHandler();
-				encryptDictionary.UncheckConfig(output, encryptDictionary.PrintCondition);
+				encryptDictionary.WriteTo(output, encryptDictionary.PrintCondition);
 				output.TestToolbox = writeHandler;
 			}
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf.Core
 			output.ShowFunction = new long[objectNumber];
 			if (info != null)
 			{
-				info.UncheckConfig(output, info.PrintCondition);
+				info.WriteTo(output, info.PrintCondition);
 			}
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
 			{

@@ -733,7 +733,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             // write document dictionary.
-            dictionary.UncheckConfig(filter, 1);
+            dictionary.WriteTo(filter, 1);
 
             // trailer
             PdfTokenWriter.InsertMethod(stream, "trailer\n<</Root 1 0 R>>\n");

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
     /// The value-returning methods span byte, short, int, long and double. LoadRegistry and
-    /// SearchNode return values without arguments.
+    /// ClearContents return values without arguments.
     /// </summary>
     internal interface DriveDesigner
     {

@@ -696,7 +696,7 @@ namespace Mivoza.Pdf.Pcl
 
                     for (int za = 0; za < objectOperands.Count; za++)
                     {
-                        objectOperands[za].UncheckConfig(this.outputWriter, 0);
+                        objectOperands[za].WriteTo(this.outputWriter, 0);
 
                         this.outputStream.WriteByte((byte)' ');
                     }
@@ -705,7 +705,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     for (int za = 0; za < objectOperands.Count; za++)
                     {
-                        objectOperands[za].UncheckConfig(this.outputWriter, 0);
+                        objectOperands[za].WriteTo(this.outputWriter, 0);
 
                         this.outputStream.WriteByte((byte)' ');
                     }

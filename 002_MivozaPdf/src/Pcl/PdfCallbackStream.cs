@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Pcl
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", PrintCondition, FormatDisk, base.ToString());
 		}
 
-		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)

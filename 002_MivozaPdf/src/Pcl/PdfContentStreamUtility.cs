@@ -1233,7 +1233,7 @@ namespace Mivoza.Pdf.Pcl
             // The property dictionary is written straight into the content stream inline, between
             // the tag name and BDC.
             PdfWriteContext codecStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
-            properties.UncheckConfig(codecStream, 0);
+            properties.WriteTo(codecStream, 0);
             PdfTokenWriter.InsertMethod(stream, " BDC\n");
         }
 

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Pcl {
 		/// <summary>
 		/// Always writes the null keyword, whatever object is attached.
 		/// </summary>
-		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+		internal override void WriteTo(PdfWriteContext writer, long objectNumber)
 		{
 			PdfTokenWriter.InsertMethod(writer.ListDirectory, "null");
 		}

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl
 
 		internal PdfCosIndirectObject(PdfCosObject value)
 		{
-			this.syncObjectAvailable = PdfCosObjectType.CosContainer;
+			this.objectType = PdfCosObjectType.CosContainer;
 			this.value = value;
 		}
 
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Writes "N 0 obj", the wrapped value and "endobj" once per context, and records the byte
 		/// offset first so the cross-reference entry points at the header.
 		/// </summary>
-		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if (syncObjectAvailable.ProcessAspect != writtenContextId)
 			{
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Pcl
 				syncObjectAvailable.ShowFunction[number] = syncObjectAvailable.ListDirectory.Position;
 				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, number);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
-				Value.UncheckConfig(syncObjectAvailable, number);
+				Value.WriteTo(syncObjectAvailable, number);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
 			}
 		}
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Pcl
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public void Write(object saveContext, long objectNumber)
 		{
-			UncheckConfig(saveContext as PdfWriteContext, objectNumber);
+			WriteTo(saveContext as PdfWriteContext, objectNumber);
 		}
 	}
 }

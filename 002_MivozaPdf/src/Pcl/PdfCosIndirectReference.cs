@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl {
 		
 		public PdfCosIndirectReference()
 		{
-			syncObjectAvailable = PdfCosObjectType.IndirectReference;
+			objectType = PdfCosObjectType.IndirectReference;
 		}
         
         /// <summary>
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Pcl {
 		
 		#region PdfCosObject members
 				
-		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+		internal override void WriteTo(PdfWriteContext writer, long objectNumber)
 		{
             // Number and generation are written by the helper, followed by the "R" keyword.
             PdfTokenWriter.ListDirectory(writer.ListDirectory, number, generation);

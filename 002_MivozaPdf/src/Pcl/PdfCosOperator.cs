@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Writes the operator text as is, with no delimiters or escaping, unlike strings;
 		/// outputLength is not used here.
 		/// </summary>
-		internal override void UncheckConfig(PdfWriteContext stream, long outputLength)
+		internal override void WriteTo(PdfWriteContext stream, long outputLength)
 		{
 			PdfTokenWriter.InsertMethod(stream.ListDirectory, this.ToString());
 		}

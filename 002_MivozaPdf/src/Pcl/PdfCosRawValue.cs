@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
         internal PdfCosRawValue(string text)
         {
             this.text = text;
-            syncObjectAvailable = PdfCosObjectType.String;
+            objectType = PdfCosObjectType.String;
         }
 
         /// <summary>
@@ -35,12 +35,12 @@ namespace Mivoza.Pdf.Pcl
             return text;
         }
 
-        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+        internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
             PdfTokenWriter.InsertMethod(writer.ListDirectory, text);
         }
 
-        internal override PdfCosObject ProcessComponent()
+        internal override PdfCosObject Clone()
         {
             return new PdfCosRawValue(text);
         }

@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Pcl
                         if (lineArraySave[key] == null)
                         {
                             // Copy only missing attributes into the child (because the child can contain its own properties which we can't override by parent)
-                            lineArraySave[key] = parent[key].ProcessComponent();
+                            lineArraySave[key] = parent[key].Clone();
                         }
                         else if (key == "/AA" || parent[PdfNames.AA] != null) // this case is really special - AA key can be contained in both child and parent and we need to 'merge' them ...
                         {
@@ -286,7 +286,7 @@ namespace Mivoza.Pdf.Pcl
 
                             foreach (string aaKey in aaKeys)
                             {
-                                aa[aaKey] = aaParent[aaKey].ProcessComponent();
+                                aa[aaKey] = aaParent[aaKey].Clone();
                             }
 
                             if (aa.Count > 0)

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Pcl {
             {
                 // Deep-copies every entry, so later edits to this object leave the source
                 // dictionary unchanged.
-                this[key] = dictionary[key].ProcessComponent();
+                this[key] = dictionary[key].Clone();
             }
           
             {
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Pcl {
 		#region Properties
 
         /// <summary>
-        /// Stream position where the Contents value begins, recorded during UncheckConfig.
+        /// Stream position where the Contents value begins, recorded during WriteTo.
         /// </summary>
         internal long RegisterVector
         {
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Pcl {
 
 		#region PdfCosObject members
 
-		internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+		internal override void WriteTo(PdfWriteContext writer, long objectNumber)
 		{
 			const int contentsSize = 4096;
 
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Pcl {
 						contentsStart = writer.ListDirectory.Position;
 					}
 
-					entry.Value.UncheckConfig (writer, objectNumber);
+					entry.Value.WriteTo (writer, objectNumber);
 
 					// contentsEnd minus contentsStart gives the reserved gap that the signature
 					// must later fill exactly.

@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 PdfWriteContext stream = new PdfWriteContext(0, outputStream, new PdfNullSecurityHandler(), false);
 
-                arrayToWrite.UncheckConfig(stream, 0);
+                arrayToWrite.WriteTo(stream, 0);
 
                 PdfTokenWriter.InsertMethod(outputStream, "TJ\n");
             }
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
 
             PdfWriteContext stream = new PdfWriteContext(0, outputStream, new PdfNullSecurityHandler(), false);
 
-            resultArray.UncheckConfig(stream, 0);
+            resultArray.WriteTo(stream, 0);
 
             PdfTokenWriter.InsertMethod(outputStream, "TJ\n");
         }

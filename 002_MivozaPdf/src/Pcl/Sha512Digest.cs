@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Pcl
         };
 
         /// <summary>
-        /// The output is 64 bytes for 512 bits and 48 for 384. UncheckConfig resets the state
+        /// The output is 64 bytes for 512 bits and 48 for 384. WriteTo resets the state
         /// afterwards, so the object can be reused.
         /// </summary>
         internal override byte[] JoinTreeNode(byte[] input, int offset, int count)

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Core.Cos
             // A newly built array starts out modified, so it counts as changed until
             // CheckView(false) clears the flag.
             modified = true;
-            base.syncObjectAvailable = PdfCosObjectType.Array;
+            base.objectType = PdfCosObjectType.Array;
         }
 
         /// <summary>
@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// Containers are written as indirect references. Each reference is followed by a trailing
         /// space, and so is every other element, for example "[1 0 R 5 ]".
         /// </summary>
-        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+        internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
             PdfTokenWriter.InsertMethod(writer.ListDirectory, "[");
 
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.Core.Cos
                 }
                 else
                 {
-                    elements[i].UncheckConfig(writer, objectNumber);
+                    elements[i].WriteTo(writer, objectNumber);
                     PdfTokenWriter.InsertMethod(writer.ListDirectory, " ");
                 }
             }
@@ -421,27 +421,27 @@ namespace Mivoza.Pdf.Core.Cos
         /// Releases each child first and then empties the list, so the array is left with no
         /// elements.
         /// </summary>
-        internal override void SearchNode()
+        internal override void ClearContents()
         {
             for (int i = 0; i < elements.Count; i++)
             {
-                elements[i].SearchNode();
+                elements[i].ClearContents();
             }
 
             elements.Clear();
         }
 
         /// <summary>
-        /// Copies deeply: each element's own ProcessComponent result is added, so nested objects
+        /// Copies deeply: each element's own Clone result is added, so nested objects
         /// are copied and not shared.
         /// </summary>
-        internal override PdfCosObject ProcessComponent()
+        internal override PdfCosObject Clone()
         {
             PdfCosArray copy = new PdfCosArray();
 
             for (int i = 0; i < elements.Count; i++)
             {
-                copy.Add(elements[i].ProcessComponent());
+                copy.Add(elements[i].Clone());
             }
 
             return copy;

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// </summary>
         public PdfCosBinaryString()
         {
-            syncObjectAvailable = PdfCosObjectType.String;
+            objectType = PdfCosObjectType.String;
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Core.Cos
             return "<" + builder.ToString() + ">";
         }
 
-        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+        internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
             string hexDigits = "0123456789ABCDEF";
             int digit = 0;
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Core.Cos
             return false;
         }
 
-        internal override PdfCosObject ProcessComponent()
+        internal override PdfCosObject Clone()
         {
             // The copy shares the same byte array and does not duplicate it.
             return new PdfCosBinaryString(bytes);

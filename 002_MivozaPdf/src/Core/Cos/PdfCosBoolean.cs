@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// </summary>
         public PdfCosBoolean()
         {
-            syncObjectAvailable = PdfCosObjectType.Bool;
+            objectType = PdfCosObjectType.Bool;
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         #region PdfCosObject members
 
-        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+        internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
             // The literal is written from the flag, so output always matches Value even after a
             // change.
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Core.Cos
             return other.Value == this.Value;
         }
 
-        internal override PdfCosObject ProcessComponent()
+        internal override PdfCosObject Clone()
         {
             // Returns a new instance rather than a shared one, so changing the copy never affects
             // True or False.

@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			items = new Dictionary<PdfCosName, PdfCosObject>();
 			outputMap = true;
-			syncObjectAvailable = PdfCosObjectType.Dictionary;
+			objectType = PdfCosObjectType.Dictionary;
 		}
 
 		/// <summary>
@@ -320,7 +320,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			items = syncObjectAvailable ?? new Dictionary<PdfCosName, PdfCosObject>();
 			outputMap = false;
-			this.syncObjectAvailable = PdfCosObjectType.Dictionary;
+			this.objectType = PdfCosObjectType.Dictionary;
 		}
 
 		public override string ToString()
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Core.Cos
 			}
 		}
 
-		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			IncreaseProject(syncObjectAvailable, outputLength);
 		}
@@ -397,7 +397,7 @@ namespace Mivoza.Pdf.Core.Cos
 				}
 				else
 				{
-					item.Value.UncheckConfig(syncObjectAvailable, outputLength);
+					item.Value.WriteTo(syncObjectAvailable, outputLength);
 				}
 			}
 		}

@@ -85,14 +85,14 @@ namespace Mivoza.Pdf.Core.Cos
 		public PdfCosDictionaryContainer()
 		{
 			idHandle = 0L;
-			syncObjectAvailable = PdfCosObjectType.Cos;
+			objectType = PdfCosObjectType.Cos;
 		}
 
 		internal PdfCosDictionaryContainer(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
 			: base(syncObjectAvailable)
 		{
 			idHandle = 0L;
-			this.syncObjectAvailable = PdfCosObjectType.Cos;
+			this.objectType = PdfCosObjectType.Cos;
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Core.Cos
 		public PdfCosDictionaryContainer(PdfCosDictionary dictionary)
 		{
 			idHandle = 0L;
-			syncObjectAvailable = PdfCosObjectType.Cos;
+			objectType = PdfCosObjectType.Cos;
 			string[] keys = dictionary.Keys;
 			foreach (string text in keys)
 			{
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Core.Cos
 			FindMenu = false;
 		}
 
-		internal override void SearchNode()
+		internal override void ClearContents()
 		{
 			HideOptions.Clear();
 		}
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// When only changes are saved, an unchanged object is skipped entirely. The offset must be
 		/// stored before the header is written.
 		/// </summary>
-		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Core.Cos
 				syncObjectAvailable.ShowFunction[namesEnabled] = syncObjectAvailable.ListDirectory.Position;
 				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
-				base.UncheckConfig(syncObjectAvailable, namesEnabled);
+				base.WriteTo(syncObjectAvailable, namesEnabled);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
 			}
 		}
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Core.Cos
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public void Write(object saveContext, long objectNumber)
 		{
-			UncheckConfig(saveContext as PdfWriteContext, objectNumber);
+			WriteTo(saveContext as PdfWriteContext, objectNumber);
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// </summary>
         public PdfCosName()
         {
-            syncObjectAvailable = PdfCosObjectType.Name;
+            objectType = PdfCosObjectType.Name;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         #region PdfCosObject members
 
-        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+        internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
             // The name is passed through an escaping helper before being written, while ToString
             // returns it raw.
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Core.Cos
             return other.Value == this.Value;
         }
 
-        internal override PdfCosObject ProcessComponent()
+        internal override PdfCosObject Clone()
         {
             return new PdfCosName(name);
         }

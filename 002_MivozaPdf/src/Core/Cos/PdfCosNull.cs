@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         public PdfCosNull()
         {
-            syncObjectAvailable = PdfCosObjectType.Null;
+            objectType = PdfCosObjectType.Null;
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Core.Cos
             return "null";
         }
 
-        internal override void UncheckConfig(PdfWriteContext writer, long objectNumber)
+        internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
             PdfTokenWriter.InsertMethod(writer.ListDirectory, "null");
         }

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		public PdfCosNumber()
 		{
-			syncObjectAvailable = PdfCosObjectType.Number;
+			objectType = PdfCosObjectType.Number;
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return this._value.ToString("0.#########", CultureInfo.InvariantCulture);
 		}
 
-		internal override void UncheckConfig(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
+		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
 		{
 			// Hands over the raw double, not ToString(), so the written form depends on
 			// ProcessAspect rather than the nine-decimal format above.
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// <summary>
 		/// Copies only the value; the copy shares nothing with this instance.
 		/// </summary>
-		internal override PdfCosObject ProcessComponent()
+		internal override PdfCosObject Clone()
 		{
 			return new PdfCosNumber(_value);
 		}

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// </summary>
 	public abstract class PdfCosObject
 	{
-		internal PdfCosObjectType syncObjectAvailable;
+		internal PdfCosObjectType objectType;
 
 		public PdfCosObject()
 		{
@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			get
 			{
-				return syncObjectAvailable;
+				return objectType;
 			}
 		}
 
@@ -26,15 +26,15 @@ namespace Mivoza.Pdf.Core.Cos
 		/// Default writes nothing, so a subclass that does not override this leaves no bytes in the
 		/// output.
 		/// </summary>
-		internal virtual void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal virtual void WriteTo(PdfWriteContext context, long objectNumber)
 		{
 		}
 
-		internal virtual void SearchNode()
+		internal virtual void ClearContents()
 		{
 		}
 
-		internal virtual PdfCosObject ProcessComponent()
+		internal virtual PdfCosObject Clone()
 		{
 			return this;
 		}

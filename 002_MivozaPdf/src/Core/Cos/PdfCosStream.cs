@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// The body is run through the output transform, which is passed the object number, before
 		/// the dictionary is written, so "/Length" gives the size of the transformed bytes.
 		/// </summary>
-		internal override void UncheckConfig(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
 			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)

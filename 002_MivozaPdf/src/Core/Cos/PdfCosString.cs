@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		public PdfCosString()
 		{
-			syncObjectAvailable = PdfCosObjectType.String;
+			objectType = PdfCosObjectType.String;
 		}
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return _value;
 		}
 
-		internal override void UncheckConfig(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
+		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
 		{
 			// The text is converted first, but binary content, when present, replaces it below.
 			byte[] bytes = Pcl.PdfValueConverter.RebuildQueue(_value);
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return result;
 		}
 
-		internal override PdfCosObject ProcessComponent()
+		internal override PdfCosObject Clone()
 		{
 			// The text and the binary content are both carried to the copy.
 			return new PdfCosString(_value) { BinaryValue = _binaryValue == null ? null : (byte[])_binaryValue.Clone() };

@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Core.Security
 
         /// <summary>
         /// Starts the data of a stream object that is written in pieces: LoadRegistry takes the pieces and
-        /// UncheckConfig ends it.
+        /// WriteTo ends it.
         /// </summary>
         internal virtual void AddForm(int objectNumber, int generationNumber)
         {
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Core.Security
 
         /// <summary>
         /// Takes the next piece of the stream object's data. The data is encrypted as a whole, so it is
-        /// written to output when UncheckConfig ends it.
+        /// written to output when WriteTo ends it.
         /// </summary>
         internal virtual void LoadRegistry(byte[] data, int offset, int count, Stream output)
         {

@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                     {
                         // Direct values are serialized through a temporary writer that wraps the
                         // same stream.
-                        item.Value.UncheckConfig(functionStream, 0);
+                        item.Value.WriteTo(functionStream, 0);
                     }
 
                     stream.WriteByte((byte)'\n');

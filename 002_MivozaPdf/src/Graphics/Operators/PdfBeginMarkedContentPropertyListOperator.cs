@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                 // Properties go through the common object serializer, so a dictionary is written
                 // inline rather than by reference.
                 PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
-                m_properties.UncheckConfig(functionStream, 0);
+                m_properties.WriteTo(functionStream, 0);
                 stream.WriteByte((byte)' ');
             }
 

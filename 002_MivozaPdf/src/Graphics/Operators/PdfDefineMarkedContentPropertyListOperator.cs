@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             {
                 // The dictionary is written inline through a temporary writer on the same stream.
                 PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
-                m_properties.UncheckConfig(functionStream, 0);
+                m_properties.WriteTo(functionStream, 0);
                 stream.WriteByte((byte)' ');
             }
 
