@@ -79,7 +79,7 @@ namespace Mivoza.Pdf
 
 			// Matching compares references, so the same object registered twice gets one name, but
 			// an equal yet separate object gets a second name.
-			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in xObjects.HideOptions )
+			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in xObjects.Items )
 			{
 				if( item.Value == xObject )
 				{
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf
 
 			string resourceName = "";
 
-			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in colorSpaces.HideOptions )
+			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in colorSpaces.Items )
 			{
 				if( item.Value == colorSpace.ConnectResource )
 				{
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf
 
 			string resourceName = "";
 
-			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in fonts.HideOptions )
+			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in fonts.Items )
 			{
 				if( item.Value == font.TestSymbol )
 				{
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf
 
 			string resourceName = "";
 
-			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in extendedGraphicsStates.HideOptions )
+			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in extendedGraphicsStates.Items )
 			{
 				if( item.Value == graphicState.DisconnectWindow )
 				{
@@ -286,7 +286,7 @@ namespace Mivoza.Pdf
 
 			string resourceName = "";
 
-			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in patterns.HideOptions )
+			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in patterns.Items )
 			{
 				if( item.Value == pattern.CosStreamContainer )
 				{
@@ -335,7 +335,7 @@ namespace Mivoza.Pdf
 
 			string resourceName = "";
 
-			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in shadings.HideOptions )
+			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in shadings.Items )
 			{
 				if( item.Value == shading.CopyMemory )
 				{

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf
                 PdfFileAttachmentRelationship relationshipToOwner = PdfFileAttachmentRelationship.Unspecified;
                 // A missing entry is read as Unspecified, and unknown values map to Unspecified as
                 // well.
-                string relationshipToOwnerString = this.fileWrapper.RebuildBookmark.DetachAction("/AFRelationship", "/Unspecified");
+                string relationshipToOwnerString = this.fileWrapper.RebuildBookmark.GetString("/AFRelationship", "/Unspecified");
 
                 if (relationshipToOwnerString == "/Source")
                 {

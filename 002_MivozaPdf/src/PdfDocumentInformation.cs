@@ -65,7 +65,7 @@ namespace Mivoza.Pdf
             get
             {
                 // A missing entry reads as an empty string, never null.
-                return m_information.DetachAction("/Title", "");
+                return m_information.GetString("/Title", "");
             }
             set
             {
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.DetachAction("/Author", "");
+                return m_information.GetString("/Author", "");
             }
             set
             {
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.DetachAction("/Subject", "");
+                return m_information.GetString("/Subject", "");
             }
             set
             {
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.DetachAction("/Keywords", "");
+                return m_information.GetString("/Keywords", "");
             }
             set
             {
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.DetachAction("/Creator", "");
+                return m_information.GetString("/Creator", "");
             }
             set
             {
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return m_information.DetachAction("/Producer", "");
+                return m_information.GetString("/Producer", "");
             }
             set
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                string date = m_information.DetachAction("/CreationDate", "");
+                string date = m_information.GetString("/CreationDate", "");
 
                 // A missing or empty date entry reads as DateTime.MinValue.
                 if (date.Length == 0)
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                string date = m_information.DetachAction("/ModDate", "");
+                string date = m_information.GetString("/ModDate", "");
 
                 if (date.Length == 0)
                 {

@@ -952,7 +952,7 @@ namespace Mivoza.Pdf
                 PdfPageLayout layout = PdfPageLayout.SinglePage;
 
                 // A missing /PageLayout reads as /SinglePage, as does any value not listed below.
-                string mode = this.SearchNetwork.ReduceConfig.DetachAction("/PageLayout", "/SinglePage");
+                string mode = this.SearchNetwork.ReduceConfig.GetString("/PageLayout", "/SinglePage");
                 if (mode == "/SinglePage")
                 {
                     layout = PdfPageLayout.SinglePage;
@@ -1051,11 +1051,11 @@ namespace Mivoza.Pdf
                             PdfCosDictionary field = fields[i] as PdfCosDictionary;
                             if (field != null)
                             {
-                                bool isIndirect = field.FindMenu;
+                                bool isIndirect = field.IsModified;
                                 // Removing /Parent alters the indirect flag, so the flag is saved
                                 // and restored to keep the field's indirect status.
                                 field[PdfNames.Parent] = null;
-                                field.FindMenu = isIndirect;
+                                field.IsModified = isIndirect;
 
                                 PdfCosDictionary fieldDR = field[PdfNames.DR] as PdfCosDictionary;
                                 if (fieldDR != null)
@@ -1154,7 +1154,7 @@ namespace Mivoza.Pdf
             {
                 // Editing the catalog would mark it as changed, so its indirect flag is saved and
                 // put back after the edit.
-                bool isIndirect = this.pdfFile.ReduceConfig.FindMenu;
+                bool isIndirect = this.pdfFile.ReduceConfig.IsModified;
 
                 if (this.Outline.Count == 0)
                 {
@@ -1164,7 +1164,7 @@ namespace Mivoza.Pdf
                 // The private marker is always removed before writing, so it never appears in
                 // output. The root is dropped only when the outline is empty.
                 outline["/Source:MIVOZA.Pdf"] = null;
-                this.pdfFile.ReduceConfig.FindMenu = isIndirect;
+                this.pdfFile.ReduceConfig.IsModified = isIndirect;
             }
         }
 
@@ -1174,9 +1174,9 @@ namespace Mivoza.Pdf
             // as in RemoveEmptyOutline.
             if (this.pageLabelingRanges.Count == 0)
             {
-                bool isIndirect = this.pdfFile.ReduceConfig.FindMenu;
+                bool isIndirect = this.pdfFile.ReduceConfig.IsModified;
                 this.SearchNetwork.ReduceConfig[PdfNames.PageLabels] = null;
-                this.pdfFile.ReduceConfig.FindMenu = isIndirect;
+                this.pdfFile.ReduceConfig.IsModified = isIndirect;
             }
         }
 
@@ -1197,7 +1197,7 @@ namespace Mivoza.Pdf
         /// </summary>
         private void UpdateOptionalContentProperties()
         {
-            bool originalIndirectStatus = this.pdfFile.ReduceConfig.FindMenu;
+            bool originalIndirectStatus = this.pdfFile.ReduceConfig.IsModified;
 
             if (this.optionalContentProperties != null && this.optionalContentProperties.ListDirectory.Count > 0)
             {
@@ -1301,7 +1301,7 @@ namespace Mivoza.Pdf
             else
             {
                 this.pdfFile.ReduceConfig[PdfNames.OCProperties] = null;
-                this.pdfFile.ReduceConfig.FindMenu = originalIndirectStatus;
+                this.pdfFile.ReduceConfig.IsModified = originalIndirectStatus;
             }
         }
 
@@ -1514,7 +1514,7 @@ namespace Mivoza.Pdf
 
             // Cleared last so that the catalog edits made above do not count as changes; Save and
             // EndSave compare against this state.
-            this.pdfFile.ReduceConfig.FindMenu = false;
+            this.pdfFile.ReduceConfig.IsModified = false;
 
             // With no feature filter a full rewrite is done and this stays 1. With a filter, Save
             // passes the loaded value to ClearXmlFile instead of ConnectResource.
@@ -1614,7 +1614,7 @@ namespace Mivoza.Pdf
 
                 this.LoadOutlineItems(firstOutlineItem, this.outline);
 
-                documentOutline.FindMenu = false;
+                documentOutline.IsModified = false;
             }
             else
             {
@@ -1625,7 +1625,7 @@ namespace Mivoza.Pdf
                 documentOutline[PdfNames.Type] = PdfNames.Outlines;
                 documentOutline[PdfNames.Count] = new PdfCosNumber(0);
                 documentOutline["/Source:MIVOZA.Pdf"] = new PdfCosBoolean(true);
-                documentOutline.FindMenu = false;
+                documentOutline.IsModified = false;
 
                 this.SearchNetwork.ReduceConfig[PdfNames.Outlines] = documentOutline;
             }
@@ -1649,7 +1649,7 @@ namespace Mivoza.Pdf
 
                 if (items.InsertMethod != null)
                 {
-                    items.InsertMethod.Dictionary.FindMenu = false;
+                    items.InsertMethod.Dictionary.IsModified = false;
                 }
 
                 // resolve page reference
@@ -1705,7 +1705,7 @@ namespace Mivoza.Pdf
 
                 node = next;
 
-                item.Dictionary.FindMenu = false;
+                item.Dictionary.IsModified = false;
             }
 
             items.CopyMemory = false;

@@ -122,7 +122,7 @@ namespace Mivoza.Pdf
 			get
 			{
 				// Returns null when the item has no title, so ToString can also return null.
-				return m_dictionary.DetachAction("/Title", null);
+				return m_dictionary.GetString("/Title", null);
 			}
 			set
 			{
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{				
-				int style = m_dictionary.JoinAddin("/F", 0);
+				int style = m_dictionary.GetInt("/F", 0);
 
 				// Values above 3 are treated as the plain style; a negative /F value is not
 				// filtered here.
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.JoinAddin("/Count", 0);
+				return m_dictionary.GetInt("/Count", 0);
 			}
 			set
 			{

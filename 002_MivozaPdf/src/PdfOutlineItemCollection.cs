@@ -110,7 +110,7 @@ namespace Mivoza.Pdf
 
 			if (!m_disableEvents)
 			{
-				int vcount = dstDictionary.JoinAddin("/Count", 0);
+				int vcount = dstDictionary.GetInt("/Count", 0);
 
 				// The count keeps its sign: a positive (open) count grows, a zero or negative
 				// (closed) one grows in magnitude, e.g. 0 becomes -1.
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf
 			}
 
 			// Decreases the magnitude of the count while keeping its sign, e.g. -2 becomes -1.
-			int vcount = dstDictionary.JoinAddin("/Count", 0);
+			int vcount = dstDictionary.GetInt("/Count", 0);
 
 			if (vcount > 0)
 			{
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf
 
 					// The neighbour is marked unchanged after relinking; the new item's dictionary
 					// keeps its changed state.
-					Items[1].Dictionary.FindMenu = false;
+					Items[1].Dictionary.IsModified = false;
 				}
 				else
 				{
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf
 					pdfOutlineItem.Dictionary[PdfNames.Prev] = Items[index - 1].Dictionary;
 					Items[index - 1].Dictionary[PdfNames.Next] = pdfOutlineItem.Dictionary;
 
-					Items[index - 1].Dictionary.FindMenu = false;
+					Items[index - 1].Dictionary.IsModified = false;
 				}
 				else
 				{
@@ -328,12 +328,12 @@ namespace Mivoza.Pdf
 				pdfOutlineItem.Dictionary[PdfNames.Prev] = Items[index - 1].Dictionary;
 				Items[index - 1].Dictionary[PdfNames.Next] = pdfOutlineItem.Dictionary;
 
-				Items[index - 1].Dictionary.FindMenu = false;
+				Items[index - 1].Dictionary.IsModified = false;
 
 				pdfOutlineItem.Dictionary[PdfNames.Next] = Items[index + 1].Dictionary;
 				Items[index + 1].Dictionary[PdfNames.Prev] = pdfOutlineItem.Dictionary;
 
-				Items[index + 1].Dictionary.FindMenu = false;
+				Items[index + 1].Dictionary.IsModified = false;
 			}
 		}
 

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf
 				// Any /S value other than the two recognised subtypes reads back as Unknown.
 				PdfOutputIntentType type = PdfOutputIntentType.Unknown;
 
-				string s = m_dictionary.DetachAction("/S", "");
+				string s = m_dictionary.GetString("/S", "");
 				switch (s)
 				{
 					case "/GTS_PDFX":
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.DetachAction("/OutputCondition", null);
+				return m_dictionary.GetString("/OutputCondition", null);
 			}
 			set
 			{
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.DetachAction("/OutputConditionIdentifier", null);
+				return m_dictionary.GetString("/OutputConditionIdentifier", null);
 			}
 			set
 			{
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.DetachAction("/RegistryName", null);
+				return m_dictionary.GetString("/RegistryName", null);
 			}
 			set
 			{
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.DetachAction("/Info", null);
+				return m_dictionary.GetString("/Info", null);
 			}
 			set
 			{

@@ -403,7 +403,7 @@ namespace Mivoza.Pdf
                 {
                     annotDictionary[PdfNames.P] = this.ContentStreamContainer;
 
-                    string subtype = annotDictionary.DetachAction("/Subtype", string.Empty);
+                    string subtype = annotDictionary.GetString("/Subtype", string.Empty);
 
                     if (subtype == "/Widget")
                     {
@@ -419,7 +419,7 @@ namespace Mivoza.Pdf
 
                     this.annotations.Add(annotation);
 
-                    annotDictionary.FindMenu = false;
+                    annotDictionary.IsModified = false;
                 }
             }
         }
@@ -432,7 +432,7 @@ namespace Mivoza.Pdf
         {
             for (int i = 0; i < this.annotations.Count; i++)
             {
-                string subtype = this.annotations[i].ProcessActivity.DetachAction("/Subtype", string.Empty);
+                string subtype = this.annotations[i].ProcessActivity.GetString("/Subtype", string.Empty);
 
                 if (subtype == "/Widget")
                 {
@@ -472,7 +472,7 @@ namespace Mivoza.Pdf
 
                     // An existing layer stream marked with this type is reused and not appended to
                     // Contents a second time; if several exist, the last one wins.
-                    if ((contentsStream != null) && (contentsStream.DetachAction("/AlraRix:Type", string.Empty) == "/FormFieldsLayer"))
+                    if ((contentsStream != null) && (contentsStream.GetString("/AlraRix:Type", string.Empty) == "/FormFieldsLayer"))
                     {
                         formLayerStream = contentsStream;
                         insertIntoContents = false;
@@ -698,7 +698,7 @@ namespace Mivoza.Pdf
                 // falls back to the media box.
                 if (value == null)
                 {
-                    this.ContentStreamContainer.CopyEmulator("/CropBox");
+                    this.ContentStreamContainer.RemoveKey("/CropBox");
                     this.cropBox = value;
                 }
                 else if (this.cropBox != value)
@@ -729,7 +729,7 @@ namespace Mivoza.Pdf
             {
                 if (value == null)
                 {
-                    this.ContentStreamContainer.CopyEmulator("/ArtBox");
+                    this.ContentStreamContainer.RemoveKey("/ArtBox");
                     this.artBox = value;
                 }
                 else if (this.artBox != value)
@@ -750,7 +750,7 @@ namespace Mivoza.Pdf
             {
                 if (value == null)
                 {
-                    this.ContentStreamContainer.CopyEmulator("/TrimBox");
+                    this.ContentStreamContainer.RemoveKey("/TrimBox");
                     this.trimBox = value;
                 }
                 else if (this.trimBox != value)
@@ -771,7 +771,7 @@ namespace Mivoza.Pdf
             {
                 if (value == null)
                 {
-                    this.ContentStreamContainer.CopyEmulator("/BleedBox");
+                    this.ContentStreamContainer.RemoveKey("/BleedBox");
                     this.bleedBox = value;
                 }
                 else if (this.bleedBox != value)
@@ -917,7 +917,7 @@ namespace Mivoza.Pdf
 
                 // Rotate is brought into the 0 to 359 range, for example -90 gives 270 and 450
                 // gives 90.
-                rotate = base.ContentStreamContainer.JoinAddin("/Rotate", 0);
+                rotate = base.ContentStreamContainer.GetInt("/Rotate", 0);
 
                 while (rotate < 0)
                 {

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf
             // Count lookup on the next line throws.
             this.pagesDictionary = document.SearchNetwork.ReduceConfig[PdfNames.Pages] as PdfCosDictionaryContainer;
             // get the page count
-            int pageCount = pagesDictionary.JoinAddin("/Count", 0);
+            int pageCount = pagesDictionary.GetInt("/Count", 0);
             // get the kid array
             PdfCosArray kids = pagesDictionary[PdfNames.Kids] as PdfCosArray;
             // A Pages dictionary without a Kids array gets an empty one and a zero count, so the
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf
             {
                 PdfPage page = new PdfPage(document.SearchNetwork.SelectWindow.Pages[i] as PdfCosDictionaryContainer, readContent, namesEnabled, parentFilter);
                 page.Document = document;
-                page.ContentStreamContainer.FindMenu = false;
+                page.ContentStreamContainer.IsModified = false;
                 base.InsertItem(i, page);
             }
         }

@@ -76,7 +76,7 @@ namespace Mivoza.Pdf
 			get
 			{
 				// A range with no /St entry starts numbering at 1.
-				return m_dictionary.JoinAddin("/St", 1);
+				return m_dictionary.GetInt("/St", 1);
 			}
 			set
 			{
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				return m_dictionary.DetachAction("/P", "");
+				return m_dictionary.GetString("/P", "");
 			}
 			set
 			{
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf
 				// A missing or unrecognised /S reads back as None.
 				PdfPageLabelNumberStyle ntype = PdfPageLabelNumberStyle.None;
 
-				string s = m_dictionary.DetachAction("/S", "");
+				string s = m_dictionary.GetString("/S", "");
 
 				switch (s)
 				{

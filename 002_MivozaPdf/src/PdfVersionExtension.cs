@@ -75,7 +75,7 @@ namespace Mivoza.Pdf
             get
             {
                 // A missing level reads as 0.
-                return dictionary.JoinAddin("/ExtensionLevel", 0);
+                return dictionary.GetInt("/ExtensionLevel", 0);
             }
 
             set
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf
                 Mivoza.Pdf.PdfVersion pdfVersion = Mivoza.Pdf.PdfVersion.Unknown;
 
                 // A missing or unrecognised base version reads as Unknown.
-                string version = dictionary.DetachAction("/BaseVersion", String.Empty);
+                string version = dictionary.GetString("/BaseVersion", String.Empty);
                 switch (version)
                 {
                     case "/1.0": pdfVersion = Mivoza.Pdf.PdfVersion.Version10;

@@ -299,7 +299,7 @@ namespace Mivoza.Pdf
             get
             {
                 // A missing entry reads as one copy.
-                return dictionary.JoinAddin("/NumCopies", 1);
+                return dictionary.GetInt("/NumCopies", 1);
             }
 
             set

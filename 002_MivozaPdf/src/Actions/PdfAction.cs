@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Actions
             {
                 // The /S value is compared with its leading slash, as in "/GoTo". An empty string
                 // falls through every branch.
-                string s = cosAction.DetachAction("/S", "");
+                string s = cosAction.GetString("/S", "");
                 if (s == "/GoTo")
                 {
                     action = new PdfGoToAction(cosAction);

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Actions
         {
             // Returns -1 when /V is absent or is not a number, for example when /V holds a view
             // name.
-            get { return this.CosAction.JoinAddin("/V", -1); }
+            get { return this.CosAction.GetInt("/V", -1); }
             set
             {
                 // Negative values clear /V rather than storing an invalid index.
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Actions
         /// </summary>
         public string ViewName
         {
-            get { return this.CosAction.DetachAction("/V", ""); }
+            get { return this.CosAction.GetString("/V", ""); }
             set
             {
                 if (value != null)

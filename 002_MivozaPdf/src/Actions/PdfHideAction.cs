@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Actions
         /// </summary>
         public string FieldName
         {
-            get { return this.CosAction.DetachAction("/T", ""); }
+            get { return this.CosAction.GetString("/T", ""); }
             set
             {
                 this.CosAction[PdfNames.T] = new PdfCosString(value);
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Actions
         /// </summary>
         public bool Hide
         {
-            get { return this.CosAction.SplitStub("/H", true); }
+            get { return this.CosAction.GetBool("/H", true); }
             set
             {
                 this.CosAction[PdfNames.H] = new PdfCosBoolean(value);

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Actions
                 scriptStream = new PdfCosStream();
                 // A string /JS is converted to a stream, so after loading, Script always reads
                 // from a stream.
-                string script = cosAction.DetachAction("/JS", "");
+                string script = cosAction.GetString("/JS", "");
                 if (script != "")
                 {
                     // The script is stored as UTF-16BE with a leading byte order mark FE FF. For

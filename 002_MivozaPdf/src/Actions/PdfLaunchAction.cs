@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Actions
                 PdfCosDictionary winDictionary = this.CosAction[PdfNames.Win] as PdfCosDictionary;
                 if (winDictionary != null)
                 {
-                    filename = winDictionary.DetachAction("/F", "");
+                    filename = winDictionary.GetString("/F", "");
                 }
 
                 if (filename == "")
@@ -46,11 +46,11 @@ namespace Mivoza.Pdf.Actions
                     PdfCosDictionary fileDictionary = this.CosAction[PdfNames.F] as PdfCosDictionary;
                     if (fileDictionary != null)
                     {
-                        filename = fileDictionary.DetachAction("/F", "");
+                        filename = fileDictionary.GetString("/F", "");
                     }
                     else
                     {
-                        filename = this.CosAction.DetachAction("/F", "");
+                        filename = this.CosAction.GetString("/F", "");
                     }
                 }
 
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Actions
                 PdfCosDictionary winDictionary = this.CosAction[PdfNames.Win] as PdfCosDictionary;
                 if (winDictionary != null)
                 {
-                    p = winDictionary.DetachAction("/P", "");
+                    p = winDictionary.GetString("/P", "");
                 }
 
                 return p;
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Actions
         public bool NewWindow
         {
             // Defaults to false when /NewWindow is absent.
-            get { return this.CosAction.SplitStub("/NewWindow", false); }
+            get { return this.CosAction.GetBool("/NewWindow", false); }
             set
             {
                 this.CosAction[PdfNames.NewWindow] = new PdfCosBoolean(value);

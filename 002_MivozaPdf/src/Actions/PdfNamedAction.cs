@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Actions
                 // it apart from a real FirstPage.
                 PdfActionName action = PdfActionName.FirstPage;
 
-                string namedaction = this.CosAction.DetachAction("/N", "");
+                string namedaction = this.CosAction.GetString("/N", "");
                 if (namedaction == "/FirstPage")
                 {
                     action = PdfActionName.FirstPage;

@@ -99,15 +99,15 @@ namespace Mivoza.Pdf.Actions
                 if (cosFileName != null)
                 {
                     // /UF is tried only when the dictionary has no usable /F value.
-                    filename = cosFileName.DetachAction("/F", "");
+                    filename = cosFileName.GetString("/F", "");
                     if (filename == "")
                     {
-                        filename = cosFileName.DetachAction("/UF", "");
+                        filename = cosFileName.GetString("/UF", "");
                     }
                 }
                 else
                 {
-                    filename = this.CosAction.DetachAction("/F", "");
+                    filename = this.CosAction.GetString("/F", "");
                 }
 
                 return filename;
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Actions
         /// </summary>
         public bool NewWindow
         {
-            get { return this.CosAction.SplitStub("/NewWindow", false); }
+            get { return this.CosAction.GetBool("/NewWindow", false); }
             set
             {
                 this.CosAction[PdfNames.NewWindow] = new PdfCosBoolean(value);

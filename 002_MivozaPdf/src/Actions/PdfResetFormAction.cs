@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Actions
 
             // Only string entries are collected. Other entries, such as field references, are
             // skipped, so writing Fields back drops them.
-            PdfCosArray cosFields = cosAction.SortPlugin("/Fields", null);
+            PdfCosArray cosFields = cosAction.GetArray("/Fields", null);
             if (cosFields != null)
             {
                 for (int i = 0; i < cosFields.Length; i++)
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
                 // Bit 1 of /Flags set means the listed fields are excluded. For example, Flags=1
                 // gives false and Flags=0 gives true.
                 return !((flags & 0x0001) == 0x0001);

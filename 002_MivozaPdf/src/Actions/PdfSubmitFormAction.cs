@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Actions
         {
             this.fields = new List<string>();
 
-            var fieldsCosArray = cosActionDictionary.SortPlugin("/Fields", null);
+            var fieldsCosArray = cosActionDictionary.GetArray("/Fields", null);
 
             if (fieldsCosArray != null)
             {
@@ -85,11 +85,11 @@ namespace Mivoza.Pdf.Actions
 
                 if (urlFlagsCosDictionary != null)
                 {
-                    url = urlFlagsCosDictionary.DetachAction("/F", "");
+                    url = urlFlagsCosDictionary.GetString("/F", "");
                 }
                 else
                 {
-                    url = this.CosAction.DetachAction("/F", "");
+                    url = this.CosAction.GetString("/F", "");
                 }
 
                 return url;
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Actions
                 // set, the higher one wins, and none set means FDF.
                 PdfSubmitDataFormat dataFormat = PdfSubmitDataFormat.FDF;
 
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if ((flags & (1 << 8)) == (1 << 8))
                 {
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Actions
             {
                 // Each format clears the other two format bits so that only one of bits 2, 5 and 8
                 // is ever set by this setter; all other bits are kept.
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 switch (value)
                 {
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 // Bit 0 is the exclude bit, so the property is its inverse: flags 0 gives true,
                 // flags 1 gives false.
@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.Actions
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -276,13 +276,13 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 return (flags & (1 << 1)) == (1 << 1);
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 // Bit 3 of /Flags; a missing /Flags reads as 0, so every flag property defaults to
                 // false except SubmitFields.
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Actions
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -336,13 +336,13 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 return (flags & (1 << 4)) == (1 << 4);
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -364,13 +364,13 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 return (flags & (1 << 6)) == (1 << 6);
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -392,13 +392,13 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 return (flags & (1 << 7)) == (1 << 7);
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -420,13 +420,13 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 return (flags & (1 << 9)) == (1 << 9);
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -448,13 +448,13 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 return (flags & (1 << 10)) == (1 << 10);
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {
@@ -476,7 +476,7 @@ namespace Mivoza.Pdf.Actions
         {
             get
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 // Bit 13 of /Flags; it is stored independently of DataFormat, so it can be set
                 // while the format is not Pdf.
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.Actions
             }
             set
             {
-                int flags = this.CosAction.JoinAddin("/Flags", 0);
+                int flags = this.CosAction.GetInt("/Flags", 0);
 
                 if (value)
                 {

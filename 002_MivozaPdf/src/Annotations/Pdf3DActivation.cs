@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Annotations
                 Pdf3DActivationMode activationMode = Pdf3DActivationMode.ExplicitActivation;
 
                 // A missing or unknown /A reads as ExplicitActivation, the same as /XA.
-                string activationModeName = this.CosEntityDictionary.DetachAction("/A", "");
+                string activationModeName = this.CosEntityDictionary.GetString("/A", "");
 
                 switch (activationModeName)
                 {
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // Only /L maps to Live; a missing /AIS defaults to /L, and any other name reads as
                 // Instantiated.
-                string activationState = this.CosEntityDictionary.DetachAction("/AIS", "/L");
+                string activationState = this.CosEntityDictionary.GetString("/AIS", "/L");
                 Pdf3DActivationState state = activationState == "/L" ? Pdf3DActivationState.Live : Pdf3DActivationState.Instantiated;
 
                 return state;
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // A missing /D reads as PageInvisible, matching what the public constructor
                 // writes (/PI).
-                string deactivationModeName = this.CosEntityDictionary.DetachAction("/D", "/PI");
+                string deactivationModeName = this.CosEntityDictionary.GetString("/D", "/PI");
 
                 switch (deactivationModeName)
                 {
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Annotations
                 Pdf3DDeactivationState deactivationState = Pdf3DDeactivationState.Uninstantiated;
 
                 // A missing or unknown /DIS reads as Uninstantiated.
-                string activationModeName = this.CosEntityDictionary.DetachAction("/DIS", "");
+                string activationModeName = this.CosEntityDictionary.GetString("/DIS", "");
 
                 switch (activationModeName)
                 {
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing /TB reads as true.
-                return this.CosEntityDictionary.SplitStub("/TB", true);
+                return this.CosEntityDictionary.GetBool("/TB", true);
             }
             set
             {
@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing /NP reads as false, matching what the public constructor writes.
-                return this.CosEntityDictionary.SplitStub("/NP", false);
+                return this.CosEntityDictionary.GetBool("/NP", false);
             }
             set
             {

@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Annotations
                 Pdf3DAnimationStyle style = Pdf3DAnimationStyle.None;
 
                 // A name that matches none of the three known styles also falls back to None.
-                string styleName = this.cosAnimationDictionary.DetachAction("/Subtype", "/None");
+                string styleName = this.cosAnimationDictionary.GetString("/Subtype", "/None");
 
                 if (styleName == "/None")
                 {
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing /PC reads as 0, and the setter does not check the range.
-                return this.cosAnimationDictionary.JoinAddin("/PC", 0);
+                return this.cosAnimationDictionary.GetInt("/PC", 0);
             }
             set
             {
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return this.cosAnimationDictionary.AddDatabase("/TM", 1.0);
+                return this.cosAnimationDictionary.GetNumber("/TM", 1.0);
             }
             set
             {

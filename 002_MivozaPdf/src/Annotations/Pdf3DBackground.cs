@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing EA entry reads as false, which matches the constructor default.
-                return cosDictionary.SplitStub("/EA", false);
+                return cosDictionary.GetBool("/EA", false);
             }
             set
             {

@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return cosDictionary.AddDatabase("/PO", 0.5);
+                return cosDictionary.GetNumber("/PO", 0.5);
             }
             set
             {
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing IV entry reads as false, which matches the constructor default.
-                return cosDictionary.SplitStub("/IV", false);
+                return cosDictionary.GetBool("/IV", false);
             }
             set
             {

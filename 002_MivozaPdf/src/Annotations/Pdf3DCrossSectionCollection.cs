@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Annotations
             // Only dictionary entries of the SA array are wrapped, and other entries are skipped.
             // After a skip, collection indices no longer line up with array indices, and the
             // index-based overrides below rely on that alignment.
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/SA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/SA", null);
 
             if (cosArray != null)
             {
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Annotations
         protected override void InsertItem(int index, Pdf3DCrossSection newItem)
         {
             // The SA array is created on first insert, so an empty collection writes no SA entry.
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/SA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/SA", null);
 
             if (cosArray == null)
             {
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Annotations
 
         protected override void SetItem(int index, Pdf3DCrossSection newItem)
         {
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/SA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/SA", null);
 
             if (cosArray == null)
             {

@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Annotations
                 Pdf3DLightingStyle style = Pdf3DLightingStyle.Artwork;
                 // A missing Subtype falls back to Artwork. Names are compared as "/" plus the enum
                 // member name, so they are case-sensitive.
-                string name = cosDictionary.DetachAction("/Subtype", "/" + Pdf3DLightingStyle.Artwork.ToString());
+                string name = cosDictionary.GetString("/Subtype", "/" + Pdf3DLightingStyle.Artwork.ToString());
 
                 // Any name that matches no member also yields Artwork, because that is the initial
                 // value of style.

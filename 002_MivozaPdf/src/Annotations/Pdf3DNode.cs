@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // Returns null when N is absent, even though the setter never allows a null or
                 // empty name.
-                return cosDictionary.DetachAction("/N", null);
+                return cosDictionary.GetString("/N", null);
             }
             set
             {
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing O entry reads as 1.0, which is fully opaque.
-                return cosDictionary.AddDatabase("/O", 1.0);
+                return cosDictionary.GetNumber("/O", 1.0);
             }
             set
             {
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // A missing V entry reads as true, so nodes are visible unless they are explicitly
                 // hidden.
-                return cosDictionary.SplitStub("/V", true);
+                return cosDictionary.GetBool("/V", true);
             }
             set
             {

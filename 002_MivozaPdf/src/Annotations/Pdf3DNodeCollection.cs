@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Annotations
             // Only dictionary entries in NA are wrapped. If some entries are skipped, collection
             // indices and NA indices drift apart, so the overrides below find each node's own
             // position in NA.
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/NA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/NA", null);
 
             if (cosArray != null)
             {
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Annotations
 
         protected override void InsertItem(int index, Pdf3DNode newItem)
         {
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/NA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/NA", null);
 
             if (cosArray == null)
             {
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Annotations
 
         protected override void SetItem(int index, Pdf3DNode newItem)
         {
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/NA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/NA", null);
 
             if (cosArray == null)
             {
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Annotations
             // from NA.
             Pdf3DNode removedItem = this[index];
             base.RemoveItem(index);
-            PdfCosArray cosArray = cosDictionary.SortPlugin("/NA", null);
+            PdfCosArray cosArray = cosDictionary.GetArray("/NA", null);
 
             if (cosArray != null)
             {

@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Annotations
                 // Only "/O" reads as orthographic. A missing Subtype falls back to "/O", so it
                 // also reads as orthographic, and any other value reads as perspective.
                 Pdf3DProjectionType type = Pdf3DProjectionType.Perspective;
-                string subtype = cosDictionary.DetachAction("/Subtype", "/O");
+                string subtype = cosDictionary.GetString("/Subtype", "/O");
                 if (subtype != "/O")
                 {
                     type = Pdf3DProjectionType.Perspective;
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Annotations
                 Pdf3DProjectionClippingStyle clipping = Pdf3DProjectionClippingStyle.AutomaticNearFar;
                 // Only "/ANF" reads as automatic. A missing CS also reads as automatic, and any
                 // other value, not only "/XNF", reads as explicit.
-                string cs = cosDictionary.DetachAction("/CS", "/ANF");
+                string cs = cosDictionary.GetString("/CS", "/ANF");
                 if (cs != "/ANF")
                 {
                     clipping = Pdf3DProjectionClippingStyle.ExplicitNearFar;
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Annotations
             {
                // A missing F entry reads as 0.0, and the stored value is not checked against the
                // near distance.
-               return cosDictionary.AddDatabase("/F", 0.0);
+               return cosDictionary.GetNumber("/F", 0.0);
             }
             set 
             {
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return cosDictionary.AddDatabase("/N", 0.0);
+                return cosDictionary.GetNumber("/N", 0.0);
             }
             set
             {
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing FOV entry reads as 0.0, while new projections write 90.0.
-                return cosDictionary.AddDatabase("/FOV", 0.0);
+                return cosDictionary.GetNumber("/FOV", 0.0);
             }
             set
             {
@@ -270,11 +270,11 @@ namespace Mivoza.Pdf.Annotations
                 // perspective. Changing Type afterwards makes Scaling read the other key.
                 if (Type == Pdf3DProjectionType.Orthographic)
                 {
-                    return cosDictionary.AddDatabase("/OS", 0.0);
+                    return cosDictionary.GetNumber("/OS", 0.0);
                 }
                 else
                 {
-                    return cosDictionary.AddDatabase("/PS", 0.0);
+                    return cosDictionary.GetNumber("/PS", 0.0);
                 }
             }
             set
@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // A missing OB entry and any unrecognised name, including "/Absolute", both fall
                 // through to Absolute.
-                string ob = cosDictionary.DetachAction("/OB", "");
+                string ob = cosDictionary.GetString("/OB", "");
 
                 switch (ob)
                 {

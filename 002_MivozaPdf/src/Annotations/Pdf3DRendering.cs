@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Annotations
 				Pdf3DRenderingMode result = Pdf3DRenderingMode.Solid;
 				// A missing subtype reads as Solid, and any unrecognised name also falls through
 				// to Solid.
-				string subtype = dictionary.DetachAction("/Subtype", "/Solid");
+				string subtype = dictionary.GetString("/Subtype", "/Solid");
 				if (subtype == "/Solid")
 				{
 					result = Pdf3DRenderingMode.Solid;
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				return dictionary.AddDatabase("/O", 0.5);
+				return dictionary.GetNumber("/O", 0.5);
 			}
 			set
 			{
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				return dictionary.AddDatabase("/CV", 45.0);
+				return dictionary.GetNumber("/CV", 45.0);
 			}
 			set
 			{

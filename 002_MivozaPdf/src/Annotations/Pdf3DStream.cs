@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // Returns -1 when DV is absent.
-                return dictionary.JoinAddin("/DV", -1);
+                return dictionary.GetInt("/DV", -1);
             }
             set
             {
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return dictionary.DetachAction("/DV", (string)null);
+                return dictionary.GetString("/DV", (string)null);
             }
             set
             {

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return dictionary.DetachAction("/XN", (string)null);
+                return dictionary.GetString("/XN", (string)null);
             }
             set
             {
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return dictionary.DetachAction("/IN", (string)null);
+                return dictionary.GetString("/IN", (string)null);
             }
             set
             {
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return dictionary.DetachAction("/U3DPath", (string)null);
+                return dictionary.GetString("/U3DPath", (string)null);
             }
             set
             {
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // Returns 0 when CO is absent.
-                return dictionary.AddDatabase("/CO", 0.0);
+                return dictionary.GetNumber("/CO", 0.0);
             }
             set
             {
@@ -269,7 +269,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return dictionary.SplitStub("/NR", false);
+                return dictionary.GetBool("/NR", false);
             }
             set
             {

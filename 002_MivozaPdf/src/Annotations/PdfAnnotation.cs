@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // A stored negative /Rotate is normalised to its positive equivalent. For example,
                 // -90 reads as 270. Values of 360 or more are not reduced.
-                int result = (int)annotationDictionary.JoinAddin("/Rotate", 0);
+                int result = (int)annotationDictionary.GetInt("/Rotate", 0);
 
                 if (result < 0)
                 {
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return annotationDictionary.DetachAction("/Contents", "");
+                return annotationDictionary.GetString("/Contents", "");
             }
             set
             {
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                string valuePart = annotationDictionary.DetachAction("/CreationDate", "");
+                string valuePart = annotationDictionary.GetString("/CreationDate", "");
                 return PdfValueConverter.ProcessAspect(valuePart);
 
             }
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                string dateTimeValue = annotationDictionary.DetachAction("/M", "");
+                string dateTimeValue = annotationDictionary.GetString("/M", "");
                 return PdfValueConverter.ProcessAspect(dateTimeValue);
             }
             set
@@ -662,7 +662,7 @@ namespace Mivoza.Pdf.Annotations
             for (int i = 0; i < contents.Length; i++)
             {
                 PdfCosStream stream = contents[i] as PdfCosStream;
-                if (stream.DetachAction("/XFSPDF:Type", "") == "/AnnotationsLayer")
+                if (stream.GetString("/XFSPDF:Type", "") == "/AnnotationsLayer")
                 {
                     layer = stream;
                     isAdding = false;
@@ -714,7 +714,7 @@ namespace Mivoza.Pdf.Annotations
             // unknown or missing subtypes fall back to the base class with type Unknown.
             PdfAnnotation result = null;
 
-            string subType = dictionary.DetachAction("/Subtype", "");
+            string subType = dictionary.GetString("/Subtype", "");
 
             if (subType == "/Text")
             {
@@ -823,7 +823,7 @@ namespace Mivoza.Pdf.Annotations
             if (apDictionary != null)
             {
                 PdfCosDictionary appearanceDictionary = apDictionary[PdfNames.N] as PdfCosDictionary;
-                string state = this.annotationDictionary.DetachAction("/AS", "");
+                string state = this.annotationDictionary.GetString("/AS", "");
                 // When /N is a state dictionary and /AS names a missing state, the lookup yields
                 // null and no stream is returned.
                 if (state != "" && appearanceDictionary != null)
@@ -853,8 +853,8 @@ namespace Mivoza.Pdf.Annotations
                 if (appearanceStream != null)
                 {
                     appearance = new PdfAnnotationAppearance(appearanceStream);
-                    // Existing appearance streams are marked as FindMenu false once wrapped.
-                    appearanceStream.FindMenu = false;
+                    // Existing appearance streams are marked as IsModified false once wrapped.
+                    appearanceStream.IsModified = false;
                 }
             }
         }

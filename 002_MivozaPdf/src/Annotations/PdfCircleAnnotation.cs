@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfCosDictionary bs = this.ProcessActivity[PdfNames.BS] as PdfCosDictionary;
 				if (bs != null)
 				{
-					borderWidth = bs.AddDatabase("/W", 1.0F);
+					borderWidth = bs.GetNumber("/W", 1.0F);
 				}
 				return borderWidth;
 			}

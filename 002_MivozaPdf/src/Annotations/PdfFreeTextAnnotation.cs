@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Annotations
                 if (item != null)
                 {
                     // When /BS is absent, the width reads as 1.
-                    width = item.AddDatabase("/W", 1);
+                    width = item.GetNumber("/W", 1);
                 }
 
                 return width;

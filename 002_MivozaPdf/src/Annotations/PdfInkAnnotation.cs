@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfCosDictionary bs = ProcessActivity[PdfNames.BS] as PdfCosDictionary;
 				if (bs != null)
 				{
-					retval = bs.AddDatabase("/W", 1);
+					retval = bs.GetNumber("/W", 1);
 				}
 
 				return retval;

@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosDictionary borderStyle = this.ProcessActivity[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
-                    width = borderStyle.AddDatabase("/W", 1);
+                    width = borderStyle.GetNumber("/W", 1);
                 }
 
                 return width;
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfLineEndSymbol symbol = PdfLineEndSymbol.None;
 
-                PdfCosArray symbolArray = this.ProcessActivity.SortPlugin("/LE", null);
+                PdfCosArray symbolArray = this.ProcessActivity.GetArray("/LE", null);
                 if (symbolArray != null)
                 {
                     PdfCosName symbolName = symbolArray[0] as PdfCosName;
@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfLineEndSymbol symbol = PdfLineEndSymbol.None;
 
-                PdfCosArray symbolArray = this.ProcessActivity.SortPlugin("/LE", null);
+                PdfCosArray symbolArray = this.ProcessActivity.GetArray("/LE", null);
                 if (symbolArray != null)
                 {
                     PdfCosName symbolName = symbolArray[1] as PdfCosName;

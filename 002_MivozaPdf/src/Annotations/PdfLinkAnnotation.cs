@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfCosDictionary bs = this.ProcessActivity[PdfNames.BS] as PdfCosDictionary;
 				if (bs != null)
 				{
-					borderWidth = bs.AddDatabase("/W", 1);
+					borderWidth = bs.GetNumber("/W", 1);
 				}
 				else
 				{
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				switch (this.ProcessActivity.DetachAction("/H", "/I"))
+				switch (this.ProcessActivity.GetString("/H", "/I"))
 				{
 					case "/N":
 						return PdfLinkAnnotationHighlightStyle.None;

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// A missing /CA reads as 1, fully opaque; stored values outside 0..1 are clamped
 				// when read.
-				double value = this.ProcessActivity.AddDatabase("/CA", 1);
+				double value = this.ProcessActivity.GetNumber("/CA", 1);
 				if (value > 1)
 				{
 					value = 1;
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				return this.ProcessActivity.DetachAction("/T", "");
+				return this.ProcessActivity.GetString("/T", "");
 			}
 			set
 			{
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				return this.ProcessActivity.DetachAction("/Subj", "");
+				return this.ProcessActivity.GetString("/Subj", "");
 			}
 			set
 			{

@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Annotations
 
 				if (borderStyle != null)
 				{
-					size = borderStyle.AddDatabase("/W", 1.0);
+					size = borderStyle.GetNumber("/W", 1.0);
 				}
 
 				return size;

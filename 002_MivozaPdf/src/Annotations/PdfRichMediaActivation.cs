@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				switch (_innerDictionary.DetachAction("/Condition", "/XA"))
+				switch (_innerDictionary.GetString("/Condition", "/XA"))
 				{
 					case "/PO":
 						return PdfRichMediaActivationCondition.PageOpen;
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				switch (_innerDictionary.DetachAction("/Condition", "/XD"))
+				switch (_innerDictionary.GetString("/Condition", "/XD"))
 				{
 					case "/PC":
 						return PdfRichMediaDeactivationCondition.PageClose;

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Annotations
 		public string Variables
 		{
 			// A missing FlashVars entry reads as an empty string.
-			get { return _innerDictionary.DetachAction("/FlashVars", ""); }
+			get { return _innerDictionary.GetString("/FlashVars", ""); }
 			// Null is stored as an empty string, so the entry is never removed through this
 			// property.
 			set { _innerDictionary[PdfNames.FlashVars] = new PdfCosString(value != null ? value : ""); }

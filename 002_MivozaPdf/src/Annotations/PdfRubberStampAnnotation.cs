@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// The stored name keeps its leading slash, which is stripped here before further
 				// processing.
-				string name = this.ProcessActivity.DetachAction("/Name", "/").Substring(1);
+				string name = this.ProcessActivity.GetString("/Name", "/").Substring(1);
 				return PdfByteUtility.CopyMemory(name);
 			}
 			set

@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Annotations
         {
             get
             {
-                return this.ProcessActivity.DetachAction("/T", "");
+                return this.ProcessActivity.GetString("/T", "");
             }
             set
             {

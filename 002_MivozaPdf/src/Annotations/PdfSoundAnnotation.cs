@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // The stored value keeps its leading slash, so Substring(1) drops it; "/Note"
                 // becomes "Note".
-                string name = ProcessActivity.DetachAction("/Name", "/").Substring(1);
+                string name = ProcessActivity.GetString("/Name", "/").Substring(1);
 
                 return PdfByteUtility.CopyMemory(name); 
             }
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // A missing /R reads as 0 here, not as a default rate; 0 is also accepted by the
                 // setter.
-                return activeWindow.AddDatabase("/R", 0);
+                return activeWindow.GetNumber("/R", 0);
             }
             set
             {
@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // A missing /C reads as 0, a value the setter itself rejects, so 0 means "not
                 // set".
-                return activeWindow.JoinAddin("/C", 0);
+                return activeWindow.GetInt("/C", 0);
             }
             set
             {
@@ -348,7 +348,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing /B reads as 0, which the setter rejects, so 0 means "not set".
-                return activeWindow.JoinAddin("/B", 0);
+                return activeWindow.GetInt("/B", 0);
             }
             set
             {
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // Any missing or unrecognised /E value falls through to Raw, so the getter never
                 // fails on an unknown encoding name.
-                string value = activeWindow.DetachAction("/E", "");
+                string value = activeWindow.GetString("/E", "");
 
                 switch (value)
                 {

@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Annotations
 
                 if (bs != null)
                 {
-                    bw = bs.AddDatabase("/W", 1);
+                    bw = bs.GetNumber("/W", 1);
                 }
 
                 return bw;

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				switch (this.ProcessActivity.DetachAction("/Subtype", "/Highlight"))
+				switch (this.ProcessActivity.GetString("/Subtype", "/Highlight"))
 				{
 					case "/Underline":
 						return PdfTextMarkupAnnotationType.Underline;

@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Content
                     }
 
                     if (tag != null && tag.Value == "/Artifact" && properties != null &&
-                        properties.DetachAction("/Type", "") == "/Pagination" && properties.DetachAction("/Subtype", "") == "/BatesN")
+                        properties.GetString("/Type", "") == "/Pagination" && properties.GetString("/Subtype", "") == "/BatesN")
                     {
                         PdfCosString number = properties[PdfNames.Contents] as PdfCosString;
                         batesNumbers.Add(number != null ? number.Value : "");

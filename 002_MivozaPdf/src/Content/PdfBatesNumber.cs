@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Content
 
 					if (batesNs != null)
 					{
-						string privateValue = batesNs.DetachAction("/Private", "");
+						string privateValue = batesNs.GetString("/Private", "");
 						if (privateValue == "/BatesN")
 						{
 							batesNDict[key] = null;
@@ -268,7 +268,7 @@ namespace Mivoza.Pdf.Content
 
 						if (formOrImage != null)
 						{
-							subType = formOrImage.DetachAction("/Subtype", "");
+							subType = formOrImage.GetString("/Subtype", "");
 							// Form XObjects are searched recursively; image XObjects are skipped.
 							if (subType == "/Form")
 							{

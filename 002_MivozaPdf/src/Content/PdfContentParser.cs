@@ -990,7 +990,7 @@ namespace Mivoza.Pdf.Content
 
 			// Each abbreviated key below is moved to its full name only when the full name is
 			// absent. The abbreviation is then removed, so the full name wins if both are present.
-			PdfCosStream image = imageDictionary.EditAction();
+			PdfCosStream image = imageDictionary.ToStream();
 
 			if(image[PdfNames.ColorSpace] == null)
 			{
@@ -1104,9 +1104,9 @@ namespace Mivoza.Pdf.Content
 				else
 				{
 					// Without a filter, the data length can be computed and skipped directly.
-					int imageWidth = image.JoinAddin(PdfNames.Width, 0);
-					int imageHeight = image.JoinAddin(PdfNames.Height, 0);
-					int bitsPerColorComponent = image.JoinAddin(PdfNames.BitsPerComponent, 0);
+					int imageWidth = image.GetKeyValueAsInt(PdfNames.Width, 0);
+					int imageHeight = image.GetKeyValueAsInt(PdfNames.Height, 0);
+					int bitsPerColorComponent = image.GetKeyValueAsInt(PdfNames.BitsPerComponent, 0);
 
 					PdfColorSpace colorSpace;
 					int colorComponentsCount = 1;

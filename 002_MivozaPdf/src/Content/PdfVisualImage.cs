@@ -485,7 +485,7 @@ namespace Mivoza.Pdf.Content
                 short photometricInterpretation = 1;
                 if (_xi[PdfNames.ImageMask] != null)
                 {
-                    var isMask = _xi.SplitStub("/ImageMask", false);
+                    var isMask = _xi.GetBool("/ImageMask", false);
                     photometricInterpretation = (short)(isMask ? 0 : 1);
                 }
                 else
@@ -493,7 +493,7 @@ namespace Mivoza.Pdf.Content
                     var decodeParmsDict = _xi[PdfNames.DecodeParms] as PdfCosDictionary;
                     if (decodeParmsDict != null)
                     {
-                        var blackIs1 = decodeParmsDict.SplitStub("/BlackIs1", false);
+                        var blackIs1 = decodeParmsDict.GetBool("/BlackIs1", false);
                         photometricInterpretation = (short)(blackIs1 ? 0 : 1);
                     }
                 }

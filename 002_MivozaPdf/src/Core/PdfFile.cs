@@ -236,7 +236,7 @@ namespace Mivoza.Pdf.Core
 				double cropBoxTop = pageBox.GetElementAsNumber(1);
 				double cropBoxRight = pageBox.GetElementAsNumber(2);
 				double cropBoxBottom = pageBox.GetElementAsNumber(3);
-				int rotate = dictionary.JoinAddin(PdfNames.Rotate, 0);
+				int rotate = dictionary.GetKeyValueAsInt(PdfNames.Rotate, 0);
 				PdfPoint topLeft = PdfPageUtility.DisconnectWindow(new PdfPoint(clipRectangle.Left, clipRectangle.Top), cropBoxLeft, cropBoxTop, cropBoxRight, cropBoxBottom, rotate);
 				PdfPoint bottomRight = PdfPageUtility.DisconnectWindow(new PdfPoint(clipRectangle.Left + clipRectangle.Width, clipRectangle.Top + clipRectangle.Height), cropBoxLeft, cropBoxTop, cropBoxRight, cropBoxBottom, rotate);
 				PdfStandardRectangle clipBox = new PdfStandardRectangle(topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y);
@@ -735,7 +735,7 @@ namespace Mivoza.Pdf.Core
 					}
 				}
 				// The catalog is marked as unchanged after loading.
-				parser.Catalog.FindMenu = false;
+				parser.Catalog.IsModified = false;
 			}
 			return xrefOffset;
 		}
@@ -754,7 +754,7 @@ namespace Mivoza.Pdf.Core
 
 		private void WriteHeader(Stream stream)
 		{
-			string text = catalog.DetachAction("/Version", "/1.4");
+			string text = catalog.GetString("/Version", "/1.4");
 			// The stored version is a name such as "/1.4". The leading slash is dropped before it
 			// is written into the header.
 			text = text.Substring(1);
@@ -1226,7 +1226,7 @@ namespace Mivoza.Pdf.Core
 				// the start of the object data, not to the start of the whole stream.
 				header.AppendFormat("{0} {1} ", objects[i].Number, data.Position);
 				PdfCosDictionaryContainer container = objects[i] as PdfCosDictionaryContainer;
-				container.IncreaseProject(dataOutput, 0L);
+				container.WriteDictionary(dataOutput, 0L);
 				// A negative offset marks an entry stored in an object stream: its magnitude is
 				// (stream number << 8) + index, so stream 40 with index 3 gives -(40*256+3) =
 				// -10243. CreateXrefStream decodes this back into a type 2 entry.

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Destinations
 			if (dictionary != null)
 			{
 				this.cosNames = new PdfCosArray();
-				foreach (KeyValuePair<PdfCosName, PdfCosObject> item in dictionary.HideOptions)
+				foreach (KeyValuePair<PdfCosName, PdfCosObject> item in dictionary.Items)
 				{
 					this.cosNames.Add(new PdfCosString(item.Key.Value));
 					this.cosNames.Add(item.Value);

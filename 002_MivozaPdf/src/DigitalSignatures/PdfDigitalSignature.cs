@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             this.dictionaryWrapper = new PdfSignatureDictionary(dictionaryCos);
             // The menu lookup of the wrapper is turned off for signature dictionaries.
-            this.dictionaryWrapper.FindMenu = false;
+            this.dictionaryWrapper.IsModified = false;
         }
 
         internal PdfSignatureDictionary DictionaryWrapper

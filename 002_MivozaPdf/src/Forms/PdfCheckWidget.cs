@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Forms
 		{
 			get
 			{
-				return base.ProcessActivity.DetachAction( "/AS", "/Off" );
+				return base.ProcessActivity.GetString( "/AS", "/Off" );
 			}
 			set
 			{
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Forms
 					
 					// /V on the widget dictionary is rewritten only if it is already present, so
 					// it stays in step with /AS without being added.
-					if ( base.ProcessActivity.DetachAction( "/V", "" ) != "" )
+					if ( base.ProcessActivity.GetString( "/V", "" ) != "" )
 						base.ProcessActivity[PdfNames.V] = new PdfCosName( value );
 					
 				}
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Forms
 				if ( characteristics != null )
 				{
 					
-					string caption = characteristics.DetachAction( "/CA", "" );
+					string caption = characteristics.GetString( "/CA", "" );
 					
 					switch ( caption )
 					{
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Forms
 							
 							PdfCosObject stream = normalStates[oldStateName];
 							
-							normalStates.CopyEmulator( oldStateName );
+							normalStates.RemoveKey( oldStateName );
 							
 							// If there was no stream under the old name, this stores a null entry
 							// under the new name.
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Forms
 				
 				// A widget dictionary with no /T is a kid of the field, so the value is written on
 				// its parent field dictionary.
-				if ( fieldDictionary.DetachAction( "/T", "" ) == "" )
+				if ( fieldDictionary.GetString( "/T", "" ) == "" )
 					fieldDictionary = fieldDictionary[PdfNames.Parent] as PdfCosDictionary;
 				
 				
@@ -414,7 +414,7 @@ namespace Mivoza.Pdf.Forms
 							
 							// /V is cleared only if it still names this widget's state, so a value
 							// held by another widget is kept.
-							if ( fieldDictionary.DetachAction( "/V", "" ) == widget.EnableActivity )
+							if ( fieldDictionary.GetString( "/V", "" ) == widget.EnableActivity )
 								fieldDictionary[PdfNames.V] = PdfNames.Off;
 							
 							widget.EnableActivity = "/Off";
@@ -647,10 +647,10 @@ namespace Mivoza.Pdf.Forms
 				if ( existingStates != null )
 				{
 					
-					existingStates.CopyEmulator( stateName );
+					existingStates.RemoveKey( stateName );
 					
 					if ( existingStates.Count == 0 )
-						existingAppearances.CopyEmulator( appearanceType );
+						existingAppearances.RemoveKey( appearanceType );
 					
 				}
 			}
@@ -688,8 +688,8 @@ namespace Mivoza.Pdf.Forms
 							{
 								
 								uncheckedNormalAppearance = new PdfAnnotationAppearance( normalStream );
-								// Streams loaded from the file are marked with FindMenu false.
-								uncheckedNormalAppearance.ContentStreamContainer.FindMenu = false;
+								// Streams loaded from the file are marked with IsModified false.
+								uncheckedNormalAppearance.ContentStreamContainer.IsModified = false;
 								
 							}
 						}
@@ -702,7 +702,7 @@ namespace Mivoza.Pdf.Forms
 							{
 								
 								appearance = new PdfAnnotationAppearance( normalStream );
-								appearance.ContentStreamContainer.FindMenu = false;
+								appearance.ContentStreamContainer.IsModified = false;
 								
 							}
 						}
@@ -733,7 +733,7 @@ namespace Mivoza.Pdf.Forms
 								{
 									
 									uncheckedRolloverAppearance = new PdfAnnotationAppearance( rolloverStream );
-									uncheckedRolloverAppearance.ContentStreamContainer.FindMenu = false;
+									uncheckedRolloverAppearance.ContentStreamContainer.IsModified = false;
 									
 								}
 							}
@@ -746,7 +746,7 @@ namespace Mivoza.Pdf.Forms
 								{
 									
 									checkedRolloverAppearance = new PdfAnnotationAppearance( rolloverStream );
-									checkedRolloverAppearance.ContentStreamContainer.FindMenu = false;
+									checkedRolloverAppearance.ContentStreamContainer.IsModified = false;
 									
 								}
 							}
@@ -776,7 +776,7 @@ namespace Mivoza.Pdf.Forms
 									{
 										
 										uncheckedDownAppearance = new PdfAnnotationAppearance( downStream );
-										uncheckedDownAppearance.ContentStreamContainer.FindMenu = false;
+										uncheckedDownAppearance.ContentStreamContainer.IsModified = false;
 										
 									}
 								}
@@ -789,7 +789,7 @@ namespace Mivoza.Pdf.Forms
 									{
 										
 										checkedDownAppearance = new PdfAnnotationAppearance( downStream );
-										checkedDownAppearance.ContentStreamContainer.FindMenu = false;
+										checkedDownAppearance.ContentStreamContainer.IsModified = false;
 										
 									}
 								}

@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Forms
 				// with no /Parent.
 				while (true)
 				{
-					string fieldName = dict.DetachAction("/T", "");
+					string fieldName = dict.GetString("/T", "");
 
 					if (fieldName == "" && !isEmpty)
 					{
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Forms
 		{
 			get
 			{
-				return fieldDictionary.JoinAddin("/Ff", 0);
+				return fieldDictionary.GetInt("/Ff", 0);
 			}
 
 			set
@@ -322,7 +322,7 @@ namespace Mivoza.Pdf.Forms
 		{
 			get
 			{
-				return fieldDictionary.DetachAction("/TU", null);
+				return fieldDictionary.GetString("/TU", null);
 			}
 
 			set
@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.Forms
 		{
 			get
 			{
-				return fieldDictionary.DetachAction("/TM", null);
+				return fieldDictionary.GetString("/TM", null);
 			}
 
 			set
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Forms
 		protected virtual object GetFieldValue()
 		{
 			// A missing /V reads as an empty string, never null.
-			return fieldDictionary.DetachAction("/V", "");
+			return fieldDictionary.GetString("/V", "");
 		}
 
 		/// <summary>
@@ -566,7 +566,7 @@ namespace Mivoza.Pdf.Forms
 		/// <returns></returns>
 		protected virtual object GetFieldDefaultValue()
 		{
-			return fieldDictionary.DetachAction("/DV", "");
+			return fieldDictionary.GetString("/DV", "");
 		}
 
 		/// <summary>
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.Forms
 		internal void LoadFieldWidgets()
 		{
 			// map widgets if any.
-			if (fieldDictionary.DetachAction("/Subtype", "") == "/Widget")
+			if (fieldDictionary.GetString("/Subtype", "") == "/Widget")
 			{
 				int i = -1;
 
@@ -644,7 +644,7 @@ namespace Mivoza.Pdf.Forms
 		{
 			string subType;
 
-			subType = fieldDictionary.DetachAction("/Subtype", "");
+			subType = fieldDictionary.GetString("/Subtype", "");
 
 			PdfFieldWidget widget;
 

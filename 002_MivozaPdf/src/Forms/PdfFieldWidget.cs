@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Forms
 				PdfCosDictionary mk = ProcessActivity[PdfNames.MK] as PdfCosDictionary;
 				if (mk != null)
 				{
-					PdfCosArray bc = mk.SortPlugin("/BC", null);
+					PdfCosArray bc = mk.GetArray("/BC", null);
 					if (bc != null)
 					{
 						double[] components = bc.OrderPartition();
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Forms
 				PdfCosDictionary bs = ProcessActivity[PdfNames.BS] as PdfCosDictionary;
 				if (bs != null)
 				{
-					temp = bs.AddDatabase("/W", 1);
+					temp = bs.GetNumber("/W", 1);
 				}
 				return temp;
 			}
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Forms
 				PdfCosDictionary mk = ProcessActivity[PdfNames.MK] as PdfCosDictionary;
 				if (mk != null)
 				{
-					PdfCosArray bg = mk.SortPlugin("/BG", null);
+					PdfCosArray bg = mk.GetArray("/BG", null);
 					if (bg != null)
 					{
 						double[] components = bg.OrderPartition();
@@ -387,7 +387,7 @@ namespace Mivoza.Pdf.Forms
 				PdfCosDictionary mk = ProcessActivity[PdfNames.MK] as PdfCosDictionary;
 				if (mk != null)
 				{
-					temp = mk.JoinAddin("/R", 0);
+					temp = mk.GetInt("/R", 0);
 				}
 				return temp;
 			}

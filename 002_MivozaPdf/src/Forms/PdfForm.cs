@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                return this.acroForm.SplitStub("/NeedAppearances", false);
+                return this.acroForm.GetBool("/NeedAppearances", false);
             }
             set
             {
@@ -240,11 +240,11 @@ namespace Mivoza.Pdf.Forms
                 {
                     // look for existing field name, if there is - reuse existing field dictionary.
                     bool foundIntermediateFieldName = false;
-                    string partialFieldName = fieldDictionaries[i].DetachAction("/T", "");
+                    string partialFieldName = fieldDictionaries[i].GetString("/T", "");
                     for (int j = 0; j < kids.Length; j++)
                     {
                         PdfCosDictionary kidFieldDictionary = kids[j] as PdfCosDictionary;
-                        string kidPartialFieldName = kidFieldDictionary.DetachAction("/T", "");
+                        string kidPartialFieldName = kidFieldDictionary.GetString("/T", "");
 
                         if (kidPartialFieldName == partialFieldName)
                         {
@@ -378,7 +378,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     // add AcroForm dictionary as a parent, all top level kids must have parent.
                     kid[PdfNames.Parent] = this.acroForm;
-                    kid.FindMenu = false;
+                    kid.IsModified = false;
                 }
             }
 
@@ -463,7 +463,7 @@ namespace Mivoza.Pdf.Forms
                 PdfCosDictionary field = fields[i] as PdfCosDictionary;
                 if (field != null && !visitedKids.ContainsKey(field))
                 {
-                    field.FindMenu = hidden;
+                    field.IsModified = hidden;
                     // Marked before descending, so a kid that refers back to an ancestor is
                     // skipped.
                     visitedKids[field] = true;
@@ -480,13 +480,13 @@ namespace Mivoza.Pdf.Forms
                     // entries are not touched.
                     if (ap != null)
                     {
-                        ap.CheckView(hidden);
+                        ap.SetModified(hidden);
 
                         PdfCosDictionary normal = ap[PdfNames.N] as PdfCosDictionary;
                         if (normal != null)
                         {
-                            normal.FindMenu = hidden;
-                            normal.CheckView(hidden);
+                            normal.IsModified = hidden;
+                            normal.SetModified(hidden);
                         }
                     }
                 }
@@ -828,8 +828,8 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         private void ExportXfdfField(XmlWriter writer, PdfCosDictionary kid)
         {
-            string fieldName = kid.DetachAction("/T", "");
-            string fieldValue = kid.DetachAction("/V", "");
+            string fieldName = kid.GetString("/T", "");
+            string fieldValue = kid.GetString("/V", "");
 
             PdfCosArray kidKids = kid[PdfNames.Kids] as PdfCosArray;
             // A nameless node is still written when it has kids, with an empty name attribute; a
@@ -902,8 +902,8 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         private void ExportXmlField(XmlWriter writer, PdfCosDictionary kid)
         {
-            string fieldName = kid.DetachAction("/T", "");
-            string fieldValue = kid.DetachAction("/V", "");
+            string fieldName = kid.GetString("/T", "");
+            string fieldValue = kid.GetString("/V", "");
 
             PdfCosArray kidKids = kid[PdfNames.Kids] as PdfCosArray;
             // Unlike the XFDF export, a node without a name is dropped with its whole subtree.

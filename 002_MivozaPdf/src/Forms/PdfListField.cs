@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.Forms
         {
             // The stored value is read before the items are built, so the matching item can be
             // preselected while loading.
-            string val = FieldDictionary.DetachAction("/V", null);
+            string val = FieldDictionary.GetString("/V", null);
 
             // Bit 18 is the same edit flag that Editable exposes.
             edit = (FieldFlags & (1 << 18)) == (1 << 18);

@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     // The stored /TP number is cast straight to the enum without checking its
                     // range. A missing /MK or /TP reads as NoIcon.
-                    result = (PdfPushButtonIconLayout)characteristicDictionary.JoinAddin(PdfNames.TP, 0);
+                    result = (PdfPushButtonIconLayout)characteristicDictionary.GetKeyValueAsInt(PdfNames.TP, 0);
                 }
 
                 return result;
@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Forms
             get
             {
                 // A missing /Q reads as 1.
-                return (PdfStringHorizontalAlign)this.ProcessActivity.JoinAddin(PdfNames.Q, 1);
+                return (PdfStringHorizontalAlign)this.ProcessActivity.GetKeyValueAsInt(PdfNames.Q, 1);
             }
 
             set

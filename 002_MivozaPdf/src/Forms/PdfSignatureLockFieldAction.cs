@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Forms
 
                 // A missing /Action is read as /All, and any value other than /All, /Exclude or
                 // /Include also maps to All.
-                string actionValue = cosDictionary.DetachAction("/Action", "/All");
+                string actionValue = cosDictionary.GetString("/Action", "/All");
 
                 if (actionValue == "/All")
                     signatureLockType = PdfSignatureLockType.All;

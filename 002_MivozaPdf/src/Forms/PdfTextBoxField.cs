@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Forms
         public string Text
         {
             // A missing /V reads as null rather than an empty string.
-            get { return FieldDictionary.DetachAction("/V", null); }
+            get { return FieldDictionary.GetString("/V", null); }
 
             set { SetFieldValue(value); }
         }
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                return FieldDictionary.DetachAction("/DV", null);
+                return FieldDictionary.GetString("/DV", null);
             }
             set
             {
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         public int MaxLength
         {
-            get { return FieldDictionary.JoinAddin("/MaxLen", 0); }
+            get { return FieldDictionary.GetInt("/MaxLen", 0); }
             set
             {
                 // /MaxLen is written only when the value changes, so setting 0 on a field without

@@ -40,10 +40,10 @@ namespace Mivoza.Pdf.Forms
             get
             {
                 PdfCosDictionary parent = CosDictionary[PdfNames.Parent] as PdfCosDictionary;
-                int q = CosDictionary.JoinAddin(PdfNames.Q, -1);
+                int q = CosDictionary.GetKeyValueAsInt(PdfNames.Q, -1);
                 while (q == -1 && parent != null)
                 {
-                    q = parent.JoinAddin(PdfNames.Q, -1);
+                    q = parent.GetKeyValueAsInt(PdfNames.Q, -1);
                     parent = parent[PdfNames.Parent] as PdfCosDictionary;
                 }
 
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Forms
                 if (ttf != null)
                 {
                     // Despite its name, this flag is true when some character is above 255, which
-                    // sends the text to the font returned by UnregisterQueue.
+                    // sends the text to the font returned by GetBytes.
                     bool textContainsOnlyBasePlaneCharacters = false;
 
                     for (int i = 0; i < value.Length; i++)

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/Width", 0);
+                return ShowFunction.GetInt(@"/Width", 0);
             }
             set
             {
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/Height", 0);
+                return ShowFunction.GetInt(@"/Height", 0);
             }
             set
             {
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/Width", 0);
+                return ShowFunction.GetInt(@"/Width", 0);
             }
             set
             {
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/Height", 0);
+                return ShowFunction.GetInt(@"/Height", 0);
             }
             set
             {
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/Width", 0);
+                return ShowFunction.GetInt(@"/Width", 0);
             }
             set
             {
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/Height", 0);
+                return ShowFunction.GetInt(@"/Height", 0);
             }
             set
             {

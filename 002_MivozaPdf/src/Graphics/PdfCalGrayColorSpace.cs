@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 PdfCosDictionary dic = this.CosArray[1] as PdfCosDictionary;
                 // Falls back to 1.0 when the dictionary has no Gamma entry.
-                return dic.AddDatabase("/Gamma", 1.0);
+                return dic.GetNumber("/Gamma", 1.0);
             }
             set
             {

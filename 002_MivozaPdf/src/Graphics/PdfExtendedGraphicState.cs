@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// /OP and /op are distinct case-sensitive keys for stroke and fill; both read as false
 			// when absent.
-			get { return dictionary.SplitStub("/OP", false); }
+			get { return dictionary.GetBool("/OP", false); }
 			set
 			{
 				dictionary[PdfNames.OP] = new PdfCosBoolean(value);
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public bool FillOverprint
 		{
-			get { return dictionary.SplitStub("/op", false); }
+			get { return dictionary.GetBool("/op", false); }
 			set
 			{
 				dictionary[PdfNames.op] = new PdfCosBoolean(value);
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public int OverprintMode
 		{
-			get { return dictionary.JoinAddin("/OPM", 0); }
+			get { return dictionary.GetInt("/OPM", 0); }
 			set
 			{
 				dictionary[PdfNames.OPM] = new PdfCosNumber(value);
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfBlendMode blendMode = PdfBlendMode.None;
 
 				// A missing /BM, or any name not listed below, reads back as None.
-				string cosValue = dictionary.DetachAction("/BM", "/None");
+				string cosValue = dictionary.GetString("/BM", "/None");
 
 				if (cosValue == "/Normal")
 					blendMode = PdfBlendMode.Normal;
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Graphics
 			// Reads /CA with a default of 1, so an absent entry reports full opacity. Setting -1
 			// removes the entry instead of storing it; any other value outside 0..1 is clamped, so
 			// -0.5 stores 0 and 1.5 stores 1.
-			get { return dictionary.AddDatabase("/CA", 1); }
+			get { return dictionary.GetNumber("/CA", 1); }
 			set 
 			{
 				if (value == -1)
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// Same rules as StrokeAlpha but for the lowercase /ca key, which is a separate entry
 			// from /CA.
-			get { return dictionary.AddDatabase("/ca", 1); }
+			get { return dictionary.GetNumber("/ca", 1); }
 			set 
 			{
 				if (value == -1)

@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Graphics
         internal string LoadRegistry
         {
             // Needs TestSymbol to be set. A dictionary without /BaseFont yields an empty string.
-            get { return fontDictionary.DetachAction("/BaseFont", ""); }
+            get { return fontDictionary.GetString("/BaseFont", ""); }
         }
 
         internal virtual double BuildOutline
@@ -425,8 +425,8 @@ namespace Mivoza.Pdf.Graphics
         internal static PdfFont UncheckConfig(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary fontDictionary)
         {
             PdfFont result = null;
-            var str1 = fontDictionary.DetachAction("/Subtype", "");
-            var str2 = fontDictionary.DetachAction("/BaseFont", "");
+            var str1 = fontDictionary.GetString("/Subtype", "");
+            var str2 = fontDictionary.GetString("/BaseFont", "");
             switch (str1)
             {
                 case "/Type1":
@@ -463,13 +463,13 @@ namespace Mivoza.Pdf.Graphics
                         result = new global::Mivoza.Pdf.Pcl.CjkStandardFont(fontDictionary);
                         break;
                     }
-                    var array = fontDictionary.SortPlugin("/DescendantFonts", null);
+                    var array = fontDictionary.GetArray("/DescendantFonts", null);
                     if (array != null)
                     {
                         // Assumes the first descendant entry is a dictionary. Any other entry
                         // makes dict null and the next line throws.
                         var dict = array[0] as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary;
-                        str1 = dict.DetachAction("/Subtype", "");
+                        str1 = dict.GetString("/Subtype", "");
                         if (str1 == "/CIDFontType2")
                         {
                             result = new global::Mivoza.Pdf.Graphics.PdfTrueTypeFont(fontDictionary, false);

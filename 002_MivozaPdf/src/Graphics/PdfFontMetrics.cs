@@ -161,13 +161,13 @@ namespace Mivoza.Pdf.Graphics
                 return null;
             }
 
-            string subtype = fontDictionary.DetachAction("/Subtype", "");
-            string baseFont = fontDictionary.DetachAction("/BaseFont", "");
+            string subtype = fontDictionary.GetString("/Subtype", "");
+            string baseFont = fontDictionary.GetString("/BaseFont", "");
             PdfCosDictionary widthSource = fontDictionary;
 
             if (subtype == "/Type0")
             {
-                PdfCosArray descendants = fontDictionary.SortPlugin("/DescendantFonts", null);
+                PdfCosArray descendants = fontDictionary.GetArray("/DescendantFonts", null);
                 widthSource = descendants != null && descendants.Length > 0 ? descendants[0] as PdfCosDictionary : null;
                 if (widthSource == null)
                 {
@@ -187,32 +187,32 @@ namespace Mivoza.Pdf.Graphics
             }
             else
             {
-                PdfCosArray bbox = descriptor != null ? descriptor.SortPlugin("/FontBBox", null) : null;
+                PdfCosArray bbox = descriptor != null ? descriptor.GetArray("/FontBBox", null) : null;
                 metrics = new PdfFontMetrics(baseFont.Length > 0 ? baseFont.Substring(1) : "",
-                    descriptor != null ? descriptor.AddDatabase("/Ascent", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/Descent", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/Leading", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/CapHeight", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/XHeight", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/StemV", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/StemH", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/AvgWidth", 0) : 0,
-                    descriptor != null ? descriptor.AddDatabase("/MaxWidth", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/Ascent", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/Descent", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/Leading", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/CapHeight", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/XHeight", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/StemV", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/StemH", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/AvgWidth", 0) : 0,
+                    descriptor != null ? descriptor.GetNumber("/MaxWidth", 0) : 0,
                     bbox != null ? bbox.OrderPartition() : null);
-                metrics.missingWidth = descriptor != null ? descriptor.AddDatabase("/MissingWidth", 0) : 0;
+                metrics.missingWidth = descriptor != null ? descriptor.GetNumber("/MissingWidth", 0) : 0;
             }
 
             if (subtype == "/Type0")
             {
                 metrics.LoadCidWidths(widthSource);
             }
-            else if (widthSource.SortPlugin("/Widths", null) != null)
+            else if (widthSource.GetArray("/Widths", null) != null)
             {
-                metrics.firstCode = widthSource.JoinAddin("/FirstChar", 0);
-                metrics.widths = widthSource.SortPlugin("/Widths", null).OrderPartition();
+                metrics.firstCode = widthSource.GetInt("/FirstChar", 0);
+                metrics.widths = widthSource.GetArray("/Widths", null).OrderPartition();
 
                 // Type 3 glyph widths are in glyph space; the font matrix scales them to text space.
-                PdfCosArray fontMatrix = widthSource.SortPlugin("/FontMatrix", null);
+                PdfCosArray fontMatrix = widthSource.GetArray("/FontMatrix", null);
                 if (subtype == "/Type3" && fontMatrix != null && fontMatrix.Length > 0)
                 {
                     double scale = fontMatrix.GetElementAsNumber(0) * 1000;
@@ -257,8 +257,8 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void LoadCidWidths(PdfCosDictionary cidFont)
         {
-            missingWidth = cidFont.AddDatabase("/DW", 1000);
-            PdfCosArray w = cidFont.SortPlugin("/W", null);
+            missingWidth = cidFont.GetNumber("/DW", 1000);
+            PdfCosArray w = cidFont.GetArray("/W", null);
             if (w == null)
             {
                 return;

@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
             // With neither pen nor brush, nothing is written, not even the path.
             if (pen != null || brush != null)
             {
-                // Both are passed to DetachAction even when one is null. The pen and brush cases
+                // Both are passed to GetString even when one is null. The pen and brush cases
                 // both go through it before the shape is built.
                 ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
@@ -973,8 +973,8 @@ namespace Mivoza.Pdf.Graphics
 
             // Mask width and height are read from its stream dictionary and default to 0 when
             // missing.
-            double maskWidth = maskStream.AddDatabase("/Width", 0.0);
-            double maskHeight = maskStream.AddDatabase("/Height", 0.0);
+            double maskWidth = maskStream.GetNumber("/Width", 0.0);
+            double maskHeight = maskStream.GetNumber("/Height", 0.0);
 
             PdfSize imageBbox = new PdfSize(width, height);
 

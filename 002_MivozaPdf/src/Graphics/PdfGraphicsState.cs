@@ -689,7 +689,7 @@ namespace Mivoza.Pdf.Graphics
 			string fontName = "";
 			if(fontDictionary != null)
 			{
-				fontName = fontDictionary.DetachAction("/BaseFont", "");
+				fontName = fontDictionary.GetString("/BaseFont", "");
 				// Text before a '+' is treated as a prefix and dropped, along with the '+'. For
 				// example "/ABCDEF+Arial" gives "Arial". Without a '+', a leading '/' is removed,
 				// so "/Arial" gives "Arial".

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // When there is no alternate, one is chosen from /N. Any N other than 1, 3 or 4
                 // leaves no alternate, and the conversions below then fail.
-                var N = iccProfile.JoinAddin("/N", 0);
+                var N = iccProfile.GetInt("/N", 0);
                 switch (N)
                 {
                     case 1:
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 var icc = this.CleanIcon[1] as PdfCosStream;
                 // Returns 0 when the stream has no /N.
-                return icc.JoinAddin("/N", 0);
+                return icc.GetInt("/N", 0);
             }
             set
             {

@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Rotate defaults to 0; any value other than the multiples of 90 listed falls through
             // to the unrotated case.
-            int rotate = input.JoinAddin("/Rotate", 0);
+            int rotate = input.GetInt("/Rotate", 0);
 
             switch (rotate)
             {
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
         public override double Width
         {
             // Returns 0 when the size entry is missing.
-            get { return ContentStreamContainer.AddDatabase("/XFSPDF:SourceWidth", 0); }
+            get { return ContentStreamContainer.GetNumber("/XFSPDF:SourceWidth", 0); }
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace Mivoza.Pdf.Graphics
         /// </value>
         public override double Height
         {
-            get { return ContentStreamContainer.AddDatabase("/XFSPDF:SourceHeight", 0); }
+            get { return ContentStreamContainer.GetNumber("/XFSPDF:SourceHeight", 0); }
         }
         #endregion
     }

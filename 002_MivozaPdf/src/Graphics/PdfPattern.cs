@@ -22,14 +22,14 @@ namespace Mivoza.Pdf.Graphics
         {
             PdfPattern pdfPattern = null;
             // A missing PatternType reads as 0, and an unknown type returns null.
-            Int32 patternType = cosPatternDictionary.JoinAddin(PdfNames.PatternType, 0);
+            Int32 patternType = cosPatternDictionary.GetKeyValueAsInt(PdfNames.PatternType, 0);
             switch (patternType)
             {
                 case 1 :
                         // Type 1 is a tiling pattern, so the dictionary is treated as a stream and
                         // wrapped as a form XObject.
                         PdfFormXObject patternContainer = new PdfFormXObject(cosPatternDictionary as PdfCosStream);
-                        Int32 paintType = cosPatternDictionary.JoinAddin(PdfNames.PaintType, 0);
+                        Int32 paintType = cosPatternDictionary.GetKeyValueAsInt(PdfNames.PaintType, 0);
                         switch (paintType)
                         {
                             // The 1x1 size is only a placeholder; the loaded container replaces
@@ -98,13 +98,13 @@ namespace Mivoza.Pdf.Graphics
         {
             // Returns 0 when the entry is missing.
             get 
-            { return patternContainer.ContentStreamContainer.AddDatabase("/XStep", 0.0); }
+            { return patternContainer.ContentStreamContainer.GetNumber("/XStep", 0.0); }
             set { patternContainer.ContentStreamContainer[PdfNames.XStep] = new PdfCosNumber(value); }
         }
         public Double YStep
         {
             get 
-            { return patternContainer.ContentStreamContainer.AddDatabase("/YStep", 0.0); }
+            { return patternContainer.ContentStreamContainer.GetNumber("/YStep", 0.0); }
             set { patternContainer.ContentStreamContainer[PdfNames.YStep] = new PdfCosNumber(value); }
         }
 

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.JoinAddin("/Width");
+                return this.ShowFunction.GetIntOrZero("/Width");
             }
             set
             {
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.JoinAddin("/Height");
+                return this.ShowFunction.GetIntOrZero("/Height");
 
             }
             set

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.JoinAddin("/Width");
+                return this.ShowFunction.GetIntOrZero("/Width");
             }
             // Setting a size writes straight into the image dictionary; values of zero or less
             // throw before anything is written.
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.JoinAddin("/Height");
+                return this.ShowFunction.GetIntOrZero("/Height");
 
             }
             set

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Graphics
         {
             TestSymbol = pdfCosDictionary;
 
-            string baseFont = pdfCosDictionary.DetachAction("/BaseFont", null);
+            string baseFont = pdfCosDictionary.GetString("/BaseFont", null);
             if (baseFont == "/Helvetica")
             {
                 fontFace = PdfStandardFontFace.Helvetica;

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
                 }
                 else
                 {
-				    this.fontName = fontDictionary.DetachAction("/BaseFont", "/").Substring(1);
+				    this.fontName = fontDictionary.GetString("/BaseFont", "/").Substring(1);
     				int plusIndex = this.fontName.IndexOf("+");
     				if (plusIndex != -1)
     				{
@@ -169,12 +169,12 @@ namespace Mivoza.Pdf.Graphics
 					this.fontProgram.EnableClient = this.subset;
 					if (!this.subset)
 					{
-						string baseFont = this.TestSymbol.DetachAction("/BaseFont", "");
+						string baseFont = this.TestSymbol.GetString("/BaseFont", "");
 						int plusIndex = baseFont.IndexOf("+");
 						if (plusIndex >= 0)
 						{
 							// The slash is added back only when a tag was removed, because
-							// DetachAction returns the name with its slash.
+							// GetString returns the name with its slash.
 							baseFont = "/" + baseFont.Substring(plusIndex + 1);
 						}
 						this.TestSymbol[PdfNames.BaseFont] = new PdfCosName(baseFont);
@@ -205,10 +205,10 @@ namespace Mivoza.Pdf.Graphics
 					PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
 					descriptor = cidFont[PdfNames.FontDescriptor] as PdfCosDictionary;
 				}
-				height = descriptor.AddDatabase("/Ascent", -1.0);
+				height = descriptor.GetNumber("/Ascent", -1.0);
 				if (height < 0.0)
 				{
-					height = descriptor.AddDatabase("/CapHeight", -1.0);
+					height = descriptor.GetNumber("/CapHeight", -1.0);
 					if (height < 0.0)
 					{
 						height = 750.0;
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// A /Subtype of /TrueType marks a simple single-byte font. Any other value is
 				// treated as composite, with two-byte glyph codes.
-				return this.TestSymbol.DetachAction("/Subtype", "") == "/TrueType";
+				return this.TestSymbol.GetString("/Subtype", "") == "/TrueType";
 			}
 		}
 
@@ -287,21 +287,21 @@ namespace Mivoza.Pdf.Graphics
 			}
 			if (descriptor != null)
 			{
-				string metricsName = PdfByteUtility.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
+				string metricsName = PdfByteUtility.CopyMemory(descriptor.GetString("/FontName", "/").Substring(1));
 				PdfCosArray bbox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (bbox == null)
 				{
 					bbox = new PdfCosArray(new double[4]);
 				}
-				double ascent = descriptor.AddDatabase("/Ascent", 0.0);
-				double descent = descriptor.AddDatabase("/Descent", 0.0);
-				double leading = descriptor.AddDatabase("/Leading", 0.0);
-				double capHeight = descriptor.AddDatabase("/CapHeight", 0.0);
-				double xHeight = descriptor.AddDatabase("/XHeight", 0.0);
-				double stemV = descriptor.AddDatabase("/StemV", 0.0);
-				double stemH = descriptor.AddDatabase("/StemH", 0.0);
-				double avgWidth = descriptor.AddDatabase("/AvgWidth", 0.0);
-				double maxWidth = descriptor.AddDatabase("/MaxWidth", 0.0);
+				double ascent = descriptor.GetNumber("/Ascent", 0.0);
+				double descent = descriptor.GetNumber("/Descent", 0.0);
+				double leading = descriptor.GetNumber("/Leading", 0.0);
+				double capHeight = descriptor.GetNumber("/CapHeight", 0.0);
+				double xHeight = descriptor.GetNumber("/XHeight", 0.0);
+				double stemV = descriptor.GetNumber("/StemV", 0.0);
+				double stemH = descriptor.GetNumber("/StemH", 0.0);
+				double avgWidth = descriptor.GetNumber("/AvgWidth", 0.0);
+				double maxWidth = descriptor.GetNumber("/MaxWidth", 0.0);
 				this.fontMetrics = new PdfFontMetrics(metricsName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, bbox.OrderPartition());
 			}
 		}
@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Graphics
 				// /Widths from a simple font become one single-code triple per entry, starting at
 				// /FirstChar. For example, /FirstChar 32 with [250 333] gives 32,32,250 and
 				// 33,33,333.
-				int charCode = this.TestSymbol.JoinAddin("/FirstChar", 0);
+				int charCode = this.TestSymbol.GetInt("/FirstChar", 0);
 				for (int index = 0; index < widths.Length; index++)
 				{
 					double width = widths.GetElementAsNumber(index);

@@ -20,8 +20,8 @@ namespace Mivoza.Pdf.Graphics
 			if (widthsArray != null)
 			{
 				double[] widthValues = widthsArray.OrderPartition();
-				int firstChar = dictionary.JoinAddin("/FirstChar", 0);
-				int lastChar = dictionary.JoinAddin("/LastChar", 255);
+				int firstChar = dictionary.GetInt("/FirstChar", 0);
+				int lastChar = dictionary.GetInt("/LastChar", 255);
 				charWidths = new double[256];
 				// Codes below 0 or above 255 are dropped. Example: FirstChar 32 maps width index 0
 				// to code 32.
@@ -115,22 +115,22 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// Drops the leading slash of the name; a missing entry gives "/" and so an empty
 				// name.
-				string fontName = PdfByteUtility.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
+				string fontName = PdfByteUtility.CopyMemory(descriptor.GetString("/FontName", "/").Substring(1));
 				PdfCosArray fontBBox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (fontBBox == null)
 				{
 					// A missing FontBBox becomes all zeros so the metrics always get four values.
 					fontBBox = new PdfCosArray(new double[4]);
 				}
-				double ascent = descriptor.AddDatabase("/Ascent", 0.0);
-				double descent = descriptor.AddDatabase("/Descent", 0.0);
-				double leading = descriptor.AddDatabase("/Leading", 0.0);
-				double capHeight = descriptor.AddDatabase("/CapHeight", 0.0);
-				double xHeight = descriptor.AddDatabase("/XHeight", 0.0);
-				double stemV = descriptor.AddDatabase("/StemV", 0.0);
-				double stemH = descriptor.AddDatabase("/StemH", 0.0);
-				double avgWidth = descriptor.AddDatabase("/AvgWidth", 0.0);
-				double maxWidth = descriptor.AddDatabase("/MaxWidth", 0.0);
+				double ascent = descriptor.GetNumber("/Ascent", 0.0);
+				double descent = descriptor.GetNumber("/Descent", 0.0);
+				double leading = descriptor.GetNumber("/Leading", 0.0);
+				double capHeight = descriptor.GetNumber("/CapHeight", 0.0);
+				double xHeight = descriptor.GetNumber("/XHeight", 0.0);
+				double stemV = descriptor.GetNumber("/StemV", 0.0);
+				double stemH = descriptor.GetNumber("/StemH", 0.0);
+				double avgWidth = descriptor.GetNumber("/AvgWidth", 0.0);
+				double maxWidth = descriptor.GetNumber("/MaxWidth", 0.0);
 				fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.OrderPartition());
 			}
 		}
@@ -142,10 +142,10 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosDictionary descriptor = TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
 				// Falls back from CapHeight to Ascent to 750 units. Example: size 12 and CapHeight
 				// 700 give 8.4.
-				height = descriptor != null ? descriptor.AddDatabase("/CapHeight", -1.0) : -1.0;
+				height = descriptor != null ? descriptor.GetNumber("/CapHeight", -1.0) : -1.0;
 				if (height < 0.0)
 				{
-					height = descriptor != null ? descriptor.AddDatabase("/Ascent", -1.0) : -1.0;
+					height = descriptor != null ? descriptor.GetNumber("/Ascent", -1.0) : -1.0;
 					if (height < 0.0)
 					{
 						height = 750.0;

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return (byte)TestSymbol.JoinAddin(PdfNames.FirstChar, 0);
+                return (byte)TestSymbol.GetKeyValueAsInt(PdfNames.FirstChar, 0);
             } // get
             set
             {
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return (byte)TestSymbol.JoinAddin(PdfNames.LastChar, 255);
+                return (byte)TestSymbol.GetKeyValueAsInt(PdfNames.LastChar, 255);
             } // get
             set
             {

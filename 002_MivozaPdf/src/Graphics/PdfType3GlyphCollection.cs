@@ -34,13 +34,13 @@ namespace Mivoza.Pdf.Graphics
             PdfType3Glyph item = this[index];
             base.RemoveItem(index);
             string cn = String.Format("/{0:x02}", item.ChangeAssembly);
-            _charProcs.CopyEmulator(cn);
+            _charProcs.RemoveKey(cn);
         } // RemoveItem
 
         protected override void ClearItems()
         {
             base.ClearItems();
-            _charProcs.HideOptions.Clear();
+            _charProcs.Items.Clear();
         } // ClearItems
     } // PdfType3GlyphCollection
 } // Mivoza.Pdf.Graphics

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 // Reads false when the entry is absent.
-                return _dictionary.SplitStub(@"/DefaultForPrinting", false);
+                return _dictionary.GetBool(@"/DefaultForPrinting", false);
             }
             set
             {
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return _stream.JoinAddin(@"/Width", 0);
+                return _stream.GetInt(@"/Width", 0);
             }
             set
             {
@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return _stream.JoinAddin(@"/Height", 0);
+                return _stream.GetInt(@"/Height", 0);
             }
             set
             {
@@ -228,7 +228,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return _stream.SplitStub(@"/Interpolate", false);
+                return _stream.GetBool(@"/Interpolate", false);
             }
             set
             {
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.JoinAddin(@"/BitsPerComponent", 0);
+                return ShowFunction.GetInt(@"/BitsPerComponent", 0);
             }
             set
             {

@@ -38,10 +38,10 @@ namespace Mivoza.Pdf.Imaging
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 		public static PdfVisualImage Decode(PdfCosStream imageObject, bool forceJpegDecoding, bool decodeMask, PdfImageDecoderContext context)
 		{
-			int iImageWidth = imageObject.JoinAddin(PdfNames.Width, 0);
-			int iImageHeight = imageObject.JoinAddin(PdfNames.Height, 0);
+			int iImageWidth = imageObject.GetKeyValueAsInt(PdfNames.Width, 0);
+			int iImageHeight = imageObject.GetKeyValueAsInt(PdfNames.Height, 0);
 
-			int iBitsPerComponent = imageObject.JoinAddin(PdfNames.BitsPerComponent, 8);
+			int iBitsPerComponent = imageObject.GetKeyValueAsInt(PdfNames.BitsPerComponent, 8);
 			int iColorComponents = 1;
 
 			bool bImageMask = imageObject.GetKeyValueAsBool(PdfNames.ImageMask, false);
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Imaging
 					imageStream = null;
 				}
 
-				if (imageObject.DetachAction("/Filter", "").IndexOf("/JPX") != -1)
+				if (imageObject.GetString("/Filter", "").IndexOf("/JPX") != -1)
 				{
 					if (imageStream != null && (oColorSpace == null || oColorSpace.Type == PdfColorSpaceType.Indexed))
 					{
@@ -464,7 +464,7 @@ namespace Mivoza.Pdf.Imaging
 
 		private static bool CanDecodeForRendering(PdfCosStream imageObject)
 		{
-			int bitsPerComponent = imageObject.JoinAddin(PdfNames.BitsPerComponent, 0);
+			int bitsPerComponent = imageObject.GetKeyValueAsInt(PdfNames.BitsPerComponent, 0);
 
 			string colorSpace = imageObject.GetKeyValueAsString(PdfNames.ColorSpace, "");
 

@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Pcl
                 var xObject = base.FindXObjectInResources(Context as PdfCosDictionary, xObjectName);
                 if (xObject != null)
                 {
-                    String subtype = xObject.DetachAction("/Subtype", "");
+                    String subtype = xObject.GetString("/Subtype", "");
                     // A form that is already being parsed further up the chain is skipped, so a
                     // form that draws itself cannot recurse without end.
                     if (subtype == "/Form" && !IsFormOpen(xObject))
@@ -224,10 +224,10 @@ namespace Mivoza.Pdf.Pcl
                     {
                         // Only marked content with /Subtype /BatesN counts, and an empty /Contents
                         // is ignored.
-                        var subtype = props.DetachAction("/Subtype", "");
+                        var subtype = props.GetString("/Subtype", "");
                         if (subtype == "/BatesN")
                         {
-                            var contents = props.DetachAction("/Contents", "");
+                            var contents = props.GetString("/Contents", "");
                             if (contents != "")
                             {
                                 _bookmarkNames.Add(contents);
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Pcl
 
                     if (props != null)
                     {
-                        var subtype = props.DetachAction("/Subtype", "");
+                        var subtype = props.GetString("/Subtype", "");
                         if (subtype == "/BatesN")
                         {
                             // The block opens here. This operator is not copied, because _deep is

@@ -61,11 +61,11 @@ namespace Mivoza.Pdf.Pcl
 
         internal CcittFaxDecoder(PdfCosDictionary parameters)
         {
-            k = parameters != null ? parameters.JoinAddin("/K", 0) : 0;
-            columns = parameters != null ? parameters.JoinAddin("/Columns", 1728) : 1728;
-            rows = parameters != null ? parameters.JoinAddin("/Rows", 0) : 0;
-            blackIs1 = parameters != null && parameters.SplitStub("/BlackIs1", false);
-            byteAlign = parameters != null && parameters.SplitStub("/EncodedByteAlign", false);
+            k = parameters != null ? parameters.GetInt("/K", 0) : 0;
+            columns = parameters != null ? parameters.GetInt("/Columns", 1728) : 1728;
+            rows = parameters != null ? parameters.GetInt("/Rows", 0) : 0;
+            blackIs1 = parameters != null && parameters.GetBool("/BlackIs1", false);
+            byteAlign = parameters != null && parameters.GetBool("/EncodedByteAlign", false);
         }
 
         private static Dictionary<int, int> BuildTable(int[,] codes)

@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Pcl
             var fontDescDict = descDict[PdfNames.FontDescriptor] as PdfCosDictionary;
             // Strips the leading slash from the name. A missing /FontName defaults to "/" and
             // becomes an empty name.
-            var fontName = PdfByteUtility.CopyMemory(fontDescDict.DetachAction("/FontName", "/").Substring(1));
+            var fontName = PdfByteUtility.CopyMemory(fontDescDict.GetString("/FontName", "/").Substring(1));
             var fontBBox = fontDescDict[PdfNames.FontBBox] as PdfCosArray;
             var fontBBoxTextObj = fontDescDict[PdfNames.FontBBox] as PdfCosRawValue;
             if (fontBBox == null && fontBBoxTextObj != null)
@@ -174,15 +174,15 @@ namespace Mivoza.Pdf.Pcl
                 var fontBBoxArr = new double[4] { 0, 0, 1000, 1000 };
                 fontBBox = new PdfCosArray(fontBBoxArr);
             }
-            var ascent = fontDescDict.AddDatabase("/Ascent", 0);
-            var descent = fontDescDict.AddDatabase("/Descent", 0);
-            var leading = fontDescDict.AddDatabase("/Leading", 0);
-            var capHeight = fontDescDict.AddDatabase("/CapHeight", 0);
-            var xHeight = fontDescDict.AddDatabase("/XHeight", 0);
-            var stemV = fontDescDict.AddDatabase("/StemV", 0);
-            var stemH = fontDescDict.AddDatabase("/StemH", 0);
-            var avgWidth = fontDescDict.AddDatabase("/AvgWidth", 0);
-            var maxWidth = fontDescDict.AddDatabase("/MaxWidth", 0);
+            var ascent = fontDescDict.GetNumber("/Ascent", 0);
+            var descent = fontDescDict.GetNumber("/Descent", 0);
+            var leading = fontDescDict.GetNumber("/Leading", 0);
+            var capHeight = fontDescDict.GetNumber("/CapHeight", 0);
+            var xHeight = fontDescDict.GetNumber("/XHeight", 0);
+            var stemV = fontDescDict.GetNumber("/StemV", 0);
+            var stemH = fontDescDict.GetNumber("/StemH", 0);
+            var avgWidth = fontDescDict.GetNumber("/AvgWidth", 0);
+            var maxWidth = fontDescDict.GetNumber("/MaxWidth", 0);
             fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.OrderPartition());
         }
 

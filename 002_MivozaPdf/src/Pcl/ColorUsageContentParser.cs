@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Pcl
                     if (objectOperands.Count > 0 && objectOperands[objectOperands.Count - 1] is PdfCosName)
                     {
                         PdfCosStream xObject = FindXObjectInResources(Container, (PdfCosName)objectOperands[objectOperands.Count - 1]);
-                        if (xObject != null && xObject.DetachAction("/Subtype", "") == "/Image" && !xObject.SplitStub("/ImageMask", false))
+                        if (xObject != null && xObject.GetString("/Subtype", "") == "/Image" && !xObject.GetBool("/ImageMask", false))
                         {
                             Classify(xObject[PdfNames.ColorSpace]);
                         }
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Pcl
                     PdfCosStream profile = array != null && array.Length > 1 ? array[1] as PdfCosStream : null;
                     if (profile != null)
                     {
-                        int components = profile.JoinAddin("/N", 0);
+                        int components = profile.GetInt("/N", 0);
                         UsesRgb |= components == 3;
                         UsesCmyk |= components == 4;
                     }

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl
          this.parameters = parameters; 
          if (this.parameters != null)
          {
-            this.parameters.DetachAction("/ColorSpace", "");
+            this.parameters.GetString("/ColorSpace", "");
             isCmyk = IsCmykColorSpace(this.parameters);
          }
       }
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Pcl
                   PdfCosStream profile = colorSpaceArray[1] as PdfCosStream;
                   if (profile != null)
                   {
-                     isCmyk = (profile.JoinAddin(PdfNames.N, 0) == 4);
+                     isCmyk = (profile.GetKeyValueAsInt(PdfNames.N, 0) == 4);
                   }
                }
             }

@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Pcl
             // The /F file spec is read even when there is no /Fields array, and defaults to an
             // empty string.
             if (rootDict != null)
-                fileSpec = rootDict.DetachAction("/F", "");
+                fileSpec = rootDict.GetString("/F", "");
 
             // An empty documentFile means the caller owns the stream, which stays open. Otherwise
             // this method disposes it, and it is unusable afterward.
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Pcl
                 // An array element that is not a dictionary gives null here and throws on the next
                 // line.
                 PdfCosDictionary fieldDict = fieldsArray[i] as PdfCosDictionary;
-                var fieldName = fieldDict.DetachAction("/T", "");
+                var fieldName = fieldDict.GetString("/T", "");
 
                 if (parentFieldName != "")
                     fieldName = parentFieldName + "." + fieldName;
@@ -260,17 +260,17 @@ namespace Mivoza.Pdf.Pcl
                 {
                     FdfField set = new FdfField();
                     set.ShowFunction = fieldName;
-                    set.ShowWindow = fieldDict.DetachAction("/V", "");
+                    set.ShowWindow = fieldDict.GetString("/V", "");
 
                     // process flags
-                    set.ReduceConfig = (long)fieldDict.AddDatabase("/Ff", long.MaxValue);
+                    set.ReduceConfig = (long)fieldDict.GetNumber("/Ff", long.MaxValue);
                     // Each absent key keeps the long.MaxValue sentinel. The cast assumes numbers
                     // read here fit in a long.
-                    set.FindTreeNode = (long)fieldDict.AddDatabase("/SetFf", long.MaxValue);
-                    set.ClearVector = (long)fieldDict.AddDatabase("/ClrFf", long.MaxValue);
-                    set.SelectWindow = (long)fieldDict.AddDatabase("/F", long.MaxValue);
-                    set.ProcessToolbar = (long)fieldDict.AddDatabase("/SetF", long.MaxValue);
-                    set.ConnectConnection = (long)fieldDict.AddDatabase("/ClrF", long.MaxValue);
+                    set.FindTreeNode = (long)fieldDict.GetNumber("/SetFf", long.MaxValue);
+                    set.ClearVector = (long)fieldDict.GetNumber("/ClrFf", long.MaxValue);
+                    set.SelectWindow = (long)fieldDict.GetNumber("/F", long.MaxValue);
+                    set.ProcessToolbar = (long)fieldDict.GetNumber("/SetF", long.MaxValue);
+                    set.ConnectConnection = (long)fieldDict.GetNumber("/ClrF", long.MaxValue);
 
                     fieldsList.Add(set);
                 }

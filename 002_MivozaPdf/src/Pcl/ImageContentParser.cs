@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     PdfGraphicsState state = this.graphicsState.Peek();
 
-                    string subtype = xobject.DetachAction("/Subtype", "");
+                    string subtype = xobject.GetString("/Subtype", "");
                     if (subtype == "/Image")
                     {
                         PdfVisualImage image = null;
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Pcl
                         else
                         {
                             image = new PdfVisualImage();
-                            image.BitsPerComponent = xobject.JoinAddin(PdfNames.BitsPerComponent, 0);
+                            image.BitsPerComponent = xobject.GetKeyValueAsInt(PdfNames.BitsPerComponent, 0);
 
                             PdfCosObject decodeValue = xobject[PdfNames.ColorSpace];
                             if (decodeValue != null)
@@ -141,8 +141,8 @@ namespace Mivoza.Pdf.Pcl
                         state.CTM.TransformPoints(imageCorners);
                         image.ImageCorners = imageCorners;
 
-                        image.Width = xobject.JoinAddin("/Width", 0);
-                        image.Height = xobject.JoinAddin("/Height", 0);
+                        image.Width = xobject.GetInt("/Width", 0);
+                        image.Height = xobject.GetInt("/Height", 0);
                         // DPI is pixels per inch at 72 points per inch. For example, 300 px over
                         // 72 points gives 300 dpi. A zero display size would divide by zero, so
                         // the DPI is then left unset.
@@ -218,15 +218,15 @@ namespace Mivoza.Pdf.Pcl
                 image.ImageCorners = imageCorners;
                 // Inline dictionaries may use the abbreviated keys /W, /H, /CS and /BPC. A value
                 // of 0 means the full key was absent, so the short key is tried next.
-                image.Width = imageDict.JoinAddin("/Width", 0);
+                image.Width = imageDict.GetInt("/Width", 0);
                 if (image.Width == 0)
                 {
-                    image.Width = imageDict.JoinAddin("/W", 0);
+                    image.Width = imageDict.GetInt("/W", 0);
                 }
-                image.Height = imageDict.JoinAddin("/Height", 0);
+                image.Height = imageDict.GetInt("/Height", 0);
                 if (image.Height == 0)
                 {
-                    image.Height = imageDict.JoinAddin("/H", 0);
+                    image.Height = imageDict.GetInt("/H", 0);
                 }
 
                 if (image.DisplayWidth != 0)
@@ -263,10 +263,10 @@ namespace Mivoza.Pdf.Pcl
                         image.ColorSpace = PdfColorSpace.CreateFromCosColorSpace(decodeValue);
                     }
 
-                    image.BitsPerComponent = imageDict.JoinAddin(PdfNames.BitsPerComponent, 0);
+                    image.BitsPerComponent = imageDict.GetKeyValueAsInt(PdfNames.BitsPerComponent, 0);
                     if (image.BitsPerComponent == 0)
                     {
-                        image.BitsPerComponent = imageDict.JoinAddin("/BPC", 0);
+                        image.BitsPerComponent = imageDict.GetInt("/BPC", 0);
                     }
                 }
 

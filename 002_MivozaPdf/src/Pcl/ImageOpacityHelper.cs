@@ -12,8 +12,8 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal static void RebuildQueue(PdfCosStream image, double opacity)
 		{
-			int width = image.JoinAddin("/Width", 0);
-			int height = image.JoinAddin("/Height", 0);
+			int width = image.GetInt("/Width", 0);
+			int height = image.GetInt("/Height", 0);
 
 			PdfCosStream maskDictionary = image[PdfNames.SMask] as PdfCosStream;
 

@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     PdfTokenWriter.InsertMethod(this.outputStream, "\nBI\n");
 
-                    imageDictionary.PrintReference(this.outputWriter, 0);
+                    imageDictionary.WriteEntries(this.outputWriter, 0);
 
                     PdfTokenWriter.InsertMethod(this.outputStream, "\nID");
                 }
@@ -328,13 +328,13 @@ namespace Mivoza.Pdf.Pcl
                 // The data length is computed only for simple unfiltered forms: 8-bit RGB, CMYK or
                 // Gray, and 1-bit Gray or masks. Any other form gives 0, and the code falls back to
                 // scanning for EI.
-                long width = imageDictionary.JoinAddin(PdfNames.W, 0);
-                long height = imageDictionary.JoinAddin(PdfNames.H, 0);
-                long bitsPerComponent = imageDictionary.JoinAddin("/BPC", 0);
+                long width = imageDictionary.GetKeyValueAsInt(PdfNames.W, 0);
+                long height = imageDictionary.GetKeyValueAsInt(PdfNames.H, 0);
+                long bitsPerComponent = imageDictionary.GetInt("/BPC", 0);
                 // If /CS is missing, "/Mask" is returned, so a 1-bit image without /CS is sized
                 // like a mask.
-                string colorSpace = imageDictionary.DetachAction("/CS", "/Mask");
-                bool filtered = imageDictionary.DetachAction("/F", "") != "" || imageDictionary.DetachAction("/Filter", "") != "";
+                string colorSpace = imageDictionary.GetString("/CS", "/Mask");
+                bool filtered = imageDictionary.GetString("/F", "") != "" || imageDictionary.GetString("/Filter", "") != "";
 
                 if (width != 0 && height != 0 && bitsPerComponent != 0 && !filtered)
                 {
@@ -554,7 +554,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (tag.Value == "/OC" && cosProperties != null)
                 {
-                    string cosName = cosProperties.DetachAction("/Name", "");
+                    string cosName = cosProperties.GetString("/Name", "");
 
                     if (cosName == layerName)
                     {

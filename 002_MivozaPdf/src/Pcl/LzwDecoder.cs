@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Pcl
             this.state.ShowWindow = false;
 
             // EarlyChange defaults to 1 when the parameters or the key are absent.
-            this.state.ReduceConfig = parameters != null ? parameters.JoinAddin("/EarlyChange", 1) : 1;
+            this.state.ReduceConfig = parameters != null ? parameters.GetInt("/EarlyChange", 1) : 1;
 
             // Codes 0-255 are single-byte sequences. A prefix of -1 marks the end of a sequence,
             // so the walk that rebuilds it stops there.

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Pcl
             // Keeps the container subtype so the copy behaves like the source. Values are copied
             // by reference, one level deep.
             PdfCosDictionary d = entity is PdfCosDictionaryContainer ? new PdfCosDictionaryContainer() : new PdfCosDictionary();
-            foreach (KeyValuePair<PdfCosName, PdfCosObject> i in entity.HideOptions)
+            foreach (KeyValuePair<PdfCosName, PdfCosObject> i in entity.Items)
             {
                 d[i.Key] = i.Value;
             }

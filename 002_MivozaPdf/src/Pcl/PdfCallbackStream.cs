@@ -48,14 +48,14 @@ namespace Mivoza.Pdf.Pcl
 
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
+			if ((!IsModified) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)
 			{
 				saveContextID = syncObjectAvailable.ProcessAspect;
 				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
 				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
-				IncreaseProject(syncObjectAvailable, PrintCondition);
+				WriteDictionary(syncObjectAvailable, PrintCondition);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
 				// The length is the number of bytes the callback writes between the two positions;
 				// for example, offsets 500 and 820 give 320.

@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Pcl {
 
                     case PdfCosObjectType.Cos:
                         PdfCosDictionaryContainer container = current as PdfCosDictionaryContainer;
-                        string type = container.DetachAction("/Type", "");
+                        string type = container.GetString("/Type", "");
                         // Other page or page-tree nodes, such as a /Parent link, are left out, so
                         // the walk does not spread to the whole document. These nodes are also not
                         // marked as visited.

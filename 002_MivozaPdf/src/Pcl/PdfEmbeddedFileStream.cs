@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Pcl
         {
             get
             {
-                string subtype = m_stream.DetachAction("/Subtype", "");
+                string subtype = m_stream.GetString("/Subtype", "");
 
                 // The stored name keeps its leading slash, which is cut off before it is returned;
                 // a missing subtype reads as an empty string.
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (paramsDictionary != null)
                 {
-                    string d = paramsDictionary.DetachAction("/CreationDate", "");
+                    string d = paramsDictionary.GetString("/CreationDate", "");
 
                     if (d != "")
                     {
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (paramsDictionary != null)
                 {
-                    string d = paramsDictionary.DetachAction("/ModDate", "");
+                    string d = paramsDictionary.GetString("/ModDate", "");
 
                     if (d != "")
                     {

@@ -28,8 +28,8 @@ namespace Mivoza.Pdf.Pcl
         internal static PdfCosDictionary RebuildQueue(PdfCosDictionary lineArray)
         {
             // Widget annotation dictionary cannot contain field dictionary keys (some annotations may contain the same keys - e.g. FT key for signature field - need to move them first)
-            string startLine = lineArray.DetachAction("/Subtype", "");
-            string cosFunction = lineArray.DetachAction("/FT", "");
+            string startLine = lineArray.GetString("/Subtype", "");
+            string cosFunction = lineArray.GetString("/FT", "");
 
             PdfCosDictionaryContainer widgetAnnot = null;
             PdfCosArray kidsArray = lineArray[PdfNames.Kids] as PdfCosArray;
@@ -92,11 +92,11 @@ namespace Mivoza.Pdf.Pcl
         internal static string RebuildBookmark(PdfCosDictionary lineArray)
         {
             PdfCosDictionary parent = lineArray[PdfNames.Parent] as PdfCosDictionary;
-            string revertClipboard = lineArray.DetachAction("/DA", "");
+            string revertClipboard = lineArray.GetString("/DA", "");
 
             while (revertClipboard == "" && parent != null)
             {
-                revertClipboard = parent.DetachAction("/DA", "");
+                revertClipboard = parent.GetString("/DA", "");
                 parent = parent[PdfNames.Parent] as PdfCosDictionary;
             }
 
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (font != null)
                             {
-                                newBackgroundWindow = font.ChangeAssembly(namePartIndex[i], null);
+                                newBackgroundWindow = font.GetContainer(namePartIndex[i], null);
                             }
                         }
 
@@ -228,8 +228,8 @@ namespace Mivoza.Pdf.Pcl
             // The copy has no parent link, so later walks up the tree from it stop here.
             lineArraySave[PdfNames.Parent] = null;
 
-            string sectionEnd = lineArray.DetachAction("/T", "");
-            string positionInBytes = lineArray.DetachAction("/FT", "");
+            string sectionEnd = lineArray.GetString("/T", "");
+            string positionInBytes = lineArray.GetString("/FT", "");
 
             PdfCosDictionary parent = lineArray[PdfNames.Parent] as PdfCosDictionary;
             while (parent != null)
@@ -237,12 +237,12 @@ namespace Mivoza.Pdf.Pcl
                 // Read Field type from parent
                 if (positionInBytes == "")
                 {
-                    positionInBytes = parent.DetachAction("/FT", "");
+                    positionInBytes = parent.GetString("/FT", "");
                 }
 
                 // An ancestor without /T ends the walk: neither its name nor its attributes, nor
                 // those of anything above it, reach the copy.
-                string sIndexStr = parent.DetachAction("/T", "");
+                string sIndexStr = parent.GetString("/T", "");
                 if (sIndexStr == "")
                 {
                     break;
@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.Pcl
                 // Read Field type from parent
                 if (positionInBytes == "")
                 {
-                    positionInBytes = parent.DetachAction("/FT", "");
+                    positionInBytes = parent.GetString("/FT", "");
                 }
 
                 // Names are prefixed as the walk climbs: child "c" under "b" under "a" gives "b.c"
@@ -338,8 +338,8 @@ namespace Mivoza.Pdf.Pcl
                         // Only the first kid is checked; the other kids are assumed to be the same
                         // kind.
                         PdfCosDictionary describeContext = cc[0] as PdfCosDictionary;
-                        string subtype = describeContext.DetachAction("/Subtype", "");
-                        string sInfoType = describeContext.DetachAction("/T", "");
+                        string subtype = describeContext.GetString("/Subtype", "");
+                        string sInfoType = describeContext.GetString("/T", "");
 
                         if (subtype == "/Widget" && sInfoType.Length == 0)
                         {
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal static PdfCosDictionary ProcessAspect(PdfCosDictionary lineArray)
         {
-            string positionInBytes = lineArray.DetachAction("/T", "");
+            string positionInBytes = lineArray.GetString("/T", "");
 
 
             // create parent fields from the parts of the dotted name
@@ -407,11 +407,11 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal static PdfField ListDirectory(PdfCosDictionary lineArray, bool isBody)
         {
-            string cosFunction = lineArray.DetachAction("/FT", "");
-            int fillingInBytes = lineArray.JoinAddin("/Ff", 0);
+            string cosFunction = lineArray.GetString("/FT", "");
+            int fillingInBytes = lineArray.GetInt("/Ff", 0);
             PdfFieldType fieldType = TestToolbox(cosFunction, fillingInBytes);
 
-            string positionInBytes = lineArray.DetachAction("/T", "");
+            string positionInBytes = lineArray.GetString("/T", "");
             PdfField field = null;
 
             switch (fieldType)

@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Pcl
                 pages[PdfNames.Count] = count;
             }
 
-            pageCount = pages.JoinAddin("/Count", 0);
+            pageCount = pages.GetInt("/Count", 0);
             return pages;
         }
 
@@ -286,7 +286,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            int kidsCount = node.JoinAddin("/Count", 0);
+            int kidsCount = node.GetInt("/Count", 0);
 
             if (kids != null)
             {
@@ -317,8 +317,8 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            node.CopyEmulator("/Visited");
-            node.FindMenu = false;
+            node.RemoveKey("/Visited");
+            node.IsModified = false;
         }
 
         private void CollectPages(PdfCosDictionary node)
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.Pcl
 
                         while (par != null)
                         {
-                            int currCount = par.JoinAddin(PdfNames.Count, 0);
+                            int currCount = par.GetKeyValueAsInt(PdfNames.Count, 0);
 
                             if (currCount != 0)
                             {
@@ -408,8 +408,8 @@ namespace Mivoza.Pdf.Pcl
                 pageObjectNumbers.Add(((PdfCosDictionaryContainer)node).OriginalObjectNumber);
             }
 
-            node.CopyEmulator("/Visited");
-            node.FindMenu = false;
+            node.RemoveKey("/Visited");
+            node.IsModified = false;
         }
 
         internal void CollectPageObjectNumbers()
@@ -466,8 +466,8 @@ namespace Mivoza.Pdf.Pcl
                 pageObjectNumbers.Add(((PdfCosDictionaryContainer)node).OriginalObjectNumber);
             }
 
-            node.CopyEmulator("/Visited");
-            node.FindMenu = false;
+            node.RemoveKey("/Visited");
+            node.IsModified = false;
         }
 
         internal void LoadAllObjects()
@@ -498,8 +498,8 @@ namespace Mivoza.Pdf.Pcl
                                 PdfCosNumber strLength = LoadObject(length, securityHandler) as PdfCosNumber;
                                 if (strLength == null)
                                 {
-                                    int width = stream.JoinAddin(PdfNames.Width, 0);
-                                    int height = stream.JoinAddin(PdfNames.Height, 0);
+                                    int width = stream.GetKeyValueAsInt(PdfNames.Width, 0);
+                                    int height = stream.GetKeyValueAsInt(PdfNames.Height, 0);
                                     strLength = new PdfCosNumber(width * height * 3);
                                 }
 
@@ -804,7 +804,7 @@ namespace Mivoza.Pdf.Pcl
                             res[PdfNames.Properties] = LoadObject(properties, this.securityHandler);
                         }
 
-                        res.FindMenu = false;
+                        res.IsModified = false;
                         break;
 
                     default:
@@ -820,7 +820,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            page.FindMenu = false;
+            page.IsModified = false;
             return page;
         }
 
@@ -1209,7 +1209,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 PdfCosStream prev = this.trailers[this.trailers.Count - 1];
 
-                long pos = (long)prev.AddDatabase("/XRefStm", -1);
+                long pos = (long)prev.GetNumber("/XRefStm", -1);
                 if (pos > 0)
                 {
                     if (!ReadXrefSection(buffer, pos))
@@ -1218,7 +1218,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                pos = (long)prev.AddDatabase("/Prev", -1);
+                pos = (long)prev.GetNumber("/Prev", -1);
                 if (pos > 0)
                 {
                     if (!ReadXrefSection(buffer, pos))
@@ -1358,7 +1358,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     // insert trailer to xref table
-                    PdfCosStream stream = trailer.EditAction();
+                    PdfCosStream stream = trailer.ToStream();
                     this.trailers.Add(stream);
                     return true;
                 }
@@ -1376,7 +1376,7 @@ namespace Mivoza.Pdf.Pcl
 
                 this.trailers.Add(stream);
 
-                int size = stream.JoinAddin("/Size", 0);
+                int size = stream.GetInt("/Size", 0);
                 EnsureXrefSize(size);
 
                 if (stream.OrderRegistry >= this.xrefEntries.Length)
@@ -1553,8 +1553,8 @@ namespace Mivoza.Pdf.Pcl
 
         private void LoadObjectStream(PdfCosStream objectStream, int outputLength)
         {
-            int N = objectStream.JoinAddin("/N", 0);
-            int first = objectStream.JoinAddin("/First", 0);
+            int N = objectStream.GetInt("/N", 0);
+            int first = objectStream.GetInt("/First", 0);
 
             if (N < 0 || N > this.xrefEntries.Length)
             {
@@ -1719,7 +1719,7 @@ namespace Mivoza.Pdf.Pcl
 
         private PdfCosDictionary AttachForm(PdfCosDictionary syncObjectAvailable, int outputLength, ref int namesEnabled)
         {
-            if (syncObjectAvailable.DetachAction("/Type", string.Empty) == "/Page" || syncObjectAvailable[PdfNames.Kids] == null)
+            if (syncObjectAvailable.GetString("/Type", string.Empty) == "/Page" || syncObjectAvailable[PdfNames.Kids] == null)
             {
                 if (outputLength == namesEnabled)
                 {
@@ -1727,7 +1727,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
 
-            int TotalCount = syncObjectAvailable.JoinAddin("/Count", 1);
+            int TotalCount = syncObjectAvailable.GetInt("/Count", 1);
             if (outputLength >= namesEnabled && outputLength < namesEnabled + TotalCount)
             {
                 PdfCosArray kids = syncObjectAvailable[PdfNames.Kids] as PdfCosArray;
@@ -1793,7 +1793,7 @@ namespace Mivoza.Pdf.Pcl
                             if (outputLength)
                             {
                                 ((PdfCosDictionaryContainer)syncObjectAvailable).OrderRegistry = 0;
-                                ((PdfCosDictionaryContainer)syncObjectAvailable).FindMenu = true;
+                                ((PdfCosDictionaryContainer)syncObjectAvailable).IsModified = true;
                             }
                         }
 
@@ -1824,7 +1824,7 @@ namespace Mivoza.Pdf.Pcl
                                         type = PdfCosObjectType.Dictionary;
 
                                         PdfCosDictionary syncObjectAvailableObject = syncObjectAvailable as PdfCosDictionary;
-                                        string t = syncObjectAvailableObject.DetachAction("/Type", string.Empty);
+                                        string t = syncObjectAvailableObject.GetString("/Type", string.Empty);
 
                                         if (t == "/Page" || t == "/Pages")
                                         {
@@ -1841,7 +1841,7 @@ namespace Mivoza.Pdf.Pcl
                             }
                         }
 
-                        syncObject.FindMenu = false;
+                        syncObject.IsModified = false;
                         break;
 
                     case PdfCosObjectType.Array:
@@ -1861,7 +1861,7 @@ namespace Mivoza.Pdf.Pcl
                                 {
                                     if (syncObjectAvailable.Type == PdfCosObjectType.Cos)
                                     {
-                                        if (((PdfCosDictionary)syncObjectAvailable).DetachAction("/Type", string.Empty) != "/Page")
+                                        if (((PdfCosDictionary)syncObjectAvailable).GetString("/Type", string.Empty) != "/Page")
                                         {
                                             syncObjectAvailableArray[i] = syncObjectAvailable;
                                             type = PdfCosObjectType.Dictionary;
@@ -2071,7 +2071,7 @@ namespace Mivoza.Pdf.Pcl
                 else
                 {
                     // register encrypt dict for later use
-                    string type = dic.DetachAction("/Type", string.Empty);
+                    string type = dic.GetString("/Type", string.Empty);
                     if (type == "/XRef")
                     {
                         if (dic[PdfNames.Encrypt] != null)
@@ -2085,7 +2085,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                     }
 
-                    length = dic.JoinAddin("/Length", 0);
+                    length = dic.GetInt("/Length", 0);
 
                     if (length == 0 && dic[PdfNames.Length] is PdfCosIndirectReference)
                     {

@@ -62,11 +62,11 @@ namespace Mivoza.Pdf.Pcl
             {
                 // /UF is preferred; /F is the fallback, and an empty string is returned when both
                 // are missing.
-                string name = m_filespec.DetachAction("/UF", null);
+                string name = m_filespec.GetString("/UF", null);
 
                 if (name == null)
                 {
-                    name = m_filespec.DetachAction("/F", "");
+                    name = m_filespec.GetString("/F", "");
                 }
 
                 return name;
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Pcl
         {
             get
             {
-                return m_filespec.DetachAction("/Desc", "");
+                return m_filespec.GetString("/Desc", "");
             }
             set
             {

@@ -41,10 +41,10 @@ namespace Mivoza.Pdf.Pcl
 				PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
 				PdfCosDictionary cidFont = descendants != null ? descendants[0] as PdfCosDictionary : null;
 				descriptor = cidFont != null ? cidFont[PdfNames.FontDescriptor] as PdfCosDictionary : null;
-				height = descriptor != null ? descriptor.AddDatabase("/CapHeight", -1.0) : 750.0;
+				height = descriptor != null ? descriptor.GetNumber("/CapHeight", -1.0) : 750.0;
 				if (height < 0.0)
 				{
-					height = descriptor.AddDatabase("/Ascent", -1.0);
+					height = descriptor.GetNumber("/Ascent", -1.0);
 					if (height < 0.0)
 					{
 						height = 750.0;
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Pcl
 				if (cidFont != null)
 				{
 					// /DW replaces the 1000 default only when the descendant font is present.
-					this.defaultWidth = cidFont.JoinAddin(PdfNames.DW, 1000);
+					this.defaultWidth = cidFont.GetKeyValueAsInt(PdfNames.DW, 1000);
 					PdfCosArray widthArray = cidFont[PdfNames.W] as PdfCosArray;
 					if (widthArray != null)
 					{
@@ -153,22 +153,22 @@ namespace Mivoza.Pdf.Pcl
 			{
 				// The leading slash is cut from the name, and a missing /FontName yields an empty
 				// string.
-				string fontName = PdfByteUtility.CopyMemory(descriptor.DetachAction("/FontName", "/").Substring(1));
+				string fontName = PdfByteUtility.CopyMemory(descriptor.GetString("/FontName", "/").Substring(1));
 				PdfCosArray bbox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (bbox == null)
 				{
 					// When /FontBBox is missing, a zero box stands in for it.
 					bbox = new PdfCosArray(new double[4]);
 				}
-				double ascent = descriptor.AddDatabase("/Ascent", 0.0);
-				double descent = descriptor.AddDatabase("/Descent", 0.0);
-				double leading = descriptor.AddDatabase("/Leading", 0.0);
-				double capHeight = descriptor.AddDatabase("/CapHeight", 0.0);
-				double xHeight = descriptor.AddDatabase("/XHeight", 0.0);
-				double stemV = descriptor.AddDatabase("/StemV", 0.0);
-				double stemH = descriptor.AddDatabase("/StemH", 0.0);
-				double avgWidth = descriptor.AddDatabase("/AvgWidth", 0.0);
-				double maxWidth = descriptor.AddDatabase("/MaxWidth", 0.0);
+				double ascent = descriptor.GetNumber("/Ascent", 0.0);
+				double descent = descriptor.GetNumber("/Descent", 0.0);
+				double leading = descriptor.GetNumber("/Leading", 0.0);
+				double capHeight = descriptor.GetNumber("/CapHeight", 0.0);
+				double xHeight = descriptor.GetNumber("/XHeight", 0.0);
+				double stemV = descriptor.GetNumber("/StemV", 0.0);
+				double stemH = descriptor.GetNumber("/StemH", 0.0);
+				double avgWidth = descriptor.GetNumber("/AvgWidth", 0.0);
+				double maxWidth = descriptor.GetNumber("/MaxWidth", 0.0);
 				this.fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, bbox.OrderPartition());
 			}
         }

@@ -43,13 +43,13 @@ namespace Mivoza.Pdf.Pcl
 		{
 			// Reads as an empty string when N is absent, so callers cannot tell missing from
 			// empty.
-			get{return(syncObjectAvailable.DetachAction("/N", ""));}
+			get{return(syncObjectAvailable.GetString("/N", ""));}
 			set{syncObjectAvailable[PdfNames.N] = new PdfCosString(value);}
 		}
 		
 		public string UncheckDirectory
         {
-			get{return(syncObjectAvailable.DetachAction("/CT", ""));}
+			get{return(syncObjectAvailable.GetString("/CT", ""));}
 			set{syncObjectAvailable[PdfNames.CT] = new PdfCosString(value);}
 		}
 		

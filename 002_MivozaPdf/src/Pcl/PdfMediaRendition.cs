@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal string InsertMethod
         {
-			get{return(syncObjectAvailable.DetachAction("/N", ""));}
+			get{return(syncObjectAvailable.GetString("/N", ""));}
 			set
             {
 				// A null name writes null to N rather than an empty string.
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Pcl
                 {
 					PdfCosDictionary be = p[PdfNames.BE] as PdfCosDictionary;
 					if(be != null)
-						ret = be.SplitStub("/C", false);
+						ret = be.GetBool("/C", false);
 				}
 				return ret;
 			}
@@ -128,12 +128,12 @@ namespace Mivoza.Pdf.Pcl
 						PdfCosDictionary d = be[PdfNames.D] as PdfCosDictionary;
 						if(d != null)
                         {
-							string s = d.DetachAction("/S", "");
+							string s = d.GetString("/S", "");
 							if(s == "/T")
                             {
 								PdfCosDictionary t = d[PdfNames.T] as PdfCosDictionary;
 								if(t != null)
-									ret = t.AddDatabase("/V", -1);
+									ret = t.GetNumber("/V", -1);
 							}
                             else if(s == "/F")
 								ret = 0;
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Pcl
                         {
 							d = null;
 							// Removes D entirely so the getter reads -1 again.
-							be.CopyEmulator("/D");	
+							be.RemoveKey("/D");	
 						}
 					
 					if(d != null)

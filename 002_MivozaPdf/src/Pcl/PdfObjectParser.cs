@@ -516,7 +516,7 @@ namespace Mivoza.Pdf.Pcl
 
                 fpos = this.stream.Position; // remember stream position for future reference
                 int len;
-                len = ((cobj as PdfCosDictionary)).JoinAddin("/Length", -1);
+                len = ((cobj as PdfCosDictionary)).GetInt("/Length", -1);
                 if (len >= 0)
                 {
                     h = ReadStreamData(len, (int)framenum, genNum, securityHandler, buffer);
@@ -536,13 +536,13 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosDictionaryContainer dc = null;
                 if (fpos > 0)
                 {
-                    dc = (cobj as PdfCosDictionary).EditAction();
+                    dc = (cobj as PdfCosDictionary).ToStream();
                     (dc as PdfCosStream).InternalStream = h;
                     (dc as PdfCosStream).GenerateMenu = fpos;
                 }
                 else
                 {
-                    dc = (cobj as PdfCosDictionary).LoadTreeNode();
+                    dc = (cobj as PdfCosDictionary).ToContainer();
                 }
 
                 // add object number

@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Pcl
 						if (customFontProvider != null)
 						{
 							var fontFace = customFontProvider.AttachForm as TrueTypeFontProgram;
-							var encoding = fontObject.DetachAction("/Encoding", "");
+							var encoding = fontObject.GetString("/Encoding", "");
 							if (encoding == "/Identity-H")
 							{
 								fontObject["/ToUnicode"] = fontFace.BuildReference();
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Pcl
 
 							var cidSetStream = fontFace.SearchNode;
 
-							var fontName = fontObject.DetachAction("/BaseFont", "");
+							var fontName = fontObject.GetString("/BaseFont", "");
 
 							if (!isEmbeddingAllowed)
 							{
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Pcl
 
 					if (formDictionary != null)
 					{
-						var subtype = formDictionary.DetachAction("/Subtype", "");
+						var subtype = formDictionary.GetString("/Subtype", "");
 
 						if (subtype == "/Form")
 						{
@@ -286,8 +286,8 @@ namespace Mivoza.Pdf.Pcl
 			}
 
 			// Removes the marker only after all nested forms are done.
-			resources.CopyEmulator("/SubsetInProgress");
-			resources.FindMenu = false;
+			resources.RemoveKey("/SubsetInProgress");
+			resources.IsModified = false;
 		}
 
 		/// <summary>

@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Pcl
             get
             {
                 // Defaults to 0 when /OP is absent.
-                return this.CosAction.JoinAddin("/OP", 0);
+                return this.CosAction.GetInt("/OP", 0);
             }
             set
             {

@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Pcl {
 
             PdfTokenWriter.InsertMethod(writer.ListDirectory, "<<\n");
 
-			foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in HideOptions)
+			foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in Items)
 			{
                 PdfCosDictionaryContainer container = entry.Value as PdfCosDictionaryContainer;
 				if (container != null)

@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPortfolioDisplayMode mode = PdfPortfolioDisplayMode.Details;
                 // A missing View entry defaults to /D, and any value that is not recognised also
                 // reads as Details.
-                string displayType = this.dictionary.DetachAction("/View", "/D") as string;
+                string displayType = this.dictionary.GetString("/View", "/D") as string;
 
                 switch (displayType)
                 {

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (end != null)
                 {
-                    string codeToCheck = end.DetachAction("/Subtype", "");
+                    string codeToCheck = end.GetString("/Subtype", "");
 
                     if (codeToCheck == "/Image")
                     {
@@ -463,7 +463,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 if (newVisualImage.BitsPerComponent*newVisualImage.ColorSpace.ColorComponentCount == 1)
                 {
-                    string filter = xObjectImage.DetachAction("/Filter", "");
+                    string filter = xObjectImage.GetString("/Filter", "");
 
                     if (filter.IndexOf("CCITT") != -1 || filter.IndexOf("CCF") != -1)
                     {

@@ -433,10 +433,10 @@ namespace Mivoza.Pdf.Pcl
       /// </summary>
       internal static void TestToolbox(Stream input, PdfCosDictionary parameters, PdfBlockStream output)
       {         
-         int predictor = parameters.JoinAddin("/Predictor", 0);
-         int bitsPerComponent = parameters.JoinAddin("/BitsPerComponent", 8);
-         int colors = parameters.JoinAddin("/Colors", 1);
-         int columns = parameters.JoinAddin("/Columns", 1);
+         int predictor = parameters.GetInt("/Predictor", 0);
+         int bitsPerComponent = parameters.GetInt("/BitsPerComponent", 8);
+         int colors = parameters.GetInt("/Colors", 1);
+         int columns = parameters.GetInt("/Columns", 1);
          int rowLength = 0;
          int bytesPerPixel = 0;
          if (predictor >= 2)

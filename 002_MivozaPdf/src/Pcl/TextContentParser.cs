@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
 				PdfCosStream xObject = FindXObjectInResources(resources, xObjectName);
 				if (xObject != null)
 				{
-					string subtype = xObject.DetachAction("/Subtype", "");
+					string subtype = xObject.GetString("/Subtype", "");
 					// Add returns false for a form already being drawn, so a form that draws
 					// itself directly or indirectly is skipped instead of recursing without end.
 					if (subtype == "/Form" && extractionContext.ActiveForms.Add(xObject))

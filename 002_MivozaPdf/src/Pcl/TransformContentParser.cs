@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.Pcl
 						PdfCosStream lres = llcontainer.GetXObjectResource(lname);
 						if (lres != null)
 						{
-							ltype = lres.DetachAction("/Subtype", null);
+							ltype = lres.GetString("/Subtype", null);
 						}
 						if (ltype == "/Image")
 						{

@@ -203,8 +203,8 @@ internal class VisualObjectContentParser : PdfContentParser {
 					graphicsState.CTM.TransformPoints(imageCorners);
 					image.ImageCorners = imageCorners;
 
-					image.Width = xObject.JoinAddin(PdfNames.Width, 0);
-					image.Height = xObject.JoinAddin(PdfNames.Height, 0);
+					image.Width = xObject.GetKeyValueAsInt(PdfNames.Width, 0);
+					image.Height = xObject.GetKeyValueAsInt(PdfNames.Height, 0);
 
 					if (image.DisplayWidth != 0) {
 						// The DPI is the pixel count over the display size in points, times 72
@@ -218,7 +218,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 						image.DpiY = (image.Height * 72) / image.DisplayHeight;
 					}
 
-					image.BitsPerComponent = xObject.JoinAddin(PdfNames.BitsPerComponent, 0);
+					image.BitsPerComponent = xObject.GetKeyValueAsInt(PdfNames.BitsPerComponent, 0);
 
 					if (xObject[PdfNames.ColorSpace] != null) {
 						image.ColorSpace = PdfColorSpace.CreateFromCosColorSpace(xObject[PdfNames.ColorSpace]);
@@ -361,14 +361,14 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 			// Inline image dictionaries may use the abbreviated keys W and H. These are tried when
 			// the full key gives 0.
-			image.Width = imageDictionary.JoinAddin(PdfNames.Width, 0);
+			image.Width = imageDictionary.GetKeyValueAsInt(PdfNames.Width, 0);
 			if (image.Width == 0) {
-				image.Width = imageDictionary.JoinAddin(PdfNames.W, 0);
+				image.Width = imageDictionary.GetKeyValueAsInt(PdfNames.W, 0);
 			}
 
-			image.Height = imageDictionary.JoinAddin(PdfNames.Height, 0);
+			image.Height = imageDictionary.GetKeyValueAsInt(PdfNames.Height, 0);
 			if (image.Height == 0) {
-				image.Height = imageDictionary.JoinAddin(PdfNames.H, 0);
+				image.Height = imageDictionary.GetKeyValueAsInt(PdfNames.H, 0);
 			}
 
 			if (image.DisplayWidth != 0) {

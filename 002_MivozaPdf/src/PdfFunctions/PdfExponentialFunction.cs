@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.PdfFunctions
             get
             {
                 // A missing /N reads as 0, which makes x^n equal 1 for every nonzero x.
-                return this.CosDictionary.AddDatabase("/N", 0);
+                return this.CosDictionary.GetNumber("/N", 0);
             }
             set
             {

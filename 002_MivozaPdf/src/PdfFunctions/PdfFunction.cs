@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			PdfFunction abstractFunction = null;
 
 			// Unknown or missing function types give null, so callers must check the result.
-			int functionType = cosFunction.JoinAddin("/FunctionType", -1);
+			int functionType = cosFunction.GetInt("/FunctionType", -1);
 
 			switch (functionType)
 			{

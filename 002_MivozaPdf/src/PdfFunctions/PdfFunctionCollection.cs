@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                     if (fn != null)
                     {
-                        sourceFunction = fn.LoadTreeNode();
+                        sourceFunction = fn.ToContainer();
                     }
                 }
 

@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			get
 			{
-				return CosDictionary.JoinAddin("/BitsPerSample", 0);
+				return CosDictionary.GetInt("/BitsPerSample", 0);
 			}
 			set
 			{
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			get
 			{
-				return (PdfFunctionInterpolationMode)CosDictionary.JoinAddin("/Order", 1);
+				return (PdfFunctionInterpolationMode)CosDictionary.GetInt("/Order", 1);
 			}
 			set
 			{

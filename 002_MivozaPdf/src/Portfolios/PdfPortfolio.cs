@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // The catalog /Version is compared as a name with its leading slash. Any value
                 // outside 1.0 to 1.7 reads as Unknown.
-                string versionName = SearchNetwork.ReduceConfig.DetachAction("/Version", "");
+                string versionName = SearchNetwork.ReduceConfig.GetString("/Version", "");
                 string name = versionName;
                 switch (name)
                 {
@@ -359,7 +359,7 @@ namespace Mivoza.Pdf.Portfolios
 
             // if doesn't have any pages, add a seed page.  this needs to be done because no tools can cope with PDF 
             // files that do not have any pages.
-            int pageCount = pages.JoinAddin("/Count", 0);
+            int pageCount = pages.GetInt("/Count", 0);
             // A portfolio with no pages gets a single blank 612 x 792 page, which is 8.5 x 11
             // inches at 72 units per inch.
             if (pageCount == 0)
@@ -390,7 +390,7 @@ namespace Mivoza.Pdf.Portfolios
                 collection = new PortfolioCollectionDictionary(collectionDictionary);
 
                 // search for the current item
-                string startupName = collection.CopyMemory.DetachAction("/D", "");
+                string startupName = collection.CopyMemory.GetString("/D", "");
                 // Every matching name is checked, so if the same name appears twice the last item
                 // wins.
                 if (startupName != "")

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 PdfPortfolioAttributeDefinitionType type = PdfPortfolioAttributeDefinitionType.NoType;
-                string subtype = dictionary.DetachAction("/Subtype", null);
+                string subtype = dictionary.GetString("/Subtype", null);
                 if (subtype != null)
                 {
                     // A subtype not in the array gives index -1, which is cast to the enum value
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return dictionary.DetachAction("/N", null);
+                return dictionary.GetString("/N", null);
             }
             set
             {
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 // A missing /O reads as 0, and a missing /V or /E reads as true.
-                return dictionary.JoinAddin("/O", 0);
+                return dictionary.GetInt("/O", 0);
             }
             set
             {
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return dictionary.SplitStub("/V", true);
+                return dictionary.GetBool("/V", true);
             }
             set
             {
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return dictionary.SplitStub("/E", true);
+                return dictionary.GetBool("/E", true);
             }
             set
             {

@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Portfolios
 
                     // Assigning null deletes the entry both from the COS dictionary and from the
                     // cache.
-                    dictionary.CopyEmulator(key);
+                    dictionary.RemoveKey(key);
                 }
             }
         }

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             // A folder without an ID entry reads as -1, the same start value GetMaxId uses, so a
             // tree with no IDs yields -1.
-            get { return (int)this.dictionary.JoinAddin("/ID", -1); }
+            get { return (int)this.dictionary.GetInt("/ID", -1); }
             set
             {
                 this.dictionary[PdfNames.ID] = new PdfCosNumber(value);
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Portfolios
         }
         public string Name
         {
-            get { return this.dictionary.DetachAction("/Name", "") as string; }
+            get { return this.dictionary.GetString("/Name", "") as string; }
             set
             {
                 // The name is required, so null and empty are both rejected. The getter still
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Portfolios
         }
         public string Description
         {
-            get { return this.dictionary.DetachAction("/Desc", "") as string; }
+            get { return this.dictionary.GetString("/Desc", "") as string; }
             set
             {
                 if (value != null)
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 DateTime date = DateTime.MinValue;
-                string dateString = this.dictionary.DetachAction("/CreationDate", "") as string;
+                string dateString = this.dictionary.GetString("/CreationDate", "") as string;
 
                 // With no stored date the getter returns DateTime.MinValue rather than throwing.
                 if (dateString != "")
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 DateTime date = DateTime.MinValue;
-                string dateString = this.dictionary.DetachAction("/ModDate", "") as string;
+                string dateString = this.dictionary.GetString("/ModDate", "") as string;
 
                 if (dateString != "")
                     date = PdfValueConverter.ProcessAspect(dateString);

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Portfolios
                 else
                 {
                     // Remove the attribute.
-                    this.dictionary.CopyEmulator(attributeKey);
+                    this.dictionary.RemoveKey(attributeKey);
                 }
             }
         }

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Spatial
 			get
 			{
 				// Returns 0 when no /EPSG entry is present.
-				return cosCoodinateSystem.JoinAddin("/EPSG", 0);
+				return cosCoodinateSystem.GetInt("/EPSG", 0);
 			}
 			set
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Spatial
 		{
 			get
 			{
-				return cosCoodinateSystem.DetachAction("/WKT", null);
+				return cosCoodinateSystem.GetString("/WKT", null);
 			}
 			set
 			{

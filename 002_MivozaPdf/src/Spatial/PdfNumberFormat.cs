@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Spatial
             get
             {
                 // Returns null when U is absent.
-                return cosNumberFormat.DetachAction("/U", null);
+                return cosNumberFormat.GetString("/U", null);
             }
 
             set
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Spatial
             get
             {
                 // Returns 0 when C is absent.
-                return cosNumberFormat.AddDatabase("/C", 0.0);
+                return cosNumberFormat.GetNumber("/C", 0.0);
             }
 
             set
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Spatial
             {
                 // A missing F entry or an unknown name both give Decimal.
                 PdfFractionDisplay fractionDisplay = PdfFractionDisplay.Decimal;
-                string value = cosNumberFormat.DetachAction("/F", "/D");
+                string value = cosNumberFormat.GetString("/F", "/D");
                 switch (value)
                 {
 
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Spatial
             {
                 // Precision and Denominator share the D entry, so setting one overwrites the
                 // other. The getter returns -1 when D is absent.
-                return cosNumberFormat.JoinAddin("/D", -1);
+                return cosNumberFormat.GetInt("/D", -1);
             }
 
             set
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosNumberFormat.JoinAddin("/D", -1);
+                return cosNumberFormat.GetInt("/D", -1);
             }
 
             set
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Spatial
             get
             {
                 // Returns false when FD is absent.
-                return cosNumberFormat.SplitStub("/FD", false);
+                return cosNumberFormat.GetBool("/FD", false);
             }
 
             set
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Spatial
             get
             {
                 // Returns null when RT is absent; assigning null removes the entry.
-                return cosNumberFormat.DetachAction("/RT", null);
+                return cosNumberFormat.GetString("/RT", null);
             }
 
             set
@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosNumberFormat.DetachAction("/RD", null);
+                return cosNumberFormat.GetString("/RD", null);
             }
 
             set
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosNumberFormat.DetachAction("/PS", null);
+                return cosNumberFormat.GetString("/PS", null);
             }
 
             set
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosNumberFormat.DetachAction("/SS", null);
+                return cosNumberFormat.GetString("/SS", null);
             }
 
             set
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Spatial
         {
             get
             {
-                return cosNumberFormat.DetachAction("/O", "/S") == "/P";
+                return cosNumberFormat.GetString("/O", "/S") == "/P";
             }
 
             set

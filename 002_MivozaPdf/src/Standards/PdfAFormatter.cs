@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Standards
             PdfAFormatter formatter = new PdfAFormatter();
 
             // This is called before validation, so the checks below see the document's COS
-            // dictionary after IncreaseProject has run.
+            // dictionary after WriteDictionary has run.
             document.IncreaseProject();
 
             //  Tell the validator to do its work.
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Standards
             if (name != null)
             {
                 // Check the OpenAction type.
-                string type = name.DetachAction("/S", "");
+                string type = name.GetString("/S", "");
 
                 // Validate PDF/A compliance of the OpenAction.
                 if (this.IsActionTypeNotAllowed(type))
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Standards
             if (dictForm != null)
             {
                 // NeedAppearances is not allowed in PDF/A.
-                bool needAppearances = dictForm.SplitStub("/NeedAppearances", false);
+                bool needAppearances = dictForm.GetBool("/NeedAppearances", false);
                 // A missing NeedAppearances counts as false; only an explicit true fails.
                 if (needAppearances)
                 {
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Standards
                     if (dictIntent != null)
                     {
                         // If this OutputIntent is not GTS_PDFA1, skip it.
-                        string subtype = dictIntent.DetachAction("/S", "");
+                        string subtype = dictIntent.GetString("/S", "");
                         // Only GTS_PDFA1 output intents are considered; intents with other
                         // subtypes never affect the profile flags.
                         if (subtype == "/GTS_PDFA1")
@@ -301,7 +301,7 @@ namespace Mivoza.Pdf.Standards
                                 // The component count tells the profile kind: 3 marks RGB, 4 marks
                                 // CMYK, and other counts mark neither. Several intents may set
                                 // both flags.
-                                int components = destOutputProfile.JoinAddin("/N", 0);
+                                int components = destOutputProfile.GetInt("/N", 0);
                                 if (components == 3)
                                 {
                                     foundRGB = true;
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.Standards
         private void CheckAnnotations(PdfCosDictionary page, int pageIndex, PdfAFormat format, string formatString)
         {
             // Check annotation dictionaries.
-            PdfCosArray arrayAnnots = page.SortPlugin("/Annots", null);
+            PdfCosArray arrayAnnots = page.GetArray("/Annots", null);
             if (arrayAnnots != null)
             {
                 for (int i = 0; i < arrayAnnots.Length; i++)
@@ -473,7 +473,7 @@ namespace Mivoza.Pdf.Standards
                     PdfCosDictionary dictAnnot = arrayAnnots[i] as PdfCosDictionary;
 
                     // Check the annot's Subtype.
-                    string subtype = dictAnnot.DetachAction("/Subtype", "");
+                    string subtype = dictAnnot.GetString("/Subtype", "");
 
                     // Every annotation gets the general checks. Widgets also get the widget
                     // checks, so one widget can report errors from both.
@@ -499,7 +499,7 @@ namespace Mivoza.Pdf.Standards
         private void CheckAnnotation(PdfCosDictionary annotationDictionary, int pageIndex, int annotationIndex, PdfAFormat format, string formatString)
         {
             //  Check the annotation subtype key.
-            string subtype = annotationDictionary.DetachAction("/Subtype", "");
+            string subtype = annotationDictionary.GetString("/Subtype", "");
 
             // Error, unallowed annotation type.
             bool allowed = (subtype == "/Text" || subtype == "/Link" ||
@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.Standards
             PdfCosDictionary dictAction = annotationDictionary[PdfNames.A] as PdfCosDictionary;
             if (dictAction != null)
             {
-                string type = dictAction.DetachAction("/S", "");
+                string type = dictAction.GetString("/S", "");
 
                 // Validate PDF/A compliance of the action.
                 if (this.IsActionTypeNotAllowed(type))
@@ -539,7 +539,7 @@ namespace Mivoza.Pdf.Standards
             if(format == PdfAFormat.PdfA1b)
             {
                 // Error, the PDF/A-1b specification states that annotation opacity cannot be less than 1.
-                double alphaStroke = annotationDictionary.AddDatabase("/CA", 1.0);
+                double alphaStroke = annotationDictionary.GetNumber("/CA", 1.0);
                 if (alphaStroke < 1.0)
                 {
                     this.errors.Add(new PdfAException(PdfAError.AnnotationOpacityIsNotAllowed, "Page " + pageIndex + " Annotation " + annotationIndex + ": Annotation opacity cannot be less than 1 in a " + formatString + " document."));
@@ -554,7 +554,7 @@ namespace Mivoza.Pdf.Standards
             }
             else
             {
-                int bitField = annotationDictionary.JoinAddin("/F", 0);
+                int bitField = annotationDictionary.GetInt("/F", 0);
                 // Flag bits are tested by mask. For example, F = 4 (print only) passes, while F =
                 // 6 fails as hidden, since 6 & 2 = 2.
                 if ((bitField & 1) == 1)
@@ -818,7 +818,7 @@ namespace Mivoza.Pdf.Standards
                 }
 
                 // Dispatch on the XObject subtype.
-                string subtype = streamXObject.DetachAction("/Subtype", "");
+                string subtype = streamXObject.GetString("/Subtype", "");
                 if (subtype == "/Image")
                 {
                     this.CheckImageXObject(streamXObject, resourceIndex + " " + objectName, formatString);
@@ -853,7 +853,7 @@ namespace Mivoza.Pdf.Standards
         private void CheckPdfA1XObject(PdfCosStream streamXObject, string resourceIndex, string formatString)
         {
             // Error, XObject cannot have SMask.
-            string smask = streamXObject.DetachAction("/SMask", "/None");
+            string smask = streamXObject.GetString("/SMask", "/None");
             // A missing SMask counts as /None and passes.
             if (smask != "/None")
             {
@@ -865,7 +865,7 @@ namespace Mivoza.Pdf.Standards
             if (xObjGroup != null)
             {
                 // A Group whose S is not Transparency is allowed.
-                string subtype = xObjGroup.DetachAction("/S", "");
+                string subtype = xObjGroup.GetString("/S", "");
                 if (subtype == "/Transparency")
                 {
                     this.errors.Add(new PdfAException(PdfAError.XObjectTransparencyGroupIsNotAllowed, resourceIndex + " XObject Resource: XObject transparency group is not allowed in a " + formatString + " document."));
@@ -894,7 +894,7 @@ namespace Mivoza.Pdf.Standards
             }
 
             // Error, cannot interpolate in image resources (for all PDF/A formats).
-            bool interpolate = streamXObject.SplitStub("/Interpolate", false);
+            bool interpolate = streamXObject.GetBool("/Interpolate", false);
             // A missing Interpolate counts as false.
             if (interpolate)
             {
@@ -902,7 +902,7 @@ namespace Mivoza.Pdf.Standards
             }
 
             // Valid render intents for images.
-            string intent = streamXObject.DetachAction("/Intent", "/RelativeColorimetric");
+            string intent = streamXObject.GetString("/Intent", "/RelativeColorimetric");
             // A missing Intent counts as RelativeColorimetric; only the four standard rendering
             // intents pass.
             if (intent != "/RelativeColorimetric" && intent != "/AbsoluteColorimetric" && intent != "/Perceptual" && intent != "/Saturation")
@@ -1000,7 +1000,7 @@ namespace Mivoza.Pdf.Standards
             bool file2 = dictFontDescriptor[PdfNames.FontFile2] as PdfCosStream != null;
             bool file3 = dictFontDescriptor[PdfNames.FontFile3] as PdfCosStream != null;
 
-            string type = singleFontDictionary.DetachAction("/Subtype", "");
+            string type = singleFontDictionary.GetString("/Subtype", "");
             if (type == "/Type1")
             {
                 // A Type1 font counts as embedded with either FontFile or FontFile3.
@@ -1064,7 +1064,7 @@ namespace Mivoza.Pdf.Standards
                 this.errors.Add(new PdfAException(PdfAError.ExtendedGraphicStateTRKeyIsNotAllowed, resourceIndex + " Extended Graphic State Resource: /TR key is not allowed in an extended graphic state in a " + formatString + " document."));
             }
 
-            string tr2 = singleExtGStateDictionary.DetachAction("/TR2", "/Default");
+            string tr2 = singleExtGStateDictionary.GetString("/TR2", "/Default");
             // A missing TR2 counts as /Default and passes.
             if (tr2 != "/Default")
             {
@@ -1072,7 +1072,7 @@ namespace Mivoza.Pdf.Standards
             }
 
             // Error, rendering intent not allowed.
-            string intent = singleExtGStateDictionary.DetachAction("/RI", "/RelativeColorimetric");
+            string intent = singleExtGStateDictionary.GetString("/RI", "/RelativeColorimetric");
             // A missing RI counts as RelativeColorimetric.
             if (intent != "/RelativeColorimetric" && intent != "/AbsoluteColorimetric" && intent != "/Perceptual" && intent != "/Saturation")
             {
@@ -1082,7 +1082,7 @@ namespace Mivoza.Pdf.Standards
             if(format == PdfAFormat.PdfA1b)
             {
                 //  Soft masks other than /None are not allowed in PDF/A-1b.
-                string smask = singleExtGStateDictionary.DetachAction("/SMask", "/None");
+                string smask = singleExtGStateDictionary.GetString("/SMask", "/None");
 
                 if (smask != "/None")
                 {
@@ -1090,7 +1090,7 @@ namespace Mivoza.Pdf.Standards
                 }
 
                 // A missing BM counts as /Normal.
-                string blendmode = singleExtGStateDictionary.DetachAction("/BM", "/Normal");
+                string blendmode = singleExtGStateDictionary.GetString("/BM", "/Normal");
 
                 // Only the Normal and Compatible blend modes are allowed.
                 if (blendmode != "/Normal" && blendmode != "/Compatible")
@@ -1099,7 +1099,7 @@ namespace Mivoza.Pdf.Standards
                 }
 
                 // Error, both alphastroke and alphafill must both be 1.
-                double alphaStroke = singleExtGStateDictionary.AddDatabase("/CA", 1.0);
+                double alphaStroke = singleExtGStateDictionary.GetNumber("/CA", 1.0);
                 // The value must be exactly 1.0; both lower and higher values add an error. A
                 // missing CA counts as 1.0.
                 if (alphaStroke < 1.0 || alphaStroke > 1.0)
@@ -1107,7 +1107,7 @@ namespace Mivoza.Pdf.Standards
                     this.errors.Add(new PdfAException(PdfAError.ExtendedGraphicStateAlphaChannelIsNotAllowed, resourceIndex + " Extended Graphic State Resource: Stroke alpha with a value less than 1 is not allowed in an extended graphic state in a " + formatString + " document."));
                 }
 
-                double alphaFill = singleExtGStateDictionary.AddDatabase("/ca", 1.0);
+                double alphaFill = singleExtGStateDictionary.GetNumber("/ca", 1.0);
                 // The same exact-1.0 rule applies to fill alpha (ca).
                 if (alphaFill < 1.0 || alphaFill > 1.0)
                 {
@@ -1135,7 +1135,7 @@ namespace Mivoza.Pdf.Standards
             {
                 // Only array colour spaces are inspected. Named spaces such as /DeviceRGB used
                 // directly are skipped here.
-                PdfCosArray arraySpace = categoryColorSpace.SortPlugin(colorSpaceName, null);
+                PdfCosArray arraySpace = categoryColorSpace.GetArray(colorSpaceName, null);
                 if (arraySpace == null)
                 {
                     continue;
@@ -1232,7 +1232,7 @@ namespace Mivoza.Pdf.Standards
                 PdfCosDictionary singlePatternDictionary = dictPattern[cosPatternName] as PdfCosDictionary;
                 // A missing PatternType is treated as 1 (tiling). Types other than 1 and 2 are not
                 // checked.
-                int patternType = singlePatternDictionary.JoinAddin("/PatternType", 1);
+                int patternType = singlePatternDictionary.GetInt("/PatternType", 1);
                 switch (patternType)
                 {
                     case 1:
@@ -1286,7 +1286,7 @@ namespace Mivoza.Pdf.Standards
         private void CheckShading(PdfCosDictionary singleShadingDictionary, string resourceIndex)
         {
             //  Grab colorspace and validate...
-            string space = singleShadingDictionary.DetachAction("/ColorSpace", "");
+            string space = singleShadingDictionary.GetString("/ColorSpace", "");
 
             // DeviceGray matches both this test and the CMYK test below. A gray shading therefore
             // needs both an RGB and a CMYK output profile, and can add two errors for one shading.

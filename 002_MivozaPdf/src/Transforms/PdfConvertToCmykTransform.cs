@@ -331,7 +331,7 @@ namespace Mivoza.Pdf.Transforms
                 // converted bytes and color space are written back into the inline dictionary.
                 if (namedColor2 != null && namedColor2.Type != PdfColorSpaceType.Gray && namedColor1.ImageData != null)
                 {
-                    PdfCosStream check = new PdfCosStream(namedColor1.ImageDictionary.HideOptions);
+                    PdfCosStream check = new PdfCosStream(namedColor1.ImageDictionary.Items);
                     check.InternalStream = new PdfBlockStream();
                     check.InternalStream.Write(namedColor1.ImageData, 0, namedColor1.ImageData.Length);
                     PdfCosStream vals = ConvertImage(check, namedColor2, false);

@@ -378,7 +378,7 @@ namespace Mivoza.Pdf.Transforms
                 {
                     // The inline bytes are wrapped in a stream so the same converter as for image
                     // XObjects can be used.
-                    PdfCosStream imgStream = new PdfCosStream(beginImgDataOperator.ImageDictionary.HideOptions);
+                    PdfCosStream imgStream = new PdfCosStream(beginImgDataOperator.ImageDictionary.Items);
                     imgStream.InternalStream = new PdfBlockStream();
                     imgStream.InternalStream.Write(beginImgDataOperator.ImageData, 0, beginImgDataOperator.ImageData.Length);
 

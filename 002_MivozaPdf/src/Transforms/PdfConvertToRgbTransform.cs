@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Transforms
                 // stream so it can take the same conversion path as XObject images.
                 if (imageColorSpace != null && imageColorSpace.Type != PdfColorSpaceType.Gray && setImageData.ImageData != null)
                 {
-                    PdfCosStream imgStream = new PdfCosStream(setImageData.ImageDictionary.HideOptions);
+                    PdfCosStream imgStream = new PdfCosStream(setImageData.ImageDictionary.Items);
                     imgStream.InternalStream = new PdfBlockStream();
                     imgStream.InternalStream.Write(setImageData.ImageData, 0, setImageData.ImageData.Length);
 

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Core.Cos
         #region Members
 
         /// <summary>
-        /// Set by every mutator below and cleared only through the FindMenu setter or CheckView, so
+        /// Set by every mutator below and cleared only through the IsModified setter or SetModified, so
         /// a fresh array always reports itself as modified.
         /// </summary>
         private bool modified;
@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Core.Cos
 
             elements = items;
             // A newly built array starts out modified, so it counts as changed until
-            // CheckView(false) clears the flag.
+            // SetModified(false) clears the flag.
             modified = true;
             base.objectType = PdfCosObjectType.Array;
         }
@@ -115,9 +115,9 @@ namespace Mivoza.Pdf.Core.Cos
                     // including the array check below.
                     if (dictionary != null && dictionary.Type == PdfCosObjectType.Dictionary)
                     {
-                        if (dictionary.FindMenu)
+                        if (dictionary.IsModified)
                         {
-                            return dictionary.FindMenu;
+                            return dictionary.IsModified;
                         }
                     }
                     else
@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.Core.Cos
                
                 return false;
             }
-            // Setting the value touches only this array's own flag. CheckView applies the flag to
+            // Setting the value touches only this array's own flag. SetModified applies the flag to
             // nested dictionaries and arrays as well.
             set
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Core.Cos
                 PdfCosDictionary dictionary = elements[i] as PdfCosDictionary;
                 if (dictionary != null)
                 {
-                    dictionary.CheckView(isModified);
+                    dictionary.SetModified(isModified);
                 }
                 else
                 {
@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Core.Cos
         public void Clear()
         {
             // Like the other mutators, this sets the modified flag, so clearing alone
-            // makes FindMenu report true.
+            // makes IsModified report true.
             elements.Clear();
 
             modified = true;

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Core.Cos
 {
 	public class PdfCosDictionary : PdfCosObject
 	{
-		private bool outputMap;
+		private bool modified;
 
 		protected Dictionary<PdfCosName, PdfCosObject> items;
 
@@ -31,20 +31,20 @@ namespace Mivoza.Pdf.Core.Cos
 				// The check runs only for a new key, so replacing an existing entry skips it.
 				if (this[key] == null)
 				{
-					SearchNetwork(key);
+					CheckKey(key);
 				}
 				PdfCosName key2 = PdfNames.GetMatchingName(key);
 				this[key2] = value;
 			}
 		}
 
-		private void SearchNetwork(string syncObjectAvailable)
+		private void CheckKey(string key)
 		{
-			if (syncObjectAvailable == null || syncObjectAvailable.Length == 0)
+			if (key == null || key.Length == 0)
 			{
 				throw new ArgumentNullException("Dictionary key cannot be null or empty.");
 			}
-			if (!syncObjectAvailable.StartsWith("/") || syncObjectAvailable.Length == 1)
+			if (!key.StartsWith("/") || key.Length == 1)
 			{
 				throw new ArgumentException("Dictionary key must start with /.");
 			}
@@ -54,54 +54,54 @@ namespace Mivoza.Pdf.Core.Cos
 		/// The typed getters return the default when the key is missing or holds another kind of
 		/// object, and never throw for a wrong type.
 		/// </summary>
-		internal byte[] UnregisterQueue(string syncObjectAvailable, byte[] outputLength)
+		internal byte[] GetBytes(string key, byte[] defaultValue)
 		{
-			PdfCosString pdfCosString = this[syncObjectAvailable] as PdfCosString;
+			PdfCosString pdfCosString = this[key] as PdfCosString;
 			if (pdfCosString != null)
 			{
 				return pdfCosString.BinaryValue;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
-		internal byte[] UnregisterQueue(PdfCosName syncObjectAvailable, byte[] outputLength)
+		internal byte[] GetKeyValueAsBytes(PdfCosName key, byte[] defaultValue)
 		{
-			PdfCosString pdfCosString = this[syncObjectAvailable] as PdfCosString;
+			PdfCosString pdfCosString = this[key] as PdfCosString;
 			if (pdfCosString != null)
 			{
 				return pdfCosString.BinaryValue;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
-		internal PdfCosArray SortPlugin(string syncObjectAvailable, PdfCosArray outputLength)
+		internal PdfCosArray GetArray(string key, PdfCosArray defaultValue)
 		{
-			PdfCosArray pdfCosArray = this[syncObjectAvailable] as PdfCosArray;
+			PdfCosArray pdfCosArray = this[key] as PdfCosArray;
 			if (pdfCosArray != null)
 			{
 				return pdfCosArray;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
-		internal PdfCosDictionaryContainer ChangeAssembly(string syncObjectAvailable, PdfCosDictionaryContainer outputLength)
+		internal PdfCosDictionaryContainer GetContainer(string key, PdfCosDictionaryContainer defaultValue)
 		{
-			PdfCosDictionaryContainer pdfCosDictionaryContainer = this[syncObjectAvailable] as PdfCosDictionaryContainer;
+			PdfCosDictionaryContainer pdfCosDictionaryContainer = this[key] as PdfCosDictionaryContainer;
 			if (pdfCosDictionaryContainer != null)
 			{
 				return pdfCosDictionaryContainer;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
-		internal double AddDatabase(string syncObjectAvailable, double outputLength)
+		internal double GetNumber(string key, double defaultValue)
 		{
-			PdfCosNumber pdfCosNumber = this[syncObjectAvailable] as PdfCosNumber;
+			PdfCosNumber pdfCosNumber = this[key] as PdfCosNumber;
 			if (pdfCosNumber != null)
 			{
 				return pdfCosNumber.Value;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
 		public double GetKeyValueAsNumber(PdfCosName key, double defaultValue)
@@ -114,43 +114,43 @@ namespace Mivoza.Pdf.Core.Cos
 			return defaultValue;
 		}
 
-		internal int JoinAddin(string syncObjectAvailable, int outputLength)
+		internal int GetInt(string key, int defaultValue)
 		{
-			PdfCosNumber pdfCosNumber = this[syncObjectAvailable] as PdfCosNumber;
+			PdfCosNumber pdfCosNumber = this[key] as PdfCosNumber;
 			if (pdfCosNumber != null)
 			{
 				// The stored double is cast to int, which cuts off the fraction, so 3.9 becomes 3.
 				return (int)pdfCosNumber.Value;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
 		/// <summary>
 		/// The integer value of a key, or 0 when the key holds no number.
 		/// </summary>
-		internal int JoinAddin(string syncObjectAvailable)
+		internal int GetIntOrZero(string key)
 		{
-			return JoinAddin(syncObjectAvailable, 0);
+			return GetInt(key, 0);
 		}
 
-		internal int JoinAddin(PdfCosName syncObjectAvailable, int outputLength)
+		internal int GetKeyValueAsInt(PdfCosName key, int defaultValue)
 		{
-			PdfCosNumber pdfCosNumber = this[syncObjectAvailable] as PdfCosNumber;
+			PdfCosNumber pdfCosNumber = this[key] as PdfCosNumber;
 			if (pdfCosNumber != null)
 			{
 				return (int)pdfCosNumber.Value;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
-		internal string DetachAction(string syncObjectAvailable, string outputLength)
+		internal string GetString(string key, string defaultValue)
 		{
-			PdfCosObject pdfCosObject = this[syncObjectAvailable];
+			PdfCosObject pdfCosObject = this[key];
 			if (pdfCosObject != null)
 			{
 				return pdfCosObject.ToString();
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
 		public string GetKeyValueAsString(PdfCosName key, string defaultValue)
@@ -163,14 +163,14 @@ namespace Mivoza.Pdf.Core.Cos
 			return defaultValue;
 		}
 
-		internal bool SplitStub(string syncObjectAvailable, bool outputLength)
+		internal bool GetBool(string key, bool defaultValue)
 		{
-			PdfCosBoolean pdfCosBoolean = this[syncObjectAvailable] as PdfCosBoolean;
+			PdfCosBoolean pdfCosBoolean = this[key] as PdfCosBoolean;
 			if (pdfCosBoolean != null)
 			{
 				return pdfCosBoolean.Value;
 			}
-			return outputLength;
+			return defaultValue;
 		}
 
 		public bool GetKeyValueAsBool(PdfCosName key, bool defaultValue)
@@ -186,20 +186,20 @@ namespace Mivoza.Pdf.Core.Cos
 		/// <summary>
 		/// Removes the key and marks the dictionary changed even when the key was absent.
 		/// </summary>
-		internal void CopyEmulator(string syncObjectAvailable)
+		internal void RemoveKey(string keyName)
 		{
-			SearchNetwork(syncObjectAvailable);
-			PdfCosName key = PdfNames.GetMatchingName(syncObjectAvailable);
+			CheckKey(keyName);
+			PdfCosName key = PdfNames.GetMatchingName(keyName);
 			this[key] = null;
-			outputMap = true;
+			modified = true;
 		}
 
-		internal PdfCosDictionaryContainer LoadTreeNode()
+		internal PdfCosDictionaryContainer ToContainer()
 		{
 			return new PdfCosDictionaryContainer(items);
 		}
 
-		internal PdfCosStream EditAction()
+		internal PdfCosStream ToStream()
 		{
 			return new PdfCosStream(items);
 		}
@@ -208,13 +208,13 @@ namespace Mivoza.Pdf.Core.Cos
 		/// True when this dictionary or any nested dictionary or array reports a change; the search
 		/// stops at the first changed child.
 		/// </summary>
-		internal bool FindMenu
+		internal bool IsModified
 		{
 			get
 			{
-				if (outputMap)
+				if (modified)
 				{
-					return outputMap;
+					return modified;
 				}
 				foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 				{
@@ -223,11 +223,11 @@ namespace Mivoza.Pdf.Core.Cos
 					// numbered objects of their own and are skipped.
 					if (pdfCosDictionary != null && pdfCosDictionary.Type == PdfCosObjectType.Dictionary)
 					{
-						if (!pdfCosDictionary.FindMenu)
+						if (!pdfCosDictionary.IsModified)
 						{
 							continue;
 						}
-						return pdfCosDictionary.FindMenu;
+						return pdfCosDictionary.IsModified;
 					}
 					PdfCosArray pdfCosArray = item.Value as PdfCosArray;
 					if (pdfCosArray != null && pdfCosArray.FindMenu)
@@ -239,11 +239,11 @@ namespace Mivoza.Pdf.Core.Cos
 			}
 			set
 			{
-				outputMap = value;
+				modified = value;
 			}
 		}
 
-		internal Dictionary<PdfCosName, PdfCosObject> HideOptions
+		internal Dictionary<PdfCosName, PdfCosObject> Items
 		{
 			get
 			{
@@ -291,12 +291,12 @@ namespace Mivoza.Pdf.Core.Cos
 				if (value != null)
 				{
 					items[key] = value;
-					outputMap = true;
+					modified = true;
 				}
 				else if (items.ContainsKey(key))
 				{
 					items.Remove(key);
-					outputMap = true;
+					modified = true;
 				}
 			}
 		}
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Core.Cos
 		public PdfCosDictionary()
 		{
 			items = new Dictionary<PdfCosName, PdfCosObject>();
-			outputMap = true;
+			modified = true;
 			objectType = PdfCosObjectType.Dictionary;
 		}
 
@@ -319,7 +319,7 @@ namespace Mivoza.Pdf.Core.Cos
 		internal PdfCosDictionary(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
 		{
 			items = syncObjectAvailable ?? new Dictionary<PdfCosName, PdfCosObject>();
-			outputMap = false;
+			modified = false;
 			this.objectType = PdfCosObjectType.Dictionary;
 		}
 
@@ -349,55 +349,55 @@ namespace Mivoza.Pdf.Core.Cos
 		/// Sets or clears the changed flag through nested plain dictionaries and arrays; numbered
 		/// containers and streams are skipped.
 		/// </summary>
-		internal void CheckView(bool syncObjectAvailable)
+		internal void SetModified(bool isModified)
 		{
-			outputMap = syncObjectAvailable;
+			modified = isModified;
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
 				if (item.Value is PdfCosDictionary && ((PdfCosDictionary)item.Value).Type == PdfCosObjectType.Dictionary)
 				{
-					(item.Value as PdfCosDictionary).CheckView(syncObjectAvailable);
+					(item.Value as PdfCosDictionary).SetModified(isModified);
 					continue;
 				}
 				PdfCosArray pdfCosArray = item.Value as PdfCosArray;
 				if (pdfCosArray != null)
 				{
-					pdfCosArray.CheckView(syncObjectAvailable);
+					pdfCosArray.CheckView(isModified);
 				}
 			}
 		}
 
-		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			IncreaseProject(syncObjectAvailable, outputLength);
+			WriteDictionary(context, objectNumber);
 		}
 
-		internal void IncreaseProject(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal void WriteDictionary(PdfWriteContext context, long objectNumber)
 		{
-			PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "<<");
-			PrintReference(syncObjectAvailable, outputLength);
-			PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, ">>");
+			PdfTokenWriter.InsertMethod(context.ListDirectory, "<<");
+			WriteEntries(context, objectNumber);
+			PdfTokenWriter.InsertMethod(context.ListDirectory, ">>");
 		}
 
 		/// <summary>
 		/// Each entry is written as the key, a space, then either a reference for a numbered object
 		/// or the value written inline.
 		/// </summary>
-		internal void PrintReference(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal void WriteEntries(PdfWriteContext context, long objectNumber)
 		{
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
-				syncObjectAvailable.ListDirectory.WriteByte(32);
+				PdfTokenWriter.InsertMethod(context.ListDirectory, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
+				context.ListDirectory.WriteByte(32);
 				IPdfNumberedObject methodHelper = item.Value as IPdfNumberedObject;
 				if (methodHelper != null)
 				{
-					PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, methodHelper.Number);
-					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 R");
+					PdfTokenWriter.ListDirectory(context.ListDirectory, methodHelper.Number);
+					PdfTokenWriter.InsertMethod(context.ListDirectory, "0 R");
 				}
 				else
 				{
-					item.Value.WriteTo(syncObjectAvailable, outputLength);
+					item.Value.WriteTo(context, objectNumber);
 				}
 			}
 		}

@@ -108,12 +108,12 @@ namespace Mivoza.Pdf.Core.Cos
 			{
 				this[text] = dictionary[text];
 			}
-			FindMenu = false;
+			IsModified = false;
 		}
 
 		internal override void ClearContents()
 		{
-			HideOptions.Clear();
+			Items.Clear();
 		}
 
 		/// <summary>
@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
+			if ((!IsModified) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)
 			{
 				saveContextID = syncObjectAvailable.ProcessAspect;

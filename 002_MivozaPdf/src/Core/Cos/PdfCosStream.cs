@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if ((!FindMenu) && syncObjectAvailable.ReduceConfig) return;
+			if ((!IsModified) && syncObjectAvailable.ReduceConfig) return;
 			if (syncObjectAvailable.ProcessAspect != saveContextID)
 			{
 				saveContextID = syncObjectAvailable.ProcessAspect;
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Core.Cos
 				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
 				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
-				IncreaseProject(syncObjectAvailable, PrintCondition);
+				WriteDictionary(syncObjectAvailable, PrintCondition);
 				if (pdfStream != null)
 				{
 					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");

@@ -163,8 +163,8 @@ namespace Mivoza.Pdf.Core.Encodings
                 return PdfWinAnsiEncoding.ProcessToolbar;
             }
 
-            PdfEncoding encoding = Create(encodingDictionary.DetachAction("/BaseEncoding", ""));
-            PdfCosArray differences = encodingDictionary.SortPlugin("/Differences", null);
+            PdfEncoding encoding = Create(encodingDictionary.GetString("/BaseEncoding", ""));
+            PdfCosArray differences = encodingDictionary.GetArray("/Differences", null);
             if (differences != null)
             {
                 // A number sets the next code; each name after it takes that code and the ones after.

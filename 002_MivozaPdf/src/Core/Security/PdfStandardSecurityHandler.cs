@@ -702,8 +702,8 @@ namespace Mivoza.Pdf.Core.Security
                 throw new PdfEncryptionException("Unknown encryption filter.");
             }
 
-            int version = encryptDictionary.JoinAddin(PdfNames.V, -1);
-            int revisionValue = encryptDictionary.JoinAddin(PdfNames.R, -1);
+            int version = encryptDictionary.GetKeyValueAsInt(PdfNames.V, -1);
+            int revisionValue = encryptDictionary.GetKeyValueAsInt(PdfNames.R, -1);
 
             if (!((version == 1 && revisionValue == 2) ||
                 (version == 1 && revisionValue == 3) ||
@@ -718,19 +718,19 @@ namespace Mivoza.Pdf.Core.Security
 
             long permissionValue = (long)encryptDictionary.GetKeyValueAsNumber(PdfNames.P, -1);
 
-            int length = encryptDictionary.JoinAddin(PdfNames.Length, -1);
+            int length = encryptDictionary.GetKeyValueAsInt(PdfNames.Length, -1);
 
-            userKeyValue = (byte[])encryptDictionary.UnregisterQueue(PdfNames.U, null);
+            userKeyValue = (byte[])encryptDictionary.GetKeyValueAsBytes(PdfNames.U, null);
 
             if (userKeyValue == null)
             {
                 throw new PdfEncryptionException(PdfNames.U + " key is mising.");
             }
 
-            ownerKeyValue = (byte[])encryptDictionary.UnregisterQueue(PdfNames.O, null);
-            userEncryptionKey = (byte[])encryptDictionary.UnregisterQueue(PdfNames.UE, null);
-            ownerEncryptionKey = (byte[])encryptDictionary.UnregisterQueue(PdfNames.OE, null);
-            encryptedPermissions = (byte[])encryptDictionary.UnregisterQueue(PdfNames.Perms, null);
+            ownerKeyValue = (byte[])encryptDictionary.GetKeyValueAsBytes(PdfNames.O, null);
+            userEncryptionKey = (byte[])encryptDictionary.GetKeyValueAsBytes(PdfNames.UE, null);
+            ownerEncryptionKey = (byte[])encryptDictionary.GetKeyValueAsBytes(PdfNames.OE, null);
+            encryptedPermissions = (byte[])encryptDictionary.GetKeyValueAsBytes(PdfNames.Perms, null);
 
             PdfStandardSecurityHandler handler = null;
 

@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
                 // Each entry is written as key, space, value, newline; a reference value is
                 // written as "N 0 R" using only its object number.
-                foreach (KeyValuePair<PdfCosName, PdfCosObject> item in m_imageDictionary.HideOptions)
+                foreach (KeyValuePair<PdfCosName, PdfCosObject> item in m_imageDictionary.Items)
                 {
                     PdfTokenWriter.InsertMethod(stream, item.Key.Value);
                     stream.WriteByte((byte)' ');

@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             get 
             {
                 // Reads the raw dictionary entry; null when the group has no name.
-                return cosOCGDictionary.DetachAction("/Name", null);
+                return cosOCGDictionary.GetString("/Name", null);
             }
             set
             {
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     PdfCosDictionary cosViewDictionary = cosUsageDictionary[PdfNames.View] as PdfCosDictionary;
                     if (cosViewDictionary != null)
                     {
-                        String viewState = cosViewDictionary.DetachAction("/ViewState", "");
+                        String viewState = cosViewDictionary.GetString("/ViewState", "");
                         if (viewState == "/ON")
                         {
                             visibilityState = PdfOptionalContentGroupVisibilityState.AlwaysVisible;
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     PdfCosDictionary cosPrintDictionary = cosUsageDictionary[PdfNames.Print] as PdfCosDictionary;
                     if (cosPrintDictionary != null)
                     {
-                        String printStateValue = cosPrintDictionary.DetachAction("/PrintState", "");
+                        String printStateValue = cosPrintDictionary.GetString("/PrintState", "");
                         if (printStateValue == "/ON")
                         {
                             printState = PdfOptionalContentGroupPrintState.AlwaysPrint;
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     PdfCosDictionary cosExportDictionary = cosUsageDictionary[PdfNames.Export] as PdfCosDictionary;
                     if (cosExportDictionary != null)
                     {
-                        String exportStateValue = cosExportDictionary.DetachAction("/ExportState", "");
+                        String exportStateValue = cosExportDictionary.GetString("/ExportState", "");
                         if (exportStateValue == "/ON")
                         {
                             exportState = PdfOptionalContentGroupExportState.AlwaysExport;
