@@ -188,7 +188,7 @@ namespace Mivoza.Pdf
 				// black.
 				if (color != null && color.Length == 3)
 				{
-					double[] cl = color.OrderPartition();
+					double[] cl = color.ToDoubleArray();
 					// Components are scaled from 0..1 to 0..255 and rounded, e.g. 0.5 * 255 + 0.5
 					// = 128.
 					return new PdfRgbColor((byte)(cl[0] * 255 + 0.5), (byte)(cl[1] * 255 + 0.5), (byte)(cl[2] * 255 + 0.5));

@@ -59,7 +59,7 @@ namespace Mivoza.Pdf
                 // 1 skips a trailing unpaired entry. For example, 5 entries give 2 ranges.
                 for (int i = 0; i < nums.Length - 1; i += 2)
                 {
-                    int pageNumber = nums.Disable(i);
+                    int pageNumber = nums.GetElementAsInt(i);
                     dictionary = nums[i + 1] as PdfCosDictionary;
                     PdfPageLabelingRange plRange = new PdfPageLabelingRange(dictionary);
                     plRange.DocumentPageNumber = pageNumber;

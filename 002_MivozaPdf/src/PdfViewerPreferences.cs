@@ -268,7 +268,7 @@ namespace Mivoza.Pdf
                 PdfCosArray range = dictionary[PdfNames.PrintPageRange] as PdfCosArray;
                 if (range != null)
                 {
-                    pageRange = range.InsertDomain();
+                    pageRange = range.ToIntArray();
                 }
 
                 return pageRange;

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Actions
             {
                 for (int i = 0; i < cosFields.Length; i++)
                 {
-                    PdfCosString cosField = cosFields.ListFunction(i) as PdfCosString;
+                    PdfCosString cosField = cosFields.GetElement(i) as PdfCosString;
                     if (cosField != null)
                     {
                         fields.Add(cosField.Value);

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Actions
                 {
                     // Non-string entries in /Fields are skipped, so the list can be shorter than
                     // the array.
-                    var fieldNameCosString = fieldsCosArray.ListFunction(i) as PdfCosString;
+                    var fieldNameCosString = fieldsCosArray.GetElement(i) as PdfCosString;
 
                     if (fieldNameCosString != null)
                     {

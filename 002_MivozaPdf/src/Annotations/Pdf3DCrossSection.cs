@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // The array is returned without any length check, so a stored C array of any
                     // length comes back as it is.
-                    rot = rotation.OrderPartition();
+                    rot = rotation.ToDoubleArray();
                 }
                 return rot;
             }
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Annotations
                     ori = new object[orientation.Length];
                     for (int i = 0; i < ori.Length; i++)
                     {
-                        PdfCosNull element = orientation.ListFunction(i) as PdfCosNull;
+                        PdfCosNull element = orientation.GetElement(i) as PdfCosNull;
                         if (element != null)
                         {
                             ori[i] = null;

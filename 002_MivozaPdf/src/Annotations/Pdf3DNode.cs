@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // The matrix is returned without checking its length, so a stored M array that
                     // is not 12 long comes back unchanged.
-                    matrix = cosMatrix.OrderPartition();
+                    matrix = cosMatrix.ToDoubleArray();
                 }
                 return matrix;
             }

@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray tempDictionary = dictionary[PdfNames.C2W] as PdfCosArray;
                 if (tempDictionary != null)
                 {
-                    result = tempDictionary.OrderPartition();
+                    result = tempDictionary.ToDoubleArray();
                 }
                 return result;
             }

@@ -697,7 +697,7 @@ namespace Mivoza.Pdf.Annotations
         public void CreateAppearance(bool overrideExisting)
         {
             // An existing /AP is kept unless overrideExisting is set. In this base class
-            // InsertDomain does nothing either way.
+            // ToIntArray does nothing either way.
             PdfCosDictionary apDictionary = this.annotationDictionary[PdfNames.AP] as PdfCosDictionary;
             if (apDictionary == null || overrideExisting)
             {
@@ -807,7 +807,7 @@ namespace Mivoza.Pdf.Annotations
 
         /// <summary>
         /// Returns the normal appearance stream, choosing the /AS state sub-entry when one is set.
-        /// Calls InsertDomain to build an appearance when /AP is absent, which does nothing in this
+        /// Calls ToIntArray to build an appearance when /AP is absent, which does nothing in this
         /// base class, so the result can be null.
         /// </summary>
         internal virtual PdfCosStream Disable()
@@ -935,7 +935,7 @@ namespace Mivoza.Pdf.Annotations
             PdfStandardRectangle rectangle = this.ListFunction;
 
             // Min guards against a stored Rect whose corners are reversed, even though the
-            // ListFunction setter normalises values it writes.
+            // GetElement setter normalises values it writes.
             double xOffset = Math.Min(rectangle.LLX, rectangle.URX);
             double yOffset = Math.Min(rectangle.LLY, rectangle.URY);
             double width = rectangle.Width;
@@ -953,7 +953,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray mxArray = appearanceStream[PdfNames.Matrix] as PdfCosArray;
                 if (mxArray != null)
                 {
-                    mxValues = mxArray.OrderPartition();
+                    mxValues = mxArray.ToDoubleArray();
                     matrix = new PdfMatrix(mxValues[0], mxValues[1], mxValues[2], mxValues[3], mxValues[4], mxValues[5]);
                 }
 
@@ -966,7 +966,7 @@ namespace Mivoza.Pdf.Annotations
                     appearanceStream[PdfNames.BBox] = bBox;
                 }
 
-                double[] bBoxValues = bBox.OrderPartition();
+                double[] bBoxValues = bBox.ToDoubleArray();
 
                 // Appearance Matrix is applied to the BBox first, so scale and offset are computed
                 // against where the form actually draws, not against its raw box.

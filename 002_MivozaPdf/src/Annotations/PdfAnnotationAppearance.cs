@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// Reads the /BBox entry as numbers in the order llx, lly, urx, ury; this throws if
 				// the stream has no array /BBox.
-				var bbox = (this.ContentStreamContainer[PdfNames.BBox] as PdfCosArray).OrderPartition();
+				var bbox = (this.ContentStreamContainer[PdfNames.BBox] as PdfCosArray).ToDoubleArray();
 				double[] matrix = null;
 
 				// Only multiples of 90 produce a matrix; any other angle leaves it null and writes

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Annotations
 				var icArr = this.ProcessActivity[PdfNames.IC] as PdfCosArray;
 				if (icArr != null)
 				{
-					var ic = icArr.OrderPartition();
+					var ic = icArr.ToDoubleArray();
 					switch (ic.Length)
 					{
 						case 1:
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Annotations
 				var cArr = this.ProcessActivity[PdfNames.C] as PdfCosArray;
 				if (cArr != null)
 				{
-					var c = cArr.OrderPartition();
+					var c = cArr.ToDoubleArray();
 					switch (c.Length)
 					{
 						case 1:

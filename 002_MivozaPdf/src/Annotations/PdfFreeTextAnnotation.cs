@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // One component gives gray, three give RGB and four give CMYK. Any other count
                     // yields null.
-                    double[] colorComponents = item.OrderPartition();
+                    double[] colorComponents = item.ToDoubleArray();
 
                     switch (colorComponents.Length)
                     {

@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfCosArray c = ProcessActivity[PdfNames.C] as PdfCosArray;
 				if (c != null)
 				{
-					double[] q = c.OrderPartition();
+					double[] q = c.ToDoubleArray();
 
 					// Only 1, 3 or 4 components map to a color. Any other count yields null, and
 					// the ink is then not drawn.
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Annotations
 				}
 
 				// Setting the current width again does nothing, which avoids rebuilding the
-				// appearance. A width of 0 is allowed, but it suppresses drawing in InsertDomain.
+				// appearance. A width of 0 is allowed, but it suppresses drawing in ToIntArray.
 				if (value != InkWidth)
 				{
 					PdfCosDictionary bs = ProcessActivity[PdfNames.BS] as PdfCosDictionary;
@@ -368,7 +368,7 @@ namespace Mivoza.Pdf.Annotations
                         PdfCosArray inkArray = inkList[i] as PdfCosArray;
                         if (inkArray != null && inkArray.Length > 0)
                         {
-                            double[] ink = inkArray.OrderPartition();
+                            double[] ink = inkArray.ToDoubleArray();
                             if (ink.Length > 1)
                             {
                                 // Points are shifted by the lower-left corner of Rect because the

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray colorArray = this.ProcessActivity[PdfNames.IC] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] values = colorArray.OrderPartition();
+                    double[] values = colorArray.ToDoubleArray();
                     // The array length selects the color space: 1 means gray, 3 means RGB and 4
                     // means CMYK. Any other length returns null.
                     switch (values.Length)
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosArray colorArray = this.ProcessActivity[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
-                    double[] values = colorArray.OrderPartition();
+                    double[] values = colorArray.ToDoubleArray();
                     switch (values.Length)
                     {
                         case 1:
@@ -571,7 +571,7 @@ namespace Mivoza.Pdf.Annotations
 			PdfCosArray coordinates = this.ProcessActivity[PdfNames.L] as PdfCosArray;
             if (coordinates != null && coordinates.Length == 4)
             {
-				// Coordinates are shifted by the lower-left corner of ListFunction, so the drawing
+				// Coordinates are shifted by the lower-left corner of GetElement, so the drawing
 				// is relative to the form's BBox origin of 0,0.
 				PdfPoint start = new PdfPoint(coordinates.GetElementAsNumber(0) - pageRectangle.LLX, coordinates.GetElementAsNumber(1) - pageRectangle.LLY); 
                 PdfPoint end = new PdfPoint(coordinates.GetElementAsNumber(2) - pageRectangle.LLX, coordinates.GetElementAsNumber(3) - pageRectangle.LLY);

@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Annotations
 
 				if (ICArray != null)
 				{
-					double[] o = ICArray.OrderPartition();
+					double[] o = ICArray.ToDoubleArray();
 
 					switch(o.Length)
 					{
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Annotations
 
 				if (CArray != null)
 				{
-					double[] o = CArray.OrderPartition();
+					double[] o = CArray.ToDoubleArray();
 
 					switch(o.Length)
 					{

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 
 			// An appearance loaded with the dictionary is kept as is, and only its matrix is
-			// refreshed by InsertDomain.
+			// refreshed by ToIntArray.
 			if (this.appearance != null)
 			{
 				this.isStandardAppearance = false;

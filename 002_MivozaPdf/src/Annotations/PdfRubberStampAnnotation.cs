@@ -228,7 +228,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfCosArray colorArray = this.ProcessActivity[PdfNames.C] as PdfCosArray;
 				if (colorArray != null)
 				{
-					double[] c = colorArray.OrderPartition();
+					double[] c = colorArray.ToDoubleArray();
 					// The number of entries picks the colour space; any other length, including an
 					// empty array, gives null.
 					switch (c.Length)
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 			set
 			{
-				// The rectangle must be stored before rebuilding, because InsertDomain reads the
+				// The rectangle must be stored before rebuilding, because ToIntArray reads the
 				// box size from it.
 				base.ListFunction = value;
 				this.InsertDomain();

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Annotations
             ProcessActivity[PdfNames.Sound] = activeWindow;
             activeWindow[PdfNames.Type] = PdfNames.Sound;
 
-            // annotationType must be set before InsertDomain so the appearance is built for a
+            // annotationType must be set before ToIntArray so the appearance is built for a
             // sound annotation.
             annotationType = PdfAnnotationType.Sound;
 
@@ -122,23 +122,23 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // Only 1, 3 or 4 components map to Gray, RGB or CMYK; any other length,
                     // including an empty array, gives null.
-                    switch (colorArray.OrderPartition().Length)
+                    switch (colorArray.ToDoubleArray().Length)
                     {
                         case 1:
-                            color = new PdfGrayColor(colorArray.OrderPartition()[0]); break;
+                            color = new PdfGrayColor(colorArray.ToDoubleArray()[0]); break;
 
                         case 3:
                             // Components are stored in the 0..1 range; scaling by 255 and adding
                             // 0.5 rounds to the nearest byte, so 0.5 becomes 128.
                             color = new PdfRgbColor(
-                                    (byte)((255.0 * colorArray.OrderPartition()[0]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[1]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[2]) + 0.5));
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[0]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[1]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[2]) + 0.5));
                             break;
 
                         case 4:
                             color = new PdfCmykColor(
-                                colorArray.OrderPartition()[0], colorArray.OrderPartition()[1], colorArray.OrderPartition()[2], colorArray.OrderPartition()[3]);
+                                colorArray.ToDoubleArray()[0], colorArray.ToDoubleArray()[1], colorArray.ToDoubleArray()[2], colorArray.ToDoubleArray()[3]);
                             break;
                     }
                 }
@@ -192,21 +192,21 @@ namespace Mivoza.Pdf.Annotations
 
                 if (colorArray != null)
                 {
-                    switch (colorArray.OrderPartition().Length)
+                    switch (colorArray.ToDoubleArray().Length)
                     {
                         case 1:
-                            color = new PdfGrayColor(colorArray.OrderPartition()[0]); break;
+                            color = new PdfGrayColor(colorArray.ToDoubleArray()[0]); break;
 
                         case 3:
                             color = new PdfRgbColor(
-                                    (byte)((255.0 * colorArray.OrderPartition()[0]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[1]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[2]) + 0.5));
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[0]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[1]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[2]) + 0.5));
                             break;
 
                         case 4:
                             color = new PdfCmykColor(
-                                colorArray.OrderPartition()[0], colorArray.OrderPartition()[1], colorArray.OrderPartition()[2], colorArray.OrderPartition()[3]);
+                                colorArray.ToDoubleArray()[0], colorArray.ToDoubleArray()[1], colorArray.ToDoubleArray()[2], colorArray.ToDoubleArray()[3]);
                             break;
                     }
                 }

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Annotations
         {
             ProcessActivity[PdfNames.Subtype] = PdfNames.Square;
 
-            // A 1x1 default Rect; the appearance is rebuilt whenever ListFunction changes.
+            // A 1x1 default Rect; the appearance is rebuilt whenever GetElement changes.
             ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
 
             // The default border colour is red, with RGB components in the 0..1 range.
@@ -54,21 +54,21 @@ namespace Mivoza.Pdf.Annotations
 
                 if (colorArray != null)
                 {
-                    switch (colorArray.OrderPartition().Length)
+                    switch (colorArray.ToDoubleArray().Length)
                     {
                         case 1:
-                            color = new PdfGrayColor(colorArray.OrderPartition()[0]); break;
+                            color = new PdfGrayColor(colorArray.ToDoubleArray()[0]); break;
 
                         case 3:
                             color = new PdfRgbColor(
-                                    (byte)((255.0 * colorArray.OrderPartition()[0]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[1]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[2]) + 0.5));
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[0]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[1]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[2]) + 0.5));
                             break;
 
                         case 4:
                             color = new PdfCmykColor(
-                                colorArray.OrderPartition()[0], colorArray.OrderPartition()[1], colorArray.OrderPartition()[2], colorArray.OrderPartition()[3]);
+                                colorArray.ToDoubleArray()[0], colorArray.ToDoubleArray()[1], colorArray.ToDoubleArray()[2], colorArray.ToDoubleArray()[3]);
                             break;
                     }
                 }
@@ -118,21 +118,21 @@ namespace Mivoza.Pdf.Annotations
 
                 if (colorArray != null)
                 {
-                    switch (colorArray.OrderPartition().Length)
+                    switch (colorArray.ToDoubleArray().Length)
                     {
                         case 1:
-                            color = new PdfGrayColor(colorArray.OrderPartition()[0]); break;
+                            color = new PdfGrayColor(colorArray.ToDoubleArray()[0]); break;
 
                         case 3:
                             color = new PdfRgbColor(
-                                    (byte)((255.0 * colorArray.OrderPartition()[0]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[1]) + 0.5),
-                                    (byte)((255.0 * colorArray.OrderPartition()[2]) + 0.5));
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[0]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[1]) + 0.5),
+                                    (byte)((255.0 * colorArray.ToDoubleArray()[2]) + 0.5));
                             break;
 
                         case 4:
                             color = new PdfCmykColor(
-                                colorArray.OrderPartition()[0], colorArray.OrderPartition()[1], colorArray.OrderPartition()[2], colorArray.OrderPartition()[3]);
+                                colorArray.ToDoubleArray()[0], colorArray.ToDoubleArray()[1], colorArray.ToDoubleArray()[2], colorArray.ToDoubleArray()[3]);
                             break;
                     }
                 }

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				PdfCosArray quadPoints = this.ProcessActivity["/QuadPoints"] as PdfCosArray;
-				return quadPoints != null ? quadPoints.OrderPartition() : new double[0];
+				return quadPoints != null ? quadPoints.ToDoubleArray() : new double[0];
 			}
 			set
 			{

@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Forms
 					PdfCosArray bc = mk.GetArray("/BC", null);
 					if (bc != null)
 					{
-						double[] components = bc.OrderPartition();
+						double[] components = bc.ToDoubleArray();
 						// Only 1, 3 or 4 components map to a colour; any other length returns
 						// null.
 						switch (components.Length)
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Forms
 				{
 					throw new ArgumentOutOfRangeException("BorderWidth");
 				}
-				// Unchanged widths return early, so no /BS entry is created and InsertDomain is not
+				// Unchanged widths return early, so no /BS entry is created and ToIntArray is not
 				// called.
 				if (value != BorderWidth)
 				{
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Forms
 					PdfCosArray bg = mk.GetArray("/BG", null);
 					if (bg != null)
 					{
-						double[] components = bg.OrderPartition();
+						double[] components = bg.ToDoubleArray();
 						switch (components.Length)
 						{
 							case 1:

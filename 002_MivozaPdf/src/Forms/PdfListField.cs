@@ -305,21 +305,21 @@ namespace Mivoza.Pdf.Forms
 
                     // Each /Opt entry is either a two-element array of export value and display
                     // name, or a plain string that serves as both.
-                    var tuple = optArray.ListFunction(i) as PdfCosArray;
+                    var tuple = optArray.GetElement(i) as PdfCosArray;
 
                     if (tuple != null)
                     {
                         string value = null;
                         string name = null;
 
-                        var valueValue = tuple.ListFunction(0) as PdfCosString;
+                        var valueValue = tuple.GetElement(0) as PdfCosString;
 
                         if (valueValue != null)
                         {
                             value = valueValue.Value;
                         }
 
-                        var nameValue = tuple.ListFunction(1) as PdfCosString;
+                        var nameValue = tuple.GetElement(1) as PdfCosString;
 
                         if (nameValue != null)
                         {
@@ -345,7 +345,7 @@ namespace Mivoza.Pdf.Forms
                     }
                     else
                     {
-                        var str = optArray.ListFunction(i) as PdfCosString;
+                        var str = optArray.GetElement(i) as PdfCosString;
 
                         if (str != null)
                         {

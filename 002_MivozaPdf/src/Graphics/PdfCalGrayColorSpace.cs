@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray array = dic[PdfNames.WhitePoint] as PdfCosArray;
                 if (array != null)
                 {
-                    result = array.OrderPartition();
+                    result = array.ToDoubleArray();
                 }
                 return result;
             }
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray array = dic[PdfNames.BlackPoint] as PdfCosArray;
                 if (array != null)
                 {
-                    result = array.OrderPartition();
+                    result = array.ToDoubleArray();
                 }
                 return result;
             }

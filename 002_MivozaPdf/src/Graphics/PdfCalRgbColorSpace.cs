@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray array = dic[PdfNames.WhitePoint] as PdfCosArray;
                 if (array != null)
                 {
-                    result = array.OrderPartition();
+                    result = array.ToDoubleArray();
                 }
                 return result;
             }
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray array = dic[PdfNames.BlackPoint] as PdfCosArray;
                 if (array != null)
                 {
-                    result = array.OrderPartition();
+                    result = array.ToDoubleArray();
                 }
                 return result;
             }
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray array = dic[PdfNames.Gamma] as PdfCosArray;
                 if (array != null)
                 {
-                    result = array.OrderPartition();
+                    result = array.ToDoubleArray();
                 }
                 return result;
             }
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray array = dic[PdfNames.Matrix] as PdfCosArray;
                 if (array != null)
                 {
-                    result = array.OrderPartition();
+                    result = array.ToDoubleArray();
                 }
                 return result;
             }

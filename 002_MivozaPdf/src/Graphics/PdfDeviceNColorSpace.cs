@@ -21,9 +21,9 @@ namespace Mivoza.Pdf.Graphics
             var names = this.JoinTreeNode[1] as PdfCosArray;
             this.colorantNames = new PdfDeviceNColorantNameCollection(names);
 
-            // The alternate entry is read through ListFunction rather than the indexer, so it is
+            // The alternate entry is read through GetElement rather than the indexer, so it is
             // handled differently from the other entries here.
-            var value = this.JoinTreeNode.ListFunction(2);
+            var value = this.JoinTreeNode.GetElement(2);
             this.alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(value);
 
             // A tint transform that is not a dictionary, such as a stream function, leaves

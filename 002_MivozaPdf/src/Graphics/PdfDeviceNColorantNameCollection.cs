@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Graphics
             int a = 0;
             for (int i = 0; i < array.Length; i++)
             {
-                PdfCosName name = array.ListFunction(i) as PdfCosName;
+                PdfCosName name = array.GetElement(i) as PdfCosName;
                 if (name != null)
                 {
                     // Substring(1) drops the leading slash of the stored name before mapping.

@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Graphics
                     descriptor != null ? descriptor.GetNumber("/StemH", 0) : 0,
                     descriptor != null ? descriptor.GetNumber("/AvgWidth", 0) : 0,
                     descriptor != null ? descriptor.GetNumber("/MaxWidth", 0) : 0,
-                    bbox != null ? bbox.OrderPartition() : null);
+                    bbox != null ? bbox.ToDoubleArray() : null);
                 metrics.missingWidth = descriptor != null ? descriptor.GetNumber("/MissingWidth", 0) : 0;
             }
 
@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Graphics
             else if (widthSource.GetArray("/Widths", null) != null)
             {
                 metrics.firstCode = widthSource.GetInt("/FirstChar", 0);
-                metrics.widths = widthSource.GetArray("/Widths", null).OrderPartition();
+                metrics.widths = widthSource.GetArray("/Widths", null).ToDoubleArray();
 
                 // Type 3 glyph widths are in glyph space; the font matrix scales them to text space.
                 PdfCosArray fontMatrix = widthSource.GetArray("/FontMatrix", null);

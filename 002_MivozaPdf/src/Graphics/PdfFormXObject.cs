@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Graphics
 					// as a missing Matrix does.
 					if( matrixCos.Length == 6 )
 					{
-						matrix = new PdfMatrix( matrixCos.OrderPartition() );
+						matrix = new PdfMatrix( matrixCos.ToDoubleArray() );
 					}
 				}
 

@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Graphics
                 var range = icc[PdfNames.Range] as PdfCosArray;
                 if (range != null)
                 {
-                    result = range.OrderPartition();
+                    result = range.ToDoubleArray();
                 }
 
                 return result;

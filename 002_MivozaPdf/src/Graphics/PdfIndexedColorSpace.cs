@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Graphics
         internal PdfIndexedColorSpace(PdfCosArray instance) : base(instance)
         {
             // Array layout is name, base space, highest index (hival) and the lookup table.
-            var cosBaseColorSpace = this.HideAssembly.ListFunction(1);
+            var cosBaseColorSpace = this.HideAssembly.GetElement(1);
             this.baseColorSpace = PdfColorSpace.CreateFromCosColorSpace(cosBaseColorSpace);
 
             // An ICC base is replaced by the device space of its alternate so that table bytes can
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 // The array stores the highest valid index, so hival 255 means 256 colours.
-                return this.HideAssembly.Disable(2) + 1;
+                return this.HideAssembly.GetElementAsInt(2) + 1;
             }
             set
             {
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Graphics
                 }
                 else
                 {
-                    var colorTableString = this.HideAssembly.ListFunction(3) as PdfCosString;
+                    var colorTableString = this.HideAssembly.GetElement(3) as PdfCosString;
                     if (colorTableString != null)
                     {
                         result = colorTableString.BinaryValue;

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray array = dictionary[PdfNames.WhitePoint] as PdfCosArray;
 				if (array != null)
 				{
-					value = array.OrderPartition();
+					value = array.ToDoubleArray();
 				}
 
 				return value;
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray array = dictionary[PdfNames.BlackPoint] as PdfCosArray;
 				if (array != null)
 				{
-					value = array.OrderPartition();
+					value = array.ToDoubleArray();
 				}
 
 				return value;
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray array = dictionary[PdfNames.Range] as PdfCosArray;
 				if (array != null)
 				{
-					value = array.OrderPartition();
+					value = array.ToDoubleArray();
 				}
 
 				return value;

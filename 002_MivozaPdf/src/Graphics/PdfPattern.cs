@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray cosMatrix = patternContainer.ContentStreamContainer[PdfNames.Matrix] as PdfCosArray;
                 if (cosMatrix != null)
                 {
-                    Double[] matrixElements = cosMatrix.OrderPartition();
+                    Double[] matrixElements = cosMatrix.ToDoubleArray();
                     matrix = new PdfMatrix(matrixElements);
                 }
                 return matrix;
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray cosMatrix = _cosShadingPatternDictionary[PdfNames.Matrix] as PdfCosArray;
                 if (cosMatrix != null)
                 {
-                    Double[] matrixElements = cosMatrix.OrderPartition();
+                    Double[] matrixElements = cosMatrix.ToDoubleArray();
                     matrix = new PdfMatrix(matrixElements);
                 }
                 return matrix;

@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
-					double[] points = pointsArray.OrderPartition();
+					double[] points = pointsArray.ToDoubleArray();
 					result = new PdfPoint(points[0], points[1]);
 				}
 				return result;
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
-					double[] points = pointsArray.OrderPartition();
+					double[] points = pointsArray.ToDoubleArray();
 					result = points[2];
 				}
 				return result;
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
-					double[] points = pointsArray.OrderPartition();
+					double[] points = pointsArray.ToDoubleArray();
 					result = new PdfPoint(points[3], points[4]);
 				}
 				return result;
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
-					double[] points = pointsArray.OrderPartition();
+					double[] points = pointsArray.ToDoubleArray();
 					result = points[5];
 				}
 				return result;
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosArray domainArray = CopyMemory[PdfNames.Domain] as PdfCosArray;
 				if (domainArray != null)
 				{
-					result = domainArray.OrderPartition();
+					result = domainArray.ToDoubleArray();
 				}
 				return result;
 			}

@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// The Separation array has the form [name, colorant, alternate space, tint transform].
 			// Element 2 is the alternate space and element 3 is the function.
-			PdfCosObject cosAltColorSpace = AddForm.ListFunction(2);
+			PdfCosObject cosAltColorSpace = AddForm.GetElement(2);
 			alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(cosAltColorSpace);
 
 			PdfCosDictionary cosTintTransform = AddForm[3] as PdfCosDictionary;

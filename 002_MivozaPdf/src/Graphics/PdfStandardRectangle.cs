@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // The array may be reversed, and the swaps normalise it so that LL <= UR on both axes.
             // The swap happens in the caller's array itself, not in a copy.
-            double[] doubleArray = array.OrderPartition();
+            double[] doubleArray = array.ToDoubleArray();
 
             if (doubleArray[0] > doubleArray[2])
             {
@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal double[] ConvertToDoubleArray()
         {
-            return m_arr.OrderPartition();
+            return m_arr.ToDoubleArray();
         }
 
 

@@ -302,7 +302,7 @@ namespace Mivoza.Pdf.Graphics
 				double stemH = descriptor.GetNumber("/StemH", 0.0);
 				double avgWidth = descriptor.GetNumber("/AvgWidth", 0.0);
 				double maxWidth = descriptor.GetNumber("/MaxWidth", 0.0);
-				this.fontMetrics = new PdfFontMetrics(metricsName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, bbox.OrderPartition());
+				this.fontMetrics = new PdfFontMetrics(metricsName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, bbox.ToDoubleArray());
 			}
 		}
 
@@ -622,7 +622,7 @@ namespace Mivoza.Pdf.Graphics
 						for (int k = 0; k < widths.Length; k++)
 						{
 							double first = widths.GetElementAsNumber(k);
-							PdfCosNumber lastNumber = widths.ListFunction(k + 1) as PdfCosNumber;
+							PdfCosNumber lastNumber = widths.GetElement(k + 1) as PdfCosNumber;
 							if (lastNumber != null)
 							{
 								double last = lastNumber.Value;

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Graphics
 			PdfCosArray widthsArray = dictionary[PdfNames.Widths] as PdfCosArray;
 			if (widthsArray != null)
 			{
-				double[] widthValues = widthsArray.OrderPartition();
+				double[] widthValues = widthsArray.ToDoubleArray();
 				int firstChar = dictionary.GetInt("/FirstChar", 0);
 				int lastChar = dictionary.GetInt("/LastChar", 255);
 				charWidths = new double[256];
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Graphics
 				double stemH = descriptor.GetNumber("/StemH", 0.0);
 				double avgWidth = descriptor.GetNumber("/AvgWidth", 0.0);
 				double maxWidth = descriptor.GetNumber("/MaxWidth", 0.0);
-				fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.OrderPartition());
+				fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.ToDoubleArray());
 			}
 		}
 		internal override double BuildOutline

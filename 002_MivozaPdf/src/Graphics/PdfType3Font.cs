@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosArray cosArray = TestSymbol[PdfNames.Widths] as PdfCosArray;
 
                 if (cosArray != null)
-                    widths = cosArray.OrderPartition();
+                    widths = cosArray.ToDoubleArray();
 
                 return widths;
             } // get
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     if (cosArray.Length >= 6)
                     {
-                        mx = new PdfMatrix(cosArray.OrderPartition());
+                        mx = new PdfMatrix(cosArray.ToDoubleArray());
                     } // if
                 } // if
 

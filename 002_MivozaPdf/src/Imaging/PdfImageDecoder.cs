@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Imaging
 			PdfCosArray decodeArray = imageObject[PdfNames.Decode] as PdfCosArray;
 			if (decodeArray != null)
 			{
-				double[] tempRefs = decodeArray.OrderPartition();
+				double[] tempRefs = decodeArray.ToDoubleArray();
 				int loopcount = Math.Min(colorComponentsCount * 2, tempRefs.Length);
 				for (int i = 0; i < loopcount; i++)
 				{
@@ -377,7 +377,7 @@ namespace Mivoza.Pdf.Imaging
 
 			if (maskRangeArray != null)
 			{
-				int[] tempRefs = maskRangeArray.InsertDomain();
+				int[] tempRefs = maskRangeArray.ToIntArray();
 				int loopcount = Math.Min(tempRefs.Length, colorComponentsCount * 2);
 				maskArray = new int[colorComponentsCount * 2];
 				for (int i = 0; i < loopcount; i++)

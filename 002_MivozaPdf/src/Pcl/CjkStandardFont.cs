@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Pcl
             var stemH = fontDescDict.GetNumber("/StemH", 0);
             var avgWidth = fontDescDict.GetNumber("/AvgWidth", 0);
             var maxWidth = fontDescDict.GetNumber("/MaxWidth", 0);
-            fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.OrderPartition());
+            fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.ToDoubleArray());
         }
 
         #endregion

@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosArray matrixArray = xobject[PdfNames.Matrix] as PdfCosArray;
                         if (matrixArray != null)
                         {
-                            PdfMatrix formMatrix = new PdfMatrix(matrixArray.OrderPartition());
+                            PdfMatrix formMatrix = new PdfMatrix(matrixArray.ToDoubleArray());
                             // The state is copied before the form /Matrix is applied, so the
                             // caller's CTM is not changed by the form's own transform.
                             state = new PdfGraphicsState(state);

@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                     }
 
-                    kids.FindMenu = false;
+                    kids.IsModified = false;
                 }
                 else
                 {
@@ -400,7 +400,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                kids.FindMenu = false;
+                kids.IsModified = false;
             }
             else
             {
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                kids.FindMenu = false;
+                kids.IsModified = false;
             }
             else
             {
@@ -1387,9 +1387,9 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosArray w = stream["/W"] as PdfCosArray;
                 if (w != null)
                 {
-                    int c0 = w.Disable(0);
-                    int c1 = w.Disable(1);
-                    int c2 = w.Disable(2);
+                    int c0 = w.GetElementAsInt(0);
+                    int c1 = w.GetElementAsInt(1);
+                    int c2 = w.GetElementAsInt(2);
 
                     PdfBlockStream dataStream = stream.DecodedStream as PdfBlockStream;
                     PdfCosArray index = stream["/Index"] as PdfCosArray;
@@ -1401,8 +1401,8 @@ namespace Mivoza.Pdf.Pcl
                     {
                         for (int i = 0; i < index.Length; i += 2)
                         {
-                            int startXref = index.Disable(i);
-                            int count = index.Disable(i + 1);
+                            int startXref = index.GetElementAsInt(i);
+                            int count = index.GetElementAsInt(i + 1);
                             if (startXref < 0 || count < 0)
                             {
                                 return false;
@@ -1881,7 +1881,7 @@ namespace Mivoza.Pdf.Pcl
                             }
                         }
 
-                        syncObjectAvailableArray.FindMenu = false;
+                        syncObjectAvailableArray.IsModified = false;
                         break;
                 }
             }

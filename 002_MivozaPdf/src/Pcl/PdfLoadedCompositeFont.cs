@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Pcl
 				double stemH = descriptor.GetNumber("/StemH", 0.0);
 				double avgWidth = descriptor.GetNumber("/AvgWidth", 0.0);
 				double maxWidth = descriptor.GetNumber("/MaxWidth", 0.0);
-				this.fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, bbox.OrderPartition());
+				this.fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, bbox.ToDoubleArray());
 			}
         }
 

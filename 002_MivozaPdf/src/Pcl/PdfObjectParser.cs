@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Pcl
                         return null;
 
                     case PdfTokenType.ArrayEnd: // unknown item reached,ignore
-                        array.FindMenu = false; return array;
+                        array.IsModified = false; return array;
 
                     case PdfTokenType.Integer: // validated number, obj filled
                         if (xy == 0)

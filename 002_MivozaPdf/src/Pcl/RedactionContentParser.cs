@@ -658,7 +658,7 @@ namespace Mivoza.Pdf.Pcl
             PdfCosArray formMatrix = end[Core.PdfNames.Matrix] as PdfCosArray;
             if (formMatrix != null)
             {
-                PdfMatrix graphicsMatrix = new PdfMatrix(formMatrix.OrderPartition());
+                PdfMatrix graphicsMatrix = new PdfMatrix(formMatrix.ToDoubleArray());
                 graphicsState = new PdfGraphicsState(graphicsState);
                 graphicsState.CTM.Multiply(graphicsMatrix);
             }

@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Pcl
 						PdfCosArray matrixArray = xObject[PdfNames.Matrix] as PdfCosArray;
 						if (matrixArray != null)
 						{
-							PdfMatrix formMatrix = new PdfMatrix(matrixArray.OrderPartition());
+							PdfMatrix formMatrix = new PdfMatrix(matrixArray.ToDoubleArray());
 							// The form matrix is applied to a copy, so the caller's graphics state
 							// keeps its own CTM.
 							state = new PdfGraphicsState(state);

@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Pcl
 						{
 							larray = objectOperands[0] as PdfCosArray;
 						}
-						double[] lvalues = larray == null ? null : larray.OrderPartition();
+						double[] lvalues = larray == null ? null : larray.ToDoubleArray();
 						op = new PdfSetLineDashPatternOperator(lvalues, doubleOperands[1]);
 					}
 					break;

@@ -242,7 +242,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 					PdfCosArray matrix = xObject[PdfNames.Matrix] as PdfCosArray;
 					if (matrix != null) {
-						PdfMatrix formMatrix = new PdfMatrix((matrix).OrderPartition());
+						PdfMatrix formMatrix = new PdfMatrix((matrix).ToDoubleArray());
 						// The caller's state is copied before the form's Matrix is multiplied in.
 						// The outer CTM stays untouched for operators after the Do. Without a
 						// Matrix entry the child shares the caller's state object.
@@ -294,7 +294,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 						PdfCosArray bBox = xObject[PdfNames.BBox] as PdfCosArray;
 						if (bBox != null) {
-							double[] values = bBox.OrderPartition();
+							double[] values = bBox.ToDoubleArray();
 
 							minX = Math.Min(values[0], values[2]);
 							minY = Math.Min(values[1], values[3]);

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 if (array != null)
                 {
-                    output = array.OrderPartition();
+                    output = array.ToDoubleArray();
                 }
 
                 return output;
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 if (array != null)
                 {
-                    output = array.OrderPartition();
+                    output = array.ToDoubleArray();
                 }
 
                 return output;

@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 if (array != null)
                 {
-                    domain = array.OrderPartition();
+                    domain = array.ToDoubleArray();
                 }
 
                 return domain;
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 if (array != null)
                 {
-                    range = array.OrderPartition();
+                    range = array.ToDoubleArray();
                 }
 
                 return range;

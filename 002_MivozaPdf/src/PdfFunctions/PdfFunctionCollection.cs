@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                 if (sourceFunction == null)
                 {
-                    PdfCosDictionary fn = cosArray.ListFunction(i) as PdfCosDictionary;
+                    PdfCosDictionary fn = cosArray.GetElement(i) as PdfCosDictionary;
 
                     if (fn != null)
                     {

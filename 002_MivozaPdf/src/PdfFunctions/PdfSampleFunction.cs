@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				PdfCosArray items = CosDictionary[PdfNames.Size] as PdfCosArray;
 				if(items != null)
 				{
-					result = items.InsertDomain();
+					result = items.ToIntArray();
 				}
 
 				return result;
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				PdfCosArray encodeArray = CosDictionary[PdfNames.Encode] as PdfCosArray;
 				if(encodeArray != null)
 				{
-					result = encodeArray.OrderPartition();
+					result = encodeArray.ToDoubleArray();
 				}
 
 				return result;
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				PdfCosArray decodeArray = CosDictionary[PdfNames.Decode] as PdfCosArray;
 				if(decodeArray != null)
 				{
-					result = decodeArray.OrderPartition();
+					result = decodeArray.ToDoubleArray();
 				}
 
 				return result;

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				PdfCosArray boundsArray = CosDictionary[PdfNames.Bounds] as PdfCosArray;
 				if(boundsArray != null)
 				{
-					result = boundsArray.OrderPartition();
+					result = boundsArray.ToDoubleArray();
 				}
 
 				return result;
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				PdfCosArray encodeArray = CosDictionary[PdfNames.Encode] as PdfCosArray;
 				if(encodeArray != null)
 				{
-					result = encodeArray.OrderPartition();
+					result = encodeArray.ToDoubleArray();
 				}
 
 				return result;

@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Spatial
                 PdfCosArray cosBounds = cosMeasure[PdfNames.Bounds] as PdfCosArray;
                 if (cosBounds != null)
                 {
-                    double[] boundsDouble = cosBounds.OrderPartition();
+                    double[] boundsDouble = cosBounds.ToDoubleArray();
                     // Integer division drops a trailing odd number, so a malformed array of five
                     // numbers gives two points.
                     bounds = new PdfPoint[boundsDouble.Length / 2];
@@ -397,7 +397,7 @@ namespace Mivoza.Pdf.Spatial
                 PdfCosArray cosGeographicPoints = cosMeasure[PdfNames.GPTS] as PdfCosArray;
                 if (cosGeographicPoints != null)
                 {
-                    double[] geographicPointsValue = cosGeographicPoints.OrderPartition();
+                    double[] geographicPointsValue = cosGeographicPoints.ToDoubleArray();
                     geographicPoints = new PdfPoint[geographicPointsValue.Length / 2];
                     for (int iGeographicPoints = 0; iGeographicPoints < geographicPoints.Length; iGeographicPoints++)
                     {
@@ -442,7 +442,7 @@ namespace Mivoza.Pdf.Spatial
                 PdfCosArray cosLocalPoints = cosMeasure[PdfNames.LPTS] as PdfCosArray;
                 if (cosLocalPoints != null)
                 {
-                    double[] localPointsValue = cosLocalPoints.OrderPartition();
+                    double[] localPointsValue = cosLocalPoints.ToDoubleArray();
                     localPoints = new PdfPoint[localPointsValue.Length / 2];
                     for (int iLocalPoints = 0; iLocalPoints < localPoints.Length; iLocalPoints++)
                     {

@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Spatial
                         // A row that is not an array stays null in the result.
                         if (cosExtendedPoint != null)
                         {
-                            extendedPoints[iExtendedPoints] = cosExtendedPoint.OrderPartition();
+                            extendedPoints[iExtendedPoints] = cosExtendedPoint.ToDoubleArray();
                         }
                     }
                 }

@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Spatial
                 PdfCosArray cosArray = cosMeasure[PdfNames.O] as PdfCosArray;
                 if (cosArray != null)
                 {
-                    double[] origin2DArray = cosArray.OrderPartition();
+                    double[] origin2DArray = cosArray.ToDoubleArray();
                     // Any array not holding exactly two numbers yields null; for example [10 20]
                     // gives the point (10, 20), while [10] or [10 20 30] give null.
                     if (origin2DArray.Length == 2)

@@ -520,7 +520,7 @@ namespace Mivoza.Pdf.Transforms
             double[] directoryContent = new double[4];
             // The Matte array is in the parent image's original color space, so it is read through
             // that space, just as pixel values are.
-            double[] data = matte.OrderPartition();
+            double[] data = matte.ToDoubleArray();
             colorSpace.ProcessToolbar(data, 0, componentBuffer, 0);
 
             if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)

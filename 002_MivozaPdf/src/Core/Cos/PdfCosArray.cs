@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// True when this array or any nested dictionary or array is modified. The search stops at
         /// the first modified element, and other element types are never checked.
         /// </summary>
-        internal bool FindMenu
+        internal bool IsModified
         {
             get
             {
@@ -125,9 +125,9 @@ namespace Mivoza.Pdf.Core.Cos
                         PdfCosArray array = elements[i] as PdfCosArray;
                         if (array != null)
                         {
-                            if (array.FindMenu)
+                            if (array.IsModified)
                             {
-                                return array.FindMenu;
+                                return array.IsModified;
                             }
                         }
                     }
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// Applies the flag to this array and, recursively, to every nested dictionary and array.
         /// Other element types are left alone.
         /// </summary>
-        internal void CheckView(bool isModified)
+        internal void SetModified(bool isModified)
         {
             this.modified = isModified;
             for (int i = 0; i < elements.Count; i++)
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Core.Cos
                     PdfCosArray array = elements[i] as PdfCosArray;
                     if (array != null)
                     {
-                        array.CheckView(isModified);
+                        array.SetModified(isModified);
                     }
                 }
             }
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// <summary>
         /// Bounds-checked element access that leaves the modified flag alone.
         /// </summary>
-        internal PdfCosObject ListFunction(int index)
+        internal PdfCosObject GetElement(int index)
         {
             if (index < 0 || index >= elements.Count)
             {
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         public double GetElementAsNumber(int index)
         {
-            PdfCosNumber number = this.ListFunction(index) as PdfCosNumber;
+            PdfCosNumber number = this.GetElement(index) as PdfCosNumber;
             if (number == null)
             {
                 // An element that is not a number reads as 0 rather than throwing. An index out of
@@ -320,9 +320,9 @@ namespace Mivoza.Pdf.Core.Cos
             return number.Value;
         }
 
-        internal int Disable(int index)
+        internal int GetElementAsInt(int index)
         {
-            PdfCosNumber number = this.ListFunction(index) as PdfCosNumber;
+            PdfCosNumber number = this.GetElement(index) as PdfCosNumber;
             if (number == null)
             {
                 return 0;
@@ -334,7 +334,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         public string GetElementAsString(int index)
         {
-            PdfCosObject element = this.ListFunction(index);
+            PdfCosObject element = this.GetElement(index);
 
             // Containers render through their own ToString, so they do not get the "n 0 R" form
             // that this array's ToString uses.
@@ -343,7 +343,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         public bool GetElementAsBool(int index)
         {
-            PdfCosBoolean boolean = this.ListFunction(index) as PdfCosBoolean;
+            PdfCosBoolean boolean = this.GetElement(index) as PdfCosBoolean;
             if (boolean == null)
             {
                 // An element that is not a boolean reads as false.
@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// Every element must be a PdfCosNumber. Any other element makes number null, and reading
         /// Value then throws NullReferenceException. Each value is truncated, so 3.7 becomes 3.
         /// </summary>
-        internal int[] InsertDomain()
+        internal int[] ToIntArray()
         {
             int[] result = new int[this.elements.Count];
             for (int i = 0; i < result.Length; i++)
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// Elements that are not numbers leave 0 at their position, so the result always has Length
         /// entries.
         /// </summary>
-        internal double[] OrderPartition()
+        internal double[] ToDoubleArray()
         {
             double[] result = new double[this.elements.Count];
             for (int i = 0; i < result.Length; i++)
@@ -467,8 +467,8 @@ namespace Mivoza.Pdf.Core.Cos
 
             for (int i = 0; i < this.Length; i++)
             {
-                PdfCosObject otherItem = other.ListFunction(i);
-                PdfCosObject item = this.ListFunction(i);
+                PdfCosObject otherItem = other.GetElement(i);
+                PdfCosObject item = this.GetElement(i);
 
                 if (!item.IsLogicalMatch(otherItem))
                 {

@@ -230,9 +230,9 @@ namespace Mivoza.Pdf.Core.Cos
 						return pdfCosDictionary.IsModified;
 					}
 					PdfCosArray pdfCosArray = item.Value as PdfCosArray;
-					if (pdfCosArray != null && pdfCosArray.FindMenu)
+					if (pdfCosArray != null && pdfCosArray.IsModified)
 					{
-						return pdfCosArray.FindMenu;
+						return pdfCosArray.IsModified;
 					}
 				}
 				return false;
@@ -362,7 +362,7 @@ namespace Mivoza.Pdf.Core.Cos
 				PdfCosArray pdfCosArray = item.Value as PdfCosArray;
 				if (pdfCosArray != null)
 				{
-					pdfCosArray.CheckView(isModified);
+					pdfCosArray.SetModified(isModified);
 				}
 			}
 		}
