@@ -1061,7 +1061,7 @@ namespace Mivoza.Pdf.Content
 			if (decodeImageData == true)
 			{
 				image.InternalStream = objectParser.Stream;
-				image.ListStream = true;
+				image.DecodeFromPosition = true;
 
 				// If the decoder did not move the stream, the position is advanced by the length
 				// of the decoded stream.

@@ -1146,7 +1146,7 @@ namespace Mivoza.Pdf.Pcl
             double angle)
         {
             // The order of operators matters: BT and Tm must come before Tf and TJ, and ET closes
-            // the text object opened by ListStream.
+            // the text object opened by DecodeFromPosition.
             ListStream(stream, transform, x, y, angle);
             InsertDomain(stream, resourceKey, size);
             SortIcon(stream, text);

@@ -14,11 +14,11 @@ namespace Mivoza.Pdf.Core.Cos
 	{
 		private bool colorSet;
 
-		private bool childName;
+		private bool decodeFromPosition;
 
 		private long previousOptions;
 
-		private PdfStream parentSession;
+		private PdfStream internalStream;
 
 		internal bool SplitQueue
 		{
@@ -32,15 +32,15 @@ namespace Mivoza.Pdf.Core.Cos
 			}
 		}
 
-		internal bool ListStream
+		internal bool DecodeFromPosition
 		{
 			get
 			{
-				return childName;
+				return decodeFromPosition;
 			}
 			set
 			{
-				childName = value;
+				decodeFromPosition = value;
 			}
 		}
 
@@ -61,11 +61,11 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			get
 			{
-				return parentSession;
+				return internalStream;
 			}
 			set
 			{
-				parentSession = value;
+				internalStream = value;
 			}
 		}
 
@@ -77,8 +77,8 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			get
 			{
-				PdfStream pdfStream = parentSession.Clone();
-				if (!childName)
+				PdfStream pdfStream = internalStream.Clone();
+				if (!decodeFromPosition)
 				{
 					pdfStream.Position = 0L;
 				}
@@ -131,15 +131,15 @@ namespace Mivoza.Pdf.Core.Cos
 				}
 				// In sequential mode decoding continues from the current position, and the
 				// position reached afterwards is copied back to the stored stream.
-				if (childName)
+				if (decodeFromPosition)
 				{
-					pdfStream.Position = parentSession.Position;
+					pdfStream.Position = internalStream.Position;
 				}
 				PdfBlockStream streamOut = new PdfBlockStream();
-				StreamFilters.RebuildQueue(pdfStream, pdfCosArray, pdfCosArray2, childName, ref streamOut);
-				if (childName)
+				StreamFilters.RebuildQueue(pdfStream, pdfCosArray, pdfCosArray2, decodeFromPosition, ref streamOut);
+				if (decodeFromPosition)
 				{
-					parentSession.Position = pdfStream.Position;
+					internalStream.Position = pdfStream.Position;
 				}
 				return streamOut;
 			}
@@ -152,22 +152,22 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			get
 			{
-				if (parentSession == null)
+				if (internalStream == null)
 				{
 					return null;
 				}
-				return (parentSession as PdfBlockStream).ToArray();
+				return (internalStream as PdfBlockStream).ToArray();
 			}
 			set
 			{
 				if (value != null)
 				{
-					parentSession = new PdfBlockStream();
-					parentSession.Write(value, 0, value.Length);
+					internalStream = new PdfBlockStream();
+					internalStream.Write(value, 0, value.Length);
 				}
 				else
 				{
-					parentSession = null;
+					internalStream = null;
 				}
 			}
 		}
@@ -190,30 +190,30 @@ namespace Mivoza.Pdf.Core.Cos
 		/// The body is run through the output transform, which is passed the object number, before
 		/// the dictionary is written, so "/Length" gives the size of the transformed bytes.
 		/// </summary>
-		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			if ((!IsModified) && syncObjectAvailable.ReduceConfig) return;
-			if (syncObjectAvailable.ProcessAspect != saveContextID)
+			if ((!IsModified) && context.ReduceConfig) return;
+			if (context.ProcessAspect != saveContextID)
 			{
-				saveContextID = syncObjectAvailable.ProcessAspect;
-				PdfStream pdfStream = parentSession;
+				saveContextID = context.ProcessAspect;
+				PdfStream pdfStream = internalStream;
 				if (pdfStream != null)
 				{
 					pdfStream.Position = 0L;
-					pdfStream = syncObjectAvailable.TestToolbox.ClearXmlFile(pdfStream, (int)PrintCondition, 0) as PdfStream;
+					pdfStream = context.TestToolbox.ClearXmlFile(pdfStream, (int)PrintCondition, 0) as PdfStream;
 					this["/Length"] = new PdfCosNumber(pdfStream.Length);
 				}
-				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
-				WriteDictionary(syncObjectAvailable, PrintCondition);
+				context.ShowFunction[PrintCondition] = context.ListDirectory.Position;
+				PdfTokenWriter.ListDirectory(context.ListDirectory, PrintCondition);
+				PdfTokenWriter.InsertMethod(context.ListDirectory, "0 obj\n");
+				WriteDictionary(context, PrintCondition);
 				if (pdfStream != null)
 				{
-					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
-					pdfStream.WriteTo(syncObjectAvailable.ListDirectory);
-					PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
+					PdfTokenWriter.InsertMethod(context.ListDirectory, "\nstream\n");
+					pdfStream.WriteTo(context.ListDirectory);
+					PdfTokenWriter.InsertMethod(context.ListDirectory, "\nendstream");
 				}
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
+				PdfTokenWriter.InsertMethod(context.ListDirectory, "\nendobj\r\n");
 			}
 		}
 	}
