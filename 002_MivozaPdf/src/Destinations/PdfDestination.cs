@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Destinations
 		public PdfDestination()
 		{
 			cosObject = new PdfCosArray();
-			cosObject.Add(PdfCosNull.ExitAddin);
+			cosObject.Add(PdfCosNull.Instance);
 			cosObject.Add(PdfNames.XYZ);
 			cosObject.Add(new PdfCosNumber(0d));
 			cosObject.Add(new PdfCosNumber(792d));

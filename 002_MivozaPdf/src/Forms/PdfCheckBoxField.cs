@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Forms
 
 			// The /N appearance dictionary gets a /Yes state, which makes "Yes" the on state for
 			// the new box.
-			yesDict[PdfNames.Yes] = PdfCosNull.ExitAddin;
+			yesDict[PdfNames.Yes] = PdfCosNull.Instance;
 
 			PdfCosDictionary apDict;
 

@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Forms
             // The normal appearance dictionary holds a Yes entry set to null; the checked and
             // unchecked appearances assigned below supply the real drawings.
             var dAPCosDictionary = new PdfCosDictionary();
-            dAPCosDictionary[PdfNames.Yes] = PdfCosNull.ExitAddin;
+            dAPCosDictionary[PdfNames.Yes] = PdfCosNull.Instance;
             var nCosDictionary = new PdfCosDictionary();
             nCosDictionary[PdfNames.N] = dAPCosDictionary;
             ProcessActivity[PdfNames.AP] = nCosDictionary;

@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Imaging
 				decodeParmsArray = new PdfCosArray();
 				for (int i = 0; i < filtersArray.Length; i++)
 				{
-					decodeParmsArray.Add(PdfCosNull.ExitAddin);
+					decodeParmsArray.Add(PdfCosNull.Instance);
 				}
 			}
 

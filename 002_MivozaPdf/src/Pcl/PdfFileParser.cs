@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Pcl
                 return;
             }
 
-            node["/Visited"] = PdfCosNull.ExitAddin; //to prevent load circular references
+            node["/Visited"] = PdfCosNull.Instance; //to prevent load circular references
             PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
 
             if (kids == null)
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.Pcl
                 return;
             }
 
-            node["/Visited"] = PdfCosNull.ExitAddin; //to prevent load circular references
+            node["/Visited"] = PdfCosNull.Instance; //to prevent load circular references
 
             PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
 
@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.Pcl
                 return;
             }
 
-            node["/Visited"] = PdfCosNull.ExitAddin; //to prevent load circular references
+            node["/Visited"] = PdfCosNull.Instance; //to prevent load circular references
             PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
 
             if (kids == null)
@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
 
                         case 'f':
-                            me.ListDirectory = PdfCosNull.ExitAddin;
+                            me.ListDirectory = PdfCosNull.Instance;
                             break;
 
                         default:
@@ -1539,7 +1539,7 @@ namespace Mivoza.Pdf.Pcl
                                 break;
 
                             case 'f':
-                                o = PdfCosNull.ExitAddin;
+                                o = PdfCosNull.Instance;
                                 break;
                         }
 
@@ -1642,7 +1642,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosObject o = LoadObject(dictionary[s] as PdfCosIndirectReference, securityHandler);
                         if (o == null)
                         {
-                            o = PdfCosNull.ExitAddin;
+                            o = PdfCosNull.Instance;
                         }
 
                         dictionary[s] = o;
@@ -1672,7 +1672,7 @@ namespace Mivoza.Pdf.Pcl
                         PdfCosObject o = LoadObject(array[i] as PdfCosIndirectReference, securityHandler);
                         if (o == null)
                         {
-                            o = PdfCosNull.ExitAddin;
+                            o = PdfCosNull.Instance;
                         }
 
                         array[i] = o;

@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(new PdfCosBoolean(false));
                         break;
                     case PdfTokenType.Null:
-                        array.Add(PdfCosNull.ExitAddin);
+                        array.Add(PdfCosNull.Instance);
                         break;
                     default: // badly formedobj, exit
                         return null;
@@ -246,7 +246,7 @@ namespace Mivoza.Pdf.Pcl
                             cobj = new PdfCosBoolean(false);
                             break;
                         case PdfTokenType.Null:
-                            cobj = PdfCosNull.ExitAddin;
+                            cobj = PdfCosNull.Instance;
                             break;
                         case PdfTokenType.Integer: // number or reference
                            objn = PdfValueConverter.InsertMethod(buffer, 0, len);
@@ -437,7 +437,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        cobj = PdfCosNull.ExitAddin;
+                        cobj = PdfCosNull.Instance;
                     }
 
                     break;
@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Pcl
                     cobj = new PdfCosBoolean(false); 
                     break;
                 case PdfTokenType.Null:
-                    cobj = PdfCosNull.ExitAddin;
+                    cobj = PdfCosNull.Instance;
                     break;
                 case PdfTokenType.Integer: // number or reference
                      int len1 = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
@@ -480,7 +480,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     return null;
                 case PdfTokenType.EndObj:
-                    cobj = PdfCosNull.ExitAddin;
+                    cobj = PdfCosNull.Instance;
                     invalidToken = true;
                     break;
                 default:

@@ -200,10 +200,10 @@ namespace Mivoza.Pdf.Spatial
                 // Pads a short array with nulls so that writing to index 2 cannot go out of range.
                 while (cosUnits.Length < 3)
                 {
-                    cosUnits.Add(PdfCosNull.ExitAddin);
+                    cosUnits.Add(PdfCosNull.Instance);
                 }
 
-                PdfCosObject cosUnitsElement = PdfCosNull.ExitAddin;
+                PdfCosObject cosUnitsElement = PdfCosNull.Instance;
                 if (value == PdfPreferredDisplayUnit.Metre)
                 {
                     cosUnitsElement = PdfNames.M;
@@ -294,10 +294,10 @@ namespace Mivoza.Pdf.Spatial
                 }
                 while (cosUnits.Length < 3)
                 {
-                    cosUnits.Add(PdfCosNull.ExitAddin);
+                    cosUnits.Add(PdfCosNull.Instance);
                 }
 
-                PdfCosObject cosUnitsElement = PdfCosNull.ExitAddin;
+                PdfCosObject cosUnitsElement = PdfCosNull.Instance;
                 if (value == PdfPreferredDisplayUnit.SquareMetre)
                 {
                     cosUnitsElement = PdfNames.SQM;
@@ -368,10 +368,10 @@ namespace Mivoza.Pdf.Spatial
                 }
                 while (cosUnits.Length < 3)
                 {
-                    cosUnits.Add(PdfCosNull.ExitAddin);
+                    cosUnits.Add(PdfCosNull.Instance);
                 }
 
-                PdfCosObject cosUnitsElement = PdfCosNull.ExitAddin;
+                PdfCosObject cosUnitsElement = PdfCosNull.Instance;
                 if (value == PdfPreferredDisplayUnit.Degree)
                 {
                     cosUnitsElement = PdfNames.DEG;

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// Shared null instance, created on first use. The creation is not locked, so two threads
         /// may each create one.
         /// </summary>
-        internal static PdfCosNull ExitAddin
+        internal static PdfCosNull Instance
         {
             get
             {

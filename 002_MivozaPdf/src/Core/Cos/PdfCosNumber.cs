@@ -56,11 +56,11 @@ namespace Mivoza.Pdf.Core.Cos
 			return this._value.ToString("0.#########", CultureInfo.InvariantCulture);
 		}
 
-		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
+		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext context, long objectNumber)
 		{
 			// Hands over the raw double, not ToString(), so the written form depends on
 			// ProcessAspect rather than the nine-decimal format above.
-			Mivoza.Pdf.Pcl.PdfTokenWriter.ProcessAspect(stream.ListDirectory, _value);
+			Mivoza.Pdf.Pcl.PdfTokenWriter.ProcessAspect(context.ListDirectory, _value);
 		}
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

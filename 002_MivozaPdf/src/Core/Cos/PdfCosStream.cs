@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Core.Cos
 				// filters; for a DCT filter, this stream itself is used as its parameters.
 				for (int j = 0; j < pdfCosArray.Length; j++)
 				{
-					pdfCosArray2.Add(PdfCosNull.ExitAddin);
+					pdfCosArray2.Add(PdfCosNull.Instance);
 				}
 				for (int k = 0; k < pdfCosArray.Length; k++)
 				{

@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return _value;
 		}
 
-		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext stream, long outputLength)
+		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext context, long objectNumber)
 		{
 			// The text is converted first, but binary content, when present, replaces it below.
 			byte[] bytes = Pcl.PdfValueConverter.RebuildQueue(_value);
@@ -86,16 +86,16 @@ namespace Mivoza.Pdf.Core.Cos
 			if (bytes != null)
 			{
 				// The bytes are transformed before escaping, so escaping applies to the
-				// transformed bytes; outputLength is narrowed to int here.
-				bytes = stream.TestToolbox.ClearXmlFile(bytes, (int)outputLength, 0);
+				// transformed bytes; objectNumber is narrowed to int here.
+				bytes = context.TestToolbox.ClearXmlFile(bytes, (int)objectNumber, 0);
 			}
 
 			// A null result still writes "()", an empty string.
-			this.WriteLiteralString(stream.ListDirectory, bytes);
+			this.WriteLiteralString(context.ListDirectory, bytes);
 		}
 
 		/// <summary>
-		/// Writes the string bytes in PDF literal string form to the specified stream.
+		/// Writes the string bytes in PDF literal string form to the specified context.
 		/// </summary>
 		/// <param name="stream">Stream to write object to.</param>
 		/// <param name="bytes">String bytes to write.</param>
