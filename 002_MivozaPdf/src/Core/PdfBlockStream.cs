@@ -371,18 +371,18 @@ namespace Mivoza.Pdf.Core
 		}
 
 		/// <summary>
-		/// Copies min(Length, Data.Length) bytes to the start of Data.
+		/// Copies min(Length, buffer.Length) bytes to the start of buffer.
 		/// </summary>
-		internal void CopyToArray(byte[] Data)
+		internal void CopyToArray(byte[] buffer)
 		{
 			int offset = 0;
 			int blockIndex = 0;
-			long length = Math.Min(_length, Data.Length);
+			long length = Math.Min(_length, buffer.Length);
 
 			while (length > 0)
 			{
 				int count = (int)Math.Min(length, BLOCK_SIZE);
-				Array.Copy(_data[blockIndex], 0, Data, offset, count);
+				Array.Copy(_data[blockIndex], 0, buffer, offset, count);
 				offset += count;
 				length -= count;
 				blockIndex++;

@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Pcl
         internal static void TestToolbox(XmlNode source, XmlName name, XmlName brushName, PdfVisualRectangle bounds, out PdfPen pen, out PdfBrush brush)
         {
             // The color for the "name" property becomes the pen, and the color for brushName
-            // becomes the brush. Every property goes through BuildOutline, so inherited values and
+            // becomes the brush. Every property goes through CopyToArray, so inherited values and
             // CSS apply.
             PdfColor fillColor = null;
             string fillValue = BuildOutline(source, name);

@@ -280,7 +280,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					xObject[PdfNames.Parent] = null;
 					ownerPage.ShowFunction = savedCurrentDisplayFunction;
 
-					// With ProcessToolbar set, the form's children are wrapped in one group visual
+					// With Blocks set, the form's children are wrapped in one group visual
 					// with its BBox corners in device space. Otherwise they are flattened into
 					// this list. BBox values are ordered with min and max because the array's
 					// corners may come in either order. With no BBox, the corners stay null and

@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Transforms
 
                 PdfColorSpace colorSpace = m_strokeColorSpaceStack[m_strokeColorSpaceStack.Count - 1];
 
-                // ProcessToolbar writes its result into the shared m_colorComponents buffer.
+                // Blocks writes its result into the shared m_colorComponents buffer.
                 // ClearVector tells which model that result is in.
                 colorSpace.ProcessToolbar(setStrokeColorOperator.ColorComponents, 0, m_colorComponents, 0);
 
@@ -543,7 +543,7 @@ namespace Mivoza.Pdf.Transforms
                             for (j = 0; j < componentsCount; j++)
                             {
                                 // Other spaces get their samples scaled to the range 0–1 before
-                                // ProcessToolbar is called, and the result is scaled back by 255
+                                // Blocks is called, and the result is scaled back by 255
                                 // below.
                                 toolbar[j] = wline[x * componentsCount + j] / 255.0;
                             }

@@ -52,10 +52,10 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
             return false;
-        } // ProcessToolbar
+        } // Blocks
 
         internal virtual void ConnectConnection(PdfFormattedBlock block)
         {
-        } // ConnectConnection
+        } // ToArray
     } // PdfFormattedBlock
 } // Mivoza.Pdf.Graphics.FormattedContent
