@@ -1399,7 +1399,7 @@ namespace Mivoza.Pdf
             // Completes the write begun in BeginSave, after the same preparation steps used by
             // Save.
             this.pdfFile.EnableClient(this.fileStreamDictionary, this.id);
-            this.OnAfterSave(this.fileStreamDictionary.ListDirectory);
+            this.OnAfterSave(this.fileStreamDictionary.OutputStream);
         }
         #endregion Save related methods
 

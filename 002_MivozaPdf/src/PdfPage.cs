@@ -1044,7 +1044,7 @@ namespace Mivoza.Pdf
             // already assigned.
             Dictionary<IPdfNumberedObject, bool> holder = this.document.SearchNetwork.ReduceConfig.SearchDirectory(this.contentStreamContainer);
 
-            long start = this.document.HideOptions.ShowWindow;
+            long start = this.document.HideOptions.BaseObjectNumber;
 
             foreach (var source in holder)
             {
@@ -1053,7 +1053,7 @@ namespace Mivoza.Pdf
 
             // The writer is told the highest number handed out, which is one less than the next
             // free number.
-            this.document.HideOptions.FindTreeNode(start - 1);
+            this.document.HideOptions.ResizeObjectOffsets(start - 1);
 
             PdfCosName subtypeObject = null;
             PdfCosDictionaryContainer entryDictionary;
@@ -1077,7 +1077,7 @@ namespace Mivoza.Pdf
             }
 
             // Stores the next free object number for the following save calls.
-            this.document.HideOptions.ShowWindow = start;
+            this.document.HideOptions.BaseObjectNumber = start;
 
             //Clean up
             this.annotations = null;
@@ -1146,7 +1146,7 @@ namespace Mivoza.Pdf
                 }
             }
 
-            long objectNumber = this.document.HideOptions.ShowWindow;
+            long objectNumber = this.document.HideOptions.BaseObjectNumber;
 
             int i;
 
@@ -1155,14 +1155,14 @@ namespace Mivoza.Pdf
                 objectNumber = cosObjectList[i].AssignObjectNumber(this.document.HideOptions, objectNumber);
             }
 
-            this.document.HideOptions.FindTreeNode(objectNumber - 1);
+            this.document.HideOptions.ResizeObjectOffsets(objectNumber - 1);
 
             for (i = 0; i < cosObjectList.Count; i++)
             {
                 cosObjectList[i].Write(this.document.HideOptions, cosObjectList[i].Number);
             }
 
-            this.document.HideOptions.ShowWindow = objectNumber;
+            this.document.HideOptions.BaseObjectNumber = objectNumber;
 
             for (i = 0; i < cosObjectList.Count; i++)
             {
@@ -1189,7 +1189,7 @@ namespace Mivoza.Pdf
             if (this.document.HideOptions == null)
                 throw new System.InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the images.");
 
-            long objectNumber = this.document.HideOptions.ShowWindow;
+            long objectNumber = this.document.HideOptions.BaseObjectNumber;
 
             // Only content streams that have a Filter entry are numbered and written here, and
             // their data released; Contents must be an array.
@@ -1205,7 +1205,7 @@ namespace Mivoza.Pdf
                 }
             }
 
-            this.document.HideOptions.FindTreeNode(objectNumber - 1);
+            this.document.HideOptions.ResizeObjectOffsets(objectNumber - 1);
 
             for (int i = 0; i < contentsArray.Length; i++)
             {
@@ -1218,7 +1218,7 @@ namespace Mivoza.Pdf
                 }
             }
 
-            this.document.HideOptions.ShowWindow = objectNumber;
+            this.document.HideOptions.BaseObjectNumber = objectNumber;
         }
 
         #endregion // Public Methods

@@ -766,7 +766,7 @@ namespace Mivoza.Pdf.Core
 			PdfSecurityHandler writeHandler = handler ?? new PdfNullSecurityHandler();
 			PdfWriteContext output = new PdfWriteContext(random.Next(), stream, writeHandler, false);
 			long objectNumber = 1L;
-			output.ShowWindow = objectNumber;
+			output.BaseObjectNumber = objectNumber;
 			if (info != null)
 			{
 				objectNumber = info.NavigateEmulator(output, objectNumber);
@@ -785,9 +785,9 @@ namespace Mivoza.Pdf.Core
 			{
 				objectNumber = item.Key.AssignObjectNumber(output, objectNumber);
 			}
-			// The table is indexed by object number starting from ShowWindow, with slot 0 reserved
+			// The table is indexed by object number starting from BaseObjectNumber, with slot 0 reserved
 			// for the free entry.
-			output.ShowFunction = new long[objectNumber - output.ShowWindow + 1];
+			output.ObjectOffsets = new long[objectNumber - output.BaseObjectNumber + 1];
 			if (info != null)
 			{
 				info.WriteTo(output, info.PrintCondition);
@@ -796,10 +796,10 @@ namespace Mivoza.Pdf.Core
 			{
 				// The encryption dictionary itself must not be encrypted, so it is written with a
 				// pass-through handler, and the real handler is restored afterwards.
-				writeHandler = output.TestToolbox;
-				output.TestToolbox = new PdfNullSecurityHandler();
+				writeHandler = output.SecurityHandler;
+				output.SecurityHandler = new PdfNullSecurityHandler();
 				encryptDictionary.WriteTo(output, encryptDictionary.PrintCondition);
-				output.TestToolbox = writeHandler;
+				output.SecurityHandler = writeHandler;
 			}
 			if (compressObjects)
 			{
@@ -820,8 +820,8 @@ namespace Mivoza.Pdf.Core
 				List<PdfCosStream> objectStreams = CreateObjectStreams(output, objects, ref objectNumber);
 				// Direct-written streams and object streams start after the numbers used by the
 				// compressed objects.
-				output.FindTreeNode(objectNumber);
-				output.ShowWindow = objectNumber;
+				output.ResizeObjectOffsets(objectNumber);
+				output.BaseObjectNumber = objectNumber;
 				for (int i = 0; i < streams.Count; i++)
 				{
 					streams[i].Write(output, streams[i].Number);
@@ -843,14 +843,14 @@ namespace Mivoza.Pdf.Core
 
 		private long WriteXrefTable(PdfWriteContext output)
 		{
-			long position = output.ListDirectory.Position;
-			string header = string.Format(CultureInfo.InvariantCulture, "xref\r\n0 {0}\r\n", output.ShowFunction.Length);
-			PdfTokenWriter.InsertMethod(output.ListDirectory, header);
-			PdfTokenWriter.InsertMethod(output.ListDirectory, "0000000000 65535 f\r\n");
-			for (int i = 1; i < output.ShowFunction.Length; i++)
+			long position = output.OutputStream.Position;
+			string header = string.Format(CultureInfo.InvariantCulture, "xref\r\n0 {0}\r\n", output.ObjectOffsets.Length);
+			PdfTokenWriter.InsertMethod(output.OutputStream, header);
+			PdfTokenWriter.InsertMethod(output.OutputStream, "0000000000 65535 f\r\n");
+			for (int i = 1; i < output.ObjectOffsets.Length; i++)
 			{
-				string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ShowFunction[i]);
-				PdfTokenWriter.InsertMethod(output.ListDirectory, entry);
+				string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ObjectOffsets[i]);
+				PdfTokenWriter.InsertMethod(output.OutputStream, entry);
 			}
 			return position;
 		}
@@ -867,9 +867,9 @@ namespace Mivoza.Pdf.Core
 			// stream dictionary carries the trailer keys instead.
 			if (previousXref >= 0 && !useXrefStream)
 			{
-				PdfTokenWriter.InsertMethod(output.ListDirectory, "trailer\r\n");
+				PdfTokenWriter.InsertMethod(output.OutputStream, "trailer\r\n");
 				PdfCosDictionary trailer = new PdfCosDictionary();
-				trailer[PdfNames.Size] = new PdfCosNumber(output.ShowFunction.Length);
+				trailer[PdfNames.Size] = new PdfCosNumber(output.ObjectOffsets.Length);
 				trailer[PdfNames.Root] = catalog;
 				if (info != null)
 				{
@@ -892,7 +892,7 @@ namespace Mivoza.Pdf.Core
 				PdfCosStream xrefStream = null;
 				if (useXrefStream)
 				{
-					xrefPosition = output.ListDirectory.Position;
+					xrefPosition = output.OutputStream.Position;
 					xrefStream = CreateXrefStream(output, xrefPosition);
 					if (encryptDictionary != null)
 					{
@@ -904,7 +904,7 @@ namespace Mivoza.Pdf.Core
 					xrefStream = CreateIncrementalXrefStream(output);
 				}
 				xrefStream[PdfNames.Root] = catalog;
-				xrefStream[PdfNames.Size] = new PdfCosNumber(output.ShowFunction.Length);
+				xrefStream[PdfNames.Size] = new PdfCosNumber(output.ObjectOffsets.Length);
 				if (previousXref != 0)
 				{
 					xrefStream[PdfNames.Prev] = new PdfCosNumber((double)Math.Abs(previousXref));
@@ -912,12 +912,12 @@ namespace Mivoza.Pdf.Core
 				xrefStream[PdfNames.ID] = ids;
 				// The xref stream must be written unencrypted, so the handler is swapped to a
 				// pass-through one.
-				output.TestToolbox = new PdfNullSecurityHandler();
+				output.SecurityHandler = new PdfNullSecurityHandler();
 				xrefStream.WriteTo(output, 0L);
 			}
-			PdfTokenWriter.InsertMethod(output.ListDirectory, "\r\nstartxref\r\n");
-			PdfTokenWriter.ProcessAspect(output.ListDirectory, new double[] { xrefPosition });
-			PdfTokenWriter.InsertMethod(output.ListDirectory, "\r\n%%EOF\r\n");
+			PdfTokenWriter.InsertMethod(output.OutputStream, "\r\nstartxref\r\n");
+			PdfTokenWriter.ProcessAspect(output.OutputStream, new double[] { xrefPosition });
+			PdfTokenWriter.InsertMethod(output.OutputStream, "\r\n%%EOF\r\n");
 		}
 
 		internal PdfWriteContext HideAssembly(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
@@ -945,13 +945,13 @@ namespace Mivoza.Pdf.Core
 			// Page objects are numbered first, and the numbering returns the next free number for
 			// the objects written by EnableClient.
 			firstObjectNumber = pages.NavigateEmulator(output, firstObjectNumber);
-			output.ShowWindow = firstObjectNumber;
+			output.BaseObjectNumber = firstObjectNumber;
 			return output;
 		}
 
 		internal void EnableClient(PdfWriteContext output, byte[] fileId)
 		{
-			long objectNumber = output.ShowWindow;
+			long objectNumber = output.BaseObjectNumber;
 			if (info != null)
 			{
 				objectNumber = info.NavigateEmulator(output, objectNumber);
@@ -966,24 +966,24 @@ namespace Mivoza.Pdf.Core
 				objectNumber = item.Key.AssignObjectNumber(output, objectNumber);
 			}
 			// One less than the next free number is the last number in use.
-			output.FindTreeNode(objectNumber - 1);
+			output.ResizeObjectOffsets(objectNumber - 1);
 			if (info != null)
 			{
 				info.WriteTo(output, info.PrintCondition);
 			}
 			if (encryptDictionary != null)
 			{
-				PdfSecurityHandler writeHandler = output.TestToolbox;
-				output.TestToolbox = new PdfNullSecurityHandler();
+				PdfSecurityHandler writeHandler = output.SecurityHandler;
+				output.SecurityHandler = new PdfNullSecurityHandler();
 				encryptDictionary.WriteTo(output, encryptDictionary.PrintCondition);
-				output.TestToolbox = writeHandler;
+				output.SecurityHandler = writeHandler;
 			}
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
 			{
 				item2.Key.Write(output, item2.Key.Number);
 			}
 			long position = 0L;
-			if (output.ReduceConfig)
+			if (output.IncrementalSave)
 			{
 				position = WriteIncrementalXrefTable(output, previousXrefOffset < 0);
 			}
@@ -1010,7 +1010,7 @@ namespace Mivoza.Pdf.Core
 			Random streamRandom = new Random();
 			handler = (handler ?? new PdfNullSecurityHandler());
 			PdfWriteContext output = new PdfWriteContext(streamRandom.Next(), stream, handler, true);
-			output.ShowWindow = objectNumber;
+			output.BaseObjectNumber = objectNumber;
 			if (info != null)
 			{
 				objectNumber = info.NavigateEmulator(output, objectNumber);
@@ -1020,7 +1020,7 @@ namespace Mivoza.Pdf.Core
 			{
 				objectNumber = item.Key.AssignObjectNumber(output, objectNumber);
 			}
-			output.ShowWindow = objectNumber;
+			output.BaseObjectNumber = objectNumber;
 			// A negative previousXrefOffset means the loaded file ended with an xref stream. The
 			// update must then append an xref stream as well.
 			if (previousXrefOffset < 0)
@@ -1030,7 +1030,7 @@ namespace Mivoza.Pdf.Core
 			// The array is indexed by object number, so its length is the highest number plus one.
 			// When the previous file used xref streams, one more slot is reserved for the new xref
 			// stream.
-			output.ShowFunction = new long[objectNumber];
+			output.ObjectOffsets = new long[objectNumber];
 			if (info != null)
 			{
 				info.WriteTo(output, info.PrintCondition);
@@ -1044,25 +1044,25 @@ namespace Mivoza.Pdf.Core
 
 		private long WriteIncrementalXrefTable(PdfWriteContext output, bool useXrefStream)
 		{
-			long position = output.ListDirectory.Position;
+			long position = output.OutputStream.Position;
 			if (!useXrefStream)
 			{
-				PdfTokenWriter.InsertMethod(output.ListDirectory, "xref\n");
-				for (int i = 1; i < output.ShowFunction.Length; i++)
+				PdfTokenWriter.InsertMethod(output.OutputStream, "xref\n");
+				for (int i = 1; i < output.ObjectOffsets.Length; i++)
 				{
-					if (output.ShowFunction[i] != 0)
+					if (output.ObjectOffsets[i] != 0)
 					{
 						int count = 0;
-						for (int j = i; j < output.ShowFunction.Length && output.ShowFunction[j] != 0; j++)
+						for (int j = i; j < output.ObjectOffsets.Length && output.ObjectOffsets[j] != 0; j++)
 						{
 							count++;
 						}
 						string section = string.Format(CultureInfo.InvariantCulture, "{0} {1}\n", i, count);
-						PdfTokenWriter.InsertMethod(output.ListDirectory, section);
+						PdfTokenWriter.InsertMethod(output.OutputStream, section);
 						for (int k = i; k < i + count; k++)
 						{
-							string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ShowFunction[k]);
-							PdfTokenWriter.InsertMethod(output.ListDirectory, entry);
+							string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ObjectOffsets[k]);
+							PdfTokenWriter.InsertMethod(output.OutputStream, entry);
 						}
 						// The loop's own i++ also skips the zero entry that ended the run, so each
 						// contiguous run of written objects becomes one subsection.
@@ -1071,9 +1071,9 @@ namespace Mivoza.Pdf.Core
 				}
 				// Only "xref\n" (5 bytes) was written, meaning no object changed. An empty
 				// subsection keeps the section well formed.
-				if (output.ListDirectory.Position - position <= 5)
+				if (output.OutputStream.Position - position <= 5)
 				{
-					PdfTokenWriter.InsertMethod(output.ListDirectory, "0 0\n");
+					PdfTokenWriter.InsertMethod(output.OutputStream, "0 0\n");
 				}
 			}
 			return position;
@@ -1095,8 +1095,8 @@ namespace Mivoza.Pdf.Core
 			// The last slot of the offset table is reserved for the xref stream itself. Its
 			// position is the largest offset in the file, so it sets the byte width of every
 			// entry.
-			output.ShowFunction[output.ShowFunction.Length - 1] = xrefPosition;
-			long maxOffset = output.ShowFunction[output.ShowFunction.Length - 1];
+			output.ObjectOffsets[output.ObjectOffsets.Length - 1] = xrefPosition;
+			long maxOffset = output.ObjectOffsets[output.ObjectOffsets.Length - 1];
 			int width = 0;
 			// The width is the count of bytes needed for the largest offset. For example, 70000
 			// needs 3 bytes because 70000 >> 16 = 1 and 70000 >> 24 = 0.
@@ -1115,11 +1115,11 @@ namespace Mivoza.Pdf.Core
 			data.WriteByte(0);
 			byte entryType = 0;
 			byte entryIndex = 0;
-			for (int i = 1; i < output.ShowFunction.Length; i++)
+			for (int i = 1; i < output.ObjectOffsets.Length; i++)
 			{
 				entryType = 1;
 				entryIndex = 0;
-				long offset = output.ShowFunction[i];
+				long offset = output.ObjectOffsets[i];
 				// A negative value is a compressed object. The low byte becomes the index in the
 				// third field, and the rest becomes the object stream number in the second field.
 				if (offset < 0)
@@ -1135,7 +1135,7 @@ namespace Mivoza.Pdf.Core
 				data.WriteByte(entryIndex);
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
-			output.ShowWindow = xrefStream.NavigateEmulator(output, output.ShowWindow);
+			output.BaseObjectNumber = xrefStream.NavigateEmulator(output, output.BaseObjectNumber);
 			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
@@ -1148,7 +1148,7 @@ namespace Mivoza.Pdf.Core
 			xrefStream[PdfNames.W] = new PdfCosArray(widths);
 			PdfCosArray index = new PdfCosArray();
 			index.Add(new PdfCosNumber(0.0));
-			index.Add(new PdfCosNumber(output.ShowFunction.Length));
+			index.Add(new PdfCosNumber(output.ObjectOffsets.Length));
 			xrefStream[PdfNames.Index] = index;
 			if (info != null)
 			{
@@ -1161,7 +1161,7 @@ namespace Mivoza.Pdf.Core
 		{
 			// The second-to-last slot is taken as the largest offset, and the last slot is left
 			// for the xref stream's own entry.
-			long maxOffset = output.ShowFunction[output.ShowFunction.Length - 2];
+			long maxOffset = output.ObjectOffsets[output.ObjectOffsets.Length - 2];
 			int width = 0;
 			while (maxOffset > 0)
 			{
@@ -1171,12 +1171,12 @@ namespace Mivoza.Pdf.Core
 			byte[] buffer = new byte[width];
 			PdfCosArray index = new PdfCosArray();
 			PdfBlockStream data = new PdfBlockStream();
-			for (int i = 1; i < output.ShowFunction.Length; i++)
+			for (int i = 1; i < output.ObjectOffsets.Length; i++)
 			{
-				if (output.ShowFunction[i] != 0)
+				if (output.ObjectOffsets[i] != 0)
 				{
 					int count = 0;
-					for (int j = i; j < output.ShowFunction.Length && output.ShowFunction[j] != 0; j++)
+					for (int j = i; j < output.ObjectOffsets.Length && output.ObjectOffsets[j] != 0; j++)
 					{
 						count++;
 					}
@@ -1185,7 +1185,7 @@ namespace Mivoza.Pdf.Core
 					for (int k = i; k < i + count; k++)
 					{
 						data.WriteByte(1);
-						long offset = output.ShowFunction[k];
+						long offset = output.ObjectOffsets[k];
 						WriteBigEndian(offset, buffer);
 						data.Write(buffer, 0, width);
 						data.WriteByte(0);
@@ -1194,7 +1194,7 @@ namespace Mivoza.Pdf.Core
 				}
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
-			output.ShowWindow = xrefStream.NavigateEmulator(output, output.ShowWindow);
+			output.BaseObjectNumber = xrefStream.NavigateEmulator(output, output.BaseObjectNumber);
 			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
@@ -1230,7 +1230,7 @@ namespace Mivoza.Pdf.Core
 				// A negative offset marks an entry stored in an object stream: its magnitude is
 				// (stream number << 8) + index, so stream 40 with index 3 gives -(40*256+3) =
 				// -10243. CreateXrefStream decodes this back into a type 2 entry.
-				output.ShowFunction[objects[i].Number] = -((objectNumber << 8) + count);
+				output.ObjectOffsets[objects[i].Number] = -((objectNumber << 8) + count);
 				count++;
 				// An object stream holds at most 256 objects, because the index within the stream
 				// must fit the single byte that the xref stream writes for it. The last object

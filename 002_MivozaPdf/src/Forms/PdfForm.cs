@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Forms
                         }
                         else
                         {
-                            // At top level /Parent is cleared; FindTreeNode later points
+                            // At top level /Parent is cleared; ResizeObjectOffsets later points
                             // parentless top-level entries at the AcroForm dictionary.
                             fieldDictionaries[i][PdfNames.Parent] = null;
                         }
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Forms
             PdfCosDictionary kid = field.FieldDictionary;
             // Walks upward, removing the node from its parent's /Kids and then removing every
             // ancestor left with no kids. A parent without /Kids ends the walk with the current
-            // node still pending removal from /Fields. The AcroForm dictionary, which FindTreeNode
+            // node still pending removal from /Fields. The AcroForm dictionary, which ResizeObjectOffsets
             // sets as parent of top-level entries, is such a parent. Example: removing "a.b" where
             // "a" has only "b" detaches b, finds a empty, then removes a from /Fields.
             PdfCosDictionary parentField = kid[PdfNames.Parent] as PdfCosDictionary;
@@ -693,7 +693,7 @@ namespace Mivoza.Pdf.Forms
         {
             // A context other than 0, which a new dictionary already holds, so that it takes its number and is written.
             PdfWriteContext filter = new PdfWriteContext(1, stream, new PdfNullSecurityHandler(), false);
-            filter.ShowFunction = new long[2];
+            filter.ObjectOffsets = new long[2];
 
             // header
             PdfTokenWriter.InsertMethod(stream, "%FDF-1.2\n");

@@ -2393,7 +2393,7 @@ namespace Mivoza.Pdf.Graphics
         public void RestoreGraphicsState()
         {
             // A count of one means only the base state is left. Popping it would empty the stack,
-            // and the next ListDirectory Peek would throw. So a restore without a matching save
+            // and the next OutputStream Peek would throw. So a restore without a matching save
             // fails here, before anything is written to the stream.
             if (this.graphicsStates.Count == 1)
                 throw new InvalidOperationException("Invalid graphics state restore.");
@@ -2619,7 +2619,7 @@ namespace Mivoza.Pdf.Graphics
             gstate.LineJoin = (PdfLineJoin)99999;
 
             // This base entry is what RestoreGraphicsState protects. With it on the stack,
-            // ListDirectory (a Peek) always has a state to return.
+            // OutputStream (a Peek) always has a state to return.
             this.graphicsStates.Push(gstate);
 
             this.pdfStream = new PdfCosStream();

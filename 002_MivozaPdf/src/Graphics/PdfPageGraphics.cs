@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Graphics
             ProcessAspect.InternalStream = StreamFilters.ListDirectory(ProcessAspect.InternalStream);
 
             PdfCosArray contentsArray = (PdfCosArray)graphicsContainer.ContentStreamContainer[PdfNames.Contents];
-            // IndexOf returns -1 if ProcessAspect is not in Contents, and the insert then goes to
+            // IndexOf returns -1 if SaveId is not in Contents, and the insert then goes to
             // position 0.
             int index = contentsArray.IndexOf(ProcessAspect);
 

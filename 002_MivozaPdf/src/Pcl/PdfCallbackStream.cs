@@ -48,25 +48,25 @@ namespace Mivoza.Pdf.Pcl
 
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if ((!IsModified) && syncObjectAvailable.ReduceConfig) return;
-			if (syncObjectAvailable.ProcessAspect != saveContextID)
+			if ((!IsModified) && syncObjectAvailable.IncrementalSave) return;
+			if (syncObjectAvailable.SaveId != saveContextID)
 			{
-				saveContextID = syncObjectAvailable.ProcessAspect;
-				syncObjectAvailable.ShowFunction[PrintCondition] = syncObjectAvailable.ListDirectory.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, PrintCondition);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				saveContextID = syncObjectAvailable.SaveId;
+				syncObjectAvailable.ObjectOffsets[PrintCondition] = syncObjectAvailable.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, PrintCondition);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
 				WriteDictionary(syncObjectAvailable, PrintCondition);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nstream\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nstream\n");
 				// The length is the number of bytes the callback writes between the two positions;
 				// for example, offsets 500 and 820 give 320.
-				long position = syncObjectAvailable.ListDirectory.Position;
+				long position = syncObjectAvailable.OutputStream.Position;
 				if (parentMessage != null)
 				{
 					parentMessage(valuesSet, syncObjectAvailable, PrintCondition);
 				}
-				long position2 = syncObjectAvailable.ListDirectory.Position;
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendstream");
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
+				long position2 = syncObjectAvailable.OutputStream.Position;
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendstream");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendobj\n");
 				PdfCosIndirectObject contextFactory = this[PdfNames.Length] as PdfCosIndirectObject;
 				PdfCosNumber pdfCosNumber = contextFactory.Value as PdfCosNumber;
 				pdfCosNumber.Value = position2 - position;

@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Pcl
                 // no duplicate point.
                 if (((start.Y < y) && (end.Y > y)) || ((start.Y > y) && (end.Y < y)))
                 {
-                    // A vertical edge would make the slope in ReduceConfig divide by zero, so its
+                    // A vertical edge would make the slope in IncrementalSave divide by zero, so its
                     // crossing is built directly.
                     if (start.X == end.X)
                     {
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
+                // Same as SaveId, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {

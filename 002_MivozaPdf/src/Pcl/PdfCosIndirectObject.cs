@@ -77,9 +77,9 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal long AssignNumber(PdfWriteContext context, long nextNumber)
 		{
-			if (context.ProcessAspect != numberedContextId)
+			if (context.SaveId != numberedContextId)
 			{
-				numberedContextId = context.ProcessAspect;
+				numberedContextId = context.SaveId;
 				number = nextNumber;
 				nextNumber++;
 			}
@@ -98,14 +98,14 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if (syncObjectAvailable.ProcessAspect != writtenContextId)
+			if (syncObjectAvailable.SaveId != writtenContextId)
 			{
-				writtenContextId = syncObjectAvailable.ProcessAspect;
-				syncObjectAvailable.ShowFunction[number] = syncObjectAvailable.ListDirectory.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, number);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				writtenContextId = syncObjectAvailable.SaveId;
+				syncObjectAvailable.ObjectOffsets[number] = syncObjectAvailable.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, number);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
 				Value.WriteTo(syncObjectAvailable, number);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendobj\n");
 			}
 		}
 

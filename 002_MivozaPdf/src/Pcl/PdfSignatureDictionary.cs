@@ -123,36 +123,36 @@ namespace Mivoza.Pdf.Pcl {
 			this[PdfNames.Contents] = new PdfCosRawValue(placeholder);
 
 			// Records this object's offset in the cross-reference table before writing its header.
-			writer.ShowFunction[PrintCondition] = writer.ListDirectory.Position;
+			writer.ObjectOffsets[PrintCondition] = writer.OutputStream.Position;
 
-            PdfTokenWriter.ListDirectory(writer.ListDirectory, PrintCondition);
-            PdfTokenWriter.InsertMethod(writer.ListDirectory, "0 obj\n");
+            PdfTokenWriter.ListDirectory(writer.OutputStream, PrintCondition);
+            PdfTokenWriter.InsertMethod(writer.OutputStream, "0 obj\n");
 
-            PdfTokenWriter.InsertMethod(writer.ListDirectory, "<<\n");
+            PdfTokenWriter.InsertMethod(writer.OutputStream, "<<\n");
 
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in Items)
 			{
                 PdfCosDictionaryContainer container = entry.Value as PdfCosDictionaryContainer;
 				if (container != null)
 				{
-                    PdfTokenWriter.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
-                    PdfTokenWriter.ListDirectory(writer.ListDirectory, container.PrintCondition);
-                    PdfTokenWriter.InsertMethod(writer.ListDirectory, "0 R\n");
+                    PdfTokenWriter.InsertMethod(writer.OutputStream, entry.Key.Value + " ");
+                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.PrintCondition);
+                    PdfTokenWriter.InsertMethod(writer.OutputStream, "0 R\n");
 				}
 				else
 				{
-                    PdfTokenWriter.InsertMethod(writer.ListDirectory, entry.Key.Value + " ");
+                    PdfTokenWriter.InsertMethod(writer.OutputStream, entry.Key.Value + " ");
 
 					// Offsets are taken after the key and its space have been written, so they
 					// point exactly at the value.
 					if (entry.Key.Equals(PdfNames.ByteRange))
 					{
-						byteRangeStart = writer.ListDirectory.Position;
+						byteRangeStart = writer.OutputStream.Position;
 					}
 					
 					if (entry.Key.Equals(PdfNames.Contents))
 					{
-						contentsStart = writer.ListDirectory.Position;
+						contentsStart = writer.OutputStream.Position;
 					}
 
 					entry.Value.WriteTo (writer, objectNumber);
@@ -161,13 +161,13 @@ namespace Mivoza.Pdf.Pcl {
 					// must later fill exactly.
 					if (entry.Key.Equals(PdfNames.Contents))
 					{
-						contentsEnd = writer.ListDirectory.Position;
+						contentsEnd = writer.OutputStream.Position;
 					}
 				} 
 			}
 
-            PdfTokenWriter.InsertMethod(writer.ListDirectory, ">>");
-            PdfTokenWriter.InsertMethod(writer.ListDirectory, "\nendobj\r\n");
+            PdfTokenWriter.InsertMethod(writer.OutputStream, ">>");
+            PdfTokenWriter.InsertMethod(writer.OutputStream, "\nendobj\r\n");
 		}
 		#endregion PdfCosObject members
     }

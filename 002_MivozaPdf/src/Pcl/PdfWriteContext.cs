@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
 
 	/// <summary>
 	/// Holds the reading state for one stream: the remaining byte count, an optional security
-	/// handler, and an array of offsets that grows through FindTreeNode.
+	/// handler, and an array of offsets that grows through ResizeObjectOffsets.
 	/// </summary>
 	internal class PdfWriteContext
 	{
@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Pcl
 			this.securityHandler = securityHandler;
 		}
 
-		internal int ProcessAspect
+		internal int SaveId
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal Stream ListDirectory
+		internal Stream OutputStream
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PdfSecurityHandler TestToolbox
+		internal PdfSecurityHandler SecurityHandler
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal long[] ShowFunction
+		internal long[] ObjectOffsets
 		{
 			get
 			{
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal long ShowWindow
+		internal long BaseObjectNumber
 		{
 			get
 			{
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal bool ReduceConfig
+		internal bool IncrementalSave
 		{
 			get
 			{
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal void FindTreeNode(long capacity)
+		internal void ResizeObjectOffsets(long capacity)
 		{
 			// The array is resized to capacity + 1 so that index capacity itself is valid.
 			// Existing entries are kept, and the cast to int truncates values above int.MaxValue.

@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.Pcl
             shading.EndPoint = new PdfPoint(x2, y2);
 
             // The shading is wrapped as pattern -> pattern color space -> pattern color. This
-            // yields a PdfColor whose color space type is Pattern, which TestToolbox checks to
+            // yields a PdfColor whose color space type is Pattern, which SecurityHandler checks to
             // choose pattern pens and brushes.
             PdfShadingPattern pattern = new PdfShadingPattern(shading);
             PdfPatternColorSpace patternColorSpace = new PdfPatternColorSpace(pattern);

@@ -255,7 +255,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					// lets the recursion guard see every form open anywhere up the chain.
 					parser.openForms = openForms;
 					// While the form is parsed, its Parent points at the current resource owner
-					// and ShowFunction is switched to the form. Resource lookups inside the form
+					// and ObjectOffsets is switched to the form. Resource lookups inside the form
 					// therefore resolve against it first. Both are restored after parsing; an
 					// exception from ParseContent would skip that restore, because only the open
 					// list is in the finally block.
@@ -411,7 +411,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			HandleSetStrokeColor(graphicsState, doubleOperands);
 
 			// For a Pattern colour space, the operand names the pattern resource. The colour space
-			// is replaced by a fresh pattern space whose FindTreeNode holds that name, and the
+			// is replaced by a fresh pattern space whose ResizeObjectOffsets holds that name, and the
 			// numeric components set just above are kept.
 			if (objectOperands.Count > 0 && graphicsState.StrokeColorSpace.Type == PdfColorSpaceType.Pattern) {
 				PdfCosName patternColorId = objectOperands[0] as PdfCosName;

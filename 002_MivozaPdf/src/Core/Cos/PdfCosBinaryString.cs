@@ -90,9 +90,9 @@ namespace Mivoza.Pdf.Core.Cos
 
             // Bytes are transformed using this object's number, with generation 0, before being
             // hex-encoded. The output is written in place of the raw bytes.
-            byte[] output = writer.TestToolbox.ClearXmlFile(bytes, (int)objectNumber, 0);
+            byte[] output = writer.SecurityHandler.ClearXmlFile(bytes, (int)objectNumber, 0);
 
-            writer.ListDirectory.WriteByte((byte)'<');
+            writer.OutputStream.WriteByte((byte)'<');
             if (output != null)
             {
                 for (int i = 0; i < output.Length; i++)
@@ -100,13 +100,13 @@ namespace Mivoza.Pdf.Core.Cos
                     // The high nibble is written first. For example, the byte 0x3C becomes '3'
                     // then 'C'.
                     digit = (output[i] >> 4) & 0xF;
-                    writer.ListDirectory.WriteByte((byte)hexDigits[digit]);
+                    writer.OutputStream.WriteByte((byte)hexDigits[digit]);
                     digit = output[i] & 0xF;
-                    writer.ListDirectory.WriteByte((byte)hexDigits[digit]);
+                    writer.OutputStream.WriteByte((byte)hexDigits[digit]);
                 }
             }
 
-            writer.ListDirectory.WriteByte((byte)'>');
+            writer.OutputStream.WriteByte((byte)'>');
         }
 
         /// <summary>

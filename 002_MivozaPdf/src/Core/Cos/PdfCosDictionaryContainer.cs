@@ -123,10 +123,10 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		internal virtual long NavigateEmulator(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if (syncObjectAvailable.ProcessAspect != setObjectNumberContextID)
+			if (syncObjectAvailable.SaveId != setObjectNumberContextID)
 			{
-				setObjectNumberContextID = syncObjectAvailable.ProcessAspect;
-				if (!syncObjectAvailable.ReduceConfig)
+				setObjectNumberContextID = syncObjectAvailable.SaveId;
+				if (!syncObjectAvailable.IncrementalSave)
 				{
 					namesEnabled = outputLength;
 					outputLength++;
@@ -156,15 +156,15 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
 		{
-			if ((!IsModified) && syncObjectAvailable.ReduceConfig) return;
-			if (syncObjectAvailable.ProcessAspect != saveContextID)
+			if ((!IsModified) && syncObjectAvailable.IncrementalSave) return;
+			if (syncObjectAvailable.SaveId != saveContextID)
 			{
-				saveContextID = syncObjectAvailable.ProcessAspect;
-				syncObjectAvailable.ShowFunction[namesEnabled] = syncObjectAvailable.ListDirectory.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.ListDirectory, namesEnabled);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "0 obj\n");
+				saveContextID = syncObjectAvailable.SaveId;
+				syncObjectAvailable.ObjectOffsets[namesEnabled] = syncObjectAvailable.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, namesEnabled);
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
 				base.WriteTo(syncObjectAvailable, namesEnabled);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.ListDirectory, "\nendobj\r\n");
+				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendobj\r\n");
 			}
 		}
 

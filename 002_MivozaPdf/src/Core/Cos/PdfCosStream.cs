@@ -192,28 +192,28 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			if ((!IsModified) && context.ReduceConfig) return;
-			if (context.ProcessAspect != saveContextID)
+			if ((!IsModified) && context.IncrementalSave) return;
+			if (context.SaveId != saveContextID)
 			{
-				saveContextID = context.ProcessAspect;
+				saveContextID = context.SaveId;
 				PdfStream pdfStream = internalStream;
 				if (pdfStream != null)
 				{
 					pdfStream.Position = 0L;
-					pdfStream = context.TestToolbox.ClearXmlFile(pdfStream, (int)PrintCondition, 0) as PdfStream;
+					pdfStream = context.SecurityHandler.ClearXmlFile(pdfStream, (int)PrintCondition, 0) as PdfStream;
 					this["/Length"] = new PdfCosNumber(pdfStream.Length);
 				}
-				context.ShowFunction[PrintCondition] = context.ListDirectory.Position;
-				PdfTokenWriter.ListDirectory(context.ListDirectory, PrintCondition);
-				PdfTokenWriter.InsertMethod(context.ListDirectory, "0 obj\n");
+				context.ObjectOffsets[PrintCondition] = context.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(context.OutputStream, PrintCondition);
+				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
 				WriteDictionary(context, PrintCondition);
 				if (pdfStream != null)
 				{
-					PdfTokenWriter.InsertMethod(context.ListDirectory, "\nstream\n");
-					pdfStream.WriteTo(context.ListDirectory);
-					PdfTokenWriter.InsertMethod(context.ListDirectory, "\nendstream");
+					PdfTokenWriter.InsertMethod(context.OutputStream, "\nstream\n");
+					pdfStream.WriteTo(context.OutputStream);
+					PdfTokenWriter.InsertMethod(context.OutputStream, "\nendstream");
 				}
-				PdfTokenWriter.InsertMethod(context.ListDirectory, "\nendobj\r\n");
+				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendobj\r\n");
 			}
 		}
 	}

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // ShowWindow
+        } // BaseObjectNumber
 
         internal virtual double ReduceConfig
         {
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return ShowWindow;
             } // get
-        } // ReduceConfig
+        } // IncrementalSave
 
         internal virtual double FindTreeNode
         {
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // FindTreeNode
+        } // ResizeObjectOffsets
 
         internal virtual double ClearVector
         {
