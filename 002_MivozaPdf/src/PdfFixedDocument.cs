@@ -1331,11 +1331,11 @@ namespace Mivoza.Pdf
             // keys are derived from it.
             if (securityHandler != null)
             {
-                securityHandler.BuildReference = this.id;
-                securityHandler.EnableClient();
+                securityHandler.DocumentId = this.id;
+                securityHandler.PrepareForWriting();
             }
 
-            // Documents loaded with a feature filter go through ClearXmlFile with the load marker.
+            // Documents loaded with a feature filter go through Encrypt with the load marker.
             // Full documents are written by ConnectResource, which alone honours
             // enableObjectCompression.
             if (this.documentFeatures == null)
@@ -1370,8 +1370,8 @@ namespace Mivoza.Pdf
         {
             if (securityHandler != null)
             {
-                securityHandler.BuildReference = this.id;
-                securityHandler.EnableClient();
+                securityHandler.DocumentId = this.id;
+                securityHandler.PrepareForWriting();
             }
 
             // The writer is opened here and kept in fileStreamDictionary. EndSave finishes it, so
@@ -1517,7 +1517,7 @@ namespace Mivoza.Pdf
             this.pdfFile.ReduceConfig.IsModified = false;
 
             // With no feature filter a full rewrite is done and this stays 1. With a filter, Save
-            // passes the loaded value to ClearXmlFile instead of ConnectResource.
+            // passes the loaded value to Encrypt instead of ConnectResource.
             this.initLogTime = 1;
             if (this.documentFeatures != null)
             {

@@ -622,7 +622,7 @@ namespace Mivoza.Pdf.Annotations
             }
 
             // The font that is actually drawn is registered in the form's own resources under its
-            // AddForm name, so that the Tf operator written below resolves.
+            // BeginStreamData name, so that the Tf operator written below resolves.
             resourceSubdictionary2[fontWithNewSize.AddForm] = (PdfCosObject)fontWithNewSize.TestSymbol;
 
             // The text is wrapped in a /Tx marked-content section and a BT/ET text object. These

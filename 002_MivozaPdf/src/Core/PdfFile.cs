@@ -773,7 +773,7 @@ namespace Mivoza.Pdf.Core
 			}
 			if (handler != null)
 			{
-				encryptDictionary = handler.ProcessComponent();
+				encryptDictionary = handler.CreateEncryptDictionary();
 				objectNumber = encryptDictionary.NavigateEmulator(output, objectNumber);
 			}
 			else
@@ -932,7 +932,7 @@ namespace Mivoza.Pdf.Core
 			}
 			if (handler != null)
 			{
-				encryptDictionary = handler.ProcessComponent();
+				encryptDictionary = handler.CreateEncryptDictionary();
 			}
 			else
 			{
@@ -943,7 +943,7 @@ namespace Mivoza.Pdf.Core
 			PdfWriteContext output = new PdfWriteContext(streamRandom.Next(), stream, handler, appendMode);
 			PdfCosDictionaryContainer pages = catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
 			// Page objects are numbered first, and the numbering returns the next free number for
-			// the objects written by EnableClient.
+			// the objects written by PrepareForWriting.
 			firstObjectNumber = pages.NavigateEmulator(output, firstObjectNumber);
 			output.BaseObjectNumber = firstObjectNumber;
 			return output;

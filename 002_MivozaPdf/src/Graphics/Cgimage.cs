@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void WriteImageData(Stream stream, PdfWriteContext functionStream, long size)
         {
-            functionStream.SecurityHandler.SearchNode(stream, functionStream.OutputStream, (int) size, 0);
+            functionStream.SecurityHandler.EncryptTo(stream, functionStream.OutputStream, (int) size, 0);
         }
     }
 }

@@ -206,6 +206,6 @@ namespace Mivoza.Pdf.Graphics
             }
 
             return w * this.FontMatrix.XScale * 1000;
-        } // EnableClient
+        } // PrepareForWriting
     } // PdfType3Font
 } // Mivoza.Pdf.Graphics

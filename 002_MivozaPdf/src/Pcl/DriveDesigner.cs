@@ -10,7 +10,7 @@ using Mivoza.Pdf.Core.Xml;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// The value-returning methods span byte, short, int, long and double. LoadRegistry and
+    /// The value-returning methods span byte, short, int, long and double. WriteStreamData and
     /// ClearContents return values without arguments.
     /// </summary>
     internal interface DriveDesigner

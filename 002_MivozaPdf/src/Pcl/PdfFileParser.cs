@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Pcl
                         id = ((PdfCosString)prevID[0]).BinaryValue;
                     }
 
-                    securityHandler = PdfStandardSecurityHandler.DetachAction(encrypt, id, password);
+                    securityHandler = PdfStandardSecurityHandler.CreateForDecryption(encrypt, id, password);
                     this.objectParser.SecurityHandler = securityHandler;
                 }
             }
@@ -86,15 +86,15 @@ namespace Mivoza.Pdf.Pcl
                     byte[] encryptionKeySalt;
                     byte[] ownerEncryptionKey;
 
-                    securityHandler = PdfStandardSecurityHandler.SplitStub(encrypt, id, password, out userKey, out ownerKey, out userKeyValidationSalt, out encryptionKeySalt, out ownerEncryptionKey);
+                    securityHandler = PdfStandardSecurityHandler.CreateFromDictionary(encrypt, id, password, out userKey, out ownerKey, out userKeyValidationSalt, out encryptionKeySalt, out ownerEncryptionKey);
 
                     switch (passwordType)
                     {
                         case 1:
-                            b = ((PdfStandardSecurityHandler)securityHandler).AddDatabase(userKey, ownerKey);
+                            b = ((PdfStandardSecurityHandler)securityHandler).CheckUserPassword(userKey, ownerKey);
                             break;
                         case 2:
-                            b = ((PdfStandardSecurityHandler)securityHandler).JoinAddin(userKey, ownerKey);
+                            b = ((PdfStandardSecurityHandler)securityHandler).CheckOwnerPassword(userKey, ownerKey);
                             break;
                     }
 

@@ -11,46 +11,46 @@ namespace Mivoza.Pdf.Pcl
     /// </summary>
     internal class PdfNullSecurityHandler : PdfSecurityHandler
     {
-        internal override PdfCosDictionaryContainer ProcessComponent()
+        internal override PdfCosDictionaryContainer CreateEncryptDictionary()
         {
             return null;
         }
 
-        internal override byte[] ClearXmlFile(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Encrypt(byte[] data, int objectNumber, int generationNumber)
         {
             return data;
         }
 
-        internal override byte[] TestSymbol(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Decrypt(byte[] data, int objectNumber, int generationNumber)
         {
             return data;
         }
 
-        internal override PdfStream ClearXmlFile(PdfStream data, int objectNumber, int generationNumber)
+        internal override PdfStream EncryptStream(PdfStream data, int objectNumber, int generationNumber)
         {
             return data;
         }
 
-        internal override PdfStream TestSymbol(PdfStream data, int objectNumber, int generationNumber)
+        internal override PdfStream DecryptStream(PdfStream data, int objectNumber, int generationNumber)
         {
             return data;
         }
 
-        internal override void SearchNode(Stream source, Stream output, int objectNumber, int generationNumber)
+        internal override void EncryptTo(Stream source, Stream output, int objectNumber, int generationNumber)
         {
             source.CopyTo(output);
         }
 
-        internal override void AddForm(int objectNumber, int generationNumber)
+        internal override void BeginStreamData(int objectNumber, int generationNumber)
         {
         }
 
-        internal override void LoadRegistry(byte[] data, int offset, int count, Stream output)
+        internal override void WriteStreamData(byte[] data, int offset, int count, Stream output)
         {
             output.Write(data, offset, count);
         }
 
-        internal override void UncheckConfig(Stream output)
+        internal override void EndStreamData(Stream output)
         {
         }
     }

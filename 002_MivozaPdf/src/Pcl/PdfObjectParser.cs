@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Pcl
                     case PdfTokenType.String: // string
                         byte[] val = new byte[len];
                         System.Array.Copy(buffer, val, len);
-                        val = this.securityHandler.TestSymbol(val, (int)objectNumber, generation);
+                        val = this.securityHandler.Decrypt(val, (int)objectNumber, generation);
                         if (val == null)
                         {
                             val = new byte[0];
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Pcl
                         case PdfTokenType.String: // string
                             byte[] val = new byte[len];
                             System.Array.Copy(buffer, val, len);
-                            val = this.securityHandler.TestSymbol(val, (int)objectNumber, generation);
+                            val = this.securityHandler.Decrypt(val, (int)objectNumber, generation);
                             if (val != null)
                             {
                                 cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
@@ -430,7 +430,7 @@ namespace Mivoza.Pdf.Pcl
                 case PdfTokenType.String:
                     byte[] val = new byte[num];
                     System.Array.Copy(buffer, val, num);
-                    val = securityHandler.TestSymbol(val, (int)framenum, genNum);
+                    val = securityHandler.Decrypt(val, (int)framenum, genNum);
                     if (val != null)
                     {
                         cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
@@ -573,7 +573,7 @@ namespace Mivoza.Pdf.Pcl
             while (length > 0 && rdlen == len);
 
             sbmp.Position = 0;
-            sbmp = securityHandler.TestSymbol(sbmp, objectNumber, generation) as PdfBlockStream;
+            sbmp = securityHandler.DecryptStream(sbmp, objectNumber, generation) as PdfBlockStream;
 
             return sbmp;
         }

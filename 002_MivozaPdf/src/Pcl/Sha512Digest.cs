@@ -281,7 +281,7 @@ namespace Mivoza.Pdf.Pcl
         private void ProcessBlock()
         {
             // Moves excess high bits of the byte count into byteCount2 so the shift by 3 in
-            // TestSymbol cannot overflow.
+            // Decrypt cannot overflow.
             if (byteCount1 > 0x1fffffffffffffffL)
             {
                 byteCount2 += (byteCount1 >> 61);

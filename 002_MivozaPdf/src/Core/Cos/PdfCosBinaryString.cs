@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Core.Cos
 
             // Bytes are transformed using this object's number, with generation 0, before being
             // hex-encoded. The output is written in place of the raw bytes.
-            byte[] output = writer.SecurityHandler.ClearXmlFile(bytes, (int)objectNumber, 0);
+            byte[] output = writer.SecurityHandler.Encrypt(bytes, (int)objectNumber, 0);
 
             writer.OutputStream.WriteByte((byte)'<');
             if (output != null)

@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Core.Cos
 				if (pdfStream != null)
 				{
 					pdfStream.Position = 0L;
-					pdfStream = context.SecurityHandler.ClearXmlFile(pdfStream, (int)PrintCondition, 0) as PdfStream;
+					pdfStream = context.SecurityHandler.EncryptStream(pdfStream, (int)PrintCondition, 0) as PdfStream;
 					this["/Length"] = new PdfCosNumber(pdfStream.Length);
 				}
 				context.ObjectOffsets[PrintCondition] = context.OutputStream.Position;

@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Core.Cos
 			{
 				// The bytes are transformed before escaping, so escaping applies to the
 				// transformed bytes; objectNumber is narrowed to int here.
-				bytes = context.SecurityHandler.ClearXmlFile(bytes, (int)objectNumber, 0);
+				bytes = context.SecurityHandler.Encrypt(bytes, (int)objectNumber, 0);
 			}
 
 			// A null result still writes "()", an empty string.

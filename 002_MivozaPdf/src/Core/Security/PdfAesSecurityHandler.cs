@@ -49,17 +49,17 @@ namespace Mivoza.Pdf.Core.Security
             set { useEnhancedPasswordValidation = value; }
         }
 
-        internal override void EnableClient()
+        internal override void PrepareForWriting()
         {
-            this.ProcessNetwork = this.KeySize == 256 ? (useEnhancedPasswordValidation ? 6 : 5) : 4;
-            base.EnableClient();
+            this.Revision = this.KeySize == 256 ? (useEnhancedPasswordValidation ? 6 : 5) : 4;
+            base.PrepareForWriting();
         }
 
-        internal override void NavigateEmulator(byte[] ownerKeyValue)
+        internal override void ComputeKeys(byte[] ownerKeyValue)
         {
             if (this.KeySize != 256)
             {
-                base.NavigateEmulator(ownerKeyValue);
+                base.ComputeKeys(ownerKeyValue);
                 return;
             }
 
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Core.Security
             this.ownerKey = o;
 
             byte[] perms = new byte[16];
-            long p = this.FormatDisk;
+            long p = this.Permissions;
             for (int i = 0; i < 4; i++)
             {
                 perms[i] = (byte)(p >> (8 * i));
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Core.Security
         /// Recovers the AES-256 file key of a loaded document once its password has been checked:
         /// unwraps UE with the user password or OE with the owner password.
         /// </summary>
-        internal void HideOptions(bool isUserPassword, byte[] userKeyValue, byte[] userEncryptionKeyValue, byte[] ownerKeyValue, byte[] ownerEncryptionKeyValue, byte[] encryptedPermissionsValue)
+        internal void RecoverFileKey(bool isUserPassword, byte[] userKeyValue, byte[] userEncryptionKeyValue, byte[] ownerKeyValue, byte[] ownerEncryptionKeyValue, byte[] encryptedPermissionsValue)
         {
             byte[] u = new byte[48];
             Buffer.BlockCopy(userKeyValue, 0, u, 0, 48);
@@ -137,9 +137,9 @@ namespace Mivoza.Pdf.Core.Security
             encryptedPermissions = encryptedPermissionsValue;
         }
 
-        internal override PdfCosDictionaryContainer ProcessComponent()
+        internal override PdfCosDictionaryContainer CreateEncryptDictionary()
         {
-            PdfCosDictionaryContainer dictionary = base.ProcessComponent();
+            PdfCosDictionaryContainer dictionary = base.CreateEncryptDictionary();
             bool aes256 = this.KeySize == 256;
 
             PdfCosDictionary cryptFilter = new PdfCosDictionary();
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Core.Security
             return dictionary;
         }
 
-        internal override byte[] ClearXmlFile(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Encrypt(byte[] data, int objectNumber, int generationNumber)
         {
             byte[] iv = RandomNumberGenerator.GetBytes(16);
             using (Aes aes = Aes.Create())
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Core.Security
             }
         }
 
-        internal override byte[] TestSymbol(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Decrypt(byte[] data, int objectNumber, int generationNumber)
         {
             if (data.Length < 16)
             {
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Core.Security
 
             byte[] hash = new Sha256Digest().JoinTreeNode(input);
 
-            if (this.ProcessNetwork == 6)
+            if (this.Revision == 6)
             {
                 hash = this.ComputeStrongHash(password, hash, u);
             }

@@ -21,16 +21,16 @@ namespace Mivoza.Pdf.Core.Security
         {
         }
 
-        internal override void EnableClient()
+        internal override void PrepareForWriting()
         {
             // A handler that is written gets the revision that matches its key size.
-            this.ProcessNetwork = this.KeySize == 40 ? 2 : 3;
-            base.EnableClient();
+            this.Revision = this.KeySize == 40 ? 2 : 3;
+            base.PrepareForWriting();
         }
 
-        internal override PdfCosDictionaryContainer ProcessComponent()
+        internal override PdfCosDictionaryContainer CreateEncryptDictionary()
         {
-            PdfCosDictionaryContainer dictionary = base.ProcessComponent();
+            PdfCosDictionaryContainer dictionary = base.CreateEncryptDictionary();
 
             dictionary[PdfNames.V] = new PdfCosNumber(this.KeySize == 40 ? 1 : 2);
             dictionary[PdfNames.R] = new PdfCosNumber(this.KeySize == 40 ? 2 : 3);
@@ -38,12 +38,12 @@ namespace Mivoza.Pdf.Core.Security
             return dictionary;
         }
 
-        internal override byte[] ClearXmlFile(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Encrypt(byte[] data, int objectNumber, int generationNumber)
         {
             return this.ApplyRC4(data, objectNumber, generationNumber);
         }
 
-        internal override byte[] TestSymbol(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Decrypt(byte[] data, int objectNumber, int generationNumber)
         {
             // RC4 is symmetric: decrypting runs the same key stream over the data.
             return this.ApplyRC4(data, objectNumber, generationNumber);

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Core.Security
         /// <summary>
         /// Gets or sets the document ID the encryption key is derived from.
         /// </summary>
-        internal byte[] BuildReference
+        internal byte[] DocumentId
         {
             get { return documentId; }
             set { documentId = value; }
@@ -43,56 +43,56 @@ namespace Mivoza.Pdf.Core.Security
         /// <summary>
         /// Prepares the handler for writing: computes the keys from the passwords and the document ID.
         /// </summary>
-        internal virtual void EnableClient()
+        internal virtual void PrepareForWriting()
         {
         }
 
         /// <summary>
         /// Gives the /Encrypt dictionary written in the trailer, or null when the document is not encrypted.
         /// </summary>
-        internal abstract PdfCosDictionaryContainer ProcessComponent();
+        internal abstract PdfCosDictionaryContainer CreateEncryptDictionary();
 
         /// <summary>
         /// Encrypts the data of the object with the given number and generation.
         /// </summary>
-        internal abstract byte[] ClearXmlFile(byte[] data, int objectNumber, int generationNumber);
+        internal abstract byte[] Encrypt(byte[] data, int objectNumber, int generationNumber);
 
         /// <summary>
         /// Decrypts the data of the object with the given number and generation.
         /// </summary>
-        internal abstract byte[] TestSymbol(byte[] data, int objectNumber, int generationNumber);
+        internal abstract byte[] Decrypt(byte[] data, int objectNumber, int generationNumber);
 
         /// <summary>
         /// Encrypts a stream's data from its current position to its end and gives the result as a new stream.
         /// </summary>
-        internal virtual PdfStream ClearXmlFile(PdfStream data, int objectNumber, int generationNumber)
+        internal virtual PdfStream EncryptStream(PdfStream data, int objectNumber, int generationNumber)
         {
-            return ToBlockStream(ClearXmlFile(ReadToEnd(data), objectNumber, generationNumber));
+            return ToBlockStream(Encrypt(ReadToEnd(data), objectNumber, generationNumber));
         }
 
         /// <summary>
         /// Decrypts a stream's data from its current position to its end and gives the result as a new stream.
         /// </summary>
-        internal virtual PdfStream TestSymbol(PdfStream data, int objectNumber, int generationNumber)
+        internal virtual PdfStream DecryptStream(PdfStream data, int objectNumber, int generationNumber)
         {
-            return ToBlockStream(TestSymbol(ReadToEnd(data), objectNumber, generationNumber));
+            return ToBlockStream(Decrypt(ReadToEnd(data), objectNumber, generationNumber));
         }
 
         /// <summary>
         /// Encrypts the data of source from its current position to its end into output, for a stream object
         /// whose data is written straight from its source.
         /// </summary>
-        internal virtual void SearchNode(Stream source, Stream output, int objectNumber, int generationNumber)
+        internal virtual void EncryptTo(Stream source, Stream output, int objectNumber, int generationNumber)
         {
-            byte[] data = ClearXmlFile(ReadToEnd(source), objectNumber, generationNumber);
+            byte[] data = Encrypt(ReadToEnd(source), objectNumber, generationNumber);
             output.Write(data, 0, data.Length);
         }
 
         /// <summary>
-        /// Starts the data of a stream object that is written in pieces: LoadRegistry takes the pieces and
+        /// Starts the data of a stream object that is written in pieces: WriteStreamData takes the pieces and
         /// WriteTo ends it.
         /// </summary>
-        internal virtual void AddForm(int objectNumber, int generationNumber)
+        internal virtual void BeginStreamData(int objectNumber, int generationNumber)
         {
             pieceObjectNumber = objectNumber;
             pieceGenerationNumber = generationNumber;
@@ -103,17 +103,17 @@ namespace Mivoza.Pdf.Core.Security
         /// Takes the next piece of the stream object's data. The data is encrypted as a whole, so it is
         /// written to output when WriteTo ends it.
         /// </summary>
-        internal virtual void LoadRegistry(byte[] data, int offset, int count, Stream output)
+        internal virtual void WriteStreamData(byte[] data, int offset, int count, Stream output)
         {
             pieces.Write(data, offset, count);
         }
 
         /// <summary>
-        /// Ends the data of the stream object begun with AddForm and writes it, encrypted, to output.
+        /// Ends the data of the stream object begun with BeginStreamData and writes it, encrypted, to output.
         /// </summary>
-        internal virtual void UncheckConfig(Stream output)
+        internal virtual void EndStreamData(Stream output)
         {
-            byte[] data = ClearXmlFile(pieces.ToArray(), pieceObjectNumber, pieceGenerationNumber);
+            byte[] data = Encrypt(pieces.ToArray(), pieceObjectNumber, pieceGenerationNumber);
             output.Write(data, 0, data.Length);
             pieces = null;
         }

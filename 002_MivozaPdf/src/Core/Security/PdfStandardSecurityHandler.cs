@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Core.Security
 
         private bool printCondition;
 
-        internal Md5Digest childName;
+        internal Md5Digest md5;
 
         /// <summary>
         /// Stores the user password bytes.
@@ -342,7 +342,7 @@ namespace Mivoza.Pdf.Core.Security
             }
         }
 
-        internal int ProcessNetwork
+        internal int Revision
         {
             get { return revision; }
             set { revision = value; }
@@ -354,7 +354,7 @@ namespace Mivoza.Pdf.Core.Security
             set { printCondition = value; }
         }
 
-        internal long FormatDisk
+        internal long Permissions
         {
             get { return permissions; }
             set { permissions = value; }
@@ -364,14 +364,14 @@ namespace Mivoza.Pdf.Core.Security
 
         #region Internal Methods
 
-        internal override void EnableClient()
+        internal override void PrepareForWriting()
         {
-            NavigateEmulator(null);
+            ComputeKeys(null);
         }
 
-        internal virtual void NavigateEmulator(byte[] ownerKeyValue)
+        internal virtual void ComputeKeys(byte[] ownerKeyValue)
         {
-            this.childName = new Md5Digest();
+            this.md5 = new Md5Digest();
 
             this.PadPasswords();
 
@@ -437,7 +437,7 @@ namespace Mivoza.Pdf.Core.Security
 
             byte[] permissionBytes;
 
-            long permissionValue = this.FormatDisk;
+            long permissionValue = this.Permissions;
 
             permissionBytes = new byte[4];
             permissionBytes[0] = (byte)(permissionValue);
@@ -447,9 +447,9 @@ namespace Mivoza.Pdf.Core.Security
 
             stream.Write(permissionBytes, 0, permissionBytes.Length);
 
-            if (this.BuildReference != null)
+            if (this.DocumentId != null)
             {
-                stream.Write(this.BuildReference, 0, this.BuildReference.Length);
+                stream.Write(this.DocumentId, 0, this.DocumentId.Length);
             }
 
             if (this.encryptMetadata == false)
@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Core.Security
                 stream.WriteByte(0xFF);
             }
 
-            byte[] hash = this.childName.DetachAction(stream.ToArray());
+            byte[] hash = this.md5.DetachAction(stream.ToArray());
 
             Array.Copy(hash, 0, this.encryptionKey, 0, this.encryptionKey.Length);
 
@@ -468,8 +468,8 @@ namespace Mivoza.Pdf.Core.Security
             {
                 for (int index = 0; index < 50; index++)
                 {
-                    Array.Copy(this.childName.DetachAction(this.encryptionKey), 0, this.encryptionKey, 0, this.encryptionKey.Length);
-                    this.childName.UncheckConfig();
+                    Array.Copy(this.md5.DetachAction(this.encryptionKey), 0, this.encryptionKey, 0, this.encryptionKey.Length);
+                    this.md5.UncheckConfig();
                 }
             }
         }
@@ -478,13 +478,13 @@ namespace Mivoza.Pdf.Core.Security
         {
             if (ownerKeyValue == null)
             {
-                byte[] hash = this.childName.DetachAction(this.paddedOwnerPassword);
+                byte[] hash = this.md5.DetachAction(this.paddedOwnerPassword);
 
                 if (this.keySize == 128 || this.revision == 3)
                 {
                     for (int i = 0; i < 50; i++)
                     {
-                        hash = this.childName.DetachAction(hash);
+                        hash = this.md5.DetachAction(hash);
                     }
                 }
 
@@ -523,12 +523,12 @@ namespace Mivoza.Pdf.Core.Security
                 MemoryStream stream = new MemoryStream();
                 stream.Write(this.passwordPadding, 0, this.passwordPadding.Length);
 
-                if (this.BuildReference != null)
+                if (this.DocumentId != null)
                 {
-                    stream.Write(this.BuildReference, 0, this.BuildReference.Length);
+                    stream.Write(this.DocumentId, 0, this.DocumentId.Length);
                 }
 
-                byte[] hash = this.childName.DetachAction(stream.ToArray());
+                byte[] hash = this.md5.DetachAction(stream.ToArray());
 
                 Array.Copy(hash, 0, userKey, 0, 16);
                 this.SetupRC4(encryptionKey, 0, encryptionKey.Length);
@@ -585,7 +585,7 @@ namespace Mivoza.Pdf.Core.Security
                 stream.Write(salt, 0, salt.Length);
             }
 
-            byte[] hash = this.childName.DetachAction(stream.ToArray());
+            byte[] hash = this.md5.DetachAction(stream.ToArray());
             byte[] objectKey = new byte[objectKeyLength];
 
             Array.Copy(hash, 0, objectKey, 0, objectKeyLength);
@@ -640,7 +640,7 @@ namespace Mivoza.Pdf.Core.Security
         /// Adds encryption information to encryption dictionary and returns cos object container.
         /// </summary>
         /// <returns>Cos object container that contains encryption dictionary.</returns>
-        internal override PdfCosDictionaryContainer ProcessComponent()
+        internal override PdfCosDictionaryContainer CreateEncryptDictionary()
         {
             PdfCosDictionaryContainer dictionary = new PdfCosDictionaryContainer();
 
@@ -648,12 +648,12 @@ namespace Mivoza.Pdf.Core.Security
             dictionary[PdfNames.Length] = new PdfCosNumber(this.keySize);  //number : key size
             dictionary[PdfNames.O] = new PdfCosString(this.ownerKey); //string : unsigned 32 bytes length
             dictionary[PdfNames.U] = new PdfCosString(this.userKey); //string : unsigned 32 bytes length
-            dictionary[PdfNames.P] = new PdfCosNumber((int)this.FormatDisk); //number : user permissions
+            dictionary[PdfNames.P] = new PdfCosNumber((int)this.Permissions); //number : user permissions
 
             return dictionary;
         }
 
-        internal static PdfSecurityHandler DetachAction(PdfCosDictionaryContainer encryptDictionary, byte[] documentId, string password)
+        internal static PdfSecurityHandler CreateForDecryption(PdfCosDictionaryContainer encryptDictionary, byte[] documentId, string password)
         {
             if (encryptDictionary == null)
             {
@@ -667,15 +667,15 @@ namespace Mivoza.Pdf.Core.Security
 
             byte[] encryptedPermissions;
 
-            PdfStandardSecurityHandler handler = PdfStandardSecurityHandler.SplitStub(encryptDictionary, documentId, password, out userKeyValue, out ownerKeyValue, out userEncryptionKey, out ownerEncryptionKey, out encryptedPermissions);
+            PdfStandardSecurityHandler handler = PdfStandardSecurityHandler.CreateFromDictionary(encryptDictionary, documentId, password, out userKeyValue, out ownerKeyValue, out userEncryptionKey, out ownerEncryptionKey, out encryptedPermissions);
 
-            bool isUserPassword = handler.AddDatabase(userKeyValue, ownerKeyValue);
+            bool isUserPassword = handler.CheckUserPassword(userKeyValue, ownerKeyValue);
            
 
             if (!isUserPassword)
             {
                
-                bool isOwnerPassword = handler.JoinAddin(userKeyValue, ownerKeyValue);
+                bool isOwnerPassword = handler.CheckOwnerPassword(userKeyValue, ownerKeyValue);
             
                 if (!isOwnerPassword)
                 {
@@ -686,14 +686,14 @@ namespace Mivoza.Pdf.Core.Security
            
             if (handler.KeySize == 256)
             {
-                ((PdfAesSecurityHandler)handler).HideOptions(isUserPassword, userKeyValue, userEncryptionKey, ownerKeyValue, ownerEncryptionKey, encryptedPermissions);
+                ((PdfAesSecurityHandler)handler).RecoverFileKey(isUserPassword, userKeyValue, userEncryptionKey, ownerKeyValue, ownerEncryptionKey, encryptedPermissions);
             }
             
 
             return handler;
         }
 
-        internal static PdfStandardSecurityHandler SplitStub(PdfCosDictionaryContainer encryptDictionary, byte[] documentId, string password, out byte[] userKeyValue, out byte[] ownerKeyValue, out byte[] userEncryptionKey, out byte[] ownerEncryptionKey, out byte[] encryptedPermissions)
+        internal static PdfStandardSecurityHandler CreateFromDictionary(PdfCosDictionaryContainer encryptDictionary, byte[] documentId, string password, out byte[] userKeyValue, out byte[] ownerKeyValue, out byte[] userEncryptionKey, out byte[] ownerEncryptionKey, out byte[] encryptedPermissions)
         {
             string filter = encryptDictionary.GetKeyValueAsString(PdfNames.Filter, "");
 
@@ -776,13 +776,13 @@ namespace Mivoza.Pdf.Core.Security
                 handler = new PdfRc4SecurityHandler();
             }
 
-            handler.FormatDisk = permissionValue;
-            handler.ProcessNetwork = revisionValue;
+            handler.Permissions = permissionValue;
+            handler.Revision = revisionValue;
 
             handler.UserPassword = password;
             handler.OwnerPassword = password;
 
-            handler.BuildReference = documentId;
+            handler.DocumentId = documentId;
 
 
             if (version == 1)
@@ -890,12 +890,12 @@ namespace Mivoza.Pdf.Core.Security
         }
         #endregion
 
-        internal override byte[] ClearXmlFile(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Encrypt(byte[] data, int objectNumber, int generationNumber)
         {
             return data;
         }
 
-        internal override byte[] TestSymbol(byte[] data, int objectNumber, int generationNumber)
+        internal override byte[] Decrypt(byte[] data, int objectNumber, int generationNumber)
         {
             return data;
         }
@@ -906,7 +906,7 @@ namespace Mivoza.Pdf.Core.Security
         /// <param name="userKeyValue">U value of the encryption dictionary.</param>
         /// <param name="ownerKeyValue">O value of the encryption dictionary.</param>
         /// <returns>Returns true if matches, otherwise - false</returns>
-        internal bool AddDatabase(byte[] userKeyValue, byte[] ownerKeyValue)
+        internal bool CheckUserPassword(byte[] userKeyValue, byte[] ownerKeyValue)
         {
             bool matches = true;
 
@@ -956,7 +956,7 @@ namespace Mivoza.Pdf.Core.Security
             }
             else
             {
-                this.NavigateEmulator(ownerKeyValue);
+                this.ComputeKeys(ownerKeyValue);
 
                 int compareLength = this.keySize == 128 || this.revision == 3 ? 16 : 32;
 
@@ -972,7 +972,7 @@ namespace Mivoza.Pdf.Core.Security
             return matches;
         }
 
-        internal bool JoinAddin(byte[] userKeyValue, byte[] ownerKeyValue)
+        internal bool CheckOwnerPassword(byte[] userKeyValue, byte[] ownerKeyValue)
         {
             if (this.keySize == 256)
             {
@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf.Core.Security
             {
                 //for rc4 and aes:
                 var hasher = new Md5Digest();
-                this.childName = hasher;
+                this.md5 = hasher;
 
                 this.PadPasswords();
                 byte[] data = hasher.DetachAction(this.paddedOwnerPassword);
@@ -1074,7 +1074,7 @@ namespace Mivoza.Pdf.Core.Security
                 }
 
                 this.userPasswordBytes = decryptedPassword;
-                return this.AddDatabase(userKeyValue, ownerKeyValue);
+                return this.CheckUserPassword(userKeyValue, ownerKeyValue);
             }
         }
     }
