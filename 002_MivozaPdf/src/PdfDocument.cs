@@ -37,7 +37,7 @@ namespace Mivoza.Pdf
         {
             get 
             {
-                return this.pdfFile.ReduceConfig; 
+                return this.pdfFile.Catalog; 
             }
         }
 
@@ -81,11 +81,11 @@ namespace Mivoza.Pdf
 
                 if (this.documentSecurityStore == null)
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.DSS] = null;
+                    this.pdfFile.Catalog[PdfNames.DSS] = null;
                 }
                 else
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.DSS] = this.documentSecurityStore.CosDictionary;
+                    this.pdfFile.Catalog[PdfNames.DSS] = this.documentSecurityStore.CosDictionary;
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace Mivoza.Pdf
         public virtual void Save(Stream stream, PdfSecurityHandler securityHandler, bool enableObjectCompression)
         {
             // A null security handler is passed on as it is.
-            this.pdfFile.ConnectResource(stream, this.id, securityHandler, enableObjectCompression);
+            this.pdfFile.Save(stream, this.id, securityHandler, enableObjectCompression);
         }
     }
 }

@@ -140,7 +140,7 @@ namespace Mivoza.Pdf
                 // Pages are copied from the source file one at a time, in order. Page i of the
                 // source becomes page pageIndex + i here, shifting existing pages at and after
                 // pageIndex.
-                page = file.TestToolbox(i, true);
+                page = file.LoadPage(i, true);
                 this.Pages.Insert(pageIndex + i, page);
             }
 
@@ -217,9 +217,9 @@ namespace Mivoza.Pdf
             }
 
             // import optional contents
-            if (this.optionalContentProperties != null && file.SelectWindow.OCProperties != null)
+            if (this.optionalContentProperties != null && file.Parser.OCProperties != null)
             {
-                PdfCosDictionary D = file.SelectWindow.OCProperties[PdfNames.D] as PdfCosDictionary;
+                PdfCosDictionary D = file.Parser.OCProperties[PdfNames.D] as PdfCosDictionary;
                 if (D != null)
                 {
                     PdfCosArray order = D[PdfNames.Order] as PdfCosArray;
@@ -460,10 +460,10 @@ namespace Mivoza.Pdf
 
                 // The catalog /Version takes precedence over the file header version. An empty or
                 // missing entry falls back to the header.
-                string vStr = this.SearchNetwork.ReduceConfig.GetKeyValueAsString(PdfNames.Version, "");
+                string vStr = this.SearchNetwork.Catalog.GetKeyValueAsString(PdfNames.Version, "");
                 if (vStr == "")
                 {
-                    vStr = "/" + this.pdfFile.SelectWindow.PdfVersion;
+                    vStr = "/" + this.pdfFile.Parser.PdfVersion;
                 }
 
                 // Any value not listed, such as a newer or malformed version, is reported as
@@ -538,7 +538,7 @@ namespace Mivoza.Pdf
                         break;
                 }
 
-                this.SearchNetwork.ReduceConfig[PdfNames.Version] = new PdfCosName(value2);
+                this.SearchNetwork.Catalog[PdfNames.Version] = new PdfCosName(value2);
             }
         }
 
@@ -563,11 +563,11 @@ namespace Mivoza.Pdf
                     if (this.versionExtension != null)
                     {
 
-                        PdfCosDictionary extensions = this.SearchNetwork.ReduceConfig[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = this.SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions == null)
                         {
                             extensions = new PdfCosDictionary();
-                            this.SearchNetwork.ReduceConfig[PdfNames.Extensions] = extensions;
+                            this.SearchNetwork.Catalog[PdfNames.Extensions] = extensions;
                         }
 
                         // The developer ID entry is added if missing. If present, only
@@ -588,7 +588,7 @@ namespace Mivoza.Pdf
                     {
                         // Clearing removes only the two keys under /ADBE. The /Extensions
                         // dictionary and any other developer entries stay.
-                        PdfCosDictionary extensions = this.SearchNetwork.ReduceConfig[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = this.SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions != null)
                         {
                             PdfCosDictionary extensionsAdobeExtension1 = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -669,11 +669,11 @@ namespace Mivoza.Pdf
                 {
                     // The catalog refers to the collection's array, so later edits to the
                     // collection show up in the written file.
-                    this.pdfFile.ReduceConfig[PdfNames.OutputIntents] = this.outputIntents.DisconnectWindow;
+                    this.pdfFile.Catalog[PdfNames.OutputIntents] = this.outputIntents.DisconnectWindow;
                 }
                 else
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.OutputIntents] = null;
+                    this.pdfFile.Catalog[PdfNames.OutputIntents] = null;
                 }
             }
         }
@@ -702,11 +702,11 @@ namespace Mivoza.Pdf
 
                 if (this.optionalContentProperties != null)
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.OCProperties] = this.optionalContentProperties.ProcessAspect;
+                    this.pdfFile.Catalog[PdfNames.OCProperties] = this.optionalContentProperties.ProcessAspect;
                 }
                 else
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.OCProperties] = null;
+                    this.pdfFile.Catalog[PdfNames.OCProperties] = null;
                 }
             }
         }
@@ -727,11 +727,11 @@ namespace Mivoza.Pdf
 
                 if (this.xmpMetadata != null)
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.Metadata] = this.xmpMetadata.CopyMemory;
+                    this.pdfFile.Catalog[PdfNames.Metadata] = this.xmpMetadata.CopyMemory;
                 }
                 else
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.Metadata] = null;
+                    this.pdfFile.Catalog[PdfNames.Metadata] = null;
                 }
             }
         }
@@ -749,11 +749,11 @@ namespace Mivoza.Pdf
 
                 if (this.openAction != null)
                 {
-                    this.SearchNetwork.ReduceConfig[PdfNames.OpenAction] = this.openAction.CosAction;
+                    this.SearchNetwork.Catalog[PdfNames.OpenAction] = this.openAction.CosAction;
                 }
                 else
                 {
-                    this.SearchNetwork.ReduceConfig[PdfNames.OpenAction] = null;
+                    this.SearchNetwork.Catalog[PdfNames.OpenAction] = null;
                 }
             }
         }
@@ -851,14 +851,14 @@ namespace Mivoza.Pdf
 
                     if (this.documentInformation != null)
                     {
-                        this.SearchNetwork.FindTreeNode = this.documentInformation.DisconnectWindow;
+                        this.SearchNetwork.Info = this.documentInformation.DisconnectWindow;
                     }
                     else
                     {
-                        this.SearchNetwork.FindTreeNode = null;
+                        this.SearchNetwork.Info = null;
                         // Clearing the information dictionary also drops the catalog /Metadata
                         // stream, so no stale XMP is written.
-                        this.SearchNetwork.ReduceConfig[PdfNames.Metadata] = null;
+                        this.SearchNetwork.Catalog[PdfNames.Metadata] = null;
                     }
                 }
             }
@@ -882,11 +882,11 @@ namespace Mivoza.Pdf
 
                     if (this.viewerPreferences != null)
                     {
-                        this.SearchNetwork.ReduceConfig[PdfNames.ViewerPreferences] = this.viewerPreferences.CosDictionary;
+                        this.SearchNetwork.Catalog[PdfNames.ViewerPreferences] = this.viewerPreferences.CosDictionary;
                     }
                     else
                     {
-                        this.SearchNetwork.ReduceConfig[PdfNames.ViewerPreferences] = null;
+                        this.SearchNetwork.Catalog[PdfNames.ViewerPreferences] = null;
                     }
                 }
             }
@@ -902,7 +902,7 @@ namespace Mivoza.Pdf
                 PdfDisplayMode pdfDisplayMode = PdfDisplayMode.UseNone;
 
                 // A missing /PageMode reads as /UseNone, as does any value not listed below.
-                string mode = this.SearchNetwork.ReduceConfig.GetKeyValueAsString(PdfNames.PageMode, "/UseNone");
+                string mode = this.SearchNetwork.Catalog.GetKeyValueAsString(PdfNames.PageMode, "/UseNone");
                 if (mode == "/UseNone")
                 {
                     pdfDisplayMode = PdfDisplayMode.UseNone;
@@ -937,7 +937,7 @@ namespace Mivoza.Pdf
                 {
                     // The enum member name becomes the PDF name, so members must keep spelling the
                     // PDF name exactly.
-                    this.SearchNetwork.ReduceConfig[PdfNames.PageMode] = new PdfCosName("/" + value);
+                    this.SearchNetwork.Catalog[PdfNames.PageMode] = new PdfCosName("/" + value);
                 }
             }
         }
@@ -952,7 +952,7 @@ namespace Mivoza.Pdf
                 PdfPageLayout layout = PdfPageLayout.SinglePage;
 
                 // A missing /PageLayout reads as /SinglePage, as does any value not listed below.
-                string mode = this.SearchNetwork.ReduceConfig.GetString("/PageLayout", "/SinglePage");
+                string mode = this.SearchNetwork.Catalog.GetString("/PageLayout", "/SinglePage");
                 if (mode == "/SinglePage")
                 {
                     layout = PdfPageLayout.SinglePage;
@@ -986,7 +986,7 @@ namespace Mivoza.Pdf
                 if (this.PageLayout != value)
                 {
                     // Same rule as DisplayMode: the member name is written as the name value.
-                    this.SearchNetwork.ReduceConfig[PdfNames.PageLayout] = new PdfCosName("/" + value);
+                    this.SearchNetwork.Catalog[PdfNames.PageLayout] = new PdfCosName("/" + value);
                 }
             }
         }
@@ -999,25 +999,25 @@ namespace Mivoza.Pdf
         {
             if (userAction != null)
             {
-                PdfCosDictionary userFieldsAdditionalActions = this.SearchNetwork.ReduceConfig[PdfNames.AA] as PdfCosDictionary;
+                PdfCosDictionary userFieldsAdditionalActions = this.SearchNetwork.Catalog[PdfNames.AA] as PdfCosDictionary;
                 if (userFieldsAdditionalActions == null)
                 {
                     userFieldsAdditionalActions = new PdfCosDictionary();
-                    this.SearchNetwork.ReduceConfig[PdfNames.AA] = userFieldsAdditionalActions;
+                    this.SearchNetwork.Catalog[PdfNames.AA] = userFieldsAdditionalActions;
                 }
 
                 userFieldsAdditionalActions[v] = userAction.CosAction;
             }
             else
             {
-                PdfCosDictionary userFieldsAdditionalActions = this.SearchNetwork.ReduceConfig[PdfNames.AA] as PdfCosDictionary;
+                PdfCosDictionary userFieldsAdditionalActions = this.SearchNetwork.Catalog[PdfNames.AA] as PdfCosDictionary;
                 if (userFieldsAdditionalActions != null)
                 {
                     userFieldsAdditionalActions[v] = null;
 
                     if (userFieldsAdditionalActions.Count == 0)
                     {
-                        this.SearchNetwork.ReduceConfig[PdfNames.AA] = null;
+                        this.SearchNetwork.Catalog[PdfNames.AA] = null;
                     }
                 }
             }
@@ -1077,11 +1077,11 @@ namespace Mivoza.Pdf
         {
             if (this.javaScriptBlocks != null && this.javaScriptBlocks.Count > 0)
             {
-                PdfCosDictionary names = this.pdfFile.ReduceConfig[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = this.pdfFile.Catalog[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
                     names = new PdfCosDictionary();
-                    this.pdfFile.ReduceConfig[PdfNames.Names] = names;
+                    this.pdfFile.Catalog[PdfNames.Names] = names;
                 }
 
                 PdfCosDictionary nameTree = names[PdfNames.JavaScript] as PdfCosDictionary;
@@ -1102,11 +1102,11 @@ namespace Mivoza.Pdf
         {
             if (this.namedDestinations != null && this.namedDestinations.Count > 0)
             {
-                PdfCosDictionary names = this.pdfFile.ReduceConfig[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = this.pdfFile.Catalog[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
                     names = new PdfCosDictionary();
-                    this.pdfFile.ReduceConfig[PdfNames.Names] = names;
+                    this.pdfFile.Catalog[PdfNames.Names] = names;
                 }
 
                 PdfCosDictionary nameTree = names[PdfNames.Dests] as PdfCosDictionary;
@@ -1128,11 +1128,11 @@ namespace Mivoza.Pdf
         {
             if (this.fileAttachments != null && this.fileAttachments.Count > 0)
             {
-                PdfCosDictionary names = this.SearchNetwork.ReduceConfig[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = this.SearchNetwork.Catalog[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
                     names = new PdfCosDictionary();
-                    this.SearchNetwork.ReduceConfig[PdfNames.Names] = names;
+                    this.SearchNetwork.Catalog[PdfNames.Names] = names;
                 }
 
                 PdfCosDictionary nameTree = names[PdfNames.EmbeddedFiles] as PdfCosDictionary;
@@ -1149,22 +1149,22 @@ namespace Mivoza.Pdf
 
         private void RemoveEmptyOutline()
         {
-            PdfCosDictionary outline = this.pdfFile.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary outline = this.pdfFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
             if (outline != null && outline["/Source:MIVOZA.Pdf"] != null)
             {
                 // Editing the catalog would mark it as changed, so its indirect flag is saved and
                 // put back after the edit.
-                bool isIndirect = this.pdfFile.ReduceConfig.IsModified;
+                bool isIndirect = this.pdfFile.Catalog.IsModified;
 
                 if (this.Outline.Count == 0)
                 {
-                    this.pdfFile.ReduceConfig[PdfNames.Outlines] = null;
+                    this.pdfFile.Catalog[PdfNames.Outlines] = null;
                 }
 
                 // The private marker is always removed before writing, so it never appears in
                 // output. The root is dropped only when the outline is empty.
                 outline["/Source:MIVOZA.Pdf"] = null;
-                this.pdfFile.ReduceConfig.IsModified = isIndirect;
+                this.pdfFile.Catalog.IsModified = isIndirect;
             }
         }
 
@@ -1174,9 +1174,9 @@ namespace Mivoza.Pdf
             // as in RemoveEmptyOutline.
             if (this.pageLabelingRanges.Count == 0)
             {
-                bool isIndirect = this.pdfFile.ReduceConfig.IsModified;
-                this.SearchNetwork.ReduceConfig[PdfNames.PageLabels] = null;
-                this.pdfFile.ReduceConfig.IsModified = isIndirect;
+                bool isIndirect = this.pdfFile.Catalog.IsModified;
+                this.SearchNetwork.Catalog[PdfNames.PageLabels] = null;
+                this.pdfFile.Catalog.IsModified = isIndirect;
             }
         }
 
@@ -1197,7 +1197,7 @@ namespace Mivoza.Pdf
         /// </summary>
         private void UpdateOptionalContentProperties()
         {
-            bool originalIndirectStatus = this.pdfFile.ReduceConfig.IsModified;
+            bool originalIndirectStatus = this.pdfFile.Catalog.IsModified;
 
             if (this.optionalContentProperties != null && this.optionalContentProperties.ListDirectory.Count > 0)
             {
@@ -1300,8 +1300,8 @@ namespace Mivoza.Pdf
             }
             else
             {
-                this.pdfFile.ReduceConfig[PdfNames.OCProperties] = null;
-                this.pdfFile.ReduceConfig.IsModified = originalIndirectStatus;
+                this.pdfFile.Catalog[PdfNames.OCProperties] = null;
+                this.pdfFile.Catalog.IsModified = originalIndirectStatus;
             }
         }
 
@@ -1336,15 +1336,15 @@ namespace Mivoza.Pdf
             }
 
             // Documents loaded with a feature filter go through Encrypt with the load marker.
-            // Full documents are written by ConnectResource, which alone honours
+            // Full documents are written by Save, which alone honours
             // enableObjectCompression.
             if (this.documentFeatures == null)
             {
-                this.pdfFile.ConnectResource(stream, this.id, securityHandler, enableObjectCompression);
+                this.pdfFile.Save(stream, this.id, securityHandler, enableObjectCompression);
             }
             else
             {
-                this.pdfFile.ClearXmlFile(stream, this.id, securityHandler, this.initLogTime);
+                this.pdfFile.SaveIncremental(stream, this.id, securityHandler, this.initLogTime);
             }
 
             this.OnAfterSave(stream);
@@ -1376,7 +1376,7 @@ namespace Mivoza.Pdf
 
             // The writer is opened here and kept in fileStreamDictionary. EndSave finishes it, so
             // BeginSave must come first.
-            this.fileStreamDictionary = this.pdfFile.HideAssembly(stream, securityHandler, this.initLogTime);
+            this.fileStreamDictionary = this.pdfFile.BeginSave(stream, securityHandler, this.initLogTime);
         }
 
         /// <summary>
@@ -1398,7 +1398,7 @@ namespace Mivoza.Pdf
 
             // Completes the write begun in BeginSave, after the same preparation steps used by
             // Save.
-            this.pdfFile.EnableClient(this.fileStreamDictionary, this.id);
+            this.pdfFile.EndSave(this.fileStreamDictionary, this.id);
             this.OnAfterSave(this.fileStreamDictionary.OutputStream);
         }
         #endregion Save related methods
@@ -1455,7 +1455,7 @@ namespace Mivoza.Pdf
             PdfDocumentFeatures features = this.documentFeatures ?? new PdfDocumentFeatures(true);
 
             // fix for pdf files that includes perms dictionary without any modifications
-            file.ReduceConfig[PdfNames.Perms] = null;
+            file.Catalog[PdfNames.Perms] = null;
 
             if (features.EnablePages)
             {
@@ -1474,7 +1474,7 @@ namespace Mivoza.Pdf
 
             if (features.EnablePages && features.EnableDocumentFormFields)
             {
-                this.AttachForm(file.ReduceConfig);
+                this.AttachForm(file.Catalog);
             }
 
             if (features.EnablePages && features.EnablePageAnnotations)
@@ -1506,7 +1506,7 @@ namespace Mivoza.Pdf
             this.LoadDocumentInformation();
 
             // DSS
-            PdfCosDictionary dss = this.pdfFile.ReduceConfig[PdfNames.DSS] as PdfCosDictionary;
+            PdfCosDictionary dss = this.pdfFile.Catalog[PdfNames.DSS] as PdfCosDictionary;
             if (dss != null)
             {
                 this.documentSecurityStore = new PdfDocumentSecurityStore(dss);
@@ -1514,25 +1514,25 @@ namespace Mivoza.Pdf
 
             // Cleared last so that the catalog edits made above do not count as changes; Save and
             // EndSave compare against this state.
-            this.pdfFile.ReduceConfig.IsModified = false;
+            this.pdfFile.Catalog.IsModified = false;
 
             // With no feature filter a full rewrite is done and this stays 1. With a filter, Save
-            // passes the loaded value to Encrypt instead of ConnectResource.
+            // passes the loaded value to Encrypt instead of Save.
             this.initLogTime = 1;
             if (this.documentFeatures != null)
             {
-                this.initLogTime = this.pdfFile.SelectWindow.XrefEntryCount;
+                this.initLogTime = this.pdfFile.Parser.XrefEntryCount;
             }
 
             // always fill objects even if documentFeatures is null
-            if (this.pdfFile.SelectWindow != null)
+            if (this.pdfFile.Parser != null)
             {
-                this.objects = new PdfCosObject[this.pdfFile.SelectWindow.XrefEntries.Length];
+                this.objects = new PdfCosObject[this.pdfFile.Parser.XrefEntries.Length];
                 for (int i = 0; i < this.objects.Length; i++)
                 {
-                    if (this.pdfFile.SelectWindow.XrefEntries[i] != null)
+                    if (this.pdfFile.Parser.XrefEntries[i] != null)
                     {
-                        this.objects[i] = this.pdfFile.SelectWindow.XrefEntries[i].ListDirectory;
+                        this.objects[i] = this.pdfFile.Parser.XrefEntries[i].ListDirectory;
                     }
                 }
             }
@@ -1540,7 +1540,7 @@ namespace Mivoza.Pdf
 
         private void LoadVersionExtension()
         {
-            PdfCosDictionary extensions = this.SearchNetwork.ReduceConfig[PdfNames.Extensions] as PdfCosDictionary;
+            PdfCosDictionary extensions = this.SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
             if (extensions != null)
             {
                 PdfCosDictionary extensionsAdobeExtension1 = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -1607,7 +1607,7 @@ namespace Mivoza.Pdf
             this.outline = new PdfOutlineItemCollection(null);
             this.outline.UncheckDirectory = this;
 
-            PdfCosDictionary documentOutline = this.SearchNetwork.ReduceConfig[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary documentOutline = this.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
             if (documentOutline != null)
             {
                 PdfCosDictionary firstOutlineItem = documentOutline[PdfNames.First] as PdfCosDictionary;
@@ -1627,7 +1627,7 @@ namespace Mivoza.Pdf
                 documentOutline["/Source:MIVOZA.Pdf"] = new PdfCosBoolean(true);
                 documentOutline.IsModified = false;
 
-                this.SearchNetwork.ReduceConfig[PdfNames.Outlines] = documentOutline;
+                this.SearchNetwork.Catalog[PdfNames.Outlines] = documentOutline;
             }
         }
 
@@ -1721,13 +1721,13 @@ namespace Mivoza.Pdf
 
         private void LoadActions()
         {
-            PdfCosDictionary documentOpenAction = this.SearchNetwork.ReduceConfig[PdfNames.OpenAction] as PdfCosDictionary;
+            PdfCosDictionary documentOpenAction = this.SearchNetwork.Catalog[PdfNames.OpenAction] as PdfCosDictionary;
             if (documentOpenAction != null)
             {
                 this.openAction = PdfAction.CreateAction(documentOpenAction);
             }
 
-            PdfCosDictionary documentAdditionalActions = this.SearchNetwork.ReduceConfig[PdfNames.AA] as PdfCosDictionary;
+            PdfCosDictionary documentAdditionalActions = this.SearchNetwork.Catalog[PdfNames.AA] as PdfCosDictionary;
             if (documentAdditionalActions != null)
             {
                 PdfCosDictionary documentBeforeClose = documentAdditionalActions[PdfNames.WC] as PdfCosDictionary;
@@ -1764,18 +1764,18 @@ namespace Mivoza.Pdf
 
         private void LoadDocumentInformation()
         {
-            if (this.SearchNetwork.FindTreeNode != null)
+            if (this.SearchNetwork.Info != null)
             {
-                this.documentInformation = new PdfDocumentInformation(this.SearchNetwork.FindTreeNode);
+                this.documentInformation = new PdfDocumentInformation(this.SearchNetwork.Info);
             }
 
-            PdfCosDictionary catalogViewerPreferences = this.SearchNetwork.ReduceConfig[PdfNames.ViewerPreferences] as PdfCosDictionary;
+            PdfCosDictionary catalogViewerPreferences = this.SearchNetwork.Catalog[PdfNames.ViewerPreferences] as PdfCosDictionary;
             if (catalogViewerPreferences != null)
             {
                 this.viewerPreferences = new PdfViewerPreferences(catalogViewerPreferences);
             }
 
-            PdfCosStream metadata = this.SearchNetwork.ReduceConfig[PdfNames.Metadata] as PdfCosStream;
+            PdfCosStream metadata = this.SearchNetwork.Catalog[PdfNames.Metadata] as PdfCosStream;
             if (metadata != null)
             {
                 this.xmpMetadata = new PdfXmpMetadata(metadata);
@@ -1784,12 +1784,12 @@ namespace Mivoza.Pdf
 
         private void LoadJavaScriptBlocks()
         {
-            this.javaScriptBlocks = new PdfJavaScriptBlockCollection(this.pdfFile.ReduceConfig);
+            this.javaScriptBlocks = new PdfJavaScriptBlockCollection(this.pdfFile.Catalog);
         }
 
         private void LoadNamedDestinations()
         {
-            this.namedDestinations = new PdfNamedDestinationCollection(this.pdfFile.ReduceConfig, false);
+            this.namedDestinations = new PdfNamedDestinationCollection(this.pdfFile.Catalog, false);
 
             // if we are opening/importing, we must rebuild page destinations
             for (int i = 0; i < this.namedDestinations.Count; i++)
@@ -1802,7 +1802,7 @@ namespace Mivoza.Pdf
                     {
                         // The page is found by object number through the loaded file. With pages
                         // disabled (pages null) the destination is left unresolved.
-                        int pageIndex = this.pdfFile.SelectWindow.GetPageIndex(cosPage.OrderRegistry);
+                        int pageIndex = this.pdfFile.Parser.GetPageIndex(cosPage.OrderRegistry);
                         if (pageIndex >= 0 && this.pages != null)
                         {
                             pageDirectDestination.Page = this.pages[pageIndex];
@@ -1816,14 +1816,14 @@ namespace Mivoza.Pdf
         {
             // /AF is replaced with an empty array before the collection is built. Any
             // associated-files list already in the catalog is dropped.
-            this.pdfFile.ReduceConfig["/AF"] = new PdfCosArray();
+            this.pdfFile.Catalog["/AF"] = new PdfCosArray();
 
-            this.fileAttachments = new PdfDocumentFileAttachmentCollection(this.pdfFile.ReduceConfig);
+            this.fileAttachments = new PdfDocumentFileAttachmentCollection(this.pdfFile.Catalog);
         }
 
         private void LoadOutputIntents()
         {
-            PdfCosArray docOutputIntents = this.SearchNetwork.ReduceConfig[PdfNames.OutputIntents] as PdfCosArray;
+            PdfCosArray docOutputIntents = this.SearchNetwork.Catalog[PdfNames.OutputIntents] as PdfCosArray;
             if (docOutputIntents != null)
             {
                 this.outputIntents = new PdfOutputIntentCollection(docOutputIntents);
@@ -1832,7 +1832,7 @@ namespace Mivoza.Pdf
 
         private void LoadOptionalContentProperties()
         {
-            PdfCosDictionary optionalContentProperties = this.pdfFile.ReduceConfig[PdfNames.OCProperties] as PdfCosDictionary;
+            PdfCosDictionary optionalContentProperties = this.pdfFile.Catalog[PdfNames.OCProperties] as PdfCosDictionary;
             if (optionalContentProperties != null)
             {
                 this.optionalContentProperties = new PdfOptionalContentProperties(optionalContentProperties);
@@ -1882,7 +1882,7 @@ namespace Mivoza.Pdf
 
         private void LoadPageLabelingRanges()
         {
-            this.pageLabelingRanges = new PdfPageLabelingRangeCollection(this.pdfFile.ReduceConfig);
+            this.pageLabelingRanges = new PdfPageLabelingRangeCollection(this.pdfFile.Catalog);
         }
         #endregion
 

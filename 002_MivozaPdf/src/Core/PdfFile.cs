@@ -346,7 +346,7 @@ namespace Mivoza.Pdf.Core
 
 		public PdfPage ExtractPage(int pageNumber)
 		{
-			return TestToolbox(pageNumber, false);
+			return LoadPage(pageNumber, false);
 		}
 
 		public PdfPageInfo ExtractPageInfo(int pageNumber)
@@ -355,7 +355,7 @@ namespace Mivoza.Pdf.Core
 			return new PdfPageInfo(pageObject);
 		}
 
-		internal PdfPage TestToolbox(int pageNumber, bool extendedLoad)
+		internal PdfPage LoadPage(int pageNumber, bool extendedLoad)
 		{
 			PdfCosDictionary pageObject = parser.LoadPage(pageNumber, true, extendedLoad);
 			PdfPage pdfPage = new PdfPage(pageObject as PdfCosDictionaryContainer, true, true, true);
@@ -534,7 +534,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal PdfCatalog ReduceConfig
+		internal PdfCatalog Catalog
 		{
 			get
 			{
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal PdfCosDictionaryContainer FindTreeNode
+		internal PdfCosDictionaryContainer Info
 		{
 			get
 			{
@@ -554,7 +554,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal PdfCosDictionaryContainer ClearVector
+		internal PdfCosDictionaryContainer EncryptDictionary
 		{
 			get
 			{
@@ -574,7 +574,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal PdfFileParser SelectWindow
+		internal PdfFileParser Parser
 		{
 			get
 			{
@@ -740,7 +740,7 @@ namespace Mivoza.Pdf.Core
 			return xrefOffset;
 		}
 
-		internal void ConnectResource(Stream stream, byte[] fileId, PdfSecurityHandler handler, bool useXrefStream)
+		internal void Save(Stream stream, byte[] fileId, PdfSecurityHandler handler, bool useXrefStream)
 		{
 			WriteHeader(stream);
 			PdfWriteContext output = WriteObjects(stream, handler, useXrefStream);
@@ -920,7 +920,7 @@ namespace Mivoza.Pdf.Core
 			PdfTokenWriter.InsertMethod(output.OutputStream, "\r\n%%EOF\r\n");
 		}
 
-		internal PdfWriteContext HideAssembly(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
+		internal PdfWriteContext BeginSave(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
 		{
 			bool appendMode = true;
 			// Object number 1 means a new file, so the header is written and the stream is not in
@@ -949,7 +949,7 @@ namespace Mivoza.Pdf.Core
 			return output;
 		}
 
-		internal void EnableClient(PdfWriteContext output, byte[] fileId)
+		internal void EndSave(PdfWriteContext output, byte[] fileId)
 		{
 			long objectNumber = output.BaseObjectNumber;
 			if (info != null)
@@ -994,7 +994,7 @@ namespace Mivoza.Pdf.Core
 			WriteTrailer(output, position, previousXrefOffset, fileId, false);
 		}
 
-		internal void ClearXmlFile(Stream stream, byte[] fileId, PdfSecurityHandler handler, long firstObjectNumber)
+		internal void SaveIncremental(Stream stream, byte[] fileId, PdfSecurityHandler handler, long firstObjectNumber)
 		{
 			// Incremental updates are always appended after the existing bytes. The line feed
 			// separates the new objects from the old %%EOF.

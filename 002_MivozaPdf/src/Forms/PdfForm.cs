@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Forms
             // expect to exist.
             this.acroForm = new PdfCosDictionaryContainer();
             this.acroForm[PdfNames.Fields] = new PdfCosArray();
-            this.document.SearchNetwork.ReduceConfig[PdfNames.AcroForm] = this.acroForm;
+            this.document.SearchNetwork.Catalog[PdfNames.AcroForm] = this.acroForm;
         }
 	
         /// <summary>
@@ -957,7 +957,7 @@ namespace Mivoza.Pdf.Forms
         {
             for (int i = 0; i < this.document.Pages.Count; i++)
             {
-                // Every page is processed before ClearVector replaces the AcroForm with an empty
+                // Every page is processed before EncryptDictionary replaces the AcroForm with an empty
                 // one.
                 this.document.Pages[i].DetachTextFile();
             }

@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             // Applied after the ResizeObjectOffsets branch and so overrides it, with the opposite test: a
-            // set bit gives false. With ClearVector = 524288, Sort becomes false and
+            // set bit gives false. With EncryptDictionary = 524288, Sort becomes false and
             // CommitOnSelectionChange becomes true.
             if (fdfField.ClearVector != long.MaxValue)
             {

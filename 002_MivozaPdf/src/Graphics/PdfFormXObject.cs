@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics
 			drawFlow = new PdfGraphics( this );
 			drawFlow.ProcessAspect = contentStreamContainer as Mivoza.Pdf.Core.Cos.PdfCosStream;
 			drawFlow.ProcessAspect.InternalStream = new PdfBlockStream();
-			// The new stream starts with the bounding box rectangle passed to ClearVector.
+			// The new stream starts with the bounding box rectangle passed to EncryptDictionary.
 			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ProcessAspect.InternalStream, 0.0, 0.0, width, height, 0 );
 		}
 

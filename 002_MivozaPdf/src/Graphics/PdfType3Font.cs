@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return true;
             } // get
-        } // ConnectResource
+        } // Save
 
         internal override double BuildOutline
         {

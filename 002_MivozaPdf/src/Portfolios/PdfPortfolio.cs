@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // The catalog /Version is compared as a name with its leading slash. Any value
                 // outside 1.0 to 1.7 reads as Unknown.
-                string versionName = SearchNetwork.ReduceConfig.GetString("/Version", "");
+                string versionName = SearchNetwork.Catalog.GetString("/Version", "");
                 string name = versionName;
                 switch (name)
                 {
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Portfolios
                 }
 
                 // write the version name in the version key of the catalog
-                SearchNetwork.ReduceConfig[PdfNames.Version] = new PdfCosName(versionName);
+                SearchNetwork.Catalog[PdfNames.Version] = new PdfCosName(versionName);
             }
         }
 
@@ -140,12 +140,12 @@ namespace Mivoza.Pdf.Portfolios
 
                     if (versionExtension != null)
                     {
-                        PdfCosDictionary extensions = SearchNetwork.ReduceConfig[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions == null)
                         {
                             extensions = new PdfCosDictionary();
 
-                            SearchNetwork.ReduceConfig[PdfNames.Extensions] = extensions;
+                            SearchNetwork.Catalog[PdfNames.Extensions] = extensions;
                         }
 
                         PdfCosDictionary adbe = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Portfolios
                     }
                     else
                     {
-                        PdfCosDictionary extensions = SearchNetwork.ReduceConfig[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions != null)
                         {
                             PdfCosDictionary adbe = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -258,11 +258,11 @@ namespace Mivoza.Pdf.Portfolios
 
             if (items != null && items.Count > 0)
             {
-                PdfCosDictionary names = SearchNetwork.ReduceConfig[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = SearchNetwork.Catalog[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
                     names = new PdfCosDictionary();
-                    SearchNetwork.ReduceConfig[PdfNames.Names] = names;
+                    SearchNetwork.Catalog[PdfNames.Names] = names;
                 }
 
                 PdfCosDictionary embeddedFiles = names[PdfNames.EmbeddedFiles] as PdfCosDictionary;
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.Portfolios
             // written.
             this.UpdateFileAttachments();
 
-            this.pdfFile.ConnectResource(stream, this.id, securityHandler, enableObjectCompression);
+            this.pdfFile.Save(stream, this.id, securityHandler, enableObjectCompression);
         }
 
         protected override void InitDocument(PdfFile file)
@@ -331,10 +331,10 @@ namespace Mivoza.Pdf.Portfolios
             extension.PdfVersion = PdfVersion.Version17;
             this.VersionExtension = extension;
 
-            file.ReduceConfig[PdfNames.PageMode] = PdfNames.UseAttachments;
+            file.Catalog[PdfNames.PageMode] = PdfNames.UseAttachments;
 
             // make sure no signature is cached in perms which are done in pdf fixed document only
-            file.ReduceConfig[PdfNames.Perms] = null;
+            file.Catalog[PdfNames.Perms] = null;
 
             // initialize the portfolio, copy the template into the document
             this.AddSeedPage();
@@ -342,19 +342,19 @@ namespace Mivoza.Pdf.Portfolios
             this.LoadCollection();
 
             // The page source is dropped after setup, so the portfolio holds no page collection.
-            this.pdfFile.SelectWindow = null;
+            this.pdfFile.Parser = null;
         }
         #endregion
 
         #region PRIVATE METHODS
         private void AddSeedPage()
         {
-            PdfCosDictionary pages = this.pdfFile.ReduceConfig[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary pages = this.pdfFile.Catalog[PdfNames.Pages] as PdfCosDictionary;
             if (pages == null)
             {
                 pages = new PdfCosDictionaryContainer();
                 pages[PdfNames.Type] = PdfNames.Pages;
-                this.pdfFile.ReduceConfig[PdfNames.Pages] = pages;
+                this.pdfFile.Catalog[PdfNames.Pages] = pages;
             }
 
             // if doesn't have any pages, add a seed page.  this needs to be done because no tools can cope with PDF 
@@ -381,10 +381,10 @@ namespace Mivoza.Pdf.Portfolios
         {
             // Items must be loaded before the collection dictionary, because the startup name and
             // folder prefixes are resolved against the item names.
-            items = new PdfPortfolioItemCollection(pdfFile.ReduceConfig);
+            items = new PdfPortfolioItemCollection(pdfFile.Catalog);
 
             // load the collection dictionary
-            PdfCosDictionary collectionDictionary = (pdfFile.ReduceConfig[PdfNames.Collection] as PdfCosDictionary);
+            PdfCosDictionary collectionDictionary = (pdfFile.Catalog[PdfNames.Collection] as PdfCosDictionary);
             if (collectionDictionary != null)
             {
                 collection = new PortfolioCollectionDictionary(collectionDictionary);
@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.Portfolios
                 this.collection.ProcessAspect = PdfPortfolioDisplayMode.Details;
 
                 // add the colleciton dictionary to the file
-                pdfFile.ReduceConfig[PdfNames.Collection] = collection.CopyMemory;
+                pdfFile.Catalog[PdfNames.Collection] = collection.CopyMemory;
             }
         }
         #endregion

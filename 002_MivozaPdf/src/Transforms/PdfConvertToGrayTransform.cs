@@ -181,12 +181,12 @@ namespace Mivoza.Pdf.Transforms
                 PdfColorSpace colorSpace = m_strokeColorSpaceStack[m_strokeColorSpaceStack.Count - 1];
 
                 // Blocks writes its result into the shared m_colorComponents buffer.
-                // ClearVector tells which model that result is in.
+                // EncryptDictionary tells which model that result is in.
                 colorSpace.ProcessToolbar(setStrokeColorOperator.ColorComponents, 0, m_colorComponents, 0);
 
                 double[] processedComponents = new double[1];
 
-                // If ClearVector is none of RGB, CMYK or gray, the gray value stays 0.
+                // If EncryptDictionary is none of RGB, CMYK or gray, the gray value stays 0.
                 if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
                 {
                     // The weights add up to 1.0, so white (1, 1, 1) stays 1.0 and pure red (1, 0,

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             set
             {
             } // set
-        } // ClearVector
+        } // EncryptDictionary
 
         internal virtual bool SelectWindow
         {
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return false;
             } // get
-        } // SelectWindow
+        } // Parser
 
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
