@@ -44,7 +44,7 @@ namespace Mivoza.Pdf
             enableDocumentNamedDestinations = enableAll;
             enableDocumentOutline = enableAll;
             // The internal display options follow enableAll as well, so passing true turns on
-            // BaseObjectNumber and IncrementalSave along with every document feature.
+            // ShowWindow and ReduceConfig along with every document feature.
             reduceConfig = enableAll;
             showWindow = enableAll;
             enablePageAnnotations = enableAll;
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf
             set { showWindow = value; }
         }
         /// <summary>
-        /// Internal option with the same reach as BaseObjectNumber; it is false after the public
+        /// Internal option with the same reach as ShowWindow; it is false after the public
         /// constructor and follows enableAll after the internal one.
         /// </summary>
         internal bool ReduceConfig

@@ -1335,8 +1335,8 @@ namespace Mivoza.Pdf
                 securityHandler.PrepareForWriting();
             }
 
-            // Documents loaded with a feature filter go through Encrypt with the load marker.
-            // Full documents are written by Save, which alone honours
+            // Documents loaded with a feature filter go through SaveIncremental with the load marker.
+            // Full documents are written by ConnectResource, which alone honours
             // enableObjectCompression.
             if (this.documentFeatures == null)
             {
@@ -1517,7 +1517,7 @@ namespace Mivoza.Pdf
             this.pdfFile.Catalog.IsModified = false;
 
             // With no feature filter a full rewrite is done and this stays 1. With a filter, Save
-            // passes the loaded value to Encrypt instead of Save.
+            // passes the loaded value to SaveIncremental instead of Save.
             this.initLogTime = 1;
             if (this.documentFeatures != null)
             {

@@ -34,13 +34,13 @@ namespace Mivoza.Pdf
 			xmpMetadataCosStream[PdfNames.Subtype] = PdfNames.XML;
 			xmpMetadataCosStream.InternalStream = new PdfBlockStream();
 			// Defaults used for the PDF/A identification entries unless changed before
-			// ObjectOffsets runs.
+			// ShowFunction runs.
 			xmpMetadataPdfFormatPart = "1";
 			xmpMetadataPdfFormatConformance = "B";
 		}
 
 		/// <summary>
-		/// Part and conformance stay null here until set through OutputStream and SecurityHandler.
+		/// Part and conformance stay null here until set through ListDirectory and TestToolbox.
 		/// string.Format writes a null argument as empty text.
 		/// </summary>
 		internal PdfXmpMetadata(PdfCosStream cosStream)

@@ -697,7 +697,7 @@ namespace Mivoza.Pdf.Annotations
         public void CreateAppearance(bool overrideExisting)
         {
             // An existing /AP is kept unless overrideExisting is set. In this base class
-            // ToIntArray does nothing either way.
+            // InsertDomain does nothing either way.
             PdfCosDictionary apDictionary = this.annotationDictionary[PdfNames.AP] as PdfCosDictionary;
             if (apDictionary == null || overrideExisting)
             {
@@ -807,7 +807,7 @@ namespace Mivoza.Pdf.Annotations
 
         /// <summary>
         /// Returns the normal appearance stream, choosing the /AS state sub-entry when one is set.
-        /// Calls ToIntArray to build an appearance when /AP is absent, which does nothing in this
+        /// Calls InsertDomain to build an appearance when /AP is absent, which does nothing in this
         /// base class, so the result can be null.
         /// </summary>
         internal virtual PdfCosStream Disable()
@@ -935,7 +935,7 @@ namespace Mivoza.Pdf.Annotations
             PdfStandardRectangle rectangle = this.ListFunction;
 
             // Min guards against a stored Rect whose corners are reversed, even though the
-            // GetElement setter normalises values it writes.
+            // ListFunction setter normalises values it writes.
             double xOffset = Math.Min(rectangle.LLX, rectangle.URX);
             double yOffset = Math.Min(rectangle.LLY, rectangle.URY);
             double width = rectangle.Width;

@@ -604,7 +604,7 @@ namespace Mivoza.Pdf.Annotations
 
 
             string contents = this.Contents;
-            // ObjectOffsets may return a different font object for this text. Only in that case is
+            // ShowFunction may return a different font object for this text. Only in that case is
             // CleanIcon called with the contents on that font.
             PdfFont fontWithNewSize = PdfFieldUtility.ShowFunction(this.Font, contents, null);
             // The casts to object force a reference comparison, so any overloaded == on PdfFont is
@@ -622,7 +622,7 @@ namespace Mivoza.Pdf.Annotations
             }
 
             // The font that is actually drawn is registered in the form's own resources under its
-            // BeginStreamData name, so that the Tf operator written below resolves.
+            // AddForm name, so that the Tf operator written below resolves.
             resourceSubdictionary2[fontWithNewSize.AddForm] = (PdfCosObject)fontWithNewSize.TestSymbol;
 
             // The text is wrapped in a /Tx marked-content section and a BT/ET text object. These

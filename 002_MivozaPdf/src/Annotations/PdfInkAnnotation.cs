@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Annotations
 				}
 
 				// Setting the current width again does nothing, which avoids rebuilding the
-				// appearance. A width of 0 is allowed, but it suppresses drawing in ToIntArray.
+				// appearance. A width of 0 is allowed, but it suppresses drawing in InsertDomain.
 				if (value != InkWidth)
 				{
 					PdfCosDictionary bs = ProcessActivity[PdfNames.BS] as PdfCosDictionary;

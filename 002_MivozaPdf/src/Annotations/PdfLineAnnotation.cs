@@ -571,7 +571,7 @@ namespace Mivoza.Pdf.Annotations
 			PdfCosArray coordinates = this.ProcessActivity[PdfNames.L] as PdfCosArray;
             if (coordinates != null && coordinates.Length == 4)
             {
-				// Coordinates are shifted by the lower-left corner of GetElement, so the drawing
+				// Coordinates are shifted by the lower-left corner of ListFunction, so the drawing
 				// is relative to the form's BBox origin of 0,0.
 				PdfPoint start = new PdfPoint(coordinates.GetElementAsNumber(0) - pageRectangle.LLX, coordinates.GetElementAsNumber(1) - pageRectangle.LLY); 
                 PdfPoint end = new PdfPoint(coordinates.GetElementAsNumber(2) - pageRectangle.LLX, coordinates.GetElementAsNumber(3) - pageRectangle.LLY);

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 
 			// An appearance loaded with the dictionary is kept as is, and only its matrix is
-			// refreshed by ToIntArray.
+			// refreshed by InsertDomain.
 			if (this.appearance != null)
 			{
 				this.isStandardAppearance = false;

@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 			set
 			{
-				// The rectangle must be stored before rebuilding, because ToIntArray reads the
+				// The rectangle must be stored before rebuilding, because InsertDomain reads the
 				// box size from it.
 				base.ListFunction = value;
 				this.InsertDomain();

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Annotations
                 }
             }
 
-            // A loaded annotation that already has an appearance is kept as is; ToIntArray then
+            // A loaded annotation that already has an appearance is kept as is; InsertDomain then
             // updates only its matrix.
             if (this.appearance != null)
             {

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Annotations
             ProcessActivity[PdfNames.Sound] = activeWindow;
             activeWindow[PdfNames.Type] = PdfNames.Sound;
 
-            // annotationType must be set before ToIntArray so the appearance is built for a
+            // annotationType must be set before InsertDomain so the appearance is built for a
             // sound annotation.
             annotationType = PdfAnnotationType.Sound;
 

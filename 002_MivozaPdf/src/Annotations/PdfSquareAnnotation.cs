@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Annotations
         {
             ProcessActivity[PdfNames.Subtype] = PdfNames.Square;
 
-            // A 1x1 default Rect; the appearance is rebuilt whenever GetElement changes.
+            // A 1x1 default Rect; the appearance is rebuilt whenever ListFunction changes.
             ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
 
             // The default border colour is red, with RGB components in the 0..1 range.

@@ -943,7 +943,7 @@ namespace Mivoza.Pdf.Core
 			PdfWriteContext output = new PdfWriteContext(streamRandom.Next(), stream, handler, appendMode);
 			PdfCosDictionaryContainer pages = catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
 			// Page objects are numbered first, and the numbering returns the next free number for
-			// the objects written by PrepareForWriting.
+			// the objects written by EndSave.
 			firstObjectNumber = pages.NavigateEmulator(output, firstObjectNumber);
 			output.BaseObjectNumber = firstObjectNumber;
 			return output;

@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.FlowDocument
                 PdfPen rightBorderPen = GetRightBorder();
                 double rightBorder = rightBorderPen != null ? rightBorderPen.Width / 2 : 0;
 
-                // Width and height here use a different set of border pens from ClearContents. Height
+                // Width and height here use a different set of border pens from SearchNode. Height
                 // has only the top margin taken off, so the first piece can use the space where
                 // the bottom margin would go.
                 string substr = PdfTextEngine.GetStringInBox(cellContent, contentFont, available - InnerMargins.Left - InnerMargins.Right - topBorder - rightBorder, availableHeight - InnerMargins.Top - leftBorder, forceWrap);
@@ -330,7 +330,7 @@ namespace Mivoza.Pdf.FlowDocument
 
                 PdfStringLayoutOptions txtLayout = new PdfStringLayoutOptions();
                 // The left text edge is offset by the bottom pen's half-width, the same pairing
-                // ClearContents uses for width.
+                // SearchNode uses for width.
                 txtLayout.X = X + InnerMargins.Left + bottomBorder;
                 txtLayout.Y = Y + InnerMargins.Top + leftBorder;
 

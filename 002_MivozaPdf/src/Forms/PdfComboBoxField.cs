@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Forms
 
                 FieldFlags = options;
 
-                // Keeps the cached edit flag in step with bit 18, which decides whether Decrypt
+                // Keeps the cached edit flag in step with bit 18, which decides whether TestSymbol
                 // accepts unlisted values.
                 edit = Editable;
             }

@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Forms
 				{
 					throw new ArgumentOutOfRangeException("BorderWidth");
 				}
-				// Unchanged widths return early, so no /BS entry is created and ToIntArray is not
+				// Unchanged widths return early, so no /BS entry is created and InsertDomain is not
 				// called.
 				if (value != BorderWidth)
 				{

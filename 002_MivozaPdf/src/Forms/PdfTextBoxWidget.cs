@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Forms
                 if (ttf != null)
                 {
                     // Despite its name, this flag is true when some character is above 255, which
-                    // sends the text to the font returned by GetBytes.
+                    // sends the text to the font returned by UnregisterQueue.
                     bool textContainsOnlyBasePlaneCharacters = false;
 
                     for (int i = 0; i < value.Length; i++)

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics
             this.alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(value);
 
             // A tint transform that is not a dictionary, such as a stream function, leaves
-            // tintTransform null, and ConvertToRgb and Blocks then dereference it.
+            // tintTransform null, and ConvertToRgb and ProcessToolbar then dereference it.
             var function = this.JoinTreeNode[3] as PdfCosDictionary;
             if (function != null)
             {

@@ -2,7 +2,7 @@ using System;
 namespace Mivoza.Pdf.Graphics
 {
     /// <summary>
-    /// Base for all fonts. Derived types supply per-character widths (PrepareForWriting) and string
+    /// Base for all fonts. Derived types supply per-character widths (EnableClient) and string
     /// encoding (LoadDrive), and the base virtuals throw NotSupportedException until overridden.
     /// </summary>
     public abstract class PdfFont
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal string LoadRegistry
         {
-            // Needs Decrypt to be set. A dictionary without /BaseFont yields an empty string.
+            // Needs TestSymbol to be set. A dictionary without /BaseFont yields an empty string.
             get { return fontDictionary.GetString("/BaseFont", ""); }
         }
 

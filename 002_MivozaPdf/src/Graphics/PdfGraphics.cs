@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
             // With neither pen nor brush, nothing is written, not even the path.
             if (pen != null || brush != null)
             {
-                // Both are passed to GetString even when one is null. The pen and brush cases
+                // Both are passed to DetachAction even when one is null. The pen and brush cases
                 // both go through it before the shape is built.
                 ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
@@ -1281,7 +1281,7 @@ namespace Mivoza.Pdf.Graphics
                     double endY = y;
 
                     // A strike-through offset of zero means "not set". The line is then placed
-                    // from half the CopyToArray value plus one stroke width.
+                    // from half the BuildOutline value plus one stroke width.
                     if (font.StrikethroughOffset == 0.0)
                     {
                         startY = startY - font.BuildOutline / 2 + strokeWidth;
@@ -2070,7 +2070,7 @@ namespace Mivoza.Pdf.Graphics
                             if (textBlock.Font.Strikethrough)
                             {
                                 // As in DrawString, a zero strike-through offset means "not set",
-                                // and half the CopyToArray value is used instead.
+                                // and half the BuildOutline value is used instead.
                                 double lineOffset = textBlock.Font.StrikethroughOffset == 0.0 ? textBlock.Font.BuildOutline / 2 : textBlock.Font.StrikethroughOffset;
 
                                 PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, indent, currentYOffset - lineOffset);
@@ -2393,7 +2393,7 @@ namespace Mivoza.Pdf.Graphics
         public void RestoreGraphicsState()
         {
             // A count of one means only the base state is left. Popping it would empty the stack,
-            // and the next OutputStream Peek would throw. So a restore without a matching save
+            // and the next ListDirectory Peek would throw. So a restore without a matching save
             // fails here, before anything is written to the stream.
             if (this.graphicsStates.Count == 1)
                 throw new InvalidOperationException("Invalid graphics state restore.");
@@ -2619,7 +2619,7 @@ namespace Mivoza.Pdf.Graphics
             gstate.LineJoin = (PdfLineJoin)99999;
 
             // This base entry is what RestoreGraphicsState protects. With it on the stack,
-            // OutputStream (a Peek) always has a state to return.
+            // ListDirectory (a Peek) always has a state to return.
             this.graphicsStates.Push(gstate);
 
             this.pdfStream = new PdfCosStream();

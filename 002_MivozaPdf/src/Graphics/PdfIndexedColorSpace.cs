@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
         /// <summary>
-        /// This must run before ConvertToRgb or Blocks, which read the tables it builds.
+        /// This must run before ConvertToRgb or ProcessToolbar, which read the tables it builds.
         /// Each table is built only once, while it is null.
         /// </summary>
         [EditorBrowsableAttribute(EditorBrowsableState.Never)]
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Graphics
                             var colorTable = this.ColorTable;
                             var deviceN = this.baseColorSpace as PdfDeviceNColorSpace;
                             // The base table holds alternate-space values because DeviceN
-                            // Blocks outputs in that space.
+                            // ProcessToolbar outputs in that space.
                             int numberOfBaseColorComponents = deviceN.AlternateColorSpace.ColorComponentCount;
                             int numberOfColorComponents = this.baseColorSpace.ColorComponentCount;
                             int count = this.GetDefinedColorCount(colorTable, numberOfColorComponents);

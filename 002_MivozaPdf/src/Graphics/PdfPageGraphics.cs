@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// Both streams use SplitQueue, and the Q stream is filled with " Q\n" once at
-        /// construction. The GS stream is rewritten by Save.
+        /// construction. The GS stream is rewritten by ConnectResource.
         /// </summary>
         private PdfCosStream m_ContentGSStream;
         private PdfCosStream m_ContentQStream;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
             m_ContentQStream.SplitQueue = true;
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
-            // stream in Save.
+            // stream in ConnectResource.
             PdfTokenWriter.InsertMethod(m_ContentQStream.InternalStream, " Q\n");
         }
 
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Graphics
             ProcessAspect.InternalStream = StreamFilters.ListDirectory(ProcessAspect.InternalStream);
 
             PdfCosArray contentsArray = (PdfCosArray)graphicsContainer.ContentStreamContainer[PdfNames.Contents];
-            // IndexOf returns -1 if SaveId is not in Contents, and the insert then goes to
+            // IndexOf returns -1 if ProcessAspect is not in Contents, and the insert then goes to
             // position 0.
             int index = contentsArray.IndexOf(ProcessAspect);
 

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Graphics
             this.reflectedControlPoint = null;
 
             // Minimums start at MaxValue and maximums at MinValue so the first point sets both;
-            // until a point arrives BaseObjectNumber has a negative width and height.
+            // until a point arrives ShowWindow has a negative width and height.
             this.minX = this.minY = double.MaxValue;
             this.maxX = this.maxY = double.MinValue;
         }

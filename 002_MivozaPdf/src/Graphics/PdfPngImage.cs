@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
         /// <summary>
-        /// The decoder output replaces the whole image dictionary, so anything set on ObjectOffsets
+        /// The decoder output replaces the whole image dictionary, so anything set on ShowFunction
         /// before this call is lost.
         /// </summary>
         private void Load(Stream stream)

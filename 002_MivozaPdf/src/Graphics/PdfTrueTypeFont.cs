@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Graphics
 
 		/// <summary>
 		/// Flattens the widths into triples of (first code, last code, width) for the linear search
-		/// in PrepareForWriting. Values are cast to ushort, so negative or fractional widths are
+		/// in EnableClient. Values are cast to ushort, so negative or fractional widths are
 		/// truncated.
 		/// </summary>
 		private void BuildWidthRanges()

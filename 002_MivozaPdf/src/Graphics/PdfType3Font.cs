@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return true;
             } // get
-        } // Save
+        } // ConnectResource
 
         internal override double BuildOutline
         {
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return Size;
             }
-        } // CopyToArray
+        } // BuildOutline
 
         internal override double QuoteOptions
         {
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return Size;
             }
-        } // ReadLine
+        } // QuoteOptions
 
         internal override byte[] LoadDrive(string theValueList)
         {
@@ -206,6 +206,6 @@ namespace Mivoza.Pdf.Graphics
             }
 
             return w * this.FontMatrix.XScale * 1000;
-        } // PrepareForWriting
+        } // EnableClient
     } // PdfType3Font
 } // Mivoza.Pdf.Graphics

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
     /// Single bits from 1 to 32. idHandle is 63, the union of all of them (1+2+4+8+16+32).
-    /// objectType is 0, meaning no bits set.
+    /// syncObjectAvailable is 0, meaning no bits set.
     /// </summary>
     [Flags]
     internal enum BookmarkFactory

@@ -10,8 +10,8 @@ using Mivoza.Pdf.Core.Xml;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// The value-returning methods span byte, short, int, long and double. WriteStreamData and
-    /// ClearContents return values without arguments.
+    /// The value-returning methods span byte, short, int, long and double. LoadRegistry and
+    /// SearchNode return values without arguments.
     /// </summary>
     internal interface DriveDesigner
     {

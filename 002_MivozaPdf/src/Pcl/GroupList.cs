@@ -4,7 +4,7 @@ using Mivoza.Pdf.Core.Cos;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Mostly single bits. modified (0x02000000) and valuesSet (0x2000000) have the same value, so
+    /// Mostly single bits. outputMap (0x02000000) and valuesSet (0x2000000) have the same value, so
     /// setting one sets the other.
     /// </summary>
     [Flags]

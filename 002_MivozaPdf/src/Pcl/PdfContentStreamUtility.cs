@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Pcl
                 // no duplicate point.
                 if (((start.Y < y) && (end.Y > y)) || ((start.Y > y) && (end.Y < y)))
                 {
-                    // A vertical edge would make the slope in IncrementalSave divide by zero, so its
+                    // A vertical edge would make the slope in ReduceConfig divide by zero, so its
                     // crossing is built directly.
                     if (start.X == end.X)
                     {
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as SaveId, but keeps X >= x, which removes what lies left of the
+                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {
@@ -1146,7 +1146,7 @@ namespace Mivoza.Pdf.Pcl
             double angle)
         {
             // The order of operators matters: BT and Tm must come before Tf and TJ, and ET closes
-            // the text object opened by DecodeFromPosition.
+            // the text object opened by ListStream.
             ListStream(stream, transform, x, y, angle);
             InsertDomain(stream, resourceKey, size);
             SortIcon(stream, text);

@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Pcl
         };
 
         /// <summary>
-        /// The output is 64 bytes for 512 bits and 48 for 384. WriteTo resets the state
+        /// The output is 64 bytes for 512 bits and 48 for 384. UncheckConfig resets the state
         /// afterwards, so the object can be reused.
         /// </summary>
         internal override byte[] JoinTreeNode(byte[] input, int offset, int count)
@@ -281,7 +281,7 @@ namespace Mivoza.Pdf.Pcl
         private void ProcessBlock()
         {
             // Moves excess high bits of the byte count into byteCount2 so the shift by 3 in
-            // Decrypt cannot overflow.
+            // TestSymbol cannot overflow.
             if (byteCount1 > 0x1fffffffffffffffL)
             {
                 byteCount2 += (byteCount1 >> 61);

@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Pcl
                else if (filterName == "/LZWDecode" || filterName == "/LZW")
                {
                   LzwDecoder _lzw = new LzwDecoder(decodeParameters[i] as PdfCosDictionary);
-                  // Must run before BaseObjectNumber; decode errors are swallowed and whatever was
+                  // Must run before ShowWindow; decode errors are swallowed and whatever was
                   // written before the failure is kept.
                   _lzw.ShowFunction();
                   try

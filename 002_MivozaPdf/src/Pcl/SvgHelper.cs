@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.Pcl
             shading.EndPoint = new PdfPoint(x2, y2);
 
             // The shading is wrapped as pattern -> pattern color space -> pattern color. This
-            // yields a PdfColor whose color space type is Pattern, which SecurityHandler checks to
+            // yields a PdfColor whose color space type is Pattern, which TestToolbox checks to
             // choose pattern pens and brushes.
             PdfShadingPattern pattern = new PdfShadingPattern(shading);
             PdfPatternColorSpace patternColorSpace = new PdfPatternColorSpace(pattern);
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Pcl
         internal static void TestToolbox(XmlNode source, XmlName name, XmlName brushName, PdfVisualRectangle bounds, out PdfPen pen, out PdfBrush brush)
         {
             // The color for the "name" property becomes the pen, and the color for brushName
-            // becomes the brush. Every property goes through CopyToArray, so inherited values and
+            // becomes the brush. Every property goes through BuildOutline, so inherited values and
             // CSS apply.
             PdfColor fillColor = null;
             string fillValue = BuildOutline(source, name);
@@ -816,7 +816,7 @@ namespace Mivoza.Pdf.Pcl
         internal static PdfColor ClearVector(XmlNode source, XmlName name, PdfColor destination)
         {
             // Returns the default when the attribute is missing. A present attribute goes through
-            // Parser, so "none" can still turn the result into null.
+            // SelectWindow, so "none" can still turn the result into null.
             PdfColor result = destination;
 
             string value = null;

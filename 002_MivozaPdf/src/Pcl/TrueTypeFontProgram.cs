@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Pcl
 		}
 
 		/// <summary>
-		/// Reads the font header and table directory, then calls GetContainer.
+		/// Reads the font header and table directory, then calls ChangeAssembly.
 		/// </summary>
 		protected abstract void CloneVector();
 

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Standards
             PdfAFormatter formatter = new PdfAFormatter();
 
             // This is called before validation, so the checks below see the document's COS
-            // dictionary after WriteDictionary has run.
+            // dictionary after IncreaseProject has run.
             document.IncreaseProject();
 
             //  Tell the validator to do its work.
@@ -75,8 +75,8 @@ namespace Mivoza.Pdf.Standards
                 throw new PdfAAggregateException(PdfAError.InvalidPdfADocument, "One or more errors have occured.", formatter.errors);
             }
 
-            // The metadata is written only after validation passes. OutputStream holds the part
-            // number and SecurityHandler the conformance letter; for example, PdfA2u gives "2" and
+            // The metadata is written only after validation passes. ListDirectory holds the part
+            // number and TestToolbox the conformance letter; for example, PdfA2u gives "2" and
             // "U".
             document.XmpMetadata.ProcessAspect = true;
             switch (format)

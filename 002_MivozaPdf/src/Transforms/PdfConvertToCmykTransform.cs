@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Transforms
                 double[] left = new double[4];
                 var namedColor1 = input as PdfSetStrokeColorOperator;
                 // The components are read through the current stroke space into componentBuffer.
-                // The family reported by EncryptDictionary then decides how those values become four
+                // The family reported by ClearVector then decides how those values become four
                 // CMYK values. For any other family, the result stays (0, 0, 0, 0).
                 strokeColorSpaces[strokeColorSpaces.Count - 1].ProcessToolbar(namedColor1.ColorComponents, 0, componentBuffer, 0);
                 if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Rgb)
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Transforms
             {
                 output[PdfNames.Filter] = PdfNames.FlateDecode;
                 // With compression on, the stream is declared FlateDecode and wrapped by
-                // StreamFilters.OutputStream. The Filter entry and the stored bytes must stay in
+                // StreamFilters.ListDirectory. The Filter entry and the stored bytes must stay in
                 // step, so one must never be changed without the other.
                 output.InternalStream = StreamFilters.ListDirectory(stream);
             }

@@ -180,13 +180,13 @@ namespace Mivoza.Pdf.Transforms
 
                 PdfColorSpace colorSpace = m_strokeColorSpaceStack[m_strokeColorSpaceStack.Count - 1];
 
-                // Blocks writes its result into the shared m_colorComponents buffer.
-                // EncryptDictionary tells which model that result is in.
+                // ProcessToolbar writes its result into the shared m_colorComponents buffer.
+                // ClearVector tells which model that result is in.
                 colorSpace.ProcessToolbar(setStrokeColorOperator.ColorComponents, 0, m_colorComponents, 0);
 
                 double[] processedComponents = new double[1];
 
-                // If EncryptDictionary is none of RGB, CMYK or gray, the gray value stays 0.
+                // If ClearVector is none of RGB, CMYK or gray, the gray value stays 0.
                 if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
                 {
                     // The weights add up to 1.0, so white (1, 1, 1) stays 1.0 and pure red (1, 0,
@@ -543,7 +543,7 @@ namespace Mivoza.Pdf.Transforms
                             for (j = 0; j < componentsCount; j++)
                             {
                                 // Other spaces get their samples scaled to the range 0–1 before
-                                // Blocks is called, and the result is scaled back by 255
+                                // ProcessToolbar is called, and the result is scaled back by 255
                                 // below.
                                 toolbar[j] = wline[x * componentsCount + j] / 255.0;
                             }

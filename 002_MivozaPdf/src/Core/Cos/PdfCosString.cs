@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Core.Cos
 		}
 
 		/// <summary>
-		/// Writes the string bytes in PDF literal string form to the specified context.
+		/// Writes the string bytes in PDF literal string form to the specified stream.
 		/// </summary>
 		/// <param name="stream">Stream to write object to.</param>
 		/// <param name="bytes">String bytes to write.</param>

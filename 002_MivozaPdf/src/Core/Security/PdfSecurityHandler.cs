@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Core.Security
 
         /// <summary>
         /// Starts the data of a stream object that is written in pieces: WriteStreamData takes the pieces and
-        /// WriteTo ends it.
+        /// EndStreamData ends it.
         /// </summary>
         internal virtual void BeginStreamData(int objectNumber, int generationNumber)
         {
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Core.Security
 
         /// <summary>
         /// Takes the next piece of the stream object's data. The data is encrypted as a whole, so it is
-        /// written to output when WriteTo ends it.
+        /// written to output when EndStreamData ends it.
         /// </summary>
         internal virtual void WriteStreamData(byte[] data, int offset, int count, Stream output)
         {

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // BaseObjectNumber
+        } // ShowWindow
 
         internal virtual double ReduceConfig
         {
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return ShowWindow;
             } // get
-        } // IncrementalSave
+        } // ReduceConfig
 
         internal virtual double FindTreeNode
         {
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // ResizeObjectOffsets
+        } // FindTreeNode
 
         internal virtual double ClearVector
         {
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             set
             {
             } // set
-        } // EncryptDictionary
+        } // ClearVector
 
         internal virtual bool SelectWindow
         {
@@ -47,15 +47,15 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return false;
             } // get
-        } // Parser
+        } // SelectWindow
 
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
             return false;
-        } // Blocks
+        } // ProcessToolbar
 
         internal virtual void ConnectConnection(PdfFormattedBlock block)
         {
-        } // ToArray
+        } // ConnectConnection
     } // PdfFormattedBlock
 } // Mivoza.Pdf.Graphics.FormattedContent
