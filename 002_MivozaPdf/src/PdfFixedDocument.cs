@@ -1802,7 +1802,7 @@ namespace Mivoza.Pdf
                     {
                         // The page is found by object number through the loaded file. With pages
                         // disabled (pages null) the destination is left unresolved.
-                        int pageIndex = this.pdfFile.Parser.GetPageIndex(cosPage.OrderRegistry);
+                        int pageIndex = this.pdfFile.Parser.GetPageIndex(cosPage.LoadedObjectNumber);
                         if (pageIndex >= 0 && this.pages != null)
                         {
                             pageDirectDestination.Page = this.pages[pageIndex];

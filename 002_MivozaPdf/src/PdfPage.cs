@@ -1201,7 +1201,7 @@ namespace Mivoza.Pdf
 
                 if ((styleStream != null) && (styleStream[PdfNames.Filter] != null))
                 {
-                    objectNumber = styleStream.NavigateEmulator(this.document.HideOptions, objectNumber);
+                    objectNumber = styleStream.AssignNumber(this.document.HideOptions, objectNumber);
                 }
             }
 
@@ -1213,7 +1213,7 @@ namespace Mivoza.Pdf
 
                 if ((contentsStream != null) && (contentsStream[PdfNames.Filter] != null))
                 {
-                    contentsStream.WriteTo(this.document.HideOptions, contentsStream.PrintCondition);
+                    contentsStream.WriteTo(this.document.HideOptions, contentsStream.ObjectNumber);
                     contentsStream.InternalStream = null;
                 }
             }

@@ -769,12 +769,12 @@ namespace Mivoza.Pdf.Core
 			output.BaseObjectNumber = objectNumber;
 			if (info != null)
 			{
-				objectNumber = info.NavigateEmulator(output, objectNumber);
+				objectNumber = info.AssignNumber(output, objectNumber);
 			}
 			if (handler != null)
 			{
 				encryptDictionary = handler.CreateEncryptDictionary();
-				objectNumber = encryptDictionary.NavigateEmulator(output, objectNumber);
+				objectNumber = encryptDictionary.AssignNumber(output, objectNumber);
 			}
 			else
 			{
@@ -790,7 +790,7 @@ namespace Mivoza.Pdf.Core
 			output.ObjectOffsets = new long[objectNumber - output.BaseObjectNumber + 1];
 			if (info != null)
 			{
-				info.WriteTo(output, info.PrintCondition);
+				info.WriteTo(output, info.ObjectNumber);
 			}
 			if (encryptDictionary != null)
 			{
@@ -798,7 +798,7 @@ namespace Mivoza.Pdf.Core
 				// pass-through handler, and the real handler is restored afterwards.
 				writeHandler = output.SecurityHandler;
 				output.SecurityHandler = new PdfNullSecurityHandler();
-				encryptDictionary.WriteTo(output, encryptDictionary.PrintCondition);
+				encryptDictionary.WriteTo(output, encryptDictionary.ObjectNumber);
 				output.SecurityHandler = writeHandler;
 			}
 			if (compressObjects)
@@ -944,7 +944,7 @@ namespace Mivoza.Pdf.Core
 			PdfCosDictionaryContainer pages = catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
 			// Page objects are numbered first, and the numbering returns the next free number for
 			// the objects written by EndSave.
-			firstObjectNumber = pages.NavigateEmulator(output, firstObjectNumber);
+			firstObjectNumber = pages.AssignNumber(output, firstObjectNumber);
 			output.BaseObjectNumber = firstObjectNumber;
 			return output;
 		}
@@ -954,11 +954,11 @@ namespace Mivoza.Pdf.Core
 			long objectNumber = output.BaseObjectNumber;
 			if (info != null)
 			{
-				objectNumber = info.NavigateEmulator(output, objectNumber);
+				objectNumber = info.AssignNumber(output, objectNumber);
 			}
 			if (encryptDictionary != null)
 			{
-				objectNumber = encryptDictionary.NavigateEmulator(output, objectNumber);
+				objectNumber = encryptDictionary.AssignNumber(output, objectNumber);
 			}
 			Dictionary<IPdfNumberedObject, bool> dictionary = catalog.ProcessActivity();
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item in dictionary)
@@ -969,13 +969,13 @@ namespace Mivoza.Pdf.Core
 			output.ResizeObjectOffsets(objectNumber - 1);
 			if (info != null)
 			{
-				info.WriteTo(output, info.PrintCondition);
+				info.WriteTo(output, info.ObjectNumber);
 			}
 			if (encryptDictionary != null)
 			{
 				PdfSecurityHandler writeHandler = output.SecurityHandler;
 				output.SecurityHandler = new PdfNullSecurityHandler();
-				encryptDictionary.WriteTo(output, encryptDictionary.PrintCondition);
+				encryptDictionary.WriteTo(output, encryptDictionary.ObjectNumber);
 				output.SecurityHandler = writeHandler;
 			}
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
@@ -1013,7 +1013,7 @@ namespace Mivoza.Pdf.Core
 			output.BaseObjectNumber = objectNumber;
 			if (info != null)
 			{
-				objectNumber = info.NavigateEmulator(output, objectNumber);
+				objectNumber = info.AssignNumber(output, objectNumber);
 			}
 			Dictionary<IPdfNumberedObject, bool> dictionary = catalog.ProcessActivity();
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item in dictionary)
@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf.Core
 			output.ObjectOffsets = new long[objectNumber];
 			if (info != null)
 			{
-				info.WriteTo(output, info.PrintCondition);
+				info.WriteTo(output, info.ObjectNumber);
 			}
 			foreach (KeyValuePair<IPdfNumberedObject, bool> item2 in dictionary)
 			{
@@ -1135,7 +1135,7 @@ namespace Mivoza.Pdf.Core
 				data.WriteByte(entryIndex);
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
-			output.BaseObjectNumber = xrefStream.NavigateEmulator(output, output.BaseObjectNumber);
+			output.BaseObjectNumber = xrefStream.AssignNumber(output, output.BaseObjectNumber);
 			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
@@ -1194,7 +1194,7 @@ namespace Mivoza.Pdf.Core
 				}
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
-			output.BaseObjectNumber = xrefStream.NavigateEmulator(output, output.BaseObjectNumber);
+			output.BaseObjectNumber = xrefStream.AssignNumber(output, output.BaseObjectNumber);
 			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;

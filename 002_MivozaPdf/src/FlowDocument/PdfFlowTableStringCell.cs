@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.FlowDocument
             if (source.Borders != null)
             {
                 this.Borders = new PdfFlowContentBorders(source.Borders);
-                // PrintCondition is copied only when the source has borders; otherwise the copy
+                // ObjectNumber is copied only when the source has borders; otherwise the copy
                 // keeps its own default.
                 this.PrintCondition = source.PrintCondition;
             }
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.FlowDocument
                 if (!String.IsNullOrEmpty(cellContent) && contentFont != null)
                 {
                     // Vertical space adds the left and right half-widths, and the wrap width takes
-                    // off the top and bottom ones. This pairing matches NavigateEmulator, so
+                    // off the top and bottom ones. This pairing matches AssignNumber, so
                     // measuring and drawing stay in agreement.
                     cellHeight += InnerMargins.Top + InnerMargins.Bottom + leftBorder + rightBorder;
                     if (isMultiline)

@@ -701,7 +701,7 @@ namespace Mivoza.Pdf.Forms
             // build document dictionary.
             PdfCosDictionaryContainer dictionary = new PdfCosDictionaryContainer();
             // Object number 1 must match the "/Root 1 0 R" reference written in the trailer.
-            dictionary.NavigateEmulator(filter, 1);
+            dictionary.AssignNumber(filter, 1);
 
             // build FDF dictionary
             PdfCosDictionary fdfDictionary = new PdfCosDictionary();

@@ -5,7 +5,7 @@ using Mivoza.Pdf.Core;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Single bits from 1 to 32. idHandle is 63, the union of all of them (1+2+4+8+16+32).
+    /// Single bits from 1 to 32. loadedNumber is 63, the union of all of them (1+2+4+8+16+32).
     /// syncObjectAvailable is 0, meaning no bits set.
     /// </summary>
     [Flags]

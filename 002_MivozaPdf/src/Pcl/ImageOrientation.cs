@@ -1,7 +1,7 @@
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Starts at 1, so namesEnabled is 3, parentFilter 4 and values 5. ControlInfo subtracts 3 from
+    /// Starts at 1, so number is 3, generation 4 and values 5. ControlInfo subtracts 3 from
     /// these.
     /// </summary>
     internal enum ImageOrientation

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Pcl
 
 		public override string ToString()
 		{
-			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", PrintCondition, FormatDisk, base.ToString());
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", ObjectNumber, GenerationNumber, base.ToString());
 		}
 
 		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
@@ -52,17 +52,17 @@ namespace Mivoza.Pdf.Pcl
 			if (syncObjectAvailable.SaveId != saveContextID)
 			{
 				saveContextID = syncObjectAvailable.SaveId;
-				syncObjectAvailable.ObjectOffsets[PrintCondition] = syncObjectAvailable.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, PrintCondition);
+				syncObjectAvailable.ObjectOffsets[ObjectNumber] = syncObjectAvailable.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, ObjectNumber);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
-				WriteDictionary(syncObjectAvailable, PrintCondition);
+				WriteDictionary(syncObjectAvailable, ObjectNumber);
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nstream\n");
 				// The length is the number of bytes the callback writes between the two positions;
 				// for example, offsets 500 and 820 give 320.
 				long position = syncObjectAvailable.OutputStream.Position;
 				if (parentMessage != null)
 				{
-					parentMessage(valuesSet, syncObjectAvailable, PrintCondition);
+					parentMessage(valuesSet, syncObjectAvailable, ObjectNumber);
 				}
 				long position2 = syncObjectAvailable.OutputStream.Position;
 				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendstream");

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Pcl {
 		}
         
         /// <summary>
-        /// Only int object numbers are accepted here, though the PrintCondition property can hold a
+        /// Only int object numbers are accepted here, though the ObjectNumber property can hold a
         /// full long.
         /// </summary>
         public PdfCosIndirectReference(int objectNumber, int generationNumber):this()

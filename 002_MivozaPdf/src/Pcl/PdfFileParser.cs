@@ -122,10 +122,10 @@ namespace Mivoza.Pdf.Pcl
             }
 
             catalog = new PdfCatalog(root);
-            catalog.OrderRegistry = root.OrderRegistry;
-            catalog.OriginalObjectNumber = root.OrderRegistry;
+            catalog.LoadedObjectNumber = root.LoadedObjectNumber;
+            catalog.OriginalObjectNumber = root.LoadedObjectNumber;
 
-            xrefEntries[root.OrderRegistry].ListDirectory = catalog;
+            xrefEntries[root.LoadedObjectNumber].ListDirectory = catalog;
         }
 
         internal void LoadOCProperties()
@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Pcl
             if (oPages.Type == PdfCosObjectType.Dictionary)
             {
                 pages = new PdfCosDictionaryContainer(((PdfCosDictionary)oPages));
-                pages.OrderRegistry = catalogPagesRef.ObjectNumber;
+                pages.LoadedObjectNumber = catalogPagesRef.ObjectNumber;
                 pages.OriginalObjectNumber = catalogPagesRef.ObjectNumber;
             }
             else
@@ -506,7 +506,7 @@ namespace Mivoza.Pdf.Pcl
                                 if (strLength != null)
                                 {
                                     this.stream.Seek(stream.GenerateMenu, SeekOrigin.Begin);
-                                    stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, securityHandler, buffer);
+                                    stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.LoadedObjectNumber, (int)stream.GenerationNumber, securityHandler, buffer);
                                 }
                             }
                             break;
@@ -1379,9 +1379,9 @@ namespace Mivoza.Pdf.Pcl
                 int size = stream.GetInt("/Size", 0);
                 EnsureXrefSize(size);
 
-                if (stream.OrderRegistry >= this.xrefEntries.Length)
+                if (stream.LoadedObjectNumber >= this.xrefEntries.Length)
                 {
-                    EnsureXrefSize(stream.OrderRegistry + 1);
+                    EnsureXrefSize(stream.LoadedObjectNumber + 1);
                 }
 
                 PdfCosArray w = stream["/W"] as PdfCosArray;
@@ -1511,7 +1511,7 @@ namespace Mivoza.Pdf.Pcl
                                         if (strLength != null)
                                         {
                                             this.stream.Seek(stream.GenerateMenu, SeekOrigin.Begin);
-                                            stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.OrderRegistry, (int)stream.FormatDisk, securityHandler, this.buffer);
+                                            stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.LoadedObjectNumber, (int)stream.GenerationNumber, securityHandler, this.buffer);
                                         }
                                     }
                                 }
@@ -1530,7 +1530,7 @@ namespace Mivoza.Pdf.Pcl
                                 if (oDict != null)
                                 {
                                     PdfCosDictionaryContainer dictContainer = new PdfCosDictionaryContainer(oDict);
-                                    dictContainer.OrderRegistry = num;
+                                    dictContainer.LoadedObjectNumber = num;
                                     dictContainer.OriginalObjectNumber = num;
                                     this.xrefEntries[num].ListDirectory = dictContainer;
                                     o = dictContainer;
@@ -1599,7 +1599,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosObject roce = newcop.ReadObject(this.buffer, on[i]);
 
                 // set object
-                if (this.xrefEntries[on[i]].ProcessAspect == 'o' && this.xrefEntries[on[i]].UncheckDirectory == objectStream.OrderRegistry)
+                if (this.xrefEntries[on[i]].ProcessAspect == 'o' && this.xrefEntries[on[i]].UncheckDirectory == objectStream.LoadedObjectNumber)
                 {
                     this.xrefEntries[on[i]].ListDirectory = roce;
                 }
@@ -1792,7 +1792,7 @@ namespace Mivoza.Pdf.Pcl
                         {
                             if (outputLength)
                             {
-                                ((PdfCosDictionaryContainer)syncObjectAvailable).OrderRegistry = 0;
+                                ((PdfCosDictionaryContainer)syncObjectAvailable).LoadedObjectNumber = 0;
                                 ((PdfCosDictionaryContainer)syncObjectAvailable).IsModified = true;
                             }
                         }

@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Pcl
                     }
 
                     resultToken = new PdfCosDictionaryContainer(valueDictionary);
-                    (resultToken as PdfCosDictionaryContainer).OrderRegistry = objectNumber;
+                    (resultToken as PdfCosDictionaryContainer).LoadedObjectNumber = objectNumber;
                     (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = objectNumber;
                     break;
                 case PdfTokenType.Name:
@@ -546,11 +546,11 @@ namespace Mivoza.Pdf.Pcl
                 }
 
                 // add object number
-                dc.OrderRegistry = framenum;
+                dc.LoadedObjectNumber = framenum;
 
                 dc.OriginalObjectNumber = framenum;
 
-                dc.FormatDisk = genNum;
+                dc.GenerationNumber = genNum;
 
                 cobj = dc;
             }

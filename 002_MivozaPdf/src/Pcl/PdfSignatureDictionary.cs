@@ -123,9 +123,9 @@ namespace Mivoza.Pdf.Pcl {
 			this[PdfNames.Contents] = new PdfCosRawValue(placeholder);
 
 			// Records this object's offset in the cross-reference table before writing its header.
-			writer.ObjectOffsets[PrintCondition] = writer.OutputStream.Position;
+			writer.ObjectOffsets[ObjectNumber] = writer.OutputStream.Position;
 
-            PdfTokenWriter.ListDirectory(writer.OutputStream, PrintCondition);
+            PdfTokenWriter.ListDirectory(writer.OutputStream, ObjectNumber);
             PdfTokenWriter.InsertMethod(writer.OutputStream, "0 obj\n");
 
             PdfTokenWriter.InsertMethod(writer.OutputStream, "<<\n");
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Pcl {
 				if (container != null)
 				{
                     PdfTokenWriter.InsertMethod(writer.OutputStream, entry.Key.Value + " ");
-                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.PrintCondition);
+                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.ObjectNumber);
                     PdfTokenWriter.InsertMethod(writer.OutputStream, "0 R\n");
 				}
 				else

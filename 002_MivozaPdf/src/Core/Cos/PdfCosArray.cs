@@ -404,7 +404,7 @@ namespace Mivoza.Pdf.Core.Cos
                 {
                     // Only the object number is written here. The generation is always 0, and the
                     // "0 R " string supplies it along with the separator.
-                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.PrintCondition);
+                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.ObjectNumber);
                     PdfTokenWriter.InsertMethod(writer.OutputStream, "0 R ");
                 }
                 else
@@ -492,9 +492,9 @@ namespace Mivoza.Pdf.Core.Cos
                 PdfCosDictionaryContainer container = elements[i] as PdfCosDictionaryContainer;
                 if (container != null)
                 {
-                    // A container with no object number yet falls back to OrderRegistry as its
+                    // A container with no object number yet falls back to LoadedObjectNumber as its
                     // reference number.
-                    builder.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} 0 R ", container.PrintCondition != 0 ? container.PrintCondition : container.OrderRegistry);
+                    builder.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} 0 R ", container.ObjectNumber != 0 ? container.ObjectNumber : container.LoadedObjectNumber);
                 }
                 else
                 {

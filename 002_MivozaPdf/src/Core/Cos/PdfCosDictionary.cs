@@ -333,8 +333,8 @@ namespace Mivoza.Pdf.Core.Cos
 				{
 					PdfCosDictionaryContainer pdfCosDictionaryContainer = item.Value as PdfCosDictionaryContainer;
 					// Indirect entries show as "N 0 R"; a zero current number falls back to
-					// OrderRegistry.
-					stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0} {1} 0 R\n", item.Key, (pdfCosDictionaryContainer.PrintCondition != 0L) ? pdfCosDictionaryContainer.PrintCondition : pdfCosDictionaryContainer.OrderRegistry);
+					// LoadedObjectNumber.
+					stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0} {1} 0 R\n", item.Key, (pdfCosDictionaryContainer.ObjectNumber != 0L) ? pdfCosDictionaryContainer.ObjectNumber : pdfCosDictionaryContainer.LoadedObjectNumber);
 				}
 				else
 				{

@@ -10,13 +10,13 @@ namespace Mivoza.Pdf.Core.Cos
 	/// </summary>
 	public class PdfCosDictionaryContainer : PdfCosDictionary, IPdfNumberedObject
 	{
-		private long namesEnabled;
+		private long number;
 
-		private long parentFilter;
+		private long generation;
 
-		private long idHandle;
+		private long loadedNumber;
 
-		private long versionInstance;
+		private long originalObjectNumber;
 
 		protected int setObjectNumberContextID;
 
@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			get
 			{
-				return namesEnabled;
+				return number;
 			}
 			set
 			{
@@ -38,60 +38,60 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			get
 			{
-				return versionInstance;
+				return originalObjectNumber;
 			}
 			internal set
 			{
-				versionInstance = value;
+				originalObjectNumber = value;
 			}
 		}
 
-		internal long PrintCondition
+		internal long ObjectNumber
 		{
 			get
 			{
-				return namesEnabled;
+				return number;
 			}
 			set
 			{
-				namesEnabled = value;
+				number = value;
 			}
 		}
 
-		internal long FormatDisk
+		internal long GenerationNumber
 		{
 			get
 			{
-				return parentFilter;
+				return generation;
 			}
 			set
 			{
-				parentFilter = value;
+				generation = value;
 			}
 		}
 
-		internal long OrderRegistry
+		internal long LoadedObjectNumber
 		{
 			get
 			{
-				return idHandle;
+				return loadedNumber;
 			}
 			set
 			{
-				idHandle = value;
+				loadedNumber = value;
 			}
 		}
 
 		public PdfCosDictionaryContainer()
 		{
-			idHandle = 0L;
+			loadedNumber = 0L;
 			objectType = PdfCosObjectType.Cos;
 		}
 
 		internal PdfCosDictionaryContainer(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
 			: base(syncObjectAvailable)
 		{
-			idHandle = 0L;
+			loadedNumber = 0L;
 			this.objectType = PdfCosObjectType.Cos;
 		}
 
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// </summary>
 		public PdfCosDictionaryContainer(PdfCosDictionary dictionary)
 		{
-			idHandle = 0L;
+			loadedNumber = 0L;
 			objectType = PdfCosObjectType.Cos;
 			string[] keys = dictionary.Keys;
 			foreach (string text in keys)
@@ -117,54 +117,54 @@ namespace Mivoza.Pdf.Core.Cos
 		}
 
 		/// <summary>
-		/// When only changes are saved and OrderRegistry is non-zero, that number is reused and the
+		/// When only changes are saved and LoadedObjectNumber is non-zero, that number is reused and the
 		/// counter does not move; otherwise the next number is taken. Example: counter 12 gives 12
 		/// and returns 13.
 		/// </summary>
-		internal virtual long NavigateEmulator(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal virtual long AssignNumber(PdfWriteContext context, long nextNumber)
 		{
-			if (syncObjectAvailable.SaveId != setObjectNumberContextID)
+			if (context.SaveId != setObjectNumberContextID)
 			{
-				setObjectNumberContextID = syncObjectAvailable.SaveId;
-				if (!syncObjectAvailable.IncrementalSave)
+				setObjectNumberContextID = context.SaveId;
+				if (!context.IncrementalSave)
 				{
-					namesEnabled = outputLength;
-					outputLength++;
+					number = nextNumber;
+					nextNumber++;
 				}
-				else if (idHandle == 0)
+				else if (loadedNumber == 0)
 				{
-					namesEnabled = outputLength;
-					outputLength++;
+					number = nextNumber;
+					nextNumber++;
 				}
 				else
 				{
-					namesEnabled = idHandle;
+					number = loadedNumber;
 				}
 			}
-			return outputLength;
+			return nextNumber;
 		}
 
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public long AssignObjectNumber(object saveContext, long objectNumber)
 		{
-			return NavigateEmulator(saveContext as PdfWriteContext, objectNumber);
+			return AssignNumber(saveContext as PdfWriteContext, objectNumber);
 		}
 
 		/// <summary>
 		/// When only changes are saved, an unchanged object is skipped entirely. The offset must be
 		/// stored before the header is written.
 		/// </summary>
-		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			if ((!IsModified) && syncObjectAvailable.IncrementalSave) return;
-			if (syncObjectAvailable.SaveId != saveContextID)
+			if ((!IsModified) && context.IncrementalSave) return;
+			if (context.SaveId != saveContextID)
 			{
-				saveContextID = syncObjectAvailable.SaveId;
-				syncObjectAvailable.ObjectOffsets[namesEnabled] = syncObjectAvailable.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, namesEnabled);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
-				base.WriteTo(syncObjectAvailable, namesEnabled);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendobj\r\n");
+				saveContextID = context.SaveId;
+				context.ObjectOffsets[number] = context.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(context.OutputStream, number);
+				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
+				base.WriteTo(context, number);
+				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendobj\r\n");
 			}
 		}
 

@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Core.Cos
 
 		public override string ToString()
 		{
-			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", PrintCondition, FormatDisk, base.ToString());
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", ObjectNumber, GenerationNumber, base.ToString());
 		}
 
 		/// <summary>
@@ -200,13 +200,13 @@ namespace Mivoza.Pdf.Core.Cos
 				if (pdfStream != null)
 				{
 					pdfStream.Position = 0L;
-					pdfStream = context.SecurityHandler.EncryptStream(pdfStream, (int)PrintCondition, 0) as PdfStream;
+					pdfStream = context.SecurityHandler.EncryptStream(pdfStream, (int)ObjectNumber, 0) as PdfStream;
 					this["/Length"] = new PdfCosNumber(pdfStream.Length);
 				}
-				context.ObjectOffsets[PrintCondition] = context.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(context.OutputStream, PrintCondition);
+				context.ObjectOffsets[ObjectNumber] = context.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(context.OutputStream, ObjectNumber);
 				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
-				WriteDictionary(context, PrintCondition);
+				WriteDictionary(context, ObjectNumber);
 				if (pdfStream != null)
 				{
 					PdfTokenWriter.InsertMethod(context.OutputStream, "\nstream\n");

@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                     PdfCosDictionaryContainer itemObjectReference = item.Value as PdfCosDictionaryContainer;
                     if (itemObjectReference != null)
                     {
-                        PdfTokenWriter.ListDirectory(stream, itemObjectReference.PrintCondition);
+                        PdfTokenWriter.ListDirectory(stream, itemObjectReference.ObjectNumber);
                         PdfTokenWriter.InsertMethod(stream, "0 R");
                     }
                     else
