@@ -98,7 +98,7 @@ namespace Mivoza.Pdf
             base.ContentStreamContainer[PdfNames.Contents] = contentsArray;
 
             contentsArray.Add(this.foregroundGraphics.BuildOutline);
-            contentsArray.Add(this.foregroundGraphics.ProcessAspect);
+            contentsArray.Add(this.foregroundGraphics.ContentStream);
             contentsArray.Add(this.foregroundGraphics.QuoteOptions);
 
             //Set default page media box.
@@ -341,8 +341,8 @@ namespace Mivoza.Pdf
             this.foregroundGraphics = new PdfPageGraphics(this);
             // The foreground layer starts with no stroke or fill color space recorded, so it does
             // not assume a color state left over from the original content.
-            this.foregroundGraphics.ListDirectory.StrokeColorSpace = null;
-            this.foregroundGraphics.ListDirectory.FillColorSpace = null;
+            this.foregroundGraphics.CurrentState.StrokeColorSpace = null;
+            this.foregroundGraphics.CurrentState.FillColorSpace = null;
 
             PdfCosStream cosStreamBackCommands = new PdfCosStream();
             cosStreamBackCommands["/MIVOZA.Pdf:Type"] = new PdfCosName("/PageEnvelope");
@@ -367,11 +367,11 @@ namespace Mivoza.Pdf
             // above; changing the insertion order would put background drawing inside the saved
             // state.
             contentsArray.Insert(0, this.backgroundGraphics.BuildOutline);
-            contentsArray.Insert(1, this.backgroundGraphics.ProcessAspect);
+            contentsArray.Insert(1, this.backgroundGraphics.ContentStream);
             contentsArray.Insert(2, this.backgroundGraphics.QuoteOptions);
 
             contentsArray.Add(this.foregroundGraphics.BuildOutline);
-            contentsArray.Add(this.foregroundGraphics.ProcessAspect);
+            contentsArray.Add(this.foregroundGraphics.ContentStream);
             contentsArray.Add(this.foregroundGraphics.QuoteOptions);
 
             // Both layers are bound to the crop box when present, otherwise to the media box;
@@ -546,17 +546,17 @@ namespace Mivoza.Pdf
 
         internal override void LoadRegistry()
         {
-            PdfContentStreamUtility.JoinTreeNode(graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.JoinTreeNode(graphics.ContentStream.InternalStream);
         }
 
         internal override void UncheckConfig()
         {
-            PdfContentStreamUtility.CloneVector(graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.CloneVector(graphics.ContentStream.InternalStream);
 
             // The clip and transform use the crop box when present, otherwise the media box,
             // together with the page rotation.
             PdfStandardRectangle box = this.cropBox != null ? this.cropBox : this.mediaBox;
-            PdfContentStreamUtility.ClearVector(graphics.ProcessAspect.InternalStream, box.LLX, box.LLY, box.URX, box.URY, this.Rotation);
+            PdfContentStreamUtility.ClearVector(graphics.ContentStream.InternalStream, box.LLX, box.LLY, box.URX, box.URY, this.Rotation);
         }
 
         /// <summary>

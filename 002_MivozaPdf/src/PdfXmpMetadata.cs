@@ -40,7 +40,7 @@ namespace Mivoza.Pdf
 		}
 
 		/// <summary>
-		/// Part and conformance stay null here until set through ListDirectory and TestToolbox.
+		/// Part and conformance stay null here until set through CurrentState and TestToolbox.
 		/// string.Format writes a null argument as empty text.
 		/// </summary>
 		internal PdfXmpMetadata(PdfCosStream cosStream)
@@ -458,7 +458,7 @@ namespace Mivoza.Pdf
 				xmpCreateDateNode.ParentNode = parentXmlNode;
 			}
 
-			// Dates are converted by PdfValueConverter.UncheckDirectory before being stored as XMP
+			// Dates are converted by PdfValueConverter.ResetContent before being stored as XMP
 			// text.
 			xmpCreateDateNode.Content = PdfValueConverter.UncheckDirectory(documentInformation.CreationDate);
 

@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.Annotations
             }
 
             this.NormalAppearance = new PdfAnnotationAppearance(annotationWidth, annotationHeight);
-            this.NormalAppearance.Graphics.UncheckDirectory();
+            this.NormalAppearance.Graphics.ResetContent();
 
             // The matrix from HideReference is stored on the form so that viewers map the swapped
             // box back onto the page rectangle.
@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // This "gs" must come before any drawing so that the border, the background and
                 // the text all pick up the same CA/ca value.
-                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Opacity gs\r\n");
+                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "/Opacity gs\r\n");
             }
 
             // The offsets are all zero when no border is drawn. Otherwise each one equals the
@@ -565,8 +565,8 @@ namespace Mivoza.Pdf.Annotations
             double[] borderOffsets = DrawBorder(this.appearance, false);
             // The area inside the border is the box minus both offsets. For example, width 100
             // with a border of 1 gives 1, 1, 98 and a height reduced by 2.
-            PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ProcessAspect.InternalStream, borderOffsets[0], borderOffsets[1], annotationWidth- borderOffsets[0] - borderOffsets[2], annotationHeight - borderOffsets[1] - borderOffsets[3], 0);
-            PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ContentStream.InternalStream, borderOffsets[0], borderOffsets[1], annotationWidth- borderOffsets[0] - borderOffsets[2], annotationHeight - borderOffsets[1] - borderOffsets[3], 0);
+            PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ContentStream.InternalStream);
 
             // The interior color is read from the /C entry. When it is null, no background is
             // painted.
@@ -627,11 +627,11 @@ namespace Mivoza.Pdf.Annotations
 
             // The text is wrapped in a /Tx marked-content section and a BT/ET text object. These
             // must stay paired with the "ET\nEMC\n" written at the end.
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
 
             string textColorAppearance = this.CreateDefaultAppearanceString(fontWithNewSize, this.TextColor);
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, textColorAppearance);
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "\n");
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, textColorAppearance);
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "\n");
 
             // Process wrapping
             List<string> lines = null;
@@ -671,20 +671,20 @@ namespace Mivoza.Pdf.Annotations
                 // Td moves relative to the previous line start. The x offset is applied once, and
                 // later lines get 0 because previousOffsetX cancels it, while y steps down by one
                 // line height, for example -14.4 at size 12.
-                PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
-                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
+                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                 // Trailing CR/LF characters are removed before encoding, so that line breaks are
                 // not drawn as glyphs.
                 byte[] line = fontResult.LoadDrive(lines[lineNumber].TrimEnd('\r', '\n'));
-                this.appearance.Graphics.ProcessAspect.InternalStream.Write(line, 0, line.Length);
-                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                this.appearance.Graphics.ContentStream.InternalStream.Write(line, 0, line.Length);
+                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                 previousOffsetX = secondTextOffsetX;
                 textdeltaY      = -fontWithNewSize.Size * lineSpacingFactor;
             }
 
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
             // The form is compressed and closed only after every operator has been written, so
             // nothing may be appended after this call.
             this.appearance.Graphics.CompressAndClose();
@@ -711,19 +711,19 @@ namespace Mivoza.Pdf.Annotations
 
                 // The path is inset by half the width, so the stroke stays fully inside the box.
                 // For example, width 2 gives corners at 1 and at W-1.
-                PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, borderWidth / 2);
-                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, annotationrWidth - borderWidth / 2, borderWidth / 2);
-                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, annotationrWidth - borderWidth / 2, annotationrHeight - borderWidth / 2);
-                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
-                PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+                PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, borderWidth / 2);
+                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, annotationrWidth - borderWidth / 2, borderWidth / 2);
+                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, annotationrWidth - borderWidth / 2, annotationrHeight - borderWidth / 2);
+                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
+                PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ContentStream.InternalStream);
 
-                PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace.FindTreeNode);
+                PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.FindTreeNode);
 
                 int colorOffset = borderColor.BuildOutline(doubleBuffer, 0);
-                PdfContentStreamUtility.TestSymbol(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
+                PdfContentStreamUtility.TestSymbol(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
 
-                PdfContentStreamUtility.SelectWindow(annotationAppearance.Graphics.ProcessAspect.InternalStream, borderWidth);
-                PdfContentStreamUtility.SearchNode(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+                PdfContentStreamUtility.SelectWindow(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth);
+                PdfContentStreamUtility.SearchNode(annotationAppearance.Graphics.ContentStream.InternalStream);
 
                 // The full width, not half of it, is returned, so that the text area clears the
                 // whole stroke.
@@ -740,17 +740,17 @@ namespace Mivoza.Pdf.Annotations
             double backgroundWidth  = annotationAppearance.Width;
             double backgroundHeight = annotationAppearance.Height;
 
-            PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ProcessAspect.InternalStream, 0, 0);
-            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundWidth, 0);
-            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundWidth, backgroundHeight);
-            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ProcessAspect.InternalStream, 0, backgroundHeight);
-            PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ContentStream.InternalStream, 0, 0);
+            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundWidth, 0);
+            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundWidth, backgroundHeight);
+            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, 0, backgroundHeight);
+            PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ContentStream.InternalStream);
 
-            PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
+            PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
 
             int colorOffset = backgroundColor.BuildOutline(doubleBuffer, 0);
-            PdfContentStreamUtility.LoadRegistry(annotationAppearance.Graphics.ProcessAspect.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
-            PdfContentStreamUtility.ProcessComponent(annotationAppearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.LoadRegistry(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
+            PdfContentStreamUtility.ProcessComponent(annotationAppearance.Graphics.ContentStream.InternalStream);
         }
 
         #endregion

@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             NormalAppearance = new PdfAnnotationAppearance(width, height);
-            NormalAppearance.Graphics.UncheckDirectory();
+            NormalAppearance.Graphics.ResetContent();
             var m = HideReference();
 
             appearance.ContentStreamContainer[PdfNames.Matrix] = m;
@@ -83,9 +83,9 @@ namespace Mivoza.Pdf.Forms
 
             // The inner area is the box minus the borders on each side, e.g. width 100 with left
             // and right borders of 1 gives 98.
-            PdfContentStreamUtility.SplitStub(appearance.Graphics.ProcessAspect.InternalStream, borders[0], borders[1],
+            PdfContentStreamUtility.SplitStub(appearance.Graphics.ContentStream.InternalStream, borders[0], borders[1],
                                       width - borders[0] - borders[2], height - borders[1] - borders[3], 0);
-            PdfContentStreamUtility.CleanIcon(appearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.CleanIcon(appearance.Graphics.ContentStream.InternalStream);
 
             // With no font or no selection, only the frame is drawn.
             if (Font == null || BuildTreeNode.SelectedIndex == -1)
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Forms
 
             resources[PdfNames.ProcSet] = procSet;
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
 
             var dsz = RegisterVector(Font, TextColor);
 
@@ -150,8 +150,8 @@ namespace Mivoza.Pdf.Forms
                 Font.Size = 0;
             }
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, dsz);
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, dsz);
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "\n");
 
             // Centres the text vertically. For example, height 20 and BuildOutline 12 give ty 4; a
             // negative result is clamped to 1.
@@ -166,16 +166,16 @@ namespace Mivoza.Pdf.Forms
             // a border of 3 gives 6.
             var tx = System.Math.Max(borders[0] * 2d, 2d);
 
-            PdfTokenWriter.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, new double[] { tx, ty });
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+            PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, new double[] { tx, ty });
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
             // The item's display name is drawn, not its export value.
             var ts = Font.LoadDrive(BuildTreeNode.SelectedItem.Name);
 
-            appearance.Graphics.ProcessAspect.InternalStream.Write(ts, 0, ts.Length);
+            appearance.Graphics.ContentStream.InternalStream.Write(ts, 0, ts.Length);
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
 
             appearance.Graphics.CompressAndClose();
         }

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Forms
 
             // The content stream must be set up before the matrix, border and padding are written
             // into it.
-            NormalAppearance.Graphics.UncheckDirectory();
+            NormalAppearance.Graphics.ResetContent();
 
             var matrix = HideReference();
 
@@ -75,13 +75,13 @@ namespace Mivoza.Pdf.Forms
             double[] padding = UpdateEventHandler(appearance, false);
 
             // This clips the drawing to the box inside the padding.
-            Pcl.PdfContentStreamUtility.SplitStub(appearance.Graphics.ProcessAspect.InternalStream,
+            Pcl.PdfContentStreamUtility.SplitStub(appearance.Graphics.ContentStream.InternalStream,
                 padding[0],
                 padding[1],
                 width - padding[0] - padding[2],
                 height - padding[1] - padding[3], 0);
 
-            Pcl.PdfContentStreamUtility.CleanIcon(appearance.Graphics.ProcessAspect.InternalStream);
+            Pcl.PdfContentStreamUtility.CleanIcon(appearance.Graphics.ContentStream.InternalStream);
 
             // With no font, the appearance has only its frame and no text; the stream is also
             // never compressed here.
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Forms
                     }
                 }
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\n");
 
                 // draw highlight if selected
                 if (AllocateClient.SelectedIndex != -1)
@@ -199,13 +199,13 @@ namespace Mivoza.Pdf.Forms
                     appearance.Graphics.DrawRectangle(brush, 0, highlightTop, width, lineHeight);
                 }
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "BT\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "BT\n");
 
                 var tc1 = RegisterVector(Font, TextColor);
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, tc1);
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, tc1);
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "\n");
 
                 // Only the first Td is absolute and uses at least 2 units of left inset. Td
                 // offsets are relative, so later moves have no x shift.
@@ -213,15 +213,15 @@ namespace Mivoza.Pdf.Forms
 
                 for (int i = startIndex; i <= endIndex; i++)
                 {
-                    Pcl.PdfTokenWriter.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, offset, y);
+                    Pcl.PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, offset, y);
 
-                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     var utf8Bytes = Font.LoadDrive(AllocateClient.Items[i].Name);
 
-                    appearance.Graphics.ProcessAspect.InternalStream.Write(utf8Bytes, 0, utf8Bytes.Length);
+                    appearance.Graphics.ContentStream.InternalStream.Write(utf8Bytes, 0, utf8Bytes.Length);
 
-                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                     offset = 0;
                     // Each later move goes one line pitch down relative to the previous line.
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Forms
 
                 // This closes the text object and the /Tx marked content opened above. It must be
                 // written before the stream is compressed.
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
 
                 appearance.Graphics.CompressAndClose();
             }

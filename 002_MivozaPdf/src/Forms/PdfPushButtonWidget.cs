@@ -439,7 +439,7 @@ namespace Mivoza.Pdf.Forms
                 // redrawn here; rollover and down keep whatever was assigned.
                 this.NormalAppearance = new PdfAnnotationAppearance(width, height);
                 
-                this.NormalAppearance.Graphics.UncheckDirectory();
+                this.NormalAppearance.Graphics.ResetContent();
 
                 var matrix = HideReference();
 
@@ -462,8 +462,8 @@ namespace Mivoza.Pdf.Forms
             LoadDirectory(appearance);
 
             double[] margin = UpdateEventHandler(appearance, apState == PdfNames.D.Value);
-            PdfContentStreamUtility.SplitStub(appearance.Graphics.ProcessAspect.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0d);
-            PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ProcessAspect.InternalStream);
+            PdfContentStreamUtility.SplitStub(appearance.Graphics.ContentStream.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0d);
+            PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ContentStream.InternalStream);
 
             var text = Caption;
 
@@ -514,7 +514,7 @@ namespace Mivoza.Pdf.Forms
 
             resources[PdfNames.ProcSet] = procsets;
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "BT\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "BT\n");
 
             var colorOperator = RegisterVector(currendFont, TextColor);
 
@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.Forms
                 colorOperator = RegisterVector(currendFont, TextColor);
             }
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, colorOperator + "\n");
+            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, colorOperator + "\n");
             
             // The caption is centred vertically. When the line is taller than the box it is pinned
             // one unit above the bottom instead of going negative; for example a height of 8 and a
@@ -644,16 +644,16 @@ namespace Mivoza.Pdf.Forms
             // this block only.
             if (this.IconLayout != PdfPushButtonIconLayout.IconOnly)
             {
-                PdfTokenWriter.ProcessAspect(appearance.Graphics.ProcessAspect.InternalStream, new double[] { textOffsetX, textOffsetY });
-                PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
+                PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                 var stringBytes = currendFont.LoadDrive(text);
 
-                appearance.Graphics.ProcessAspect.InternalStream.Write(stringBytes, 0, stringBytes.Length);
+                appearance.Graphics.ContentStream.InternalStream.Write(stringBytes, 0, stringBytes.Length);
 
-                PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
-                PdfTokenWriter.InsertMethod(appearance.Graphics.ProcessAspect.InternalStream, "ET\n");
+                PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "ET\n");
             }
 
             // This must come last, because later writes to the content stream would not be part of

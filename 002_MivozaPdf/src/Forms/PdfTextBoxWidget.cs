@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             this.NormalAppearance = new PdfAnnotationAppearance(width, heigth);
-            this.NormalAppearance.Graphics.UncheckDirectory();
+            this.NormalAppearance.Graphics.ResetContent();
 
             PdfCosArray appearanceMatrix = HideReference();
 
@@ -105,8 +105,8 @@ namespace Mivoza.Pdf.Forms
 
             // The inset rectangle is passed down before any text is written, so its content comes
             // ahead of the text block.
-            Pcl.PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ProcessAspect.InternalStream, insets[0], insets[1], width - insets[0] - insets[2], heigth - insets[1] - insets[3], 0);
-            Pcl.PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ProcessAspect.InternalStream);
+            Pcl.PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ContentStream.InternalStream, insets[0], insets[1], width - insets[0] - insets[2], heigth - insets[1] - insets[3], 0);
+            Pcl.PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ContentStream.InternalStream);
 
             double charSpace = 0;
 
@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.Forms
 
             asResources[PdfNames.ProcSet] = procset;
 
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "/Tx BMC\nBT\n");
+            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
 
             string drFontAndSize = RegisterVector(fontToUse, this.TextColor);
 
@@ -261,8 +261,8 @@ namespace Mivoza.Pdf.Forms
                 drFontAndSize = RegisterVector(fontToUse, this.TextColor);
             }
 
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, drFontAndSize);
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "\n");
+            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, drFontAndSize);
+            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "\n");
 
             bool xfa = this.Field.Form != null ? !(this.Field.Form.TestToolbox[PdfNames.XFA] == null) : false;
 
@@ -332,13 +332,13 @@ namespace Mivoza.Pdf.Forms
 
                     // Td moves relative to the previous line start, so the x offset subtracts the
                     // last pen position; after the first line y holds only the downward step.
-                    Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { tx - lastPenPosition, y });
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { tx - lastPenPosition, y });
+                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.LoadDrive(linesToShow[i].TrimEnd('\r', '\n'));
-                    this.appearance.Graphics.ProcessAspect.InternalStream.Write(contents, 0, contents.Length);
+                    this.appearance.Graphics.ContentStream.InternalStream.Write(contents, 0, contents.Length);
 
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                     lastPenPosition = tx;
 
@@ -375,13 +375,13 @@ namespace Mivoza.Pdf.Forms
                     double newCharPos = (startIndex + i) * charSpace + ((charSpace - charWidth) / 2);
                     double charX = newCharPos - lastCharWidth;
 
-                    Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ProcessAspect.InternalStream, new double[] { charX, y });
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { charX, y });
+                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.LoadDrive(value.Substring(i, 1));
-                    this.appearance.Graphics.ProcessAspect.InternalStream.Write(contents, 0, contents.Length);
+                    this.appearance.Graphics.ContentStream.InternalStream.Write(contents, 0, contents.Length);
 
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                     lastCharWidth = newCharPos;
                     y = 0;
@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Forms
                 this.Font.Size = 0;
             }
 
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ProcessAspect.InternalStream, "ET\nEMC\n");
+            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
 
             this.appearance.Graphics.CompressAndClose();
         }

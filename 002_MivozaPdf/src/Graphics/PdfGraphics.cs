@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
             if (pen != null)
             {
                 // The pen is written before the path, so the stroke uses its colour and width.
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 PdfContentStreamUtility.DetachAction(pdfStream.InternalStream, x1, y1, x2, y2);
                 PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
             }
@@ -136,8 +136,8 @@ namespace Mivoza.Pdf.Graphics
             {
                 // Both are passed to DetachAction even when one is null. The pen and brush cases
                 // both go through it before the shape is built.
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.SplitStub(pdfStream.InternalStream, x, y, width, height, rotation);
 
@@ -245,8 +245,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.LoadTreeNode(pdfStream.InternalStream, x, y, width, height, ellipseWidth, ellipseHeight, rotation);
 
@@ -312,8 +312,8 @@ namespace Mivoza.Pdf.Graphics
 
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 // The path's own content is copied into the stream as is. Its coordinates are not
                 // adjusted here.
@@ -421,8 +421,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.HideOptions(pdfStream.InternalStream, x, y, width, height, rotation);
 
@@ -525,8 +525,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 // The last argument selects the closing form. DrawArc passes 0, DrawPie 1 and
                 // DrawChord 2, and otherwise the three share this call.
@@ -631,8 +631,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 1);
 
@@ -738,8 +738,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 2);
 
@@ -782,7 +782,7 @@ namespace Mivoza.Pdf.Graphics
             // call a no-op.
             if (pen != null)
             {
-                ListDirectory.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 PdfContentStreamUtility.IncreaseProject(pdfStream.InternalStream, x1, y1, x2, y2, x3, y3, x4, y4);
                 PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
             }
@@ -1026,7 +1026,7 @@ namespace Mivoza.Pdf.Graphics
             int flipH = (flipDirection & PdfFlipDirection.HorizontalFlip) == PdfFlipDirection.HorizontalFlip ? -1 : 1;
 
             //add brush before drawing image.
-            ListDirectory.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+            CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
             // As with images, the final size is passed as the scale, because the mask fills a unit
             // square.
@@ -1209,8 +1209,8 @@ namespace Mivoza.Pdf.Graphics
             // text uses whatever fill and stroke are current.
             if (pen != null || brush != null)
             {
-                ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, brush, graphicsContainer);
             }
 
             string fontResourceName = graphicsContainer.ProcessNetwork(font);
@@ -1329,8 +1329,8 @@ namespace Mivoza.Pdf.Graphics
             // pen or brush leaves the current colours in place.
             if ((appearanceOptions.Pen != null && appearanceOptions.Pen.Color != null) || (appearanceOptions.Brush != null && appearanceOptions.Brush.Color != null))
             {
-                ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, appearanceOptions.Pen, graphicsContainer);
-                ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, appearanceOptions.Brush, graphicsContainer);
+                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, appearanceOptions.Pen, graphicsContainer);
+                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, appearanceOptions.Brush, graphicsContainer);
             }
 
             string fontResourceName = graphicsContainer.ProcessNetwork(appearanceOptions.Font);
@@ -1524,7 +1524,7 @@ namespace Mivoza.Pdf.Graphics
             // Formatted content draws inside its own saved state. The push here is matched by the
             // pop after JoinTreeNode below, so the content's transforms and colours do not leak
             // into later drawing.
-            PdfGraphicsState gState = new PdfGraphicsState(this.ListDirectory);
+            PdfGraphicsState gState = new PdfGraphicsState(this.CurrentState);
             this.graphicsStates.Push(gState);
 
             // Stream save for the state pushed above. It must come before the two matrices, so
@@ -1597,7 +1597,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (lines[i].Paragraph.BackgroundColor != null && lines[i].Paragraph.BackgroundColor.Color != null)
                     {
-                        ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, lines[i].Paragraph.BackgroundColor, this.graphicsContainer);
+                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, lines[i].Paragraph.BackgroundColor, this.graphicsContainer);
 
                         PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, 0.0, blockBackgroundStartY - lines[i].Paragraph.BackgroundBaselineOffset, width, -(blockBackgroundStartY - currentY + blockTopSpacing), 0.0);
                         PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
@@ -1669,7 +1669,7 @@ namespace Mivoza.Pdf.Graphics
                     //textblock background color.
                     if (textBlock.BackgroundColor != null && textBlock.BackgroundColor.Color != null)
                     {
-                        ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.BackgroundColor, this.graphicsContainer);
+                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.BackgroundColor, this.graphicsContainer);
 
                         PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, xOffset, yOffset - textBlock.BackgroundBaselineOffset, textWidth, -lines[i].Height, 0.0);
                         PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
@@ -1705,7 +1705,7 @@ namespace Mivoza.Pdf.Graphics
                             //scriptTextBlock background color.
                             if (scriptTextBlock.BackgroundColor != null && scriptTextBlock.BackgroundColor.Color != null)
                             {
-                                ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, scriptTextBlock.BackgroundColor, this.graphicsContainer);
+                                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, scriptTextBlock.BackgroundColor, this.graphicsContainer);
 
                                 // Script backgrounds are shifted from the baseline by the block's
                                 // superscript or subscript offset and use the script's own height.
@@ -1787,7 +1787,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (textBlock.TextColor != null && textBlock.TextColor.Color != null)
                     {
-                        ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
+                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
                     }
 
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
@@ -1965,7 +1965,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (textBlock.TextColor != null && textBlock.TextColor.Color != null)
                     {
-                        ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
+                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
                     }
 
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
@@ -2058,7 +2058,7 @@ namespace Mivoza.Pdf.Graphics
 
                             // The pen is written before the segments. Underline and strike-through
                             // for one block share a single stroke operation.
-                            ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
+                            CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
 
                             if (textBlock.Font.Underline)
                             {
@@ -2120,7 +2120,7 @@ namespace Mivoza.Pdf.Graphics
                                     double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                                     PdfPen strPen = new PdfPen(scriptTextBlock.TextColor.Color, strokeWidth * 0.75);
 
-                                    ListDirectory.DetachAction((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
+                                    CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
 
                                     if (scriptTextBlock.Font.Underline)
                                     {
@@ -2381,7 +2381,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // A new state is seeded from the current one, so settings already applied carry into
             // the saved level.
-            PdfGraphicsState state = new PdfGraphicsState(this.ListDirectory);
+            PdfGraphicsState state = new PdfGraphicsState(this.CurrentState);
             this.graphicsStates.Push(state);
             // The push on the stack is matched by this save in the stream. Every SaveGraphicsState
             // needs one RestoreGraphicsState to keep both levels paired.
@@ -2393,7 +2393,7 @@ namespace Mivoza.Pdf.Graphics
         public void RestoreGraphicsState()
         {
             // A count of one means only the base state is left. Popping it would empty the stack,
-            // and the next ListDirectory Peek would throw. So a restore without a matching save
+            // and the next CurrentState Peek would throw. So a restore without a matching save
             // fails here, before anything is written to the stream.
             if (this.graphicsStates.Count == 1)
                 throw new InvalidOperationException("Invalid graphics state restore.");
@@ -2619,7 +2619,7 @@ namespace Mivoza.Pdf.Graphics
             gstate.LineJoin = (PdfLineJoin)99999;
 
             // This base entry is what RestoreGraphicsState protects. With it on the stack,
-            // ListDirectory (a Peek) always has a state to return.
+            // CurrentState (a Peek) always has a state to return.
             this.graphicsStates.Push(gstate);
 
             this.pdfStream = new PdfCosStream();
@@ -2635,14 +2635,14 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Gets or sets page content stream element.
         /// </summary>
-        internal PdfCosStream ProcessAspect { get { return this.pdfStream; } set { this.pdfStream = value; } }
+        internal PdfCosStream ContentStream { get { return this.pdfStream; } set { this.pdfStream = value; } }
         /// <summary>
         /// Gets current graphics state.
         /// </summary>
-        internal PdfGraphicsState ListDirectory { get { return this.graphicsStates.Peek(); } }
+        internal PdfGraphicsState CurrentState { get { return this.graphicsStates.Peek(); } }
         #endregion
 
-        internal virtual void UncheckDirectory()
+        internal virtual void ResetContent()
         {
             // A reset drops the Filter entry along with the content, so the stream is again plain
             // and uncompressed.

@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
 			double width = this.Width;
 			double height = this.Height;
 			PdfGraphics graphics = ((color.ColorSpace as PdfPatternColorSpace).Pattern as PdfColoredTilingPattern).Graphics;
-			graphics.UncheckDirectory();
+			graphics.ResetContent();
 			graphics.CopyMemory.UncheckConfig();
 
 			if(this.backgroundBrush != null)

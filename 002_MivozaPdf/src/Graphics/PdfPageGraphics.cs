@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
 
-        internal override void UncheckDirectory()
+        internal override void ResetContent()
         {
             ((PdfPage)graphicsContainer).ToggleNetwork = false;
             ((PdfPage)graphicsContainer).SetGraphicsPosition(PdfPageGraphicsPosition.UnderExistingPageContent);
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
             tempStream.SplitQueue = true;
             // After the page content is cleared, a single fresh stream becomes the drawing target.
             contentsArray.Add(tempStream);
-            ProcessAspect = tempStream;
+            ContentStream = tempStream;
         }
 
 
@@ -113,18 +113,18 @@ namespace Mivoza.Pdf.Graphics
             // Only the current stream is flagged FlateDecode and encoded. A new empty stream is
             // then inserted right after it, so later drawing goes uncompressed into a separate
             // stream.
-            ProcessAspect[PdfNames.Filter] = PdfNames.FlateDecode;
-            ProcessAspect.InternalStream = StreamFilters.ListDirectory(ProcessAspect.InternalStream);
+            ContentStream[PdfNames.Filter] = PdfNames.FlateDecode;
+            ContentStream.InternalStream = StreamFilters.ListDirectory(ContentStream.InternalStream);
 
             PdfCosArray contentsArray = (PdfCosArray)graphicsContainer.ContentStreamContainer[PdfNames.Contents];
-            // IndexOf returns -1 if ProcessAspect is not in Contents, and the insert then goes to
+            // IndexOf returns -1 if ContentStream is not in Contents, and the insert then goes to
             // position 0.
-            int index = contentsArray.IndexOf(ProcessAspect);
+            int index = contentsArray.IndexOf(ContentStream);
 
-            ProcessAspect = new PdfCosStream();
-            ProcessAspect.InternalStream = new PdfBlockStream();
-            ProcessAspect.SplitQueue = true;
-            contentsArray.Insert(index + 1, ProcessAspect);
+            ContentStream = new PdfCosStream();
+            ContentStream.InternalStream = new PdfBlockStream();
+            ContentStream.SplitQueue = true;
+            contentsArray.Insert(index + 1, ContentStream);
         }
 
 
@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Graphics
                 page.OptionalContentGroups.DisconnectWindow = false;
             }
 
-            PdfContentStreamUtility.RegisterServer(ProcessAspect.InternalStream, ocg.CopyMemory);
+            PdfContentStreamUtility.RegisterServer(ContentStream.InternalStream, ocg.CopyMemory);
         }
 
 
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Every BeginOptionalContentGroup call should be matched by exactly one call to this
             // method, or the marked-content sections stay unbalanced.
-            PdfContentStreamUtility.ProcessActivity(ProcessAspect.InternalStream);
+            PdfContentStreamUtility.ProcessActivity(ContentStream.InternalStream);
         }
 
         #endregion

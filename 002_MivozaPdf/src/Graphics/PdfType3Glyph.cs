@@ -36,22 +36,22 @@ namespace Mivoza.Pdf.Graphics
                 bbox = new PdfStandardRectangle();
 
             _g = new PdfGraphics(this);
-            _g.ProcessAspect = contentStreamContainer as PdfCosStream;
+            _g.ContentStream = contentStreamContainer as PdfCosStream;
 
-            _g.ProcessAspect.InternalStream = new PdfBlockStream();
+            _g.ContentStream.InternalStream = new PdfBlockStream();
             if (coloredGlyph)
             {
-                PdfTokenWriter.ProcessAspect((Stream)_g.ProcessAspect.InternalStream, new double[] { size.Width });
-                PdfTokenWriter.InsertMethod(_g.ProcessAspect.InternalStream, " 0 d0\n");
+                PdfTokenWriter.ProcessAspect((Stream)_g.ContentStream.InternalStream, new double[] { size.Width });
+                PdfTokenWriter.InsertMethod(_g.ContentStream.InternalStream, " 0 d0\n");
             }
             else
             {
-                PdfTokenWriter.ProcessAspect((Stream)_g.ProcessAspect.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
-                PdfTokenWriter.InsertMethod(_g.ProcessAspect.InternalStream, " d1\n");
+                PdfTokenWriter.ProcessAspect((Stream)_g.ContentStream.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
+                PdfTokenWriter.InsertMethod(_g.ContentStream.InternalStream, " d1\n");
 
             }
 
-            PdfContentStreamUtility.ClearVector(_g.ProcessAspect.InternalStream, 0, 0, size.Width, size.Height, 0);
+            PdfContentStreamUtility.ClearVector(_g.ContentStream.InternalStream, 0, 0, size.Width, size.Height, 0);
         } // ctor
 
         internal byte ChangeAssembly

@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <returns>Array of bytes stored by queue.</returns>
 		internal byte[] ReduceConfig()
 		{
-			// This is the internal array, not a copy. Its length is the capacity, so ProcessAspect
+			// This is the internal array, not a copy. Its length is the capacity, so ContentStream
 			// gives the used byte count.
 			return this.bytes;
 		}

@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
+                // Same as ContentStream, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {

@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Transforms
             {
                 output[PdfNames.Filter] = PdfNames.FlateDecode;
                 // With compression on, the stream is declared FlateDecode and wrapped by
-                // StreamFilters.ListDirectory. The Filter entry and the stored bytes must stay in
+                // StreamFilters.CurrentState. The Filter entry and the stored bytes must stay in
                 // step, so one must never be changed without the other.
                 output.InternalStream = StreamFilters.ListDirectory(stream);
             }

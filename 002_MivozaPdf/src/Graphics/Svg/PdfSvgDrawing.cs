@@ -208,10 +208,10 @@ namespace Mivoza.Pdf.Graphics.Svg
 			boundingBox[3] = height;
 			PdfCosArray boundingBoxArray = new PdfCosArray(boundingBox);
 			this.contentStreamContainer[Mivoza.Pdf.Core.PdfNames.BBox] = boundingBoxArray;
-			this.Graphics.ProcessAspect.InternalStream = new PdfBlockStream();
+			this.Graphics.ContentStream.InternalStream = new PdfBlockStream();
 			// The freshly replaced internal stream is handed to ClearVector with the full form
 			// rectangle before any drawing.
-			PdfContentStreamUtility.ClearVector(this.Graphics.ProcessAspect.InternalStream, 0, 0, width, height, 0);
+			PdfContentStreamUtility.ClearVector(this.Graphics.ContentStream.InternalStream, 0, 0, width, height, 0);
 			PdfGraphics graphics = this.Graphics;
 			// Uniform scaling uses the smaller ratio, so the whole viewBox fits. A 200x100 form
 			// with a 100x100 viewBox gives a scale of min(2, 1) = 1. Children draw into the nested
