@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Transforms
 			int num = 0;
 			for (num = 0; num < outputOperators.Count; num++)
 			{
-				outputOperators[num].CheckPciture(stream);
+				outputOperators[num].Write(stream);
 				stream.WriteByte((byte)10);
 			}
 			var form = syncObjectAvailable as PdfDisplayFormXObjectOperator;

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // With no dictionary nothing is written at all, not even the opcode.
             if (m_imageDictionary != null)

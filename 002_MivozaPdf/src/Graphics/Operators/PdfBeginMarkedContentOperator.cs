@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // A null tag from a constructor is skipped, which writes a bare BMC with no operand.
             if (m_tag != null)
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             }
 
             // Emits the opcode after the tag, e.g. "/Span BMC".
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

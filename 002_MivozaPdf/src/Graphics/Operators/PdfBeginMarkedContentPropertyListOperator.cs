@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Each missing operand is skipped silently, so the output can lack operands that BDC
             // requires.
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             }
 
             // Result looks like "/Span /MC0 BDC" or "/Span <<...>> BDC".
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

@@ -95,14 +95,14 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Operands are written before the opcode because content streams use postfix notation:
             // "10 20 30 40 50 60 c".
             PdfTokenWriter.ProcessAspect(stream, m_x1, m_y1, m_x2, m_y2, m_x3, m_y3);
 
             // Emits the opcode last, after all six operands.
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
 	}
 }

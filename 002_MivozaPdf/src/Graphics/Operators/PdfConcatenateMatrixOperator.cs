@@ -95,13 +95,13 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Written in array order a b c d e f, e.g. "1 0 0 1 72 72 cm" shifts by 72 units on
             // each axis. The opcode follows the operands.
             PdfTokenWriter.ProcessAspect(stream, m_m11, m_m12, m_m21, m_m22, m_dx, m_dy);
 
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
         /// <summary>
         /// The table must contain an entry for every type an instance can carry; a missing type
-        /// makes OpCode and CheckPciture throw KeyNotFoundException.
+        /// makes OpCode and Write throw KeyNotFoundException.
         /// </summary>
         static PdfContentStreamOperator()
         {
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal virtual void CheckPciture(Stream stream)
+        internal virtual void Write(Stream stream)
         {
             // Base writer emits only the opcode; subclasses write their operands first and then
             // call this.

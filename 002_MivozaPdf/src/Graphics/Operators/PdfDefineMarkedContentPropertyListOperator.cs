@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Each missing operand is skipped, so the output can lack operands that DP requires.
             if (m_tag != null)
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             }
 
             // Result looks like "/Tag /Prop DP" or "/Tag <<...>> DP".
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

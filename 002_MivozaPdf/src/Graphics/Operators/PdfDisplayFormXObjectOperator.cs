@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Without an ID neither the name nor the opcode is written.
             if (m_formXObjectID != null)
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                 PdfTokenWriter.InsertMethod(stream, m_formXObjectID.Value);
                 stream.WriteByte((byte)' ');
 
-                base.CheckPciture(stream);
+                base.Write(stream);
             }
         }
     }

@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Without an ID neither the name nor the opcode is written.
             if (m_imageID != null)
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                 PdfTokenWriter.InsertMethod(stream, m_imageID.Value);
                 stream.WriteByte((byte)' ');
 
-                base.CheckPciture(stream);
+                base.Write(stream);
             }
         }
     }

@@ -53,12 +53,12 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Writes "x y" before the opcode, e.g. "100 200 l".
             PdfTokenWriter.ProcessAspect(stream, m_x, m_y);
 
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
 	}
 }

@@ -52,12 +52,12 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Writes "tx ty Td", e.g. "0 -14 Td" moves down one 14-unit line.
             PdfTokenWriter.ProcessAspect(stream, m_tx, m_ty);
 
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

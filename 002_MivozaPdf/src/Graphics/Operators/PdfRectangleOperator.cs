@@ -73,12 +73,12 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user. Writes operator instance to PDF stream.
         /// </summary>
-        internal override void CheckPciture(Stream stream)
+        internal override void Write(Stream stream)
         {
             // Operand order x y width height, e.g. "0 0 100 50 re".
             PdfTokenWriter.ProcessAspect(stream, m_x, m_y, m_width, m_height);
 
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

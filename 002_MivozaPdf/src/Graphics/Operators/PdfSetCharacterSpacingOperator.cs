@@ -43,12 +43,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Writes the spacing operand before the base call, which appends the keyword, so the
 			// emitted text reads as the value followed by Tc.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, keywordsPosition);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

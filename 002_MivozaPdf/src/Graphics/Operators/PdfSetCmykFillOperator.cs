@@ -84,12 +84,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Operands are written in C, M, Y, K order ahead of the keyword; swapping the
 			// arguments would swap the channels in the output.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, cancelToken, filterID, rootFilter, outputToken);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// Both parts are optional. The components come first, then the pattern name, then the
 		/// keyword; with both null only the keyword is written.
 		/// </summary>
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			if (filterPosition != null)
 			{
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				syncObjectAvailable.WriteByte(0x20);
 			}
 
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

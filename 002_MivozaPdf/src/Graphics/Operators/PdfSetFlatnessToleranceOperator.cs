@@ -42,10 +42,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 			set { cancelCache = value < 0 ? 0 : value > 100 ? 100 : value; }
 		}
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, cancelCache);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

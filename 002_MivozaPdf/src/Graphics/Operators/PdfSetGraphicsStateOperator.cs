@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// When the ID is null the operator writes nothing at all, not even its keyword, so the
 			// stream stays free of a bare gs.
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			{
 				PdfTokenWriter.InsertMethod(syncObjectAvailable, addressMap.Value);
 				syncObjectAvailable.WriteByte(0x20);
-				base.CheckPciture(syncObjectAvailable);
+				base.Write(syncObjectAvailable);
 			}
 		}
 	}

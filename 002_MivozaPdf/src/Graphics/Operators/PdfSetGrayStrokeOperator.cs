@@ -43,12 +43,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// The gray level is written as the operand ahead of the G keyword appended by the base
 			// call.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeCaption);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			set { addressToken = value; }
 		}
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Brackets are always written, so a null dash array produces an empty array "[]", for
 			// example "[] 0 d".
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// The phase follows the closing bracket and a space, ahead of the keyword written by
 			// the base call.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, addressToken);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

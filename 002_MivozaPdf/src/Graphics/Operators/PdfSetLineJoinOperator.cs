@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Writes the enum's numeric value as an integer operand, so the enum's underlying
 			// values must equal the codes expected in the output.
 			PdfTokenWriter.ListDirectory(syncObjectAvailable, (long)pathEnabled);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

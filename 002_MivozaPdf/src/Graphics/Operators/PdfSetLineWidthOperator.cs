@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// The width is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, lineLength);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

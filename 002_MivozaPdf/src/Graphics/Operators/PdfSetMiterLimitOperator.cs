@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// The limit is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterID);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

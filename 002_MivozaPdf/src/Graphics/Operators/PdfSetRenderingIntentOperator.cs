@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// When the intent is null nothing is emitted, keyword included. Null can only come
 			// from the constructor, since the setter rejects it.
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				// A space separates the intent name from the keyword that the base call writes
 				// next.
 				syncObjectAvailable.WriteByte(0x20);
-				base.CheckPciture(syncObjectAvailable);
+				base.Write(syncObjectAvailable);
 			}
 		}
 	}

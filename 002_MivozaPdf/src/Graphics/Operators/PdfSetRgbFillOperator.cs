@@ -69,11 +69,11 @@ namespace Mivoza.Pdf.Graphics.Operators
 			set { childPath = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Writes the operands in R, G, B order ahead of the rg keyword.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeNames, activeCaption, childPath);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

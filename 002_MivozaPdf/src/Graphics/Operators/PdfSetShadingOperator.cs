@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// When the ID is null nothing is emitted. Otherwise the output is the name, a space,
 			// then sh.
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			{
 				PdfTokenWriter.InsertMethod(syncObjectAvailable, activeManager.Value);
 				syncObjectAvailable.WriteByte(0x20);
-				base.CheckPciture(syncObjectAvailable);
+				base.Write(syncObjectAvailable);
 			}
 		}
 	}

@@ -54,10 +54,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterPosition);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

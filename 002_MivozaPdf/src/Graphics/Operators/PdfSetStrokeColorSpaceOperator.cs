@@ -85,14 +85,14 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// Nothing is written when there is no ID. Otherwise the name and keyword are emitted, then
 		/// the color space is stored under that ID in the resources.
 		/// </summary>
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			if (pathLength != null)
 			{
 				PdfTokenWriter.InsertMethod(syncObjectAvailable, pathLength.Value);
 				syncObjectAvailable.WriteByte(0x20);
 
-				base.CheckPciture(syncObjectAvailable);
+				base.Write(syncObjectAvailable);
 				// A missing Context means there is no container to register into, so in that case
 				// only the operator text is written.
 				if (captionDisposed && (nextUserData != null) && (Context != null))

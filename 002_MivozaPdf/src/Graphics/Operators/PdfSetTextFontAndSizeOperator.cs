@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			}
 		}
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Nothing is written when there is no ID. Otherwise the output is the name, a space,
 			// the size, then Tf, for example "/F1 12 Tf".
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				PdfTokenWriter.InsertMethod(syncObjectAvailable, queryPosition.Value);
 				syncObjectAvailable.WriteByte(0x20);
 				PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeQuery);
-				base.CheckPciture(syncObjectAvailable);
+				base.Write(syncObjectAvailable);
 				
 				// Writes the font into Resources/Font under the same ID used in the operator,
 				// creating either dictionary when it is missing. An existing entry under that ID

@@ -40,11 +40,11 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void CheckPciture(Stream syncObjectAvailable)
+		internal override void Write(Stream syncObjectAvailable)
 		{
 			// The scaling value is written as given, unclamped, ahead of the Tz keyword.
 			PdfTokenWriter.ProcessAspect(syncObjectAvailable, versionCollection);
-			base.CheckPciture(syncObjectAvailable);
+			base.Write(syncObjectAvailable);
 		}
 	}
 }

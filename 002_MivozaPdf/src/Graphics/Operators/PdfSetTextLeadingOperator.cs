@@ -23,11 +23,11 @@ public class PdfSetTextLeadingOperator : PdfContentStreamOperator
         set { textLeading = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // Writes the leading as the single operand; the base call then writes the operator itself,
         // so the operand must come first.
         PdfTokenWriter.ProcessAspect(stream, new double[] { textLeading });
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 }

@@ -64,11 +64,11 @@ public class PdfSetTextMatrixOperator : PdfContentStreamOperator
         set { dy = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // The six values are written in the order m11, m12, m21, m22, dx, dy, so the order in this
         // array must not change.
         PdfTokenWriter.ProcessAspect(stream, new double[] { m11, m12, m21, m22, dx, dy });
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 }

@@ -23,11 +23,11 @@ public class PdfSetTextRenderingOperator : PdfContentStreamOperator
         set { textRendering = value < 0 ? 0 : value > 7 ? 7 : value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // The mode is an integer, so it goes through the long overload instead of the double one.
         PdfTokenWriter.ListDirectory(stream, new long[] { textRendering });
 
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 }

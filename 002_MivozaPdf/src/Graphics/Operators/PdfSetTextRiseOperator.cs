@@ -23,11 +23,11 @@ public class PdfSetTextRiseOperator : PdfContentStreamOperator
         set { textRise = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // The rise is the single operand and is written before the operator.
         PdfTokenWriter.ProcessAspect(stream, new double[] { textRise });
-        base.CheckPciture(stream);
+        base.Write(stream);
 
     }
 }

@@ -64,11 +64,11 @@ public class PdfSetType3GlyphWidthAndBoundingBoxOperator : PdfContentStreamOpera
         set { ury = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // All six operands are written in one call, in the order width first and box second,
         // before the operator.
         PdfTokenWriter.ProcessAspect(stream, new double[] { wx, wy, llx, lly, urx, ury });
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 }

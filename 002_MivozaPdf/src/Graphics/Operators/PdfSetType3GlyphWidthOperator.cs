@@ -31,10 +31,10 @@ public class PdfSetType3GlyphWidthOperator : PdfContentStreamOperator
         set { wy = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         PdfTokenWriter.ProcessAspect(stream, new double[] { wx, wy });
-        base.CheckPciture(stream);
+        base.Write(stream);
 
     }
 }

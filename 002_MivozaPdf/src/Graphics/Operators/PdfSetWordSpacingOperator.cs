@@ -20,11 +20,11 @@ public class PdfSetWordSpacingOperator : PdfContentStreamOperator
         set { wordSpacing = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // The word spacing is the single operand and is written before the operator.
         PdfTokenWriter.ProcessAspect(stream, new double[] { wordSpacing });
 
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 }

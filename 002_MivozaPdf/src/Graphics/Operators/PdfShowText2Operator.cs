@@ -23,7 +23,7 @@ public class PdfShowText2Operator : PdfContentStreamOperator
         set { text = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // When text is null nothing is written, not even the operator.
         if (text != null)
@@ -52,7 +52,7 @@ public class PdfShowText2Operator : PdfContentStreamOperator
             stream.WriteByte((byte)']');
 
             // The operator follows the closing bracket, so the whole array stays a single operand.
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

@@ -39,7 +39,7 @@ public class PdfShowText4Operator : PdfContentStreamOperator
         set { characterSpacing = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         // When text is null, even the spacing operands are skipped.
         if (text != null)
@@ -52,7 +52,7 @@ public class PdfShowText4Operator : PdfContentStreamOperator
 
             text.WriteLiteralString(stream, bytes);
 
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

@@ -23,7 +23,7 @@ public class PdfShowTextOperator : PdfContentStreamOperator
         set { text = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         if (text != null)
         {
@@ -33,7 +33,7 @@ public class PdfShowTextOperator : PdfContentStreamOperator
 
             text.WriteLiteralString(stream, bytes);
 
-            base.CheckPciture(stream);
+            base.Write(stream);
         }
     }
 }

@@ -48,10 +48,10 @@ public class PdfVCurveToOperator : PdfContentStreamOperator
         set { y3 = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         PdfTokenWriter.ProcessAspect(stream, new double[] { x2, y2, x3, y3 });
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 
 }

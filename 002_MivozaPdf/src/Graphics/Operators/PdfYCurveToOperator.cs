@@ -48,9 +48,9 @@ public class PdfYCurveToOperator : PdfContentStreamOperator
         set { y3 = value; }
     }
 
-    internal override void CheckPciture(Stream stream)
+    internal override void Write(Stream stream)
     {
         PdfTokenWriter.ProcessAspect(stream, new double[] { x1, y1, x3, y3 });
-        base.CheckPciture(stream);
+        base.Write(stream);
     }
 }
