@@ -54,8 +54,8 @@ namespace Mivoza.Pdf.Annotations
             doubleBuffer = new double[32];
             // Appearance is read before actions; both only read the existing dictionary and leave
             // the entries in place.
-            OrderPartition();
-            AttachForm();
+            LoadAppearance();
+            LoadActions();
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.mouseEnter = value;
-                this.ExitAddin("/E", this.mouseEnter);
+                this.SetAdditionalAction("/E", this.mouseEnter);
             }
         }
 
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.mouseLeave = value;
-                this.ExitAddin("/X", this.mouseLeave);
+                this.SetAdditionalAction("/X", this.mouseLeave);
             }
         }
 
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.mouseDown = value;
-                this.ExitAddin("/D", this.mouseDown);
+                this.SetAdditionalAction("/D", this.mouseDown);
             }
         }
 
@@ -152,8 +152,8 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.mouseUp = value;
-                this.ExitAddin("/U", this.mouseUp);
-                // Setting MouseUp clears /A, because AttachForm loads /A into mouseUp and it would
+                this.SetAdditionalAction("/U", this.mouseUp);
+                // Setting MouseUp clears /A, because LoadActions loads /A into mouseUp and it would
                 // otherwise override the /AA /U entry on reload.
                 this.annotationDictionary[PdfNames.A] = null;
             }
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.pageOpen = value;
-                this.ExitAddin("/PO", this.pageOpen);
+                this.SetAdditionalAction("/PO", this.pageOpen);
             }
         }
 
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.pageClose = value;
-                this.ExitAddin("/PC", this.pageClose);
+                this.SetAdditionalAction("/PC", this.pageClose);
             }
         }
 
@@ -203,7 +203,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.pageVisible = value;
-                this.ExitAddin("/PV", this.pageVisible);
+                this.SetAdditionalAction("/PV", this.pageVisible);
             }
         }
 
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 this.pageInvisible = value;
-                this.ExitAddin("/PI", this.pageInvisible);
+                this.SetAdditionalAction("/PI", this.pageInvisible);
             }
         }
 
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         // Page coordinates depend on the page, so the stored visual rectangle is
                         // converted into Rect once a page is attached.
-                        this.ListFunction = PdfPageUtility.InsertMethod(this.visualRectangle, value);
+                        this.Rectangle = PdfPageUtility.InsertMethod(this.visualRectangle, value);
                     }
 
                     // A new annotation inherits the page rotation only if it has none of its own
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf.Annotations
         /// <summary>
         /// Gets or sets bounding box of annotation page
         /// </summary>
-        internal virtual PdfStandardRectangle ListFunction
+        internal virtual PdfStandardRectangle Rectangle
         {
             get
             {
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Annotations
                 }
                 else
                 {
-                    return PdfPageUtility.RebuildBookmark(this.ListFunction, this.Page);
+                    return PdfPageUtility.RebuildBookmark(this.Rectangle, this.Page);
                 }
 
             }
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Annotations
                 this.visualRectangle = value;
                 if (this.page != null)
                 {
-                        this.ListFunction = PdfPageUtility.InsertMethod(value, this.page);
+                        this.Rectangle = PdfPageUtility.InsertMethod(value, this.page);
                 }
             }
         }
@@ -697,11 +697,11 @@ namespace Mivoza.Pdf.Annotations
         public void CreateAppearance(bool overrideExisting)
         {
             // An existing /AP is kept unless overrideExisting is set. In this base class
-            // InsertDomain does nothing either way.
+            // BuildAppearance does nothing either way.
             PdfCosDictionary apDictionary = this.annotationDictionary[PdfNames.AP] as PdfCosDictionary;
             if (apDictionary == null || overrideExisting)
             {
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
@@ -807,7 +807,7 @@ namespace Mivoza.Pdf.Annotations
 
         /// <summary>
         /// Returns the normal appearance stream, choosing the /AS state sub-entry when one is set.
-        /// Calls InsertDomain to build an appearance when /AP is absent, which does nothing in this
+        /// Calls BuildAppearance to build an appearance when /AP is absent, which does nothing in this
         /// base class, so the result can be null.
         /// </summary>
         internal virtual PdfCosStream Disable()
@@ -816,7 +816,7 @@ namespace Mivoza.Pdf.Annotations
             PdfCosDictionary apDictionary = this.annotationDictionary[PdfNames.AP] as PdfCosDictionary;
             if (apDictionary == null)
             {
-                this.InsertDomain();
+                this.BuildAppearance();
                 apDictionary = this.annotationDictionary[PdfNames.AP] as PdfCosDictionary;
             }
 
@@ -836,7 +836,7 @@ namespace Mivoza.Pdf.Annotations
             return appearanceStream;
         }
 
-        internal virtual void InsertDomain()
+        internal virtual void BuildAppearance()
         {
 
         }
@@ -844,7 +844,7 @@ namespace Mivoza.Pdf.Annotations
         /// <summary>
         /// Reads annotation appearance.
         /// </summary>
-        internal virtual void OrderPartition()
+        internal virtual void LoadAppearance()
         {
             PdfCosDictionary apDictionary = this.annotationDictionary[PdfNames.AP] as PdfCosDictionary;
             if (apDictionary != null)
@@ -862,7 +862,7 @@ namespace Mivoza.Pdf.Annotations
         /// <summary>
         /// Reads annotation additional actions and actions.
         /// </summary>
-        internal virtual void AttachForm()
+        internal virtual void LoadActions()
         {
             PdfCosDictionary aaDictionary = this.annotationDictionary[PdfNames.AA] as PdfCosDictionary;
             if (aaDictionary != null)
@@ -902,7 +902,7 @@ namespace Mivoza.Pdf.Annotations
         /// A non-null action is written into /AA, creating /AA if needed. A null action removes the
         /// key, and /AA itself is dropped once empty so no empty dictionary is written.
         /// </summary>
-        internal void ExitAddin(string actionKey, PdfAction action)
+        internal void SetAdditionalAction(string actionKey, PdfAction action)
         {
             if (action != null)
             {
@@ -932,10 +932,10 @@ namespace Mivoza.Pdf.Annotations
 
         internal void InsertQueue(Stream stream)
         {
-            PdfStandardRectangle rectangle = this.ListFunction;
+            PdfStandardRectangle rectangle = this.Rectangle;
 
             // Min guards against a stored Rect whose corners are reversed, even though the
-            // ListFunction setter normalises values it writes.
+            // Rectangle setter normalises values it writes.
             double xOffset = Math.Min(rectangle.LLX, rectangle.URX);
             double yOffset = Math.Min(rectangle.LLY, rectangle.URY);
             double width = rectangle.Width;
@@ -1068,17 +1068,17 @@ namespace Mivoza.Pdf.Annotations
             {
                 case 90:
                 case -270:
-                    result = new PdfCosArray(new double[] { 0, 1, -1, 0, this.ListFunction.Width, 0 });
+                    result = new PdfCosArray(new double[] { 0, 1, -1, 0, this.Rectangle.Width, 0 });
                     break;
 
                 case 180:
                 case -180:
-                    result = new PdfCosArray(new double[] { -1, 0, 0, -1, this.ListFunction.Width, this.ListFunction.Height });
+                    result = new PdfCosArray(new double[] { -1, 0, 0, -1, this.Rectangle.Width, this.Rectangle.Height });
                     break;
 
                 case 270:
                 case -90:
-                    result = new PdfCosArray(new double[] { 0, -1, 1, 0, 0, this.ListFunction.Height });
+                    result = new PdfCosArray(new double[] { 0, -1, 1, 0, 0, this.Rectangle.Height });
                     break;
             }
 

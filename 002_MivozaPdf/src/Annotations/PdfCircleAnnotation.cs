@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Annotations
 			this.ProcessActivity[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
 			this.annotationType = PdfAnnotationType.Circle;
 
-			InsertDomain();
+			BuildAppearance();
 		}
 
 		internal PdfCircleAnnotation(PdfCosDictionary baseDictionary)
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Annotations
 						this.ProcessActivity[PdfNames.IC] = null;
 					}
 
-					this.InsertDomain();
+					this.BuildAppearance();
 				}
 			}
 		}
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Annotations
 					this.ProcessActivity[PdfNames.C] = null;
 				}
 
-				this.InsertDomain();
+				this.BuildAppearance();
 			}
 		}
 
@@ -162,23 +162,23 @@ namespace Mivoza.Pdf.Annotations
 					
 					bs[PdfNames.W] = new PdfCosNumber(value); ;
 
-					this.InsertDomain();
+					this.BuildAppearance();
 				}
 			}
 		}
 
-		internal override PdfStandardRectangle ListFunction
+		internal override PdfStandardRectangle Rectangle
 		{
 			get
 			{
-				return base.ListFunction;
+				return base.Rectangle;
 			}
 			// Changing the rectangle changes the bounding box and ellipse, so the appearance is
 			// regenerated.
 			set
 			{
-				base.ListFunction = value;
-				this.InsertDomain();
+				base.Rectangle = value;
+				this.BuildAppearance();
 			}
 		}
 			      
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Annotations
 		/// Rebuilds the normal appearance from the current rectangle, rotation, opacity, colours
 		/// and border width, replacing any existing /AP.
 		/// </summary>
-		internal override void InsertDomain()
+		internal override void BuildAppearance()
 		{
 			#region initialize appearance
 
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Annotations
 			ap_n[PdfNames.Resources] = resDict;
 
 			// transform annotations rectangle to ap bbox
-			var listFunction = this.ListFunction;
+			var listFunction = this.Rectangle;
 			double width = listFunction.Width;
 			double height = listFunction.Height;
 

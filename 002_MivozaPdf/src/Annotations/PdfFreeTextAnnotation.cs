@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Annotations
             this.annotationType = PdfAnnotationType.FreeText;
             // For a loaded dictionary, the font is recovered from the existing DA and DR instead
             // of being set.
-            this.OrderPartition();
+            this.LoadAppearance();
         }
 
         #endregion
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Annotations
                         this.ProcessActivity[PdfNames.Contents] = (PdfCosObject)null;
                     }
 
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Annotations
                     this.ProcessActivity[PdfNames.C] = (PdfCosObject)null;
                 }
 
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Annotations
                     }
 
                     item[PdfNames.W] = (PdfCosObject)new PdfCosNumber(value);
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Annotations
                 // appearance.
                 this.fontcheck = value;
                 this.BuildDefaultAppearance(this.fontcheck, this.TextColor);
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
@@ -354,21 +354,21 @@ namespace Mivoza.Pdf.Annotations
                 }
 
                 this.BuildDefaultAppearance(this.fontcheck, value);
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
 
-        internal override PdfStandardRectangle ListFunction
+        internal override PdfStandardRectangle Rectangle
         {
             get
             {
-                return base.ListFunction;
+                return base.Rectangle;
             }
             set
             {
-                base.ListFunction = value;
-                this.InsertDomain();
+                base.Rectangle = value;
+                this.BuildAppearance();
             }
         }
 
@@ -378,9 +378,9 @@ namespace Mivoza.Pdf.Annotations
         #region Internal methods
 
         // Reads the font from the DA string of the annotation.
-        internal override void OrderPartition()
+        internal override void LoadAppearance()
         {
-            base.OrderPartition();
+            base.LoadAppearance();
 
             string fontName = "";
             double fontSize = 0;
@@ -485,17 +485,17 @@ namespace Mivoza.Pdf.Annotations
         }
 
         // Generates appearance content for Free Text Annotation.
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             // Returns without drawing anything when the rectangle is empty, so
             // the existing appearance stays as it is.
-            if(this.ListFunction.IsEmptyRectangle)
+            if(this.Rectangle.IsEmptyRectangle)
             {
                 return;
             }
 
 
-            PdfStandardRectangle currentWindowScreen   = this.ListFunction;
+            PdfStandardRectangle currentWindowScreen   = this.Rectangle;
 
             int                  rotationAngle   = this.Rotation;
 

@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Annotations
 				if (value == null)
 				{
 					ProcessActivity[PdfNames.InkList] = null;
-					InsertDomain();
+					BuildAppearance();
 					return;
 				}
 
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Annotations
                     ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
                 }
 
-                InsertDomain();
+                BuildAppearance();
 			}
 		}
 
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.Annotations
 					ProcessActivity[PdfNames.C] = null;
 				}
 
-                InsertDomain();
+                BuildAppearance();
             }
 		}
 
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Annotations
 				}
 
 				// Setting the current width again does nothing, which avoids rebuilding the
-				// appearance. A width of 0 is allowed, but it suppresses drawing in InsertDomain.
+				// appearance. A width of 0 is allowed, but it suppresses drawing in BuildAppearance.
 				if (value != InkWidth)
 				{
 					PdfCosDictionary bs = ProcessActivity[PdfNames.BS] as PdfCosDictionary;
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Annotations
 
 					bs[PdfNames.W] = new PdfCosNumber(value);
 
-                    InsertDomain();
+                    BuildAppearance();
                 }
 			}
 		}
@@ -292,7 +292,7 @@ namespace Mivoza.Pdf.Annotations
         /// Rebuilds the normal appearance from the current state and replaces any previous AP
         /// entry. Every setter calls this, so the appearance always follows the latest values.
         /// </summary>
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             #region appearance
             PdfCosStream appearanceStream = new PdfCosStream();
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Annotations
             appearanceStream.InternalStream = new PdfBlockStream();
             PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, stream);
 
-            PdfStandardRectangle rect = ListFunction;
+            PdfStandardRectangle rect = Rectangle;
             double appWidth = rect.Width;
             double appHeight = rect.Height;
             int rotation = Rotation;

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Annotations
             this.annotationType = PdfAnnotationType.Line;
 
             // The appearance is built at once so a new annotation has a visible N stream.
-            this.InsertDomain();
+            this.BuildAppearance();
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Annotations
                         this.ProcessActivity[PdfNames.IC] = null;
                     }
 
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Annotations
                     this.ProcessActivity[PdfNames.C] = null;
                 }
 
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Annotations
                         this.ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(x1, x2) - 5 * width, Math.Min(y1, y2) - 5 * width, Math.Max(x1, x2) + 5 * width, Math.Max(y1, y2) + 5 * width });
                     }
 
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Annotations
                     // The stored name is the enum member's name prefixed with a slash, which
                     // matches the names the getter recognizes.
                     symbolArray[0] = new PdfCosName("/" + value);
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -322,7 +322,7 @@ namespace Mivoza.Pdf.Annotations
                     }
 
                     symbolArray[1] = new PdfCosName("/" + value);
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -408,7 +408,7 @@ namespace Mivoza.Pdf.Annotations
                 // Rect is recomputed from the new start and the stored end, using the same
                 // five-width padding as the LineWidth setter.
                 this.ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(value.X, x2) - 5 * width, Math.Min(value.Y, y2) - 5 * width, Math.Max(value.X, x2) + 5 * width, Math.Max(value.Y, y2) + 5 * width });
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
@@ -472,14 +472,14 @@ namespace Mivoza.Pdf.Annotations
                 // Rect is recomputed from the new end and the stored start, using the same
                 // five-width padding as the LineWidth setter.
                 this.ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(value.X, x1) - 5 * width, Math.Min(value.Y, y1) - 5 * width, Math.Max(value.X, x1) + 5 * width, Math.Max(value.Y, y1) + 5 * width });
-                this.InsertDomain();
+                this.BuildAppearance();
             }
         }
 
         /// <summary>
         /// Inserts appearance definition in the file.
         /// </summary>
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             PdfCosStream appearanceStream = new PdfCosStream();
             appearanceStream[PdfNames.Type] = PdfNames.XObject;
@@ -519,7 +519,7 @@ namespace Mivoza.Pdf.Annotations
 			// everything drawn after it.
 			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, opacityCommand);
 
-			PdfStandardRectangle pageRectangle = this.ListFunction;
+			PdfStandardRectangle pageRectangle = this.Rectangle;
 			double calculatedWidth = pageRectangle.Width;
 			double calculatedHeight = pageRectangle.Height;
 
@@ -571,7 +571,7 @@ namespace Mivoza.Pdf.Annotations
 			PdfCosArray coordinates = this.ProcessActivity[PdfNames.L] as PdfCosArray;
             if (coordinates != null && coordinates.Length == 4)
             {
-				// Coordinates are shifted by the lower-left corner of ListFunction, so the drawing
+				// Coordinates are shifted by the lower-left corner of Rectangle, so the drawing
 				// is relative to the form's BBox origin of 0,0.
 				PdfPoint start = new PdfPoint(coordinates.GetElementAsNumber(0) - pageRectangle.LLX, coordinates.GetElementAsNumber(1) - pageRectangle.LLY); 
                 PdfPoint end = new PdfPoint(coordinates.GetElementAsNumber(2) - pageRectangle.LLX, coordinates.GetElementAsNumber(3) - pageRectangle.LLY);

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Annotations
 					}
 					this.ProcessActivity[PdfNames.CA] = new PdfCosNumber(value);
 					// Opacity is baked into the appearance stream, so it must be regenerated.
-					this.InsertDomain();
+					this.BuildAppearance();
 				}
 			}
 		}

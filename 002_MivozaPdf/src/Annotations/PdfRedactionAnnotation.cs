@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Annotations
 
 			annotationType = PdfAnnotationType.Redaction;
 
-			InsertDomain();
+			BuildAppearance();
 		}
 
 		internal PdfRedactionAnnotation(PdfCosDictionary p):
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Annotations
 						ProcessActivity[PdfNames.IC] = null;
 					}
 
-					InsertDomain();
+					BuildAppearance();
 				}
 			}
 		}
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Annotations
 					ProcessActivity[PdfNames.C] = null;
 				}
 
-				InsertDomain();
+				BuildAppearance();
 			}
 		}
 
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Annotations
 
 					borderStyle[PdfNames.W] = new PdfCosNumber(value);
 
-					InsertDomain();
+					BuildAppearance();
 				}
 			}
 		}
@@ -213,18 +213,18 @@ namespace Mivoza.Pdf.Annotations
 			}
 		}
 
-        internal override PdfStandardRectangle ListFunction
+        internal override PdfStandardRectangle Rectangle
         {
             get
             {
-                return base.ListFunction;
+                return base.Rectangle;
             }
             set
             {
                 // The appearance depends on the rectangle size, so it is rebuilt after every
                 // change.
-                base.ListFunction = value;
-                InsertDomain();
+                base.Rectangle = value;
+                BuildAppearance();
             }
         }
 
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.Annotations
 		/// Rebuilds the normal appearance from rectangle, rotation, opacity and border, and stores
 		/// it together with the rollover and down appearances built by FormatTextFile.
 		/// </summary>
-		internal override void InsertDomain()
+		internal override void BuildAppearance()
 		{
 			PdfCosStream appearanceStream = new PdfCosStream();
 			appearanceStream[PdfNames.Type] = PdfNames.XObject;
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Annotations
 
 			appearanceStream[PdfNames.Resources] = resourceContainer;
 
-			PdfStandardRectangle rect = ListFunction;
+			PdfStandardRectangle rect = Rectangle;
 			double width = rect.Width, height = rect.Height;
 
 			int rotation = this.Rotation;
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Annotations
 
 			appearanceStream[PdfNames.Resources] = resourceContainer;
 
-			PdfStandardRectangle rect = ListFunction;
+			PdfStandardRectangle rect = Rectangle;
 			double width = rect.Width, height = rect.Height;
 
 			int rotation = this.Rotation;

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 
 			// An appearance loaded with the dictionary is kept as is, and only its matrix is
-			// refreshed by InsertDomain.
+			// refreshed by BuildAppearance.
 			if (this.appearance != null)
 			{
 				this.isStandardAppearance = false;
@@ -240,12 +240,12 @@ namespace Mivoza.Pdf.Annotations
 					// Assigning a placeholder switches to a generated appearance, replacing any
 					// loaded one.
 					this.isStandardAppearance = true;
-					InsertDomain();
+					BuildAppearance();
 				}
 			}
 		}
 
-		internal override void InsertDomain()
+		internal override void BuildAppearance()
 		{
 			if (this.isStandardAppearance)
 			{
@@ -254,10 +254,10 @@ namespace Mivoza.Pdf.Annotations
 					double width = 0.0, height = 0.0;
 
 					// Size comes from the rectangle, then the visual rectangle, else 0 by 0.
-					if (this.ListFunction != null)
+					if (this.Rectangle != null)
 					{
-						width = this.ListFunction.Width;
-						height = this.ListFunction.Height;
+						width = this.Rectangle.Width;
+						height = this.Rectangle.Height;
 					}
 					else if (this.VisualRectangle != null)
 					{

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Annotations
 		/// Builds the /N appearance stream: the uppercased stamp text goes into its own form
 		/// XObject, which is then scaled into a rounded frame sized to the annotation rectangle.
 		/// </summary>
-		internal override void InsertDomain()
+		internal override void BuildAppearance()
 		{
 			// A null name falls back to a single space so the text form still gets a measurable
 			// size.
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Annotations
 			PdfTokenWriter.InsertMethod(form.InternalStream, opacityCommand);
 
 			// calculate attributes for box array
-			double[] bookmarkList = this.ListFunction.ConvertToDoubleArray();
+			double[] bookmarkList = this.Rectangle.ConvertToDoubleArray();
 			// The box always starts at the origin and uses absolute sizes, so a rectangle stored
 			// with reversed corners still gives a positive width and height.
 			double[] boxArray = new double[] { 0, 0, System.Math.Abs(bookmarkList[2] - bookmarkList[0]), System.Math.Abs(bookmarkList[3] - bookmarkList[1]) };
@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.Annotations
 					if (PdfRubberStampAnnotationName.RebuildQueue(value))
 					{
 						this.ProcessActivity[PdfNames.Name] = PdfNames.GetMatchingName("/" + value);
-						this.InsertDomain();
+						this.BuildAppearance();
 					}
 					else
 					{
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Annotations
 					base.Opacity = value;
 					if (PdfRubberStampAnnotationName.RebuildQueue(this.StampName))
 					{
-						this.InsertDomain();
+						this.BuildAppearance();
 					}
 				}
 			}
@@ -268,22 +268,22 @@ namespace Mivoza.Pdf.Annotations
 				}
 				// The appearance is always rebuilt here, including for custom stamp names, unlike
 				// in the StampName and Opacity setters.
-				this.InsertDomain();
+				this.BuildAppearance();
 			}
 		}
 
-		internal override PdfStandardRectangle ListFunction
+		internal override PdfStandardRectangle Rectangle
 		{
 			get
 			{
-				return base.ListFunction;
+				return base.Rectangle;
 			}
 			set
 			{
-				// The rectangle must be stored before rebuilding, because InsertDomain reads the
+				// The rectangle must be stored before rebuilding, because BuildAppearance reads the
 				// box size from it.
-				base.ListFunction = value;
-				this.InsertDomain();
+				base.Rectangle = value;
+				this.BuildAppearance();
 			}
 		}
 	}

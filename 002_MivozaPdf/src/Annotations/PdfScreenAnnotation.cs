@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Annotations
                 }
             }
 
-            // A loaded annotation that already has an appearance is kept as is; InsertDomain then
+            // A loaded annotation that already has an appearance is kept as is; BuildAppearance then
             // updates only its matrix.
             if (this.appearance != null)
             {
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Annotations
                     // Any placeholder change switches to the generated appearance, replacing an
                     // appearance that was loaded.
                     this.isStandardAppearance = true;
-                    this.InsertDomain();
+                    this.BuildAppearance();
                 }
             }
         }
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.Annotations
             }
         }
 
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             if (this.isStandardAppearance)
             {
@@ -237,10 +237,10 @@ namespace Mivoza.Pdf.Annotations
 
                     // The annotation rectangle is preferred, then VisualRectangle; if neither
                     // exists, the appearance has size 0x0.
-                    if (this.ListFunction != null)
+                    if (this.Rectangle != null)
                     {
-                        width = this.ListFunction.Width;
-                        height = this.ListFunction.Height;
+                        width = this.Rectangle.Width;
+                        height = this.Rectangle.Height;
                     }
                     else if (this.VisualRectangle != null)
                     {

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Annotations
             ProcessActivity[PdfNames.Sound] = activeWindow;
             activeWindow[PdfNames.Type] = PdfNames.Sound;
 
-            // annotationType must be set before InsertDomain so the appearance is built for a
+            // annotationType must be set before BuildAppearance so the appearance is built for a
             // sound annotation.
             annotationType = PdfAnnotationType.Sound;
 
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Annotations
 
             // Builds the initial appearance from the defaults set above, so all entries and flags
             // must be in place first.
-            InsertDomain();
+            BuildAppearance();
         }
 
         internal PdfSoundAnnotation(PdfCosDictionary dict)
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         ProcessActivity[PdfNames.Name] = new PdfCosName("/" + value);
 
-                        InsertDomain();
+                        BuildAppearance();
                     }
                     else
                     {
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Annotations
                     ProcessActivity[PdfNames.C] = null;
                 }
 
-                InsertDomain();
+                BuildAppearance();
             }
         }
 
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.Annotations
 
                 ProcessActivity["/XFPDF:OC"] = new PdfCosArray(colorArray);
 
-                InsertDomain();
+                BuildAppearance();
             }
         }
 

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Annotations
         {
             ProcessActivity[PdfNames.Subtype] = PdfNames.Square;
 
-            // A 1x1 default Rect; the appearance is rebuilt whenever ListFunction changes.
+            // A 1x1 default Rect; the appearance is rebuilt whenever Rectangle changes.
             ProcessActivity[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
 
             // The default border colour is red, with RGB components in the 0..1 range.
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Annotations
 
             annotationType = PdfAnnotationType.Square;
 
-            InsertDomain();
+            BuildAppearance();
         }
 
         internal PdfSquareAnnotation(PdfCosDictionary dict)
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Annotations
                         ProcessActivity[PdfNames.IC] = null;
                     }
 
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Annotations
                     ProcessActivity[PdfNames.C] = null;
                 }
 
-                InsertDomain();
+                BuildAppearance();
             }
         }
 
@@ -208,28 +208,28 @@ namespace Mivoza.Pdf.Annotations
 
                     bs[PdfNames.W] = new PdfCosNumber(value);
 
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
 
-        internal override PdfStandardRectangle ListFunction
+        internal override PdfStandardRectangle Rectangle
         {
             get
             {
-                return base.ListFunction;
+                return base.Rectangle;
             }
 
             set
             {
                 // The appearance depends on the rectangle size, so it is rebuilt on every change.
-                base.ListFunction = value;
+                base.Rectangle = value;
 
-                InsertDomain();
+                BuildAppearance();
             }
         }
 
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             PdfCosStream styleObject = new PdfCosStream();
             styleObject[PdfNames.Type] = PdfNames.XObject;
@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.Annotations
 
             styleObject[PdfNames.Resources] = resDict; // set resource dictionary.
 
-            PdfStandardRectangle parsedRectangle = ListFunction;
+            PdfStandardRectangle parsedRectangle = Rectangle;
 
             double cropBoxWidth = parsedRectangle.Width;
             double cropBoxHeight = parsedRectangle.Height;

@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Forms
 				}
 				
 				// Appearances are rebuilt so the drawn mark follows the new style.
-				InsertDomain();
+				BuildAppearance();
 				
 			}
 		}		
@@ -661,7 +661,7 @@ namespace Mivoza.Pdf.Forms
 		/// Loads cached appearances from /AP. Any non-/Off key counts as the checked state; when
 		/// there are several, the last one read wins.
 		/// </summary>
-		internal override void OrderPartition()
+		internal override void LoadAppearance()
 		{
 			
 			PdfCosDictionary appearanceDictionary = base.ProcessActivity[PdfNames.AP] as PdfCosDictionary;
@@ -804,15 +804,15 @@ namespace Mivoza.Pdf.Forms
 		}
 		
 		
-		internal override void InsertDomain()
+		internal override void BuildAppearance()
 		{
 			
 			// When the rectangle is empty, no appearances are generated.
-			if ( base.ListFunction.IsEmptyRectangle )
+			if ( base.Rectangle.IsEmptyRectangle )
 				return;
 			
 			
-			PdfStandardRectangle rectangle = base.ListFunction;
+			PdfStandardRectangle rectangle = base.Rectangle;
 			
 			int rotation = Rotation;
 			

@@ -44,14 +44,14 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Creates the normal appearance of the widget.
         /// </summary>
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
-            if (ListFunction.IsEmptyRectangle)
+            if (Rectangle.IsEmptyRectangle)
             {
                 return;
             }
 
-            PdfStandardRectangle rect = ListFunction;
+            PdfStandardRectangle rect = Rectangle;
 
             int rotation = Rotation;
 

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Forms
 			: base(config)
 		{
 			annotationType = PdfAnnotationType.Widget;
-			AttachForm();
+			LoadActions();
 		}
 
 		/// <summary>
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Forms
 			set
 			{
 				focusAction = value;
-				ExitAddin("/Fo", focusAction);
+				SetAdditionalAction("/Fo", focusAction);
 			}
 		}
 
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Forms
 			set
 			{
 				blurAction = value;
-				ExitAddin("/Bl", blurAction);
+				SetAdditionalAction("/Bl", blurAction);
 			}
 		}
 
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Forms
 						}
 					}
 				}
-				InsertDomain();
+				BuildAppearance();
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Forms
 				{
 					throw new ArgumentOutOfRangeException("BorderWidth");
 				}
-				// Unchanged widths return early, so no /BS entry is created and InsertDomain is not
+				// Unchanged widths return early, so no /BS entry is created and BuildAppearance is not
 				// called.
 				if (value != BorderWidth)
 				{
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Forms
 						bs[PdfNames.S] = PdfNames.S;
 					}
 					bs[PdfNames.W] = new PdfCosNumber(value);
-					InsertDomain();
+					BuildAppearance();
 				}
 			}
 		}
@@ -268,7 +268,7 @@ namespace Mivoza.Pdf.Forms
 						}
 					}
 				}
-				InsertDomain();
+				BuildAppearance();
 			}
 		}
 
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.Forms
 				// Rewrites the whole default appearance string from the current font and the new
 				// colour, so a null value removes the colour operator but keeps the font.
 				BuildAdvance(font, value);
-				InsertDomain();
+				BuildAppearance();
 			}
 		}
 
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.Forms
 								ProcessActivity[PdfNames.MK] = mk;
 							}
 							mk[PdfNames.R] = new PdfCosNumber(value);
-							InsertDomain();
+							BuildAppearance();
 						}
 						break;
 					default:
@@ -440,7 +440,7 @@ namespace Mivoza.Pdf.Forms
 				// Reads the colour back from the existing /DA before it is overwritten, so the
 				// font change keeps the current text colour.
 				BuildAdvance(font, TextColor);
-				InsertDomain();
+				BuildAppearance();
 			}
 		}
 
@@ -624,9 +624,9 @@ namespace Mivoza.Pdf.Forms
 			this.page = null;
 		}
 
-		internal override void OrderPartition()
+		internal override void LoadAppearance()
 		{
-			base.OrderPartition();
+			base.LoadAppearance();
 			string fontName = "";
 			double fontSize = 0;
 			string da = PdfFieldUtility.RebuildBookmark(ProcessActivity);
@@ -662,9 +662,9 @@ namespace Mivoza.Pdf.Forms
 			}
 		}
 
-		internal override void AttachForm()
+		internal override void LoadActions()
 		{
-			base.AttachForm();
+			base.LoadActions();
 			PdfCosDictionary aa = ProcessActivity[PdfNames.AA] as PdfCosDictionary;
 			if (aa != null)
 			{

@@ -35,12 +35,12 @@ namespace Mivoza.Pdf.Forms
 
         #region Internal Methods
 
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             // Nothing is drawn when InsertMethod is set on the rectangle.
-            if (ListFunction.IsEmptyRectangle) return;
+            if (Rectangle.IsEmptyRectangle) return;
 
-            var rect = ListFunction;
+            var rect = Rectangle;
 
             var rotation = Rotation;
 

@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Forms
                     // Every widget is redrawn so that all of them show the same selected text.
                     for (var i = 0; i < Widgets.Count; i++)
                     {
-                        Widgets[i].InsertDomain();
+                        Widgets[i].BuildAppearance();
                     }
                 }
             }

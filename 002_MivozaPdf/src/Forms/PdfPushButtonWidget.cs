@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Forms
                     }
                 }
 
-                InsertDomain();
+                BuildAppearance();
             }
         }
 
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Forms
                         }
                     }
 
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Forms
                 if (_iconSize != value)
                 {
                     _iconSize = value;
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Forms
 
                     characteristicDictionary[PdfNames.TP] = new PdfCosNumber((int)value);
 
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     this.ProcessActivity[PdfNames.Q] = new PdfCosNumber((int)value);
 
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
@@ -368,9 +368,9 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Load annotation appearance.
         /// </summary>
-        internal override void OrderPartition()
+        internal override void LoadAppearance()
         {
-            base.OrderPartition();
+            base.LoadAppearance();
 
             var apDictionary = this.ProcessActivity[PdfNames.AP] as PdfCosDictionary;
 
@@ -413,11 +413,11 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
-            if (this.ListFunction.IsEmptyRectangle == false)
+            if (this.Rectangle.IsEmptyRectangle == false)
             {
-                var refSize = this.ListFunction;
+                var refSize = this.Rectangle;
                 
                 double width, height;
 

@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Forms
                 return;
             }
 
-            widget.InsertDomain();
+            widget.BuildAppearance();
         }
     }
 }

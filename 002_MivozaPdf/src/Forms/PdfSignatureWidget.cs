@@ -29,12 +29,12 @@ namespace Mivoza.Pdf.Forms
         /// and date are drawn as stacked lines of 10-point Helvetica, and the whole block is scaled
         /// into the widget rectangle.
         /// </summary>
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             if (SignatureField.Signature == null)
                 return;
 
-            var rect = ListFunction;
+            var rect = Rectangle;
             var rotation = Rotation;
             var rectWidth = rect.Width;
             var rectHeight = rect.Height;

@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Forms
                     FieldDictionary[PdfNames.V] = null;
 
                 for (int i = 0; i < Widgets.Count; i++)
-                    Widgets[i].InsertDomain();
+                    Widgets[i].BuildAppearance();
             }
         }
 

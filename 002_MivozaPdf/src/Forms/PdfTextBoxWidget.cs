@@ -61,21 +61,21 @@ namespace Mivoza.Pdf.Forms
                 if (value != this.Align)
                 {
                     CosDictionary[PdfNames.Q] = new PdfCosNumber((int)value);
-                    InsertDomain();
+                    BuildAppearance();
                 }
             }
         }
 
-        internal override void InsertDomain()
+        internal override void BuildAppearance()
         {
             // When the appearance rectangle is empty, the existing appearance is kept
             // and nothing is regenerated.
-            if (ListFunction.IsEmptyRectangle)
+            if (Rectangle.IsEmptyRectangle)
             {
                 return;
             }
 
-            PdfStandardRectangle rect = ListFunction;
+            PdfStandardRectangle rect = Rectangle;
 
             int rotation = Rotation;
 

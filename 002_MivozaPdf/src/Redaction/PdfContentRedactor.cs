@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Redaction
                 {
                     // A null colour means no fill rectangle is painted; the annotation's own
                     // appearance is drawn afterwards instead.
-                    list1.Add(redactionAnnotation.ListFunction);
+                    list1.Add(redactionAnnotation.Rectangle);
                     list2.Add(null);
                     list3.Add(PdfContentRedactType.Text | PdfContentRedactType.Image);
                     redactionAnnotations.Add(redactionAnnotation);
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Redaction
                 throw new ArgumentException("The redaction annotation does not belong to current page.");
             }
             List<PdfStandardRectangle> list1 = new List<PdfStandardRectangle>();
-            list1.Add(redactionAnnotation.ListFunction);
+            list1.Add(redactionAnnotation.Rectangle);
             List<PdfColor> list2 = new List<PdfColor>();
             list2.Add(null);
             List<PdfContentRedactType> list3 = new List<PdfContentRedactType>();
