@@ -315,9 +315,9 @@ namespace Mivoza.Pdf
                                 // Coordinates are copied into a new array so the direct
                                 // destination does not share the page-number destination's array.
                                 PdfCosArray coords = new PdfCosArray();
-                                for (int k = 0; k < pnd.CopyMemory.Length; k++)
+                                for (int k = 0; k < pnd.CosArray.Length; k++)
                                 {
-                                    coords.Add(pnd.CopyMemory[k]);
+                                    coords.Add(pnd.CosArray[k]);
                                 }
 
                                 PdfPageDirectDestination directDestination = null;
@@ -351,9 +351,9 @@ namespace Mivoza.Pdf
                                     PdfPageNumberDestination pnd = action.Destination as PdfPageNumberDestination;
 
                                     PdfCosArray coords = new PdfCosArray();
-                                    for (int k = 0; k < pnd.CopyMemory.Length; k++)
+                                    for (int k = 0; k < pnd.CosArray.Length; k++)
                                     {
-                                        coords.Add(pnd.CopyMemory[k]);
+                                        coords.Add(pnd.CosArray[k]);
                                     }
 
                                     PdfPageDirectDestination directDestination = null;
@@ -391,9 +391,9 @@ namespace Mivoza.Pdf
                         PdfPageNumberDestination pnd = outlines[i].Destination as PdfPageNumberDestination;
 
                         PdfCosArray coords = new PdfCosArray();
-                        for (int j = 0; j < pnd.CopyMemory.Length; j++)
+                        for (int j = 0; j < pnd.CosArray.Length; j++)
                         {
-                            coords.Add(pnd.CopyMemory[j]);
+                            coords.Add(pnd.CosArray[j]);
                         }
 
                         PdfPageDirectDestination directDestination = new PdfPageDirectDestination(coords);
@@ -421,9 +421,9 @@ namespace Mivoza.Pdf
                             PdfPageNumberDestination pnd = action.Destination as PdfPageNumberDestination;
 
                             PdfCosArray coords = new PdfCosArray();
-                            for (int j = 0; j < pnd.CopyMemory.Length; j++)
+                            for (int j = 0; j < pnd.CosArray.Length; j++)
                             {
-                                coords.Add(pnd.CopyMemory[j]);
+                                coords.Add(pnd.CosArray[j]);
                             }
 
                             PdfPageDirectDestination directDestination = new PdfPageDirectDestination(coords);
@@ -1566,10 +1566,10 @@ namespace Mivoza.Pdf
                     {
                         PdfGoToAction action = link.Action as PdfGoToAction;
                         // Named destinations carry no page dictionary at index 0, so they are
-                        // excluded before CopyMemory[0] is read.
+                        // excluded before CosArray[0] is read.
                         if (action != null && action.Destination != null && action.Destination.Type != PdfDestinationType.NamedDestination)
                         {
-                            PdfCosDictionary cosPage = action.Destination.CopyMemory[0] as PdfCosDictionary;
+                            PdfCosDictionary cosPage = action.Destination.CosArray[0] as PdfCosDictionary;
                             if (cosPage != null)
                             {
                                 int index = this.pages.RebuildBookmark(cosPage);
@@ -1586,7 +1586,7 @@ namespace Mivoza.Pdf
                             PdfPageDirectDestination destination = link.Destination as PdfPageDirectDestination;
                             if (destination != null)
                             {
-                                PdfCosDictionary cosPage = destination.CopyMemory[0] as PdfCosDictionary;
+                                PdfCosDictionary cosPage = destination.CosArray[0] as PdfCosDictionary;
                                 if (cosPage != null)
                                 {
                                     int index = this.pages.RebuildBookmark(cosPage);
@@ -1656,7 +1656,7 @@ namespace Mivoza.Pdf
                 PdfPageDirectDestination destination = item.Destination as PdfPageDirectDestination;
                 if (destination != null)
                 {
-                    PdfCosDictionary page = destination.CopyMemory[0] as PdfCosDictionary;
+                    PdfCosDictionary page = destination.CosArray[0] as PdfCosDictionary;
                     if (page != null)
                     {
                         // destination is refering to page
@@ -1682,7 +1682,7 @@ namespace Mivoza.Pdf
                         destination = ad.Destination as PdfPageDirectDestination;
                         if (destination != null)
                         {
-                            PdfCosDictionary page = destination.CopyMemory[0] as PdfCosDictionary;
+                            PdfCosDictionary page = destination.CosArray[0] as PdfCosDictionary;
                             if (page != null)
                             {
                                 // destination is refering to page
@@ -1797,7 +1797,7 @@ namespace Mivoza.Pdf
                 PdfPageDirectDestination pageDirectDestination = this.namedDestinations[i].Destination as PdfPageDirectDestination;
                 if (pageDirectDestination != null)
                 {
-                    PdfCosDictionaryContainer cosPage = pageDirectDestination.CopyMemory[0] as PdfCosDictionaryContainer;
+                    PdfCosDictionaryContainer cosPage = pageDirectDestination.CosArray[0] as PdfCosDictionaryContainer;
                     if (cosPage != null)
                     {
                         // The page is found by object number through the loaded file. With pages

@@ -303,7 +303,7 @@ namespace Mivoza.Pdf
 						}
 						else
 						{
-							m_dictionary[PdfNames.Dest] = m_destination.CopyMemory;
+							m_dictionary[PdfNames.Dest] = m_destination.CosArray;
 						}
 						m_dictionary[PdfNames.A] = null;
 						m_action = null;

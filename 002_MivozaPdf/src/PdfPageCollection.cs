@@ -102,7 +102,7 @@ namespace Mivoza.Pdf
                 // handle the form fields
                 for (int i = 0; i < newItem.Fields.Count; i++)
                 {
-                    // The lookup runs before CopyMemory, so existingField is the field that was in
+                    // The lookup runs before CosArray, so existingField is the field that was in
                     // the form before this page was added. When it is non-null, the page field
                     // gets reconciled with it.
                     PdfField existingField = document.Form.Fields[newItem.Fields[i].Name];

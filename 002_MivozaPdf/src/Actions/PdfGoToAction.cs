@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Actions
                         }
                         else
                         {
-                            this.CosAction[PdfNames.D] = m_destination.CopyMemory;
+                            this.CosAction[PdfNames.D] = m_destination.CosArray;
                         }
                     }
                     else

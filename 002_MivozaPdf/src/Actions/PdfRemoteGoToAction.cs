@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Actions
                     m_destination = value;
                     if (m_destination != null)
                     {
-                        this.CosAction[PdfNames.D] = m_destination.CopyMemory;
+                        this.CosAction[PdfNames.D] = m_destination.CosArray;
                     }
                     else
                     {

@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Annotations
 				if (destination != null)
 				{
 					PdfNamedDestination namedDestination = destination as PdfNamedDestination;
-					this.ProcessActivity[PdfNames.Dest] = namedDestination != null ? (PdfCosObject)namedDestination.ListDirectory : destination.CopyMemory;
+					this.ProcessActivity[PdfNames.Dest] = namedDestination != null ? (PdfCosObject)namedDestination.ListDirectory : destination.CosArray;
 					action = null;
 					this.ProcessActivity[PdfNames.A] = null;
 				}

@@ -380,7 +380,7 @@ namespace Mivoza.Pdf.Core
 					PdfPageDirectDestination directDestination = link.Destination as PdfPageDirectDestination;
 					if (directDestination != null)
 					{
-						PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
+						PdfCosIndirectReference pageReference = directDestination.CosArray[0] as PdfCosIndirectReference;
 						if (pageReference != null)
 						{
 							// A negative index means the referenced page is not in this document,
@@ -388,8 +388,8 @@ namespace Mivoza.Pdf.Core
 							int pageIndex = parser.GetPageIndex(pageReference.ObjectNumber);
 							if (pageIndex >= 0)
 							{
-								directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
-								PdfPageNumberDestination destination = new PdfPageNumberDestination(directDestination.CopyMemory);
+								directDestination.CosArray[0] = new PdfCosNumber(pageIndex);
+								PdfPageNumberDestination destination = new PdfPageNumberDestination(directDestination.CosArray);
 								link.Destination = destination;
 								directDestination = null;
 							}
@@ -403,14 +403,14 @@ namespace Mivoza.Pdf.Core
 							directDestination = (goToAction.Destination as PdfPageDirectDestination);
 							if (directDestination != null)
 							{
-								PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
+								PdfCosIndirectReference actionPageReference = directDestination.CosArray[0] as PdfCosIndirectReference;
 								if (actionPageReference != null)
 								{
 									int actionPageIndex = parser.GetPageIndex(actionPageReference.ObjectNumber);
 									if (actionPageIndex >= 0)
 									{
-										directDestination.CopyMemory[0] = new PdfCosNumber(actionPageIndex);
-										PdfPageNumberDestination actionDestination = new PdfPageNumberDestination(directDestination.CopyMemory);
+										directDestination.CosArray[0] = new PdfCosNumber(actionPageIndex);
+										PdfPageNumberDestination actionDestination = new PdfPageNumberDestination(directDestination.CosArray);
 										goToAction.Destination = actionDestination;
 										directDestination = null;
 									}
@@ -442,14 +442,14 @@ namespace Mivoza.Pdf.Core
 				PdfPageDirectDestination directDestination = namedDestinations[i].Destination as PdfPageDirectDestination;
 				if (directDestination != null)
 				{
-					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
+					PdfCosIndirectReference pageReference = directDestination.CosArray[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
 						int pageIndex = parser.GetPageIndex(pageReference.ObjectNumber);
 						if (pageIndex >= 0)
 						{
-							directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
-							PdfPageNumberDestination destination = new PdfPageNumberDestination(directDestination.CopyMemory);
+							directDestination.CosArray[0] = new PdfCosNumber(pageIndex);
+							PdfPageNumberDestination destination = new PdfPageNumberDestination(directDestination.CosArray);
 							namedDestinations[i].Destination = destination;
 							directDestination = null;
 						}
@@ -494,14 +494,14 @@ namespace Mivoza.Pdf.Core
 				PdfPageDirectDestination directDestination = outlineItem.Destination as PdfPageDirectDestination;
 				if (directDestination != null)
 				{
-					PdfCosIndirectReference pageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
+					PdfCosIndirectReference pageReference = directDestination.CosArray[0] as PdfCosIndirectReference;
 					if (pageReference != null)
 					{
 						int pageIndex = parser.GetPageIndex(pageReference.ObjectNumber);
 						if (pageIndex >= 0)
 						{
-							directDestination.CopyMemory[0] = new PdfCosNumber(pageIndex);
-							PdfPageNumberDestination destination = new PdfPageNumberDestination(directDestination.CopyMemory);
+							directDestination.CosArray[0] = new PdfCosNumber(pageIndex);
+							PdfPageNumberDestination destination = new PdfPageNumberDestination(directDestination.CosArray);
 							outlineItem.Destination = destination;
 							directDestination = null;
 						}
@@ -515,14 +515,14 @@ namespace Mivoza.Pdf.Core
 						directDestination = (goToAction.Destination as PdfPageDirectDestination);
 						if (directDestination != null)
 						{
-							PdfCosIndirectReference actionPageReference = directDestination.CopyMemory[0] as PdfCosIndirectReference;
+							PdfCosIndirectReference actionPageReference = directDestination.CosArray[0] as PdfCosIndirectReference;
 							if (actionPageReference != null)
 							{
 								int actionPageIndex = parser.GetPageIndex(actionPageReference.ObjectNumber);
 								if (actionPageIndex >= 0)
 								{
-									directDestination.CopyMemory[0] = new PdfCosNumber(actionPageIndex);
-									PdfPageNumberDestination actionDestination = new PdfPageNumberDestination(directDestination.CopyMemory);
+									directDestination.CosArray[0] = new PdfCosNumber(actionPageIndex);
+									PdfPageNumberDestination actionDestination = new PdfPageNumberDestination(directDestination.CosArray);
 									goToAction.Destination = actionDestination;
 									directDestination = null;
 								}

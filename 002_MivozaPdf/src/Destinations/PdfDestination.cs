@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Destinations
 			cosObject.Add(new PdfCosNumber(1d));
 		}
 
-		internal PdfCosArray CopyMemory
+		internal PdfCosArray CosArray
 		{
 			get
 			{

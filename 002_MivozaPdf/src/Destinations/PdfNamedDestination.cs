@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Destinations
 		/// </summary>
 		public PdfNamedDestination()
 		{
-			base.CopyMemory = null;
+			base.CosArray = null;
 			cosName = new PdfCosString(Guid.NewGuid().ToString("N"));
 			cosDictionary = new PdfCosDictionaryContainer();
 			base.type = PdfDestinationType.NamedDestination;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Destinations
 				throw new ArgumentNullException("name");
 			}
 
-			base.CopyMemory = null;
+			base.CosArray = null;
 			cosName = new PdfCosString(name);
 			cosDictionary = new PdfCosDictionaryContainer();
 			base.type = PdfDestinationType.NamedDestination;
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Destinations
 
 		internal PdfNamedDestination(PdfCosDictionary cosObject)
 		{
-			base.CopyMemory = null;
+			base.CosArray = null;
 			cosDictionary = cosObject;
 			PdfCosArray destinationArray = cosObject[PdfNames.D] as PdfCosArray;
 			if (destinationArray != null)
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Destinations
 				}
 
 				this.destination = value;
-				this.cosDictionary[PdfNames.D] = this.destination.CopyMemory;
+				this.cosDictionary[PdfNames.D] = this.destination.CosArray;
 			}
 		}
 	}

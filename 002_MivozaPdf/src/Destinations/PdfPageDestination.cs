@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Destinations
             {
                 PdfDestinationZoomMode zoom = PdfDestinationZoomMode.XYZ;
 
-                PdfCosName name = this.CopyMemory[1] as PdfCosName;
+                PdfCosName name = this.CosArray[1] as PdfCosName;
 
                 if (name != null)
                 {
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Destinations
                 // adjusted on a real change.
                 if (value != this.ZoomMode)
                 {
-                    PdfCosName zoom = this.CopyMemory[1] as PdfCosName;
+                    PdfCosName zoom = this.CosArray[1] as PdfCosName;
                     // The enum member name becomes the PDF name, so FitBH is written as "/FitBH";
                     // renaming an enum member changes the written name.
                     zoom.Value = "/" + value.ToString();
@@ -129,14 +129,14 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.XYZ:
-                        top = this.CopyMemory.GetElementAsNumber(3);
+                        top = this.CosArray.GetElementAsNumber(3);
                         break;
                     case PdfDestinationZoomMode.FitH:
                     case PdfDestinationZoomMode.FitBH:
-                        top = this.CopyMemory.GetElementAsNumber(2);
+                        top = this.CosArray.GetElementAsNumber(2);
                         break;
                     case PdfDestinationZoomMode.FitR:
-                        top = this.CopyMemory.GetElementAsNumber(5);
+                        top = this.CosArray.GetElementAsNumber(5);
                         break;
                 }
 
@@ -148,14 +148,14 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.XYZ:
-                        this.CopyMemory[3] = new PdfCosNumber(value);
+                        this.CosArray[3] = new PdfCosNumber(value);
                         break;
                     case PdfDestinationZoomMode.FitH:
                     case PdfDestinationZoomMode.FitBH:
-                        this.CopyMemory[2] = new PdfCosNumber(value);
+                        this.CosArray[2] = new PdfCosNumber(value);
                         break;
                     case PdfDestinationZoomMode.FitR:
-                        this.CopyMemory[5] = new PdfCosNumber(value);
+                        this.CosArray[5] = new PdfCosNumber(value);
                         break;
                 }
             }
@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.Destinations
                     case PdfDestinationZoomMode.FitV:
                     case PdfDestinationZoomMode.FitR:
                     case PdfDestinationZoomMode.FitBV:
-                        left = this.CopyMemory.GetElementAsNumber(2);
+                        left = this.CosArray.GetElementAsNumber(2);
                         break;
                 }
 
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Destinations
                     case PdfDestinationZoomMode.FitV:
                     case PdfDestinationZoomMode.FitR:
                     case PdfDestinationZoomMode.FitBV:
-                        this.CopyMemory[2] = new PdfCosNumber(value);
+                        this.CosArray[2] = new PdfCosNumber(value);
                         break;
                 }
             }
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.FitR:
-                        bottom = this.CopyMemory.GetElementAsNumber(3);
+                        bottom = this.CosArray.GetElementAsNumber(3);
                         break;
                 }
 
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.FitR:
-                        this.CopyMemory[3] = new PdfCosNumber(value);
+                        this.CosArray[3] = new PdfCosNumber(value);
                         break;
                 }
             }
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.FitR:
-                        right = this.CopyMemory.GetElementAsNumber(4);
+                        right = this.CosArray.GetElementAsNumber(4);
                         break;
                 }
 
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.FitR:
-                        this.CopyMemory[4] = new PdfCosNumber(value);
+                        this.CosArray[4] = new PdfCosNumber(value);
                         break;
                 }
             }
@@ -276,7 +276,7 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.XYZ:
-                        zoom = this.CopyMemory.GetElementAsNumber(4);
+                        zoom = this.CosArray.GetElementAsNumber(4);
                         break;
                 }
 
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Destinations
                 switch (ZoomMode)
                 {
                     case PdfDestinationZoomMode.XYZ:
-                        this.CopyMemory[4] = new PdfCosNumber(value / 100);
+                        this.CosArray[4] = new PdfCosNumber(value / 100);
                         break;
                 }
             }
@@ -327,16 +327,16 @@ namespace Mivoza.Pdf.Destinations
             {
                 case PdfDestinationZoomMode.XYZ:
 
-                    while (CopyMemory.Length > 5) CopyMemory.RemoveAt(CopyMemory.Length - 1);
+                    while (CosArray.Length > 5) CosArray.RemoveAt(CosArray.Length - 1);
 
-                    while (CopyMemory.Length < 5) CopyMemory.Add(new PdfCosNumber(0));
+                    while (CosArray.Length < 5) CosArray.Add(new PdfCosNumber(0));
 
                     break;
 
                 case PdfDestinationZoomMode.Fit:
                 case PdfDestinationZoomMode.FitB:
 
-                    while (CopyMemory.Length > 2) CopyMemory.RemoveAt(CopyMemory.Length - 1);
+                    while (CosArray.Length > 2) CosArray.RemoveAt(CosArray.Length - 1);
 
                     break;
 
@@ -345,15 +345,15 @@ namespace Mivoza.Pdf.Destinations
                 case PdfDestinationZoomMode.FitBH:
                 case PdfDestinationZoomMode.FitBV:
 
-                    while (CopyMemory.Length > 3) CopyMemory.RemoveAt(CopyMemory.Length - 1);
+                    while (CosArray.Length > 3) CosArray.RemoveAt(CosArray.Length - 1);
 
-                    while (CopyMemory.Length < 3) CopyMemory.Add(new PdfCosNumber(0));
+                    while (CosArray.Length < 3) CosArray.Add(new PdfCosNumber(0));
 
                     break;
 
                 case PdfDestinationZoomMode.FitR:
 
-                    while (CopyMemory.Length < 6) CopyMemory.Add(new PdfCosNumber(0));
+                    while (CosArray.Length < 6) CosArray.Add(new PdfCosNumber(0));
 
                     break;
             }

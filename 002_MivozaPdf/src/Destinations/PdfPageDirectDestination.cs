@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Destinations
         {
             // The given array is used as it is, not copied, so edits write straight into the
             // document's destination.
-            this.CopyMemory = cosDestination;
+            this.CosArray = cosDestination;
             this.type = PdfDestinationType.PageDestination;
         }
 
@@ -83,11 +83,11 @@ namespace Mivoza.Pdf.Destinations
                     {
                         // Index 0 holds the page reference, or a null object once the page is
                         // cleared.
-                        this.CopyMemory[0] = new PdfCosNull();
+                        this.CosArray[0] = new PdfCosNull();
                     }
                     else
                     {
-                        this.CopyMemory[0] = this.destinationPage.ContentStreamContainer;
+                        this.CosArray[0] = this.destinationPage.ContentStreamContainer;
                     }
                 }
             }

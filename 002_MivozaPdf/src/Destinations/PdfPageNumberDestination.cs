@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Destinations
         internal PdfPageNumberDestination(PdfCosArray cosDestination)
             : base()
         {
-            this.CopyMemory = cosDestination;
+            this.CosArray = cosDestination;
             this.type = PdfDestinationType.PageNumberDestination;
         }
 
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Destinations
             get
             {
                 // Throws when index 0 is not a number, since the cast gives null.
-                PdfCosNumber number = this.CopyMemory[0] as PdfCosNumber;
+                PdfCosNumber number = this.CosArray[0] as PdfCosNumber;
 
                 return (int)number.Value;
             }
@@ -74,13 +74,13 @@ namespace Mivoza.Pdf.Destinations
                     throw new ArgumentOutOfRangeException("PageNumber", "PageNumber cannot be less than 0.");
                 }
 
-                PdfCosNumber number = this.CopyMemory[0] as PdfCosNumber;
+                PdfCosNumber number = this.CosArray[0] as PdfCosNumber;
 
                 // A non-number at index 0 is replaced with a new number object.
                 if (number == null)
                 {
                     number = new PdfCosNumber();
-                    this.CopyMemory[0] = number;
+                    this.CosArray[0] = number;
                 }
 
                 number.Value = value;

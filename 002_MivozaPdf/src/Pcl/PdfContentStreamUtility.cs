@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as CopyMemory, but keeps the side with Y >= y, which removes what lies
+                // Same as CosArray, but keeps the side with Y >= y, which removes what lies
                 // below the rectangle.
                 if (start.Y >= y)
                 {
