@@ -337,7 +337,7 @@ namespace Mivoza.Pdf
 
 			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in shadings.Items )
 			{
-				if( item.Value == shading.CopyMemory )
+				if( item.Value == shading.ShadingDictionary )
 				{
 					resourceName = item.Key.Value;
 					break;
@@ -355,7 +355,7 @@ namespace Mivoza.Pdf
 					resourceName = string.Format( "/SH{0}", index );
 				}
 
-				shadings[ resourceName ] = shading.CopyMemory;
+				shadings[ resourceName ] = shading.ShadingDictionary;
 			}
 
 			return resourceName;

@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Only the COS shading object is stored, so changes to it after this point
                     // show in the pattern.
-                    _cosShadingPatternDictionary[PdfNames.Shading] = _shading.CopyMemory;
+                    _cosShadingPatternDictionary[PdfNames.Shading] = _shading.ShadingDictionary;
                     return;
                 }
                 _cosShadingPatternDictionary[PdfNames.Shading] = null;

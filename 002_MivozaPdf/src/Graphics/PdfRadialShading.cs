@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// Type 3 is the PDF radial shading type; the Coords array holds x0, y0, r0, x1, y1, r1
 			// in that order.
-			CopyMemory[PdfNames.ShadingType] = new PdfCosNumber(3);
+			ShadingDictionary[PdfNames.ShadingType] = new PdfCosNumber(3);
 			// The function must be set before the colours, because the colour setters write C0 and
 			// C1 into an exponential function and throw otherwise. Exponent 1 over the domain 0 to
 			// 1 gives a linear blend.
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Graphics
 			this.EndColor = new PdfRgbColor(1, 1, 1);
 			// Six zeros are stored so that the centre and radius setters can write by index
 			// without checking the array first.
-			CopyMemory[PdfNames.Coords] = new PdfCosArray(new double[6]);
+			ShadingDictionary[PdfNames.Coords] = new PdfCosArray(new double[6]);
 		}
 
 		/// <summary>
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics
 				m_function = value;
 				// The dictionary entry is replaced as well as the field, so the written file uses
 				// the new function.
-				CopyMemory[PdfNames.Function] = m_function.CosDictionary;
+				ShadingDictionary[PdfNames.Function] = m_function.CosDictionary;
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				PdfPoint result = null;
 				// If Coords is missing, this returns null rather than a point.
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
 					double[] points = pointsArray.ToDoubleArray();
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new ArgumentNullException("StartCircleCenter cannot be null.");
 				}
 
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray; ;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray; ;
 				pointsArray[0] = new PdfCosNumber(value.X);
 				pointsArray[1] = new PdfCosNumber(value.Y);
 			}
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				double result = 0;
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
 					double[] points = pointsArray.ToDoubleArray();
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Graphics
 					value = 0;
 				}
 
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray;
 				pointsArray[2] = new PdfCosNumber(value);
 			}
 		}
@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				PdfPoint result = null;
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
 					double[] points = pointsArray.ToDoubleArray();
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new ArgumentNullException("EndCircleCenter cannot be null.");
 				}
 
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray; ;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray; ;
 				pointsArray[3] = new PdfCosNumber(value.X);
 				pointsArray[4] = new PdfCosNumber(value.Y);
 			}
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				double result = 0;
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray;
 				if (pointsArray != null)
 				{
 					double[] points = pointsArray.ToDoubleArray();
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Graphics
 					value = 0;
 				}
 
-				PdfCosArray pointsArray = CopyMemory[PdfNames.Coords] as PdfCosArray;
+				PdfCosArray pointsArray = ShadingDictionary[PdfNames.Coords] as PdfCosArray;
 				pointsArray[5] = new PdfCosNumber(value);
 			}
 		}
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				double[] result = null;
-				PdfCosArray domainArray = CopyMemory[PdfNames.Domain] as PdfCosArray;
+				PdfCosArray domainArray = ShadingDictionary[PdfNames.Domain] as PdfCosArray;
 				if (domainArray != null)
 				{
 					result = domainArray.ToDoubleArray();
@@ -228,12 +228,12 @@ namespace Mivoza.Pdf.Graphics
 							value[1] = 1;
 						}
 
-						CopyMemory[PdfNames.Domain] = new PdfCosArray(value);
+						ShadingDictionary[PdfNames.Domain] = new PdfCosArray(value);
 					}
 				}
 				else
 				{
-					CopyMemory[PdfNames.Domain] = null;
+					ShadingDictionary[PdfNames.Domain] = null;
 				}
 			}
 		}
@@ -302,7 +302,7 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				bool result = false;
-				PdfCosArray extendArray = CopyMemory[PdfNames.Extend] as PdfCosArray;
+				PdfCosArray extendArray = ShadingDictionary[PdfNames.Extend] as PdfCosArray;
 
 				// An Extend array with fewer than two entries, or an entry that is not a boolean,
 				// reads as false.
@@ -323,14 +323,14 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// The array is created or padded to two entries so that both indices exist. The
 				// other flag keeps its value, or false if it was missing.
-				PdfCosArray extendArray = CopyMemory[PdfNames.Extend] as PdfCosArray;
+				PdfCosArray extendArray = ShadingDictionary[PdfNames.Extend] as PdfCosArray;
 
 				if (extendArray == null)
 				{
 					extendArray = new PdfCosArray();
 					extendArray.Add(new PdfCosBoolean(false));
 					extendArray.Add(new PdfCosBoolean(false));
-					CopyMemory[PdfNames.Extend] = extendArray;
+					ShadingDictionary[PdfNames.Extend] = extendArray;
 				}
 				else if (extendArray.Length == 1)
 				{
@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				bool result = false;
-				PdfCosArray extendArray = CopyMemory[PdfNames.Extend] as PdfCosArray;
+				PdfCosArray extendArray = ShadingDictionary[PdfNames.Extend] as PdfCosArray;
 
 				if (extendArray != null && extendArray.Length >= 2)
 				{
@@ -368,14 +368,14 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// The array is created or padded to two entries so that index 1 exists. The start
 				// flag keeps its value, or false if it was missing.
-				PdfCosArray extendArray = CopyMemory[PdfNames.Extend] as PdfCosArray;
+				PdfCosArray extendArray = ShadingDictionary[PdfNames.Extend] as PdfCosArray;
 
 				if (extendArray == null)
 				{
 					extendArray = new PdfCosArray();
 					extendArray.Add(new PdfCosBoolean(false));
 					extendArray.Add(new PdfCosBoolean(false));
-					CopyMemory[PdfNames.Extend] = extendArray;
+					ShadingDictionary[PdfNames.Extend] = extendArray;
 				}
 				else if (extendArray.Length == 1)
 				{

@@ -460,7 +460,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				PdfCosName shadingName = objectOperands[0] as PdfCosName;
 				PdfCosDictionaryContainer shading = FindShadingInResources(ownerPage.ShowFunction, shadingName) as PdfCosDictionaryContainer;
 				if (shading != null) {
-					PdfShading graphicsShading = PdfShading.ProcessAspect(shading);
+					PdfShading graphicsShading = PdfShading.CreateShading(shading);
 
 					PdfShadingVisualObject shadingVisual = new PdfShadingVisualObject();
 					shadingVisual.Shading = graphicsShading;

@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				// null when no dictionary was supplied.
 				if ((fontEnabled == null) && (parentValues != null))
 				{
-					fontEnabled = PdfShading.ProcessAspect(parentValues);
+					fontEnabled = PdfShading.CreateShading(parentValues);
 				}
 
 				return fontEnabled;
