@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Graphics
             set { allowedSymbols = value; }
         }
 
-        internal System.Collections.Generic.Dictionary<char, Mivoza.Pdf.Pcl.BarcodeSymbol> PublishTemplate
+        internal System.Collections.Generic.Dictionary<char, Mivoza.Pdf.Pcl.BarcodeSymbol> Symbols
         {
             get { return cancelCache; }
             set { cancelCache = value; }

@@ -117,13 +117,13 @@ namespace Mivoza.Pdf.Graphics
             if (string.IsNullOrEmpty(originalData))
             {
                 this.startSymbol = code128A.versionInstance;
-                this.cancelCache[code128A.versionInstance] = code128A.PublishTemplate[code128A.versionInstance];
+                this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
 
                 this.stopSymbol = code128A.colorSet;
-                this.cancelCache[code128A.colorSet] = code128A.PublishTemplate[code128A.colorSet];
+                this.cancelCache[code128A.colorSet] = code128A.Symbols[code128A.colorSet];
 
                 // The '\0' entry is copied from set A.
-                this.cancelCache['\0'] = code128A.PublishTemplate['\0'];
+                this.cancelCache['\0'] = code128A.Symbols['\0'];
                 return "";
             }
 
@@ -137,34 +137,34 @@ namespace Mivoza.Pdf.Graphics
                     checksum = 103;
 
                     this.startSymbol = code128A.versionInstance;
-                    this.cancelCache[code128A.versionInstance] = code128A.PublishTemplate[code128A.versionInstance];
+                    this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
 
                     this.stopSymbol = code128A.colorSet;
-                    this.cancelCache[code128A.colorSet] = code128A.PublishTemplate[code128A.colorSet];
+                    this.cancelCache[code128A.colorSet] = code128A.Symbols[code128A.colorSet];
 
-                    this.cancelCache[originalData[0]] = code128A.PublishTemplate[originalData[0]];
-                    symbol = code128A.PublishTemplate[originalData[0]];
+                    this.cancelCache[originalData[0]] = code128A.Symbols[originalData[0]];
+                    symbol = code128A.Symbols[originalData[0]];
                     // The check value is taken mod 103 straight away here; the check symbol is
                     // added under its own set's key rather than through LoadStub.
                     checksum = (checksum + symbol.CopyMemory) % 103;
                     char checksumSymbol = code128A.GetSymbolByValue(checksum);
-                    this.cancelCache[checksumSymbol] = code128A.PublishTemplate[checksumSymbol];
+                    this.cancelCache[checksumSymbol] = code128A.Symbols[checksumSymbol];
                     return originalData;
                 }
                 else
                 {
                     checksum = 104;
                     this.startSymbol = code128B.versionInstance;
-                    this.cancelCache[code128B.versionInstance] = code128B.PublishTemplate[code128B.versionInstance];
+                    this.cancelCache[code128B.versionInstance] = code128B.Symbols[code128B.versionInstance];
 
                     this.stopSymbol = code128B.colorSet;
-                    this.cancelCache[code128B.colorSet] = code128B.PublishTemplate[code128B.colorSet];
+                    this.cancelCache[code128B.colorSet] = code128B.Symbols[code128B.colorSet];
 
-                    this.cancelCache[originalData[0]] = code128B.PublishTemplate[originalData[0]];
-                    symbol = code128B.PublishTemplate[originalData[0]];
+                    this.cancelCache[originalData[0]] = code128B.Symbols[originalData[0]];
+                    symbol = code128B.Symbols[originalData[0]];
                     checksum = (checksum + symbol.CopyMemory) % 103;
                     char checksumSymbol = code128B.GetSymbolByValue(checksum);
-                    this.cancelCache[checksumSymbol] = code128B.PublishTemplate[checksumSymbol];
+                    this.cancelCache[checksumSymbol] = code128B.Symbols[checksumSymbol];
                     return originalData;
                 }
             }
@@ -180,16 +180,16 @@ namespace Mivoza.Pdf.Graphics
                 allowedMixedSets = "C";
                 checksum = 105; // C
                 this.startSymbol = codeC.versionInstance;
-                this.cancelCache[codeC.versionInstance] = codeC.PublishTemplate[codeC.versionInstance];
+                this.cancelCache[codeC.versionInstance] = codeC.Symbols[codeC.versionInstance];
 
                 // Example: "47" becomes the character with code 47, which is the set C table key
                 // for that pair.
                 char digitCode = (char)((originalData[0] - '0') * 10 + (originalData[1] - '0'));
                 char encodedSymbol = this.LoadStub(digitCode);
-                this.cancelCache[encodedSymbol] = codeC.PublishTemplate[digitCode];
+                this.cancelCache[encodedSymbol] = codeC.Symbols[digitCode];
                 dataToEncode.Append(encodedSymbol);
                 positionInText += 2;
-                symbol = codeC.PublishTemplate[digitCode];
+                symbol = codeC.Symbols[digitCode];
                 checksum += symbol.CopyMemory * weight;
                 weight++;
             }
@@ -200,21 +200,21 @@ namespace Mivoza.Pdf.Graphics
                     allowedMixedSets = "B";
                     checksum = 104; // B
                     this.startSymbol = code128B.versionInstance;
-                    this.cancelCache[code128B.versionInstance] = code128B.PublishTemplate[code128B.versionInstance];
+                    this.cancelCache[code128B.versionInstance] = code128B.Symbols[code128B.versionInstance];
 
                     char encodedSymbol = this.LoadStub(originalData[0]);
-                    this.cancelCache[encodedSymbol] = code128B.PublishTemplate[originalData[0]];
+                    this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[0]];
                     dataToEncode.Append(encodedSymbol);
 
                     encodedSymbol = this.LoadStub(originalData[1]);
-                    this.cancelCache[encodedSymbol] = code128B.PublishTemplate[originalData[1]];
+                    this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[1]];
                     dataToEncode.Append(encodedSymbol);
 
                     positionInText += 2;
-                    symbol = code128B.PublishTemplate[originalData[0]];
+                    symbol = code128B.Symbols[originalData[0]];
                     checksum += symbol.CopyMemory * weight;
                     weight++;
-                    symbol = code128B.PublishTemplate[originalData[1]];
+                    symbol = code128B.Symbols[originalData[1]];
                     checksum += symbol.CopyMemory * weight;
                     weight++;
                 }
@@ -225,21 +225,21 @@ namespace Mivoza.Pdf.Graphics
                         allowedMixedSets = "A";
                         checksum = 103; // A
                         this.startSymbol = code128A.versionInstance;
-                        this.cancelCache[code128A.versionInstance] = code128A.PublishTemplate[code128A.versionInstance];
+                        this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
 
                         char encodedSymbol = this.LoadStub(originalData[0]);
-                        this.cancelCache[encodedSymbol] = code128A.PublishTemplate[originalData[0]];
+                        this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[0]];
                         dataToEncode.Append(encodedSymbol);
 
                         encodedSymbol = this.LoadStub(originalData[1]);
-                        this.cancelCache[encodedSymbol] = code128A.PublishTemplate[originalData[1]];
+                        this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[1]];
                         dataToEncode.Append(encodedSymbol);
 
                         positionInText += 2;
-                        symbol = code128A.PublishTemplate[originalData[0]];
+                        symbol = code128A.Symbols[originalData[0]];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
-                        symbol = code128A.PublishTemplate[originalData[1]];
+                        symbol = code128A.Symbols[originalData[1]];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
                     }
@@ -250,14 +250,14 @@ namespace Mivoza.Pdf.Graphics
                             allowedMixedSets = "B";
                             checksum = 104; // B
                             this.startSymbol = code128B.versionInstance;
-                            this.cancelCache[code128B.versionInstance] = code128B.PublishTemplate[code128B.versionInstance];
+                            this.cancelCache[code128B.versionInstance] = code128B.Symbols[code128B.versionInstance];
 
                             char encodedSymbol = this.LoadStub(originalData[0]);
-                            this.cancelCache[encodedSymbol] = code128B.PublishTemplate[originalData[0]];
+                            this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[0]];
                             dataToEncode.Append(encodedSymbol);
 
                             positionInText++;
-                            symbol = code128B.PublishTemplate[originalData[0]];
+                            symbol = code128B.Symbols[originalData[0]];
                             checksum += symbol.CopyMemory * weight;
                             weight++;
                         }
@@ -266,14 +266,14 @@ namespace Mivoza.Pdf.Graphics
                             allowedMixedSets = "A";
                             checksum = 103; // A
                             this.startSymbol = code128A.versionInstance;
-                            this.cancelCache[code128A.versionInstance] = code128A.PublishTemplate[code128A.versionInstance];
+                            this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
 
                             char encodedSymbol = this.LoadStub(originalData[0]);
-                            this.cancelCache[encodedSymbol] = code128A.PublishTemplate[originalData[0]];
+                            this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[0]];
                             dataToEncode.Append(encodedSymbol);
 
                             positionInText++;
-                            symbol = code128A.PublishTemplate[originalData[0]];
+                            symbol = code128A.Symbols[originalData[0]];
                             checksum += symbol.CopyMemory * weight;
                             weight++;
                         }
@@ -296,8 +296,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         allowedMixedSets = "C";
                         dataToEncode.Append('ü');
-                        this.cancelCache['ü'] = code128A.PublishTemplate['ü'];
-                        symbol = code128A.PublishTemplate['ü'];
+                        this.cancelCache['ü'] = code128A.Symbols['ü'];
+                        symbol = code128A.Symbols['ü'];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
                     }
@@ -305,8 +305,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         char encodedSymbol = this.LoadStub(originalData[positionInText]);
                         dataToEncode.Append(encodedSymbol);
-                        this.cancelCache[encodedSymbol] = code128A.PublishTemplate[originalData[positionInText]];
-                        symbol = code128A.PublishTemplate[originalData[positionInText]];
+                        this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
+                        symbol = code128A.Symbols[originalData[positionInText]];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
                         positionInText++;
@@ -321,8 +321,8 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 allowedMixedSets = "B";
                                 dataToEncode.Append('û');
-                                this.cancelCache['û'] = code128A.PublishTemplate['û'];
-                                symbol = code128A.PublishTemplate['û'];
+                                this.cancelCache['û'] = code128A.Symbols['û'];
+                                symbol = code128A.Symbols['û'];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
                             }
@@ -331,14 +331,14 @@ namespace Mivoza.Pdf.Graphics
                                 // The shift symbol and the character after it each take their own
                                 // position weight in the check sum.
                                 dataToEncode.Append('ô');
-                                this.cancelCache['ô'] = code128A.PublishTemplate['ô'];
+                                this.cancelCache['ô'] = code128A.Symbols['ô'];
                                 char encodedSymbol = this.LoadStub(originalData[positionInText]);
                                 dataToEncode.Append(encodedSymbol);
-                                this.cancelCache[encodedSymbol] = code128B.PublishTemplate[originalData[positionInText]];
-                                symbol = code128A.PublishTemplate['ô'];
+                                this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
+                                symbol = code128A.Symbols['ô'];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
-                                symbol = code128B.PublishTemplate[originalData[positionInText]];
+                                symbol = code128B.Symbols[originalData[positionInText]];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
                                 positionInText++;
@@ -358,8 +358,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         allowedMixedSets = "C";
                         dataToEncode.Append('ü');
-                        this.cancelCache['ü'] = code128B.PublishTemplate['ü'];
-                        symbol = code128B.PublishTemplate['ü'];
+                        this.cancelCache['ü'] = code128B.Symbols['ü'];
+                        symbol = code128B.Symbols['ü'];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
                     }
@@ -367,8 +367,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         char encodedSymbol = this.LoadStub(originalData[positionInText]);
                         dataToEncode.Append(encodedSymbol);
-                        this.cancelCache[encodedSymbol] = code128B.PublishTemplate[originalData[positionInText]];
-                        symbol = code128B.PublishTemplate[originalData[positionInText]];
+                        this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
+                        symbol = code128B.Symbols[originalData[positionInText]];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
                         positionInText++;
@@ -380,22 +380,22 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 allowedMixedSets = "A";
                                 dataToEncode.Append('ú');
-                                this.cancelCache['ú'] = code128B.PublishTemplate['ú'];
-                                symbol = code128B.PublishTemplate['ú'];
+                                this.cancelCache['ú'] = code128B.Symbols['ú'];
+                                symbol = code128B.Symbols['ú'];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
                             }
                             else
                             {
                                 dataToEncode.Append('ô');
-                                this.cancelCache['ô'] = code128B.PublishTemplate['ô'];
+                                this.cancelCache['ô'] = code128B.Symbols['ô'];
                                 char encodedSymbol = this.LoadStub(originalData[positionInText]);
                                 dataToEncode.Append(encodedSymbol);
-                                this.cancelCache[encodedSymbol] = code128A.PublishTemplate[originalData[positionInText]];
-                                symbol = code128B.PublishTemplate['ô'];
+                                this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
+                                symbol = code128B.Symbols['ô'];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
-                                symbol = code128A.PublishTemplate[originalData[positionInText]];
+                                symbol = code128A.Symbols[originalData[positionInText]];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
                                 positionInText++;
@@ -411,10 +411,10 @@ namespace Mivoza.Pdf.Graphics
                     {
                         char digitCode = (char)((originalData[positionInText] - '0') * 10 + (originalData[positionInText + 1] - '0'));
                         char digitCodeSymbol = this.LoadStub(digitCode);
-                        this.cancelCache[digitCodeSymbol] = codeC.PublishTemplate[digitCode];
+                        this.cancelCache[digitCodeSymbol] = codeC.Symbols[digitCode];
                         dataToEncode.Append(digitCodeSymbol);
                         positionInText += 2;
-                        symbol = codeC.PublishTemplate[digitCode];
+                        symbol = codeC.Symbols[digitCode];
                         checksum += symbol.CopyMemory * weight;
                         weight++;
                     }
@@ -424,8 +424,8 @@ namespace Mivoza.Pdf.Graphics
                         {
                             allowedMixedSets = "B";
                             dataToEncode.Append('û');
-                            this.cancelCache['û'] = codeC.PublishTemplate['û'];
-                            symbol = codeC.PublishTemplate['û'];
+                            this.cancelCache['û'] = codeC.Symbols['û'];
+                            symbol = codeC.Symbols['û'];
                             checksum += symbol.CopyMemory * weight;
                             weight++;
                         }
@@ -435,8 +435,8 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 allowedMixedSets = "A";
                                 dataToEncode.Append('ú');
-                                this.cancelCache['ú'] = codeC.PublishTemplate['ú'];
-                                symbol = codeC.PublishTemplate['ú'];
+                                this.cancelCache['ú'] = codeC.Symbols['ú'];
+                                symbol = codeC.Symbols['ú'];
                                 checksum += symbol.CopyMemory * weight;
                                 weight++;
                             }
@@ -445,8 +445,8 @@ namespace Mivoza.Pdf.Graphics
                                 {
                                     allowedMixedSets = "B";
                                     dataToEncode.Append('û');
-                                    this.cancelCache['û'] = codeC.PublishTemplate['û'];
-                                    symbol = codeC.PublishTemplate['û'];
+                                    this.cancelCache['û'] = codeC.Symbols['û'];
+                                    symbol = codeC.Symbols['û'];
                                     checksum += symbol.CopyMemory * weight;
                                     weight++;
                                 }
@@ -454,8 +454,8 @@ namespace Mivoza.Pdf.Graphics
                                 {
                                     allowedMixedSets = "A";
                                     dataToEncode.Append('ú');
-                                    this.cancelCache['ú'] = codeC.PublishTemplate['ú'];
-                                    symbol = codeC.PublishTemplate['ú'];
+                                    this.cancelCache['ú'] = codeC.Symbols['ú'];
+                                    symbol = codeC.Symbols['ú'];
                                     checksum += symbol.CopyMemory * weight;
                                     weight++;
                                 }
@@ -469,11 +469,11 @@ namespace Mivoza.Pdf.Graphics
             // Example: if the check value is 5 and key 5 is already taken once, the key becomes
             // 261 and addressMap becomes 256.
             this.addressMap = checksumCharWithOffset - checksum;
-            this.cancelCache[checksumCharWithOffset] = code128A.PublishTemplate[checksumChar];
+            this.cancelCache[checksumCharWithOffset] = code128A.Symbols[checksumChar];
 
             // Every path here ends with the stop symbol of set A.
             this.stopSymbol = code128A.colorSet;
-            this.cancelCache[code128A.colorSet] = code128A.PublishTemplate[code128A.colorSet];
+            this.cancelCache[code128A.colorSet] = code128A.Symbols[code128A.colorSet];
 
             return dataToEncode.ToString();
         }
