@@ -115,7 +115,7 @@ namespace Mivoza.Pdf
 		internal string BuildReference( Mivoza.Pdf.Graphics.PdfColorSpace colorSpace )
 		{
 			if( colorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Rgb || colorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Cmyk || colorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Gray )
-				return colorSpace.FindTreeNode;
+				return colorSpace.ResourceName;
 
 			// Other colour spaces follow the same create, reuse-by-reference, lowest-free-index
 			// steps as XObjects, named /CS0, /CS1, and so on.
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf
 
 			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in colorSpaces.Items )
 			{
-				if( item.Value == colorSpace.ConnectResource )
+				if( item.Value == colorSpace.CosColorSpace )
 				{
 					resourceName = item.Key.Value;
 					break;
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf
 					resourceName = string.Format( "/CS{0}", index );
 				}
 
-				colorSpaces[ resourceName ] = colorSpace.ConnectResource;
+				colorSpaces[ resourceName ] = colorSpace.CosColorSpace;
 			}
 
 			return resourceName;

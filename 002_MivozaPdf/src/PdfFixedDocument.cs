@@ -1336,7 +1336,7 @@ namespace Mivoza.Pdf
             }
 
             // Documents loaded with a feature filter go through SaveIncremental with the load marker.
-            // Full documents are written by ConnectResource, which alone honours
+            // Full documents are written by CosColorSpace, which alone honours
             // enableObjectCompression.
             if (this.documentFeatures == null)
             {

@@ -717,7 +717,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
                 PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ContentStream.InternalStream);
 
-                PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.FindTreeNode);
+                PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
 
                 int colorOffset = borderColor.BuildOutline(doubleBuffer, 0);
                 PdfContentStreamUtility.TestSymbol(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
@@ -746,7 +746,7 @@ namespace Mivoza.Pdf.Annotations
             PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, 0, backgroundHeight);
             PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ContentStream.InternalStream);
 
-            PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
+            PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
 
             int colorOffset = backgroundColor.BuildOutline(doubleBuffer, 0);
             PdfContentStreamUtility.LoadRegistry(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);

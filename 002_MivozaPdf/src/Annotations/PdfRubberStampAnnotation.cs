@@ -132,9 +132,9 @@ namespace Mivoza.Pdf.Annotations
 			{
 				int colorValueCount = this.Color.BuildOutline(this.doubleBuffer, 0);
 
-				PdfContentStreamUtility.EnableClient(form.InternalStream, this.Color.ColorSpace.FindTreeNode);
+				PdfContentStreamUtility.EnableClient(form.InternalStream, this.Color.ColorSpace.ResourceName);
 				PdfContentStreamUtility.TestSymbol(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
-				PdfContentStreamUtility.ClearXmlFile(form.InternalStream, this.Color.ColorSpace.FindTreeNode);
+				PdfContentStreamUtility.ClearXmlFile(form.InternalStream, this.Color.ColorSpace.ResourceName);
 
 				PdfContentStreamUtility.LoadRegistry(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
 				PdfContentStreamUtility.SelectWindow(form.InternalStream, 1);

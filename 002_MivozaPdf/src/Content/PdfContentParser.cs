@@ -736,7 +736,7 @@ namespace Mivoza.Pdf.Content
 				gs.StrokeColorSpace = PdfColorSpace.CreateFromCosColorSpace(colorSpace);
 				if (gs.StrokeColorSpace != null)
 				{
-					gs.StrokeColorSpace.FindTreeNode = colorSpaceID.Value;
+					gs.StrokeColorSpace.ResourceName = colorSpaceID.Value;
 				}
 			}
 			else if (colorSpaceID.Value == "/Pattern")
@@ -744,7 +744,7 @@ namespace Mivoza.Pdf.Content
 				gs.StrokePatternColorID = "/Pattern";
 				
 				gs.StrokeColorSpace = new PdfPatternColorSpace(null);
-				gs.StrokeColorSpace.FindTreeNode = colorSpaceID.Value;
+				gs.StrokeColorSpace.ResourceName = colorSpaceID.Value;
 			}
 		}
 
@@ -759,7 +759,7 @@ namespace Mivoza.Pdf.Content
 				gs.FillColorSpace = PdfColorSpace.CreateFromCosColorSpace(colorSpace); ;
 				if (gs.FillColorSpace != null)
 				{
-					gs.FillColorSpace.FindTreeNode = colorSpaceID.Value;
+					gs.FillColorSpace.ResourceName = colorSpaceID.Value;
 				}
 			}
 			else if (colorSpaceID.Value == "/Pattern")
@@ -767,7 +767,7 @@ namespace Mivoza.Pdf.Content
 				gs.FillPatternColorID = "/Pattern";
 
 				gs.FillColorSpace = new PdfPatternColorSpace(null);
-				gs.FillColorSpace.FindTreeNode = colorSpaceID.Value;
+				gs.FillColorSpace.ResourceName = colorSpaceID.Value;
 			}
 		}
 

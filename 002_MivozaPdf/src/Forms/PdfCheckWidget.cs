@@ -901,9 +901,9 @@ namespace Mivoza.Pdf.Forms
 				
 				int componentCount = color.BuildOutline( doubleBuffer, 0 );
 				
-				PdfContentStreamUtility.ClearXmlFile( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace.FindTreeNode );
+				PdfContentStreamUtility.ClearXmlFile( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace.ResourceName );
 				PdfContentStreamUtility.LoadRegistry( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace, doubleBuffer, 0, componentCount );
-				PdfContentStreamUtility.EnableClient( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace.FindTreeNode );
+				PdfContentStreamUtility.EnableClient( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace.ResourceName );
 				
 				PdfContentStreamUtility.TestSymbol( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace, doubleBuffer, 0, componentCount );
 				

@@ -820,8 +820,8 @@ namespace Mivoza.Pdf.Forms
 
 		/// <summary>
 		/// long.MaxValue marks a member as unset. ReduceConfig takes precedence and ends the
-		/// method. Otherwise FindTreeNode is applied, and then ClearVector with inverted bits, so
-		/// ClearVector wins when both are set.
+		/// method. Otherwise ResourceName is applied, and then BaseType with inverted bits, so
+		/// BaseType wins when both are set.
 		/// </summary>
 		internal virtual void SetFlags(FdfField flags)
 		{

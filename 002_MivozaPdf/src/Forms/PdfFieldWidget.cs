@@ -744,7 +744,7 @@ namespace Mivoza.Pdf.Forms
 				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, width, height);
 				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, 0, height);
 				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ContentStream.InternalStream);
-				PdfContentStreamUtility.ClearXmlFile(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.FindTreeNode);
+				PdfContentStreamUtility.ClearXmlFile(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
 				int size = backgroundColor.BuildOutline(doubleBuffer, 0);
 				PdfContentStreamUtility.LoadRegistry(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, size);
 				PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ContentStream.InternalStream);
@@ -771,7 +771,7 @@ namespace Mivoza.Pdf.Forms
 				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, width - borderWidth / 2, height - borderWidth / 2);
 				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, borderWidth / 2, height - borderWidth / 2);
 				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ContentStream.InternalStream);
-				PdfContentStreamUtility.EnableClient(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.FindTreeNode);
+				PdfContentStreamUtility.EnableClient(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
 				int size = borderColor.BuildOutline(doubleBuffer, 0);
 				PdfContentStreamUtility.TestSymbol(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, size);
 				PdfContentStreamUtility.SelectWindow(appearance.Graphics.ContentStream.InternalStream, borderWidth);

@@ -101,8 +101,8 @@ namespace Mivoza.Pdf.Forms
                  this.CommitOnSelectionChange = (fdfField.FindTreeNode & 67108864) == 67108864;
             }
 
-            // Applied after the FindTreeNode branch and so overrides it, with the opposite test: a
-            // set bit gives false. With ClearVector = 524288, Sort becomes false and
+            // Applied after the ResourceName branch and so overrides it, with the opposite test: a
+            // set bit gives false. With BaseType = 524288, Sort becomes false and
             // CommitOnSelectionChange becomes true.
             if (fdfField.ClearVector != long.MaxValue)
             {

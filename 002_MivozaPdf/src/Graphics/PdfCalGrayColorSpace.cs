@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal PdfCosArray CosArray
         {
-            get { return this.ConnectResource as PdfCosArray; }
+            get { return this.CosColorSpace as PdfCosArray; }
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
             get { return 1; }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get { return PdfColorSpaceType.Gray; }
         }
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
         /// Same path as ConvertToRgb but reduces the clamped RGB to one gray value with weights
         /// 0.21, 0.72 and 0.07, which sum to 1.
         /// </summary>
-        internal override void ProcessToolbar(double[] values, int valuesOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] values, int valuesOffset, double[] output, int outputOffset)
         {
             double[] whitePoint = this.WhitePoint;
 
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Graphics
             output[outputOffset] = (0.210 * rgbCalor[0]) + (0.720 * rgbCalor[1]) + (0.070 * rgbCalor[2]);
         }
 
-        internal override PdfColor ConnectConnection(double[] values)
+        internal override PdfColor CreateColor(double[] values)
         {
             PdfCalGrayColor result = new PdfCalGrayColor(this);
 

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal PdfCosArray CosArray
         {
-            get { return this.ConnectResource as PdfCosArray; }
+            get { return this.CosColorSpace as PdfCosArray; }
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Graphics
             get { return 3; }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get { return PdfColorSpaceType.Rgb; }
         }
@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.Graphics
         /// Same as ConvertToRgb but leaves clamped 0..1 doubles in output instead of bytes; output
         /// needs room for three values from outputOffset.
         /// </summary>
-        internal override void ProcessToolbar(double[] values, int valuesOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] values, int valuesOffset, double[] output, int outputOffset)
         {
             double[] gamma = this.Gamma; //computed
             if (gamma == null) //default
@@ -329,7 +329,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// The setters throw if any of the first three values lie outside 0..1.
         /// </summary>
-        internal override PdfColor ConnectConnection(double[] values)
+        internal override PdfColor CreateColor(double[] values)
         {
             PdfCalRgbColor result = new PdfCalRgbColor(this);
 

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
             return true;
         }
 
-        internal override string FindTreeNode
+        internal override string ResourceName
         {
             get { return "/DeviceCMYK"; }
         }
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics
             get { return 4; }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get { return PdfColorSpaceType.Cmyk; }
         }
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// The values are copied unchanged; no conversion takes place.
         /// </summary>
-        internal override void ProcessToolbar(double[] values, int valuesOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] values, int valuesOffset, double[] output, int outputOffset)
         {
             output[outputOffset] = values[valuesOffset];
             output[outputOffset + 1] = values[valuesOffset + 1];
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Graphics
             output[outputOffset + 3] = values[valuesOffset + 3];
         }
 
-        internal override PdfColor ConnectConnection(double[] values)
+        internal override PdfColor CreateColor(double[] values)
         {
             // Goes through the constructor, so values outside 0..1 are accepted without a check.
             PdfCmykColor result = new PdfCmykColor(values[0], values[1], values[2], values[3]);

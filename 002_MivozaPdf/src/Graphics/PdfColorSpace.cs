@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Graphics
             get { return fillOperator; }
         }
 
-        internal PdfCosObject ConnectResource
+        internal PdfCosObject CosColorSpace
         {
             get { return _cosObject; }
             set { _cosObject = value; }
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Color space name as located in page resources.
         /// </summary>
-        internal virtual string FindTreeNode
+        internal virtual string ResourceName
         {
             get { return name; }
             set { name = value; }
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Graphics
             get { return 1; }
         }
 
-        internal virtual PdfColorSpaceType ClearVector
+        internal virtual PdfColorSpaceType BaseType
         {
             get { return PdfColorSpaceType.Gray; }
         }
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal virtual PdfColor ConnectConnection(double[] components)
+        internal virtual PdfColor CreateColor(double[] components)
         {
             return null;
         }
@@ -228,7 +228,7 @@ namespace Mivoza.Pdf.Graphics
         /// Copies one colour's components from input to output, turning them into this space's
         /// normalised form where the space needs it.
         /// </summary>
-        internal virtual void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        internal virtual void NormalizeComponents(double[] input, int inputOffset, double[] output, int outputOffset)
         {
             for (int i = 0; i < ColorComponentCount; i++)
             {

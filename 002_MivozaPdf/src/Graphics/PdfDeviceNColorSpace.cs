@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics
             this.alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(value);
 
             // A tint transform that is not a dictionary, such as a stream function, leaves
-            // tintTransform null, and ConvertToRgb and ProcessToolbar then dereference it.
+            // tintTransform null, and ConvertToRgb and NormalizeComponents then dereference it.
             var function = this.JoinTreeNode[3] as PdfCosDictionary;
             if (function != null)
             {
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Graphics
             // The default alternate is CMYK, so the tint transform must produce four outputs,
             // which matches the four pairs in Range.
             this.alternateColorSpace = new PdfCmykColorSpace();
-            this.JoinTreeNode.Add(this.alternateColorSpace.ConnectResource);
+            this.JoinTreeNode.Add(this.alternateColorSpace.CosColorSpace);
 
             this.tintTransform = new PdfPostScriptFunction();
             this.tintTransform.Domain = new double[] { 0, 1 };
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ConnectResource as PdfCosArray;
+                return this.CosColorSpace as PdfCosArray;
             }
         }
 
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new ArgumentNullException("AlternateColorSpace", "AlternateColorSpace cannot be null");
                 }
                 this.alternateColorSpace = value;
-                this.JoinTreeNode[2] = alternateColorSpace.ConnectResource;
+                this.JoinTreeNode[2] = alternateColorSpace.CosColorSpace;
             }
         }
 
@@ -187,11 +187,11 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get
             {
-                return this.alternateColorSpace.ClearVector;
+                return this.alternateColorSpace.BaseType;
             }
         }
 
@@ -234,14 +234,14 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] input, int inputOffset, double[] output, int outputOffset)
         {
             // Gives the colour in the alternate space's components, not in DeviceN tints.
             var names = this.tintTransform.Calculate(input);
-            this.alternateColorSpace.ProcessToolbar(names, 0, output, outputOffset);
+            this.alternateColorSpace.NormalizeComponents(names, 0, output, outputOffset);
         }
 
-        internal override PdfColor ConnectConnection(double[] components)
+        internal override PdfColor CreateColor(double[] components)
         {
             var color = new PdfDeviceNColor(this);
             color.ColorComponents = new double[ColorComponentCount];

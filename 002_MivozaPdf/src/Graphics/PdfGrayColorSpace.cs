@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Graphics
             return base.GetHashCode();
         }
 
-        internal override string FindTreeNode
+        internal override string ResourceName
         {
             get
             {
@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get
             {
@@ -65,12 +65,12 @@ namespace Mivoza.Pdf.Graphics
             rgb[rgbOffset] = rgb[rgbOffset + 1] = rgb[rgbOffset + 2] = (byte)(color[colorOffset] * 255d + 0.5);
         }
 
-        internal override void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] input, int inputOffset, double[] output, int outputOffset)
         {
             output[outputOffset] = input[inputOffset];
         }
 
-        internal override PdfColor ConnectConnection(double[] components)
+        internal override PdfColor CreateColor(double[] components)
         {
             // A null or empty input gives gray 0.
             if (components == null || components.Length == 0)

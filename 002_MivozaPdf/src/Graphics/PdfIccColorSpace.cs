@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ConnectResource as PdfCosArray;
+                return this.CosColorSpace as PdfCosArray;
             }
         }
 
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Graphics
                 this.alternateColorSpace = value;
                 if (this.alternateColorSpace != null)
                 {
-                    icc[PdfNames.Alternate] = this.alternateColorSpace.ConnectResource;
+                    icc[PdfNames.Alternate] = this.alternateColorSpace.CosColorSpace;
                 }
             }
         }
@@ -189,11 +189,11 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get
             {
-                return this.alternateColorSpace.ClearVector;
+                return this.alternateColorSpace.BaseType;
             }
         }
 
@@ -205,12 +205,12 @@ namespace Mivoza.Pdf.Graphics
             this.alternateColorSpace.ConvertToRgb(color, colorOffset, rgb, rgbOffset);
         }
 
-        internal override void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] input, int inputOffset, double[] output, int outputOffset)
         {
-            this.alternateColorSpace.ProcessToolbar(input, inputOffset, output, outputOffset);
+            this.alternateColorSpace.NormalizeComponents(input, inputOffset, output, outputOffset);
         }
 
-        internal override PdfColor ConnectConnection(double[] components)
+        internal override PdfColor CreateColor(double[] components)
         {
             var color = new PdfIccColor(this);
             color.ColorComponents = new double[ColorComponents];

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
         {
             this.HideAssembly.Add(PdfNames.Indexed);
             this.baseColorSpace = new PdfRgbColorSpace();
-            this.HideAssembly.Add(this.baseColorSpace.ConnectResource);
+            this.HideAssembly.Add(this.baseColorSpace.CosColorSpace);
             // A hival of 0 means a single colour. The 3-byte table holds that one RGB entry.
             this.HideAssembly.Add(new PdfCosNumber(0));
             var colorTable = new PdfCosStream();
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ConnectResource as PdfCosArray;
+                return this.CosColorSpace as PdfCosArray;
             }
         }
 
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 this.baseColorSpace = value;
-                this.HideAssembly[1] = this.baseColorSpace.ConnectResource;
+                this.HideAssembly[1] = this.baseColorSpace.CosColorSpace;
             }
         }
 
@@ -185,16 +185,16 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get
             {
-                return this.baseColorSpace.ClearVector;
+                return this.baseColorSpace.BaseType;
             }
         }
 
         /// <summary>
-        /// This must run before ConvertToRgb or ProcessToolbar, which read the tables it builds.
+        /// This must run before ConvertToRgb or NormalizeComponents, which read the tables it builds.
         /// Each table is built only once, while it is null.
         /// </summary>
         [EditorBrowsableAttribute(EditorBrowsableState.Never)]
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Graphics
                             var colorTable = this.ColorTable;
                             var deviceN = this.baseColorSpace as PdfDeviceNColorSpace;
                             // The base table holds alternate-space values because DeviceN
-                            // ProcessToolbar outputs in that space.
+                            // NormalizeComponents outputs in that space.
                             int numberOfBaseColorComponents = deviceN.AlternateColorSpace.ColorComponentCount;
                             int numberOfColorComponents = this.baseColorSpace.ColorComponentCount;
                             int count = this.GetDefinedColorCount(colorTable, numberOfColorComponents);
@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.Graphics
                                     colors[j] = colorTable[i * numberOfColorComponents + j] / 255.0;
                                 }
 
-                                this.baseColorSpace.ProcessToolbar(colors, 0, this.baseColorTable, i * numberOfBaseColorComponents);
+                                this.baseColorSpace.NormalizeComponents(colors, 0, this.baseColorTable, i * numberOfBaseColorComponents);
                             }
                         }
                         break;
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Graphics
 
                                 // The stride here is the base component count, matching the table
                                 // size.
-                                this.baseColorSpace.ProcessToolbar(colors, 0, this.baseColorTable, i * numberOfBaseColorComponents);
+                                this.baseColorSpace.NormalizeComponents(colors, 0, this.baseColorTable, i * numberOfBaseColorComponents);
                             }
                         }
                         break;
@@ -362,7 +362,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override void ProcessToolbar(double[] input, int inputOffset, double[] output, int outputOffset)
+        internal override void NormalizeComponents(double[] input, int inputOffset, double[] output, int outputOffset)
         {
             int offset = (int)input[inputOffset];
             // The stride is the one Init used: the alternate count for DeviceN and Separation.
@@ -394,7 +394,7 @@ namespace Mivoza.Pdf.Graphics
             return Math.Min(count, colorTable.Length / componentCount);
         }
 
-        internal override PdfColor ConnectConnection(double[] components)
+        internal override PdfColor CreateColor(double[] components)
         {
             var color = new PdfIndexedColor(this);
             // The component is truncated to an integer index.

@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Graphics
 
 		internal PdfCosArray ColorSpaceArray
 		{
-			get {return ConnectResource as PdfCosArray;}
+			get {return CosColorSpace as PdfCosArray;}
 		}
 
 		/// <summary>
@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Lab values are converted into the RGB space, which matches the three-component output of
 		/// ConvertToRgb.
 		/// </summary>
-		internal override PdfColorSpaceType ClearVector
+		internal override PdfColorSpaceType BaseType
 		{
 			get { return PdfColorSpaceType.Rgb; }
 		}
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.Graphics
 			rgb[rgbOffset + 2] = (byte)(Math.Sqrt((tmpB < 0) ? 0 : ((tmpB > 1) ? 1 : tmpB)) * 255 + 0.5);
 		}
 
-		internal override void ProcessToolbar(double[] color, int colorOffset, double[] rgb, int rgbOffset)
+		internal override void NormalizeComponents(double[] color, int colorOffset, double[] rgb, int rgbOffset)
 		{
 			double L = color[colorOffset + 0];
 			double A = color[colorOffset + 1];
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Graphics
 			rgb[rgbOffset + 2] = Math.Sqrt((tmpB < 0) ? 0 : ((tmpB > 1) ? 1 : tmpB));
 		}
 
-		internal override PdfColor ConnectConnection(double[] components)
+		internal override PdfColor CreateColor(double[] components)
 		{
 			// The caller must pass at least three components, in L, A, B order. Extra values are
 			// ignored.

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// Both streams use SplitQueue, and the Q stream is filled with " Q\n" once at
-        /// construction. The GS stream is rewritten by ConnectResource.
+        /// construction. The GS stream is rewritten by CosColorSpace.
         /// </summary>
         private PdfCosStream m_ContentGSStream;
         private PdfCosStream m_ContentQStream;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
             m_ContentQStream.SplitQueue = true;
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
-            // stream in ConnectResource.
+            // stream in CosColorSpace.
             PdfTokenWriter.InsertMethod(m_ContentQStream.InternalStream, " Q\n");
         }
 

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal PdfCosArray TestSymbol
         {
-            get { return ConnectResource as PdfCosArray; }
+            get { return CosColorSpace as PdfCosArray; }
         }
 
         public override int ColorComponentCount
@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.Graphics
             get { return 0; }
         }
 
-        internal override PdfColorSpaceType ClearVector
+        internal override PdfColorSpaceType BaseType
         {
             get { return PdfColorSpaceType.Pattern; }
         }
 
-        internal override PdfColor ConnectConnection(double[] components)
+        internal override PdfColor CreateColor(double[] components)
         {
             return new PdfPatternColor(this);
         }

@@ -43,8 +43,8 @@ namespace Mivoza.Pdf.Graphics
 
 				if (exponentialFunction != null)
 				{
-					m_startColor = ColorSpace.ConnectConnection(exponentialFunction.C0);
-					m_endColor = ColorSpace.ConnectConnection(exponentialFunction.C1); ;
+					m_startColor = ColorSpace.CreateColor(exponentialFunction.C0);
+					m_endColor = ColorSpace.CreateColor(exponentialFunction.C1); ;
 				}
 			}
 		}

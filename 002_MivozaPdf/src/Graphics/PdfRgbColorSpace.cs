@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
 			return base.GetHashCode();
 		}
 
-		internal override string FindTreeNode
+		internal override string ResourceName
 		{
 			get { return "/DeviceRGB"; }
 		}
@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Graphics
 			get { return 3; }
 		}
 
-		internal override PdfColorSpaceType ClearVector
+		internal override PdfColorSpaceType BaseType
 		{
 			get { return PdfColorSpaceType.Rgb; }
 		}
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Graphics
 			rgb[rgbOffset + 2] = (byte)(color[colorOffset + 2] * 255 + 0.5);
 		}
 
-		internal override void ProcessToolbar(double[] syncObjectAvailable, int outputLength, double[] namesEnabled, int parentFilter)
+		internal override void NormalizeComponents(double[] syncObjectAvailable, int outputLength, double[] namesEnabled, int parentFilter)
 		{
 			// Device RGB components pass through unchanged, three values from the input offset to
 			// the output offset.
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics
 			namesEnabled[parentFilter + 2] = syncObjectAvailable[outputLength + 2];
 		}
 
-		internal override PdfColor ConnectConnection(double[] syncObjectAvailable)
+		internal override PdfColor CreateColor(double[] syncObjectAvailable)
 		{
 			// Only an array of exactly three components is converted; null or any other length
 			// yields the default black color.

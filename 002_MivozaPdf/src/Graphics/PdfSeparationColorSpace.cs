@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics
 			AddForm.Add(PdfNames.All);
 
 			alternateColorSpace = new PdfCmykColorSpace();
-			AddForm.Add(alternateColorSpace.ConnectResource);
+			AddForm.Add(alternateColorSpace.CosColorSpace);
 
 			PdfPostScriptFunction pdfPostScriptFunction = new PdfPostScriptFunction();
 
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return ConnectResource as PdfCosArray;
+				return CosColorSpace as PdfCosArray;
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 
 				alternateColorSpace = value;
-				AddForm[2] = alternateColorSpace.ConnectResource;
+				AddForm[2] = alternateColorSpace.CosColorSpace;
 				// Cached RGB values depend on the alternate space, so they are dropped whenever it
 				// changes.
 				cache.Clear();
@@ -152,11 +152,11 @@ namespace Mivoza.Pdf.Graphics
 			get { return 1; }
 		}
 
-		internal override PdfColorSpaceType ClearVector
+		internal override PdfColorSpaceType BaseType
 		{
 			// Reports the type of the alternate space, because Separation colors are rendered
 			// through it.
-			get { return alternateColorSpace.ClearVector; }
+			get { return alternateColorSpace.BaseType; }
 		}
 
 		/// <summary>
@@ -190,15 +190,15 @@ namespace Mivoza.Pdf.Graphics
 			cache[tint] = values;
 		}
 
-		internal override void ProcessToolbar(double[] syncObjectAvailable, int outputLength, double[] namesEnabled, int parentFilter)
+		internal override void NormalizeComponents(double[] syncObjectAvailable, int outputLength, double[] namesEnabled, int parentFilter)
 		{
 			// The tint is mapped through the function first, and the resulting alternate
 			// components are written from index 0 of the function output.
 			double[] pdaColors = tintTransform.Calculate(syncObjectAvailable);
-			alternateColorSpace.ProcessToolbar(pdaColors, 0, namesEnabled, parentFilter);
+			alternateColorSpace.NormalizeComponents(pdaColors, 0, namesEnabled, parentFilter);
 		}
 
-		internal override PdfColor ConnectConnection(double[] syncObjectAvailable)
+		internal override PdfColor CreateColor(double[] syncObjectAvailable)
 		{
 			PdfSeparationColor pdfColor = new PdfSeparationColor(this);
 			// A Separation color has one component, so only the first element is read.

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Writes the colour space's own object, so the dictionary and the cached value
                     // stay paired.
-                    this.cosGroup[PdfNames.CS] = this.groupColorSpace.ConnectResource;
+                    this.cosGroup[PdfNames.CS] = this.groupColorSpace.CosColorSpace;
                 }
                 else
                 {

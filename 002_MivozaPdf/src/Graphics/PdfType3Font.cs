@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return true;
             } // get
-        } // ConnectResource
+        } // CosColorSpace
 
         internal override double BuildOutline
         {

@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// For the four listed orientation values this returns Width, otherwise Height;
-        /// FindTreeNode below is its opposite, so the two swap width and height for the remaining
+        /// ResourceName below is its opposite, so the two swap width and height for the remaining
         /// orientations.
         /// </summary>
         internal int ReduceConfig
@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Graphics
                 // Null removes the ColorSpace entry rather than writing an empty value.
                 if (colorSpace != null)
                 {
-                    ShowFunction[PdfNames.ColorSpace] = colorSpace.ConnectResource;
+                    ShowFunction[PdfNames.ColorSpace] = colorSpace.CosColorSpace;
                 }
                 else
                 {

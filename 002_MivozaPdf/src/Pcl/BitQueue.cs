@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				throw new ArgumentOutOfRangeException("bit");
 			}
-			// At a byte boundary FindTreeNode appends a zero byte, growing the array if needed,
+			// At a byte boundary ResourceName appends a zero byte, growing the array if needed,
 			// and adds 8. The count is pulled back before the write so it advances by exactly one.
 			int bitOffset = this.bitCount & 0x07; // last byte offset if 0 - may need extra byte
 			if (bitOffset == 0)

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
 	{
 		/// <summary>
 		/// With SelectWindow true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
-		/// FF 00 41. Otherwise ProcessToolbar encodes it. Null gives null.
+		/// FF 00 41. Otherwise NormalizeComponents encodes it. Null gives null.
 		/// </summary>
 		internal static byte[] RebuildQueue(string text)
 		{

@@ -115,11 +115,11 @@ namespace Mivoza.Pdf.Pcl
 				{
 					if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern)
 					{
-						fragment.Brush = new PdfPatternBrush(state.FillColorSpace.ConnectConnection(state.FillColor) as PdfPatternColor);
+						fragment.Brush = new PdfPatternBrush(state.FillColorSpace.CreateColor(state.FillColor) as PdfPatternColor);
 					}
 					else
 					{
-						fragment.Brush = new PdfBrush(state.FillColorSpace.ConnectConnection(state.FillColor));
+						fragment.Brush = new PdfBrush(state.FillColorSpace.CreateColor(state.FillColor));
 					}
 				}
 			}
@@ -132,11 +132,11 @@ namespace Mivoza.Pdf.Pcl
 				{
 					if (state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern)
 					{
-						fragment.Pen = new PdfPatternPen(state.StrokeColorSpace.ConnectConnection(state.StrokeColor) as PdfPatternColor, state.LineWidth);
+						fragment.Pen = new PdfPatternPen(state.StrokeColorSpace.CreateColor(state.StrokeColor) as PdfPatternColor, state.LineWidth);
 					}
 					else
 					{
-						fragment.Pen = new PdfPen(state.StrokeColorSpace.ConnectConnection(state.StrokeColor), state.LineWidth);
+						fragment.Pen = new PdfPen(state.StrokeColorSpace.CreateColor(state.StrokeColor), state.LineWidth);
 					}
 					fragment.Pen.LineCap = state.LineCap;
 					fragment.Pen.LineJoin = state.LineJoin;

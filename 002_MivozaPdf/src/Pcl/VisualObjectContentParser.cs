@@ -280,7 +280,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					xObject[PdfNames.Parent] = null;
 					ownerPage.ShowFunction = savedCurrentDisplayFunction;
 
-					// With ProcessToolbar set, the form's children are wrapped in one group visual
+					// With NormalizeComponents set, the form's children are wrapped in one group visual
 					// with its BBox corners in device space. Otherwise they are flattened into
 					// this list. BBox values are ordered with min and max because the array's
 					// corners may come in either order. With no BBox, the corners stay null and
@@ -411,14 +411,14 @@ internal class VisualObjectContentParser : PdfContentParser {
 			HandleSetStrokeColor(graphicsState, doubleOperands);
 
 			// For a Pattern colour space, the operand names the pattern resource. The colour space
-			// is replaced by a fresh pattern space whose FindTreeNode holds that name, and the
+			// is replaced by a fresh pattern space whose ResourceName holds that name, and the
 			// numeric components set just above are kept.
 			if (objectOperands.Count > 0 && graphicsState.StrokeColorSpace.Type == PdfColorSpaceType.Pattern) {
 				PdfCosName patternColorId = objectOperands[0] as PdfCosName;
 				graphicsState.StrokePatternColorID = patternColorId.Value;
 
 				graphicsState.StrokeColorSpace = new PdfPatternColorSpace(null);
-				graphicsState.StrokeColorSpace.FindTreeNode = patternColorId.Value;
+				graphicsState.StrokeColorSpace.ResourceName = patternColorId.Value;
 			}
 			return;
 		} else if (op == PdfContentStreamOperatorType.SetFillColor) {
@@ -432,7 +432,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				graphicsState.FillPatternColorID = patternColorId.Value;
 
 				graphicsState.FillColorSpace = new PdfPatternColorSpace(null);
-				graphicsState.FillColorSpace.FindTreeNode = patternColorId.Value;
+				graphicsState.FillColorSpace.ResourceName = patternColorId.Value;
 			}
 
 			return;
@@ -568,9 +568,9 @@ internal class VisualObjectContentParser : PdfContentParser {
 	/// </summary>
 	private void SetPen(PdfGraphicsState state, PdfPathVisualObject pathVisual) {
 		if (state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern) {
-			pathVisual.Pen = new PdfPatternPen(state.StrokeColorSpace.ConnectConnection(state.StrokeColor) as PdfPatternColor, state.LineWidth);
+			pathVisual.Pen = new PdfPatternPen(state.StrokeColorSpace.CreateColor(state.StrokeColor) as PdfPatternColor, state.LineWidth);
 		} else {
-			pathVisual.Pen = new PdfPen(state.StrokeColorSpace.ConnectConnection(state.StrokeColor), state.LineWidth);
+			pathVisual.Pen = new PdfPen(state.StrokeColorSpace.CreateColor(state.StrokeColor), state.LineWidth);
 		}
 
 		pathVisual.Pen.LineCap = state.LineCap;
@@ -633,9 +633,9 @@ internal class VisualObjectContentParser : PdfContentParser {
 		// Only FillOddEven selects even-odd. Both FillNonZero forms use nonzero winding.
 		pathVisual.FillMode = op == PdfContentStreamOperatorType.FillOddEven ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding;
 		if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern) {
-			pathVisual.Brush = new PdfPatternBrush(state.FillColorSpace.ConnectConnection(state.FillColor) as PdfPatternColor);
+			pathVisual.Brush = new PdfPatternBrush(state.FillColorSpace.CreateColor(state.FillColor) as PdfPatternColor);
 		} else {
-			pathVisual.Brush = new PdfBrush(state.FillColorSpace.ConnectConnection(state.FillColor));
+			pathVisual.Brush = new PdfBrush(state.FillColorSpace.CreateColor(state.FillColor));
 		}
 
 		pathVisual.CTM = new PdfMatrix(state.CTM);
@@ -659,9 +659,9 @@ internal class VisualObjectContentParser : PdfContentParser {
 		this.SetPen(state, pathVisual);
 
 		if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern) {
-			pathVisual.Brush = new PdfPatternBrush(state.FillColorSpace.ConnectConnection(state.FillColor) as PdfPatternColor);
+			pathVisual.Brush = new PdfPatternBrush(state.FillColorSpace.CreateColor(state.FillColor) as PdfPatternColor);
 		} else {
-			pathVisual.Brush = new PdfBrush(state.FillColorSpace.ConnectConnection(state.FillColor));
+			pathVisual.Brush = new PdfBrush(state.FillColorSpace.CreateColor(state.FillColor));
 		}
 
 		pathVisual.CTM = new PdfMatrix(state.CTM);

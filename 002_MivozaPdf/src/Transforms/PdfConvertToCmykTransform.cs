@@ -180,14 +180,14 @@ namespace Mivoza.Pdf.Transforms
                 double[] left = new double[4];
                 var namedColor1 = input as PdfSetStrokeColorOperator;
                 // The components are read through the current stroke space into componentBuffer.
-                // The family reported by ClearVector then decides how those values become four
+                // The family reported by BaseType then decides how those values become four
                 // CMYK values. For any other family, the result stays (0, 0, 0, 0).
-                strokeColorSpaces[strokeColorSpaces.Count - 1].ProcessToolbar(namedColor1.ColorComponents, 0, componentBuffer, 0);
-                if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Rgb)
+                strokeColorSpaces[strokeColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
+                if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                 {
                     PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                 }
-                else if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Cmyk)
+                else if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                 {
                     // CMYK values are copied as they are, so converting a CMYK color never changes
                     // it.
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Transforms
                         left[len] = componentBuffer[len];
                     }
                 }
-                else if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Gray)
+                else if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Gray)
                 {
                     // Gray maps only to black ink as 1 - gray. For example, gray 0.25 becomes (0,
                     // 0, 0, 0.75), and white (1) uses no ink at all.
@@ -209,19 +209,19 @@ namespace Mivoza.Pdf.Transforms
             {
                 double[] left = new double[4];
                 PdfSetFillColorOperator namedColor1 = input as PdfSetFillColorOperator;
-                fillColorSpaces[fillColorSpaces.Count - 1].ProcessToolbar(namedColor1.ColorComponents, 0, componentBuffer, 0);
-                if (fillColorSpaces[fillColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Rgb)
+                fillColorSpaces[fillColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
+                if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                 {
                     PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                 }
-                else if (fillColorSpaces[fillColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Cmyk)
+                else if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                 {
                     for (int len = 0; len < left.Length; len++)
                     {
                         left[len] = componentBuffer[len];
                     }
                 }
-                else if (fillColorSpaces[fillColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Gray)
+                else if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Gray)
                 {
                     left[3] = 1 - componentBuffer[0];
                 }
@@ -237,19 +237,19 @@ namespace Mivoza.Pdf.Transforms
                 // components.
                 if (strokeColorSpaces[strokeColorSpaces.Count - 1].Type != PdfColorSpaceType.Pattern)
                 {
-                    strokeColorSpaces[strokeColorSpaces.Count - 1].ProcessToolbar(namedColor1.ColorComponents, 0, componentBuffer, 0);
-                    if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Rgb)
+                    strokeColorSpaces[strokeColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
+                    if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                     {
                         PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                     }
-                    else if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Cmyk)
+                    else if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                     {
                         for (int len = 0; len < left.Length; len++)
                         {
                             left[len] = componentBuffer[len];
                         }
                     }
-                    else if (strokeColorSpaces[strokeColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Gray)
+                    else if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Gray)
                     {
                         left[3] = 1 - componentBuffer[0];
                     }
@@ -263,19 +263,19 @@ namespace Mivoza.Pdf.Transforms
                 // This applies the same rule as the stroke case, using the fill stack.
                 if (fillColorSpaces[fillColorSpaces.Count - 1].Type != PdfColorSpaceType.Pattern)
                 {
-                    fillColorSpaces[fillColorSpaces.Count - 1].ProcessToolbar(namedColor1.ColorComponents, 0, componentBuffer, 0);
-                    if (fillColorSpaces[fillColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Rgb)
+                    fillColorSpaces[fillColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
+                    if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                     {
                         PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                     }
-                    else if (fillColorSpaces[fillColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Cmyk)
+                    else if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                     {
                         for (int len = 0; len < left.Length; len++)
                         {
                             left[len] = componentBuffer[len];
                         }
                     }
-                    else if (fillColorSpaces[fillColorSpaces.Count - 1].ClearVector == PdfColorSpaceType.Gray)
+                    else if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Gray)
                     {
                         left[3] = 1 - componentBuffer[0];
                     }
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.Transforms
                 // they are. The palette is read as three values per entry, so an entry count of
                 // Length / 3 assumes a three-component base space. Gray and CMYK bases are left
                 // unchanged.
-                if (currImage.BaseColorSpace.ClearVector != PdfColorSpaceType.Gray && currImage.BaseColorSpace.ClearVector != PdfColorSpaceType.Cmyk)
+                if (currImage.BaseColorSpace.BaseType != PdfColorSpaceType.Gray && currImage.BaseColorSpace.BaseType != PdfColorSpaceType.Cmyk)
                 {
                     currImage.Init();
                     double[] ctToken = currImage.EnableClient;
@@ -459,20 +459,20 @@ namespace Mivoza.Pdf.Transforms
                         data[i] = buffer[i] / 255d;
                     }
 
-                    image.ColorSpace.ProcessToolbar(data, 0, componentBuffer, 0);
+                    image.ColorSpace.NormalizeComponents(data, 0, componentBuffer, 0);
 
-                    if (image.ColorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                    if (image.ColorSpace.BaseType == PdfColorSpaceType.Rgb)
                     {
                         PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out result[0], out result[1], out result[2], out result[3]);
                     }
-                    else if (image.ColorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                    else if (image.ColorSpace.BaseType == PdfColorSpaceType.Cmyk)
                     {
                         for (int j = 0; j < result.Length; j++)
                         {
                             result[j] = componentBuffer[j];
                         }
                     }
-                    else if (image.ColorSpace.ClearVector == PdfColorSpaceType.Gray)
+                    else if (image.ColorSpace.BaseType == PdfColorSpaceType.Gray)
                     {
                         result[0] = result[1] = result[2] = 0;
                         result[3] = 1 - componentBuffer[0];
@@ -521,20 +521,20 @@ namespace Mivoza.Pdf.Transforms
             // The Matte array is in the parent image's original color space, so it is read through
             // that space, just as pixel values are.
             double[] data = matte.ToDoubleArray();
-            colorSpace.ProcessToolbar(data, 0, componentBuffer, 0);
+            colorSpace.NormalizeComponents(data, 0, componentBuffer, 0);
 
-            if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
+            if (colorSpace.BaseType == PdfColorSpaceType.Rgb)
             {
                 PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out directoryContent[0], out directoryContent[1], out directoryContent[2], out directoryContent[3]);
             }
-            else if (colorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+            else if (colorSpace.BaseType == PdfColorSpaceType.Cmyk)
             {
                 for (int i = 0; i < directoryContent.Length; i++)
                 {
                     directoryContent[i] = componentBuffer[i];
                 }
             }
-            else if (colorSpace.ClearVector == PdfColorSpaceType.Gray)
+            else if (colorSpace.BaseType == PdfColorSpaceType.Gray)
             {
                 // A gray matte keeps only K, so 0.2 becomes (0, 0, 0, 0.8).
                 directoryContent[0] = directoryContent[1] = directoryContent[2] = 0;

@@ -180,20 +180,20 @@ namespace Mivoza.Pdf.Transforms
 
                 PdfColorSpace colorSpace = m_strokeColorSpaceStack[m_strokeColorSpaceStack.Count - 1];
 
-                // ProcessToolbar writes its result into the shared m_colorComponents buffer.
-                // ClearVector tells which model that result is in.
-                colorSpace.ProcessToolbar(setStrokeColorOperator.ColorComponents, 0, m_colorComponents, 0);
+                // NormalizeComponents writes its result into the shared m_colorComponents buffer.
+                // BaseType tells which model that result is in.
+                colorSpace.NormalizeComponents(setStrokeColorOperator.ColorComponents, 0, m_colorComponents, 0);
 
                 double[] processedComponents = new double[1];
 
-                // If ClearVector is none of RGB, CMYK or gray, the gray value stays 0.
-                if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                // If BaseType is none of RGB, CMYK or gray, the gray value stays 0.
+                if (colorSpace.BaseType == PdfColorSpaceType.Rgb)
                 {
                     // The weights add up to 1.0, so white (1, 1, 1) stays 1.0 and pure red (1, 0,
                     // 0) becomes 0.21.
                     processedComponents[0] = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
                 }
-                else if (colorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                else if (colorSpace.BaseType == PdfColorSpaceType.Cmyk)
                 {
                     double r = 0;
                     double g = 0;
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Transforms
 
                     processedComponents[0] = 0.21 * r + 0.72 * g + 0.07 * b;
                 }
-                else if (colorSpace.ClearVector == PdfColorSpaceType.Gray)
+                else if (colorSpace.BaseType == PdfColorSpaceType.Gray)
                 {
                     processedComponents[0] = m_colorComponents[0];
                 }
@@ -219,15 +219,15 @@ namespace Mivoza.Pdf.Transforms
 
                 PdfColorSpace colorSpace = m_fillColorSpaceStack[m_fillColorSpaceStack.Count - 1];
 
-                colorSpace.ProcessToolbar(setFillColorOperator.ColorComponents, 0, m_colorComponents, 0);
+                colorSpace.NormalizeComponents(setFillColorOperator.ColorComponents, 0, m_colorComponents, 0);
 
                 double[] processedComponents = new double[1];
 
-                if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                if (colorSpace.BaseType == PdfColorSpaceType.Rgb)
                 {
                     processedComponents[0] = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
                 }
-                else if (colorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                else if (colorSpace.BaseType == PdfColorSpaceType.Cmyk)
                 {
                     double r = 0;
                     double g = 0;
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Transforms
 
                     processedComponents[0] = 0.21 * r + 0.72 * g + 0.07 * b;
                 }
-                else if (colorSpace.ClearVector == PdfColorSpaceType.Gray)
+                else if (colorSpace.BaseType == PdfColorSpaceType.Gray)
                 {
                     processedComponents[0] = m_colorComponents[0];
                 }
@@ -252,15 +252,15 @@ namespace Mivoza.Pdf.Transforms
 
                 if (colorSpace.Type != PdfColorSpaceType.Pattern)
                 {
-                    colorSpace.ProcessToolbar(setStrokeColorNOperator.ColorComponents, 0, m_colorComponents, 0);
+                    colorSpace.NormalizeComponents(setStrokeColorNOperator.ColorComponents, 0, m_colorComponents, 0);
 
                     double[] processedComponents = new double[1];
 
-                    if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                    if (colorSpace.BaseType == PdfColorSpaceType.Rgb)
                     {
                         processedComponents[0] = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
                     }
-                    else if (colorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                    else if (colorSpace.BaseType == PdfColorSpaceType.Cmyk)
                     {
                         double r = 0;
                         double g = 0;
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Transforms
 
                         processedComponents[0] = 0.21 * r + 0.72 * g + 0.07 * b;
                     }
-                    else if (colorSpace.ClearVector == PdfColorSpaceType.Gray)
+                    else if (colorSpace.BaseType == PdfColorSpaceType.Gray)
                     {
                         processedComponents[0] = m_colorComponents[0];
                     }
@@ -288,15 +288,15 @@ namespace Mivoza.Pdf.Transforms
 
                 if (colorSpace.Type != PdfColorSpaceType.Pattern)
                 {
-                    colorSpace.ProcessToolbar(setFillColorNOperator.ColorComponents, 0, m_colorComponents, 0);
+                    colorSpace.NormalizeComponents(setFillColorNOperator.ColorComponents, 0, m_colorComponents, 0);
 
                     double[] processedComponents = new double[1];
 
-                    if (colorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                    if (colorSpace.BaseType == PdfColorSpaceType.Rgb)
                     {
                         processedComponents[0] = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
                     }
-                    else if (colorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                    else if (colorSpace.BaseType == PdfColorSpaceType.Cmyk)
                     {
                         double r = 0;
                         double g = 0;
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Transforms
 
                         processedComponents[0] = 0.21 * r + 0.72 * g + 0.07 * b;
                     }
-                    else if (colorSpace.ClearVector == PdfColorSpaceType.Gray)
+                    else if (colorSpace.BaseType == PdfColorSpaceType.Gray)
                     {
                         processedComponents[0] = m_colorComponents[0];
                     }
@@ -453,7 +453,7 @@ namespace Mivoza.Pdf.Transforms
                 PdfIndexedColorSpace indexedColorSpace = colorSpace as PdfIndexedColorSpace;
 
                 // A palette whose base space is already gray is kept as it is.
-                if (indexedColorSpace.BaseColorSpace.ClearVector != PdfColorSpaceType.Gray)
+                if (indexedColorSpace.BaseColorSpace.BaseType != PdfColorSpaceType.Gray)
                 {
                     indexedColorSpace.Init();
 
@@ -543,24 +543,24 @@ namespace Mivoza.Pdf.Transforms
                             for (j = 0; j < componentsCount; j++)
                             {
                                 // Other spaces get their samples scaled to the range 0–1 before
-                                // ProcessToolbar is called, and the result is scaled back by 255
+                                // NormalizeComponents is called, and the result is scaled back by 255
                                 // below.
                                 toolbar[j] = wline[x * componentsCount + j] / 255.0;
                             }
 
-                            img.ColorSpace.ProcessToolbar(toolbar, 0, m_colorComponents, 0);
+                            img.ColorSpace.NormalizeComponents(toolbar, 0, m_colorComponents, 0);
 
-                            if (img.ColorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                            if (img.ColorSpace.BaseType == PdfColorSpaceType.Rgb)
                             {
                                 outValue = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
                             }
-                            else if (img.ColorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                            else if (img.ColorSpace.BaseType == PdfColorSpaceType.Cmyk)
                             {
                                 PdfColorUtility.ConvertCmykToRgb(m_colorComponents, 0, ref r, ref g, ref b);
 
                                 outValue = 0.21 * r + 0.72 * g + 0.07 * b;
                             }
-                            else if (img.ColorSpace.ClearVector == PdfColorSpaceType.Gray)
+                            else if (img.ColorSpace.BaseType == PdfColorSpaceType.Gray)
                             {
                                 outValue = m_colorComponents[0];
                             }
@@ -596,19 +596,19 @@ namespace Mivoza.Pdf.Transforms
                             toolbar[j] = ReadSample(wline, x * componentsCount + j, bpc) / maxValue;
                         }
 
-                        img.ColorSpace.ProcessToolbar(toolbar, 0, m_colorComponents, 0);
+                        img.ColorSpace.NormalizeComponents(toolbar, 0, m_colorComponents, 0);
 
-                        if (img.ColorSpace.ClearVector == PdfColorSpaceType.Rgb)
+                        if (img.ColorSpace.BaseType == PdfColorSpaceType.Rgb)
                         {
                             outValue = 0.21 * m_colorComponents[0] + 0.72 * m_colorComponents[1] + 0.07 * m_colorComponents[2];
                         }
-                        else if (img.ColorSpace.ClearVector == PdfColorSpaceType.Cmyk)
+                        else if (img.ColorSpace.BaseType == PdfColorSpaceType.Cmyk)
                         {
                             PdfColorUtility.ConvertCmykToRgb(m_colorComponents, 0, ref r, ref g, ref b);
 
                             outValue = 0.21 * r + 0.72 * g + 0.07 * b;
                         }
-                        else if (img.ColorSpace.ClearVector == PdfColorSpaceType.Gray)
+                        else if (img.ColorSpace.BaseType == PdfColorSpaceType.Gray)
                         {
                             outValue = m_colorComponents[0];
                         }

@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // FindTreeNode
+        } // ResourceName
 
         internal virtual double ClearVector
         {
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             set
             {
             } // set
-        } // ClearVector
+        } // BaseType
 
         internal virtual bool SelectWindow
         {
@@ -52,10 +52,10 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
             return false;
-        } // ProcessToolbar
+        } // NormalizeComponents
 
         internal virtual void ConnectConnection(PdfFormattedBlock block)
         {
-        } // ConnectConnection
+        } // CreateColor
     } // PdfFormattedBlock
 } // Mivoza.Pdf.Graphics.FormattedContent

@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						resourcesDictionary[PdfNames.ColorSpace] = colorSpaceResourcesDictionary;
 					}
 
-					colorSpaceResourcesDictionary[pathLength] = nextUserData.ConnectResource;
+					colorSpaceResourcesDictionary[pathLength] = nextUserData.CosColorSpace;
 				}
 			}
 		}
