@@ -200,7 +200,7 @@ namespace Mivoza.Pdf
 			{
 				if (value != null)
 				{
-					m_dictionary[PdfNames.C] = new PdfCosArray(value.QuoteOptions);
+					m_dictionary[PdfNames.C] = new PdfCosArray(value.Components);
 				}
 				else
 				{

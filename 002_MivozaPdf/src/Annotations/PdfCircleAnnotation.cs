@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Annotations
 						{
 							throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
 						}
-						double[] ic = value.QuoteOptions;
+						double[] ic = value.Components;
 						this.ProcessActivity[PdfNames.IC] = new PdfCosArray(ic);
 					}
 					else
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Annotations
 					{
 						throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
 					}
-					double[] ic = value.QuoteOptions;
+					double[] ic = value.Components;
 					this.ProcessActivity[PdfNames.C] = new PdfCosArray(ic);
 				}
 				else
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Annotations
 			if (this.BorderColor != null && borderWidth > 0)
 			{
 				// stroking operator
-				int bufferLength5 = this.BorderColor.BuildOutline(doubleBuffer, 0);
+				int bufferLength5 = this.BorderColor.GetComponents(doubleBuffer, 0);
 				PdfTokenWriter.RebuildBookmark(ap_n.InternalStream, doubleBuffer, 0, bufferLength5, true);
 
 				appearanceStreamIndex = 2; // PdfFillType.Stroke
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Annotations
 			if (this.InteriorColor != null)
 			{
 				// non-stroking operator
-				int bufferLength = this.InteriorColor.BuildOutline(doubleBuffer, 0);
+				int bufferLength = this.InteriorColor.GetComponents(doubleBuffer, 0);
 				PdfTokenWriter.RebuildBookmark(ap_n.InternalStream, doubleBuffer, 0, bufferLength, false);
 
 				// fill, stroke or both

@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Annotations
 
                     // The components are stored in /C even though this property is named
                     // InteriorColor.
-                    double[] colorComponents = value.QuoteOptions;
+                    double[] colorComponents = value.Components;
                     this.ProcessActivity[PdfNames.C] = (PdfCosObject)new PdfCosArray(colorComponents);
                 }
                 else
@@ -462,7 +462,7 @@ namespace Mivoza.Pdf.Annotations
             string textColorAppearance = "";
             if (color != null)
             {
-                double[] colorComponents = color.QuoteOptions;
+                double[] colorComponents = color.Components;
 
                 switch (colorComponents.Length)
                 {
@@ -719,7 +719,7 @@ namespace Mivoza.Pdf.Annotations
 
                 PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
 
-                int colorOffset = borderColor.BuildOutline(doubleBuffer, 0);
+                int colorOffset = borderColor.GetComponents(doubleBuffer, 0);
                 PdfContentStreamUtility.TestSymbol(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
 
                 PdfContentStreamUtility.SelectWindow(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth);
@@ -748,7 +748,7 @@ namespace Mivoza.Pdf.Annotations
 
             PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
 
-            int colorOffset = backgroundColor.BuildOutline(doubleBuffer, 0);
+            int colorOffset = backgroundColor.GetComponents(doubleBuffer, 0);
             PdfContentStreamUtility.LoadRegistry(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
             PdfContentStreamUtility.ProcessComponent(annotationAppearance.Graphics.ContentStream.InternalStream);
         }

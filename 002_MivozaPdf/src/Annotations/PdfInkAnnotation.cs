@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Annotations
 						throw new ArgumentOutOfRangeException("InkColor", "InkColor must be Gray, RGB or CMYK.");
 					}
 
-					double[] rawvalues = value.QuoteOptions;
+					double[] rawvalues = value.Components;
 					ProcessActivity[PdfNames.C] = new PdfCosArray(rawvalues);
 				}
 				else
@@ -355,7 +355,7 @@ namespace Mivoza.Pdf.Annotations
             // appearance paints nothing.
             if (InkColor != null && lineWidth > 0)
             {
-                int finish = InkColor.BuildOutline(doubleBuffer, 0);
+                int finish = InkColor.GetComponents(doubleBuffer, 0);
                 PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, finish, true);
                 PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, lineWidth);
                 PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "w\n");

@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Annotations
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
 
-                        double[] values = value.QuoteOptions;
+                        double[] values = value.Components;
                         this.ProcessActivity[PdfNames.IC] = new PdfCosArray(values);
                     }
                     else
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("LineColor", "LineColor must be Gray, RGB or CMYK.");
                     }
 
-                    double[] values = value.QuoteOptions;
+                    double[] values = value.Components;
                     this.ProcessActivity[PdfNames.C] = new PdfCosArray(values);
                 }
                 else
@@ -550,14 +550,14 @@ namespace Mivoza.Pdf.Annotations
 			// line paints no outline even when a color is set.
 			if (this.LineColor != null && lineWidth > 0)
 			{
-				int lineColorLength = this.LineColor.BuildOutline(doubleBuffer, 0);
+				int lineColorLength = this.LineColor.GetComponents(doubleBuffer, 0);
 				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, lineColorLength, true);
 				commandIndex = 2;
 			}
 			
 			if (this.InteriorColor != null)
 			{
-				int interiorColorLength = this.InteriorColor.BuildOutline(doubleBuffer, 0);
+				int interiorColorLength = this.InteriorColor.GetComponents(doubleBuffer, 0);
 				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, interiorColorLength, false);
 				commandIndex++;
 			}

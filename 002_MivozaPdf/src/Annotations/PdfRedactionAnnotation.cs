@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Annotations
 				{
 					if (value != null)
 					{
-						double[] ICArray = value.QuoteOptions;
+						double[] ICArray = value.Components;
 
 						ProcessActivity[PdfNames.IC] = new PdfCosArray(ICArray);
 					}
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Annotations
 						throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
 					}
 
-					double[] CArray = value.QuoteOptions;
+					double[] CArray = value.Components;
 
 					ProcessActivity[PdfNames.C] = new PdfCosArray(CArray);
 				}
@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.Annotations
 			// width never emits a stroke.
 			if ((this.BorderColor != null) && (wid > 0.0))
 			{
-				int cPos = this.BorderColor.BuildOutline(doubleBuffer, 0);
+				int cPos = this.BorderColor.GetComponents(doubleBuffer, 0);
 				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, true);
 				drawPos = 2;
 			}
@@ -407,7 +407,7 @@ namespace Mivoza.Pdf.Annotations
 				int drawPos = 0;
 				if (this.OverlayInteriorColor != null)
 				{
-					int cPos = this.OverlayInteriorColor.BuildOutline(doubleBuffer, 0);
+					int cPos = this.OverlayInteriorColor.GetComponents(doubleBuffer, 0);
 					PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, false);
 					drawPos++;
 				}

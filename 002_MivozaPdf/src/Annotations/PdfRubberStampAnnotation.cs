@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Annotations
 			// draw stamp frame and text, then compress content
 			if (this.Color != null)
 			{
-				int colorValueCount = this.Color.BuildOutline(this.doubleBuffer, 0);
+				int colorValueCount = this.Color.GetComponents(this.doubleBuffer, 0);
 
 				PdfContentStreamUtility.EnableClient(form.InternalStream, this.Color.ColorSpace.ResourceName);
 				PdfContentStreamUtility.TestSymbol(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Annotations
 
 				if (value != null)
 				{
-					double[] c = value.QuoteOptions;
+					double[] c = value.Components;
 					this.ProcessActivity[PdfNames.C] = new PdfCosArray(c);
 				}
 				else

@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                     }
 
-                    double[] colorArray = value.QuoteOptions;
+                    double[] colorArray = value.Components;
 
                     ProcessActivity[PdfNames.C] = new PdfCosArray(colorArray);
                 }
@@ -228,7 +228,7 @@ namespace Mivoza.Pdf.Annotations
                     throw new ArgumentOutOfRangeException("OutlineColor", "OutlineColor must be Gray, RGB or CMYK.");
                 }
 
-                double[] colorArray = value.QuoteOptions;
+                double[] colorArray = value.Components;
 
                 ProcessActivity["/XFPDF:OC"] = new PdfCosArray(colorArray);
 

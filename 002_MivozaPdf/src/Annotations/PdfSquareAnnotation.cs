@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Annotations
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
 
-                        double[] colorArray = value.QuoteOptions;
+                        double[] colorArray = value.Components;
 
                         ProcessActivity[PdfNames.IC] = new PdfCosArray(colorArray);
                     }
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
                     }
 
-                    double[] colorArray = value.QuoteOptions;
+                    double[] colorArray = value.Components;
 
                     ProcessActivity[PdfNames.C] = new PdfCosArray(colorArray);
                 }
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Annotations
             // With a zero width, the border colour is not applied and no stroke is drawn.
             if (BorderColor != null && borderWidth > 0)
             {
-                int bufferSize = BorderColor.BuildOutline(doubleBuffer, 0);
+                int bufferSize = BorderColor.GetComponents(doubleBuffer, 0);
                 PdfTokenWriter.RebuildBookmark(styleObject.InternalStream, doubleBuffer, 0, bufferSize, true);
                 // Stroke sets 2, and an interior colour then adds 1 to make B; fill alone stays at
                 // 1.
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Annotations
 
             if (InteriorColor != null)
             {
-                int bufferSize = InteriorColor.BuildOutline(doubleBuffer, 0);
+                int bufferSize = InteriorColor.GetComponents(doubleBuffer, 0);
                 PdfTokenWriter.RebuildBookmark(styleObject.InternalStream, doubleBuffer, 0, bufferSize, false);
                 pcOption++;
             }

@@ -899,7 +899,7 @@ namespace Mivoza.Pdf.Forms
 			if ( color != null )
 			{
 				
-				int componentCount = color.BuildOutline( doubleBuffer, 0 );
+				int componentCount = color.GetComponents( doubleBuffer, 0 );
 				
 				PdfContentStreamUtility.ClearXmlFile( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace.ResourceName );
 				PdfContentStreamUtility.LoadRegistry( stateAppearance.Graphics.ContentStream.InternalStream, color.ColorSpace, doubleBuffer, 0, componentCount );

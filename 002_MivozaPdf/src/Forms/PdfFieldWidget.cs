@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Forms
 						mk = new PdfCosDictionary();
 						ProcessActivity[PdfNames.MK] = mk;
 					}
-					double[] components = value.QuoteOptions;
+					double[] components = value.Components;
 					PdfCosArray bc = new PdfCosArray(components);
 					mk[PdfNames.BC] = bc;
 				}
@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.Forms
 						ProcessActivity[PdfNames.MK] = mk;
 					}
 
-					double[] components = value.QuoteOptions;
+					double[] components = value.Components;
 					PdfCosArray bg = new PdfCosArray(components);
 					mk[PdfNames.BG] = bg;
 				}
@@ -686,7 +686,7 @@ namespace Mivoza.Pdf.Forms
 			string colorConfig = "";
 			if (computedColor != null)
 			{
-				int size = computedColor.BuildOutline(doubleBuffer, 0);
+				int size = computedColor.GetComponents(doubleBuffer, 0);
 				switch (size)
 				{
 					case 1:
@@ -745,7 +745,7 @@ namespace Mivoza.Pdf.Forms
 				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, 0, height);
 				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ContentStream.InternalStream);
 				PdfContentStreamUtility.ClearXmlFile(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
-				int size = backgroundColor.BuildOutline(doubleBuffer, 0);
+				int size = backgroundColor.GetComponents(doubleBuffer, 0);
 				PdfContentStreamUtility.LoadRegistry(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, size);
 				PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ContentStream.InternalStream);
 			}
@@ -772,7 +772,7 @@ namespace Mivoza.Pdf.Forms
 				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, borderWidth / 2, height - borderWidth / 2);
 				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ContentStream.InternalStream);
 				PdfContentStreamUtility.EnableClient(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
-				int size = borderColor.BuildOutline(doubleBuffer, 0);
+				int size = borderColor.GetComponents(doubleBuffer, 0);
 				PdfContentStreamUtility.TestSymbol(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, size);
 				PdfContentStreamUtility.SelectWindow(appearance.Graphics.ContentStream.InternalStream, borderWidth);
 				PdfContentStreamUtility.SearchNode(appearance.Graphics.ContentStream.InternalStream);

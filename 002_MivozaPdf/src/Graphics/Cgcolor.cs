@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (_startColor != null && _endColor != null)
             {
-                var startComponents = _startColor.QuoteOptions; //start color
+                var startComponents = _startColor.Components; //start color
                 // RGB components are held as 0..1 here and scaled to 0..255 with rounding, e.g.
                 // 0.5 becomes 128; other color spaces pass through unscaled.
                 if (_startColor.ColorSpace.Type == PdfColorSpaceType.Rgb)
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Graphics
                                    };
                 }
 
-                var endComponents = _endColor.QuoteOptions; //end color
+                var endComponents = _endColor.Components; //end color
                 if (_endColor.ColorSpace.Type == PdfColorSpaceType.Rgb)
                 {
                     endComponents = new double[]

@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Graphics
         /// Exactly one component is written at the given offset, and the return value tells the
         /// caller to advance by 1.
         /// </summary>
-        internal override int BuildOutline(double[] color, int offset)
+        internal override int GetComponents(double[] color, int offset)
         {
             color[offset] = _gray;
             return 1;

@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Graphics
         /// Writes three components at valuesOffset and returns the count, so the caller can advance
         /// its offset.
         /// </summary>
-        internal override int BuildOutline(double[] values, int valuesOffset)
+        internal override int GetComponents(double[] values, int valuesOffset)
         {
             values[valuesOffset] = this.red;
             values[valuesOffset + 1] = this.green;

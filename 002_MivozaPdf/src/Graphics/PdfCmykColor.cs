@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Writes four components and returns 4 so the caller can advance its offset.
         /// </summary>
-        internal override int BuildOutline(double[] values, int valuesOffset)
+        internal override int GetComponents(double[] values, int valuesOffset)
         {
             values[valuesOffset] = this.c;
             values[valuesOffset + 1] = this.m;

@@ -37,12 +37,12 @@ namespace Mivoza.Pdf.Graphics
         /// The array size comes from the colour space, and each subclass's Fill writes its
         /// components into it.
         /// </summary>
-        internal double[] QuoteOptions
+        internal double[] Components
         {
             get
             {
                 var components = new double[_colorSpace.ColorComponentCount];
-                BuildOutline(components, 0);
+                GetComponents(components, 0);
 
                 return components;
             }
@@ -62,15 +62,15 @@ namespace Mivoza.Pdf.Graphics
         /// Writes the colour's components, each 0..1 where the space is so scaled, into result
         /// from resultOffset, and returns how many were written.
         /// </summary>
-        internal abstract int BuildOutline(double[] result, int resultOffset);
+        internal abstract int GetComponents(double[] result, int resultOffset);
 
         /// <summary>
         /// Tells whether components, such as the graphics state's current colour, hold the same
         /// values as this colour.
         /// </summary>
-        internal bool ConnectResource(double[] components)
+        internal bool HasComponents(double[] components)
         {
-            double[] own = QuoteOptions;
+            double[] own = Components;
             if (components == null || components.Length != own.Length)
             {
                 return false;
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Conversion goes through the colour space, so the result depends on that space's
             // ConvertToRgb.
-            return _colorSpace.GetColorAsRgb(QuoteOptions);
+            return _colorSpace.GetColorAsRgb(Components);
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Graphics
             return hash.GetHashCode();
         }
 
-        internal override int BuildOutline(double[] values, int valuesOffset)
+        internal override int GetComponents(double[] values, int valuesOffset)
         {
             int colorComponensSize = this.colorComponents.Length;
             // The values array must have room for all components from valuesOffset.

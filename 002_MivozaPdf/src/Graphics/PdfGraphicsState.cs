@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Graphics
 						{
 							throw new ArgumentException("The pattern pen uses an uncolored pattern but it does not specify a color for painting the pattern.");
 						}
-						patternPaintColor = patternPen.UncoloredPatternPaintColor.QuoteOptions;
+						patternPaintColor = patternPen.UncoloredPatternPaintColor.Components;
 						string paintColorSpaceID = container.BuildReference(patternPen.UncoloredPatternPaintColor.ColorSpace);
 						colorSpaceID = container.BuildReference(pen.Color.ColorSpace);
 
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Graphics
                 
 				// When the pen colour already matches the current stroke colour, no colour
 				// operator is written.
-				if(pen.Color.ConnectResource(this.strokeColor) == false)
+				if(pen.Color.HasComponents(this.strokeColor) == false)
 				{
 					// The colour space is written only when it changes, and it must come before
 					// the colour values that follow.
@@ -551,7 +551,7 @@ namespace Mivoza.Pdf.Graphics
 						//set color space
 						PdfContentStreamUtility.EnableClient(stream, colorSpaceID);
 					}
-					this.strokeColor = pen.Color.QuoteOptions;
+					this.strokeColor = pen.Color.Components;
 					this.strokeColorSpace = pen.Color.ColorSpace;
                     // A null pattern ID means a plain colour: its components are written.
                     // Otherwise the pattern name is written, with the paint components only for an
@@ -633,7 +633,7 @@ namespace Mivoza.Pdf.Graphics
                     {
                         throw new ArgumentException("The pattern brush uses an uncolored pattern but it does not specify a color for painting the pattern.");
                     }
-                    patternPaintColor = patternBrush.UncoloredPatternPaintColor.QuoteOptions;
+                    patternPaintColor = patternBrush.UncoloredPatternPaintColor.Components;
                     string paintColorSpaceID = container.BuildReference(patternBrush.UncoloredPatternPaintColor.ColorSpace);
                     colorSpaceID = container.BuildReference(brush.Color.ColorSpace);
 
@@ -653,14 +653,14 @@ namespace Mivoza.Pdf.Graphics
 			}
 
 			// When the colour matches the current fill colour, nothing is written.
-			if(brush.Color.ConnectResource(fillColor) == false)
+			if(brush.Color.HasComponents(fillColor) == false)
 			{
 				if(brush.Color.ColorSpace.Equals(this.fillColorSpace) == false)
 				{
 					//set color space
                     PdfContentStreamUtility.ClearXmlFile(stream, colorSpaceID);
 				}
-				this.fillColor = brush.Color.QuoteOptions;
+				this.fillColor = brush.Color.Components;
 				this.fillColorSpace = brush.Color.ColorSpace;
                 if (patternID == null)
 				{

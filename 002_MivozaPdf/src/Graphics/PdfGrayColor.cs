@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Graphics
             return color;
         }
 
-        internal override int BuildOutline(double[] output, int offset)
+        internal override int GetComponents(double[] output, int offset)
         {
             output[offset] = color;
             // One component is written and the return value tells the caller how far to advance

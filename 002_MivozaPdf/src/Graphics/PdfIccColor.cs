@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Graphics
             return num.GetHashCode();
         }
 
-        internal override int BuildOutline(double[] output, int offset)
+        internal override int GetComponents(double[] output, int offset)
         {
             int length = this.color.Length;
             Array.Copy(this.color, 0, output, offset, length);

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Graphics
             return color;
         }
 
-        internal override int BuildOutline(double[] output, int offset)
+        internal override int GetComponents(double[] output, int offset)
         {
             // The index is written as the single component. Lookup happens in the colour space.
             output[offset] = color;

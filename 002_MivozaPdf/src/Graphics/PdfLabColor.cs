@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Graphics
             return color;
         }
 
-        internal override int BuildOutline(double[] output, int offset)
+        internal override int GetComponents(double[] output, int offset)
         {
             output[offset] = lValue;
             output[offset + 1] = aValue;

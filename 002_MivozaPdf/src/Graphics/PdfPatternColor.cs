@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Graphics
             return new PdfPatternColor(ColorSpace as PdfPatternColorSpace);
         }
 
-        internal override int BuildOutline(double[] result, int resultOffset)
+        internal override int GetComponents(double[] result, int resultOffset)
         {
             return 0;
         }

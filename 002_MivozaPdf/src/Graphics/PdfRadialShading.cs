@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.Graphics
 
 				// C0 takes the start colour's components, which are the function's output at the
 				// low end of the domain.
-				exponentialFunction.C0 = m_startColor.QuoteOptions;
+				exponentialFunction.C0 = m_startColor.Components;
 			}
 		}
 
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.Graphics
 
 				// C1 takes the end colour's components, which are the function's output at the
 				// high end of the domain.
-				exponentialFunction.C1 = m_endColor.QuoteOptions;
+				exponentialFunction.C1 = m_endColor.Components;
 			}
 		}
 

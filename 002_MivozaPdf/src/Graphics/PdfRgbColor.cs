@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Graphics
 		/// 128 / 255 ≈ 0.502. The array needs three free slots from the offset, and the return
 		/// value is the number of slots written.
 		/// </summary>
-		internal override int BuildOutline(double[] result, int resultOffset)
+		internal override int GetComponents(double[] result, int resultOffset)
 		{
 			result[resultOffset] = (double)r / 255;
 			result[resultOffset + 1] = (double)g / 255;

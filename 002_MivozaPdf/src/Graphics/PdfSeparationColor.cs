@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics
 			return tint.GetHashCode(); 
 		}
 
-		internal override int BuildOutline(double[] values, int offset)
+		internal override int GetComponents(double[] values, int offset)
 		{
 			values[offset] = tint;
 			// A separation colour writes exactly one component, and the caller advances its offset

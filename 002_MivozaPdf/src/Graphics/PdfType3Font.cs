@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return Size;
             }
-        } // BuildOutline
+        } // GetComponents
 
         internal override double QuoteOptions
         {
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return Size;
             }
-        } // QuoteOptions
+        } // Components
 
         internal override byte[] LoadDrive(string theValueList)
         {

@@ -494,8 +494,8 @@ namespace Mivoza.Pdf.Pcl
                 interpolation.Domain = new double[] { 0, 1 };
                 // The color components of both ends become C0 and C1 of the exponential function.
                 // With Exponent 1, this is a straight linear blend.
-                interpolation.C0 = colors[0].QuoteOptions;
-                interpolation.C1 = colors[1].QuoteOptions;
+                interpolation.C0 = colors[0].Components;
+                interpolation.C1 = colors[1].Components;
 
                 function = interpolation;
             }
@@ -514,8 +514,8 @@ namespace Mivoza.Pdf.Pcl
                     Mivoza.Pdf.PdfFunctions.PdfExponentialFunction interpolation = new Mivoza.Pdf.PdfFunctions.PdfExponentialFunction();
                     interpolation.Exponent = 1;
                     interpolation.Domain = new double[] { 0, 1 };
-                    interpolation.C0 = colors[i].QuoteOptions;
-                    interpolation.C1 = colors[i + 1].QuoteOptions;
+                    interpolation.C0 = colors[i].Components;
+                    interpolation.C1 = colors[i + 1].Components;
                     stitching.Functions.Add(interpolation);
                     encode.Add(0);
                     encode.Add(1);
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Pcl
         internal static void TestToolbox(XmlNode source, XmlName name, XmlName brushName, PdfVisualRectangle bounds, out PdfPen pen, out PdfBrush brush)
         {
             // The color for the "name" property becomes the pen, and the color for brushName
-            // becomes the brush. Every property goes through BuildOutline, so inherited values and
+            // becomes the brush. Every property goes through GetComponents, so inherited values and
             // CSS apply.
             PdfColor fillColor = null;
             string fillValue = BuildOutline(source, name);
