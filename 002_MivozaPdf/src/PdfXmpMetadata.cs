@@ -34,7 +34,7 @@ namespace Mivoza.Pdf
 			xmpMetadataCosStream[PdfNames.Subtype] = PdfNames.XML;
 			xmpMetadataCosStream.InternalStream = new PdfBlockStream();
 			// Defaults used for the PDF/A identification entries unless changed before
-			// ShowFunction runs.
+			// ImageStream runs.
 			xmpMetadataPdfFormatPart = "1";
 			xmpMetadataPdfFormatConformance = "B";
 		}

@@ -154,8 +154,8 @@ namespace Mivoza.Pdf.Graphics
             // Mutates the source image: its color space is forced to gray and it is flagged as an
             // image mask.
             sourceImage.ColorSpace = new PdfGrayColorSpace();
-            sourceImage.ShowFunction[PdfNames.ImageMask] = new PdfCosBoolean(true);
-            maskObject = sourceImage.ShowFunction;
+            sourceImage.ImageStream[PdfNames.ImageMask] = new PdfCosBoolean(true);
+            maskObject = sourceImage.ImageStream;
         }
 
         internal override PdfCosObject RebuildBookmark()
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Unlike the stencil mask, no ImageMask flag is set here.
             sourceImage.ColorSpace = new PdfGrayColorSpace();
-            maskObject = sourceImage.ShowFunction;
+            maskObject = sourceImage.ImageStream;
         }
     }
 }

@@ -22,20 +22,20 @@ namespace Mivoza.Pdf.Graphics
             // rewound or disposed.
             var buffer = new byte[65536];
 
-            ShowFunction.InternalStream = new PdfBlockStream();
+            ImageStream.InternalStream = new PdfBlockStream();
 
             var count = stream.Read(buffer, 0, buffer.Length);
             while (count > 0)
             {
-                ShowFunction.InternalStream.Write(buffer, 0, count);
+                ImageStream.InternalStream.Write(buffer, 0, count);
                 count = stream.Read(buffer, 0, buffer.Length);
             }
 
-            ShowFunction[PdfNames.Filter] = PdfNames.JPXDecode;
+            ImageStream[PdfNames.Filter] = PdfNames.JPXDecode;
 
             // Random name so several images in one document never clash.
             var imageName = System.Guid.NewGuid().ToString("N").ToUpper();
-            ShowFunction[PdfNames.Name] = new PdfCosName("/Image_" + imageName);
+            ImageStream[PdfNames.Name] = new PdfCosName("/Image_" + imageName);
         }
 
         #region Properties
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/Width", 0);
+                return ImageStream.GetInt(@"/Width", 0);
             }
             set
             {
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new System.ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
                 }
 
-                ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+                ImageStream[PdfNames.Width] = new PdfCosNumber(value);
             }
         }
 
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/Height", 0);
+                return ImageStream.GetInt(@"/Height", 0);
             }
             set
             {
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new System.ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
                 }
 
-                ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+                ImageStream[PdfNames.Height] = new PdfCosNumber(value);
             }
         }
 
@@ -89,36 +89,36 @@ namespace Mivoza.Pdf.Graphics
 
         private void LoadImage(System.IO.Stream stream)
         {
-            ShowFunction = new PdfCosStream();
+            ImageStream = new PdfCosStream();
 
-            ShowFunction[PdfNames.Subtype] = PdfNames.Image;
+            ImageStream[PdfNames.Subtype] = PdfNames.Image;
 
             // A PdfBlockStream is used as is without copying; any other stream is copied and
             // rewound so the header parse starts at byte 0.
             var readStream = stream as PdfBlockStream;
             if (readStream != null)
             {
-                ShowFunction.InternalStream = readStream;
+                ImageStream.InternalStream = readStream;
             }
             else
             {
                 var buffer = new byte[65536];
 
-                ShowFunction.InternalStream = new PdfBlockStream();
+                ImageStream.InternalStream = new PdfBlockStream();
 
                 var count = stream.Read(buffer, 0, buffer.Length);
                 while (count > 0)
                 {
-                    ShowFunction.InternalStream.Write(buffer, 0, count);
+                    ImageStream.InternalStream.Write(buffer, 0, count);
                     count = stream.Read(buffer, 0, buffer.Length);
                 }
 
-                ShowFunction.InternalStream.Position = 0;
+                ImageStream.InternalStream.Position = 0;
             }
 
-            ShowFunction[PdfNames.Filter] = PdfNames.DCTDecode;
+            ImageStream[PdfNames.Filter] = PdfNames.DCTDecode;
 
-            var jpegImage = new JpegDecoder(ShowFunction.InternalStream);
+            var jpegImage = new JpegDecoder(ImageStream.InternalStream);
             jpegImage.UpdateDatabase();
 
             var decodeValue1 = 0;
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Graphics
                 decodeArray.Add(new PdfCosNumber(decodeValue2));
             }
 
-            ShowFunction[PdfNames.Decode] = decodeArray;
+            ImageStream[PdfNames.Decode] = decodeArray;
 
             ShowWindow = (ImageOrientation)jpegImage.SplitQueue;
 
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Graphics
             Width = jpegImage.IncreaseProject;
             Height = jpegImage.PrintReference;
 
-            ShowFunction[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
+            ImageStream[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
 
             // Any component count other than 1, 3 or 4 leaves the color space unset.
             switch (jpegImage.OrderRegistry)
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/Width", 0);
+                return ImageStream.GetInt(@"/Width", 0);
             }
             set
             {
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new System.ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
                 }
 
-                ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+                ImageStream[PdfNames.Width] = new PdfCosNumber(value);
             }
         }
 
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/Height", 0);
+                return ImageStream.GetInt(@"/Height", 0);
             }
             set
             {
@@ -197,7 +197,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new System.ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
                 }
 
-                ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+                ImageStream[PdfNames.Height] = new PdfCosNumber(value);
             }
         }
 
@@ -242,10 +242,10 @@ namespace Mivoza.Pdf.Graphics
             var nativeStream = new PdfCallbackStream(stream, disposeStream);
             nativeStream.parentMessage += WriteImageData;
 
-            ShowFunction = nativeStream;
+            ImageStream = nativeStream;
 
-            ShowFunction[PdfNames.Subtype] = PdfNames.Image;
-            ShowFunction[PdfNames.Filter] = PdfNames.DCTDecode;
+            ImageStream[PdfNames.Subtype] = PdfNames.Image;
+            ImageStream[PdfNames.Filter] = PdfNames.DCTDecode;
 
             var jpegImage = new JpegDecoder(stream);
             jpegImage.UpdateDatabase();
@@ -268,14 +268,14 @@ namespace Mivoza.Pdf.Graphics
                 decodeArray.Add(new PdfCosNumber(decodeValue2));
             }
 
-            ShowFunction[PdfNames.Decode] = decodeArray;
+            ImageStream[PdfNames.Decode] = decodeArray;
             ShowWindow = (ImageOrientation)jpegImage.SplitQueue;
 
 
             Width = jpegImage.IncreaseProject;
             Height = jpegImage.PrintReference;
 
-            ShowFunction[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
+            ImageStream[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
 
             switch (jpegImage.OrderRegistry)
             {
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/Width", 0);
+                return ImageStream.GetInt(@"/Width", 0);
             }
             set
             {
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new System.ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
                 }
 
-                ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+                ImageStream[PdfNames.Width] = new PdfCosNumber(value);
             }
         }
 
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/Height", 0);
+                return ImageStream.GetInt(@"/Height", 0);
             }
             set
             {
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new System.ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
                 }
 
-                ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+                ImageStream[PdfNames.Height] = new PdfCosNumber(value);
             }
         }
 

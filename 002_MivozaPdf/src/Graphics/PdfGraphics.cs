@@ -890,7 +890,7 @@ namespace Mivoza.Pdf.Graphics
             // checks.
             if (image.ShowWindow == ImageOrientation.syncObjectAvailable)
             {
-                string xobjectResourceName = graphicsContainer.NavigateEmulator(image.ShowFunction);
+                string xobjectResourceName = graphicsContainer.NavigateEmulator(image.ImageStream);
 
                 // Flip flags become -1 or 1 factors. When both flags are set, both axes are
                 // mirrored.

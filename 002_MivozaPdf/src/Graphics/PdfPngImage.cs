@@ -22,21 +22,21 @@ namespace Mivoza.Pdf.Graphics
         }
 
         /// <summary>
-        /// The decoder output replaces the whole image dictionary, so anything set on ShowFunction
+        /// The decoder output replaces the whole image dictionary, so anything set on ImageStream
         /// before this call is lost.
         /// </summary>
         private void Load(Stream stream)
         {
             PngImageReader decoder = new PngImageReader();
             decoder.ListDirectory(stream);
-            this.ShowFunction = decoder.TestToolbox();
+            this.ImageStream = decoder.TestToolbox();
             // "N" formatting gives 32 hex digits without dashes, upper-cased here, so each PNG
             // image gets a distinct name such as /Image_ followed by those digits.
             string imageId = Guid.NewGuid().ToString("N").ToUpper();
-            this.ShowFunction[PdfNames.Name] = new PdfCosName("/Image_" + imageId);
+            this.ImageStream[PdfNames.Name] = new PdfCosName("/Image_" + imageId);
             // Must run after the dictionary is replaced, since it reads the colour space from the
             // decoded data.
-            this.colorSpace = PdfColorSpace.CreateFromCosColorSpace(this.ShowFunction[PdfNames.ColorSpace]);
+            this.colorSpace = PdfColorSpace.CreateFromCosColorSpace(this.ImageStream[PdfNames.ColorSpace]);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.GetIntOrZero("/Width");
+                return this.ImageStream.GetIntOrZero("/Width");
             }
             set
             {
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     throw new ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
                 }
-                this.ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+                this.ImageStream[PdfNames.Width] = new PdfCosNumber(value);
             }
         }
 
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.GetIntOrZero("/Height");
+                return this.ImageStream.GetIntOrZero("/Height");
 
             }
             set
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     throw new ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
                 }
-                this.ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+                this.ImageStream[PdfNames.Height] = new PdfCosNumber(value);
             }
         }
     }

@@ -28,10 +28,10 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void Load(Stream stream)
         {
-            this.ShowFunction.InternalStream = StreamFilters.ListDirectory(stream);
+            this.ImageStream.InternalStream = StreamFilters.ListDirectory(stream);
             // The data is tagged as Flate-compressed as it stands, so the stream given must
             // already hold Flate-encoded bytes.
-            this.ShowFunction[PdfNames.Filter] = PdfNames.FlateDecode;
+            this.ImageStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
         }
         /// <summary>
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.GetIntOrZero("/Width");
+                return this.ImageStream.GetIntOrZero("/Width");
             }
             // Setting a size writes straight into the image dictionary; values of zero or less
             // throw before anything is written.
@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     throw new ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
                 }
-                this.ShowFunction[PdfNames.Width] = new PdfCosNumber(value);
+                this.ImageStream[PdfNames.Width] = new PdfCosNumber(value);
             }
         }
 
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.ShowFunction.GetIntOrZero("/Height");
+                return this.ImageStream.GetIntOrZero("/Height");
 
             }
             set
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     throw new ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
                 }
-                this.ShowFunction[PdfNames.Height] = new PdfCosNumber(value);
+                this.ImageStream[PdfNames.Height] = new PdfCosNumber(value);
             }
         }
     }

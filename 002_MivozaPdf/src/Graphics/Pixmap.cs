@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 _image = value;
-                _dictionary[PdfNames.Image] = _image.ShowFunction;
+                _dictionary[PdfNames.Image] = _image.ImageStream;
             }
         }
 
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Graphics
             _controlConverter = Pcl.ImageOrientation.syncObjectAvailable;
         }
 
-        internal PdfCosStream ShowFunction
+        internal PdfCosStream ImageStream
         {
             get
             {
@@ -248,11 +248,11 @@ namespace Mivoza.Pdf.Graphics
                 // Null removes the ColorSpace entry rather than writing an empty value.
                 if (colorSpace != null)
                 {
-                    ShowFunction[PdfNames.ColorSpace] = colorSpace.CosColorSpace;
+                    ImageStream[PdfNames.ColorSpace] = colorSpace.CosColorSpace;
                 }
                 else
                 {
-                    ShowFunction[PdfNames.ColorSpace] = null;
+                    ImageStream[PdfNames.ColorSpace] = null;
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return ShowFunction.GetInt(@"/BitsPerComponent", 0);
+                return ImageStream.GetInt(@"/BitsPerComponent", 0);
             }
             set
             {
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Graphics
                                                                  "BitsPerComponent must be 1, 2, 4, 8 or 16.");
                 }
 
-                ShowFunction[PdfNames.BitsPerComponent] = new PdfCosNumber(value);
+                ImageStream[PdfNames.BitsPerComponent] = new PdfCosNumber(value);
             }
         }
 

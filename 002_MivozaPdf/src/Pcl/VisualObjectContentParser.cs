@@ -255,7 +255,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					// lets the recursion guard see every form open anywhere up the chain.
 					parser.openForms = openForms;
 					// While the form is parsed, its Parent points at the current resource owner
-					// and ShowFunction is switched to the form. Resource lookups inside the form
+					// and ImageStream is switched to the form. Resource lookups inside the form
 					// therefore resolve against it first. Both are restored after parsing; an
 					// exception from ParseContent would skip that restore, because only the open
 					// list is in the finally block.

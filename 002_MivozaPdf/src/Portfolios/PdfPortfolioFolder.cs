@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.Portfolios
                     this.thumbnail = value;
 
                     if (this.thumbnail != null)
-                        this.dictionary[PdfNames.Thumb] = this.thumbnail.ShowFunction;
+                        this.dictionary[PdfNames.Thumb] = this.thumbnail.ImageStream;
                     else
                         this.dictionary[PdfNames.Thumb] = null;
                 }

@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Transforms
                                     // The new image is stored under NewImageID, and the draw
                                     // operator is rebuilt to reference that name. The old entry
                                     // stays if the IDs differ.
-                                    XObjectDictionary[pdfReplaceEveArgs.NewImageID] = pdfReplaceEveArgs.NewImage.ShowFunction;
+                                    XObjectDictionary[pdfReplaceEveArgs.NewImageID] = pdfReplaceEveArgs.NewImage.ImageStream;
                                     input = new PdfDisplayImageXObjectOperator(pdfReplaceEveArgs.NewImageID);
                                 }
                                 else
