@@ -25,7 +25,7 @@ namespace Mivoza.Pdf
             this.pdfFile = new PdfFile();
         }
 
-        internal PdfFile SearchNetwork
+        internal PdfFile File
         {
             get
             {

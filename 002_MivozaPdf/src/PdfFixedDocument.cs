@@ -460,7 +460,7 @@ namespace Mivoza.Pdf
 
                 // The catalog /Version takes precedence over the file header version. An empty or
                 // missing entry falls back to the header.
-                string vStr = this.SearchNetwork.Catalog.GetKeyValueAsString(PdfNames.Version, "");
+                string vStr = this.File.Catalog.GetKeyValueAsString(PdfNames.Version, "");
                 if (vStr == "")
                 {
                     vStr = "/" + this.pdfFile.Parser.PdfVersion;
@@ -538,7 +538,7 @@ namespace Mivoza.Pdf
                         break;
                 }
 
-                this.SearchNetwork.Catalog[PdfNames.Version] = new PdfCosName(value2);
+                this.File.Catalog[PdfNames.Version] = new PdfCosName(value2);
             }
         }
 
@@ -563,11 +563,11 @@ namespace Mivoza.Pdf
                     if (this.versionExtension != null)
                     {
 
-                        PdfCosDictionary extensions = this.SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = this.File.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions == null)
                         {
                             extensions = new PdfCosDictionary();
-                            this.SearchNetwork.Catalog[PdfNames.Extensions] = extensions;
+                            this.File.Catalog[PdfNames.Extensions] = extensions;
                         }
 
                         // The developer ID entry is added if missing. If present, only
@@ -588,7 +588,7 @@ namespace Mivoza.Pdf
                     {
                         // Clearing removes only the two keys under /ADBE. The /Extensions
                         // dictionary and any other developer entries stay.
-                        PdfCosDictionary extensions = this.SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = this.File.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions != null)
                         {
                             PdfCosDictionary extensionsAdobeExtension1 = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -749,11 +749,11 @@ namespace Mivoza.Pdf
 
                 if (this.openAction != null)
                 {
-                    this.SearchNetwork.Catalog[PdfNames.OpenAction] = this.openAction.CosAction;
+                    this.File.Catalog[PdfNames.OpenAction] = this.openAction.CosAction;
                 }
                 else
                 {
-                    this.SearchNetwork.Catalog[PdfNames.OpenAction] = null;
+                    this.File.Catalog[PdfNames.OpenAction] = null;
                 }
             }
         }
@@ -851,14 +851,14 @@ namespace Mivoza.Pdf
 
                     if (this.documentInformation != null)
                     {
-                        this.SearchNetwork.Info = this.documentInformation.DisconnectWindow;
+                        this.File.Info = this.documentInformation.DisconnectWindow;
                     }
                     else
                     {
-                        this.SearchNetwork.Info = null;
+                        this.File.Info = null;
                         // Clearing the information dictionary also drops the catalog /Metadata
                         // stream, so no stale XMP is written.
-                        this.SearchNetwork.Catalog[PdfNames.Metadata] = null;
+                        this.File.Catalog[PdfNames.Metadata] = null;
                     }
                 }
             }
@@ -882,11 +882,11 @@ namespace Mivoza.Pdf
 
                     if (this.viewerPreferences != null)
                     {
-                        this.SearchNetwork.Catalog[PdfNames.ViewerPreferences] = this.viewerPreferences.CosDictionary;
+                        this.File.Catalog[PdfNames.ViewerPreferences] = this.viewerPreferences.CosDictionary;
                     }
                     else
                     {
-                        this.SearchNetwork.Catalog[PdfNames.ViewerPreferences] = null;
+                        this.File.Catalog[PdfNames.ViewerPreferences] = null;
                     }
                 }
             }
@@ -902,7 +902,7 @@ namespace Mivoza.Pdf
                 PdfDisplayMode pdfDisplayMode = PdfDisplayMode.UseNone;
 
                 // A missing /PageMode reads as /UseNone, as does any value not listed below.
-                string mode = this.SearchNetwork.Catalog.GetKeyValueAsString(PdfNames.PageMode, "/UseNone");
+                string mode = this.File.Catalog.GetKeyValueAsString(PdfNames.PageMode, "/UseNone");
                 if (mode == "/UseNone")
                 {
                     pdfDisplayMode = PdfDisplayMode.UseNone;
@@ -937,7 +937,7 @@ namespace Mivoza.Pdf
                 {
                     // The enum member name becomes the PDF name, so members must keep spelling the
                     // PDF name exactly.
-                    this.SearchNetwork.Catalog[PdfNames.PageMode] = new PdfCosName("/" + value);
+                    this.File.Catalog[PdfNames.PageMode] = new PdfCosName("/" + value);
                 }
             }
         }
@@ -952,7 +952,7 @@ namespace Mivoza.Pdf
                 PdfPageLayout layout = PdfPageLayout.SinglePage;
 
                 // A missing /PageLayout reads as /SinglePage, as does any value not listed below.
-                string mode = this.SearchNetwork.Catalog.GetString("/PageLayout", "/SinglePage");
+                string mode = this.File.Catalog.GetString("/PageLayout", "/SinglePage");
                 if (mode == "/SinglePage")
                 {
                     layout = PdfPageLayout.SinglePage;
@@ -986,7 +986,7 @@ namespace Mivoza.Pdf
                 if (this.PageLayout != value)
                 {
                     // Same rule as DisplayMode: the member name is written as the name value.
-                    this.SearchNetwork.Catalog[PdfNames.PageLayout] = new PdfCosName("/" + value);
+                    this.File.Catalog[PdfNames.PageLayout] = new PdfCosName("/" + value);
                 }
             }
         }
@@ -999,25 +999,25 @@ namespace Mivoza.Pdf
         {
             if (userAction != null)
             {
-                PdfCosDictionary userFieldsAdditionalActions = this.SearchNetwork.Catalog[PdfNames.AA] as PdfCosDictionary;
+                PdfCosDictionary userFieldsAdditionalActions = this.File.Catalog[PdfNames.AA] as PdfCosDictionary;
                 if (userFieldsAdditionalActions == null)
                 {
                     userFieldsAdditionalActions = new PdfCosDictionary();
-                    this.SearchNetwork.Catalog[PdfNames.AA] = userFieldsAdditionalActions;
+                    this.File.Catalog[PdfNames.AA] = userFieldsAdditionalActions;
                 }
 
                 userFieldsAdditionalActions[v] = userAction.CosAction;
             }
             else
             {
-                PdfCosDictionary userFieldsAdditionalActions = this.SearchNetwork.Catalog[PdfNames.AA] as PdfCosDictionary;
+                PdfCosDictionary userFieldsAdditionalActions = this.File.Catalog[PdfNames.AA] as PdfCosDictionary;
                 if (userFieldsAdditionalActions != null)
                 {
                     userFieldsAdditionalActions[v] = null;
 
                     if (userFieldsAdditionalActions.Count == 0)
                     {
-                        this.SearchNetwork.Catalog[PdfNames.AA] = null;
+                        this.File.Catalog[PdfNames.AA] = null;
                     }
                 }
             }
@@ -1128,11 +1128,11 @@ namespace Mivoza.Pdf
         {
             if (this.fileAttachments != null && this.fileAttachments.Count > 0)
             {
-                PdfCosDictionary names = this.SearchNetwork.Catalog[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = this.File.Catalog[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
                     names = new PdfCosDictionary();
-                    this.SearchNetwork.Catalog[PdfNames.Names] = names;
+                    this.File.Catalog[PdfNames.Names] = names;
                 }
 
                 PdfCosDictionary nameTree = names[PdfNames.EmbeddedFiles] as PdfCosDictionary;
@@ -1175,7 +1175,7 @@ namespace Mivoza.Pdf
             if (this.pageLabelingRanges.Count == 0)
             {
                 bool isIndirect = this.pdfFile.Catalog.IsModified;
-                this.SearchNetwork.Catalog[PdfNames.PageLabels] = null;
+                this.File.Catalog[PdfNames.PageLabels] = null;
                 this.pdfFile.Catalog.IsModified = isIndirect;
             }
         }
@@ -1540,7 +1540,7 @@ namespace Mivoza.Pdf
 
         private void LoadVersionExtension()
         {
-            PdfCosDictionary extensions = this.SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
+            PdfCosDictionary extensions = this.File.Catalog[PdfNames.Extensions] as PdfCosDictionary;
             if (extensions != null)
             {
                 PdfCosDictionary extensionsAdobeExtension1 = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -1607,7 +1607,7 @@ namespace Mivoza.Pdf
             this.outline = new PdfOutlineItemCollection(null);
             this.outline.UncheckDirectory = this;
 
-            PdfCosDictionary documentOutline = this.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary documentOutline = this.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
             if (documentOutline != null)
             {
                 PdfCosDictionary firstOutlineItem = documentOutline[PdfNames.First] as PdfCosDictionary;
@@ -1627,7 +1627,7 @@ namespace Mivoza.Pdf
                 documentOutline["/Source:MIVOZA.Pdf"] = new PdfCosBoolean(true);
                 documentOutline.IsModified = false;
 
-                this.SearchNetwork.Catalog[PdfNames.Outlines] = documentOutline;
+                this.File.Catalog[PdfNames.Outlines] = documentOutline;
             }
         }
 
@@ -1721,13 +1721,13 @@ namespace Mivoza.Pdf
 
         private void LoadActions()
         {
-            PdfCosDictionary documentOpenAction = this.SearchNetwork.Catalog[PdfNames.OpenAction] as PdfCosDictionary;
+            PdfCosDictionary documentOpenAction = this.File.Catalog[PdfNames.OpenAction] as PdfCosDictionary;
             if (documentOpenAction != null)
             {
                 this.openAction = PdfAction.CreateAction(documentOpenAction);
             }
 
-            PdfCosDictionary documentAdditionalActions = this.SearchNetwork.Catalog[PdfNames.AA] as PdfCosDictionary;
+            PdfCosDictionary documentAdditionalActions = this.File.Catalog[PdfNames.AA] as PdfCosDictionary;
             if (documentAdditionalActions != null)
             {
                 PdfCosDictionary documentBeforeClose = documentAdditionalActions[PdfNames.WC] as PdfCosDictionary;
@@ -1764,18 +1764,18 @@ namespace Mivoza.Pdf
 
         private void LoadDocumentInformation()
         {
-            if (this.SearchNetwork.Info != null)
+            if (this.File.Info != null)
             {
-                this.documentInformation = new PdfDocumentInformation(this.SearchNetwork.Info);
+                this.documentInformation = new PdfDocumentInformation(this.File.Info);
             }
 
-            PdfCosDictionary catalogViewerPreferences = this.SearchNetwork.Catalog[PdfNames.ViewerPreferences] as PdfCosDictionary;
+            PdfCosDictionary catalogViewerPreferences = this.File.Catalog[PdfNames.ViewerPreferences] as PdfCosDictionary;
             if (catalogViewerPreferences != null)
             {
                 this.viewerPreferences = new PdfViewerPreferences(catalogViewerPreferences);
             }
 
-            PdfCosStream metadata = this.SearchNetwork.Catalog[PdfNames.Metadata] as PdfCosStream;
+            PdfCosStream metadata = this.File.Catalog[PdfNames.Metadata] as PdfCosStream;
             if (metadata != null)
             {
                 this.xmpMetadata = new PdfXmpMetadata(metadata);
@@ -1823,7 +1823,7 @@ namespace Mivoza.Pdf
 
         private void LoadOutputIntents()
         {
-            PdfCosArray docOutputIntents = this.SearchNetwork.Catalog[PdfNames.OutputIntents] as PdfCosArray;
+            PdfCosArray docOutputIntents = this.File.Catalog[PdfNames.OutputIntents] as PdfCosArray;
             if (docOutputIntents != null)
             {
                 this.outputIntents = new PdfOutputIntentCollection(docOutputIntents);

@@ -86,7 +86,7 @@ namespace Mivoza.Pdf
 
 			if (m_parent == null)
 			{
-				PdfCosDictionary dictionary = m_document.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+				PdfCosDictionary dictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 
 				if (dictionary != null)
 				{
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf
 			}
 			else
 			{
-				dstDictionary = m_document.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+				dstDictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 			}
 
 			if (!m_disableEvents)
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf
 			}
 			else
 			{
-				dstDictionary = m_document.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+				dstDictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 			}
 
 			// Removing the first item moves /First to the new head, or clears it when the
@@ -236,7 +236,7 @@ namespace Mivoza.Pdf
 			}
 			else
 			{
-				dstDictionary = m_document.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+				dstDictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 			}
 
 			dstDictionary[PdfNames.First] = null;
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf
 				}
 				else
 				{
-					dstDictionary = m_document.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+					dstDictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 				}
 
 				dstDictionary[PdfNames.First] = pdfOutlineItem.Dictionary;
@@ -317,7 +317,7 @@ namespace Mivoza.Pdf
 				}
 				else
 				{
-					dstDictionary = m_document.SearchNetwork.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+					dstDictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 				}
 
 				dstDictionary[PdfNames.Last] = pdfOutlineItem.Dictionary;

@@ -1042,7 +1042,7 @@ namespace Mivoza.Pdf
             // Collects the objects reachable from the page dictionary; all of them get object
             // numbers first, then they are written, so references between them resolve to numbers
             // already assigned.
-            Dictionary<IPdfNumberedObject, bool> holder = this.document.SearchNetwork.Catalog.SearchDirectory(this.contentStreamContainer);
+            Dictionary<IPdfNumberedObject, bool> holder = this.document.File.Catalog.SearchDirectory(this.contentStreamContainer);
 
             long start = this.document.HideOptions.BaseObjectNumber;
 
@@ -1135,7 +1135,7 @@ namespace Mivoza.Pdf
 
                         if (xObjectStream != null)
                         {
-                            Dictionary<IPdfNumberedObject, bool> list = this.document.SearchNetwork.Catalog.SearchDirectory(xObjectStream);
+                            Dictionary<IPdfNumberedObject, bool> list = this.document.File.Catalog.SearchDirectory(xObjectStream);
 
                             foreach(var item in list)
                             {

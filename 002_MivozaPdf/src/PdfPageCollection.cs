@@ -32,7 +32,7 @@ namespace Mivoza.Pdf
 
             // The catalog must carry a Pages dictionary; if it is missing or of another type, the
             // Count lookup on the next line throws.
-            this.pagesDictionary = document.SearchNetwork.Catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
+            this.pagesDictionary = document.File.Catalog[PdfNames.Pages] as PdfCosDictionaryContainer;
             // get the page count
             int pageCount = pagesDictionary.GetInt("/Count", 0);
             // get the kid array
@@ -48,16 +48,16 @@ namespace Mivoza.Pdf
 
             // When a page source is attached, its length replaces the stored /Count, so a wrong
             // count in the file does not change how many pages are loaded.
-            if (document.SearchNetwork.Parser != null)
+            if (document.File.Parser != null)
             {
-                pageCount = document.SearchNetwork.Parser.Pages.Count;
+                pageCount = document.File.Parser.Pages.Count;
             }
 
             // If /Count is above zero but no page source is attached, the loop dereferences a null
             // source and throws.
             for (int i = 0; i < pageCount; i++)
             {
-                PdfPage page = new PdfPage(document.SearchNetwork.Parser.Pages[i] as PdfCosDictionaryContainer, readContent, namesEnabled, parentFilter);
+                PdfPage page = new PdfPage(document.File.Parser.Pages[i] as PdfCosDictionaryContainer, readContent, namesEnabled, parentFilter);
                 page.Document = document;
                 page.ContentStreamContainer.IsModified = false;
                 base.InsertItem(i, page);

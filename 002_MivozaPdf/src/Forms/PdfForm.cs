@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Forms
             // expect to exist.
             this.acroForm = new PdfCosDictionaryContainer();
             this.acroForm[PdfNames.Fields] = new PdfCosArray();
-            this.document.SearchNetwork.Catalog[PdfNames.AcroForm] = this.acroForm;
+            this.document.File.Catalog[PdfNames.AcroForm] = this.acroForm;
         }
 	
         /// <summary>

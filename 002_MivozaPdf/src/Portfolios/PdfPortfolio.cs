@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // The catalog /Version is compared as a name with its leading slash. Any value
                 // outside 1.0 to 1.7 reads as Unknown.
-                string versionName = SearchNetwork.Catalog.GetString("/Version", "");
+                string versionName = File.Catalog.GetString("/Version", "");
                 string name = versionName;
                 switch (name)
                 {
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Portfolios
                 }
 
                 // write the version name in the version key of the catalog
-                SearchNetwork.Catalog[PdfNames.Version] = new PdfCosName(versionName);
+                File.Catalog[PdfNames.Version] = new PdfCosName(versionName);
             }
         }
 
@@ -140,12 +140,12 @@ namespace Mivoza.Pdf.Portfolios
 
                     if (versionExtension != null)
                     {
-                        PdfCosDictionary extensions = SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = File.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions == null)
                         {
                             extensions = new PdfCosDictionary();
 
-                            SearchNetwork.Catalog[PdfNames.Extensions] = extensions;
+                            File.Catalog[PdfNames.Extensions] = extensions;
                         }
 
                         PdfCosDictionary adbe = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Portfolios
                     }
                     else
                     {
-                        PdfCosDictionary extensions = SearchNetwork.Catalog[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = File.Catalog[PdfNames.Extensions] as PdfCosDictionary;
                         if (extensions != null)
                         {
                             PdfCosDictionary adbe = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -258,11 +258,11 @@ namespace Mivoza.Pdf.Portfolios
 
             if (items != null && items.Count > 0)
             {
-                PdfCosDictionary names = SearchNetwork.Catalog[PdfNames.Names] as PdfCosDictionary;
+                PdfCosDictionary names = File.Catalog[PdfNames.Names] as PdfCosDictionary;
                 if (names == null)
                 {
                     names = new PdfCosDictionary();
-                    SearchNetwork.Catalog[PdfNames.Names] = names;
+                    File.Catalog[PdfNames.Names] = names;
                 }
 
                 PdfCosDictionary embeddedFiles = names[PdfNames.EmbeddedFiles] as PdfCosDictionary;
