@@ -1658,7 +1658,7 @@ namespace Mivoza.Pdf.Graphics
                     // Justified interior lines use the stretched width, and other lines the
                     // natural width. The same rule is applied when text is drawn, so backgrounds
                     // match the glyphs.
-                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.ClearVector : textBlock.FindTreeNode;
+                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.DrawWidth : textBlock.Width;
                     // Trailing space is the larger of the two right-side values. It is left out of
                     // the background, then added to x afterwards, so the following block still
                     // starts at the right place.
@@ -1700,7 +1700,7 @@ namespace Mivoza.Pdf.Graphics
                         {
                             PdfFormattedTextBlock scriptTextBlock = scripts[k];
 
-                            double scriptsTextblockWidth = scriptTextBlock.FindTreeNode;
+                            double scriptsTextblockWidth = scriptTextBlock.Width;
 
                             //scriptTextBlock background color.
                             if (scriptTextBlock.BackgroundColor != null && scriptTextBlock.BackgroundColor.Color != null)
@@ -1825,12 +1825,12 @@ namespace Mivoza.Pdf.Graphics
                     // as for backgrounds and decorations.
                     if (lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak)
                     {
-                        width = textBlock.ClearVector;
+                        width = textBlock.DrawWidth;
                         glyphs = textBlock.Font.CloneVector(txt, width);
                     }
                     else
                     {
-                        width = textBlock.FindTreeNode;
+                        width = textBlock.Width;
                         glyphs = textBlock.Font.LoadDrive(txt);
                     }
 
@@ -1996,7 +1996,7 @@ namespace Mivoza.Pdf.Graphics
 
                     double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
-                    width = textBlock.FindTreeNode;
+                    width = textBlock.Width;
                     glyphs = textBlock.Font.LoadDrive(textBlock.Text);
 
                     width -= rightSpace;
@@ -2041,7 +2041,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     textBlock = (PdfFormattedTextBlock)textLine[tbIndex];
 
-                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.ClearVector : textBlock.FindTreeNode;
+                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.DrawWidth : textBlock.Width;
                     double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     textWidth -= rightSpace;
@@ -2108,7 +2108,7 @@ namespace Mivoza.Pdf.Graphics
                         {
                             PdfFormattedTextBlock scriptTextBlock = scripts[k];
 
-                            double scriptsTextblockWidth = scriptTextBlock.FindTreeNode;
+                            double scriptsTextblockWidth = scriptTextBlock.Width;
 
                             //textblock decoration
                             if (scriptTextBlock.TextColor != null && scriptTextBlock.TextColor.Color != null)
@@ -2208,7 +2208,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     textBlock = (PdfFormattedTextBlock)textLine[tbIndex];
 
-                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.ClearVector : textBlock.FindTreeNode;
+                    double textWidth = lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak ? textBlock.DrawWidth : textBlock.Width;
                     double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     textWidth -= rightSpace;
@@ -2272,7 +2272,7 @@ namespace Mivoza.Pdf.Graphics
                         {
                             PdfFormattedTextBlock scriptTextBlock = scripts[k];
 
-                            double scriptsTextblockWidth = scriptTextBlock.FindTreeNode;
+                            double scriptsTextblockWidth = scriptTextBlock.Width;
 
                             if (scriptTextBlock.Action != null)
                             {

@@ -45,14 +45,14 @@ namespace Mivoza.Pdf.Pcl
         /// Sum of the per-run values, so a word's measure is the total of its runs; zero for an
         /// empty group.
         /// </summary>
-        internal override double FindTreeNode
+        internal override double Width
         {
             get
             {
                 double num = 0;
                 for (var i = 0; i < _textBlocks.Count; i++)
                 {
-                    num += _textBlocks[i].FindTreeNode;
+                    num += _textBlocks[i].Width;
                 }
 
                 return num;

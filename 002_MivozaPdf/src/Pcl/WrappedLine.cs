@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Pcl
                 double length = 0;
                 for (int i = 0; i < blocks.Count; i++)
                 {
-                    length += blocks[i].FindTreeNode;
+                    length += blocks[i].Width;
                 }
                 return length;
             }
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal static double GetOffsetX(WrappedLine ln, double remWidth)
         {
-            double firstBlockBulletWidthA = ln.Paragraph.Bullet != null && !ln.IsFirstLine ? ln.Paragraph.Bullet.FindTreeNode : 0;
+            double firstBlockBulletWidthA = ln.Paragraph.Bullet != null && !ln.IsFirstLine ? ln.Paragraph.Bullet.Width : 0;
             double remW = remWidth - ln.Paragraph.LeftIndentation - ln.Paragraph.RightIndentation - firstBlockBulletWidthA;
             double firstX = ln.Paragraph.LeftIndentation + firstBlockBulletWidthA;
             if (ln.IsFirstLine && ln.Paragraph.FirstLineIndent >= 0)

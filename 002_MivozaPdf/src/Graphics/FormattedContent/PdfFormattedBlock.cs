@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             } // get
         } // ReduceConfig
 
-        internal virtual double FindTreeNode
+        internal virtual double Width
         {
             get
             {
@@ -30,11 +30,11 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             } // get
         } // ResourceName
 
-        internal virtual double ClearVector
+        internal virtual double DrawWidth
         {
             get
             {
-                return FindTreeNode;
+                return Width;
             } // get
             set
             {

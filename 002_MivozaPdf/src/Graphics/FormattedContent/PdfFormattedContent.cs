@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             paragraph.HorizontalAlign = para0.HorizontalAlign;
             // The bullet's width is moved into the left indent, so continued text keeps lining up
             // under the bulleted text.
-            if (para0.Bullet != null) paragraph.LeftIndentation += para0.Bullet.ClearVector;
+            if (para0.Bullet != null) paragraph.LeftIndentation += para0.Bullet.DrawWidth;
 
             // The paragraph that was split is replaced at the front of the list.
             m_paragraphs.RemoveAt(0);
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 maxW = width - m_paragraphs[p].LeftIndentation - m_paragraphs[p].RightIndentation;
                 if (m_paragraphs[p].Bullet != null)
                 {
-                    maxW -= m_paragraphs[p].Bullet.FindTreeNode;
+                    maxW -= m_paragraphs[p].Bullet.Width;
                     m_wrapped[m_wrapped.Count - 1].Blocks.Add(m_paragraphs[p].Bullet);
                 }
                 remW = maxW;
@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     PdfFormattedWord line = lines[i];
                     // A new line starts when a piece does not fit, or after a hard break. The
                     // first piece never wraps, even when it is wider than the line.
-                    if ((line.FindTreeNode > remW && i > 0) || newLine)
+                    if ((line.Width > remW && i > 0) || newLine)
                     {
                         m_wrapped.Add(new WrappedLine());
                         m_wrapped[m_wrapped.Count - 1].Paragraph = m_paragraphs[p];
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     // only its first piece has leading ones removed.
                     if (i == lines.Count - 1) lastTextBlock.Text = lastTextBlock.Text.TrimEnd('\r', '\n', ' ', '\t');
                     if (firstBlock) firstTextBlock.Text = firstTextBlock.Text.TrimStart('\r', '\n', ' ', '\t');
-                    remW -= line.FindTreeNode;
+                    remW -= line.Width;
                     firstBlock = false;
 
                     WrappedLine wp = m_wrapped[m_wrapped.Count - 1];
@@ -401,18 +401,18 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 if (m_wrapped[i].IsFirstLine && m_wrapped[i].Paragraph.Bullet != null)
                 {
                     idx = 1;
-                    m_wrapped[i].Blocks[0].ClearVector = m_wrapped[i].Blocks[0].FindTreeNode;
+                    m_wrapped[i].Blocks[0].DrawWidth = m_wrapped[i].Blocks[0].Width;
                 }
                 for (int j = idx; j < drawQueue.Count; j++)
                 {
                     justify[j] = drawQueue[j].SelectWindow;
                     if (!justify[j])
                     {
-                        remW -= drawQueue[j].FindTreeNode;
+                        remW -= drawQueue[j].Width;
                     }
                     else
                     {
-                        totalW += drawQueue[j].FindTreeNode;
+                        totalW += drawQueue[j].Width;
                     }
                 }
                 for (int j = idx; j < drawQueue.Count; j++)
@@ -422,11 +422,11 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                         // Leftover width is shared among blocks that contain spaces, in proportion
                         // to their widths. For example, with 30 left and blocks of 20 and 40, they
                         // get 10 and 20.
-                        drawQueue[j].ClearVector = remW*(drawQueue[j].FindTreeNode/totalW);
+                        drawQueue[j].DrawWidth = remW*(drawQueue[j].Width/totalW);
                     }
                     else
                     {
-                        drawQueue[j].ClearVector = drawQueue[j].FindTreeNode;
+                        drawQueue[j].DrawWidth = drawQueue[j].Width;
                     }
                 }
             }

@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             }
         }
 
-        internal override double FindTreeNode
+        internal override double Width
         {
             get
             {
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 double width = 0;
                 for (int i = 0; i < m_superscripts.Count; i++)
                 {
-                    width += m_superscripts[i].FindTreeNode;
+                    width += m_superscripts[i].Width;
                 }
                 return width;
             }
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 double width = 0;
                 for (int i = 0; i < m_subscripts.Count; i++)
                 {
-                    width += m_subscripts[i].FindTreeNode;
+                    width += m_subscripts[i].Width;
                 }
                 return width;
             }
@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             }
         }
 
-        internal override double ClearVector
+        internal override double DrawWidth
         {
             get { return m_width; }
             set { m_width = value; }
