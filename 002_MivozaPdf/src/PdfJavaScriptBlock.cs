@@ -153,7 +153,7 @@ namespace Mivoza.Pdf
                 // shorter ones are stored as they are.
                 if (ms.Length > 32)
                 {
-                    ms = StreamFilters.ListDirectory(ms);
+                    ms = StreamFilters.FlateEncode(ms);
                     stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 }
                 else

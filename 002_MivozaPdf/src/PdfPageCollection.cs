@@ -144,7 +144,7 @@ namespace Mivoza.Pdf
                         {
                             // if group already exist, set it to the old existing group.
                             newItem.OptionalContentGroups.DisconnectWindow = true;
-                            // DisconnectWindow is raised only around this replacement and lowered
+                            // RunLengthDecode is raised only around this replacement and lowered
                             // straight after it, so the swap to the existing group is done with
                             // that flag set.
                             newItem.OptionalContentGroups[i] = existingGroup;

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf
 		}
 
 		/// <summary>
-		/// Part and conformance stay null here until set through CurrentState and TestToolbox.
+		/// Part and conformance stay null here until set through CurrentState and ApplyPredictor.
 		/// string.Format writes a null argument as empty text.
 		/// </summary>
 		internal PdfXmpMetadata(PdfCosStream cosStream)

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Actions
                     // ones are stored raw.
                     if (encodedString.Length > 64)
                     {
-                        scriptStream.InternalStream = StreamFilters.ListDirectory(new MemoryStream(encodedString)); ;
+                        scriptStream.InternalStream = StreamFilters.FlateEncode(new MemoryStream(encodedString)); ;
 
                         scriptStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Actions
                 byte[] encodedString = Encoding.BigEndianUnicode.GetBytes("\ufeff" + value);
                 if (encodedString.Length > 64)
                 {
-                    scriptStream.InternalStream = StreamFilters.ListDirectory(new MemoryStream(encodedString));
+                    scriptStream.InternalStream = StreamFilters.FlateEncode(new MemoryStream(encodedString));
 
                     scriptStream[PdfNames.Filter] = PdfNames.FlateDecode;
 

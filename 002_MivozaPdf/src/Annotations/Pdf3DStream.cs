@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     throw new ArgumentNullException("Content", (string)"Content canot be null.");
                 }
-                (dictionary as PdfCosStream).InternalStream = Mivoza.Pdf.Pcl.StreamFilters.ListDirectory(new MemoryStream(value));
+                (dictionary as PdfCosStream).InternalStream = Mivoza.Pdf.Pcl.StreamFilters.FlateEncode(new MemoryStream(value));
                 // The filter is set only after the data is replaced, so it always describes the
                 // new content.
                 dictionary[PdfNames.Filter] = PdfNames.FlateDecode;

@@ -343,7 +343,7 @@ namespace Mivoza.Pdf.Annotations
 			#endregion
 
 			// compress the appearance stream
-			ap_n.InternalStream = StreamFilters.ListDirectory(ap_n.InternalStream);
+			ap_n.InternalStream = StreamFilters.FlateEncode(ap_n.InternalStream);
 			ap_n[PdfNames.Filter] = PdfNames.FlateDecode;
 
 			var ap = new PdfCosDictionary();

@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Annotations
 								// Each point is converted with the page before storing, and
 								// min/max are taken from the converted values, so Rect is in the
 								// same space as InkList. The getter reverses this with
-								// RebuildQueue.
+								// ApplyFilters.
 								PdfPoint point = PdfPageUtility.DisconnectWindow(value[i][p], Page);
 
                                 points.Add(new PdfCosNumber(point.X));
@@ -402,7 +402,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The content is compressed here, and the Filter entry is set to match. These two
             // lines must stay together.
-            appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
+            appearanceStream.InternalStream = StreamFilters.FlateEncode(appearanceStream.InternalStream);
             appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary ap = new PdfCosDictionary();

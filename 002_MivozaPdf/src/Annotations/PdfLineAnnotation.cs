@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Annotations
                 }
 
                 // Page coordinates are converted to the stored form before writing; the getters
-                // convert them back with RebuildQueue.
+                // convert them back with ApplyFilters.
                 value = PdfPageUtility.DisconnectWindow(value, this.Page);
 
                 coordinates[0] = new PdfCosNumber(value.X);
@@ -592,7 +592,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The stream is compressed, so Filter must name FlateDecode; otherwise viewers would
             // read raw compressed bytes.
-            appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
+            appearanceStream.InternalStream = StreamFilters.FlateEncode(appearanceStream.InternalStream);
             appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary appearanceDictionary = new PdfCosDictionary();

@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Annotations
 
 			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			
-			appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
+			appearanceStream.InternalStream = StreamFilters.FlateEncode(appearanceStream.InternalStream);
 			
 			appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
@@ -418,7 +418,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			}
 
-			appearanceStream.InternalStream = StreamFilters.ListDirectory(appearanceStream.InternalStream);
+			appearanceStream.InternalStream = StreamFilters.FlateEncode(appearanceStream.InternalStream);
 			
 			appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
 

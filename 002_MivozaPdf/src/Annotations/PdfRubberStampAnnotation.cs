@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Annotations
 
 				// The filter entry is set only together with the compressed stream, so the two
 				// always agree.
-				form.InternalStream = StreamFilters.ListDirectory(form.InternalStream);
+				form.InternalStream = StreamFilters.FlateEncode(form.InternalStream);
 				form[PdfNames.Filter] = PdfNames.FlateDecode;
 			}
 

@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Annotations
 
                 MemoryStream stream = new MemoryStream(value);
 
-                activeWindow.InternalStream = StreamFilters.ListDirectory(stream);
+                activeWindow.InternalStream = StreamFilters.FlateEncode(stream);
 
                 activeWindow[PdfNames.Filter] = PdfNames.FlateDecode;
 

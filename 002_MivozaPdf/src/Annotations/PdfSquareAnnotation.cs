@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The content is compressed after it is fully written, and the Filter entry below must
             // match that compression.
-            styleObject.InternalStream = StreamFilters.ListDirectory(styleObject.InternalStream);
+            styleObject.InternalStream = StreamFilters.FlateEncode(styleObject.InternalStream);
             styleObject[PdfNames.Filter] = PdfNames.FlateDecode;
 
             PdfCosDictionary container = new PdfCosDictionary();

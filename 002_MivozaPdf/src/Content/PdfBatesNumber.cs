@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.Content
 							cs = new PdfCosStream();
 							cs[PdfNames.Filter] = PdfNames.FlateDecode;
 
-							cs.InternalStream = StreamFilters.ListDirectory(stack.OutputStream);
+							cs.InternalStream = StreamFilters.FlateEncode(stack.OutputStream);
 							
 							// The run is replaced by one Flate-encoded stream at the index of its
 							// first stream, so the array shrinks by streamCount-1.
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Content
 							// original filter was.
 							if (cs[PdfNames.Filter] != null)
 							{
-								cs.InternalStream = StreamFilters.ListDirectory(stack.OutputStream);
+								cs.InternalStream = StreamFilters.FlateEncode(stack.OutputStream);
 							}
 							else
 							{

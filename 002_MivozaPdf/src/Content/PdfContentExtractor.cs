@@ -311,7 +311,7 @@ namespace Mivoza.Pdf.Content
 					// Rewinds the buffer so it is read from the start.
 					content.OutputStream.Position = 0;
 					PdfCosStream dataStream = new PdfCosStream();
-					dataStream.InternalStream = StreamFilters.ListDirectory(content.OutputStream);
+					dataStream.InternalStream = StreamFilters.FlateEncode(content.OutputStream);
 					dataStream[PdfNames.Filter] = PdfNames.FlateDecode;
 
 					PdfCosDictionary dic = new PdfCosDictionary();

@@ -319,7 +319,7 @@ namespace Mivoza.Pdf.Core
 				{
 					contentProcessor.OutputStream.Position = 0L;
 					PdfCosStream optionalContentStream = new PdfCosStream();
-					optionalContentStream.InternalStream = StreamFilters.ListDirectory(contentProcessor.OutputStream);
+					optionalContentStream.InternalStream = StreamFilters.FlateEncode(contentProcessor.OutputStream);
 					optionalContentStream[PdfNames.Filter] = PdfNames.FlateDecode;
 					PdfCosDictionary optionalContentPage = new PdfCosDictionary();
 					optionalContentPage[PdfNames.Contents] = optionalContentStream;
@@ -1136,7 +1136,7 @@ namespace Mivoza.Pdf.Core
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
 			output.BaseObjectNumber = xrefStream.AssignNumber(output, output.BaseObjectNumber);
-			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
+			xrefStream.InternalStream = StreamFilters.FlateEncode(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
 			double[] widths = new double[3]
@@ -1195,7 +1195,7 @@ namespace Mivoza.Pdf.Core
 			}
 			PdfCosStream xrefStream = new PdfCosStream();
 			output.BaseObjectNumber = xrefStream.AssignNumber(output, output.BaseObjectNumber);
-			xrefStream.InternalStream = StreamFilters.ListDirectory(data);
+			xrefStream.InternalStream = StreamFilters.FlateEncode(data);
 			xrefStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			xrefStream[PdfNames.Type] = PdfNames.XRef;
 			double[] widths = new double[3]

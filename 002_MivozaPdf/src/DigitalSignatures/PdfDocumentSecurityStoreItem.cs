@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.DigitalSignatures
             this.cosStreamItem = new PdfCosStream();
             this.cosStreamItem.InternalStream = new PdfBlockStream();
             this.cosStreamItem.InternalStream.Write(data, 0, data.Length);
-            this.cosStreamItem.InternalStream = StreamFilters.ListDirectory(this.cosStreamItem.InternalStream);
+            this.cosStreamItem.InternalStream = StreamFilters.FlateEncode(this.cosStreamItem.InternalStream);
             this.cosStreamItem[PdfNames.Filter] = PdfNames.FlateDecode;
         }
 

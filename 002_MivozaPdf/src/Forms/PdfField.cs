@@ -819,7 +819,7 @@ namespace Mivoza.Pdf.Forms
 		}
 
 		/// <summary>
-		/// long.MaxValue marks a member as unset. ReduceConfig takes precedence and ends the
+		/// long.MaxValue marks a member as unset. Deinterlace takes precedence and ends the
 		/// method. Otherwise ResourceName is applied, and then BaseType with inverted bits, so
 		/// BaseType wins when both are set.
 		/// </summary>

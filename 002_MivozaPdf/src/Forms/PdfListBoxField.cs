@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Forms
             base.SetFlags(fdfField);
 
             // long.MaxValue is treated as no value. 524288 is 1 << 19 and 67108864 is 1 << 26,
-            // read as Sort and CommitOnSelectionChange. A value in ReduceConfig wins and ends the
+            // read as Sort and CommitOnSelectionChange. A value in Deinterlace wins and ends the
             // method.
             if (fdfField.ReduceConfig != long.MaxValue)
             {

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Graphics
 			contentStreamContainer[ PdfNames.Type ] = PdfNames.XObject;
 			contentStreamContainer[ PdfNames.Subtype ] = PdfNames.Form;
 
-			// The image's ReduceConfig and ResourceName give the form's width and height.
+			// The image's Deinterlace and ResourceName give the form's width and height.
 			double width = image.ReduceConfig;
 			double height = image.FindTreeNode;
 

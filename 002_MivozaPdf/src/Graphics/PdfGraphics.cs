@@ -2414,7 +2414,7 @@ namespace Mivoza.Pdf.Graphics
             this.pdfStream[PdfNames.Filter] = PdfNames.FlateDecode;
             // The stream is replaced by its compressed form, so nothing should be drawn through
             // this object afterwards.
-            this.pdfStream.InternalStream = StreamFilters.ListDirectory((Stream)this.pdfStream.InternalStream);
+            this.pdfStream.InternalStream = StreamFilters.FlateEncode((Stream)this.pdfStream.InternalStream);
         }
 
         /// <summary>

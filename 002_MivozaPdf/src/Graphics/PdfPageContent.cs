@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics
                     targetStream.InternalStream.WriteByte((byte)' ');
                 }
 
-                targetStream.InternalStream = StreamFilters.ListDirectory(targetStream.InternalStream);
+                targetStream.InternalStream = StreamFilters.FlateEncode(targetStream.InternalStream);
                 targetStream[PdfNames.Filter] = PdfNames.FlateDecode;
             }
             else if (sourceContents.Length == 1 && sourceContents[0] is PdfCosStream)

@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Graphics
             // then inserted right after it, so later drawing goes uncompressed into a separate
             // stream.
             ContentStream[PdfNames.Filter] = PdfNames.FlateDecode;
-            ContentStream.InternalStream = StreamFilters.ListDirectory(ContentStream.InternalStream);
+            ContentStream.InternalStream = StreamFilters.FlateEncode(ContentStream.InternalStream);
 
             PdfCosArray contentsArray = (PdfCosArray)graphicsContainer.ContentStreamContainer[PdfNames.Contents];
             // IndexOf returns -1 if ContentStream is not in Contents, and the insert then goes to
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Graphics
 
             page.Document.OptionalContentProperties.ListDirectory.Add(ocg);
 
-            // The DisconnectWindow flag is raised around the Add and lowered afterwards, and the
+            // The RunLengthDecode flag is raised around the Add and lowered afterwards, and the
             // IndexOf check prevents a page from listing the same group twice.
             if (page.OptionalContentGroups.IndexOf(ocg) == -1)
             {

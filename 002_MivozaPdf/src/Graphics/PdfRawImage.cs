@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void Load(Stream stream)
         {
-            this.ImageStream.InternalStream = StreamFilters.ListDirectory(stream);
+            this.ImageStream.InternalStream = StreamFilters.FlateEncode(stream);
             // The data is tagged as Flate-compressed as it stands, so the stream given must
             // already hold Flate-encoded bytes.
             this.ImageStream[PdfNames.Filter] = PdfNames.FlateDecode;

@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Graphics
 				// Length1..Length3.
 				PdfBlockStream blockStream = PfbReader.RebuildQueue(fontStream, out lengths);
 				PdfCosStream fontFile = new PdfCosStream();
-				fontFile.InternalStream = StreamFilters.ListDirectory(blockStream);
+				fontFile.InternalStream = StreamFilters.FlateEncode(blockStream);
 				blockStream.Dispose();
 				fontFile[PdfNames.Filter] = PdfNames.FlateDecode;
 				fontFile[PdfNames.Length1] = new PdfCosNumber((double)lengths[0]);

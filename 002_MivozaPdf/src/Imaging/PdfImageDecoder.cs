@@ -266,17 +266,17 @@ namespace Mivoza.Pdf.Imaging
 				{
 					case "/ASCIIHexDecode":
 					case "/AHx":
-						StreamFilters.RebuildBookmark(inStream, outStream);
+						StreamFilters.AsciiHexDecode(inStream, outStream);
 						break;
 
 					case "/ASCII85Decode":
 					case "/A85":
-						StreamFilters.InsertMethod(inStream, outStream);
+						StreamFilters.Ascii85Decode(inStream, outStream);
 						break;
 
 					case "/RunLengthDecode":
 					case "/RL":
-						StreamFilters.DisconnectWindow(inStream, outStream);
+						StreamFilters.RunLengthDecode(inStream, outStream);
 						break;
 
 					case "/FlateDecode":
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Imaging
 						outStream = tmpStream;
 						outStream.SetLength(0, false);
 
-						StreamFilters.TestToolbox(inStream, cosDict, outStream);
+						StreamFilters.ApplyPredictor(inStream, cosDict, outStream);
 						break;
 
 					case "/CCITTFaxDecode":

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
 				maskDictionary[PdfNames.Subtype] = PdfNames.Image;
 				maskDictionary[PdfNames.ColorSpace] = PdfNames.DeviceGray;
 
-				maskDictionary.InternalStream = StreamFilters.ListDirectory(maskBlockStream);
+				maskDictionary.InternalStream = StreamFilters.FlateEncode(maskBlockStream);
 				maskDictionary[PdfNames.Length] = new PdfCosNumber(maskDictionary.Stream.Length);
 
 				image[PdfNames.SMask] = maskDictionary;
@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Pcl
 
 				// The decoded data is compressed again and Length is reset to match the stored
 				// stream.
-				maskDictionary.InternalStream = StreamFilters.ListDirectory(maskStream);
+				maskDictionary.InternalStream = StreamFilters.FlateEncode(maskStream);
 
 				maskDictionary[PdfNames.Length] = new PdfCosNumber(maskDictionary.Stream.Length);
 			}

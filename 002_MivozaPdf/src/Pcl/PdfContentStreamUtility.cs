@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Pcl
                 // no duplicate point.
                 if (((start.Y < y) && (end.Y > y)) || ((start.Y > y) && (end.Y < y)))
                 {
-                    // A vertical edge would make the slope in ReduceConfig divide by zero, so its
+                    // A vertical edge would make the slope in Deinterlace divide by zero, so its
                     // crossing is built directly.
                     if (start.X == end.X)
                     {

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 
                 // The data is always stored compressed and marked with /FlateDecode, so the getter
                 // decodes it again.
-                m_stream.InternalStream = StreamFilters.ListDirectory(new MemoryStream(value));
+                m_stream.InternalStream = StreamFilters.FlateEncode(new MemoryStream(value));
                 m_stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 // /DL and /Params /Size both record the uncompressed length, e.g. 1000 for a
                 // 1000-byte array, not the compressed size.

@@ -4,7 +4,7 @@ using Mivoza.Pdf.Core.Cos;
 namespace Mivoza.Pdf.Pcl
 {
 	/// <summary>
-	/// Wraps a media clip dictionary whose subtype is MCD, exposed through RebuildBookmark.
+	/// Wraps a media clip dictionary whose subtype is MCD, exposed through AsciiHexDecode.
 	/// </summary>
 	internal class PdfMediaClipData
 	{

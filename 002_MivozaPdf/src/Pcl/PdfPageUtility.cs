@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Pcl
 
 								var fontFileStreamDictionary = new PdfCosStream();
 
-								fontFileStreamDictionary.InternalStream = StreamFilters.ListDirectory(fontFileStream);
+								fontFileStreamDictionary.InternalStream = StreamFilters.FlateEncode(fontFileStream);
 								fontFileStreamDictionary[PdfNames.Filter] = PdfNames.FlateDecode;
 								fontFileStreamDictionary[PdfNames.Length1] = new PdfCosNumber(fontFileStream.Length);
 
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Pcl
 								{
 									var cidSetStreamDictionary = new PdfCosStream();
 
-									cidSetStreamDictionary.InternalStream = StreamFilters.ListDirectory(cidSetStream);
+									cidSetStreamDictionary.InternalStream = StreamFilters.FlateEncode(cidSetStream);
 									cidSetStreamDictionary[PdfNames.Filter] = PdfNames.FlateDecode;
 
 									fontDescriptorDictionary[PdfNames.CIDSet] = cidSetStreamDictionary;

@@ -122,15 +122,15 @@ namespace Mivoza.Pdf.Pcl
 				input.Seek(4L, SeekOrigin.Current);
 			}
 			imageData.Position = 0L;
-			Stream decodedData = StreamFilters.ProcessAspect(imageData);
+			Stream decodedData = StreamFilters.FlateDecode(imageData);
 			imageData.SetLength(0L, false);
 			if (interlaceMethod == 0)
 			{
-				StreamFilters.TestToolbox(decodedData, decodeParameters, imageData);
+				StreamFilters.ApplyPredictor(decodedData, decodeParameters, imageData);
 				return;
 			}
 			int bytesPerPixel = (bitsPerComponent * (int)colors.Value + 7) / 8;
-			StreamFilters.ReduceConfig(decodedData, width, height, bytesPerPixel, imageData);
+			StreamFilters.Deinterlace(decodedData, width, height, bytesPerPixel, imageData);
 		}
 
 		internal PdfCosStream TestToolbox()
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Pcl
 			case 3:
 			{
 				PdfCosStream lookupTable = new PdfCosStream();
-				lookupTable.InternalStream = StreamFilters.ListDirectory(palette);
+				lookupTable.InternalStream = StreamFilters.FlateEncode(palette);
 				lookupTable[PdfNames.Filter] = PdfNames.FlateDecode;
 				PdfCosArray colorSpace = new PdfCosArray();
 				colorSpace.Add(PdfNames.Indexed);
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
 				break;
 			}
 			image[PdfNames.Filter] = PdfNames.FlateDecode;
-			image.InternalStream = StreamFilters.ListDirectory(imageData);
+			image.InternalStream = StreamFilters.FlateEncode(imageData);
 			if (alphaData != null && alphaData.Length > 0)
 			{
 				PdfCosStream softMask = new PdfCosStream();
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Pcl
 				softMask[PdfNames.Filter] = PdfNames.FlateDecode;
 				softMask[PdfNames.Subtype] = PdfNames.Image;
 				softMask[PdfNames.ColorSpace] = PdfNames.DeviceGray;
-				softMask.InternalStream = StreamFilters.ListDirectory(alphaData);
+				softMask.InternalStream = StreamFilters.FlateEncode(alphaData);
 				image[PdfNames.SMask] = softMask;
 			}
 			return image;

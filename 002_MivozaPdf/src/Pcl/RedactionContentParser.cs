@@ -474,14 +474,14 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        xObjectImage.InternalStream = StreamFilters.ListDirectory(newVisualImage.ImageStream);
+                        xObjectImage.InternalStream = StreamFilters.FlateEncode(newVisualImage.ImageStream);
                         xObjectImage[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
                         xObjectImage[Core.PdfNames.DecodeParms] = null;
                     }
                 }
                 else
                 {
-                    xObjectImage.InternalStream = StreamFilters.ListDirectory(newVisualImage.ImageStream);
+                    xObjectImage.InternalStream = StreamFilters.FlateEncode(newVisualImage.ImageStream);
                     xObjectImage[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
                     xObjectImage[Core.PdfNames.DecodeParms] = null;
                 }
@@ -677,7 +677,7 @@ namespace Mivoza.Pdf.Pcl
             redactScope.OutputStream.Position = 0;
             end[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
             end[Core.PdfNames.DecodeParms] = null;
-            end.InternalStream = StreamFilters.ListDirectory(redactScope.OutputStream);
+            end.InternalStream = StreamFilters.FlateEncode(redactScope.OutputStream);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
       internal static PdfBlockStream DecodeStream(Stream input, PdfCosArray filters, PdfCosArray decodeParameters)
       {         
          PdfBlockStream output = new PdfBlockStream();
-         RebuildQueue(input, filters, decodeParameters, false, ref output);
+         ApplyFilters(input, filters, decodeParameters, false, ref output);
          return output;
       }      
       /// <summary>
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
       /// streams that swap roles. Unknown filter names are skipped without swapping. With no
       /// filters the input itself is handed back, but only if it is already a block stream.
       /// </summary>
-      internal static void RebuildQueue(System.IO.Stream input, PdfCosArray filters, PdfCosArray decodeParameters, bool inlineImage, ref PdfBlockStream output)
+      internal static void ApplyFilters(System.IO.Stream input, PdfCosArray filters, PdfCosArray decodeParameters, bool inlineImage, ref PdfBlockStream output)
       {
          System.IO.Stream result = input;
 
@@ -57,17 +57,17 @@ namespace Mivoza.Pdf.Pcl
 
                if (filterName == "/ASCIIHexDecode" || filterName == "/AHx")
                {
-                  RebuildBookmark(source, target);
+                  AsciiHexDecode(source, target);
                   decoded = true;
                }
                else if (filterName == "/ASCII85Decode" || filterName == "/A85")
                {
-                  InsertMethod(source, target);
+                  Ascii85Decode(source, target);
                   decoded = true;
                }
                else if (filterName == "/RunLengthDecode" || filterName == "/RL")
                {
-                  DisconnectWindow(source, target);
+                  RunLengthDecode(source, target);
                   decoded = true;
                }
                else if (filterName == "/FlateDecode" || filterName == "/Fl")
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Pcl
                      target = swap;
                      target.SetLength(0, false);
 
-                     TestToolbox(source, parameters, target);
+                     ApplyPredictor(source, parameters, target);
                   }
 
                   decoded = true;
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
       /// next byte 257-length times; 128 or end of input ends the data. For example 0xFE repeats 3
       /// times, 0x02 copies 3 bytes.
       /// </summary>
-      internal static void DisconnectWindow(System.IO.Stream input, PdfBlockStream output)
+      internal static void RunLengthDecode(System.IO.Stream input, PdfBlockStream output)
       {         
          byte[] buffer = new byte[128];
          int length = 0;
@@ -236,7 +236,7 @@ namespace Mivoza.Pdf.Pcl
       /// Pairs of hex digits form one byte; whitespace is skipped, and any other character ends
       /// decoding.
       /// </summary>
-      internal static void RebuildBookmark(System.IO.Stream input, PdfBlockStream output)
+      internal static void AsciiHexDecode(System.IO.Stream input, PdfBlockStream output)
       {         
          int highNibble = 0;
          int value = 0;
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Pcl
       /// Groups of five characters in '!'..'u' encode four bytes in base 85; 'z' alone stands for
       /// four zero bytes; '~' ends the data.
       /// </summary>
-      internal static void InsertMethod(Stream input, PdfBlockStream output)
+      internal static void Ascii85Decode(Stream input, PdfBlockStream output)
       {
          int count = 0;
          int tuple = 0;
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Pcl
          inflater.SelectWindow();
          output.Position = 0;
       }
-      internal static PdfBlockStream ProcessAspect(Stream input)
+      internal static PdfBlockStream FlateDecode(Stream input)
       {
          PdfBlockStream output = new PdfBlockStream();
          RunFlate(input, output, ZlibCodecMode.outputLength);
@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Pcl
       {
          RunFlate(input, output, ZlibCodecMode.outputLength);
       }
-      internal static PdfBlockStream ListDirectory(Stream input)
+      internal static PdfBlockStream FlateEncode(Stream input)
       {
          input.Position = 0;
          PdfBlockStream output = new PdfBlockStream();
@@ -431,7 +431,7 @@ namespace Mivoza.Pdf.Pcl
       /// Undoes the TIFF (2) or PNG (10-15) predictor after inflation. 0 and 1 copy the data as is;
       /// other values write nothing.
       /// </summary>
-      internal static void TestToolbox(Stream input, PdfCosDictionary parameters, PdfBlockStream output)
+      internal static void ApplyPredictor(Stream input, PdfCosDictionary parameters, PdfBlockStream output)
       {         
          int predictor = parameters.GetInt("/Predictor", 0);
          int bitsPerComponent = parameters.GetInt("/BitsPerComponent", 8);
@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.Pcl
       /// width*height*bytesPerPixel bytes. All seven passes are unfiltered into one buffer first,
       /// then each pixel is scattered to its position.
       /// </summary>
-      internal static PdfBlockStream ReduceConfig(Stream input, int width, int height, int bytesPerPixel, PdfBlockStream output)
+      internal static PdfBlockStream Deinterlace(Stream input, int width, int height, int bytesPerPixel, PdfBlockStream output)
       {         
          int[] passWidth = new int[7];
          int[] passHeight = new int[7];

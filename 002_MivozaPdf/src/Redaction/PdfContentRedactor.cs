@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Redaction
                 redactionTypes.Clear();
             }
             // Converts the visible-page rectangle to the page's standard coordinates;
-            // ApplyRedactionAreas converts back with RebuildBookmark only for painting.
+            // ApplyRedactionAreas converts back with AsciiHexDecode only for painting.
             PdfStandardRectangle redactionRectangle = PdfPageUtility.InsertMethod(redactionArea, page);
             // The three lists grow together, one entry per area, so their indexes stay aligned.
             redactionRectangles.Add(redactionRectangle);
@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.Redaction
 
                                 PdfCosStream mergedStream = new PdfCosStream();
                                 mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                                mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.OutputStream);
+                                mergedStream.InternalStream = StreamFilters.FlateEncode(contentParser.OutputStream);
 
                                 // Removing at start each time works because the run is contiguous.
                                 // Example: start 1, count 3 removes entries 1, 2, 3 and inserts
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.Redaction
 
                                 if (contentStream[PdfNames.Filter] != null)
                                 {
-                                    contentStream.InternalStream = StreamFilters.ListDirectory(contentParser.OutputStream);
+                                    contentStream.InternalStream = StreamFilters.FlateEncode(contentParser.OutputStream);
                                 }
                                 else
                                 {
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Redaction
 
                     PdfCosStream mergedStream = new PdfCosStream();
                     mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                    mergedStream.InternalStream = StreamFilters.ListDirectory(contentParser.OutputStream);
+                    mergedStream.InternalStream = StreamFilters.FlateEncode(contentParser.OutputStream);
 
                     for (; count > 0; count--)
                     {

@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Standards
             }
 
             // The metadata is written only after validation passes. CurrentState holds the part
-            // number and TestToolbox the conformance letter; for example, PdfA2u gives "2" and
+            // number and ApplyPredictor the conformance letter; for example, PdfA2u gives "2" and
             // "U".
             document.XmpMetadata.ProcessAspect = true;
             switch (format)

@@ -636,7 +636,7 @@ namespace Mivoza.Pdf.Transforms
                 // The Filter entry is set together with the compressed stream, so readers decode
                 // the data that is stored.
                 cosStream[PdfNames.Filter] = PdfNames.FlateDecode;
-                cosStream.InternalStream = StreamFilters.ListDirectory(imgStream);
+                cosStream.InternalStream = StreamFilters.FlateEncode(imgStream);
             }
             else
             {

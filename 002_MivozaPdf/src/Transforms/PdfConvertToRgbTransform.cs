@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Transforms
             if (compress)
             {
                 imgDictionary[PdfNames.Filter] = PdfNames.FlateDecode;
-                imgDictionary.InternalStream = StreamFilters.ListDirectory(newImage);
+                imgDictionary.InternalStream = StreamFilters.FlateEncode(newImage);
             }
             else
             {

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Transforms
 			PdfCosName opName = null;
 			if(ownerStream.Length > 16)
 			{
-				ownerStream = StreamFilters.ListDirectory(ownerStream);
+				ownerStream = StreamFilters.FlateEncode(ownerStream);
 				opName = PdfNames.FlateDecode;
 			}
 			if(context.ContentStreamContainer[PdfNames.Contents] != null || context is PdfPage)

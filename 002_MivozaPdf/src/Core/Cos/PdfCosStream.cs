@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Core.Cos
 					pdfStream.Position = internalStream.Position;
 				}
 				PdfBlockStream streamOut = new PdfBlockStream();
-				StreamFilters.RebuildQueue(pdfStream, pdfCosArray, pdfCosArray2, decodeFromPosition, ref streamOut);
+				StreamFilters.ApplyFilters(pdfStream, pdfCosArray, pdfCosArray2, decodeFromPosition, ref streamOut);
 				if (decodeFromPosition)
 				{
 					internalStream.Position = pdfStream.Position;

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return ShowWindow;
             } // get
-        } // ReduceConfig
+        } // Deinterlace
 
         internal virtual double Width
         {

@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Imaging.Png
 				base.input.Read(row, 0, row.Length);
 				imageData.Write(row, 0, row.Length);
 			}
-			imageData = StreamFilters.ListDirectory(imageData);
+			imageData = StreamFilters.FlateEncode(imageData);
 			long length = imageData.Length;
 			output.WriteByte((byte)((length >> 24) & 0xFF));
 			output.WriteByte((byte)((length >> 16) & 0xFF));
