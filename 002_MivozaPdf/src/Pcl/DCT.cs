@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Pcl
          int read = input.Read(buffer, 0, buffer.Length);
          while (read > 0)
          {
-            this.deflater.FindTreeNode(buffer, 0, read);
+            this.deflater.Process(buffer, 0, read);
             read = input.Read(buffer, 0, buffer.Length);
          }
       }
@@ -54,8 +54,8 @@ namespace Mivoza.Pdf.Pcl
       /// </summary>
       internal void UncheckDirectory()
       {         
-         deflater.ClearVector();
-         deflater.SelectWindow();
+         deflater.Flush();
+         deflater.Finish();
          output.Position = 0;
       }
 

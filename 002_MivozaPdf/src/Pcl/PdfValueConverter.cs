@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
 	internal class PdfValueConverter
 	{
 		/// <summary>
-		/// With SelectWindow true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
+		/// With Finish true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
 		/// FF 00 41. Otherwise NormalizeComponents encodes it. Null gives null.
 		/// </summary>
 		internal static byte[] RebuildQueue(string text)

@@ -370,11 +370,11 @@ namespace Mivoza.Pdf.Pcl
             int read = input.Read(buffer, 0, bufferSize);
             while (read > 0)
             {
-               flate.FindTreeNode(buffer, 0, read);
+               flate.Process(buffer, 0, read);
                read = input.Read(buffer, 0, bufferSize);
             }
-            flate.ClearVector();
-            flate.SelectWindow();
+            flate.Flush();
+            flate.Finish();
          }
          catch
          {
@@ -390,7 +390,7 @@ namespace Mivoza.Pdf.Pcl
          int read = input.Read(buffer, 0, bufferSize);
          while (read > 0)
          {
-            remaining = inflater.FindTreeNode(buffer, 0, read);
+            remaining = inflater.Process(buffer, 0, read);
             if (remaining > 0)
             {
                // A positive return counts bytes that were read but lie past the end of the
@@ -401,8 +401,8 @@ namespace Mivoza.Pdf.Pcl
             }
             read = input.Read(buffer, 0, bufferSize);
          }
-         inflater.ClearVector();
-         inflater.SelectWindow();
+         inflater.Flush();
+         inflater.Finish();
          output.Position = 0;
       }
       internal static PdfBlockStream FlateDecode(Stream input)

@@ -816,7 +816,7 @@ namespace Mivoza.Pdf.Pcl
         internal static PdfColor ClearVector(XmlNode source, XmlName name, PdfColor destination)
         {
             // Returns the default when the attribute is missing. A present attribute goes through
-            // SelectWindow, so "none" can still turn the result into null.
+            // Finish, so "none" can still turn the result into null.
             PdfColor result = destination;
 
             string value = null;

@@ -184,7 +184,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			if (xObject != null) {
 				string subType = xObject.GetKeyValueAsString(PdfNames.Subtype, "");
 				if (subType == PdfNames.Image.Value) {
-					// Pixel data is only decoded when the page's SelectWindow flag is set.
+					// Pixel data is only decoded when the page's Finish flag is set.
 					// Otherwise an empty image still records placement, size and colour space.
 					PdfVisualImage image = ownerPage.SelectWindow ? PdfImageDecoder.Decode(xObject, false, true, null) : new PdfVisualImage();
 

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
         /// Pushes count bytes of buffer through the stream. In decompress mode gives, once the compressed data
         /// has ended inside these bytes, how many of them lie past its end; otherwise 0.
         /// </summary>
-        internal int FindTreeNode(byte[] buffer, int offset, int count)
+        internal int Process(byte[] buffer, int offset, int count)
         {
             if (mode == ZlibCodecMode.syncObjectAvailable)
             {
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Flushes the compressed data written so far to the output.
         /// </summary>
-        internal void ClearVector()
+        internal void Flush()
         {
             if (deflater != null)
             {
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Ends the stream: in compress mode writes the end of the compressed data and its checksum.
         /// </summary>
-        internal void SelectWindow()
+        internal void Finish()
         {
             if (mode == ZlibCodecMode.syncObjectAvailable && deflater == null)
             {

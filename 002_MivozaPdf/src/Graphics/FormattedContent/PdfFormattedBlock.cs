@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return false;
             } // get
-        } // SelectWindow
+        } // Finish
 
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
