@@ -1556,7 +1556,7 @@ namespace Mivoza.Pdf
             // resolve page references
             for (int i = 0; i < this.pages.Count; i++)
             {
-                this.pages[i].EnableActivity();
+                this.pages[i].LoadAnnotations();
 
                 PdfAnnotationCollection annots = this.pages[i].Annotations;
                 for (int j = 0; j < annots.Count; j++)

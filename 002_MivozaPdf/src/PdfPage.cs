@@ -52,7 +52,7 @@ namespace Mivoza.Pdf
                 // Annotation creation is tied to rebuilding the content layers; a page built
                 // without it keeps null background and foreground graphics and a null Graphics
                 // property.
-                this.RebuildNode();
+                this.CreateContentLayers();
             }
 
             if (createForms == true)
@@ -64,8 +64,8 @@ namespace Mivoza.Pdf
 
             if (createViewportCollection == true)
             {
-                // The field collection is created only under the viewport flag; EnableActivity,
-                // AddActivity and DetachTextFile dereference fields and need this flag set.
+                // The field collection is created only under the viewport flag; LoadAnnotations,
+                // LoadFields and FlattenFields dereference fields and need this flag set.
                 this.fields = new PdfFieldCollection(null);
                 this.fields.UncheckDirectory = this;
             }
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf
 
         #region Internal Properties
 
-        internal bool ToggleNetwork
+        internal bool EditedAfterParsing
         {
             get { return this.editedAfterParsing; }
             set { this.editedAfterParsing = value; }
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf
         /// taking each group's default state and lock from the D configuration of the supplied
         /// dictionary.
         /// </summary>
-        internal void FormatGroup(PdfCosDictionary defaultOptionalContent)
+        internal void LoadOptionalContentGroups(PdfCosDictionary defaultOptionalContent)
         {
             PdfCosArray onArray = null;
             PdfCosArray offArray = null;
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf
             }
         }
 
-        internal void RebuildNode()
+        internal void CreateContentLayers()
         {
             PdfCosArray contentsArray = null;
 
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf
         /// Wraps each annotation dictionary in the Annots array as an annotation object and sets
         /// its P entry to this page. Entries that are not dictionaries are skipped.
         /// </summary>
-        internal void EnableActivity()
+        internal void LoadAnnotations()
         {
             PdfCosArray annotsArray = base.ContentStreamContainer[PdfNames.Annots] as PdfCosArray;
 
@@ -428,7 +428,7 @@ namespace Mivoza.Pdf
         /// For each widget annotation that maps to a field dictionary, the annotation is replaced
         /// by the field's first widget and the field is added to the page fields.
         /// </summary>
-        internal void AddActivity()
+        internal void LoadFields()
         {
             for (int i = 0; i < this.annotations.Count; i++)
             {
@@ -453,7 +453,7 @@ namespace Mivoza.Pdf
         /// Draws every visible or default-visibility field widget into a single form-fields layer
         /// stream and removes all field widgets from the annotations, along with all fields.
         /// </summary>
-        internal void DetachTextFile()
+        internal void FlattenFields()
         {
             PdfCosStream formLayerStream = null;
 
@@ -462,7 +462,7 @@ namespace Mivoza.Pdf
             if (this.ContentStreamContainer != null)
             {
                 // Contents must be an array here; a page whose Contents is a single stream has not
-                // been through RebuildNode and would fail in the loop.
+                // been through CreateContentLayers and would fail in the loop.
                 PdfCosArray contentsArray = this.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 
 

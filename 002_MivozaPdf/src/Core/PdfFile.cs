@@ -359,10 +359,10 @@ namespace Mivoza.Pdf.Core
 		{
 			PdfCosDictionary pageObject = parser.LoadPage(pageNumber, true, extendedLoad);
 			PdfPage pdfPage = new PdfPage(pageObject as PdfCosDictionaryContainer, true, true, true);
-			pdfPage.EnableActivity();
+			pdfPage.LoadAnnotations();
 			ConvertPageLinkDestinations(pdfPage);
-			pdfPage.AddActivity();
-			pdfPage.FormatGroup(parser.OCProperties);
+			pdfPage.LoadFields();
+			pdfPage.LoadOptionalContentGroups(parser.OCProperties);
 			return pdfPage;
 		}
 

@@ -959,7 +959,7 @@ namespace Mivoza.Pdf.Forms
             {
                 // Every page is processed before BaseType replaces the AcroForm with an empty
                 // one.
-                this.document.Pages[i].DetachTextFile();
+                this.document.Pages[i].FlattenFields();
             }
 
             this.ClearVector();

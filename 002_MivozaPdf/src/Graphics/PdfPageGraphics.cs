@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal override void ResetContent()
         {
-            ((PdfPage)graphicsContainer).ToggleNetwork = false;
+            ((PdfPage)graphicsContainer).EditedAfterParsing = false;
             ((PdfPage)graphicsContainer).SetGraphicsPosition(PdfPageGraphicsPosition.UnderExistingPageContent);
             ((PdfPage)graphicsContainer).Graphics = null;
             // This assumes Contents is a PdfCosArray; the cast throws if it is a single stream,

@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Transforms
 				stream0[PdfNames.Filter] = opName;
 				stream0.InternalStream = ownerStream;
 				context.ContentStreamContainer[PdfNames.Contents] = stream0;
-				(context as PdfPage).RebuildNode();
+				(context as PdfPage).CreateContentLayers();
 			}
 			else
 			{
