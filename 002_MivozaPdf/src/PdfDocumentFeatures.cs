@@ -44,7 +44,7 @@ namespace Mivoza.Pdf
             enableDocumentNamedDestinations = enableAll;
             enableDocumentOutline = enableAll;
             // The internal display options follow enableAll as well, so passing true turns on
-            // ShowWindow and Deinterlace along with every document feature.
+            // ShowWindow and ReduceConfig along with every document feature.
             reduceConfig = enableAll;
             showWindow = enableAll;
             enablePageAnnotations = enableAll;

@@ -1336,7 +1336,7 @@ namespace Mivoza.Pdf
             }
 
             // Documents loaded with a feature filter go through SaveIncremental with the load marker.
-            // Full documents are written by CosColorSpace, which alone honours
+            // Full documents are written by ConnectResource, which alone honours
             // enableObjectCompression.
             if (this.documentFeatures == null)
             {
@@ -1566,7 +1566,7 @@ namespace Mivoza.Pdf
                     {
                         PdfGoToAction action = link.Action as PdfGoToAction;
                         // Named destinations carry no page dictionary at index 0, so they are
-                        // excluded before CosArray[0] is read.
+                        // excluded before CopyMemory[0] is read.
                         if (action != null && action.Destination != null && action.Destination.Type != PdfDestinationType.NamedDestination)
                         {
                             PdfCosDictionary cosPage = action.Destination.CosArray[0] as PdfCosDictionary;

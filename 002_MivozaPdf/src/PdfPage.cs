@@ -222,7 +222,7 @@ namespace Mivoza.Pdf
 
                 if (ocgDictionary != null)
                 {
-                    // RunLengthDecode is held true while groups are added in bulk and reset to
+                    // DisconnectWindow is held true while groups are added in bulk and reset to
                     // false at the end; an exception in between leaves it true.
                     this.optionalContentGroups.DisconnectWindow = true;
 

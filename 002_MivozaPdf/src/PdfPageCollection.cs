@@ -102,7 +102,7 @@ namespace Mivoza.Pdf
                 // handle the form fields
                 for (int i = 0; i < newItem.Fields.Count; i++)
                 {
-                    // The lookup runs before CosArray, so existingField is the field that was in
+                    // The lookup runs before CopyMemory, so existingField is the field that was in
                     // the form before this page was added. When it is non-null, the page field
                     // gets reconciled with it.
                     PdfField existingField = document.Form.Fields[newItem.Fields[i].Name];
@@ -144,7 +144,7 @@ namespace Mivoza.Pdf
                         {
                             // if group already exist, set it to the old existing group.
                             newItem.OptionalContentGroups.DisconnectWindow = true;
-                            // RunLengthDecode is raised only around this replacement and lowered
+                            // DisconnectWindow is raised only around this replacement and lowered
                             // straight after it, so the swap to the existing group is done with
                             // that flag set.
                             newItem.OptionalContentGroups[i] = existingGroup;

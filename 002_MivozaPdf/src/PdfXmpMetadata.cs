@@ -34,13 +34,13 @@ namespace Mivoza.Pdf
 			xmpMetadataCosStream[PdfNames.Subtype] = PdfNames.XML;
 			xmpMetadataCosStream.InternalStream = new PdfBlockStream();
 			// Defaults used for the PDF/A identification entries unless changed before
-			// ImageStream runs.
+			// ShowFunction runs.
 			xmpMetadataPdfFormatPart = "1";
 			xmpMetadataPdfFormatConformance = "B";
 		}
 
 		/// <summary>
-		/// Part and conformance stay null here until set through CurrentState and ApplyPredictor.
+		/// Part and conformance stay null here until set through ListDirectory and TestToolbox.
 		/// string.Format writes a null argument as empty text.
 		/// </summary>
 		internal PdfXmpMetadata(PdfCosStream cosStream)
@@ -458,7 +458,7 @@ namespace Mivoza.Pdf
 				xmpCreateDateNode.ParentNode = parentXmlNode;
 			}
 
-			// Dates are converted by PdfValueConverter.ResetContent before being stored as XMP
+			// Dates are converted by PdfValueConverter.UncheckDirectory before being stored as XMP
 			// text.
 			xmpCreateDateNode.Content = PdfValueConverter.UncheckDirectory(documentInformation.CreationDate);
 

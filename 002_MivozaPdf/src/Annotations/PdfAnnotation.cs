@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf.Annotations
         }
 
         /// <summary>
-        /// Visits every appearance entry, including /N, /R and /D, and calls ResetContent on
+        /// Visits every appearance entry, including /N, /R and /D, and calls UncheckDirectory on
         /// each form's resources.
         /// </summary>
         internal void CheckPciture()

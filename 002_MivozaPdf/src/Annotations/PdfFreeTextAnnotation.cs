@@ -604,7 +604,7 @@ namespace Mivoza.Pdf.Annotations
 
 
             string contents = this.Contents;
-            // ImageStream may return a different font object for this text. Only in that case is
+            // ShowFunction may return a different font object for this text. Only in that case is
             // CleanIcon called with the contents on that font.
             PdfFont fontWithNewSize = PdfFieldUtility.ShowFunction(this.Font, contents, null);
             // The casts to object force a reference comparison, so any overloaded == on PdfFont is

@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Annotations
 								// Each point is converted with the page before storing, and
 								// min/max are taken from the converted values, so Rect is in the
 								// same space as InkList. The getter reverses this with
-								// ApplyFilters.
+								// RebuildQueue.
 								PdfPoint point = PdfPageUtility.DisconnectWindow(value[i][p], Page);
 
                                 points.Add(new PdfCosNumber(point.X));

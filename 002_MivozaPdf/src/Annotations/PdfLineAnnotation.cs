@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Annotations
                 }
 
                 // Page coordinates are converted to the stored form before writing; the getters
-                // convert them back with ApplyFilters.
+                // convert them back with RebuildQueue.
                 value = PdfPageUtility.DisconnectWindow(value, this.Page);
 
                 coordinates[0] = new PdfCosNumber(value.X);

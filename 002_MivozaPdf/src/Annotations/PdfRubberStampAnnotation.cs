@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Annotations
 				else if (value != this.StampName)
 				{
 					// Only the fourteen standard names regenerate the appearance; any other name
-					// is stored after passing through PdfByteUtility.ResetContent, and the
+					// is stored after passing through PdfByteUtility.UncheckDirectory, and the
 					// existing appearance is kept.
 					if (PdfRubberStampAnnotationName.RebuildQueue(value))
 					{

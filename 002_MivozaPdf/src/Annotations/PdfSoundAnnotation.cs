@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // Only Speaker and Microphone take the branch that rebuilds the appearance;
                     // any other name is written after passing through
-                    // PdfByteUtility.ResetContent and leaves the appearance as it was.
+                    // PdfByteUtility.UncheckDirectory and leaves the appearance as it was.
                     if (PdfSoundAnnotationName.RebuildQueue(value) == true)
                     {
                         ProcessActivity[PdfNames.Name] = new PdfCosName("/" + value);

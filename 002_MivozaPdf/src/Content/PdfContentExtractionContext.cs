@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Content
         public PdfTextExtractionOptions TextExtractionOptions
         {
             // The option is stored on the shared extraction state rather than on this object, so
-            // setting it changes what AsciiHexDecode holds.
+            // setting it changes what RebuildBookmark holds.
             get { return this.textExtractionState.ClearVector; }
             set { this.textExtractionState.ClearVector = value; }
         }

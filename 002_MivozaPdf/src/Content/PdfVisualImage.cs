@@ -438,7 +438,7 @@ namespace Mivoza.Pdf.Content
                 PdfStream imageStream = _imageStream;
 
                 // For JPEG, the pixels for TIFF/PNG come from decoding the XObject again with
-                // PdfImageDecoder.ApplyFilters. _imageStream itself is left unchanged.
+                // PdfImageDecoder.RebuildQueue. _imageStream itself is left unchanged.
                 if (_format == PdfVisualImageFormat.Jpeg)
                 {
                     var tempImage = PdfImageDecoder.RebuildQueue(_xi, true);

@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Forms
 					
 					appearance = value;
 					
-					// The checked state is stored under CreateContentLayers, so it follows the export
+					// The checked state is stored under RebuildNode, so it follows the export
 					// value or option index.
 					SetStateAppearance( "/N", RebuildNode, appearance );
 					

@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Forms
             PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, dsz);
             PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "\n");
 
-            // Centres the text vertically. For example, height 20 and GetComponents 12 give ty 4; a
+            // Centres the text vertically. For example, height 20 and BuildOutline 12 give ty 4; a
             // negative result is clamped to 1.
             var ty = (height - Font.BuildOutline) / 2d;
 

@@ -819,9 +819,9 @@ namespace Mivoza.Pdf.Forms
 		}
 
 		/// <summary>
-		/// long.MaxValue marks a member as unset. Deinterlace takes precedence and ends the
-		/// method. Otherwise ResourceName is applied, and then BaseType with inverted bits, so
-		/// BaseType wins when both are set.
+		/// long.MaxValue marks a member as unset. ReduceConfig takes precedence and ends the
+		/// method. Otherwise FindTreeNode is applied, and then ClearVector with inverted bits, so
+		/// ClearVector wins when both are set.
 		/// </summary>
 		internal virtual void SetFlags(FdfField flags)
 		{

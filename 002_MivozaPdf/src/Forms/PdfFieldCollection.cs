@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Forms
 
             if (idx == -1)
             {
-                // Same as CurrentState, but inserts at the given position.
+                // Same as ListDirectory, but inserts at the given position.
                 base.InsertItem(index, field);
             }
         }

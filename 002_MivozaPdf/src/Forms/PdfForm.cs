@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Forms
                         }
                         else
                         {
-                            // At top level /Parent is cleared; ResourceName later points
+                            // At top level /Parent is cleared; FindTreeNode later points
                             // parentless top-level entries at the AcroForm dictionary.
                             fieldDictionaries[i][PdfNames.Parent] = null;
                         }
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Forms
             PdfCosDictionary kid = field.FieldDictionary;
             // Walks upward, removing the node from its parent's /Kids and then removing every
             // ancestor left with no kids. A parent without /Kids ends the walk with the current
-            // node still pending removal from /Fields. The AcroForm dictionary, which ResourceName
+            // node still pending removal from /Fields. The AcroForm dictionary, which FindTreeNode
             // sets as parent of top-level entries, is such a parent. Example: removing "a.b" where
             // "a" has only "b" detaches b, finds a empty, then removes a from /Fields.
             PdfCosDictionary parentField = kid[PdfNames.Parent] as PdfCosDictionary;
@@ -957,7 +957,7 @@ namespace Mivoza.Pdf.Forms
         {
             for (int i = 0; i < this.document.Pages.Count; i++)
             {
-                // Every page is processed before BaseType replaces the AcroForm with an empty
+                // Every page is processed before ClearVector replaces the AcroForm with an empty
                 // one.
                 this.document.Pages[i].FlattenFields();
             }

@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Forms
             base.SetFlags(fdfField);
 
             // long.MaxValue is treated as no value. 524288 is 1 << 19 and 67108864 is 1 << 26,
-            // read as Sort and CommitOnSelectionChange. A value in Deinterlace wins and ends the
+            // read as Sort and CommitOnSelectionChange. A value in ReduceConfig wins and ends the
             // method.
             if (fdfField.ReduceConfig != long.MaxValue)
             {
@@ -101,8 +101,8 @@ namespace Mivoza.Pdf.Forms
                  this.CommitOnSelectionChange = (fdfField.FindTreeNode & 67108864) == 67108864;
             }
 
-            // Applied after the ResourceName branch and so overrides it, with the opposite test: a
-            // set bit gives false. With BaseType = 524288, Sort becomes false and
+            // Applied after the FindTreeNode branch and so overrides it, with the opposite test: a
+            // set bit gives false. With ClearVector = 524288, Sort becomes false and
             // CommitOnSelectionChange becomes true.
             if (fdfField.ClearVector != long.MaxValue)
             {

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Forms
 
         internal override void BuildAppearance()
         {
-            // Nothing is drawn when Ascii85Decode is set on the rectangle.
+            // Nothing is drawn when InsertMethod is set on the rectangle.
             if (Rectangle.IsEmptyRectangle) return;
 
             var rect = Rectangle;

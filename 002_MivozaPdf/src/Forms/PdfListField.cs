@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Forms
 
             // Bit 18 is the same edit flag that Editable exposes.
             edit = (FieldFlags & (1 << 18)) == (1 << 18);
-            // AsciiHexDecode stays true while items are added from the document and is reset at
+            // RebuildBookmark stays true while items are added from the document and is reset at
             // the end.
             colorSet.RebuildBookmark = true;
 

@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Forms
 
         protected override void ClearItems()
         {
-            // Clearing ignores AsciiHexDecode and always empties Opt as well.
+            // Clearing ignores RebuildBookmark and always empties Opt as well.
             var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
 
             optArray.Clear();

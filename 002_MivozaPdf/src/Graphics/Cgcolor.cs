@@ -5,7 +5,7 @@ using Mivoza.Pdf.Core.Cos;
 namespace Mivoza.Pdf.Graphics
 {
     /// <summary>
-    /// Base of all image masks. A null mask object from AsciiHexDecode means the image gets no
+    /// Base of all image masks. A null mask object from RebuildBookmark means the image gets no
     /// mask entry.
     /// </summary>
     public abstract class PdfImageMask

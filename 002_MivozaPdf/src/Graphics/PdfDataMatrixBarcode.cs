@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.Graphics
 			byte[] dataWithWreed = this.AddErrorCorrection(data, options);
 			DataMatrixPlacement objPageSettings = new DataMatrixPlacement();
 
-			// Row-major, NormalizeComponents cells per row. 0 means light, 1 means always dark, and any
+			// Row-major, ProcessToolbar cells per row. 0 means light, 1 means always dark, and any
 			// other value names a codeword and bit (see below).
 			int[] pixels = objPageSettings.ShowFunction(options.SelectWindow, options.ProcessToolbar);
 			objPageSettings = null;

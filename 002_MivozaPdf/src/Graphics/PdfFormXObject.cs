@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics
 			drawFlow = new PdfGraphics( this );
 			drawFlow.ContentStream = contentStreamContainer as Mivoza.Pdf.Core.Cos.PdfCosStream;
 			drawFlow.ContentStream.InternalStream = new PdfBlockStream();
-			// The new stream starts with the bounding box rectangle passed to BaseType.
+			// The new stream starts with the bounding box rectangle passed to ClearVector.
 			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ContentStream.InternalStream, 0.0, 0.0, width, height, 0 );
 		}
 
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Graphics
 			contentStreamContainer[ PdfNames.Type ] = PdfNames.XObject;
 			contentStreamContainer[ PdfNames.Subtype ] = PdfNames.Form;
 
-			// The image's Deinterlace and ResourceName give the form's width and height.
+			// The image's ReduceConfig and FindTreeNode give the form's width and height.
 			double width = image.ReduceConfig;
 			double height = image.FindTreeNode;
 

@@ -1281,7 +1281,7 @@ namespace Mivoza.Pdf.Graphics
                     double endY = y;
 
                     // A strike-through offset of zero means "not set". The line is then placed
-                    // from half the GetComponents value plus one stroke width.
+                    // from half the BuildOutline value plus one stroke width.
                     if (font.StrikethroughOffset == 0.0)
                     {
                         startY = startY - font.BuildOutline / 2 + strokeWidth;
@@ -2070,7 +2070,7 @@ namespace Mivoza.Pdf.Graphics
                             if (textBlock.Font.Strikethrough)
                             {
                                 // As in DrawString, a zero strike-through offset means "not set",
-                                // and half the GetComponents value is used instead.
+                                // and half the BuildOutline value is used instead.
                                 double lineOffset = textBlock.Font.StrikethroughOffset == 0.0 ? textBlock.Font.BuildOutline / 2 : textBlock.Font.StrikethroughOffset;
 
                                 PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, indent, currentYOffset - lineOffset);

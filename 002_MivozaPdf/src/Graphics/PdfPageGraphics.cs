@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// Both streams use SplitQueue, and the Q stream is filled with " Q\n" once at
-        /// construction. The GS stream is rewritten by CosColorSpace.
+        /// construction. The GS stream is rewritten by ConnectResource.
         /// </summary>
         private PdfCosStream m_ContentGSStream;
         private PdfCosStream m_ContentQStream;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
             m_ContentQStream.SplitQueue = true;
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
-            // stream in CosColorSpace.
+            // stream in ConnectResource.
             PdfTokenWriter.InsertMethod(m_ContentQStream.InternalStream, " Q\n");
         }
 
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Graphics
 
             page.Document.OptionalContentProperties.ListDirectory.Add(ocg);
 
-            // The RunLengthDecode flag is raised around the Add and lowered afterwards, and the
+            // The DisconnectWindow flag is raised around the Add and lowered afterwards, and the
             // IndexOf check prevents a page from listing the same group twice.
             if (page.OptionalContentGroups.IndexOf(ocg) == -1)
             {

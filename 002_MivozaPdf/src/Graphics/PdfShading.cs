@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Graphics
 /// Wraps a PDF shading dictionary. Every change is written straight into that dictionary, so it
 /// stays the only stored state. The parameterless constructor sets an RGB colour space at once, so
 /// a new shading always carries /ColorSpace. The dictionary constructor keeps colorSpace null when
-/// /ColorSpace is absent. ContentStream reads /ShadingType, which counts as 0 when absent, and
+/// /ColorSpace is absent. CreateShading reads /ShadingType, which counts as 0 when absent, and
 /// builds 1 as function-based, 2 as axial and 3 as radial; any other value stays a plain
 /// PdfShading.
 /// </summary>

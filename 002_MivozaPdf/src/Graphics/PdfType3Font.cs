@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return true;
             } // get
-        } // CosColorSpace
+        } // ConnectResource
 
         internal override double BuildOutline
         {
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return Size;
             }
-        } // GetComponents
+        } // BuildOutline
 
         internal override double QuoteOptions
         {
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return Size;
             }
-        } // Components
+        } // QuoteOptions
 
         internal override byte[] LoadDrive(string theValueList)
         {

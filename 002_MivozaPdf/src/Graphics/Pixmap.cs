@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// For the four listed orientation values this returns Width, otherwise Height;
-        /// ResourceName below is its opposite, so the two swap width and height for the remaining
+        /// FindTreeNode below is its opposite, so the two swap width and height for the remaining
         /// orientations.
         /// </summary>
         internal int ReduceConfig

@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Pcl
                     {
                         curByte = objectParser.Stream.ReadByte();
                         // "EI" only counts as the end when the next byte passes
-                        // PdfByteUtility.AsciiHexDecode. This keeps an "EI" pair inside the image
+                        // PdfByteUtility.RebuildBookmark. This keeps an "EI" pair inside the image
                         // bytes from ending the skip.
                         if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(objectParser.Stream.Peek())))  //EI must be followed by SPACE.
                         {

@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				throw new ArgumentOutOfRangeException("bit");
 			}
-			// At a byte boundary ResourceName appends a zero byte, growing the array if needed,
+			// At a byte boundary FindTreeNode appends a zero byte, growing the array if needed,
 			// and adds 8. The count is pulled back before the write so it advances by exactly one.
 			int bitOffset = this.bitCount & 0x07; // last byte offset if 0 - may need extra byte
 			if (bitOffset == 0)
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <returns>Array of bytes stored by queue.</returns>
 		internal byte[] ReduceConfig()
 		{
-			// This is the internal array, not a copy. Its length is the capacity, so ContentStream
+			// This is the internal array, not a copy. Its length is the capacity, so ProcessAspect
 			// gives the used byte count.
 			return this.bytes;
 		}

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 
 		internal void ListDirectory(int value)
 		{
-			// Grows when empty or full to max(32, 2 * size), so 40 becomes 80. ApplyPredictor keeps a
+			// Grows when empty or full to max(32, 2 * size), so 40 becomes 80. TestToolbox keeps a
 			// buffer that is already large enough.
 			if (this.size == 0 || this.size >= this.buffer.Length)
 			{

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
 		private ByteBuffer second;
 
 		/// <summary>
-		/// The two buffers are kept as given. AsciiHexDecode returns first and Ascii85Decode
+		/// The two buffers are kept as given. RebuildBookmark returns first and InsertMethod
 		/// returns second.
 		/// </summary>
 		internal ByteBufferPair(ByteBuffer first, ByteBuffer second)

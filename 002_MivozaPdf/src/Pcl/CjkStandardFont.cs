@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// fontFace keeps its default value here, so GetComponents reads the table row for that
+        /// fontFace keeps its default value here, so BuildOutline reads the table row for that
         /// default face.
         /// </summary>
         internal CjkStandardFont(PdfCosDictionary fontDictionary)

@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// A null documentFile skips CurrentState. It also makes the later `documentFile != ""`
+        /// A null documentFile skips ListDirectory. It also makes the later `documentFile != ""`
         /// check true, so the stream is disposed.
         /// </summary>
         internal static FdfFile ProcessAspect(string documentFile, Stream handle)

@@ -46,10 +46,10 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>Previous code, -1 after a clear.</summary>
         internal int SelectWindow;
 
-        /// <summary>Next byte of GetComponents to write out.</summary>
+        /// <summary>Next byte of BuildOutline to write out.</summary>
         internal int QuoteOptions;
 
-        /// <summary>Number of bytes of GetComponents in use.</summary>
+        /// <summary>Number of bytes of BuildOutline in use.</summary>
         internal int ConnectResource;
 
         /// <summary>True once the end-of-data code (or the end of the input) is reached.</summary>

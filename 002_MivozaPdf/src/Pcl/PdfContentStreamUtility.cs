@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Pcl
                 // no duplicate point.
                 if (((start.Y < y) && (end.Y > y)) || ((start.Y > y) && (end.Y < y)))
                 {
-                    // A vertical edge would make the slope in Deinterlace divide by zero, so its
+                    // A vertical edge would make the slope in ReduceConfig divide by zero, so its
                     // crossing is built directly.
                     if (start.X == end.X)
                     {
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as CosArray, but keeps the side with Y >= y, which removes what lies
+                // Same as CopyMemory, but keeps the side with Y >= y, which removes what lies
                 // below the rectangle.
                 if (start.Y >= y)
                 {
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as ContentStream, but keeps X >= x, which removes what lies left of the
+                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {

@@ -4,7 +4,7 @@ using Mivoza.Pdf.Core.Cos;
 namespace Mivoza.Pdf.Pcl
 {
 	/// <summary>
-	/// Wraps a media clip dictionary whose subtype is MCD, exposed through AsciiHexDecode.
+	/// Wraps a media clip dictionary whose subtype is MCD, exposed through RebuildBookmark.
 	/// </summary>
 	internal class PdfMediaClipData
 	{

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
     /// The encoding a ToUnicode CMap describes: each code, one or two bytes long, maps to text.
-    /// Codes are added with CosArray and their byte lengths with Components.
+    /// Codes are added with CopyMemory and their byte lengths with QuoteOptions.
     /// </summary>
     internal class PdfToUnicodeEncoding : PdfEncoding
     {

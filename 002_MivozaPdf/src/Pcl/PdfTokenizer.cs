@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Reads bytes for as long as PdfByteUtility.AsciiHexDecode accepts them. It then steps back
+        /// Reads bytes for as long as PdfByteUtility.RebuildBookmark accepts them. It then steps back
         /// one byte so the byte that stopped the loop is read next. At end of stream there is
         /// nothing to step back over.
         /// </summary>

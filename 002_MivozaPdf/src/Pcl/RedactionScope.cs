@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Index i pairs with index i of GetComponents; both are filled together from the redactor's
+        /// Index i pairs with index i of BuildOutline; both are filled together from the redactor's
         /// parallel lists.
         /// </summary>
         internal List<PdfStandardRectangle> ConnectConnection

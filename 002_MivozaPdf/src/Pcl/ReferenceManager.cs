@@ -16,8 +16,8 @@ namespace Mivoza.Pdf.Pcl
 
         public ReferenceManager(byte syncObjectAvailable, byte outputLength, byte namesEnabled, byte parentFilter, byte values, byte previousVariable, byte outputMap, byte idHandle)
         {
-            // The first two arguments are stored crosswise, so ApplyPredictor returns the second
-            // constructor argument and ImageStream returns the first.
+            // The first two arguments are stored crosswise, so TestToolbox returns the second
+            // constructor argument and ShowFunction returns the first.
             this.syncObjectAvailable = outputLength;
             this.outputLength = syncObjectAvailable;
             this.namesEnabled = namesEnabled;

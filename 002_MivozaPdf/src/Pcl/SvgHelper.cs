@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Pcl
         /// <returns>The clip path node or null.</returns>
         internal static XmlNode DisconnectWindow(XmlNode source, XmlName name)
         {
-            // Same id lookup as ApplyFilters, but only "clipPath" elements count. It accepts both
+            // Same id lookup as RebuildQueue, but only "clipPath" elements count. It accepts both
             // clipPath elements placed directly under an ancestor and clipPath elements inside
             // that ancestor's defs.
             XmlNode queue = null;
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 if (queueId.StartsWith("url("))
                 {
-                    // Same "url(#id)" unwrapping as ApplyFilters. A value like "url(#c)" becomes
+                    // Same "url(#id)" unwrapping as RebuildQueue. A value like "url(#c)" becomes
                     // "c" after both steps.
                     queueId = queueId.Substring(4, queueId.Length - 5);
                 }
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.Pcl
             shading.EndPoint = new PdfPoint(x2, y2);
 
             // The shading is wrapped as pattern -> pattern color space -> pattern color. This
-            // yields a PdfColor whose color space type is Pattern, which ApplyPredictor checks to
+            // yields a PdfColor whose color space type is Pattern, which TestToolbox checks to
             // choose pattern pens and brushes.
             PdfShadingPattern pattern = new PdfShadingPattern(shading);
             PdfPatternColorSpace patternColorSpace = new PdfPatternColorSpace(pattern);
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Pcl
         internal static void TestToolbox(XmlNode source, XmlName name, XmlName brushName, PdfVisualRectangle bounds, out PdfPen pen, out PdfBrush brush)
         {
             // The color for the "name" property becomes the pen, and the color for brushName
-            // becomes the brush. Every property goes through GetComponents, so inherited values and
+            // becomes the brush. Every property goes through BuildOutline, so inherited values and
             // CSS apply.
             PdfColor fillColor = null;
             string fillValue = BuildOutline(source, name);
@@ -816,7 +816,7 @@ namespace Mivoza.Pdf.Pcl
         internal static PdfColor ClearVector(XmlNode source, XmlName name, PdfColor destination)
         {
             // Returns the default when the attribute is missing. A present attribute goes through
-            // Finish, so "none" can still turn the result into null.
+            // SelectWindow, so "none" can still turn the result into null.
             PdfColor result = destination;
 
             string value = null;

@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Pcl
 
 		/// <summary>
 		/// Shifts the anchor so the text is aligned there. Top moves down by the font's
-		/// GetComponents height, Middle by half of it; Center and Right move left by half or all of
+		/// BuildOutline height, Middle by half of it; Center and Right move left by half or all of
 		/// the width.
 		/// </summary>
 		internal static void RebuildBookmark(double textWidth, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)

@@ -184,7 +184,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			if (xObject != null) {
 				string subType = xObject.GetKeyValueAsString(PdfNames.Subtype, "");
 				if (subType == PdfNames.Image.Value) {
-					// Pixel data is only decoded when the page's Finish flag is set.
+					// Pixel data is only decoded when the page's SelectWindow flag is set.
 					// Otherwise an empty image still records placement, size and colour space.
 					PdfVisualImage image = ownerPage.SelectWindow ? PdfImageDecoder.Decode(xObject, false, true, null) : new PdfVisualImage();
 
@@ -255,7 +255,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					// lets the recursion guard see every form open anywhere up the chain.
 					parser.openForms = openForms;
 					// While the form is parsed, its Parent points at the current resource owner
-					// and ImageStream is switched to the form. Resource lookups inside the form
+					// and ShowFunction is switched to the form. Resource lookups inside the form
 					// therefore resolve against it first. Both are restored after parsing; an
 					// exception from ParseContent would skip that restore, because only the open
 					// list is in the finally block.
@@ -280,7 +280,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					xObject[PdfNames.Parent] = null;
 					ownerPage.ShowFunction = savedCurrentDisplayFunction;
 
-					// With NormalizeComponents set, the form's children are wrapped in one group visual
+					// With ProcessToolbar set, the form's children are wrapped in one group visual
 					// with its BBox corners in device space. Otherwise they are flattened into
 					// this list. BBox values are ordered with min and max because the array's
 					// corners may come in either order. With no BBox, the corners stay null and
@@ -411,7 +411,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			HandleSetStrokeColor(graphicsState, doubleOperands);
 
 			// For a Pattern colour space, the operand names the pattern resource. The colour space
-			// is replaced by a fresh pattern space whose ResourceName holds that name, and the
+			// is replaced by a fresh pattern space whose FindTreeNode holds that name, and the
 			// numeric components set just above are kept.
 			if (objectOperands.Count > 0 && graphicsState.StrokeColorSpace.Type == PdfColorSpaceType.Pattern) {
 				PdfCosName patternColorId = objectOperands[0] as PdfCosName;

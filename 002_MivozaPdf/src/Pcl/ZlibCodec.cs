@@ -5,7 +5,7 @@ using System.IO.Compression;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// A zlib (RFC 1950) stream that the data is pushed through: in compress mode the bytes given to ResourceName
+    /// A zlib (RFC 1950) stream that the data is pushed through: in compress mode the bytes given to Process
     /// are deflated into the output, in decompress mode they are inflated into it. Hands the work on to
     /// System.IO.Compression.
     /// </summary>

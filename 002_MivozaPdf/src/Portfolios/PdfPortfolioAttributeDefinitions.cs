@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    // Removes the leading slash and converts back with CosArray, the counterpart
+                    // Removes the leading slash and converts back with CopyMemory, the counterpart
                     // to the conversion used by the indexer.
                     keys[i] = PdfByteUtility.CopyMemory(keys[i].Substring(1));
                 }

@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Redaction
                 redactionTypes.Clear();
             }
             // Converts the visible-page rectangle to the page's standard coordinates;
-            // ApplyRedactionAreas converts back with AsciiHexDecode only for painting.
+            // ApplyRedactionAreas converts back with RebuildBookmark only for painting.
             PdfStandardRectangle redactionRectangle = PdfPageUtility.InsertMethod(redactionArea, page);
             // The three lists grow together, one entry per area, so their indexes stay aligned.
             redactionRectangles.Add(redactionRectangle);

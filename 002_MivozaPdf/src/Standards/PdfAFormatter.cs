@@ -75,8 +75,8 @@ namespace Mivoza.Pdf.Standards
                 throw new PdfAAggregateException(PdfAError.InvalidPdfADocument, "One or more errors have occured.", formatter.errors);
             }
 
-            // The metadata is written only after validation passes. CurrentState holds the part
-            // number and ApplyPredictor the conformance letter; for example, PdfA2u gives "2" and
+            // The metadata is written only after validation passes. ListDirectory holds the part
+            // number and TestToolbox the conformance letter; for example, PdfA2u gives "2" and
             // "U".
             document.XmpMetadata.ProcessAspect = true;
             switch (format)

@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.Transforms
 
                 double[] right = new double[4];
                 // Three RGB components are turned into four CMYK values by
-                // PdfColorUtility.ApplyFilters.
+                // PdfColorUtility.RebuildQueue.
                 PdfColorUtility.RebuildQueue(left[0], left[1], left[2], out right[0], out right[1], out right[2], out right[3]);
                 input = new PdfSetCmykStrokeOperator(right[0], right[1], right[2], right[3]);
             }
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Transforms
             {
                 output[PdfNames.Filter] = PdfNames.FlateDecode;
                 // With compression on, the stream is declared FlateDecode and wrapped by
-                // StreamFilters.CurrentState. The Filter entry and the stored bytes must stay in
+                // StreamFilters.ListDirectory. The Filter entry and the stored bytes must stay in
                 // step, so one must never be changed without the other.
                 output.InternalStream = StreamFilters.FlateEncode(stream);
             }

@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Core.Cos
 		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext context, long objectNumber)
 		{
 			// Hands over the raw double, not ToString(), so the written form depends on
-			// ContentStream rather than the nine-decimal format above.
+			// ProcessAspect rather than the nine-decimal format above.
 			Mivoza.Pdf.Pcl.PdfTokenWriter.ProcessAspect(context.OutputStream, _value);
 		}
 

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return ShowWindow;
             } // get
-        } // Deinterlace
+        } // ReduceConfig
 
         internal virtual double Width
         {
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // ResourceName
+        } // Width
 
         internal virtual double DrawWidth
         {
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             set
             {
             } // set
-        } // BaseType
+        } // DrawWidth
 
         internal virtual bool SelectWindow
         {
@@ -47,15 +47,15 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return false;
             } // get
-        } // Finish
+        } // SelectWindow
 
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
             return false;
-        } // NormalizeComponents
+        } // ProcessToolbar
 
         internal virtual void ConnectConnection(PdfFormattedBlock block)
         {
-        } // CreateColor
+        } // ConnectConnection
     } // PdfFormattedBlock
 } // Mivoza.Pdf.Graphics.FormattedContent

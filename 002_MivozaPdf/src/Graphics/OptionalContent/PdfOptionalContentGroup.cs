@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     }
     /// <summary>
     /// Public view of groups that callers cannot change: inserting or replacing throws unless the
-    /// internal RunLengthDecode flag is set, and removing or clearing always throws.
+    /// internal DisconnectWindow flag is set, and removing or clearing always throws.
     /// </summary>
     public class PdfOptionalContentGroupCollection : System.Collections.ObjectModel.Collection<PdfOptionalContentGroup>
     {
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         }
 
         /// <summary>
-        /// Throws even when RunLengthDecode is true; only inserting and replacing depend on the
+        /// Throws even when DisconnectWindow is true; only inserting and replacing depend on the
         /// flag.
         /// </summary>
         protected override void ClearItems()

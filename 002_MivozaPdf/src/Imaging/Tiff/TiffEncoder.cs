@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
 
             long positionAfterHeader = outputStream.Position;
 
-            // This count must equal the number of Deinterlace calls below: 15 always, plus one
+            // This count must equal the number of ReduceConfig calls below: 15 always, plus one
             // for the palette and one for alpha.
             short numOfDirectoryEntries = (short)(syncObjectAvailable != null ? 16 : 15);
             if (previousVariable)
