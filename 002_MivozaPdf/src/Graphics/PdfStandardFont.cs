@@ -537,15 +537,15 @@ namespace Mivoza.Pdf.Graphics
         /// For table-based faces the text is passed through JoinTreeNode and wrapped in
         /// parentheses, which forms a PDF literal string, before it is encoded to bytes.
         /// </summary>
-        internal override byte[] LoadDrive(string commandDataString)
+        internal override byte[] LoadDrive(string text)
         {
             if (extendedFont == null)
             {
-                commandDataString = "(" + JoinTreeNode(commandDataString) + ")";
-                return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(commandDataString);
+                text = "(" + JoinTreeNode(text) + ")";
+                return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
             }
 
-            return extendedFont.LoadDrive(commandDataString);
+            return extendedFont.LoadDrive(text);
         }
     }
 }

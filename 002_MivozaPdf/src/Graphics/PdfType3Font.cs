@@ -184,10 +184,10 @@ namespace Mivoza.Pdf.Graphics
             }
         } // QuoteOptions
 
-        internal override byte[] LoadDrive(string theValueList)
+        internal override byte[] LoadDrive(string text)
         {
-            theValueList = "(" + JoinTreeNode(theValueList) + ")";
-            return Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(theValueList);
+            text = "(" + JoinTreeNode(text) + ")";
+            return Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
         } // LoadDrive
 
         internal override double EnableClient(char ch)
