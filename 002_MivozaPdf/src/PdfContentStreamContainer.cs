@@ -189,7 +189,7 @@ namespace Mivoza.Pdf
 
 			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in fonts.Items )
 			{
-				if( item.Value == font.TestSymbol )
+				if( item.Value == font.FontDictionary )
 				{
 					resourceName = item.Key.Value;
 					break;
@@ -207,7 +207,7 @@ namespace Mivoza.Pdf
 					resourceName = string.Format( "/F{0}", index );
 				}
 
-				fonts[ resourceName ] = font.TestSymbol;
+				fonts[ resourceName ] = font.FontDictionary;
 			}
 
 			return resourceName;

@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosDictionary resourceSubDictionary = PdfFieldUtility.InsertMethod(this.ProcessActivity, fontName);
                 if(resourceSubDictionary != null)
                 {
-                    this.fontcheck = PdfFont.UncheckConfig(resourceSubDictionary);
+                    this.fontcheck = PdfFont.FromDictionary(resourceSubDictionary);
                     // The size from DA is applied to the font resolved from the resource
                     // dictionary.
                     if(this.fontcheck != null)
@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.Annotations
 
                 PdfCosDictionary resourcesSubdictionary = new PdfCosDictionary();
                 // DR's /Font is replaced with a dictionary holding only this font.
-                resourcesSubdictionary[font.AddForm] = (PdfCosObject)font.TestSymbol;
+                resourcesSubdictionary[font.UntaggedBaseFont] = (PdfCosObject)font.FontDictionary;
                 resourcesDictonary[PdfNames.Font] = (PdfCosObject)resourcesSubdictionary;
             }
         }
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // Numbers are written with invariant culture and at most six decimals. For
                 // example, size 12 gives "12", and the string keeps a trailing space.
-                fontAppearance = string.Format(CultureInfo.InvariantCulture, "{0} {1:0.######} Tf ", font.AddForm, font.Size);
+                fontAppearance = string.Format(CultureInfo.InvariantCulture, "{0} {1:0.######} Tf ", font.UntaggedBaseFont, font.Size);
             }
 
             string textColorAppearance = "";
@@ -595,7 +595,7 @@ namespace Mivoza.Pdf.Annotations
             // font.
             resourceDictionary[PdfNames.Font] = (PdfCosObject)resourceSubdictionary;
 
-            resourceSubdictionary[this.Font.AddForm] = (PdfCosObject)this.Font.TestSymbol;
+            resourceSubdictionary[this.Font.UntaggedBaseFont] = (PdfCosObject)this.Font.FontDictionary;
 
             // DA is rebuilt from the current font and TextColor, so it stays in step with what is
             // drawn below.
@@ -605,13 +605,13 @@ namespace Mivoza.Pdf.Annotations
 
             string contents = this.Contents;
             // ShowFunction may return a different font object for this text. Only in that case is
-            // CleanIcon called with the contents on that font.
+            // AddCharsToSubset called with the contents on that font.
             PdfFont fontWithNewSize = PdfFieldUtility.ShowFunction(this.Font, contents, null);
             // The casts to object force a reference comparison, so any overloaded == on PdfFont is
             // not used.
             if ((object)fontWithNewSize != (object)this.Font)
             {
-                fontWithNewSize.CleanIcon(contents);
+                fontWithNewSize.AddCharsToSubset(contents);
             }
 
             PdfCosDictionary resourceSubdictionary2 = existinResources[PdfNames.Font] as PdfCosDictionary;
@@ -622,8 +622,8 @@ namespace Mivoza.Pdf.Annotations
             }
 
             // The font that is actually drawn is registered in the form's own resources under its
-            // AddForm name, so that the Tf operator written below resolves.
-            resourceSubdictionary2[fontWithNewSize.AddForm] = (PdfCosObject)fontWithNewSize.TestSymbol;
+            // UntaggedBaseFont name, so that the Tf operator written below resolves.
+            resourceSubdictionary2[fontWithNewSize.UntaggedBaseFont] = (PdfCosObject)fontWithNewSize.FontDictionary;
 
             // The text is wrapped in a /Tx marked-content section and a BT/ET text object. These
             // must stay paired with the "ET\nEMC\n" written at the end.
@@ -676,7 +676,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // Trailing CR/LF characters are removed before encoding, so that line breaks are
                 // not drawn as glyphs.
-                byte[] line = fontResult.LoadDrive(lines[lineNumber].TrimEnd('\r', '\n'));
+                byte[] line = fontResult.EncodeTextOperand(lines[lineNumber].TrimEnd('\r', '\n'));
                 this.appearance.Graphics.ContentStream.InternalStream.Write(line, 0, line.Length);
                 PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 

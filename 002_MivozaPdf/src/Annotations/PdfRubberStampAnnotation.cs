@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Annotations
 
 			PdfStandardFont font = new PdfStandardFont(PdfStandardFontFace.HelveticaBold, 10);
 
-			PdfFormXObject formXObject = new PdfFormXObject(font.HideAssembly(stampText), font.Size);
+			PdfFormXObject formXObject = new PdfFormXObject(font.GetTextWidth(stampText), font.Size);
 
 			PdfStringAppearanceOptions stringAppearanceOptions = new PdfStringAppearanceOptions();
 			stringAppearanceOptions.Font = font;

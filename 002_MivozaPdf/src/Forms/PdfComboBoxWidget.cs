@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Forms
             // The /DR font dictionary is replaced, so afterwards it holds only the current font.
             var fonts = new PdfCosDictionary();
             dr[PdfNames.Font] = fonts;
-            fonts[Font.AddForm] = Font.TestSymbol;
+            fonts[Font.UntaggedBaseFont] = Font.FontDictionary;
 
             var da = RegisterVector(Font, TextColor);
 
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Forms
                 resources[PdfNames.Font] = rfonts;
             }
 
-            rfonts[Font.AddForm] = Font.TestSymbol;
+            rfonts[Font.UntaggedBaseFont] = Font.FontDictionary;
 
             var procSet = new PdfCosArray();
             procSet.Add(PdfNames.PDF);
@@ -153,9 +153,9 @@ namespace Mivoza.Pdf.Forms
             PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, dsz);
             PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "\n");
 
-            // Centres the text vertically. For example, height 20 and BuildOutline 12 give ty 4; a
+            // Centres the text vertically. For example, height 20 and CapHeight 12 give ty 4; a
             // negative result is clamped to 1.
-            var ty = (height - Font.BuildOutline) / 2d;
+            var ty = (height - Font.CapHeight) / 2d;
 
             if (ty < 0)
             {
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Forms
             PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
             // The item's display name is drawn, not its export value.
-            var ts = Font.LoadDrive(BuildTreeNode.SelectedItem.Name);
+            var ts = Font.EncodeTextOperand(BuildTreeNode.SelectedItem.Name);
 
             appearance.Graphics.ContentStream.InternalStream.Write(ts, 0, ts.Length);
 

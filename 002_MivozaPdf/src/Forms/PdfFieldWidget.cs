@@ -653,7 +653,7 @@ namespace Mivoza.Pdf.Forms
 				PdfCosDictionary d = PdfFieldUtility.InsertMethod(ProcessActivity, fontName);
 				if (d != null)
 				{
-					font = PdfFont.UncheckConfig(d);
+					font = PdfFont.FromDictionary(d);
 					if (font != null)
 					{
 						font.Size = fontSize;
@@ -680,7 +680,7 @@ namespace Mivoza.Pdf.Forms
 			{
 				// Builds e.g. "/F1 12 Tf " from the font's SubType and Size with up to six
 				// decimals; the trailing space lets the colour part follow directly.
-				fontConfig = string.Format(CultureInfo.InvariantCulture, "{0} {1:0.######} Tf ", field.AddForm, field.Size);
+				fontConfig = string.Format(CultureInfo.InvariantCulture, "{0} {1:0.######} Tf ", field.UntaggedBaseFont, field.Size);
 			}
 
 			string colorConfig = "";
@@ -725,7 +725,7 @@ namespace Mivoza.Pdf.Forms
 				PdfCosDictionary font = new PdfCosDictionary();
 				// Replaces the whole /Font resource ProcessActivity so it holds only this font under
 				// the same name used in /DA.
-				font[field.AddForm] = field.TestSymbol;
+				font[field.UntaggedBaseFont] = field.FontDictionary;
 				dr[PdfNames.Font] = font;
 			}
 		}

@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Forms
                 // remains.
                 drDict[Core.PdfNames.Font] = fontDict;
 
-                fontDict[Font.AddForm] = Font.TestSymbol;
+                fontDict[Font.UntaggedBaseFont] = Font.FontDictionary;
 
 
                 string daString = RegisterVector(Font, TextColor);
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Forms
                     resourcesDict[Core.PdfNames.Font] = aFontDict;
                 }
 
-                aFontDict[Font.AddForm] = Font.TestSymbol;
+                aFontDict[Font.UntaggedBaseFont] = Font.FontDictionary;
 
                 var procSetArray = new Core.Cos.PdfCosArray();
 
@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Forms
 
                     Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
-                    var utf8Bytes = Font.LoadDrive(AllocateClient.Items[i].Name);
+                    var utf8Bytes = Font.EncodeTextOperand(AllocateClient.Items[i].Name);
 
                     appearance.Graphics.ContentStream.InternalStream.Write(utf8Bytes, 0, utf8Bytes.Length);
 

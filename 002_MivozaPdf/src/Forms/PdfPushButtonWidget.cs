@@ -485,7 +485,7 @@ namespace Mivoza.Pdf.Forms
                 currendFont = this.Font;
             }
 
-            currendFont.CleanIcon(text);
+            currendFont.AddCharsToSubset(text);
 
             var resources = appearance.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
 
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Forms
                 resources[PdfNames.Font] = fonts;
             }
 
-            fonts[currendFont.AddForm] = currendFont.TestSymbol;
+            fonts[currendFont.UntaggedBaseFont] = currendFont.FontDictionary;
 
             var procsets = new PdfCosArray();
             procsets.Add(PdfNames.PDF);
@@ -531,7 +531,7 @@ namespace Mivoza.Pdf.Forms
             // The caption is centred vertically. When the line is taller than the box it is pinned
             // one unit above the bottom instead of going negative; for example a height of 8 and a
             // line height of 12 gives -2, which becomes 1.
-            var textOffsetY = (height - Font.QuoteOptions) / 2;
+            var textOffsetY = (height - Font.LineHeight) / 2;
 
             if (textOffsetY < 0)
             {
@@ -540,12 +540,12 @@ namespace Mivoza.Pdf.Forms
             
             // This centring value is kept only when Align matches none of the cases below. It
             // subtracts margin[1], the bottom margin, where the right edge would be expected.
-            var textOffsetX = (width - (margin[0] + 2) - (margin[1] + 2) - Font.HideAssembly(text))/2;
+            var textOffsetX = (width - (margin[0] + 2) - (margin[1] + 2) - Font.GetTextWidth(text))/2;
 
             switch (this.Align)
             {
                 case PdfStringHorizontalAlign.Center:
-                    textOffsetX = (width - Font.HideAssembly(text)) / 2;
+                    textOffsetX = (width - Font.GetTextWidth(text)) / 2;
                     break;
                 
                 case PdfStringHorizontalAlign.Left:
@@ -556,7 +556,7 @@ namespace Mivoza.Pdf.Forms
                     break;
 
                 case PdfStringHorizontalAlign.Right:
-                    textOffsetX = width - (margin[2] + 2) - Font.HideAssembly(text);
+                    textOffsetX = width - (margin[2] + 2) - Font.GetTextWidth(text);
                     break;
             }
 
@@ -572,16 +572,16 @@ namespace Mivoza.Pdf.Forms
 
                         // For IconTop, the icon and one line of text are centred as a block. The
                         // text baseline is then placed above the icon with a gap of one unit.
-                        y = (height - Font.QuoteOptions - _iconSize.Height) / 2;
+                        y = (height - Font.LineHeight - _iconSize.Height) / 2;
                         appearance.Graphics.DrawFormXObject(_icon, (appearance.Width - _iconSize.Width) / 2, y, _iconSize.Width, _iconSize.Height);
-                        textOffsetY = y + _iconSize.Height + Font.QuoteOptions + 1;
+                        textOffsetY = y + _iconSize.Height + Font.LineHeight + 1;
 
                         break;
 
                     case PdfPushButtonIconLayout.IconBottom:
-                        y = (height - Font.QuoteOptions - _iconSize.Height) / 2 + Font.QuoteOptions + 1;
+                        y = (height - Font.LineHeight - _iconSize.Height) / 2 + Font.LineHeight + 1;
                         appearance.Graphics.DrawFormXObject(_icon, (appearance.Width - _iconSize.Width) / 2, y, _iconSize.Width, _iconSize.Height);
-                        textOffsetY = y - Font.QuoteOptions;
+                        textOffsetY = y - Font.LineHeight;
 
                         break;
 
@@ -618,17 +618,17 @@ namespace Mivoza.Pdf.Forms
                                 // The text moves left by half the icon width, and the icon follows
                                 // the measured text width plus a 1-unit gap.
                                 textOffsetX = textOffsetX - _iconSize.Width / 2;
-                                appearance.Graphics.DrawFormXObject(_icon, textOffsetX + Font.HideAssembly(text) + 1, y, _iconSize.Width, _iconSize.Height);
+                                appearance.Graphics.DrawFormXObject(_icon, textOffsetX + Font.GetTextWidth(text) + 1, y, _iconSize.Width, _iconSize.Height);
                                 break;
 
                             case PdfStringHorizontalAlign.Justified:
                             case PdfStringHorizontalAlign.Left:
-                                appearance.Graphics.DrawFormXObject(_icon, textOffsetX + Font.HideAssembly(text) + 1, y, _iconSize.Width, _iconSize.Height);
+                                appearance.Graphics.DrawFormXObject(_icon, textOffsetX + Font.GetTextWidth(text) + 1, y, _iconSize.Width, _iconSize.Height);
                                 break;
 
                             case PdfStringHorizontalAlign.Right:
                                 textOffsetX = textOffsetX - _iconSize.Width;
-                                appearance.Graphics.DrawFormXObject(_icon, textOffsetX + Font.HideAssembly(text) + 1, y, _iconSize.Width, _iconSize.Height);
+                                appearance.Graphics.DrawFormXObject(_icon, textOffsetX + Font.GetTextWidth(text) + 1, y, _iconSize.Width, _iconSize.Height);
                                 break;
                         }
                         break;
@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.Forms
                 PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
                 PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
-                var stringBytes = currendFont.LoadDrive(text);
+                var stringBytes = currendFont.EncodeTextOperand(text);
 
                 appearance.Graphics.ContentStream.InternalStream.Write(stringBytes, 0, stringBytes.Length);
 

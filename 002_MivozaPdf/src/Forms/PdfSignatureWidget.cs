@@ -68,10 +68,10 @@ namespace Mivoza.Pdf.Forms
             if (dateCosObject != null)
                 dateString = string.Format(CultureInfo.InvariantCulture, "{0}", PdfValueConverter.ProcessAspect(dateCosObject.Value));
 
-            var subjectStringLength = font.HideAssembly(subjectString);
-            var reasonStringLength = font.HideAssembly(reasonString);
-            var locationStringLength = font.HideAssembly(locationString);
-            var dateStringLength = font.HideAssembly(dateString);
+            var subjectStringLength = font.GetTextWidth(subjectString);
+            var reasonStringLength = font.GetTextWidth(reasonString);
+            var locationStringLength = font.GetTextWidth(locationString);
+            var dateStringLength = font.GetTextWidth(dateString);
 
             // The text block is as wide as the longest line plus 2, leaving a 1-unit margin on
             // each side of text drawn at x = 1.

@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Forms
 
             dr[PdfNames.Font] = drFont;
 
-            drFont[Font.AddForm] = Font.TestSymbol;
+            drFont[Font.UntaggedBaseFont] = Font.FontDictionary;
 
             string drfont = RegisterVector(this.Font, this.TextColor);
 
@@ -178,16 +178,16 @@ namespace Mivoza.Pdf.Forms
                         }
                     }
 
-                    if (textContainsOnlyBasePlaneCharacters || !ttf.ClearXmlFile.ShowWindow(value))
+                    if (textContainsOnlyBasePlaneCharacters || !ttf.Encoding.ShowWindow(value))
                     {
                         fontToUse = ttf.UnregisterQueue();
-                        fontToUse.CleanIcon(value);
+                        fontToUse.AddCharsToSubset(value);
                     }
                 }
             }
             else
             {
-                fontToUse.CleanIcon(value);
+                fontToUse.AddCharsToSubset(value);
             }
 
             PdfCosDictionary asResources = this.appearance.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Forms
                 asResources[PdfNames.Font] = asFont;
             }
 
-            asFont[fontToUse.AddForm] = fontToUse.TestSymbol;
+            asFont[fontToUse.UntaggedBaseFont] = fontToUse.FontDictionary;
 
             PdfCosArray procset = new PdfCosArray();
 
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Forms
                 // wide at size 10 in a 104-wide box becomes size 20.
                 if (!this.TextBoxField.Multiline && value != "")
                 {
-                    double valueWidth = fontToUse.HideAssembly(value);
+                    double valueWidth = fontToUse.GetTextWidth(value);
 
                     double scale = (width - 4) / valueWidth;
 
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Forms
                 }
                 else
                 {
-                    y = (heigth - 1) - fontToUse.BuildOutline;
+                    y = (heigth - 1) - fontToUse.CapHeight;
                 }
             }
             else
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Forms
 
                 // Single-line text is centred vertically: a box 20 high with Top 8 puts the
                 // baseline at 6.
-                y = (heigth - fontToUse.BuildOutline) / 2;
+                y = (heigth - fontToUse.CapHeight) / 2;
             }
 
             // A negative start is replaced by 1 so the baseline stays inside the box.
@@ -321,10 +321,10 @@ namespace Mivoza.Pdf.Forms
                             tx = Math.Max(insets[0] * 2, 2);
                             break;
                         case PdfStringHorizontalAlign.Center:
-                            tx = (width - fontToUse.HideAssembly(linesToShow[i])) / 2;
+                            tx = (width - fontToUse.GetTextWidth(linesToShow[i])) / 2;
                             break;
                         case PdfStringHorizontalAlign.Right:
-                            tx = width - (insets[2] + 2) - fontToUse.HideAssembly(linesToShow[i]);
+                            tx = width - (insets[2] + 2) - fontToUse.GetTextWidth(linesToShow[i]);
                             break;
                         default:
                             break;
@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Forms
                     Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { tx - lastPenPosition, y });
                     Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
-                    byte[] contents = fontToUse.LoadDrive(linesToShow[i].TrimEnd('\r', '\n'));
+                    byte[] contents = fontToUse.EncodeTextOperand(linesToShow[i].TrimEnd('\r', '\n'));
                     this.appearance.Graphics.ContentStream.InternalStream.Write(contents, 0, contents.Length);
 
                     Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
@@ -368,7 +368,7 @@ namespace Mivoza.Pdf.Forms
                 for (int i = 0; i < value.Length; i++)
                 {
                     string charText = TextBoxField.Text.Substring(i, 1);
-                    double charWidth = fontToUse.HideAssembly(charText);
+                    double charWidth = fontToUse.GetTextWidth(charText);
 
                     // Each character is centred in its cell and the Td offset is measured from the
                     // previous character's position; y is 0 after the first Td.
@@ -378,7 +378,7 @@ namespace Mivoza.Pdf.Forms
                     Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { charX, y });
                     Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
-                    byte[] contents = fontToUse.LoadDrive(value.Substring(i, 1));
+                    byte[] contents = fontToUse.EncodeTextOperand(value.Substring(i, 1));
                     this.appearance.Graphics.ContentStream.InternalStream.Write(contents, 0, contents.Length);
 
                     Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");

@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (this.barcodeTextPosition != PdfBarcodeTextPosition.None)
             {
-                textWidth = this.font.HideAssembly(barcodeText);
+                textWidth = this.font.GetTextWidth(barcodeText);
                 textHeight = this.font.Size;
             }
 

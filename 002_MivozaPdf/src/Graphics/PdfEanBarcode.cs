@@ -276,19 +276,19 @@ namespace Mivoza.Pdf.Graphics
 				string firstDigit = GetFirstDigit();
 				if (firstDigit.Length > 0)
 				{
-					actualWidth += this.font.HideAssembly(firstDigit);
+					actualWidth += this.font.GetTextWidth(firstDigit);
 				}
 
 				if (this.separateCheckDigit)
 				{
 					char[] checkSumChars = GetCheckSumSymbols();
-					actualWidth += this.font.HideAssembly(new String(checkSumChars));
+					actualWidth += this.font.GetTextWidth(new String(checkSumChars));
 				}
 				else
 				{
 					if (firstDigit.Length > 0)
 					{
-						actualWidth += this.font.HideAssembly(firstDigit);
+						actualWidth += this.font.GetTextWidth(firstDigit);
 					}
 				}
 			}
@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.Graphics
 			double fonHeight = 0;
 
 			string fullText = this.GetBarcodeText();
-			textHeight = this.font.HideAssembly(fullText);
+			textHeight = this.font.GetTextWidth(fullText);
 			fonHeight = this.font.Size;
 
 			// Text above or below the bars needs no per-digit layout, so the base renderer is used
@@ -553,12 +553,12 @@ namespace Mivoza.Pdf.Graphics
 			// From here on, height excludes the quiet zones.
 			height = height - (this.QuietZoneTop + this.QuietZoneBottom) * xDim;
 
-			double firstDigitWidth = this.font.HideAssembly(GetFirstDigit());
+			double firstDigitWidth = this.font.GetTextWidth(GetFirstDigit());
 			double syndromeWidth = 0;
 			if (this.separateCheckDigit)
 			{
 				char[] syndromeSymbols = GetCheckSumSymbols();
-				syndromeWidth = this.font.HideAssembly(new String(syndromeSymbols));
+				syndromeWidth = this.font.GetTextWidth(new String(syndromeSymbols));
 			}
 
 			// The bars start after the left quiet zone and the first digit's text.
@@ -628,7 +628,7 @@ namespace Mivoza.Pdf.Graphics
 
 				string diffit = fullText.Substring(hiddenfirstDigit, this.groupDisplayCount );
 
-				textHeight = this.font.HideAssembly(diffit);
+				textHeight = this.font.GetTextWidth(diffit);
 				this.renderer.UncheckDirectory(diffit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth, barTop, halfoflength, height, textHeight,
 												textAlign, this.textColor, null);
 
@@ -640,7 +640,7 @@ namespace Mivoza.Pdf.Graphics
 					sydigit = sydigit.Substring(0, sydigit.Length - 1);
 				}
 
-				textHeight = this.font.HideAssembly(sydigit);
+				textHeight = this.font.GetTextWidth(sydigit);
 				// The second half starts after the start guard, the first group, and the 5-module
 				// middle guard.
 				this.renderer.UncheckDirectory(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth + halfoflength + symbolswidth + xDim, barTop, halfoflength, height, textHeight,
@@ -793,7 +793,7 @@ namespace Mivoza.Pdf.Graphics
 				if (this.supplementTextPosition != PdfBarcodeTextPosition.None)
 				{
 					PdfStringVerticalAlign strHeight = this.supplementTextPosition == PdfBarcodeTextPosition.TopEmbedded || this.supplementTextPosition == PdfBarcodeTextPosition.Top ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
-					double suppTextWidth = this.font.HideAssembly(this.supplement);
+					double suppTextWidth = this.font.GetTextWidth(this.supplement);
 					this.renderer.UncheckDirectory(this.supplement, this.font, this.left + this.Width - addnWidth, barTop + addedOffset,
 											addnWidth, addheight, suppTextWidth,
 											strHeight, this.textColor, null);

@@ -2,8 +2,8 @@ using System;
 namespace Mivoza.Pdf.Graphics
 {
     /// <summary>
-    /// Base for all fonts. Derived types supply per-character widths (EnableClient) and string
-    /// encoding (LoadDrive), and the base virtuals throw NotSupportedException until overridden.
+    /// Base for all fonts. Derived types supply per-character widths (GetCharWidth) and string
+    /// encoding (EncodeTextOperand), and the base virtuals throw NotSupportedException until overridden.
     /// </summary>
     public abstract class PdfFont
     {
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics
 
 
         protected global::Mivoza.Pdf.Core.Encodings.PdfEncoding encoding;
-        internal global::Mivoza.Pdf.Core.Encodings.PdfEncoding ClearXmlFile
+        internal global::Mivoza.Pdf.Core.Encodings.PdfEncoding Encoding
         {
             get { return encoding; }
             set { encoding = value; }
@@ -90,17 +90,17 @@ namespace Mivoza.Pdf.Graphics
 
 
         private global::Mivoza.Pdf.Core.Cos.PdfCosDictionary fontDictionary;
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary TestSymbol
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary FontDictionary
         {
             get { return fontDictionary; }
             set { fontDictionary = value; }
         }
 
-        internal string AddForm
+        internal string UntaggedBaseFont
         {
             get
             {
-                string fontName = LoadRegistry;
+                string fontName = BaseFont;
                 int plusIndex = fontName.IndexOf("+");
                 // Drops everything up to and including the first '+', so "/ABCDEF+Name" becomes
                 // "/Name". A name without '+' is returned unchanged.
@@ -111,18 +111,18 @@ namespace Mivoza.Pdf.Graphics
         protected PdfFontMetrics fontMetrics;
 
 
-        internal string LoadRegistry
+        internal string BaseFont
         {
-            // Needs TestSymbol to be set. A dictionary without /BaseFont yields an empty string.
+            // Needs FontDictionary to be set. A dictionary without /BaseFont yields an empty string.
             get { return fontDictionary.GetString("/BaseFont", ""); }
         }
 
-        internal virtual double BuildOutline
+        internal virtual double CapHeight
         {
             get { throw new global::System.NotSupportedException(); }
         }
 
-        internal virtual double QuoteOptions
+        internal virtual double LineHeight
         {
             get { throw new global::System.NotSupportedException(); }
         }
@@ -138,9 +138,9 @@ namespace Mivoza.Pdf.Graphics
         public virtual byte[] EncodeString(string text)
         {
             if (text == null) throw new global::System.ArgumentNullException("text");
-            var textBytes = LoadDrive(text);
-            // Drops the first and last byte of LoadDrive's output, which are the string
-            // delimiters. LoadDrive must therefore return at least two bytes, or the array length
+            var textBytes = EncodeTextOperand(text);
+            // Drops the first and last byte of EncodeTextOperand's output, which are the string
+            // delimiters. EncodeTextOperand must therefore return at least two bytes, or the array length
             // goes negative and this throws.
             var encodedTextBytes = new byte[textBytes.Length - 2];
             global::System.Array.Copy(textBytes, 1, encodedTextBytes, 0, encodedTextBytes.Length);
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Internal Properties
 
-        internal virtual bool ConnectResource
+        internal virtual bool IsSimpleFont
         {
             get { throw new global::System.NotSupportedException(); }
         }
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Internal Methods
 
-        internal virtual byte[] LoadDrive(string text)
+        internal virtual byte[] EncodeTextOperand(string text)
         {
             throw new global::System.NotSupportedException();
         }
@@ -168,21 +168,21 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Builds a justified string whose spaces are widened to fill the given width.
         /// </summary>
-        internal virtual byte[] CloneVector(string text, double width)
+        internal virtual byte[] EncodeJustifiedText(string text, double width)
         {
             // Spaces are counted before escaping, so characters added by escaping are never
             // counted as gaps.
             int segmentCount = 0;
             for (int i = 0; i < text.Length; i++)
                 if (text[i] == ' ') segmentCount++;
-            text = JoinTreeNode(text);
+            text = EscapeText(text);
             double wordSpacingAdj = 0;
             if (segmentCount > 0)
             {
                 // Spreads the leftover width evenly over the gaps, in thousandths of the font
                 // size. Example: width 200, measured 180, 4 spaces, Size 10 gives 1000*20/4/10 =
                 // 500.
-                wordSpacingAdj = (1000 * (width - HideAssembly(text))) / (segmentCount) / Size;
+                wordSpacingAdj = (1000 * (width - GetTextWidth(text))) / (segmentCount) / Size;
                 // The ")-500( " pattern closes the literal, inserts a negative adjustment that
                 // widens the gap, and reopens the literal after the space.
                 string wordSpacingAdjString = ")" + String.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0:0.######}", -wordSpacingAdj) + "(" + " ";
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Graphics
             return Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
         }
 
-        internal virtual string JoinTreeNode(string text)
+        internal virtual string EscapeText(string text)
         {
 
             var sb = new global::System.Text.StringBuilder(text);
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Graphics
 
         }
 
-        internal virtual void CleanIcon(string text)
+        internal virtual void AddCharsToSubset(string text)
         {
 
         }
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Graphics
                     remainingText = "";
                     breakLine = true;
                 }
-                double partWidth = HideAssembly(part);
+                double partWidth = GetTextWidth(part);
                 // The first word is always accepted, even if it overflows. Only later words can
                 // end the line.
                 if (breakLine && textWidth + partWidth > width && !firstword)
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Graphics
                                 // can be 0 when the first character alone is wider than the line.
                                 for (textLen = 0; textLen < part.Length; textLen++)
                                 {
-                                    double charWidth = HideAssembly(part.Substring(textLen, 1));
+                                    double charWidth = GetTextWidth(part.Substring(textLen, 1));
                                     if (fittedWidth + charWidth > width)
                                     {
                                         break;
@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.Graphics
         /// Widths are in thousandths of the font size. Example: widths summing to 2500 at Size 12
         /// give 30. A null text measures as 0 plus any faux adjustment.
         /// </summary>
-        internal virtual double HideAssembly(string text)
+        internal virtual double GetTextWidth(string text)
         {
 
             double totalWidth = 0;
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 for (int index = 0; index < text.Length; index++)
                 {
-                    totalWidth += EnableClient(text[index]);
+                    totalWidth += GetCharWidth(text[index]);
                 }
             }
 
@@ -407,7 +407,7 @@ namespace Mivoza.Pdf.Graphics
             return (totalWidth * Size / 1000) + fauxAdjustment;
         }
 
-        internal virtual double EnableClient(char character)
+        internal virtual double GetCharWidth(char character)
         {
             throw new global::System.NotSupportedException();
         }
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Graphics
         /// Chooses the font type from /Subtype and /BaseFont. It returns null for an unknown
         /// subtype, or for /Type0 without /DescendantFonts.
         /// </summary>
-        internal static PdfFont UncheckConfig(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary fontDictionary)
+        internal static PdfFont FromDictionary(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary fontDictionary)
         {
             PdfFont result = null;
             var str1 = fontDictionary.GetString("/Subtype", "");

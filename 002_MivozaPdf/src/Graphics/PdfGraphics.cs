@@ -1217,16 +1217,16 @@ namespace Mivoza.Pdf.Graphics
 
             PdfTrueTypeFont trueTypeFont = font as PdfTrueTypeFont;
 
-            // For TrueType fonts the text is passed to CleanIcon before the glyphs are built, so
-            // the characters used are known to the font before LoadDrive encodes them.
+            // For TrueType fonts the text is passed to AddCharsToSubset before the glyphs are built, so
+            // the characters used are known to the font before EncodeTextOperand encodes them.
             if (trueTypeFont != null)
             {
-                PdfCosAttachedObject fTypeDef = font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
+                PdfCosAttachedObject fTypeDef = font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                 if (fTypeDef != null)
                     trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
-                trueTypeFont.CleanIcon(text);
+                trueTypeFont.AddCharsToSubset(text);
             }
 
             int renderMode = (int)font.TextRenderingMode;
@@ -1236,7 +1236,7 @@ namespace Mivoza.Pdf.Graphics
             if (renderMode == (int)PdfTextRenderingMode.Default)
                 renderMode = TextLayoutUtility.DisconnectWindow(pen, brush);
 
-            byte[] fontGlyphs = font.LoadDrive(text);
+            byte[] fontGlyphs = font.EncodeTextOperand(text);
 
             // x and y are passed by reference and shifted for alignment. Every later position,
             // including decorations, is measured from the aligned point.
@@ -1246,8 +1246,8 @@ namespace Mivoza.Pdf.Graphics
 
             if (font.Underline || font.Strikethrough)
             {
-                double xHeight = font.HideAssembly("i");
-                double mWidth = font.HideAssembly("m");
+                double xHeight = font.GetTextWidth("i");
+                double mWidth = font.GetTextWidth("m");
                 // Decoration thickness follows the width of "i". When "i" and "m" are equal in
                 // width, it is a tenth of that width, otherwise a third. For example with "i" at
                 // 3: equal widths give 0.3, unequal give 1.0.
@@ -1261,7 +1261,7 @@ namespace Mivoza.Pdf.Graphics
                     // The underline sits one stroke width below the aligned baseline, on the same
                     // y shift as the y used for the text.
                     double startY = y + strokeWidth;
-                    double endX = startX + font.HideAssembly(text);
+                    double endX = startX + font.GetTextWidth(text);
                     double endY = y + strokeWidth;
 
                     // The end points are first laid out for unrotated text, then moved through the
@@ -1276,16 +1276,16 @@ namespace Mivoza.Pdf.Graphics
                 if (font.Strikethrough)
                 {
                     double startX = x;
-                    double endX = startX + font.HideAssembly(text);
+                    double endX = startX + font.GetTextWidth(text);
                     double startY = y;
                     double endY = y;
 
                     // A strike-through offset of zero means "not set". The line is then placed
-                    // from half the BuildOutline value plus one stroke width.
+                    // from half the CapHeight value plus one stroke width.
                     if (font.StrikethroughOffset == 0.0)
                     {
-                        startY = startY - font.BuildOutline / 2 + strokeWidth;
-                        endY = endY - font.BuildOutline / 2 + strokeWidth;
+                        startY = startY - font.CapHeight / 2 + strokeWidth;
+                        endY = endY - font.CapHeight / 2 + strokeWidth;
                     }
                     else
                     {
@@ -1339,12 +1339,12 @@ namespace Mivoza.Pdf.Graphics
 
             if (trueTypeFont != null)
             {
-                PdfCosAttachedObject fTypeDef = appearanceOptions.Font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
+                PdfCosAttachedObject fTypeDef = appearanceOptions.Font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                 if (fTypeDef != null)
                     trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
-                trueTypeFont.CleanIcon(text);
+                trueTypeFont.AddCharsToSubset(text);
             }
 
             int renderMode = (int)appearanceOptions.Font.TextRenderingMode;
@@ -1399,7 +1399,7 @@ namespace Mivoza.Pdf.Graphics
 
                     double justifierLength = 0.0;
 
-                    double lineWidth = appearanceOptions.Font.HideAssembly(strTemp);
+                    double lineWidth = appearanceOptions.Font.GetTextWidth(strTemp);
 
                     if (layoutOptions.HorizontalAlign == PdfStringHorizontalAlign.Left)
                         justifierLength = 0.0;
@@ -1422,9 +1422,9 @@ namespace Mivoza.Pdf.Graphics
                     // Only wrapped interior lines are stretched to the full width. The last line
                     // and hard-broken lines keep their natural spacing.
                     if (layoutOptions.HorizontalAlign == PdfStringHorizontalAlign.Justified && !syncTPL && i != strLines.Count - 1)
-                        lineGlyphs = appearanceOptions.Font.CloneVector(strTemp, layoutOptions.Width);
+                        lineGlyphs = appearanceOptions.Font.EncodeJustifiedText(strTemp, layoutOptions.Width);
                     else
-                        lineGlyphs = appearanceOptions.Font.LoadDrive(strTemp);
+                        lineGlyphs = appearanceOptions.Font.EncodeTextOperand(strTemp);
 
                     PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, lineGlyphs);
 
@@ -1436,7 +1436,7 @@ namespace Mivoza.Pdf.Graphics
 
                     // The line height is negative so the next relative move goes down. The spacing
                     // adjustment adds to the font's value.
-                    lineHeight = -(appearanceOptions.Font.QuoteOptions + layoutOptions.LineSpacingAdjustment);
+                    lineHeight = -(appearanceOptions.Font.LineHeight + layoutOptions.LineSpacingAdjustment);
 
                     lastLineStartLocationX = justifierLength;
 
@@ -1452,8 +1452,8 @@ namespace Mivoza.Pdf.Graphics
 
                 if (appearanceOptions.Font.Underline || appearanceOptions.Font.Strikethrough)
                 {
-                    double xHeight = appearanceOptions.Font.HideAssembly("i");
-                    double mWidth = appearanceOptions.Font.HideAssembly("m");
+                    double xHeight = appearanceOptions.Font.GetTextWidth("i");
+                    double mWidth = appearanceOptions.Font.GetTextWidth("m");
                     double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                     // Here the pen uses the full stroke width, not the three-quarter width used in
                     // the single-line case.
@@ -1478,9 +1478,9 @@ namespace Mivoza.Pdf.Graphics
                         if (appearanceOptions.Font.Strikethrough)
                         {
                             double startX = lineInfo[i];
-                            double startY = lineInfo[i + 1] - appearanceOptions.Font.BuildOutline / 2;
+                            double startY = lineInfo[i + 1] - appearanceOptions.Font.CapHeight / 2;
                             double endX = startX + lineInfo[i + 2];
-                            double endY = lineInfo[i + 1] - appearanceOptions.Font.BuildOutline / 2;
+                            double endY = lineInfo[i + 1] - appearanceOptions.Font.CapHeight / 2;
 
                             PdfContentStreamUtility.RebuildQueue(layoutOptions.X, layoutOptions.Y, startX, startY, layoutOptions.Rotation, out startX, out startY);
                             PdfContentStreamUtility.RebuildQueue(layoutOptions.X, layoutOptions.Y, endX, endY, layoutOptions.Rotation, out endX, out endY);
@@ -1558,7 +1558,7 @@ namespace Mivoza.Pdf.Graphics
             //step 4. render underline and strikethrough decorations.
             DrawTextDecorations(textBlocks, textRenderingMode);
 
-            // Closes the state opened by CloneVector above. It must run before the stack pop and
+            // Closes the state opened by EncodeJustifiedText above. It must run before the stack pop and
             // before links are added, because link rectangles are not part of the content stream.
             PdfContentStreamUtility.JoinTreeNode(this.pdfStream.InternalStream);
 
@@ -1805,12 +1805,12 @@ namespace Mivoza.Pdf.Graphics
 
                     if (trueTypeFont != null)
                     {
-                        PdfCosAttachedObject fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
+                        PdfCosAttachedObject fTypeDef = textBlock.Font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                         if (fTypeDef != null)
                             trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
-                        trueTypeFont.CleanIcon(txt);
+                        trueTypeFont.AddCharsToSubset(txt);
                     }
 
                     PdfContentStreamUtility.InsertDomain(this.pdfStream.InternalStream, fontResourceName, textBlock.Font.Size);
@@ -1826,12 +1826,12 @@ namespace Mivoza.Pdf.Graphics
                     if (lines[i].Paragraph.HorizontalAlign == PdfStringHorizontalAlign.Justified && !lines[i].IsLastLine && !lines[i].EndsWithLineBreak)
                     {
                         width = textBlock.DrawWidth;
-                        glyphs = textBlock.Font.CloneVector(txt, width);
+                        glyphs = textBlock.Font.EncodeJustifiedText(txt, width);
                     }
                     else
                     {
                         width = textBlock.Width;
-                        glyphs = textBlock.Font.LoadDrive(txt);
+                        glyphs = textBlock.Font.EncodeTextOperand(txt);
                     }
 
                     // The drawn width excludes trailing space, which is moved over separately
@@ -1847,7 +1847,7 @@ namespace Mivoza.Pdf.Graphics
 
                         if (((PdfFormattedTabBlock)textBlock).LeaderCharacter != 0)
                         {
-                            double leaderWidth = textBlock.Font.HideAssembly(((PdfFormattedTabBlock)textBlock).LeaderCharacter.ToString());
+                            double leaderWidth = textBlock.Font.GetTextWidth(((PdfFormattedTabBlock)textBlock).LeaderCharacter.ToString());
                             // As many leader characters as fit whole. The remainder is skipped
                             // first, so the leaders end flush against the text. For example a
                             // section of 50 with leader width 3 gives 16 characters after a
@@ -1859,7 +1859,7 @@ namespace Mivoza.Pdf.Graphics
                                 PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, sectionWidth - count * leaderWidth, 0.0);
 
                                 string leader = "".PadLeft(count, ((PdfFormattedTabBlock)textBlock).LeaderCharacter);
-                                byte[] tabGlyphs = ((PdfFormattedTabBlock)textBlock).Font.LoadDrive(leader);
+                                byte[] tabGlyphs = ((PdfFormattedTabBlock)textBlock).Font.EncodeTextOperand(leader);
 
                                 PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, tabGlyphs);
 
@@ -1981,12 +1981,12 @@ namespace Mivoza.Pdf.Graphics
 
                     if (trueTypeFont != null)
                     {
-                        PdfCosAttachedObject fTypeDef = textBlock.Font.TestSymbol["/XFPDF:P"] as PdfCosAttachedObject;
+                        PdfCosAttachedObject fTypeDef = textBlock.Font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                         if (fTypeDef != null)
                             trueTypeFont.ProcessNetwork = fTypeDef.AttachForm as TrueTypeFontProgram;
 
-                        trueTypeFont.CleanIcon(textBlock.Text);
+                        trueTypeFont.AddCharsToSubset(textBlock.Text);
                     }
 
                     PdfContentStreamUtility.InsertDomain(this.pdfStream.InternalStream, fontResourceName, textBlock.Font.Size);
@@ -1997,7 +1997,7 @@ namespace Mivoza.Pdf.Graphics
                     double rightSpace = Math.Max(textBlock.SuperscriptWidth, textBlock.SubscriptWidth);
 
                     width = textBlock.Width;
-                    glyphs = textBlock.Font.LoadDrive(textBlock.Text);
+                    glyphs = textBlock.Font.EncodeTextOperand(textBlock.Text);
 
                     width -= rightSpace;
 
@@ -2051,8 +2051,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         if (textBlock.Font.Underline || textBlock.Font.Strikethrough)
                         {
-                            double xHeight = textBlock.Font.HideAssembly("i");
-                            double mWidth = textBlock.Font.HideAssembly("m");
+                            double xHeight = textBlock.Font.GetTextWidth("i");
+                            double mWidth = textBlock.Font.GetTextWidth("m");
                             double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                             PdfPen strPen = new PdfPen(textBlock.TextColor.Color, strokeWidth * 0.75);
 
@@ -2070,8 +2070,8 @@ namespace Mivoza.Pdf.Graphics
                             if (textBlock.Font.Strikethrough)
                             {
                                 // As in DrawString, a zero strike-through offset means "not set",
-                                // and half the BuildOutline value is used instead.
-                                double lineOffset = textBlock.Font.StrikethroughOffset == 0.0 ? textBlock.Font.BuildOutline / 2 : textBlock.Font.StrikethroughOffset;
+                                // and half the CapHeight value is used instead.
+                                double lineOffset = textBlock.Font.StrikethroughOffset == 0.0 ? textBlock.Font.CapHeight / 2 : textBlock.Font.StrikethroughOffset;
 
                                 PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, indent, currentYOffset - lineOffset);
                                 PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, indent + textWidth, currentYOffset - lineOffset);
@@ -2115,8 +2115,8 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 if (scriptTextBlock.Font.Underline || scriptTextBlock.Font.Strikethrough)
                                 {
-                                    double xHeight = scriptTextBlock.Font.HideAssembly("i");
-                                    double mWidth = scriptTextBlock.Font.HideAssembly("m");
+                                    double xHeight = scriptTextBlock.Font.GetTextWidth("i");
+                                    double mWidth = scriptTextBlock.Font.GetTextWidth("m");
                                     double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                                     PdfPen strPen = new PdfPen(scriptTextBlock.TextColor.Color, strokeWidth * 0.75);
 
@@ -2132,8 +2132,8 @@ namespace Mivoza.Pdf.Graphics
                                     }
                                     if (scriptTextBlock.Font.Strikethrough)
                                     {
-                                        PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, scriptsXOffet, -offset + currentYOffset - scriptTextBlock.Font.BuildOutline / 2);
-                                        PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, scriptsXOffet + scriptsTextblockWidth, -offset + currentYOffset - scriptTextBlock.Font.BuildOutline / 2);
+                                        PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, scriptsXOffet, -offset + currentYOffset - scriptTextBlock.Font.CapHeight / 2);
+                                        PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, scriptsXOffet + scriptsTextblockWidth, -offset + currentYOffset - scriptTextBlock.Font.CapHeight / 2);
                                     }
 
                                     PdfContentStreamUtility.SearchNode(this.pdfStream.InternalStream);

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics
             double barTop = this.outputLength + this.QuietZoneTop * this.xDimension;
             if (this.BarcodeTextPosition != PdfBarcodeTextPosition.None)
             {
-                textHeight = this.font.HideAssembly(barcodeText);
+                textHeight = this.font.GetTextWidth(barcodeText);
                 fonHeight = this.font.Size;
                 // One extra unit separates the text from the bars.
                 height = height - fonHeight - 1;

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         internal PdfStandardFont(PdfCosDictionary pdfCosDictionary)
         {
-            TestSymbol = pdfCosDictionary;
+            FontDictionary = pdfCosDictionary;
 
             string baseFont = pdfCosDictionary.GetString("/BaseFont", null);
             if (baseFont == "/Helvetica")
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Graphics
 
             // A new dictionary is always built rather than sharing the source font's, so changes
             // to one font do not reach the other.
-            TestSymbol = CreateFontDictionary();
+            FontDictionary = CreateFontDictionary();
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Graphics
             this.Underline = false;
             this.Strikethrough = false;
             // The dictionary is built last because CreateFontDictionary reads fontFace and Size.
-            TestSymbol = CreateFontDictionary();
+            FontDictionary = CreateFontDictionary();
         }
 
         private CjkStandardFont extendedFont;
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Graphics
                     this.fontFace = value;
                     // The dictionary and metrics are rebuilt only when the face really changes.
                     // Setting the same face again costs nothing.
-                    TestSymbol = CreateFontDictionary();
+                    FontDictionary = CreateFontDictionary();
                 }
             }
         }
@@ -401,7 +401,7 @@ namespace Mivoza.Pdf.Graphics
         /// its first byte indexes the face's width row, so the character must encode to at least
         /// one byte.
         /// </summary>
-        internal override double EnableClient(char ch)
+        internal override double GetCharWidth(char ch)
         {
             if (extendedFont == null)
             {
@@ -413,7 +413,7 @@ namespace Mivoza.Pdf.Graphics
             return extendedFont.ProcessComponent(ch);
         }
 
-        internal override double BuildOutline
+        internal override double CapHeight
         {
             get
             {
@@ -424,11 +424,11 @@ namespace Mivoza.Pdf.Graphics
                     return Size * StandardFontMetrics.firstWrapper[(int)fontFace] / 1000;
                 }
 
-                return extendedFont.BuildOutline;
+                return extendedFont.CapHeight;
             }
         }
 
-        internal override double QuoteOptions
+        internal override double LineHeight
         {
             get
             {
@@ -438,11 +438,11 @@ namespace Mivoza.Pdf.Graphics
                     return Size;
                 }
 
-                return extendedFont.QuoteOptions;
+                return extendedFont.LineHeight;
             }
         }
 
-        internal override bool ConnectResource
+        internal override bool IsSimpleFont
         {
             get
             {
@@ -452,7 +452,7 @@ namespace Mivoza.Pdf.Graphics
                     return true;
                 }
 
-                return extendedFont.ConnectResource;
+                return extendedFont.IsSimpleFont;
             }
         }
 
@@ -491,7 +491,7 @@ namespace Mivoza.Pdf.Graphics
                 // From here on every width, height, metric and encoding call forwards to
                 // extendedFont, because all of them test it for null first.
                 extendedFont = new CjkStandardFont(fontFace, Size);
-                pdfCosDictionaryContainer = extendedFont.TestSymbol as PdfCosDictionaryContainer;
+                pdfCosDictionaryContainer = extendedFont.FontDictionary as PdfCosDictionaryContainer;
                 encoding = new PdfIdentityHEncoding();
             }
             // Metrics are reloaded after extendedFont may have been set, so LoadMetrics takes its
@@ -534,18 +534,18 @@ namespace Mivoza.Pdf.Graphics
         }
 
         /// <summary>
-        /// For table-based faces the text is passed through JoinTreeNode and wrapped in
+        /// For table-based faces the text is passed through EscapeText and wrapped in
         /// parentheses, which forms a PDF literal string, before it is encoded to bytes.
         /// </summary>
-        internal override byte[] LoadDrive(string text)
+        internal override byte[] EncodeTextOperand(string text)
         {
             if (extendedFont == null)
             {
-                text = "(" + JoinTreeNode(text) + ")";
+                text = "(" + EscapeText(text) + ")";
                 return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
             }
 
-            return extendedFont.LoadDrive(text);
+            return extendedFont.EncodeTextOperand(text);
         }
     }
 }

@@ -28,9 +28,9 @@ namespace Mivoza.Pdf.Graphics
 
 		internal PdfTrueTypeFont(PdfCosDictionary fontDictionary, bool loadFontProgram)
         {
-            this.TestSymbol = fontDictionary;
+            this.FontDictionary = fontDictionary;
 
-            PdfCosDictionary descriptorDictionary = this.TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+            PdfCosDictionary descriptorDictionary = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
             if (descriptorDictionary != null)
             {
                 PdfCosStream fontFileStream = descriptorDictionary[PdfNames.FontFile2] as PdfCosStream;
@@ -54,10 +54,10 @@ namespace Mivoza.Pdf.Graphics
                 }
 			}
 
-            PdfCosName encodingName = this.TestSymbol[PdfNames.Encoding] as PdfCosName;
+            PdfCosName encodingName = this.FontDictionary[PdfNames.Encoding] as PdfCosName;
             if (encodingName == null)
             {
-                PdfCosDictionary encodingDictionary = this.TestSymbol[PdfNames.Encoding] as PdfCosDictionary;
+                PdfCosDictionary encodingDictionary = this.FontDictionary[PdfNames.Encoding] as PdfCosDictionary;
                 if (encodingDictionary != null)
                 {
                     encodingName = encodingDictionary[PdfNames.BaseEncoding] as PdfCosName;
@@ -91,9 +91,9 @@ namespace Mivoza.Pdf.Graphics
 		{
 			this.Size = font.Size;
 			this.fontProgram = font.ProcessNetwork;
-			this.TestSymbol = font.TestSymbol;
+			this.FontDictionary = font.FontDictionary;
 			this.fontMetrics = font.fontMetrics;
-			this.encoding = font.ClearXmlFile;
+			this.encoding = font.Encoding;
 		}
 
 		internal PdfTrueTypeFont(Stream stream, int index, double size, bool embed, bool unicode)
@@ -141,8 +141,8 @@ namespace Mivoza.Pdf.Graphics
 
 		private PdfCosDictionary FindFontDescriptor()
 		{
-			PdfCosDictionary descriptor = this.TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
-			PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+			PdfCosDictionary descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
+			PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 			if (descriptor == null && descendants != null && descendants.Length > 0)
 			{
 				PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Graphics
 					this.fontProgram.EnableClient = this.subset;
 					if (!this.subset)
 					{
-						string baseFont = this.TestSymbol.GetString("/BaseFont", "");
+						string baseFont = this.FontDictionary.GetString("/BaseFont", "");
 						int plusIndex = baseFont.IndexOf("+");
 						if (plusIndex >= 0)
 						{
@@ -177,8 +177,8 @@ namespace Mivoza.Pdf.Graphics
 							// GetString returns the name with its slash.
 							baseFont = "/" + baseFont.Substring(plusIndex + 1);
 						}
-						this.TestSymbol[PdfNames.BaseFont] = new PdfCosName(baseFont);
-						this.TestSymbol[PdfNames.Name] = new PdfCosName(baseFont);
+						this.FontDictionary[PdfNames.BaseFont] = new PdfCosName(baseFont);
+						this.FontDictionary[PdfNames.Name] = new PdfCosName(baseFont);
 					}
 				}
 			}
@@ -189,19 +189,19 @@ namespace Mivoza.Pdf.Graphics
 		/// /CapHeight. Simple fonts read their own descriptor, and composite fonts read the first
 		/// descendant's descriptor.
 		/// </summary>
-		internal override double BuildOutline
+		internal override double CapHeight
 		{
 			get
 			{
 				double height = 750.0;
 				PdfCosDictionary descriptor = null;
-				if (this.ConnectResource)
+				if (this.IsSimpleFont)
 				{
-					descriptor = this.TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+					descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 				}
 				else
 				{
-					PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+					PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 					PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
 					descriptor = cidFont[PdfNames.FontDescriptor] as PdfCosDictionary;
 				}
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		/// <summary>Gets font line height.</summary>
-		internal override double QuoteOptions
+		internal override double LineHeight
 		{
 			get
 			{
@@ -236,13 +236,13 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal override bool ConnectResource
+		internal override bool IsSimpleFont
 		{
 			get
 			{
 				// A /Subtype of /TrueType marks a simple single-byte font. Any other value is
 				// treated as composite, with two-byte glyph codes.
-				return this.TestSymbol.GetString("/Subtype", "") == "/TrueType";
+				return this.FontDictionary.GetString("/Subtype", "") == "/TrueType";
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Graphics
 			this.encoding = PdfWinAnsiEncoding.ProcessToolbar;
 			this.fontProgram.PrintCondition();
 			this.fontName = this.fontProgram.HideAssembly;
-			this.TestSymbol = this.fontProgram.ProcessNetwork(embed, unicode);
+			this.FontDictionary = this.fontProgram.ProcessNetwork(embed, unicode);
 			this.BuildFontMetrics();
 		}
 
@@ -272,10 +272,10 @@ namespace Mivoza.Pdf.Graphics
 			// Width ranges are built first because they read only the font dictionary and do not
 			// depend on the descriptor.
 			this.BuildWidthRanges();
-			PdfCosDictionary descriptor = this.TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+			PdfCosDictionary descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 			if (descriptor == null)
 			{
-				PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+				PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 				if (descendants != null)
 				{
 					PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Graphics
 
 		/// <summary>
 		/// Flattens the widths into triples of (first code, last code, width) for the linear search
-		/// in EnableClient. Values are cast to ushort, so negative or fractional widths are
+		/// in GetCharWidth. Values are cast to ushort, so negative or fractional widths are
 		/// truncated.
 		/// </summary>
 		private void BuildWidthRanges()
@@ -316,10 +316,10 @@ namespace Mivoza.Pdf.Graphics
 			List<ushort> ranges = new List<ushort>();
 			PdfCosArray widthArray = null;
 			PdfCosNumber defaultWidth = null;
-			PdfCosArray widths = this.TestSymbol[PdfNames.Widths] as PdfCosArray;
+			PdfCosArray widths = this.FontDictionary[PdfNames.Widths] as PdfCosArray;
 			if (widths == null)
 			{
-				PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+				PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 				if (descendants != null)
 				{
 					PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Graphics
 				// /Widths from a simple font become one single-code triple per entry, starting at
 				// /FirstChar. For example, /FirstChar 32 with [250 333] gives 32,32,250 and
 				// 33,33,333.
-				int charCode = this.TestSymbol.GetInt("/FirstChar", 0);
+				int charCode = this.FontDictionary.GetInt("/FirstChar", 0);
 				for (int index = 0; index < widths.Length; index++)
 				{
 					double width = widths.GetElementAsNumber(index);
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Graphics
 			PdfTrueTypeFont font = this;
 			if (this.fontProgram == null)
 			{
-				PdfCosDictionary descriptor = this.TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+				PdfCosDictionary descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 				if (descriptor != null)
 				{
 					PdfCosStream fontFile = descriptor[PdfNames.FontFile2] as PdfCosStream;
@@ -416,7 +416,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 					else
 					{
-						Stream stream = TrueTypeFontProgram.RegisterServer(this.AddForm, 0);
+						Stream stream = TrueTypeFontProgram.RegisterServer(this.UntaggedBaseFont, 0);
 						if (stream != null)
 						{
 							this.fontProgram = new TrueTypeFontFile(stream);
@@ -428,11 +428,11 @@ namespace Mivoza.Pdf.Graphics
 			}
 			if (this.fontProgram != null)
 			{
-				font = new PdfTrueTypeFont(this.TestSymbol, false);
+				font = new PdfTrueTypeFont(this.FontDictionary, false);
 				font.ProcessNetwork = this.fontProgram;
 				// The new font gets a freshly built dictionary that is embedded and composite,
 				// replacing the dictionary passed to its constructor.
-				font.TestSymbol = this.fontProgram.ProcessNetwork(true, true);
+				font.FontDictionary = this.fontProgram.ProcessNetwork(true, true);
 				font.Size = this.Size;
 				font.BuildFontMetrics();
 			}
@@ -447,9 +447,9 @@ namespace Mivoza.Pdf.Graphics
 				throw new ArgumentNullException("text");
 			}
 			byte[] result = null;
-			if (this.ConnectResource)
+			if (this.IsSimpleFont)
 			{
-				text = this.JoinTreeNode(text);
+				text = this.EscapeText(text);
 				result = this.encoding.TestToolbox(text);
 			}
 			else if (this.fontProgram != null)
@@ -474,12 +474,12 @@ namespace Mivoza.Pdf.Graphics
 			return result;
 		}
 
-		internal override byte[] LoadDrive(string text)
+		internal override byte[] EncodeTextOperand(string text)
 		{
 			byte[] result = null;
-			if (this.ConnectResource)
+			if (this.IsSimpleFont)
 			{
-				text = "(" + this.JoinTreeNode(text) + ")";
+				text = "(" + this.EscapeText(text) + ")";
 				result = this.encoding.TestToolbox(text);
 			}
 			else
@@ -545,12 +545,12 @@ namespace Mivoza.Pdf.Graphics
 		/// Builds a hex string with a kerning adjustment before each space, so that spaces absorb
 		/// the gap to the target width.
 		/// </summary>
-		internal override byte[] CloneVector(string text, double width)
+		internal override byte[] EncodeJustifiedText(string text, double width)
 		{
 			byte[] result = null;
-			if (this.ConnectResource)
+			if (this.IsSimpleFont)
 			{
-				result = base.CloneVector(text, width);
+				result = base.EncodeJustifiedText(text, width);
 			}
 			else
 			{
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.Graphics
 					// The gap is spread per space in thousandths of the font size. For example,
 					// with width 100, text width 90, 2 spaces and size 10, the adjustment is 500.
 					// The TJ value is negated, so a positive gap widens the spaces.
-					double adjustment = 1000.0 * (width - this.HideAssembly(text)) / (double)spaceCount / this.Size;
+					double adjustment = 1000.0 * (width - this.GetTextWidth(text)) / (double)spaceCount / this.Size;
 					spacing = string.Format(CultureInfo.InvariantCulture, ">{0:0.######}<", new object[]
 					{
 						-adjustment
@@ -584,7 +584,7 @@ namespace Mivoza.Pdf.Graphics
 					int glyph = this.fontProgram.ListStream(text[k]);
 					if (glyph == -1)
 					{
-						// Unlike LoadDrive, this method writes a missing glyph as 0 so that the
+						// Unlike EncodeTextOperand, this method writes a missing glyph as 0 so that the
 						// count of chars and codes stays aligned with the spaces.
 						glyph = 0;
 					}
@@ -608,9 +608,9 @@ namespace Mivoza.Pdf.Graphics
 		internal void ChangeAssembly(int[] glyphs)
 		{
 			this.fontProgram.FormatDisk(glyphs);
-			if (!this.ConnectResource)
+			if (!this.IsSimpleFont)
 			{
-				PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+				PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 				PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
 				PdfCosArray widths = cidFont[PdfNames.W] as PdfCosArray;
 				for (int i = 0; i < glyphs.Length; i++)
@@ -664,7 +664,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal override void CleanIcon(string text)
+		internal override void AddCharsToSubset(string text)
 		{
 			if (this.fontProgram != null)
 			{
@@ -721,7 +721,7 @@ namespace Mivoza.Pdf.Graphics
 		public void UpdateCharsSubset(char[] chars)
 		{
 			string text = new string(chars);
-			this.CleanIcon(text);
+			this.AddCharsToSubset(text);
 		}
 
 		/// <summary>Call this method to indicate what characters will be used in pdf document. Font stream will contain only those glyphs which were subsetted that reduce file size.</summary>
@@ -734,7 +734,7 @@ namespace Mivoza.Pdf.Graphics
 		/// With a font program, the glyph's own advance is used. Otherwise the first matching range
 		/// is used, and a missing or zero width falls back to 1000.
 		/// </summary>
-		internal override double EnableClient(char ch)
+		internal override double GetCharWidth(char ch)
 		{
 			double width = 0.0;
 			if (this.fontProgram != null)

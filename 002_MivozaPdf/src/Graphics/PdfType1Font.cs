@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Graphics
 		private double[] charWidths;
 		internal PdfType1Font(PdfCosDictionary dictionary)
 		{
-			TestSymbol = dictionary;
+			FontDictionary = dictionary;
 			PdfCosArray widthsArray = dictionary[PdfNames.Widths] as PdfCosArray;
 			if (widthsArray != null)
 			{
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics
 		}
 		private void LoadFontMetrics()
 		{
-			PdfCosDictionary descriptor = TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+			PdfCosDictionary descriptor = FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 			if (descriptor != null)
 			{
 				// Drops the leading slash of the name; a missing entry gives "/" and so an empty
@@ -134,12 +134,12 @@ namespace Mivoza.Pdf.Graphics
 				fontMetrics = new PdfFontMetrics(fontName, ascent, descent, leading, capHeight, xHeight, stemV, stemH, avgWidth, maxWidth, fontBBox.ToDoubleArray());
 			}
 		}
-		internal override double BuildOutline
+		internal override double CapHeight
 		{
 			get
 			{
 				double height = 750.0;
-				PdfCosDictionary descriptor = TestSymbol[PdfNames.FontDescriptor] as PdfCosDictionary;
+				PdfCosDictionary descriptor = FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 				// Falls back from CapHeight to Ascent to 750 units. Example: size 12 and CapHeight
 				// 700 give 8.4.
 				height = descriptor != null ? descriptor.GetNumber("/CapHeight", -1.0) : -1.0;
@@ -154,14 +154,14 @@ namespace Mivoza.Pdf.Graphics
 				return base.Size * height / 1000.0;
 			}
 		}
-		internal override double QuoteOptions
+		internal override double LineHeight
 		{
 			get
 			{
 				return base.Size;
 			}
 		}
-		internal override bool ConnectResource
+		internal override bool IsSimpleFont
 		{
 			get
 			{
@@ -185,19 +185,19 @@ namespace Mivoza.Pdf.Graphics
 				PfmParser pfmParser = new PfmParser("");
 				metrics = pfmParser.DisconnectWindow(metricsStream);
 			}
-			TestSymbol = CreateFontDictionary(metrics, (!embed) ? null : fontStream);
+			FontDictionary = CreateFontDictionary(metrics, (!embed) ? null : fontStream);
 			encoding = PdfWinAnsiEncoding.ProcessToolbar;
 			LoadFontMetrics();
 		}
-		internal override byte[] LoadDrive(string text)
+		internal override byte[] EncodeTextOperand(string text)
 		{
-			// Text is wrapped as a PDF literal string after JoinTreeNode's conversion and then
+			// Text is wrapped as a PDF literal string after EscapeText's conversion and then
 			// encoded.
-			text = "(" + JoinTreeNode(text) + ")";
+			text = "(" + EscapeText(text) + ")";
 			byte[] bytes = encoding.TestToolbox(text);
 			return bytes;
 		}
-		internal override double EnableClient(char ch)
+		internal override double GetCharWidth(char ch)
 		{
 			// Width uses the first encoded byte. Characters outside the encoding still map to some
 			// byte, so the result is 0 only when that byte has no width.

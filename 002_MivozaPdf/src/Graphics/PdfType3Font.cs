@@ -20,17 +20,17 @@ namespace Mivoza.Pdf.Graphics
             if (String.IsNullOrEmpty(name.Trim()))
                 name = "Unknown";
 
-            TestSymbol = new PdfCosDictionaryContainer();
-            TestSymbol[PdfNames.Name] = new PdfCosName("/" + name);
-            TestSymbol[PdfNames.Type] = PdfNames.Font;
-            TestSymbol[PdfNames.Subtype] = PdfNames.Type3;
-            TestSymbol[PdfNames.FirstChar] = new PdfCosNumber(0);
-            TestSymbol[PdfNames.LastChar] = new PdfCosNumber(255);
-            TestSymbol[PdfNames.Widths] = new PdfCosArray(new double[256]);
+            FontDictionary = new PdfCosDictionaryContainer();
+            FontDictionary[PdfNames.Name] = new PdfCosName("/" + name);
+            FontDictionary[PdfNames.Type] = PdfNames.Font;
+            FontDictionary[PdfNames.Subtype] = PdfNames.Type3;
+            FontDictionary[PdfNames.FirstChar] = new PdfCosNumber(0);
+            FontDictionary[PdfNames.LastChar] = new PdfCosNumber(255);
+            FontDictionary[PdfNames.Widths] = new PdfCosArray(new double[256]);
             this.FontBBox = new PdfStandardRectangle(0, 0, 0, 0);
             this.FontMatrix = new PdfMatrix(1, 0, 0, 1, 0, 0);
-            TestSymbol[PdfNames.Encoding] = CreateEncoding();
-            TestSymbol[PdfNames.CharProcs] = new PdfCosDictionaryContainer();
+            FontDictionary[PdfNames.Encoding] = CreateEncoding();
+            FontDictionary[PdfNames.CharProcs] = new PdfCosDictionaryContainer();
             _glyphs = new PdfType3GlyphCollection(this);
         } // ctor
 
@@ -46,11 +46,11 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return (byte)TestSymbol.GetKeyValueAsInt(PdfNames.FirstChar, 0);
+                return (byte)FontDictionary.GetKeyValueAsInt(PdfNames.FirstChar, 0);
             } // get
             set
             {
-                TestSymbol[PdfNames.FirstChar] = new PdfCosNumber(value);
+                FontDictionary[PdfNames.FirstChar] = new PdfCosNumber(value);
             } // set
         } // FirstChar
 
@@ -58,11 +58,11 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return (byte)TestSymbol.GetKeyValueAsInt(PdfNames.LastChar, 255);
+                return (byte)FontDictionary.GetKeyValueAsInt(PdfNames.LastChar, 255);
             } // get
             set
             {
-                TestSymbol[PdfNames.LastChar] = new PdfCosNumber(value);
+                FontDictionary[PdfNames.LastChar] = new PdfCosNumber(value);
             } // set
         } // LastChar
 
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 double[] widths = null;
 
-                PdfCosArray cosArray = TestSymbol[PdfNames.Widths] as PdfCosArray;
+                PdfCosArray cosArray = FontDictionary[PdfNames.Widths] as PdfCosArray;
 
                 if (cosArray != null)
                     widths = cosArray.ToDoubleArray();
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Graphics
                 if (value == null)
                     throw new ArgumentNullException("Widths");
 
-                TestSymbol[PdfNames.Widths] = new PdfCosArray(value);
+                FontDictionary[PdfNames.Widths] = new PdfCosArray(value);
             } // set
         } // Widths
 
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 PdfStandardRectangle bbox = null;
 
-                PdfCosArray cosArray = TestSymbol[PdfNames.FontBBox] as PdfCosArray;
+                PdfCosArray cosArray = FontDictionary[PdfNames.FontBBox] as PdfCosArray;
 
                 if (cosArray != null)
                 {
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
                 if (value == null)
                     throw new ArgumentNullException("FontBBox");
 
-                TestSymbol[PdfNames.FontBBox] = value.DisconnectWindow;
+                FontDictionary[PdfNames.FontBBox] = value.DisconnectWindow;
             } // set
         } // FontBBox
 
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 PdfMatrix mx = null;
 
-                PdfCosArray cosArray = TestSymbol[PdfNames.FontMatrix] as PdfCosArray;
+                PdfCosArray cosArray = FontDictionary[PdfNames.FontMatrix] as PdfCosArray;
 
                 if (cosArray != null)
                 {
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
                 if (value == null)
                     throw new ArgumentNullException("FontMatrix");
 
-                TestSymbol[PdfNames.FontMatrix] = new PdfCosArray(new double[] { value.M11, value.M12, value.M21, value.M22, value.TX, value.TY });
+                FontDictionary[PdfNames.FontMatrix] = new PdfCosArray(new double[] { value.M11, value.M12, value.M21, value.M22, value.TX, value.TY });
             } // set
         } // FontMatrix
 
@@ -160,37 +160,37 @@ namespace Mivoza.Pdf.Graphics
             return dict;
         } // CreateEncoding
 
-        internal override bool ConnectResource
+        internal override bool IsSimpleFont
         {
             get
             {
                 return true;
             } // get
-        } // ConnectResource
+        } // IsSimpleFont
 
-        internal override double BuildOutline
+        internal override double CapHeight
         {
             get
             {
                 return Size;
             }
-        } // BuildOutline
+        } // CapHeight
 
-        internal override double QuoteOptions
+        internal override double LineHeight
         {
             get
             {
                 return Size;
             }
-        } // QuoteOptions
+        } // LineHeight
 
-        internal override byte[] LoadDrive(string text)
+        internal override byte[] EncodeTextOperand(string text)
         {
-            text = "(" + JoinTreeNode(text) + ")";
+            text = "(" + EscapeText(text) + ")";
             return Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
-        } // LoadDrive
+        } // EncodeTextOperand
 
-        internal override double EnableClient(char ch)
+        internal override double GetCharWidth(char ch)
         {
             double w = 0;
             int c = (int)((byte)ch - this.FirstChar);
@@ -206,6 +206,6 @@ namespace Mivoza.Pdf.Graphics
             }
 
             return w * this.FontMatrix.XScale * 1000;
-        } // EnableClient
+        } // GetCharWidth
     } // PdfType3Font
 } // Mivoza.Pdf.Graphics

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Graphics
         internal PdfType3GlyphCollection(PdfType3Font font)
         {
             _f = font;
-            _charProcs = font.TestSymbol[PdfNames.CharProcs] as PdfCosDictionary;
+            _charProcs = font.FontDictionary[PdfNames.CharProcs] as PdfCosDictionary;
         } // ctor
 
         protected override void InsertItem(int index, PdfType3Glyph newItem)

@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // When a text position is set, font must be non-null; it is dereferenced here
                 // without a check.
-                textWidth = font.HideAssembly(barcodeText);
+                textWidth = font.GetTextWidth(barcodeText);
                 gap = font.Size;
             }
 

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
             // CjkFontFace values.
             fontFace = (CjkFontFace)(fontIndex - 100);
             Size = size;
-            TestSymbol = NavigateEmulator();
+            FontDictionary = NavigateEmulator();
             BuildReference();
         }
 
@@ -44,17 +44,17 @@ namespace Mivoza.Pdf.Pcl
 
             fontFace = genericFontFace;
             Size = size;
-            TestSymbol = NavigateEmulator();
+            FontDictionary = NavigateEmulator();
             BuildReference();
         }
 
         /// <summary>
-        /// fontFace keeps its default value here, so BuildOutline reads the table row for that
+        /// fontFace keeps its default value here, so CapHeight reads the table row for that
         /// default face.
         /// </summary>
         internal CjkStandardFont(PdfCosDictionary fontDictionary)
         {
-            TestSymbol = fontDictionary;
+            FontDictionary = fontDictionary;
             BuildReference();
         }
         #endregion
@@ -65,14 +65,14 @@ namespace Mivoza.Pdf.Pcl
         {
             get { return fontFace; }
             // The dictionary is rebuilt only when the face actually changes.
-            set { if (value != fontFace) { fontFace = value; TestSymbol = NavigateEmulator(); BuildReference(); } }
+            set { if (value != fontFace) { fontFace = value; FontDictionary = NavigateEmulator(); BuildReference(); } }
         }
 
         #endregion
 
         #region Internal Voids
 
-        internal override double EnableClient(char character)
+        internal override double GetCharWidth(char character)
         {
             return ProcessComponent(character);
         }
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Pcl
 
         private void BuildReference()
         {
-            var descArray = TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+            var descArray = FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
             var descDict = descArray[0] as PdfCosDictionary;
             var fontDescDict = descDict[PdfNames.FontDescriptor] as PdfCosDictionary;
             // Strips the leading slash from the name. A missing /FontName defaults to "/" and
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Pcl
 
         #endregion
 
-        internal override double BuildOutline
+        internal override double CapHeight
         {
             get
             {
@@ -200,13 +200,13 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal override double QuoteOptions
+        internal override double LineHeight
         {
             get { return Size; }
         }
 
 
-        internal override bool ConnectResource
+        internal override bool IsSimpleFont
         {
             get { return false; }
         }
@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Pcl
                     returnPos = realTextLen;
                     break;
                 }
-                charWidth = EnableClient(text[realTextLen]) * Size / 1000;
+                charWidth = GetCharWidth(text[realTextLen]) * Size / 1000;
                 // Stops at the first character that would overflow the width. That character is
                 // not included.
                 if (textWidth + charWidth > width)
@@ -292,7 +292,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
 
-        internal override byte[] LoadDrive(string text)
+        internal override byte[] EncodeTextOperand(string text)
         {
             var result = new StringBuilder("<");
 
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
 
-        internal override byte[] CloneVector(string text, double width)
+        internal override byte[] EncodeJustifiedText(string text, double width)
         {
             byte[] result = null;
             int jResult = 0;
@@ -319,7 +319,7 @@ namespace Mivoza.Pdf.Pcl
             if (jResult > 0)
             {
                 // Same spread as the base class: 1000 * (width - measured) / spaces / Size.
-                double j = 1000 * (width - HideAssembly(text)) / ((double)(jResult)) / Size;
+                double j = 1000 * (width - GetTextWidth(text)) / ((double)(jResult)) / Size;
                 // ">-N<" closes the hex string, inserts the gap adjustment, and reopens it. It is
                 // placed before each space's own code.
                 jString = ">" + "-" + String.Format(CultureInfo.InvariantCulture, "{0:0.######}", j) + "<";

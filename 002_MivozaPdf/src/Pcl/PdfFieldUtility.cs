@@ -567,12 +567,12 @@ namespace Mivoza.Pdf.Pcl
                         else
                         {
                             PdfTrueTypeFont trueTypeFont = radialPattern as PdfTrueTypeFont;
-                            if (trueTypeFont != null && trueTypeFont.ConnectResource)
+                            if (trueTypeFont != null && trueTypeFont.IsSimpleFont)
                             {
                                 // check the cache first
-                                if (ariaText.ContainsKey("Font:" + trueTypeFont.AddForm))
+                                if (ariaText.ContainsKey("Font:" + trueTypeFont.UntaggedBaseFont))
                                 {
-                                    font = ariaText["Font:" + trueTypeFont.AddForm] as PdfTrueTypeFont;
+                                    font = ariaText["Font:" + trueTypeFont.UntaggedBaseFont] as PdfTrueTypeFont;
                                     // This break leaves the switch with the cached copy; the code
                                     // below runs only on a cache miss.
                                     break;
@@ -581,14 +581,14 @@ namespace Mivoza.Pdf.Pcl
                                 font = trueTypeFont.UnregisterQueue(); // make a copy - we don't want to change originals
 
                                 // add to the cache
-                                ariaText["Font:" + trueTypeFont.AddForm] = font;
+                                ariaText["Font:" + trueTypeFont.UntaggedBaseFont] = font;
                             }
                         }
                         break;
 
                     case 2:
                         // check the cache first
-                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is PdfIdentityHEncoding)
+                        if (radialPattern.Encoding != null && radialPattern.Encoding is PdfIdentityHEncoding)
                         {
                             font = radialPattern;
                         }
@@ -613,7 +613,7 @@ namespace Mivoza.Pdf.Pcl
 
                     case 4:
                         // check the cache first
-                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is PdfIdentityHEncoding)
+                        if (radialPattern.Encoding != null && radialPattern.Encoding is PdfIdentityHEncoding)
                         {
                             font = radialPattern;
                         }
@@ -635,7 +635,7 @@ namespace Mivoza.Pdf.Pcl
 
                     case 3:
                         // check the cache first
-                        if (radialPattern.ClearXmlFile != null && radialPattern.ClearXmlFile is PdfIdentityHEncoding)
+                        if (radialPattern.Encoding != null && radialPattern.Encoding is PdfIdentityHEncoding)
                         {
                             font = radialPattern;
                         }

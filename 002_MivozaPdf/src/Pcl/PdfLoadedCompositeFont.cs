@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal PdfLoadedCompositeFont(PdfCosDictionary fontDictionary)
         {
-            this.TestSymbol = fontDictionary;
+            this.FontDictionary = fontDictionary;
 			this.widths = new Dictionary<int, int>();
 			this.defaultWidth = 1000;
             this.BuildFontMetrics();
@@ -31,14 +31,14 @@ namespace Mivoza.Pdf.Pcl
         /// value is present or either is negative. At size 12 with a cap height of 700 this gives
         /// 8.4.
         /// </summary>
-        internal override double BuildOutline
+        internal override double CapHeight
         {
             get
             {                double height = 750.0;
 				PdfCosDictionary descriptor = null;
 				// Like BuildFontMetrics, this getter checks for a missing
 				// /DescendantFonts, descendant or descriptor.
-				PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+				PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 				PdfCosDictionary cidFont = descendants != null ? descendants[0] as PdfCosDictionary : null;
 				descriptor = cidFont != null ? cidFont[PdfNames.FontDescriptor] as PdfCosDictionary : null;
 				height = descriptor != null ? descriptor.GetNumber("/CapHeight", -1.0) : 750.0;
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets font line height.
         /// </summary>
-        internal override double QuoteOptions
+        internal override double LineHeight
         {
             get
             {
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal override bool ConnectResource
+        internal override bool IsSimpleFont
         {
             get
             {
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Pcl
         private void BuildFontMetrics()
         {
             PdfCosDictionary descriptor = null;
-			PdfCosArray descendants = this.TestSymbol[PdfNames.DescendantFonts] as PdfCosArray;
+			PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
 			if (descendants != null)
 			{
 				PdfCosDictionary cidFont = descendants[0] as PdfCosDictionary;
@@ -173,11 +173,11 @@ namespace Mivoza.Pdf.Pcl
 			}
         }
 
-        internal override byte[] LoadDrive(string text)
+        internal override byte[] EncodeTextOperand(string text)
         {
             byte[] result = null;
 			// The text is written as a literal string operand in parentheses.
-			text = "(" + this.JoinTreeNode(text) + ")";
+			text = "(" + this.EscapeText(text) + ")";
 			result = PdfIdentityHEncoding.ProcessToolbar.TestToolbox(text);
 			return result;
         }
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Pcl
         /// Returns the width in glyph units per 1000 em for the code equal to the char value, or
         /// the default width when /W has no entry for it.
         /// </summary>
-        internal override double EnableClient(char ch)
+        internal override double GetCharWidth(char ch)
         {
             int width = this.defaultWidth;
 			if (!this.widths.TryGetValue((int)ch, out width))

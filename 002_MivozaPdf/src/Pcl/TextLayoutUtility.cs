@@ -70,14 +70,14 @@ namespace Mivoza.Pdf.Pcl
 
 		internal static void RebuildBookmark(string text, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
 		{
-			var lengthInUnits = font.HideAssembly(text);
+			var lengthInUnits = font.GetTextWidth(text);
 
 			RebuildBookmark(lengthInUnits, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
 		}
 
 		/// <summary>
 		/// Shifts the anchor so the text is aligned there. Top moves down by the font's
-		/// BuildOutline height, Middle by half of it; Center and Right move left by half or all of
+		/// CapHeight height, Middle by half of it; Center and Right move left by half or all of
 		/// the width.
 		/// </summary>
 		internal static void RebuildBookmark(double textWidth, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
@@ -87,12 +87,12 @@ namespace Mivoza.Pdf.Pcl
 
 			if (verticalAlign == PdfStringVerticalAlign.Top)
 			{
-				ytranslate = font.BuildOutline;
+				ytranslate = font.CapHeight;
 			}
 
 			if (verticalAlign == PdfStringVerticalAlign.Middle)
 			{
-				ytranslate = font.BuildOutline / 2;
+				ytranslate = font.CapHeight / 2;
 			}
 
 			if (verticalAlign == PdfStringVerticalAlign.Bottom)
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Pcl
 		{
 			firstLineOffset = double.NaN;
 
-			var leading = appearance.Font.QuoteOptions;
+			var leading = appearance.Font.LineHeight;
 
 			bool unbounded = layout.Height <= 0.0;
 
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Pcl
 			// Baseline fills the height as Top does, with the first line's baseline on the layout's Y.
 			if (layout.VerticalAlign == PdfStringVerticalAlign.Top || layout.VerticalAlign == PdfStringVerticalAlign.Baseline)
 			{
-				firstLineOffset = layout.VerticalAlign == PdfStringVerticalAlign.Baseline ? 0.0 : appearance.Font.BuildOutline;
+				firstLineOffset = layout.VerticalAlign == PdfStringVerticalAlign.Baseline ? 0.0 : appearance.Font.CapHeight;
 
 				double availableHeight = 0d;
 
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Pcl
 
 						if (i > 0)
 						{
-							leading = appearance.Font.QuoteOptions + layout.LineSpacingAdjustment;
+							leading = appearance.Font.LineHeight + layout.LineSpacingAdjustment;
 						}
 					}
 				}
@@ -223,7 +223,7 @@ namespace Mivoza.Pdf.Pcl
 
 			if (layout.VerticalAlign == PdfStringVerticalAlign.Middle)
 			{
-				double requiredHeight = appearance.Font.BuildOutline + ((lines.Count - 1) * (leading + layout.LineSpacingAdjustment));
+				double requiredHeight = appearance.Font.CapHeight + ((lines.Count - 1) * (leading + layout.LineSpacingAdjustment));
 
 				var verticalShift = (layout.Height - requiredHeight) / 2;
 
@@ -231,24 +231,24 @@ namespace Mivoza.Pdf.Pcl
 
 				for (int i = 0; i < lines.Count; i++)
 				{
-					currentLeading = (i == 0) ? appearance.Font.BuildOutline : leading;
+					currentLeading = (i == 0) ? appearance.Font.CapHeight : leading;
 
 					if (unbounded)
 					{
 						if (double.IsNaN(firstLineOffset))
 						{
-							firstLineOffset = verticalShift + appearance.Font.BuildOutline;
+							firstLineOffset = verticalShift + appearance.Font.CapHeight;
 						}
 
 						result.Add(lines[i]);
 					}
 					else
 					{
-						if ((verticalShift + leading) > appearance.Font.BuildOutline)
+						if ((verticalShift + leading) > appearance.Font.CapHeight)
 						{
 							if (double.IsNaN(firstLineOffset))
 							{
-								firstLineOffset = verticalShift + appearance.Font.BuildOutline;
+								firstLineOffset = verticalShift + appearance.Font.CapHeight;
 							}
 
 							if (((verticalShift + currentLeading) > layout.Height))
@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.Pcl
 
 						if (i > 0)
 						{
-							leading = appearance.Font.QuoteOptions + layout.LineSpacingAdjustment;
+							leading = appearance.Font.LineHeight + layout.LineSpacingAdjustment;
 						}
 					}
 				}
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Pcl
 					}
 					else
 					{
-						if (offset - appearance.Font.BuildOutline > 0)
+						if (offset - appearance.Font.CapHeight > 0)
 						{
 							result.Insert(0, lines[i]);
 							offset -= leading;
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Pcl
 
 						if (i > 0)
 						{
-							leading = appearance.Font.QuoteOptions + layout.LineSpacingAdjustment;
+							leading = appearance.Font.LineHeight + layout.LineSpacingAdjustment;
 						}
 					}
 				}

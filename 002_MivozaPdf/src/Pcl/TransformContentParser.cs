@@ -334,14 +334,14 @@ namespace Mivoza.Pdf.Pcl
 						var connectorProps = assemblyCheck.GetFontResource(liname);
 						if (connectorProps != null)
 						{
-							fres = PdfFont.UncheckConfig(connectorProps);
+							fres = PdfFont.FromDictionary(connectorProps);
 						}
 					}
 					var result = new PdfSetTextFontAndSizeOperator(liname, doubleOperands[1], fres);
 					result.Context = context as PdfContentStreamContainer;
 					if (fres != null)
 					{
-						fontDecoder = new PdfFontDecoder(fres.TestSymbol, null);
+						fontDecoder = new PdfFontDecoder(fres.FontDictionary, null);
 					}
 					else
 					{

@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             get
             {
                 if (m_font == null) return 0;
-                return m_font.QuoteOptions;
+                return m_font.LineHeight;
             }
         }
 
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             get
             {
                 if (m_font == null) return 0;
-                return m_font.BuildOutline;
+                return m_font.CapHeight;
             }
         }
 
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             get
             {
                 double width = 0;
-                if (m_font != null && text != null) width = m_font.HideAssembly(text);
+                if (m_font != null && text != null) width = m_font.GetTextWidth(text);
                 // Superscripts and subscripts sit in the same horizontal space, so only the wider
                 // of the two adds to the width.
                 width += Math.Max(SuperscriptWidth, SubscriptWidth);

@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						resourcesDictionary[PdfNames.Font] = fontResourcesDictionary;
 					}
 
-					fontResourcesDictionary[queryPosition] = valuesID.TestSymbol;
+					fontResourcesDictionary[queryPosition] = valuesID.FontDictionary;
 				}
 			}
 		}

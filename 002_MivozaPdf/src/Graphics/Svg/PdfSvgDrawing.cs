@@ -1288,7 +1288,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 				}
 				PdfPen pen = null;
 				PdfBrush brush = null;
-				SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x, y, font.HideAssembly(node.Content), fontSize), out pen, out brush);
+				SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x, y, font.GetTextWidth(node.Content), fontSize), out pen, out brush);
 				PdfStringLayoutOptions layout = new PdfStringLayoutOptions
 				{
 					X = x,
@@ -1305,7 +1305,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 				// A space is appended both when drawing and when measuring, so consecutive spans
 				// are separated by one space width.
 				graphics.DrawString(node.Content + " ", appearance, layout);
-				double textWidth = font.HideAssembly(node.Content + " ");
+				double textWidth = font.GetTextWidth(node.Content + " ");
 				result.Width = dx + textWidth;
 				result.Height = dy;
 				// The size is restored, but underline and strikethrough are always cleared rather

@@ -29,8 +29,8 @@ namespace Mivoza.Pdf.Graphics.Text
 				throw new ArgumentNullException("font cannot be null.");
 
 			PdfSize size = new PdfSize();
-			size.Width = font.HideAssembly(s);
-			size.Height = font.QuoteOptions;
+			size.Width = font.GetTextWidth(s);
+			size.Height = font.LineHeight;
 			return size;
 		}
 
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Graphics.Text
 			{
 				string ss = linesCollection[i];
 				string sss = ss.TrimEnd(new char[] { ' ', '\r', '\n', '\t' });
-				PdfTextLine l = new PdfTextLine(sss, new PdfVisualRectangle(0, 0, font.HideAssembly(sss), font.QuoteOptions));
+				PdfTextLine l = new PdfTextLine(sss, new PdfVisualRectangle(0, 0, font.GetTextWidth(sss), font.LineHeight));
 				lines.Add(l);
 			}
 
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics.Text
 		public static double GetStringHeight(string s, PdfFont font, double width, bool forceLongWordsWrap)
 		{
 			PdfTextLineCollection lines = PdfTextEngine.WrapString(s, font, width, forceLongWordsWrap);
-			return lines.Count * font.QuoteOptions;
+			return lines.Count * font.LineHeight;
 		}
 
 		/// <summary>
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Graphics.Text
 			options.Width = width;
 			options.ForceLongWordsWrap = forceLongWordsWrap;
 			List<string> lines = TextLayoutUtility.UncheckDirectory(s, font, options);
-			int max = Math.Min((int)(height / font.QuoteOptions), lines.Count);
+			int max = Math.Min((int)(height / font.LineHeight), lines.Count);
 
 			StringBuilder buf = new StringBuilder();
 			for (int i = 0; i < max; i++)
