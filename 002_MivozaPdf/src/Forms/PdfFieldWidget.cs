@@ -435,7 +435,7 @@ namespace Mivoza.Pdf.Forms
 				PdfTrueTypeFont temp = font as PdfTrueTypeFont;
 				if (temp != null)
 				{
-					temp.PrintCondition = false;
+					temp.Subset = false;
 				}
 				// Reads the colour back from the existing /DA before it is overwritten, so the
 				// font change keeps the current text colour.

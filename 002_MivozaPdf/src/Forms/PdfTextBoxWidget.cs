@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Forms
                 if (ttf != null)
                 {
                     // Despite its name, this flag is true when some character is above 255, which
-                    // sends the text to the font returned by UnregisterQueue.
+                    // sends the text to the font returned by ToCompositeFont.
                     bool textContainsOnlyBasePlaneCharacters = false;
 
                     for (int i = 0; i < value.Length; i++)
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Forms
 
                     if (textContainsOnlyBasePlaneCharacters || !ttf.Encoding.ShowWindow(value))
                     {
-                        fontToUse = ttf.UnregisterQueue();
+                        fontToUse = ttf.ToCompositeFont();
                         fontToUse.AddCharsToSubset(value);
                     }
                 }

@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics
 		internal PdfTrueTypeFont(PdfTrueTypeFont font)
 		{
 			this.Size = font.Size;
-			this.fontProgram = font.ProcessNetwork;
+			this.fontProgram = font.FontProgram;
 			this.FontDictionary = font.FontDictionary;
 			this.fontMetrics = font.fontMetrics;
 			this.encoding = font.Encoding;
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
 			this.InitializeFont(embed, unicode);
 		}
 
-		internal TrueTypeFontProgram ProcessNetwork
+		internal TrueTypeFontProgram FontProgram
 		{
 			get
 			{
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Graphics
 			return descriptor;
 		}
 
-		internal bool PrintCondition
+		internal bool Subset
 		{
 			get
 			{
@@ -400,7 +400,7 @@ namespace Mivoza.Pdf.Graphics
 		/// the stream found by font name. When neither source yields a program, this font itself is
 		/// returned.
 		/// </summary>
-		internal PdfTrueTypeFont UnregisterQueue()
+		internal PdfTrueTypeFont ToCompositeFont()
 		{
 			PdfTrueTypeFont font = this;
 			if (this.fontProgram == null)
@@ -429,7 +429,7 @@ namespace Mivoza.Pdf.Graphics
 			if (this.fontProgram != null)
 			{
 				font = new PdfTrueTypeFont(this.FontDictionary, false);
-				font.ProcessNetwork = this.fontProgram;
+				font.FontProgram = this.fontProgram;
 				// The new font gets a freshly built dictionary that is embedded and composite,
 				// replacing the dictionary passed to its constructor.
 				font.FontDictionary = this.fontProgram.ProcessNetwork(true, true);
@@ -520,7 +520,7 @@ namespace Mivoza.Pdf.Graphics
 			return result;
 		}
 
-		internal byte[] SortPlugin(int[] glyphs)
+		internal byte[] EncodeGlyphs(int[] glyphs)
 		{
 			byte[] result = null;
 			StringBuilder builder = new StringBuilder("<");
@@ -605,7 +605,7 @@ namespace Mivoza.Pdf.Graphics
 		/// that no existing entry covers. /W is searched linearly for each glyph, and negative
 		/// glyphs are skipped.
 		/// </summary>
-		internal void ChangeAssembly(int[] glyphs)
+		internal void AddGlyphsToSubset(int[] glyphs)
 		{
 			this.fontProgram.FormatDisk(glyphs);
 			if (!this.IsSimpleFont)
@@ -677,7 +677,7 @@ namespace Mivoza.Pdf.Graphics
 						glyphs.Add(glyph);
 					}
 				}
-				this.ChangeAssembly(glyphs.ToArray());
+				this.AddGlyphsToSubset(glyphs.ToArray());
 				// The chars themselves are recorded only when text copy is enabled.
 				if (this.enableTextCopy)
 				{
@@ -686,7 +686,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal ushort AddDatabase(int glyph)
+		internal ushort GetGlyphAdvance(int glyph)
 		{
 			ushort width = 0;
 			if (this.fontProgram != null)
@@ -696,12 +696,12 @@ namespace Mivoza.Pdf.Graphics
 			return width;
 		}
 
-		internal int JoinAddin(int[] glyphs)
+		internal int GetGlyphsAdvance(int[] glyphs)
 		{
 			int total = 0;
 			for (int i = 0; i < glyphs.Length; i++)
 			{
-				total += this.AddDatabase(glyphs[i]);
+				total += this.GetGlyphAdvance(glyphs[i]);
 			}
 			return total;
 		}
@@ -727,7 +727,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <summary>Call this method to indicate what characters will be used in pdf document. Font stream will contain only those glyphs which were subsetted that reduce file size.</summary>
 		public void UpdateGlyphsSubset(int[] glyphs)
 		{
-			this.ChangeAssembly(glyphs);
+			this.AddGlyphsToSubset(glyphs);
 		}
 
 		/// <summary>

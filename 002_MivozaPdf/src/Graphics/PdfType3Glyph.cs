@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 return _code;
             } // get
-        } // ChangeAssembly
+        } // AddGlyphsToSubset
 
         public PdfGraphics Graphics
         {

@@ -578,7 +578,7 @@ namespace Mivoza.Pdf.Pcl
                                     break;
                                 }
 
-                                font = trueTypeFont.UnregisterQueue(); // make a copy - we don't want to change originals
+                                font = trueTypeFont.ToCompositeFont(); // make a copy - we don't want to change originals
 
                                 // add to the cache
                                 ariaText["Font:" + trueTypeFont.UntaggedBaseFont] = font;
