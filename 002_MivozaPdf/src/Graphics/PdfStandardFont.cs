@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Graphics
                 return StandardFontMetrics.parentMessage[(int)fontFace][chars[0]];
             }
 
-            return extendedFont.ProcessComponent(ch);
+            return extendedFont.GetFixedCharWidth(ch);
         }
 
         internal override double CapHeight

@@ -35,8 +35,8 @@ namespace Mivoza.Pdf.Pcl
             // CjkFontFace values.
             fontFace = (CjkFontFace)(fontIndex - 100);
             Size = size;
-            FontDictionary = NavigateEmulator();
-            BuildReference();
+            FontDictionary = CreateFontDictionary();
+            LoadMetrics();
         }
 
         internal CjkStandardFont(CjkFontFace genericFontFace, double size)
@@ -44,8 +44,8 @@ namespace Mivoza.Pdf.Pcl
 
             fontFace = genericFontFace;
             Size = size;
-            FontDictionary = NavigateEmulator();
-            BuildReference();
+            FontDictionary = CreateFontDictionary();
+            LoadMetrics();
         }
 
         /// <summary>
@@ -55,17 +55,17 @@ namespace Mivoza.Pdf.Pcl
         internal CjkStandardFont(PdfCosDictionary fontDictionary)
         {
             FontDictionary = fontDictionary;
-            BuildReference();
+            LoadMetrics();
         }
         #endregion
 
         #region Internal Properties
 
-        internal CjkFontFace SearchNode
+        internal CjkFontFace FontFace
         {
             get { return fontFace; }
             // The dictionary is rebuilt only when the face actually changes.
-            set { if (value != fontFace) { fontFace = value; FontDictionary = NavigateEmulator(); BuildReference(); } }
+            set { if (value != fontFace) { fontFace = value; FontDictionary = CreateFontDictionary(); LoadMetrics(); } }
         }
 
         #endregion
@@ -74,17 +74,17 @@ namespace Mivoza.Pdf.Pcl
 
         internal override double GetCharWidth(char character)
         {
-            return ProcessComponent(character);
+            return GetFixedCharWidth(character);
         }
 
-        internal double ProcessComponent(char character)
+        internal double GetFixedCharWidth(char character)
         {
             // Characters below 256 are half width, all others full width. Example: "ab" plus one
             // CJK character is 500+500+1000 = 2000 units, which is 20 at Size 10.
             return character < 256 ? 500 : 1000;
         }
 
-        private PdfCosDictionaryContainer NavigateEmulator()
+        private PdfCosDictionaryContainer CreateFontDictionary()
         {
             int genericFontId = (int)fontFace;
             // Most tables hold one row per group of four ids. Example: id 6 uses row 1. The font
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Pcl
             return parentFontDict;
         }
 
-        private void BuildReference()
+        private void LoadMetrics()
         {
             var descArray = FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
             var descDict = descArray[0] as PdfCosDictionary;
