@@ -40,8 +40,8 @@ namespace Mivoza.Pdf.Graphics
                 if ((fontFileStream != null) && (loadFontProgram != false))
                 {
                     this.fontProgram = new TrueTypeFontFile(fontFileStream.DecodedStream);
-                    this.fontProgram.PrintCondition();
-                    this.fontName = this.fontProgram.HideAssembly;
+                    this.fontProgram.Load();
+                    this.fontName = this.fontProgram.FontName;
                 }
                 else
                 {
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			this.Size = size;
 			this.fontProgram = new TrueTypeFontFile(stream);
-			(this.fontProgram as TrueTypeFontFile).ProcessActivity = index;
+			(this.fontProgram as TrueTypeFontFile).FontIndex = index;
 			this.InitializeFont(embed, unicode);
 		}
 
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
 				if (this.subset)
 				{
 					this.subset = value;
-					this.fontProgram.EnableClient = this.subset;
+					this.fontProgram.Subset = this.subset;
 					if (!this.subset)
 					{
 						string baseFont = this.FontDictionary.GetString("/BaseFont", "");
@@ -260,9 +260,9 @@ namespace Mivoza.Pdf.Graphics
 			this.subset = true;
 			this.enableTextCopy = true;
 			this.encoding = PdfWinAnsiEncoding.ProcessToolbar;
-			this.fontProgram.PrintCondition();
-			this.fontName = this.fontProgram.HideAssembly;
-			this.FontDictionary = this.fontProgram.ProcessNetwork(embed, unicode);
+			this.fontProgram.Load();
+			this.fontName = this.fontProgram.FontName;
+			this.FontDictionary = this.fontProgram.CreateFontDictionary(embed, unicode);
 			this.BuildFontMetrics();
 		}
 
@@ -412,15 +412,15 @@ namespace Mivoza.Pdf.Graphics
 					if (fontFile != null)
 					{
 						this.fontProgram = new TrueTypeFontFile(fontFile.DecodedStream);
-						this.fontProgram.PrintCondition();
+						this.fontProgram.Load();
 					}
 					else
 					{
-						Stream stream = TrueTypeFontProgram.RegisterServer(this.UntaggedBaseFont, 0);
+						Stream stream = TrueTypeFontProgram.FindInstalledFont(this.UntaggedBaseFont, 0);
 						if (stream != null)
 						{
 							this.fontProgram = new TrueTypeFontFile(stream);
-							this.fontProgram.PrintCondition();
+							this.fontProgram.Load();
 							stream = null;
 						}
 					}
@@ -432,7 +432,7 @@ namespace Mivoza.Pdf.Graphics
 				font.FontProgram = this.fontProgram;
 				// The new font gets a freshly built dictionary that is embedded and composite,
 				// replacing the dictionary passed to its constructor.
-				font.FontDictionary = this.fontProgram.ProcessNetwork(true, true);
+				font.FontDictionary = this.fontProgram.CreateFontDictionary(true, true);
 				font.Size = this.Size;
 				font.BuildFontMetrics();
 			}
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Graphics
 				result = new byte[text.Length * 2];
 				for (int i = 0; i < text.Length; i++)
 				{
-					int glyph = this.fontProgram.ListStream(text[i]);
+					int glyph = this.fontProgram.GetGlyph(text[i]);
 					if (glyph >= 0)
 					{
 						result[2 * i] = (byte)(glyph >> 8 & 255);
@@ -492,7 +492,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					for (i = 0; i < text.Length; i++)
 					{
-						int glyph = this.fontProgram.ListStream(text[i]);
+						int glyph = this.fontProgram.GetGlyph(text[i]);
 						if (glyph >= 0)
 						{
 							builder.AppendFormat(CultureInfo.InvariantCulture, "{0:X02}{1:X02}", new object[]
@@ -581,7 +581,7 @@ namespace Mivoza.Pdf.Graphics
 					{
 						builder.Append(spacing);
 					}
-					int glyph = this.fontProgram.ListStream(text[k]);
+					int glyph = this.fontProgram.GetGlyph(text[k]);
 					if (glyph == -1)
 					{
 						// Unlike EncodeTextOperand, this method writes a missing glyph as 0 so that the
@@ -607,7 +607,7 @@ namespace Mivoza.Pdf.Graphics
 		/// </summary>
 		internal void AddGlyphsToSubset(int[] glyphs)
 		{
-			this.fontProgram.FormatDisk(glyphs);
+			this.fontProgram.MarkGlyphsUsed(glyphs);
 			if (!this.IsSimpleFont)
 			{
 				PdfCosArray descendants = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
@@ -651,7 +651,7 @@ namespace Mivoza.Pdf.Graphics
 						}
 						if (!found)
 						{
-							double glyphWidth = this.fontProgram.OrderRegistry(glyph);
+							double glyphWidth = this.fontProgram.GetGlyphAdvance(glyph);
 							PdfCosArray widthEntry;
 							double[] values = new double[1];
 							values[0] = glyphWidth;
@@ -671,7 +671,7 @@ namespace Mivoza.Pdf.Graphics
 				List<int> glyphs = new List<int>();
 				for (int i = 0; i < text.Length; i++)
 				{
-					int glyph = this.fontProgram.ListStream(text[i]);
+					int glyph = this.fontProgram.GetGlyph(text[i]);
 					if (glyph >= 0)
 					{
 						glyphs.Add(glyph);
@@ -681,7 +681,7 @@ namespace Mivoza.Pdf.Graphics
 				// The chars themselves are recorded only when text copy is enabled.
 				if (this.enableTextCopy)
 				{
-					this.fontProgram.FormatDisk(text);
+					this.fontProgram.MarkCharsUsed(text);
 				}
 			}
 		}
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Graphics
 			ushort width = 0;
 			if (this.fontProgram != null)
 			{
-				width = this.fontProgram.SplitQueue(glyph);
+				width = this.fontProgram.GetRoundedGlyphAdvance(glyph);
 			}
 			return width;
 		}
@@ -712,7 +712,7 @@ namespace Mivoza.Pdf.Graphics
 			int width = 0;
 			if (this.fontProgram != null)
 			{
-				width = this.fontProgram.SplitQueue(glyph);
+				width = this.fontProgram.GetRoundedGlyphAdvance(glyph);
 			}
 			return width;
 		}
@@ -739,8 +739,8 @@ namespace Mivoza.Pdf.Graphics
 			double width = 0.0;
 			if (this.fontProgram != null)
 			{
-				int glyph = this.fontProgram.ListStream(ch);
-				width = this.fontProgram.OrderRegistry(glyph);
+				int glyph = this.fontProgram.GetGlyph(ch);
+				width = this.fontProgram.GetGlyphAdvance(glyph);
 			}
 			else
 			{

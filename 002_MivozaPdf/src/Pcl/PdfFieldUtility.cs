@@ -550,7 +550,7 @@ namespace Mivoza.Pdf.Pcl
                                 // If no font stream is found, the standard font is kept and
                                 // nothing is cached, so the lookup is tried again on the next
                                 // call.
-                                Stream fontStream = TrueTypeFontProgram.RegisterServer(fontName, 0);
+                                Stream fontStream = TrueTypeFontProgram.FindInstalledFont(fontName, 0);
                                 if (fontStream != null)
                                 {
                                     font = new PdfTrueTypeFont(fontStream, 10, true, true);

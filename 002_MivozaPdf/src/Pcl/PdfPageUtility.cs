@@ -184,14 +184,14 @@ namespace Mivoza.Pdf.Pcl
 							var encoding = fontObject.GetString("/Encoding", "");
 							if (encoding == "/Identity-H")
 							{
-								fontObject["/ToUnicode"] = fontFace.BuildReference();
+								fontObject["/ToUnicode"] = fontFace.CreateToUnicodeStream();
 							}
 
-							var fontFileStream = fontFace.NavigateEmulator();
+							var fontFileStream = fontFace.CreateFontFileStream();
 
-							var isEmbeddingAllowed = fontFace.EnableClient;
+							var isEmbeddingAllowed = fontFace.Subset;
 
-							var cidSetStream = fontFace.SearchNode;
+							var cidSetStream = fontFace.CidSetStream;
 
 							var fontName = fontObject.GetString("/BaseFont", "");
 

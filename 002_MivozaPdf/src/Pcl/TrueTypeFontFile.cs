@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
 {
 	/// <summary>
 	/// Reads the sfnt table directory of a TrueType or OpenType font, or of one font picked from a
-	/// collection by ProcessActivity.
+	/// collection by FontIndex.
 	/// </summary>
 	internal class TrueTypeFontFile : TrueTypeFontProgram
 	{
@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Zero-based index of the font within a collection; ignored for single fonts.
 		/// </summary>
-		internal int ProcessActivity
+		internal int FontIndex
 		{
 			get
 			{
@@ -26,24 +26,24 @@ namespace Mivoza.Pdf.Pcl
 		}
 		internal TrueTypeFontFile(Stream stream)
 		{
-			outputLength = stream;
+			fontStream = stream;
 		}
-		protected override void CloneVector()
+		protected override void ReadFontFile()
 		{
 			bool isValid = true;
-			if (outputLength != null)
+			if (fontStream != null)
 			{
-				namesEnabled = new BinaryReader(outputLength);
+				reader = new BinaryReader(fontStream);
 				// Big-endian tags read as uint: 'true', 'OTTO' and 'ttcf'.
 				uint trueTag = 1953658213u;
 				uint ottoTag = 1330926671u;
 				uint ttcfTag = 1953784678u;
-				uint version = InsertDomain(namesEnabled);
+				uint version = ReadUInt32(reader);
 				if (version == ttcfTag)
 				{
 					// Skips the collection version field that follows the 'ttcf' tag.
-					InsertDomain(namesEnabled);
-					uint fontCount = InsertDomain(namesEnabled);
+					ReadUInt32(reader);
+					uint fontCount = ReadUInt32(reader);
 					// Checked before the offsets are read, so a bad index throws
 					// ArgumentOutOfRangeException and nothing is seeked.
 					if (fontIndex < 0 || fontIndex >= fontCount)
@@ -53,32 +53,32 @@ namespace Mivoza.Pdf.Pcl
 					uint[] offsets = new uint[(long)fontCount];
 					for (int index = 0; index < fontCount; index++)
 					{
-						offsets[index] = InsertDomain(namesEnabled);
+						offsets[index] = ReadUInt32(reader);
 					}
 					// Offsets are from the start of the file, so the seek uses SeekOrigin.Begin,
 					// and the chosen font's own header is read next.
-					namesEnabled.BaseStream.Seek(offsets[fontIndex], SeekOrigin.Begin);
-					version = InsertDomain(namesEnabled);
+					reader.BaseStream.Seek(offsets[fontIndex], SeekOrigin.Begin);
+					version = ReadUInt32(reader);
 				}
-				previousVariable = new Mivoza.Pdf.Graphics.Fonts.TrueType.OffsetTable();
+				offsetTable = new Mivoza.Pdf.Graphics.Fonts.TrueType.OffsetTable();
 				// Fixed 16.16 version: 0x00010000 gives 1.0.
-				previousVariable.SfntVersion = (float)version / 65536f;
-				if (previousVariable.SfntVersion == 1.0 || version == trueTag || version == ottoTag)
+				offsetTable.SfntVersion = (float)version / 65536f;
+				if (offsetTable.SfntVersion == 1.0 || version == trueTag || version == ottoTag)
 				{
-					previousVariable.NumTables = RegisterVector(namesEnabled);
-					previousVariable.SearchRange = RegisterVector(namesEnabled);
-					previousVariable.EntryRange = RegisterVector(namesEnabled);
-					previousVariable.RangeShift = RegisterVector(namesEnabled);
-					versionInstance = new Dictionary<string, Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry>();
-					for (int i = 0; i < previousVariable.NumTables; i++)
+					offsetTable.NumTables = ReadUInt16(reader);
+					offsetTable.SearchRange = ReadUInt16(reader);
+					offsetTable.EntryRange = ReadUInt16(reader);
+					offsetTable.RangeShift = ReadUInt16(reader);
+					tableDirectory = new Dictionary<string, Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry>();
+					for (int i = 0; i < offsetTable.NumTables; i++)
 					{
 						Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry entry = new Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry();
-						entry.Tag = InsertDomain(namesEnabled);
-						entry.CheckSum = InsertDomain(namesEnabled);
-						entry.Offset = InsertDomain(namesEnabled);
-						entry.Length = InsertDomain(namesEnabled);
+						entry.Tag = ReadUInt32(reader);
+						entry.CheckSum = ReadUInt32(reader);
+						entry.Offset = ReadUInt32(reader);
+						entry.Length = ReadUInt32(reader);
 						// A later entry with the same tag replaces the earlier one.
-						ClearXmlFile[entry.TagName] = entry;
+						TableDirectory[entry.TagName] = entry;
 					}
 				}
 				else
@@ -90,17 +90,17 @@ namespace Mivoza.Pdf.Pcl
 			{
 				// Runs only for a recognised header or when there is no stream; an unknown version
 				// skips it.
-				ChangeAssembly();
-				namesEnabled = null;
+				ReadTables();
+				reader = null;
 			}
 		}
-		protected override Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry JoinTreeNode(string tableName)
+		protected override Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry FindTable(string tableName)
 		{
 			Mivoza.Pdf.Graphics.Fonts.TrueType.DirectoryEntry entry = null;
 			// Returns null rather than throwing when the table is absent.
-			if (ClearXmlFile.ContainsKey(tableName))
+			if (TableDirectory.ContainsKey(tableName))
 			{
-				entry = ClearXmlFile[tableName];
+				entry = TableDirectory[tableName];
 			}
 			return entry;
 		}

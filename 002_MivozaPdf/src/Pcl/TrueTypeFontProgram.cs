@@ -11,8 +11,8 @@ using Mivoza.Pdf.Graphics.Fonts.TrueType;
 namespace Mivoza.Pdf.Pcl
 {
 	/// <summary>
-	/// A TrueType font program. A derived class reads the table directory (CloneVector) and finds
-	/// tables by tag (JoinTreeNode); this class reads the tables into the TrueType table objects,
+	/// A TrueType font program. A derived class reads the table directory (ReadFontFile) and finds
+	/// tables by tag (FindTable); this class reads the tables into the TrueType table objects,
 	/// maps characters to glyphs, measures glyphs, builds the PDF font dictionaries and writes the
 	/// font program to embed, reduced to the glyphs used when subsetting.
 	/// </summary>
@@ -21,19 +21,19 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// The font file.
 		/// </summary>
-		protected Stream outputLength;
+		protected Stream fontStream;
 
 		/// <summary>
 		/// Reads the font file while it is parsed; null afterwards.
 		/// </summary>
-		protected BinaryReader namesEnabled;
+		protected BinaryReader reader;
 
-		protected OffsetTable previousVariable;
+		protected OffsetTable offsetTable;
 
 		/// <summary>
 		/// The table directory, by tag.
 		/// </summary>
-		protected Dictionary<string, DirectoryEntry> versionInstance;
+		protected Dictionary<string, DirectoryEntry> tableDirectory;
 
 		private HeadTable head;
 		private HheaTable hhea;
@@ -52,25 +52,25 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// The table directory, by tag.
 		/// </summary>
-		protected Dictionary<string, DirectoryEntry> ClearXmlFile
+		protected Dictionary<string, DirectoryEntry> TableDirectory
 		{
-			get { return versionInstance; }
+			get { return tableDirectory; }
 		}
 
 		/// <summary>
-		/// Reads the font header and table directory, then calls ChangeAssembly.
+		/// Reads the font header and table directory, then calls ReadTables.
 		/// </summary>
-		protected abstract void CloneVector();
+		protected abstract void ReadFontFile();
 
 		/// <summary>
 		/// Returns the directory entry of a table, or null when the font has none.
 		/// </summary>
-		protected abstract DirectoryEntry JoinTreeNode(string tableName);
+		protected abstract DirectoryEntry FindTable(string tableName);
 
 		/// <summary>
 		/// The PostScript name of the font.
 		/// </summary>
-		internal string HideAssembly
+		internal string FontName
 		{
 			get { return fontName; }
 		}
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Whether only the glyphs used are embedded; the font name then carries a subset tag.
 		/// </summary>
-		internal bool EnableClient
+		internal bool Subset
 		{
 			get { return subset; }
 			set { subset = value; }
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
 		/// The CIDSet stream of a subset composite font: one bit per glyph used, first glyph in the
 		/// high bit; null for simple fonts and whole fonts.
 		/// </summary>
-		internal Stream SearchNode
+		internal Stream CidSetStream
 		{
 			get
 			{
@@ -110,15 +110,15 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Parses the font.
 		/// </summary>
-		internal void PrintCondition()
+		internal void Load()
 		{
-			CloneVector();
+			ReadFontFile();
 		}
 
 		/// <summary>
 		/// Reads a big-endian 32-bit value.
 		/// </summary>
-		protected uint InsertDomain(BinaryReader reader)
+		protected uint ReadUInt32(BinaryReader reader)
 		{
 			byte[] bytes = reader.ReadBytes(4);
 			return (uint)(bytes[0] << 24 | bytes[1] << 16 | bytes[2] << 8 | bytes[3]);
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Reads a big-endian 16-bit value.
 		/// </summary>
-		protected ushort RegisterVector(BinaryReader reader)
+		protected ushort ReadUInt16(BinaryReader reader)
 		{
 			byte[] bytes = reader.ReadBytes(2);
 			return (ushort)(bytes[0] << 8 | bytes[1]);
@@ -137,17 +137,17 @@ namespace Mivoza.Pdf.Pcl
 		/// Reads the data of every table in the directory and parses the tables that measuring,
 		/// mapping and describing the font need.
 		/// </summary>
-		protected void ChangeAssembly()
+		protected void ReadTables()
 		{
-			if (namesEnabled == null || versionInstance == null)
+			if (reader == null || tableDirectory == null)
 			{
 				return;
 			}
 
-			foreach (DirectoryEntry entry in versionInstance.Values)
+			foreach (DirectoryEntry entry in tableDirectory.Values)
 			{
-				namesEnabled.BaseStream.Seek(entry.Offset, SeekOrigin.Begin);
-				entry.TableData = namesEnabled.ReadBytes((int)entry.Length);
+				reader.BaseStream.Seek(entry.Offset, SeekOrigin.Begin);
+				entry.TableData = reader.ReadBytes((int)entry.Length);
 			}
 
 			ReadHead(Table("head"));
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private byte[] Table(string tag)
 		{
-			DirectoryEntry entry = JoinTreeNode(tag);
+			DirectoryEntry entry = FindTable(tag);
 			return entry != null ? entry.TableData : null;
 		}
 
@@ -509,7 +509,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Returns the glyph of a character, or -1 when the font has none. A symbol font is also
 		/// searched in the F000h private range.
 		/// </summary>
-		internal int ListStream(char ch)
+		internal int GetGlyph(char ch)
 		{
 			int glyph;
 			if (characterMap == null)
@@ -531,7 +531,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// The advance of a glyph in 1/1000 em; glyphs that do not exist have the advance of glyph 0.
 		/// </summary>
-		internal double OrderRegistry(int glyph)
+		internal double GetGlyphAdvance(int glyph)
 		{
 			if (hmtx == null || hmtx.AdvanceWidth.Length == 0)
 			{
@@ -547,15 +547,15 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// The advance of a glyph in 1/1000 em, rounded.
 		/// </summary>
-		internal ushort SplitQueue(int glyph)
+		internal ushort GetRoundedGlyphAdvance(int glyph)
 		{
-			return (ushort)Math.Round(OrderRegistry(glyph));
+			return (ushort)Math.Round(GetGlyphAdvance(glyph));
 		}
 
 		/// <summary>
 		/// Marks glyphs as used, so that a subset keeps them.
 		/// </summary>
-		internal void FormatDisk(int[] glyphs)
+		internal void MarkGlyphsUsed(int[] glyphs)
 		{
 			foreach (int glyph in glyphs)
 			{
@@ -569,11 +569,11 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Records the text of each character's glyph, for the ToUnicode map, and marks the glyphs used.
 		/// </summary>
-		internal void FormatDisk(string text)
+		internal void MarkCharsUsed(string text)
 		{
 			foreach (char ch in text)
 			{
-				int glyph = ListStream(ch);
+				int glyph = GetGlyph(ch);
 				if (glyph >= 0)
 				{
 					usedGlyphs.Add(glyph);
@@ -596,7 +596,7 @@ namespace Mivoza.Pdf.Pcl
 		/// maps CIDs to the same glyph ids and gets its /W entries as glyphs are used. An embedded
 		/// font carries the program in its /XFPDF:P entry until the document is saved.
 		/// </summary>
-		internal PdfCosDictionary ProcessNetwork(bool embed, bool unicode)
+		internal PdfCosDictionary CreateFontDictionary(bool embed, bool unicode)
 		{
 			unicodeFont = unicode;
 			string baseFont = "/" + (subset && embed ? SubsetTag() + "+" : "") + fontName;
@@ -638,7 +638,7 @@ namespace Mivoza.Pdf.Pcl
 				for (int code = 32; code < 256; code++)
 				{
 					char ch = PdfWinAnsiEncoding.ProcessToolbar.ListDirectory(code)[0];
-					widths[code - 32] = SplitQueue(ListStream(ch));
+					widths[code - 32] = GetRoundedGlyphAdvance(GetGlyph(ch));
 				}
 				font[PdfNames.Widths] = new PdfCosArray(widths);
 				font[PdfNames.FontDescriptor] = descriptor;
@@ -657,7 +657,7 @@ namespace Mivoza.Pdf.Pcl
 				systemInfo["/Supplement"] = new PdfCosNumber(0);
 				cidFont["/CIDSystemInfo"] = systemInfo;
 				cidFont[PdfNames.FontDescriptor] = descriptor;
-				cidFont[PdfNames.DW] = new PdfCosNumber(SplitQueue(0));
+				cidFont[PdfNames.DW] = new PdfCosNumber(GetRoundedGlyphAdvance(0));
 				cidFont[PdfNames.W] = new PdfCosArray();
 				cidFont["/CIDToGIDMap"] = new PdfCosName("/Identity");
 				PdfCosArray descendants = new PdfCosArray();
@@ -686,7 +686,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Builds the ToUnicode CMap stream that maps the glyph ids used as CIDs back to their text.
 		/// </summary>
-		internal PdfCosObject BuildReference()
+		internal PdfCosObject CreateToUnicodeStream()
 		{
 			StringBuilder cmapText = new StringBuilder();
 			cmapText.Append("/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n");
@@ -725,10 +725,10 @@ namespace Mivoza.Pdf.Pcl
 		/// the glyphs not used (glyph ids stay the same); glyph 0 and the parts of composite glyphs
 		/// are kept.
 		/// </summary>
-		internal Stream NavigateEmulator()
+		internal Stream CreateFontFileStream()
 		{
 			Dictionary<string, byte[]> tables = new Dictionary<string, byte[]>();
-			foreach (KeyValuePair<string, DirectoryEntry> entry in versionInstance)
+			foreach (KeyValuePair<string, DirectoryEntry> entry in tableDirectory)
 			{
 				tables[entry.Key] = entry.Value.TableData ?? new byte[0];
 			}
@@ -926,7 +926,7 @@ namespace Mivoza.Pdf.Pcl
 		/// are allowed) in the system font folders and returns its data, or null. For a font
 		/// collection, index selects the font whose names are compared.
 		/// </summary>
-		internal static Stream RegisterServer(string fontName, int index)
+		internal static Stream FindInstalledFont(string fontName, int index)
 		{
 			if (string.IsNullOrEmpty(fontName))
 			{
