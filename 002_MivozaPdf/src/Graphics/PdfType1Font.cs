@@ -58,26 +58,26 @@ namespace Mivoza.Pdf.Graphics
 			int code = 0;
 			while (code < 256)
 			{
-				if (metrics.UnregisterQueue.ContainsKey(code))
+				if (metrics.Widths.ContainsKey(code))
 				{
-					charWidths[code] = metrics.UnregisterQueue[code];
+					charWidths[code] = metrics.Widths[code];
 				}
 				else
 				{
-					charWidths[code] = metrics.ChangeAssembly;
+					charWidths[code] = metrics.SpaceWidth;
 				}
 				code++;
 			}
 			PdfCosDictionaryContainer descriptor = new PdfCosDictionaryContainer();
 			descriptor[PdfNames.Type] = PdfNames.FontDescriptor;
-			descriptor[PdfNames.FontName] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.JoinTreeNode));
-			descriptor[PdfNames.CapHeight] = new PdfCosNumber(metrics.NavigateEmulator);
-			descriptor[PdfNames.Ascent] = new PdfCosNumber(metrics.ProcessNetwork);
-			descriptor[PdfNames.Descent] = new PdfCosNumber(metrics.PrintCondition);
-			descriptor[PdfNames.ItalicAngle] = new PdfCosNumber(metrics.ClearXmlFile);
-			descriptor[PdfNames.StemV] = new PdfCosNumber(metrics.SearchNetwork);
-			descriptor[PdfNames.FontBBox] = new PdfCosArray(metrics.LoadRegistry);
-			descriptor[PdfNames.Flags] = new PdfCosNumber((double)metrics.SortPlugin);
+			descriptor[PdfNames.FontName] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.FontName));
+			descriptor[PdfNames.CapHeight] = new PdfCosNumber(metrics.CapHeight);
+			descriptor[PdfNames.Ascent] = new PdfCosNumber(metrics.Ascender);
+			descriptor[PdfNames.Descent] = new PdfCosNumber(metrics.Descender);
+			descriptor[PdfNames.ItalicAngle] = new PdfCosNumber(metrics.ItalicAngle);
+			descriptor[PdfNames.StemV] = new PdfCosNumber(metrics.StdVW);
+			descriptor[PdfNames.FontBBox] = new PdfCosArray(metrics.FontBBox);
+			descriptor[PdfNames.Flags] = new PdfCosNumber((double)metrics.Flags);
 			if (fontStream != null)
 			{
 				int[] lengths = new int[3];
@@ -96,8 +96,8 @@ namespace Mivoza.Pdf.Graphics
 			PdfCosDictionaryContainer font = new PdfCosDictionaryContainer();
 			font[PdfNames.Type] = PdfNames.Font;
 			font[PdfNames.Subtype] = PdfNames.Type1;
-			font[PdfNames.BaseFont] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.JoinTreeNode));
-			font[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.JoinTreeNode));
+			font[PdfNames.BaseFont] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.FontName));
+			font[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.FontName));
 			// The encoding is always WinAnsi, matching the encoder used for text in the metrics
 			// constructor.
 			font[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;

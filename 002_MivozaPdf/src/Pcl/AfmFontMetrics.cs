@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Pcl
 		/// "FontSpecific" means non-standard encoding until the AFM says otherwise.
 		/// </summary>
 		private string encodingScheme = "FontSpecific";
-		internal string JoinTreeNode
+		internal string FontName
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Pcl
 				fontName = value;
 			}
 		}
-		internal string CleanIcon
+		internal string FullName
 		{
 			get
 			{
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Pcl
 				fullName = value;
 			}
 		}
-		internal string HideAssembly
+		internal string FamilyName
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 				familyName = value;
 			}
 		}
-		internal string EnableClient
+		internal string Weight
 		{
 			get
 			{
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Pcl
 				weight = value;
 			}
 		}
-		internal double ClearXmlFile
+		internal double ItalicAngle
 		{
 			get
 			{
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Pcl
 				italicAngle = value;
 			}
 		}
-		internal bool TestSymbol
+		internal bool IsFixedPitch
 		{
 			get
 			{
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Pcl
 				isFixedPitch = value;
 			}
 		}
-		internal string AddForm
+		internal string CharacterSet
 		{
 			get
 			{
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Pcl
 				characterSet = value;
 			}
 		}
-		internal double[] LoadRegistry
+		internal double[] FontBBox
 		{
 			get
 			{
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl
 				fontBBox = value;
 			}
 		}
-		internal double UncheckConfig
+		internal double UnderlinePosition
 		{
 			get
 			{
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Pcl
 				underlinePosition = value;
 			}
 		}
-		internal double SearchNode
+		internal double UnderlineThickness
 		{
 			get
 			{
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Pcl
 				underlineThickness = value;
 			}
 		}
-		internal string ProcessComponent
+		internal string EncodingScheme
 		{
 			get
 			{
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Pcl
 				encodingScheme = value;
 			}
 		}
-		internal double NavigateEmulator
+		internal double CapHeight
 		{
 			get
 			{
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Pcl
 				capHeight = value;
 			}
 		}
-		internal double BuildReference
+		internal double XHeight
 		{
 			get
 			{
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Pcl
 				xHeight = value;
 			}
 		}
-		internal double ProcessNetwork
+		internal double Ascender
 		{
 			get
 			{
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Pcl
 				ascender = value;
 			}
 		}
-		internal double PrintCondition
+		internal double Descender
 		{
 			get
 			{
@@ -197,7 +197,7 @@ namespace Mivoza.Pdf.Pcl
 				descender = value;
 			}
 		}
-		internal double FormatDisk
+		internal double StdHW
 		{
 			get
 			{
@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.Pcl
 				stdHW = value;
 			}
 		}
-		internal double SearchNetwork
+		internal double StdVW
 		{
 			get
 			{
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Pcl
 				stdVW = value;
 			}
 		}
-		internal Dictionary<int, double> UnregisterQueue
+		internal Dictionary<int, double> Widths
 		{
 			get
 			{
@@ -232,16 +232,16 @@ namespace Mivoza.Pdf.Pcl
 		/// 131072 is small caps, taken from the name. 262144 is force bold. Example: fixed pitch,
 		/// StandardEncoding and angle -12 give 1|32|64 = 97.
 		/// </summary>
-		internal int SortPlugin
+		internal int Flags
 		{
 			get
 			{
 				int flags = 0;
-				if (TestSymbol)
+				if (IsFixedPitch)
 				{
 					flags |= 1;
 				}
-				if (ProcessComponent == "AdobeStandardEncoding" || ProcessComponent == "StandardEncoding")
+				if (EncodingScheme == "AdobeStandardEncoding" || EncodingScheme == "StandardEncoding")
 				{
 					flags |= 32;
 				}
@@ -249,24 +249,24 @@ namespace Mivoza.Pdf.Pcl
 				{
 					flags |= 4;
 				}
-				if (ClearXmlFile < 0.0)
+				if (ItalicAngle < 0.0)
 				{
 					flags |= 64;
 				}
 				// Name checks are case-sensitive, so "caps" or "sc" do not set the flag.
-				if (JoinTreeNode.IndexOf("Caps") >= 0 || JoinTreeNode.EndsWith("SC"))
+				if (FontName.IndexOf("Caps") >= 0 || FontName.EndsWith("SC"))
 				{
 					flags |= 131072;
 				}
 				// Only the exact weight "Bold" sets force bold; "Semibold" and others do not.
-				if (EnableClient == "Bold")
+				if (Weight == "Bold")
 				{
 					flags |= 262144;
 				}
 				return flags;
 			}
 		}
-		internal double ChangeAssembly
+		internal double SpaceWidth
 		{
 			get
 			{
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Pcl
 				spaceWidth = value;
 			}
 		}
-		internal double AddDatabase
+		internal double MaxWidth
 		{
 			get
 			{
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Pcl
 				maxWidth = value;
 			}
 		}
-		internal int JoinAddin
+		internal int FirstChar
 		{
 			get
 			{
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Pcl
 				firstChar = value;
 			}
 		}
-		internal int DetachAction
+		internal int LastChar
 		{
 			get
 			{

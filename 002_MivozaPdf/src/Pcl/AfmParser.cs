@@ -47,19 +47,19 @@ namespace Mivoza.Pdf.Pcl
 					switch (tokens[0])
 					{
 					case "FontName":
-						metrics.JoinTreeNode = tokens[1];
+						metrics.FontName = tokens[1];
 						break;
 					case "FullName":
-						metrics.CleanIcon = tokens[1];
+						metrics.FullName = tokens[1];
 						break;
 					case "FamilyName":
-						metrics.HideAssembly = tokens[1];
+						metrics.FamilyName = tokens[1];
 						break;
 					case "Weight":
-						metrics.EnableClient = tokens[1];
+						metrics.Weight = tokens[1];
 						break;
 					case "FontBBox":
-						metrics.LoadRegistry = new double[]
+						metrics.FontBBox = new double[]
 						{
 							double.Parse(tokens[1], CultureInfo.InvariantCulture),
 							double.Parse(tokens[2], CultureInfo.InvariantCulture),
@@ -68,40 +68,40 @@ namespace Mivoza.Pdf.Pcl
 						};
 						break;
 					case "EncodingScheme":
-						metrics.ProcessComponent = tokens[1];
+						metrics.EncodingScheme = tokens[1];
 						break;
 					case "CharacterSet":
-						metrics.AddForm = tokens[1];
+						metrics.CharacterSet = tokens[1];
 						break;
 					case "CapHeight":
-						metrics.NavigateEmulator = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.CapHeight = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "XHeight":
-						metrics.BuildReference = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.XHeight = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "Ascender":
-						metrics.ProcessNetwork = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.Ascender = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "Descender":
-						metrics.PrintCondition = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.Descender = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "StdHW":
-						metrics.FormatDisk = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.StdHW = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "StdVW":
-						metrics.SearchNetwork = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.StdVW = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "UnderlinePosition":
-						metrics.UncheckConfig = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.UnderlinePosition = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "UnderlineThickness":
-						metrics.SearchNode = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.UnderlineThickness = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "ItalicAngle":
-						metrics.ClearXmlFile = double.Parse(tokens[1], CultureInfo.InvariantCulture);
+						metrics.ItalicAngle = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 						break;
 					case "IsFixedPitch":
-						metrics.TestSymbol = (tokens[1] == "true");
+						metrics.IsFixedPitch = (tokens[1] == "true");
 						break;
 					case "StartCharMetrics":
 						startFound = true;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Pcl
 					}
 					else if (parts[i] == "WX")
 					{
-						metrics.UnregisterQueue[code] = double.Parse(parts[i + 1], CultureInfo.InvariantCulture);
+						metrics.Widths[code] = double.Parse(parts[i + 1], CultureInfo.InvariantCulture);
 						// Stops at WX so later fields such as N or B are not scanned.
 						break;
 					}
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Pcl
 					if (code == 32)
 					{
 						// A line with C but no WX throws KeyNotFoundException on this lookup.
-						spaceWidth = metrics.UnregisterQueue[code];
+						spaceWidth = metrics.Widths[code];
 					}
 					if (code < firstChar)
 					{
@@ -170,18 +170,18 @@ namespace Mivoza.Pdf.Pcl
 					{
 						lastChar = code;
 					}
-					if (metrics.UnregisterQueue[code] > maxWidth)
+					if (metrics.Widths[code] > maxWidth)
 					{
-						maxWidth = metrics.UnregisterQueue[code];
+						maxWidth = metrics.Widths[code];
 					}
 				}
 			}
 			// Stored before the EndCharMetrics check, but the method throws anyway if the section
 			// is missing.
-			metrics.ChangeAssembly = spaceWidth;
-			metrics.JoinAddin = firstChar;
-			metrics.DetachAction = lastChar;
-			metrics.AddDatabase = maxWidth;
+			metrics.SpaceWidth = spaceWidth;
+			metrics.FirstChar = firstChar;
+			metrics.LastChar = lastChar;
+			metrics.MaxWidth = maxWidth;
 			if (!endCharFound)
 			{
 				throw new Exception("The EndCharMetrics section is missing in AFM stream.");

@@ -38,37 +38,37 @@ namespace Mivoza.Pdf.Pcl
                     , soCtrlArea.lastChar);
 
             AfmFontMetrics retStat = new AfmFontMetrics();
-            retStat.JoinTreeNode = fileName;
-            retStat.TestSymbol = (soCtrlArea.pitchAndFamily & 1) == 1 || soCtrlArea.avgWidth == soCtrlArea.maxWidth;
+            retStat.FontName = fileName;
+            retStat.IsFixedPitch = (soCtrlArea.pitchAndFamily & 1) == 1 || soCtrlArea.avgWidth == soCtrlArea.maxWidth;
 
 
-            retStat.ProcessNetwork = soCtrlArea.ascent;
-            retStat.NavigateEmulator = soScrlArea.capHeight;
-            retStat.PrintCondition = soScrlArea.lowerCaseDescent;
-            retStat.LoadRegistry = new double[] {
-                    retStat.TestSymbol ? -20 : -100
+            retStat.Ascender = soCtrlArea.ascent;
+            retStat.CapHeight = soScrlArea.capHeight;
+            retStat.Descender = soScrlArea.lowerCaseDescent;
+            retStat.FontBBox = new double[] {
+                    retStat.IsFixedPitch ? -20 : -100
                 ,   -(soScrlArea.lowerCaseDescent + 5)
                 ,   soCtrlArea.maxWidth + 10
                 ,   soCtrlArea.ascent + 5
             };
 
 
-            retStat.ClearXmlFile = soScrlArea.slant / 10.0f;
-            retStat.SearchNetwork = 80;
-            retStat.BuildReference = soScrlArea.xHeight;
-            retStat.JoinAddin = soCtrlArea.firstChar;
-            retStat.DetachAction = soCtrlArea.lastChar;
+            retStat.ItalicAngle = soScrlArea.slant / 10.0f;
+            retStat.StdVW = 80;
+            retStat.XHeight = soScrlArea.xHeight;
+            retStat.FirstChar = soCtrlArea.firstChar;
+            retStat.LastChar = soCtrlArea.lastChar;
             double tmpsum = 0;
             for (int i = soCtrlArea.firstChar; i <= soCtrlArea.lastChar; i++)
             {
-                retStat.UnregisterQueue[i] = intFontArray[(i - soCtrlArea.firstChar)];
+                retStat.Widths[i] = intFontArray[(i - soCtrlArea.firstChar)];
                 if (i == 32)
                 {
                     tmpsum = intFontArray[(i - soCtrlArea.firstChar)];
                 }
             }
 
-            retStat.ChangeAssembly = tmpsum;
+            retStat.SpaceWidth = tmpsum;
             return retStat;
         }
 
