@@ -442,7 +442,7 @@ namespace Mivoza.Pdf.Graphics
                         }
                         break;
                     }
-                    var index = global::System.Array.IndexOf<string>(global::Mivoza.Pdf.Pcl.StandardFontMetrics.syncObjectAvailable, str2);
+                    var index = global::System.Array.IndexOf<string>(global::Mivoza.Pdf.Pcl.StandardFontMetrics.baseFontNames, str2);
                     // A known standard base font name with no /Widths is treated as a standard
                     // font. Otherwise it becomes a Type1 font.
                     if (index != -1 && fontDictionary[global::Mivoza.Pdf.Core.PdfNames.Widths] == null)

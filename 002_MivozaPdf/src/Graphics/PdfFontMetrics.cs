@@ -176,14 +176,14 @@ namespace Mivoza.Pdf.Graphics
             }
 
             PdfCosDictionary descriptor = widthSource[PdfNames.FontDescriptor] as PdfCosDictionary;
-            int standardIndex = Array.IndexOf<string>(StandardFontMetrics.syncObjectAvailable, baseFont);
+            int standardIndex = Array.IndexOf<string>(StandardFontMetrics.baseFontNames, baseFont);
             PdfFontMetrics metrics;
 
             if (descriptor == null && standardIndex >= 0)
             {
-                metrics = new PdfFontMetrics(baseFont.Substring(1), StandardFontMetrics.cancelSet[standardIndex], StandardFontMetrics.nextNode[standardIndex], 0,
-                    StandardFontMetrics.firstWrapper[standardIndex], StandardFontMetrics.idCache[standardIndex], 0, 0,
-                    StandardFontMetrics.pathInitialized[standardIndex], 0, StandardFontMetrics.timerPosition[standardIndex]);
+                metrics = new PdfFontMetrics(baseFont.Substring(1), StandardFontMetrics.ascents[standardIndex], StandardFontMetrics.descents[standardIndex], 0,
+                    StandardFontMetrics.capHeights[standardIndex], StandardFontMetrics.xHeights[standardIndex], 0, 0,
+                    StandardFontMetrics.avgWidths[standardIndex], 0, StandardFontMetrics.fontBBoxes[standardIndex]);
             }
             else
             {
@@ -236,7 +236,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private void LoadStandardWidths(int standardIndex, PdfEncoding encoding)
         {
-            double[] table = StandardFontMetrics.parentMessage[standardIndex];
+            double[] table = StandardFontMetrics.charWidths[standardIndex];
             widths = new double[256];
             firstCode = 0;
             for (int code = 0; code < 256; code++)

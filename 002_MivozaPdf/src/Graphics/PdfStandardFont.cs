@@ -407,7 +407,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // try to get from standard font static metrics data
                 byte[] chars = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(ch.ToString());
-                return StandardFontMetrics.parentMessage[(int)fontFace][chars[0]];
+                return StandardFontMetrics.charWidths[(int)fontFace][chars[0]];
             }
 
             return extendedFont.GetFixedCharWidth(ch);
@@ -421,7 +421,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // The table holds the cap height in thousandths of the font size. For example,
                     // a value of 700 at size 10 gives 10 * 700 / 1000 = 7.
-                    return Size * StandardFontMetrics.firstWrapper[(int)fontFace] / 1000;
+                    return Size * StandardFontMetrics.capHeights[(int)fontFace] / 1000;
                 }
 
                 return extendedFont.CapHeight;
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.Graphics
                     pdfCosDictionaryContainer[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;
                 }
 
-                pdfCosDictionaryContainer[PdfNames.BaseFont] = new PdfCosName(StandardFontMetrics.syncObjectAvailable[fontFaceIndex]);
+                pdfCosDictionaryContainer[PdfNames.BaseFont] = new PdfCosName(StandardFontMetrics.baseFontNames[fontFaceIndex]);
                 encoding = new PdfWinAnsiEncoding();
             }
             else
@@ -513,16 +513,16 @@ namespace Mivoza.Pdf.Graphics
 
                 // Substring(1) drops the leading character of the stored base font name, the slash
                 // of a PDF name, so the metrics hold the bare name.
-                string baseFont = StandardFontMetrics.syncObjectAvailable[fontFaceIndex].Substring(1);
-                double[] fontBBox = StandardFontMetrics.timerPosition[fontFaceIndex];
-                double ascent = StandardFontMetrics.cancelSet[fontFaceIndex];
-                double descent = StandardFontMetrics.nextNode[fontFaceIndex];
+                string baseFont = StandardFontMetrics.baseFontNames[fontFaceIndex].Substring(1);
+                double[] fontBBox = StandardFontMetrics.fontBBoxes[fontFaceIndex];
+                double ascent = StandardFontMetrics.ascents[fontFaceIndex];
+                double descent = StandardFontMetrics.descents[fontFaceIndex];
                 double leading = 0;
-                double capHeight = StandardFontMetrics.firstWrapper[fontFaceIndex];
-                double xHeight = StandardFontMetrics.idCache[fontFaceIndex];
+                double capHeight = StandardFontMetrics.capHeights[fontFaceIndex];
+                double xHeight = StandardFontMetrics.xHeights[fontFaceIndex];
                 double stemV = 0;
                 double stemH = 0;
-                double avgWidth = StandardFontMetrics.pathInitialized[fontFaceIndex];
+                double avgWidth = StandardFontMetrics.avgWidths[fontFaceIndex];
 
                 fontMetrics = new PdfFontMetrics(baseFont, ascent, descent, leading, capHeight, xHeight,
                     stemV, stemH, avgWidth, 0, fontBBox);

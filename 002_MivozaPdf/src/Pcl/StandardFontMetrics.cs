@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// PDF base font names, with the leading slash.
         /// </summary>
-        internal static readonly string[] syncObjectAvailable = new string[]
+        internal static readonly string[] baseFontNames = new string[]
         {
             "/Helvetica", "/Helvetica-Bold", "/Helvetica-Oblique", "/Helvetica-BoldOblique", "/Times-Roman", "/Times-Bold", "/Times-Italic", "/Times-BoldItalic", "/Courier", "/Courier-Bold", "/Courier-Oblique", "/Courier-BoldOblique", "/Symbol", "/ZapfDingbats"
         };
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Pcl
         /// Advance widths of codes 0-255. The first twelve faces are in WinAnsiEncoding order; Symbol
         /// and ZapfDingbats in their built-in encodings. A code with no glyph has width 0.
         /// </summary>
-        internal static readonly double[][] parentMessage = new double[][]
+        internal static readonly double[][] charWidths = new double[][]
         {
             // Helvetica
             helvetica,
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Font bounding boxes: llx, lly, urx, ury.
         /// </summary>
-        internal static readonly double[][] timerPosition = new double[][]
+        internal static readonly double[][] fontBBoxes = new double[][]
         {
             new double[] { -210, -299, 1032, 1075 },
             new double[] { -188, -307, 1069, 1070 },
@@ -248,26 +248,26 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Ascent.
         /// </summary>
-        internal static readonly double[] cancelSet = new double[] { 729, 729, 729, 729, 683, 676, 683, 699, 603, 603, 603, 603, 1010, 819 };
+        internal static readonly double[] ascents = new double[] { 729, 729, 729, 729, 683, 676, 683, 699, 603, 603, 603, 603, 1010, 819 };
 
         /// <summary>
         /// Descent (negative).
         /// </summary>
-        internal static readonly double[] nextNode = new double[] { -218, -218, -213, -218, -217, -205, -205, -205, -182, -196, -182, -196, -293, -144 };
+        internal static readonly double[] descents = new double[] { -218, -218, -213, -218, -217, -205, -205, -205, -182, -196, -182, -196, -293, -144 };
 
         /// <summary>
         /// Cap height.
         /// </summary>
-        internal static readonly double[] firstWrapper = new double[] { 729, 729, 729, 729, 662, 676, 653, 669, 563, 583, 563, 583, 673, 691 };
+        internal static readonly double[] capHeights = new double[] { 729, 729, 729, 729, 662, 676, 653, 669, 563, 583, 563, 583, 673, 691 };
 
         /// <summary>
         /// x-height.
         /// </summary>
-        internal static readonly double[] idCache = new double[] { 524, 540, 524, 540, 450, 461, 432, 449, 417, 437, 417, 437, 500, 567 };
+        internal static readonly double[] xHeights = new double[] { 524, 540, 524, 540, 450, 461, 432, 449, 417, 437, 417, 437, 500, 567 };
 
         /// <summary>
         /// Average width.
         /// </summary>
-        internal static readonly double[] pathInitialized = new double[] { 545, 564, 545, 564, 519, 541, 515, 525, 600, 600, 600, 600, 588, 746 };
+        internal static readonly double[] avgWidths = new double[] { 545, 564, 545, 564, 519, 541, 515, 525, 600, 600, 600, 600, 588, 746 };
     }
 }
