@@ -203,12 +203,12 @@ namespace Mivoza.Pdf
         internal void CopyMemory()
         {
             bool sorted = false;
-            PdfWinAnsiEncoding encoder = PdfWinAnsiEncoding.ProcessToolbar;
+            PdfWinAnsiEncoding encoder = PdfWinAnsiEncoding.Instance;
 
             for (int i = 0; i < this.Count; i++)
             {
-                byte[] nameBytes = encoder.TestToolbox(this[i].Name.Value);
-                this[i].Name.Value = encoder.ShowFunction(nameBytes, 0, nameBytes.Length);
+                byte[] nameBytes = encoder.Encode(this[i].Name.Value);
+                this[i].Name.Value = encoder.Decode(nameBytes, 0, nameBytes.Length);
             }
 
             while (sorted == false)

@@ -142,7 +142,7 @@ namespace Mivoza.Pdf
                     throw new ArgumentNullException("Script", "script cannot be null.");
                 }
 
-                byte[] data = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(value);
+                byte[] data = PdfWinAnsiEncoding.Instance.Encode(value);
                 PdfBlockStream ms = new PdfBlockStream();
                 ms.Write(data, 0, data.Length);
                 data = null;

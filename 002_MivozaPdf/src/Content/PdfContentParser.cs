@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Content
 					case PdfTokenType.Name:
 						// The leading slash is added back so the name matches the form that
 						// PdfNames uses, such as "/Font".
-						operand = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(workBuffer, 0, tokenLength));
+						operand = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(workBuffer, 0, tokenLength));
 						operandsList.Add(operand);
 						break;
 					case PdfTokenType.Integer:

@@ -1238,7 +1238,7 @@ namespace Mivoza.Pdf.Core
 				if (count > 255 || i == objects.Count - 1)
 				{
 					PdfCosStream objectStream = new PdfCosStream();
-					byte[] bytes = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(header.ToString());
+					byte[] bytes = PdfWinAnsiEncoding.Instance.Encode(header.ToString());
 					PdfBlockStream compressed = new PdfBlockStream();
 					FlateCompressor compressor = new FlateCompressor(compressed);
 					compressor.InsertMethod(new MemoryStream(bytes));

@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Forms
                         }
                     }
 
-                    if (textContainsOnlyBasePlaneCharacters || !ttf.Encoding.ShowWindow(value))
+                    if (textContainsOnlyBasePlaneCharacters || !ttf.Encoding.CanEncode(value))
                     {
                         fontToUse = ttf.ToCompositeFont();
                         fontToUse.AddCharsToSubset(value);

@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Graphics
             // payload.
             if (this.data != null)
             {
-                return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(this.data);
+                return PdfWinAnsiEncoding.Instance.Encode(this.data);
             }
 
             return null;

@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
             }
             text = "(" + text + ")";
 
-            return Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
+            return Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.Instance.Encode(text);
         }
 
         internal virtual string EscapeText(string text)

@@ -244,8 +244,8 @@ namespace Mivoza.Pdf.Graphics
                 int winAnsiCode = code;
                 if (standardIndex < 12 && encoding != null && !(encoding is PdfWinAnsiEncoding))
                 {
-                    char[] chars = encoding.ListDirectory(code);
-                    winAnsiCode = chars != null && chars.Length > 0 ? PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(chars[0].ToString())[0] : 0;
+                    char[] chars = encoding.GetChars(code);
+                    winAnsiCode = chars != null && chars.Length > 0 ? PdfWinAnsiEncoding.Instance.Encode(chars[0].ToString())[0] : 0;
                 }
                 widths[code] = table[winAnsiCode];
             }

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
 			// Eight range values give four output components, each in 0..1, matching the four
 			// components of the CMYK alternate space.
 			pdfPostScriptFunction.Range = new Double[] { 0, 1, 0, 1, 0, 1, 0, 1 };
-			(pdfPostScriptFunction as PdfPostScriptFunction).PostScript = Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox("{dup dup dup}"); //Конвертация в CMYK
+			(pdfPostScriptFunction as PdfPostScriptFunction).PostScript = Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.Instance.Encode("{dup dup dup}"); //Конвертация в CMYK
 
 			AddForm.Add(pdfPostScriptFunction.CosDictionary);
 

@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Graphics
             if (extendedFont == null)
             {
                 // try to get from standard font static metrics data
-                byte[] chars = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(ch.ToString());
+                byte[] chars = PdfWinAnsiEncoding.Instance.Encode(ch.ToString());
                 return StandardFontMetrics.charWidths[(int)fontFace][chars[0]];
             }
 
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Graphics
             if (extendedFont == null)
             {
                 text = "(" + EscapeText(text) + ")";
-                return PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
+                return PdfWinAnsiEncoding.Instance.Encode(text);
             }
 
             return extendedFont.EncodeTextOperand(text);

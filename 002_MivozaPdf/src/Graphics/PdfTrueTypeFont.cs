@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Graphics
             // When no /Encoding name or /BaseEncoding is found, an empty name is passed to select
             // the encoding.
             string name = (encodingName != null) ? encodingName.Value : "";
-            this.encoding = PdfEncoding.ReduceConfig(name);
+            this.encoding = PdfEncoding.FromName(name);
 			this.enableTextCopy = true;
 			this.BuildFontMetrics();
 		}
@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Graphics
 			// Fonts built from a stream start with subsetting enabled.
 			this.subset = true;
 			this.enableTextCopy = true;
-			this.encoding = PdfWinAnsiEncoding.ProcessToolbar;
+			this.encoding = PdfWinAnsiEncoding.Instance;
 			this.fontProgram.Load();
 			this.fontName = this.fontProgram.FontName;
 			this.FontDictionary = this.fontProgram.CreateFontDictionary(embed, unicode);
@@ -450,7 +450,7 @@ namespace Mivoza.Pdf.Graphics
 			if (this.IsSimpleFont)
 			{
 				text = this.EscapeText(text);
-				result = this.encoding.TestToolbox(text);
+				result = this.encoding.Encode(text);
 			}
 			else if (this.fontProgram != null)
 			{
@@ -469,7 +469,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			else
 			{
-				result = this.encoding.TestToolbox(text);
+				result = this.encoding.Encode(text);
 			}
 			return result;
 		}
@@ -480,7 +480,7 @@ namespace Mivoza.Pdf.Graphics
 			if (this.IsSimpleFont)
 			{
 				text = "(" + this.EscapeText(text) + ")";
-				result = this.encoding.TestToolbox(text);
+				result = this.encoding.Encode(text);
 			}
 			else
 			{
@@ -505,7 +505,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 				else
 				{
-					result = this.encoding.TestToolbox(text);
+					result = this.encoding.Encode(text);
 					for (int j = 0; j < result.Length; j++)
 					{
 						builder.AppendFormat(CultureInfo.InvariantCulture, "{0:X02}", new object[]
@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 				}
 				builder.Append(">");
-				result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(builder.ToString());
+				result = PdfWinAnsiEncoding.Instance.Encode(builder.ToString());
 			}
 			return result;
 		}
@@ -537,7 +537,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 			}
 			builder.Append(">");
-			result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(builder.ToString());
+			result = PdfWinAnsiEncoding.Instance.Encode(builder.ToString());
 			return result;
 		}
 
@@ -595,7 +595,7 @@ namespace Mivoza.Pdf.Graphics
 					});
 				}
 				builder.Append(">");
-				result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(builder.ToString());
+				result = PdfWinAnsiEncoding.Instance.Encode(builder.ToString());
 			}
 			return result;
 		}

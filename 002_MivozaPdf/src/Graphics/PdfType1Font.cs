@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics
 					charWidths[i] = widthValues[widthIndex];
 				}
 			}
-			encoding = PdfEncoding.FindTreeNode(dictionary[PdfNames.Encoding]);
+			encoding = PdfEncoding.FromCosObject(dictionary[PdfNames.Encoding]);
 			LoadFontMetrics();
 		}
 		public static PdfType1Font CreateWithAfmMetrics(Stream metricsStream, Stream fontStream, double size, bool embed)
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Graphics
 				metrics = pfmParser.DisconnectWindow(metricsStream);
 			}
 			FontDictionary = CreateFontDictionary(metrics, (!embed) ? null : fontStream);
-			encoding = PdfWinAnsiEncoding.ProcessToolbar;
+			encoding = PdfWinAnsiEncoding.Instance;
 			LoadFontMetrics();
 		}
 		internal override byte[] EncodeTextOperand(string text)
@@ -194,14 +194,14 @@ namespace Mivoza.Pdf.Graphics
 			// Text is wrapped as a PDF literal string after EscapeText's conversion and then
 			// encoded.
 			text = "(" + EscapeText(text) + ")";
-			byte[] bytes = encoding.TestToolbox(text);
+			byte[] bytes = encoding.Encode(text);
 			return bytes;
 		}
 		internal override double GetCharWidth(char ch)
 		{
 			// Width uses the first encoded byte. Characters outside the encoding still map to some
 			// byte, so the result is 0 only when that byte has no width.
-			byte[] bytes = encoding.TestToolbox(ch.ToString());
+			byte[] bytes = encoding.Encode(ch.ToString());
 			double result = 0.0;
 			if (charWidths != null && (int)bytes[0] < charWidths.Length)
 			{

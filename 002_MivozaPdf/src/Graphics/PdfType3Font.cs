@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Graphics
         internal override byte[] EncodeTextOperand(string text)
         {
             text = "(" + EscapeText(text) + ")";
-            return Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
+            return Pcl.PdfWinAnsiEncoding.Instance.Encode(text);
         } // EncodeTextOperand
 
         internal override double GetCharWidth(char ch)

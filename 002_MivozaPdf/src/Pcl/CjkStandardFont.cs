@@ -304,7 +304,7 @@ namespace Mivoza.Pdf.Pcl
                 result.AppendFormat(CultureInfo.InvariantCulture, "{0:X02}{1:X02}", (c >> 8) & 0xFF, c & 0xFF);
             }
             result.Append(">");
-            var result2 = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(result.ToString());
+            var result2 = PdfWinAnsiEncoding.Instance.Encode(result.ToString());
             return result2;
         }
 
@@ -332,7 +332,7 @@ namespace Mivoza.Pdf.Pcl
                 sb.AppendFormat(CultureInfo.InvariantCulture, "{0:X02}{1:X02}", (c >> 8) & 0xFF, c & 0xFF);
             }
             sb.Append(">");
-            result = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(sb.ToString());
+            result = PdfWinAnsiEncoding.Instance.Encode(sb.ToString());
           
             return result;
         }

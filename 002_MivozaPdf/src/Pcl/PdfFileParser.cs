@@ -1155,7 +1155,7 @@ namespace Mivoza.Pdf.Pcl
             int pos = PdfByteUtility.RebuildQueue(this.buffer, 0, government);
             if (pos >= 0)
             {
-                this.pdfVersion = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(this.buffer, pos + 5, 3);
+                this.pdfVersion = PdfWinAnsiEncoding.Instance.Decode(this.buffer, pos + 5, 3);
             }
 
             return pos >= 0 ? true : false;

@@ -12,30 +12,30 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly PdfIdentityHEncoding ProcessToolbar = new PdfIdentityHEncoding();
+        internal static readonly PdfIdentityHEncoding Instance = new PdfIdentityHEncoding();
 
         internal PdfIdentityHEncoding() : base("/Identity-H", null)
         {
         }
 
-        internal override byte[] TestToolbox(string text)
+        internal override byte[] Encode(string text)
         {
             return Encoding.BigEndianUnicode.GetBytes(text);
         }
 
-        internal override string ShowFunction(byte[] data, int offset, int length)
+        internal override string Decode(byte[] data, int offset, int length)
         {
             return Encoding.BigEndianUnicode.GetString(data, offset, length);
         }
 
-        internal override bool ShowWindow(string text)
+        internal override bool CanEncode(string text)
         {
             return true;
         }
 
-        internal override char[] ListDirectory(int code)
+        internal override char[] GetChars(int code)
         {
-            char[] mapped = base.ListDirectory(code);
+            char[] mapped = base.GetChars(code);
             return mapped ?? new char[] { (char)code };
         }
     }

@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Pcl
             byte[] result = null;
 			// The text is written as a literal string operand in parentheses.
 			text = "(" + this.EscapeText(text) + ")";
-			result = PdfIdentityHEncoding.ProcessToolbar.TestToolbox(text);
+			result = PdfIdentityHEncoding.Instance.Encode(text);
 			return result;
         }
 

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly PdfMacRomanEncoding ProcessToolbar = new PdfMacRomanEncoding();
+        internal static readonly PdfMacRomanEncoding Instance = new PdfMacRomanEncoding();
 
         internal PdfMacRomanEncoding() : base("/MacRomanEncoding", macRomanTable)
         {

@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(dic);
                         break;
                     case PdfTokenType.Name: // name
-                        array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, len)));
+                        array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, len)));
                         break;
                     case PdfTokenType.Real: // number
                         array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, len)));
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Pcl
                         return null;
                     }
 
-                    ckey = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, len);
+                    ckey = PdfWinAnsiEncoding.Instance.Decode(buffer, 0, len);
                     len = this.tokenizer.NextToken(buffer, out obj);
                     if (len < 0)
                     {
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Pcl
 
                             break;
                         case PdfTokenType.Name: // name
-                            cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, len));
+                            cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, len));
                             break;
                         case PdfTokenType.Real: // number
                             cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, len));
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.Pcl
                     (resultToken as PdfCosDictionaryContainer).OriginalObjectNumber = objectNumber;
                     break;
                 case PdfTokenType.Name:
-                    resultToken = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, num));
+                    resultToken = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, num));
                     break;
                 case PdfTokenType.Integer:
                 case PdfTokenType.Real:
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Pcl
 
                     break;
                 case PdfTokenType.Name:
-                    cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, num));
+                    cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, num));
                     break;
                 case PdfTokenType.Real:
                     cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, num));

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly PdfPdfDocEncoding ProcessToolbar = new PdfPdfDocEncoding();
+        internal static readonly PdfPdfDocEncoding Instance = new PdfPdfDocEncoding();
 
         internal PdfPdfDocEncoding() : base("/PDFDocEncoding", pdfDocTable)
         {

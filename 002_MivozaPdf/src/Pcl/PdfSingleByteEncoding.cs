@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
     /// <summary>
     /// A single-byte encoding: the named ones (WinAnsi, PDFDoc, MacRoman) derive from it, as does one built into a font
     /// program (a symbolic font's own code map). Text extraction tells the glyph byte width by this type; codes are mapped
-    /// with CopyMemory.
+    /// with SetDifference.
     /// </summary>
     internal class PdfSingleByteEncoding : PdfEncoding
     {

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
     /// The encoding a ToUnicode CMap describes: each code, one or two bytes long, maps to text.
-    /// Codes are added with CopyMemory and their byte lengths with QuoteOptions.
+    /// Codes are added with SetDifference and their byte lengths with SetCodeLength.
     /// </summary>
     internal class PdfToUnicodeEncoding : PdfEncoding
     {
@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Records that code is codeLength bytes long.
         /// </summary>
-        internal void QuoteOptions(int code, int codeLength)
+        internal void SetCodeLength(int code, int codeLength)
         {
             codeLengths[code] = codeLength;
         }
@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Tells whether a one-byte code is mapped.
         /// </summary>
-        internal bool ConnectConnection(byte code)
+        internal bool IsOneByteCode(byte code)
         {
             int length;
             return codeLengths.TryGetValue(code, out length) && length == 1;
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Tells whether a two-byte code is mapped.
         /// </summary>
-        internal bool BuildOutline(int code)
+        internal bool IsTwoByteCode(int code)
         {
             int length;
             return codeLengths.TryGetValue(code, out length) && length == 2;

@@ -8,8 +8,8 @@ namespace Mivoza.Pdf.Pcl
 	internal class PdfValueConverter
 	{
 		/// <summary>
-		/// With SelectWindow true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
-		/// FF 00 41. Otherwise ProcessToolbar encodes it. Null gives null.
+		/// With RequiresUnicode true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
+		/// FF 00 41. Otherwise Instance encodes it. Null gives null.
 		/// </summary>
 		internal static byte[] RebuildQueue(string text)
 		{
@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
 
 			if (text != null)
 			{
-				if (PdfEncoding.SelectWindow(text))
+				if (PdfEncoding.RequiresUnicode(text))
 				{
 					byteString = new byte[text.Length * 2 + 2];
 					byteString[0] = 0xFE;
@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
 				}
 				else
 				{
-					byteString = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(text);
+					byteString = PdfWinAnsiEncoding.Instance.Encode(text);
 				}
 			}
 
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Pcl
 
 		/// <summary>
 		/// An FE FF prefix decodes as big-endian UTF-16 and FF FE as little-endian, both skipping
-		/// the 2 mark bytes. Anything else goes to ShowFunction. Null content or length &lt;= 0
+		/// the 2 mark bytes. Anything else goes to Decode. Null content or length &lt;= 0
 		/// gives "".
 		/// </summary>
 		internal static string DisconnectWindow(byte[] content, int offset, int length)
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				if (content.Length >= offset + length)
 				{
-					// A mark needs two bytes, so a one-byte tail goes straight to ShowFunction.
+					// A mark needs two bytes, so a one-byte tail goes straight to Decode.
 					if (offset + 1 < content.Length)
 					{
 						if (content[offset] == 0xFE && content[offset + 1] == 0xFF)
@@ -58,11 +58,11 @@ namespace Mivoza.Pdf.Pcl
 						
 					}
 
-					return PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(content, offset, length);
+					return PdfWinAnsiEncoding.Instance.Decode(content, offset, length);
 				}
 				else
 				{
-					return PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(content, offset, length);
+					return PdfWinAnsiEncoding.Instance.Decode(content, offset, length);
 				}
 			}
 

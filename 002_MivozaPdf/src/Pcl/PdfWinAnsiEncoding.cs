@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The shared instance; it must not be changed.
         /// </summary>
-        internal static readonly PdfWinAnsiEncoding ProcessToolbar = new PdfWinAnsiEncoding();
+        internal static readonly PdfWinAnsiEncoding Instance = new PdfWinAnsiEncoding();
 
         internal PdfWinAnsiEncoding() : base("/WinAnsiEncoding", winAnsiTable)
         {

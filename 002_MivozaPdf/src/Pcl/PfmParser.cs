@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Pcl
                     break;
             }
 
-            string str = PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(filename, 0, i);
+            string str = PdfWinAnsiEncoding.Instance.Decode(filename, 0, i);
             return str;
         }
 

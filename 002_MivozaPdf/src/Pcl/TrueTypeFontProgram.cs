@@ -637,7 +637,7 @@ namespace Mivoza.Pdf.Pcl
 				double[] widths = new double[224];
 				for (int code = 32; code < 256; code++)
 				{
-					char ch = PdfWinAnsiEncoding.ProcessToolbar.ListDirectory(code)[0];
+					char ch = PdfWinAnsiEncoding.Instance.GetChars(code)[0];
 					widths[code - 32] = GetRoundedGlyphAdvance(GetGlyph(ch));
 				}
 				font[PdfNames.Widths] = new PdfCosArray(widths);

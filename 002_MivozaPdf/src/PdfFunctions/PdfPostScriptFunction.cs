@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
                             if (tokenType == Pcl.PdfTokenType.Keyword)
                             {
-                                name = Pcl.PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, length);
+                                name = Pcl.PdfWinAnsiEncoding.Instance.Decode(buffer, 0, length);
                                 if (name == "if")
                                 {
                                     if (secondStart >= 0)
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.PdfFunctions
                         return true;
 
                     case (Pcl.PdfTokenType.Keyword):
-                        name = Pcl.PdfWinAnsiEncoding.ProcessToolbar.ShowFunction(buffer, 0, length);
+                        name = Pcl.PdfWinAnsiEncoding.Instance.Decode(buffer, 0, length);
 
                         operatorIndex = Array.IndexOf<string>(operatorNames, name);
 

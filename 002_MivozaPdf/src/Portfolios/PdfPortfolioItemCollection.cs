@@ -192,12 +192,12 @@ namespace Mivoza.Pdf.Portfolios
         /// </summary>
         internal void UncheckDirectory()
         {
-            PdfWinAnsiEncoding resources = PdfWinAnsiEncoding.ProcessToolbar;
+            PdfWinAnsiEncoding resources = PdfWinAnsiEncoding.Instance;
 
             for (int i = 0; i < this.Count; i++)
             {
-                byte[] nameBytes = resources.TestToolbox(this[i].NameKey.Value);
-                this[i].NameKey.Value = resources.ShowFunction(nameBytes, 0, nameBytes.Length);
+                byte[] nameBytes = resources.Encode(this[i].NameKey.Value);
+                this[i].NameKey.Value = resources.Decode(nameBytes, 0, nameBytes.Length);
             } 
 
             bool sorted = false;

@@ -9,6 +9,6 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Static and shared by every instance; null until assigned elsewhere.
         /// </summary>
-        static Dictionary<string, char> syncObjectAvailable;
+        static Dictionary<string, char> glyphs;
     }
 }

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Core.Encodings
         {
             // The Adobe Glyph List: PostScript glyph names and the Unicode character each stands
             // for (names that stand for a sequence of characters are left out).
-            syncObjectAvailable = new Dictionary<string, char>
+            glyphs = new Dictionary<string, char>
             {
                 { "A", '\u0041' }, { "AE", '\u00C6' }, { "AEacute", '\u01FC' }, { "AEmacron", '\u01E2' }, { "AEsmall", '\uF7E6' },
                 { "Aacute", '\u00C1' }, { "Aacutesmall", '\uF7E1' }, { "Abreve", '\u0102' }, { "Abreveacute", '\u1EAE' }, { "Abrevecyrillic", '\u04D0' },
@@ -856,9 +856,9 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Glyph names to Unicode characters, as the Adobe Glyph List gives them.
         /// </summary>
-        internal static Dictionary<string, char> DisconnectWindow
+        internal static Dictionary<string, char> Glyphs
         {
-            get { return syncObjectAvailable; }
+            get { return glyphs; }
         }
     }
 }

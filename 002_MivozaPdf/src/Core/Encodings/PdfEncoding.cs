@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// The encoding's PDF name, such as /WinAnsiEncoding.
         /// </summary>
-        internal string ClearVector
+        internal string Name
         {
             get { return name; }
         }
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Encodes text into bytes, one per character; a character with no code becomes '?'.
         /// </summary>
-        internal virtual byte[] TestToolbox(string text)
+        internal virtual byte[] Encode(string text)
         {
             byte[] result = new byte[text.Length];
             for (int i = 0; i < text.Length; i++)
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Decodes length bytes from offset into text.
         /// </summary>
-        internal virtual string ShowFunction(byte[] data, int offset, int length)
+        internal virtual string Decode(byte[] data, int offset, int length)
         {
             if (differences == null && table != null)
             {
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Core.Encodings
             var builder = new System.Text.StringBuilder(length);
             for (int i = 0; i < length; i++)
             {
-                char[] chars = ListDirectory(data[offset + i]);
+                char[] chars = GetChars(data[offset + i]);
                 if (chars != null)
                 {
                     builder.Append(chars);
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Tells whether every character of text has a code in this encoding.
         /// </summary>
-        internal virtual bool ShowWindow(string text)
+        internal virtual bool CanEncode(string text)
         {
             for (int i = 0; i < text.Length; i++)
             {
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Returns the text of one code, or null when the code is not mapped.
         /// </summary>
-        internal virtual char[] ListDirectory(int code)
+        internal virtual char[] GetChars(int code)
         {
             string text;
             if (differences != null && differences.TryGetValue(code, out text))
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Maps code to text, replacing the table's entry.
         /// </summary>
-        internal virtual void CopyMemory(int code, string text)
+        internal virtual void SetDifference(int code, string text)
         {
             if (differences == null)
             {
@@ -149,18 +149,18 @@ namespace Mivoza.Pdf.Core.Encodings
         /// Returns the encoding a font's /Encoding entry names: a name, or a dictionary with a base
         /// encoding and a /Differences array. A missing entry gives WinAnsi.
         /// </summary>
-        internal static PdfEncoding FindTreeNode(PdfCosObject encodingObject)
+        internal static PdfEncoding FromCosObject(PdfCosObject encodingObject)
         {
             PdfCosName encodingName = encodingObject as PdfCosName;
             if (encodingName != null)
             {
-                return ReduceConfig(encodingName.Value);
+                return FromName(encodingName.Value);
             }
 
             PdfCosDictionary encodingDictionary = encodingObject as PdfCosDictionary;
             if (encodingDictionary == null)
             {
-                return PdfWinAnsiEncoding.ProcessToolbar;
+                return PdfWinAnsiEncoding.Instance;
             }
 
             PdfEncoding encoding = Create(encodingDictionary.GetString("/BaseEncoding", ""));
@@ -182,14 +182,14 @@ namespace Mivoza.Pdf.Core.Encodings
                         string glyph = glyphName.Value.Substring(1);
                         char unicode;
                         int value;
-                        if (PdfAdobeGlyphList.DisconnectWindow.TryGetValue(glyph, out unicode))
+                        if (PdfAdobeGlyphList.Glyphs.TryGetValue(glyph, out unicode))
                         {
-                            encoding.CopyMemory(code, unicode.ToString());
+                            encoding.SetDifference(code, unicode.ToString());
                         }
                         else if (glyph.StartsWith("uni") && glyph.Length == 7 &&
                             int.TryParse(glyph.Substring(3), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
                         {
-                            encoding.CopyMemory(code, ((char)value).ToString());
+                            encoding.SetDifference(code, ((char)value).ToString());
                         }
                         code++;
                     }
@@ -202,29 +202,29 @@ namespace Mivoza.Pdf.Core.Encodings
         /// <summary>
         /// Returns the shared encoding for a name; an unknown or empty name gives WinAnsi.
         /// </summary>
-        internal static PdfEncoding ReduceConfig(string name)
+        internal static PdfEncoding FromName(string name)
         {
             switch (name)
             {
                 case "/MacRomanEncoding":
-                    return PdfMacRomanEncoding.ProcessToolbar;
+                    return PdfMacRomanEncoding.Instance;
                 case "/PDFDocEncoding":
                 case "/PdfDocEncoding":
-                    return PdfPdfDocEncoding.ProcessToolbar;
+                    return PdfPdfDocEncoding.Instance;
                 case "/Identity-H":
                 case "/Identity-V":
-                    return PdfIdentityHEncoding.ProcessToolbar;
+                    return PdfIdentityHEncoding.Instance;
                 default:
-                    return PdfWinAnsiEncoding.ProcessToolbar;
+                    return PdfWinAnsiEncoding.Instance;
             }
         }
 
         /// <summary>
         /// Tells whether text needs Unicode (UTF-16) because WinAnsi cannot hold all of it.
         /// </summary>
-        internal static bool SelectWindow(string text)
+        internal static bool RequiresUnicode(string text)
         {
-            return !PdfWinAnsiEncoding.ProcessToolbar.ShowWindow(text);
+            return !PdfWinAnsiEncoding.Instance.CanEncode(text);
         }
 
         /// <summary>

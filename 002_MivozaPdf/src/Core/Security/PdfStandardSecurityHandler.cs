@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Core.Security
             set
             {
                 this.userPassword = value;
-                this.userPasswordBytes = this.userPassword != null ? Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(this.userPassword) : null; 
+                this.userPasswordBytes = this.userPassword != null ? Pcl.PdfWinAnsiEncoding.Instance.Encode(this.userPassword) : null; 
             }
         }
 
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.Core.Security
             }
 
             //pad owner password
-            byte[] ownerPasswordBytes = this.ownerPassword == null ? null : Pcl.PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(this.ownerPassword);
+            byte[] ownerPasswordBytes = this.ownerPassword == null ? null : Pcl.PdfWinAnsiEncoding.Instance.Encode(this.ownerPassword);
 
             if (ownerPasswordBytes == null || ownerPasswordBytes.Length == 0)
             {

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return 0;
             } // get
-        } // ShowWindow
+        } // CanEncode
 
         internal virtual double ReduceConfig
         {
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return ShowWindow;
             } // get
-        } // ReduceConfig
+        } // FromName
 
         internal virtual double Width
         {
@@ -47,15 +47,15 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             {
                 return false;
             } // get
-        } // SelectWindow
+        } // RequiresUnicode
 
         internal virtual bool ProcessToolbar(PdfFormattedBlock block)
         {
             return false;
-        } // ProcessToolbar
+        } // Instance
 
         internal virtual void ConnectConnection(PdfFormattedBlock block)
         {
-        } // ConnectConnection
+        } // IsOneByteCode
     } // PdfFormattedBlock
 } // Mivoza.Pdf.Graphics.FormattedContent

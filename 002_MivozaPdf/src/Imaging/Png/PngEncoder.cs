@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Imaging.Png
 			output.WriteByte((byte)((num >> 16) & 0xFFu));
 			output.WriteByte((byte)((num >> 8) & 0xFFu));
 			output.WriteByte((byte)(num & 0xFFu));
-			byte[] typeBytes = PdfWinAnsiEncoding.ProcessToolbar.TestToolbox(chunkType);
+			byte[] typeBytes = PdfWinAnsiEncoding.Instance.Encode(chunkType);
 			output.Write(typeBytes, 0, typeBytes.Length);
 			if (data != null)
 			{
