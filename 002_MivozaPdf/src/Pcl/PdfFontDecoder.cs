@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
             encoding = LoadEncoding(fontDictionary, encodings);
         }
 
-        internal PdfEncoding DisconnectWindow
+        internal PdfEncoding Encoding
         {
             get { return encoding; }
         }
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Pcl
         /// The byte width per glyph depends on the encoding's type: one byte, one or two bytes
         /// chosen per lead byte or by the ToUnicode ranges, or always two bytes.
         /// </summary>
-        internal List<PdfTextGlyph> RebuildBookmark(byte[] data)
+        internal List<PdfTextGlyph> DecodeGlyphs(byte[] data)
         {
             List<PdfTextGlyph> glyphs = new List<PdfTextGlyph>();
             if (encoding is PdfSingleByteEncoding)

@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 PdfFontDecoder textFont = scope.ShowWindow[graphicsState.FontDictionary];
 
-                List<PdfTextGlyph> glyphs = textFont.RebuildBookmark(codes);
+                List<PdfTextGlyph> glyphs = textFont.DecodeGlyphs(codes);
                 for (int i = 0; i < glyphs.Count; i++)
                 {
                     glyphs[i].GlyphCorners[0].X = parent_count;

@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Pcl
 
 					if (!extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
 					{
-						PdfFontMetrics fontMetrics = PdfFontMetrics.SelectWindow(state.FontDictionary, extractionContext.ShowWindow[state.FontDictionary].DisconnectWindow);
+						PdfFontMetrics fontMetrics = PdfFontMetrics.SelectWindow(state.FontDictionary, extractionContext.ShowWindow[state.FontDictionary].Encoding);
 
 						if (fontMetrics != null)
 						{
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Pcl
 						PdfCosString textItem = cosText[i] as PdfCosString;
 						if (textItem != null)
 						{
-							List<PdfTextGlyph> itemGlyphs = fontDecoder.RebuildBookmark(textItem.BinaryValue);
+							List<PdfTextGlyph> itemGlyphs = fontDecoder.DecodeGlyphs(textItem.BinaryValue);
 							for (int j = 0; j < itemGlyphs.Count; j++)
 							{
 								// Each glyph of a string records the TJ adjustment total reached
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Pcl
 			if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
 			{
 				PdfFontDecoder fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
-				List<PdfTextGlyph> glyphs = fontDecoder.RebuildBookmark(binaryValue);
+				List<PdfTextGlyph> glyphs = fontDecoder.DecodeGlyphs(binaryValue);
 				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 				pdfMatrix.Multiply(state.Tm);
 				PdfPoint pdfPoint = pdfMatrix.GetAxisScale();
