@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Content
 
 		#region Methods
 
-		internal void UncheckDirectory()
+		internal void ParseContentStreams()
 		{
 			PdfCosArray contents = _parentPage.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 			if (contents != null)
@@ -431,7 +431,7 @@ namespace Mivoza.Pdf.Content
 					}
 
 					// Called after every glyph corner of the fragment is converted.
-					fragment.ReduceConfig();
+					fragment.UpdateCorners();
 				}
 			}
 
@@ -703,7 +703,7 @@ namespace Mivoza.Pdf.Content
 					if (matchedTextFragmentLength >= textFragments[i].Glyphs.Count)
 					{
 						//extract text found text from fragment
-						PdfTextFragment subFragment = textFragments[i].ShowWindow(start, matchedTextFragmentLength - start);
+						PdfTextFragment subFragment = textFragments[i].GetSubFragment(start, matchedTextFragmentLength - start);
 						partialFragmentList.Add(subFragment);
 
 						//if we reached end of text fragment, continue searching in next one
@@ -715,7 +715,7 @@ namespace Mivoza.Pdf.Content
 				//extract the rest
 				if (start != matchedTextFragmentLength)
 				{
-					PdfTextFragment subFragment = textFragments[i].ShowWindow(start, matchedTextFragmentLength - start);
+					PdfTextFragment subFragment = textFragments[i].GetSubFragment(start, matchedTextFragmentLength - start);
 					partialFragmentList.Add(subFragment);
 				}
 

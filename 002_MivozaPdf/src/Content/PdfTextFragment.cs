@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Content
             internal set { brush = value; }
         }
 
-        internal PdfCosDictionary ShowFunction
+        internal PdfCosDictionary FontDictionary
         {
             get { return fontDictionary; }
             set { fontDictionary = value; }
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Content
         /// Returns this same instance when the range covers every glyph; otherwise a new fragment
         /// that shares glyph objects with this one and has no font dictionary or transformed size.
         /// </summary>
-        internal PdfTextFragment ShowWindow(int startIndex, int count)
+        internal PdfTextFragment GetSubFragment(int startIndex, int count)
         {
             if (startIndex < 0)
             {
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Content
                 fragmentGlyphs.Add(glyphs[i]);
             }
             fragment.Glyphs = new PdfTextGlyphCollection(fragmentGlyphs);
-            fragment.ReduceConfig();
+            fragment.UpdateCorners();
 
             return fragment;
         }
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Content
         /// The fragment's corners come from the first glyph's left corners and the last glyph's
         /// right corners; with no glyphs every corner is at the origin.
         /// </summary>
-        internal void ReduceConfig()
+        internal void UpdateCorners()
         {
             if (glyphs.Count > 0)
             {

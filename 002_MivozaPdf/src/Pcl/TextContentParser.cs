@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Pcl
 						FontSize = state.FontSize,
 						TransformedFontSize = state.FontSize * pdfPoint.Y,
 						PostScriptFontName = state.SplitStub(),
-						ShowFunction = state.FontDictionary,
+						FontDictionary = state.FontDictionary,
 						Glyphs = new PdfTextGlyphCollection(glyphs)
 					};
 					textFragments.Add(item);
@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.Pcl
 					FontSize = state.FontSize,
 					TransformedFontSize = state.FontSize * pdfPoint.Y,
 					PostScriptFontName = state.SplitStub(),
-					ShowFunction = state.FontDictionary,
+					FontDictionary = state.FontDictionary,
 					Glyphs = new PdfTextGlyphCollection(glyphs)
 				};
 				textFragments.Add(item);
