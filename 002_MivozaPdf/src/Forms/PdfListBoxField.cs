@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Forms
             bool hiddenSetting = this.ReadOnly;
             this.ReadOnly = false;
 
-            this.TestSymbol = fdfField.ShowWindow; // update internal values
+            this.TestSymbol = fdfField.ShowWindow; // update internal flags
 
             this.ReadOnly = hiddenSetting;
 

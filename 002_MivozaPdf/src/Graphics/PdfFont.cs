@@ -458,7 +458,7 @@ namespace Mivoza.Pdf.Graphics
                 case "/Type0":
                     // Only matches at index greater than 0 are taken here. A match at index 0
                     // falls through to the /DescendantFonts check.
-                    if (global::System.Array.IndexOf<string>(global::Mivoza.Pdf.Pcl.CjkStandardFontMetrics.syncObjectAvailable, str2) > 0)
+                    if (global::System.Array.IndexOf<string>(global::Mivoza.Pdf.Pcl.CjkStandardFontMetrics.baseFontNames, str2) > 0)
                     {
                         result = new global::Mivoza.Pdf.Pcl.CjkStandardFont(fontDictionary);
                         break;

@@ -92,46 +92,46 @@ namespace Mivoza.Pdf.Pcl
             int genericFontIdDiv4 = genericFontId / 4;
 
             PdfCosDictionary panoseDict = new PdfCosDictionary();
-            panoseDict[PdfNames.Panose] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][3]);
+            panoseDict[PdfNames.Panose] = new PdfCosString(CjkStandardFontMetrics.systemInfo[genericFontIdDiv4][3]);
 
             PdfCosDictionaryContainer fontDescriptorDict = new PdfCosDictionaryContainer();
             fontDescriptorDict[PdfNames.Type] = PdfNames.FontDescriptor;
-            fontDescriptorDict[PdfNames.FontName] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
-            fontDescriptorDict[PdfNames.Flags] = new PdfCosNumber(CjkStandardFontMetrics.values[genericFontIdDiv4]);
-            fontDescriptorDict[PdfNames.FontBBox] = new PdfCosRawValue(CjkStandardFontMetrics.previousVariable[genericFontIdDiv4]);
-            fontDescriptorDict[PdfNames.ItalicAngle] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][0]);
-            fontDescriptorDict[PdfNames.Ascent] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][1]);
-            fontDescriptorDict[PdfNames.Descent] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][2]);
-            fontDescriptorDict[PdfNames.Leading] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][3]);
-            fontDescriptorDict[PdfNames.CapHeight] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][4]);
-            fontDescriptorDict[PdfNames.XHeight] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][5]);
-            fontDescriptorDict[PdfNames.StemV] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][6]);
-            fontDescriptorDict[PdfNames.StemH] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][7]);
-            fontDescriptorDict[PdfNames.AvgWidth] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][8]);
-            fontDescriptorDict[PdfNames.MaxWidth] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][9]);
-            fontDescriptorDict[PdfNames.MissingWidth] = new PdfCosNumber(CjkStandardFontMetrics.outputMap[genericFontIdDiv4][10]);
+            fontDescriptorDict[PdfNames.FontName] = new PdfCosName(CjkStandardFontMetrics.baseFontNames[genericFontId]);
+            fontDescriptorDict[PdfNames.Flags] = new PdfCosNumber(CjkStandardFontMetrics.flags[genericFontIdDiv4]);
+            fontDescriptorDict[PdfNames.FontBBox] = new PdfCosRawValue(CjkStandardFontMetrics.fontBBoxes[genericFontIdDiv4]);
+            fontDescriptorDict[PdfNames.ItalicAngle] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][0]);
+            fontDescriptorDict[PdfNames.Ascent] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][1]);
+            fontDescriptorDict[PdfNames.Descent] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][2]);
+            fontDescriptorDict[PdfNames.Leading] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][3]);
+            fontDescriptorDict[PdfNames.CapHeight] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][4]);
+            fontDescriptorDict[PdfNames.XHeight] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][5]);
+            fontDescriptorDict[PdfNames.StemV] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][6]);
+            fontDescriptorDict[PdfNames.StemH] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][7]);
+            fontDescriptorDict[PdfNames.AvgWidth] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][8]);
+            fontDescriptorDict[PdfNames.MaxWidth] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][9]);
+            fontDescriptorDict[PdfNames.MissingWidth] = new PdfCosNumber(CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][10]);
             fontDescriptorDict[PdfNames.Style] = panoseDict;
 
             PdfCosDictionary cidSysInfoDict = new PdfCosDictionary();
-            cidSysInfoDict[PdfNames.Registry] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][0]);
-            cidSysInfoDict[PdfNames.Ordering] = new PdfCosString(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][1]);
-            cidSysInfoDict[PdfNames.Supplement] = new PdfCosRawValue(CjkStandardFontMetrics.outputLength[genericFontIdDiv4][2]);
+            cidSysInfoDict[PdfNames.Registry] = new PdfCosString(CjkStandardFontMetrics.systemInfo[genericFontIdDiv4][0]);
+            cidSysInfoDict[PdfNames.Ordering] = new PdfCosString(CjkStandardFontMetrics.systemInfo[genericFontIdDiv4][1]);
+            cidSysInfoDict[PdfNames.Supplement] = new PdfCosRawValue(CjkStandardFontMetrics.systemInfo[genericFontIdDiv4][2]);
 
             PdfCosDictionaryContainer descendantFontDict = new PdfCosDictionaryContainer();
             descendantFontDict[PdfNames.Type] = PdfNames.Font;
             descendantFontDict[PdfNames.Subtype] = PdfNames.CIDFontType2;
-            descendantFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
+            descendantFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.baseFontNames[genericFontId]);
             descendantFontDict[PdfNames.CIDSystemInfo] = cidSysInfoDict;
             descendantFontDict[PdfNames.FontDescriptor] = fontDescriptorDict;
-            descendantFontDict[PdfNames.W] = new PdfCosRawValue(CjkStandardFontMetrics.parentFilter[genericFontIdDiv4]);
+            descendantFontDict[PdfNames.W] = new PdfCosRawValue(CjkStandardFontMetrics.widthArrays[genericFontIdDiv4]);
             // DW 1000 is the default width for CIDs that /W does not list.
             descendantFontDict[PdfNames.DW] = new PdfCosNumber(1000);
 
             PdfCosDictionaryContainer parentFontDict = new PdfCosDictionaryContainer();
             parentFontDict[PdfNames.Type] = PdfNames.Font;
             parentFontDict[PdfNames.Subtype] = PdfNames.Type0;
-            parentFontDict[PdfNames.Encoding] = new PdfCosName(CjkStandardFontMetrics.namesEnabled[genericFontIdDiv4]);
-            parentFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.syncObjectAvailable[genericFontId]);
+            parentFontDict[PdfNames.Encoding] = new PdfCosName(CjkStandardFontMetrics.cmapNames[genericFontIdDiv4]);
+            parentFontDict[PdfNames.BaseFont] = new PdfCosName(CjkStandardFontMetrics.baseFontNames[genericFontId]);
 
             PdfCosArray descendantFontArray = new PdfCosArray();
             descendantFontArray.Add(descendantFontDict);
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
                 int genericFontIdDiv4 = genericFontId / 4;
                 // Scales the table's cap height to the font size. Example: 700 at Size 12 gives
                 // 8.4.
-                return (Size * CjkStandardFontMetrics.outputMap[genericFontIdDiv4][4] / (double)1000);
+                return (Size * CjkStandardFontMetrics.descriptorValues[genericFontIdDiv4][4] / (double)1000);
             }
         }
 
