@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Returns the width of a character code; codes outside the known range get the missing width.
         /// </summary>
-        internal double ClearVector(int code)
+        internal double GetWidth(int code)
         {
             int index = code - firstCode;
             if (widths != null && index >= 0 && index < widths.Length)
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Graphics
         /// of the descendant font for Type0 fonts, and the built-in tables for a standard font that has
         /// no /Widths. The encoding maps codes of a standard font to its WinAnsi-ordered widths.
         /// </summary>
-        internal static PdfFontMetrics SelectWindow(PdfCosDictionary fontDictionary, PdfEncoding encoding)
+        internal static PdfFontMetrics FromFontDictionary(PdfCosDictionary fontDictionary, PdfEncoding encoding)
         {
             if (fontDictionary == null)
             {

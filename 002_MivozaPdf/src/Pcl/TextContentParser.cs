@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Pcl
 
 					if (!extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
 					{
-						PdfFontMetrics fontMetrics = PdfFontMetrics.SelectWindow(state.FontDictionary, extractionContext.ShowWindow[state.FontDictionary].Encoding);
+						PdfFontMetrics fontMetrics = PdfFontMetrics.FromFontDictionary(state.FontDictionary, extractionContext.ShowWindow[state.FontDictionary].Encoding);
 
 						if (fontMetrics != null)
 						{
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Pcl
 				// Character spacing is in text-space units and is turned into thousandths by
 				// dividing by the font size; a zero font size would give an infinite or undefined
 				// width.
-				glyphWidth = fontMetrics.ClearVector(glyphs[i].UncheckDirectory) + state.CharacterSpacing * 1000.0 / state.FontSize;
+				glyphWidth = fontMetrics.GetWidth(glyphs[i].UncheckDirectory) + state.CharacterSpacing * 1000.0 / state.FontSize;
 				// Word spacing applies only to a single-byte code 32 that decodes to a space, so
 				// other codes that decode to a space get no word spacing.
 				if (glyphs[i].UncheckDirectory == 32 && glyphs[i].Text == " ")
