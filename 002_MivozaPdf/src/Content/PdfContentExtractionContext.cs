@@ -41,8 +41,8 @@ namespace Mivoza.Pdf.Content
         {
             // The option is stored on the shared extraction state rather than on this object, so
             // setting it changes what RebuildBookmark holds.
-            get { return this.textExtractionState.ClearVector; }
-            set { this.textExtractionState.ClearVector = value; }
+            get { return this.textExtractionState.Options; }
+            set { this.textExtractionState.Options = value; }
         }
 
         internal ContentExtractionContext InsertMethod

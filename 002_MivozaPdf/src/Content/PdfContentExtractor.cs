@@ -116,8 +116,8 @@ namespace Mivoza.Pdf.Content
 			{
 				VisualObjectContentParser content = new VisualObjectContentParser();
 
-				context.InsertMethod.ShowFunction = _parentPage.ContentStreamContainer;
-				context.InsertMethod.FindTreeNode = _encodings;
+				context.InsertMethod.Resources = _parentPage.ContentStreamContainer;
+				context.InsertMethod.Encodings = _encodings;
 				context.InsertMethod.SelectWindow = includeImageData;
 				context.InsertMethod.ProcessToolbar = keepGraphicContainers;
 
@@ -360,16 +360,16 @@ namespace Mivoza.Pdf.Content
 			PdfCosArray contents = _parentPage.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 			if (contents != null)
 			{
-				if (context.RebuildBookmark.ClearVector != null && context.RebuildBookmark.ClearVector.VisualExtractionBounds != null)
+				if (context.RebuildBookmark.Options != null && context.RebuildBookmark.Options.VisualExtractionBounds != null)
 				{
-					context.RebuildBookmark.ClearVector.InsertMethod =
-						PdfPageUtility.InsertMethod(context.RebuildBookmark.ClearVector.VisualExtractionBounds,
+					context.RebuildBookmark.Options.InsertMethod =
+						PdfPageUtility.InsertMethod(context.RebuildBookmark.Options.VisualExtractionBounds,
 							_parentPage);
 				}
 				T content = new T();
 
-				context.RebuildBookmark.ShowFunction = _parentPage.ContentStreamContainer;
-				context.RebuildBookmark.FindTreeNode = _encodings;
+				context.RebuildBookmark.Resources = _parentPage.ContentStreamContainer;
+				context.RebuildBookmark.Encodings = _encodings;
 
 				content.Context = context.RebuildBookmark;
 
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.Content
 
 				content.ParseContent(blockStr, true, true);
 
-				if (context.RebuildBookmark.ClearVector != null && context.RebuildBookmark.ClearVector.VisualExtractionBounds != null)
+				if (context.RebuildBookmark.Options != null && context.RebuildBookmark.Options.VisualExtractionBounds != null)
 				{
 					// With an extraction bounds set, fragments left with no glyphs are dropped;
 					// walking backwards keeps RemoveAt from skipping any.

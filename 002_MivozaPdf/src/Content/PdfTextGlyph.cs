@@ -25,13 +25,13 @@ namespace Mivoza.Pdf.Content
             byteCount = 1;
         }
 
-        internal int UncheckDirectory
+        internal int Code
         {
             get { return code; }
             set { code = value; }
         }
 
-        internal int CopyMemory
+        internal int ByteCount
         {
             get { return byteCount; }
             set { byteCount = value; }

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Pcl
                 for (int i = 0; i < data.Length; i++)
                 {
                     PdfTextGlyph glyph = new PdfTextGlyph();
-                    glyph.UncheckDirectory = data[i];
+                    glyph.Code = data[i];
                     glyph.Text = new string(encoding.GetChars(data[i]));
                     glyphs.Add(glyph);
                 }
@@ -52,16 +52,16 @@ namespace Mivoza.Pdf.Pcl
                     // byte, in which case it is read as a single-byte code.
                     if (data[i] < 128 || i + 1 >= data.Length)
                     {
-                        glyph.UncheckDirectory = data[i];
+                        glyph.Code = data[i];
                         glyph.Text = new string(encoding.GetChars(data[i]));
                     }
                     else
                     {
                         // Big-endian pair, for example bytes 0x81 0x40 give code 0x8140, and both
                         // bytes are consumed.
-                        glyph.UncheckDirectory = data[i] * 256 + data[i + 1];
-                        glyph.CopyMemory = 2;
-                        glyph.Text = new string(encoding.GetChars(glyph.UncheckDirectory));
+                        glyph.Code = data[i] * 256 + data[i + 1];
+                        glyph.ByteCount = 2;
+                        glyph.Text = new string(encoding.GetChars(glyph.Code));
                         i++;
                     }
                     glyphs.Add(glyph);
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Pcl
                     // overrides it, so two-byte ranges win where both match.
                     if (toUnicodeEncoding.IsOneByteCode(data[i]))
                     {
-                        glyph.UncheckDirectory = data[i];
+                        glyph.Code = data[i];
                     }
                     if (i + 1 < data.Length)
                     {
@@ -85,13 +85,13 @@ namespace Mivoza.Pdf.Pcl
                         if (toUnicodeEncoding.IsTwoByteCode(twoByteCode))
                         {
                             i++;
-                            glyph.UncheckDirectory = twoByteCode;
-                            glyph.CopyMemory = 2;
+                            glyph.Code = twoByteCode;
+                            glyph.ByteCount = 2;
                         }
                     }
                     // A code with no mapping gives null here, and the glyph keeps null text rather
                     // than failing.
-                    char[] chars = encoding.GetChars(glyph.UncheckDirectory);
+                    char[] chars = encoding.GetChars(glyph.Code);
                     if (chars != null)
                     {
                         glyph.Text = new string(chars);
@@ -105,9 +105,9 @@ namespace Mivoza.Pdf.Pcl
                 for (int i = 0; i < data.Length / 2; i++)
                 {
                     PdfTextGlyph glyph = new PdfTextGlyph();
-                    glyph.CopyMemory = 2;
-                    glyph.UncheckDirectory = data[2 * i] * 256 + data[2 * i + 1];
-                    glyph.Text = new string(encoding.GetChars(glyph.UncheckDirectory));
+                    glyph.ByteCount = 2;
+                    glyph.Code = data[2 * i] * 256 + data[2 * i + 1];
+                    glyph.Text = new string(encoding.GetChars(glyph.Code));
                     glyphs.Add(glyph);
                 }
             }
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Pcl
                 for (int i = 0; i < data.Length; i++)
                 {
                     PdfTextGlyph glyph = new PdfTextGlyph();
-                    glyph.UncheckDirectory = data[i];
+                    glyph.Code = data[i];
                     glyph.Text = ((char)data[i]).ToString();
                     glyphs.Add(glyph);
                 }

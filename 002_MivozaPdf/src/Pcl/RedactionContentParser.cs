@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Pcl
             else if (op == PdfContentStreamOperatorType.DisplayXObject) 
             {
                 TextExtractionContext array = context as TextExtractionContext;
-                PdfCosDictionary origin = array.ShowFunction;
+                PdfCosDictionary origin = array.Resources;
                 PdfCosName start = objectOperands[0] as PdfCosName;
                 PdfCosStream end = FindXObjectInResources(origin, start);
 
@@ -214,9 +214,9 @@ namespace Mivoza.Pdf.Pcl
                     
             RedactionScope renderingScope = scope as RedactionScope;
 
-            if (scope.ShowWindow.ContainsKey(graphicsState.FontDictionary))
+            if (scope.FontDecoders.ContainsKey(graphicsState.FontDictionary))
             {
-                PdfFontDecoder textFont = scope.ShowWindow[graphicsState.FontDictionary];
+                PdfFontDecoder textFont = scope.FontDecoders[graphicsState.FontDictionary];
 
                 List<PdfTextGlyph> glyphs = textFont.DecodeGlyphs(codes);
                 for (int i = 0; i < glyphs.Count; i++)
@@ -227,15 +227,15 @@ namespace Mivoza.Pdf.Pcl
                 fragment.FontSize = graphicsState.FontSize;
                 fragment.Glyphs = new PdfTextGlyphCollection(glyphs);
 
-                if (scope.ReduceConfig.ContainsKey(graphicsState.FontDictionary))
+                if (scope.FontMetrics.ContainsKey(graphicsState.FontDictionary))
                 {
-                    PdfFontMetrics metrics = scope.ReduceConfig[graphicsState.FontDictionary];
+                    PdfFontMetrics metrics = scope.FontMetrics[graphicsState.FontDictionary];
 
                     ComputeGlyphLayout(fragment, graphicsState, metrics, null);
 
                     for (int i = fragment.Glyphs.Count - 1; i >= 0; i--)
                     {
-                        if (fragment.Glyphs[i].UncheckDirectory == 0 && fragment.Glyphs[i].Text == " ")
+                        if (fragment.Glyphs[i].Code == 0 && fragment.Glyphs[i].Text == " ")
                         {
                             fragment.Glyphs.DisconnectWindow(i);
                         }
@@ -293,10 +293,10 @@ namespace Mivoza.Pdf.Pcl
 
                             for (int idx = startIdx; idx < keepRedactedText; idx++)
                             {
-                                int offset = (glyphs[idx].CopyMemory - 1) * 8;
-                                for (int j = 0; j < glyphs[idx].CopyMemory; j++)
+                                int offset = (glyphs[idx].ByteCount - 1) * 8;
+                                for (int j = 0; j < glyphs[idx].ByteCount; j++)
                                 {
-                                    logEntry.Add((byte)((glyphs[idx].UncheckDirectory >> offset) & 0xFF));
+                                    logEntry.Add((byte)((glyphs[idx].Code >> offset) & 0xFF));
                                     offset -= 8;
                                 }
                             }
@@ -327,10 +327,10 @@ namespace Mivoza.Pdf.Pcl
                         logEntry.Clear();
                         for (int idx = startIdx; idx < glyphs.Count; idx++)
                         {
-                            int offset = (glyphs[idx].CopyMemory - 1) * 8;
-                            for (int j = 0; j < glyphs[idx].CopyMemory; j++)
+                            int offset = (glyphs[idx].ByteCount - 1) * 8;
+                            for (int j = 0; j < glyphs[idx].ByteCount; j++)
                             {
-                                logEntry.Add((byte)((glyphs[idx].UncheckDirectory >> offset) & 0xFF));
+                                logEntry.Add((byte)((glyphs[idx].Code >> offset) & 0xFF));
                                 offset -= 8;
                             }
                         }

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Pcl
         internal RedactionScope(PdfCosDictionary contentStreamContainer): base(contentStreamContainer)
         {
             redactionRectangles = new List<PdfStandardRectangle>();
-            FindTreeNode = new PdfEncodingCollection();
+            Encodings = new PdfEncodingCollection();
             redactionTypes = new List<PdfContentRedactType>();
         }
 

@@ -33,12 +33,12 @@ namespace Mivoza.Pdf.Pcl
 
 			if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)
 			{
-				HandleSetStrokeColorSpace(state, extractionContext.ShowFunction, objectOperands[0] as PdfCosName);
+				HandleSetStrokeColorSpace(state, extractionContext.Resources, objectOperands[0] as PdfCosName);
 				return;
 			}
 			if (op == PdfContentStreamOperatorType.SetFillColorSpace)
 			{
-				HandleSetFillColorSpace(state, extractionContext.ShowFunction, objectOperands[0] as PdfCosName);
+				HandleSetFillColorSpace(state, extractionContext.Resources, objectOperands[0] as PdfCosName);
 				return;
 			}
 			if (op == PdfContentStreamOperatorType.SetStrokeColor || op == PdfContentStreamOperatorType.SetStrokeColorN)

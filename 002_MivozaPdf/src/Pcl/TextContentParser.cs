@@ -99,12 +99,12 @@ namespace Mivoza.Pdf.Pcl
 			}
 			else if (op == PdfContentStreamOperatorType.BeginImage)
 			{
-				HandleInlineImage(new PdfContentStreamContainer(extractionContext.ShowFunction as PdfCosDictionaryContainer), null, false);
+				HandleInlineImage(new PdfContentStreamContainer(extractionContext.Resources as PdfCosDictionaryContainer), null, false);
 			}
 			else if (op == PdfContentStreamOperatorType.DisplayXObject)
 			{
 				extractionContext = context as TextExtractionContext;
-				PdfCosDictionary resources = extractionContext.ShowFunction;
+				PdfCosDictionary resources = extractionContext.Resources;
 
 				PdfCosName xObjectName = objectOperands[0] as PdfCosName;
 
@@ -132,11 +132,11 @@ namespace Mivoza.Pdf.Pcl
 						// resources. It is cleared and the resources are put back after parsing,
 						// so the form object is left unchanged.
 						xObject[PdfNames.Parent] = resources;
-						extractionContext.ShowFunction = xObject;
+						extractionContext.Resources = xObject;
 						formParser.Context = extractionContext;
 						formParser.ParseContent(xObject.DecodedStream, true, true);
 						xObject[PdfNames.Parent] = null;
-						extractionContext.ShowFunction = resources;
+						extractionContext.Resources = resources;
 						extractionContext.ActiveForms.Remove(xObject);
 
 						for (int fragmentIndex = 0; fragmentIndex < formParser.TextFragments.Count; fragmentIndex++)
@@ -153,25 +153,25 @@ namespace Mivoza.Pdf.Pcl
 				PdfCosName fontName = objectOperands[0] as PdfCosName;
 
 				state.FontDictionaryID = ((fontName != null) ? fontName.Value : "");
-				state.FontDictionary = FindFontInResources(extractionContext.ShowFunction, fontName);
+				state.FontDictionary = FindFontInResources(extractionContext.Resources, fontName);
 
 				if (state.FontDictionary != null)
 				{
 					// Decoders and metrics are cached per font dictionary, so each font is set up
 					// once per context. If no metrics can be built, glyph layout and text for that
 					// font are skipped.
-					if (!extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
+					if (!extractionContext.FontDecoders.ContainsKey(state.FontDictionary))
 					{
-						extractionContext.ShowWindow[state.FontDictionary] = new PdfFontDecoder(state.FontDictionary, extractionContext.FindTreeNode);
+						extractionContext.FontDecoders[state.FontDictionary] = new PdfFontDecoder(state.FontDictionary, extractionContext.Encodings);
 					}
 
-					if (!extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
+					if (!extractionContext.FontMetrics.ContainsKey(state.FontDictionary))
 					{
-						PdfFontMetrics fontMetrics = PdfFontMetrics.FromFontDictionary(state.FontDictionary, extractionContext.ShowWindow[state.FontDictionary].Encoding);
+						PdfFontMetrics fontMetrics = PdfFontMetrics.FromFontDictionary(state.FontDictionary, extractionContext.FontDecoders[state.FontDictionary].Encoding);
 
 						if (fontMetrics != null)
 						{
-							extractionContext.ReduceConfig[state.FontDictionary] = fontMetrics;
+							extractionContext.FontMetrics[state.FontDictionary] = fontMetrics;
 						}
 					}
 				}
@@ -205,10 +205,10 @@ namespace Mivoza.Pdf.Pcl
 			{
 				PdfCosArray cosText = objectOperands[0] as PdfCosArray;
 				extractionContext = context as TextExtractionContext;
-				if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
+				if (state.FontDictionary != null && extractionContext.FontDecoders.ContainsKey(state.FontDictionary))
 				{
 					List<PdfTextGlyph> glyphs = new List<PdfTextGlyph>();
-					PdfFontDecoder fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
+					PdfFontDecoder fontDecoder = extractionContext.FontDecoders[state.FontDictionary];
 					double offset = 0.0;
 					double trailingOffset = 0.0;
 					for (int i = 0; i < cosText.Length; i++)
@@ -252,10 +252,10 @@ namespace Mivoza.Pdf.Pcl
 
 					ApplyTextStyle(item, state);
 
-					if (extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
+					if (extractionContext.FontMetrics.ContainsKey(state.FontDictionary))
 					{
-						PdfFontMetrics fontMetrics = extractionContext.ReduceConfig[state.FontDictionary];
-						ComputeGlyphLayout(item, state, fontMetrics, extractionContext.ClearVector);
+						PdfFontMetrics fontMetrics = extractionContext.FontMetrics[state.FontDictionary];
+						ComputeGlyphLayout(item, state, fontMetrics, extractionContext.Options);
 					}
 
 					// Adjustments after the last string have no glyph to carry them, so they move
@@ -277,9 +277,9 @@ namespace Mivoza.Pdf.Pcl
 		{
 			byte[] binaryValue = text.BinaryValue;
 
-			if (state.FontDictionary != null && extractionContext.ShowWindow.ContainsKey(state.FontDictionary))
+			if (state.FontDictionary != null && extractionContext.FontDecoders.ContainsKey(state.FontDictionary))
 			{
-				PdfFontDecoder fontDecoder = extractionContext.ShowWindow[state.FontDictionary];
+				PdfFontDecoder fontDecoder = extractionContext.FontDecoders[state.FontDictionary];
 				List<PdfTextGlyph> glyphs = fontDecoder.DecodeGlyphs(binaryValue);
 				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 				pdfMatrix.Multiply(state.Tm);
@@ -296,10 +296,10 @@ namespace Mivoza.Pdf.Pcl
 
 				ApplyTextStyle(item, state);
 
-				if (extractionContext.ReduceConfig.ContainsKey(state.FontDictionary))
+				if (extractionContext.FontMetrics.ContainsKey(state.FontDictionary))
 				{
-					PdfFontMetrics fontMetrics = extractionContext.ReduceConfig[state.FontDictionary];
-					ComputeGlyphLayout(item, state, fontMetrics, extractionContext.ClearVector);
+					PdfFontMetrics fontMetrics = extractionContext.FontMetrics[state.FontDictionary];
+					ComputeGlyphLayout(item, state, fontMetrics, extractionContext.Options);
 				}
 			}
 		}
@@ -338,10 +338,10 @@ namespace Mivoza.Pdf.Pcl
 				// Character spacing is in text-space units and is turned into thousandths by
 				// dividing by the font size; a zero font size would give an infinite or undefined
 				// width.
-				glyphWidth = fontMetrics.GetWidth(glyphs[i].UncheckDirectory) + state.CharacterSpacing * 1000.0 / state.FontSize;
+				glyphWidth = fontMetrics.GetWidth(glyphs[i].Code) + state.CharacterSpacing * 1000.0 / state.FontSize;
 				// Word spacing applies only to a single-byte code 32 that decodes to a space, so
 				// other codes that decode to a space get no word spacing.
-				if (glyphs[i].UncheckDirectory == 32 && glyphs[i].Text == " ")
+				if (glyphs[i].Code == 32 && glyphs[i].Text == " ")
 				{
 					glyphWidth += state.WordSpacing * 1000.0 / state.FontSize;
 				}
@@ -418,8 +418,8 @@ namespace Mivoza.Pdf.Pcl
 			PdfTextGlyph pdfTextGlyph = new PdfTextGlyph
 			{
 				Text = " ",
-				UncheckDirectory = 0,
-				CopyMemory = 1,
+				Code = 0,
+				ByteCount = 1,
 				GlyphCorners = new PdfPoint[4]
 				{
 					new PdfPoint(),

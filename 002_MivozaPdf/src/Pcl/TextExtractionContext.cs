@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		private HashSet<PdfCosStream> activeForms;
 
-		internal PdfCosDictionary ShowFunction
+		internal PdfCosDictionary Resources
 		{
 			get
 			{
@@ -40,13 +40,13 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal Dictionary<PdfCosDictionary, PdfFontDecoder> ShowWindow => fontDecoders;
+		internal Dictionary<PdfCosDictionary, PdfFontDecoder> FontDecoders => fontDecoders;
 
-		internal Dictionary<PdfCosDictionary, PdfFontMetrics> ReduceConfig => fontMetrics;
+		internal Dictionary<PdfCosDictionary, PdfFontMetrics> FontMetrics => fontMetrics;
 
 		internal HashSet<PdfCosStream> ActiveForms => activeForms;
 
-		internal PdfEncodingCollection FindTreeNode
+		internal PdfEncodingCollection Encodings
 		{
 			get
 			{
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal PdfTextExtractionOptions ClearVector
+		internal PdfTextExtractionOptions Options
 		{
 			get
 			{

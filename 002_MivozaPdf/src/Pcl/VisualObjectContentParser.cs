@@ -66,7 +66,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		} else if (op == PdfContentStreamOperatorType.SetGraphicsState) {
 			PdfCosName name = objectOperands[0] as PdfCosName;
 			graphicsState.JoinAddin = name.Value;
-			PdfCosDictionary extendedGraphicsState = this.FindExtGStateInResources((context as ContentExtractionContext).ShowFunction, name);
+			PdfCosDictionary extendedGraphicsState = this.FindExtGStateInResources((context as ContentExtractionContext).Resources, name);
 			if (extendedGraphicsState != null) {
 				// Missing ca or CA keys fall back to the current alpha, so an ExtGState that omits
 				// them keeps the inherited transparency.
@@ -180,7 +180,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			return;
 		} else if (op == PdfContentStreamOperatorType.DisplayXObject) {
 			PdfCosName name = objectOperands[0] as PdfCosName;
-			PdfCosStream xObject = this.FindXObjectInResources(ownerPage.ShowFunction, name) as PdfCosStream;
+			PdfCosStream xObject = this.FindXObjectInResources(ownerPage.Resources, name) as PdfCosStream;
 			if (xObject != null) {
 				string subType = xObject.GetKeyValueAsString(PdfNames.Subtype, "");
 				if (subType == PdfNames.Image.Value) {
@@ -259,10 +259,10 @@ internal class VisualObjectContentParser : PdfContentParser {
 					// therefore resolve against it first. Both are restored after parsing; an
 					// exception from ParseContent would skip that restore, because only the open
 					// list is in the finally block.
-					xObject[PdfNames.Parent] = ownerPage.ShowFunction;
+					xObject[PdfNames.Parent] = ownerPage.Resources;
 
-					PdfCosDictionary savedCurrentDisplayFunction = ownerPage.ShowFunction;
-					ownerPage.ShowFunction = xObject;
+					PdfCosDictionary savedCurrentDisplayFunction = ownerPage.Resources;
+					ownerPage.Resources = xObject;
 
 
 					parser.Context = ownerPage;
@@ -278,7 +278,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					}
 
 					xObject[PdfNames.Parent] = null;
-					ownerPage.ShowFunction = savedCurrentDisplayFunction;
+					ownerPage.Resources = savedCurrentDisplayFunction;
 
 					// With ProcessToolbar set, the form's children are wrapped in one group visual
 					// with its BBox corners in device space. Otherwise they are flattened into
@@ -379,7 +379,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				image.DpiY = (image.Height * 72) / image.DisplayHeight;
 			}
 
-			PdfVisualImage imageStream = HandleInlineImage(new PdfContentStreamContainer(ownerPage.ShowFunction as PdfCosDictionaryContainer), imageDictionary, ownerPage.SelectWindow);
+			PdfVisualImage imageStream = HandleInlineImage(new PdfContentStreamContainer(ownerPage.Resources as PdfCosDictionaryContainer), imageDictionary, ownerPage.SelectWindow);
 			if (imageStream != null) {
 				image.ImageStream = imageStream.ImageStream;
 
@@ -399,10 +399,10 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 			return;
 		} else if (op == PdfContentStreamOperatorType.SetStrokeColorSpace) {
-			this.HandleSetStrokeColorSpace(graphicsState, ownerPage.ShowFunction, objectOperands[0] as PdfCosName);
+			this.HandleSetStrokeColorSpace(graphicsState, ownerPage.Resources, objectOperands[0] as PdfCosName);
 			return;
 		} else if (op == PdfContentStreamOperatorType.SetFillColorSpace) {
-			this.HandleSetFillColorSpace(graphicsState, ownerPage.ShowFunction, objectOperands[0] as PdfCosName);
+			this.HandleSetFillColorSpace(graphicsState, ownerPage.Resources, objectOperands[0] as PdfCosName);
 			return;
 		} else if (op == PdfContentStreamOperatorType.SetStrokeColor) {
 			HandleSetStrokeColor(graphicsState, doubleOperands);
@@ -458,7 +458,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			// A missing name, or one not found in resources, emits nothing.
 			if (objectOperands.Count > 0) {
 				PdfCosName shadingName = objectOperands[0] as PdfCosName;
-				PdfCosDictionaryContainer shading = FindShadingInResources(ownerPage.ShowFunction, shadingName) as PdfCosDictionaryContainer;
+				PdfCosDictionaryContainer shading = FindShadingInResources(ownerPage.Resources, shadingName) as PdfCosDictionaryContainer;
 				if (shading != null) {
 					PdfShading graphicsShading = PdfShading.CreateShading(shading);
 
