@@ -5,29 +5,29 @@ namespace Mivoza.Pdf.Pcl
 {
     internal class BinaryStreamReader
     {
-        protected Stream syncObjectAvailable;
+        protected Stream stream;
 
         internal BinaryStreamReader(Stream stream)
         {
-            this.syncObjectAvailable = stream;
+            this.stream = stream;
         }
 
-        internal Stream ListDirectory
+        internal Stream BaseStream
         {
-            get { return syncObjectAvailable; }
+            get { return stream; }
         }
 
-        internal virtual int RebuildBookmark()
+        internal virtual int ReadByte()
         {
-            return syncObjectAvailable.ReadByte();
+            return stream.ReadByte();
         }
 
-        internal byte[] TestToolbox(int length)
+        internal byte[] ReadBytes(int length)
         {
             byte[] buffer = new byte[length];
             // A single Read call may return fewer bytes than requested. The result is then
             // shortened to what was actually read.
-            int dataRead = syncObjectAvailable.Read(buffer, 0, buffer.Length);
+            int dataRead = stream.Read(buffer, 0, buffer.Length);
 
             // Returns null when no bytes were read, so callers cannot tell end of stream apart
             // from an empty request.
@@ -48,22 +48,22 @@ namespace Mivoza.Pdf.Pcl
         /// The base class has no byte order, so it returns fixed values; BigEndianReader overrides
         /// these methods.
         /// </summary>
-        internal virtual short InsertMethod()
+        internal virtual short ReadInt16()
         {
             return -1;
         }
 
-        internal virtual ushort UncheckDirectory()
+        internal virtual ushort ReadUInt16()
         {
             return 0;
         }
 
-        internal virtual int CopyMemory()
+        internal virtual int ReadInt32()
         {
             return -1;
         }
 
-        internal virtual uint ProcessAspect()
+        internal virtual uint ReadUInt32()
         {
             return 0;
         }
@@ -83,34 +83,34 @@ namespace Mivoza.Pdf.Pcl
             buffer = new byte[8];
         }
 
-        internal override short InsertMethod()
+        internal override short ReadInt16()
         {
-            syncObjectAvailable.Read(buffer, 0, 2);
+            stream.Read(buffer, 0, 2);
 
             // Big-endian 16-bit value. For example, bytes FF FE give 0xFFFE, which is −2 after the
             // cast to short.
             return (short)(buffer[1] + buffer[0] * 256);
         }
 
-        internal override ushort UncheckDirectory()
+        internal override ushort ReadUInt16()
         {
-            syncObjectAvailable.Read(buffer, 0, 2);
+            stream.Read(buffer, 0, 2);
 
             return (ushort)(buffer[1] + buffer[0] * 256);
         }
 
-        internal override int CopyMemory()
+        internal override int ReadInt32()
         {
-            syncObjectAvailable.Read(buffer, 0, 4);
+            stream.Read(buffer, 0, 4);
 
             // Big-endian 32-bit value. A first byte of 0x80 or higher overflows into a negative
             // int.
             return (buffer[3] + buffer[2] * 256 + buffer[1] * 256 * 256 + buffer[0] * 256 * 256 * 256);
         }
 
-        internal override uint ProcessAspect()
+        internal override uint ReadUInt32()
         {
-            syncObjectAvailable.Read(buffer, 0, 4);
+            stream.Read(buffer, 0, 4);
 
             return (uint)(buffer[3] + buffer[2] * 256 + buffer[1] * 256 * 256 + buffer[0] * 256 * 256 * 256);
         }

@@ -16,28 +16,28 @@ namespace Mivoza.Pdf.Pcl
 			handle = new byte[8];
 		}
 
-		internal override short InsertMethod()
+		internal override short ReadInt16()
 		{
-			syncObjectAvailable.Read(handle, 0, 2);
+			stream.Read(handle, 0, 2);
 			// The short cast wraps: FF FF -> 65535 -> -1.
 			return (short)(handle[0] + handle[1] * 256);
 		}
 
-		internal override ushort UncheckDirectory()
+		internal override ushort ReadUInt16()
 		{
-			syncObjectAvailable.Read(handle, 0, 2);
+			stream.Read(handle, 0, 2);
 			return (ushort)(handle[0] + handle[1] * 256);
 		}
 
-		internal override int CopyMemory()
+		internal override int ReadInt32()
 		{
-			syncObjectAvailable.Read(handle, 0, 4);
+			stream.Read(handle, 0, 4);
 			return (int)(handle[0] + handle[1] * 256 + handle[2] * 256 * 256 + handle[3] * 256 * 256 * 256);
 		}
 
-		internal override uint ProcessAspect()
+		internal override uint ReadUInt32()
 		{
-			syncObjectAvailable.Read(handle, 0, 4);
+			stream.Read(handle, 0, 4);
 			return (uint)(handle[0] + handle[1] * 256u + handle[2] * 256u * 256u + handle[3] * 256u * 256u * 256u);
 		}
 	}

@@ -75,69 +75,69 @@ namespace Mivoza.Pdf.Pcl
         private PfmHeader ReadHeader(BinaryStreamReader posnStream)
         {
             PfmHeader retStat = new PfmHeader();
-            retStat.version = posnStream.UncheckDirectory();
-            retStat.size = posnStream.ProcessAspect();
-            retStat.copyright = posnStream.TestToolbox(60);
-            retStat.type = posnStream.UncheckDirectory();
-            retStat.points = posnStream.UncheckDirectory();
-            retStat.vertRes = posnStream.UncheckDirectory();
-            retStat.horizRes = posnStream.UncheckDirectory();
-            retStat.ascent = posnStream.UncheckDirectory();
-            retStat.internalLeading = posnStream.UncheckDirectory();
-            retStat.externalLeading = posnStream.UncheckDirectory();
-            retStat.italic = (byte)posnStream.RebuildBookmark();
-            retStat.underline = (byte)posnStream.RebuildBookmark();
-            retStat.strikeOut = (byte)posnStream.RebuildBookmark();
-            retStat.weight = posnStream.UncheckDirectory();
-            retStat.charSet = (byte)posnStream.RebuildBookmark();
-            retStat.pixWidth = posnStream.UncheckDirectory();
-            retStat.pixHeight = posnStream.UncheckDirectory();
-            retStat.pitchAndFamily = (byte)posnStream.RebuildBookmark();
-            retStat.avgWidth = posnStream.UncheckDirectory();
-            retStat.maxWidth = posnStream.UncheckDirectory();
-            retStat.firstChar = (byte)posnStream.RebuildBookmark();
-            retStat.lastChar = (byte)posnStream.RebuildBookmark();
-            retStat.defaultChar = (byte)posnStream.RebuildBookmark();
-            retStat.breakChar = (byte)posnStream.RebuildBookmark();
-            retStat.widthBytes = posnStream.UncheckDirectory();
-            retStat.device = posnStream.ProcessAspect();
-            retStat.face = posnStream.ProcessAspect();
-            retStat.bitsPointer = posnStream.ProcessAspect();
-            retStat.bitsOffset = posnStream.ProcessAspect();
-            retStat.sizeFields = posnStream.UncheckDirectory();
-            retStat.extMetricsOffset = posnStream.ProcessAspect();
-            retStat.extentTable = posnStream.ProcessAspect();
-            retStat.originTable = posnStream.ProcessAspect();
-            retStat.pairKernTable = posnStream.ProcessAspect();
-            retStat.trackKernTable = posnStream.ProcessAspect();
-            retStat.driverInfo = posnStream.ProcessAspect();
+            retStat.version = posnStream.ReadUInt16();
+            retStat.size = posnStream.ReadUInt32();
+            retStat.copyright = posnStream.ReadBytes(60);
+            retStat.type = posnStream.ReadUInt16();
+            retStat.points = posnStream.ReadUInt16();
+            retStat.vertRes = posnStream.ReadUInt16();
+            retStat.horizRes = posnStream.ReadUInt16();
+            retStat.ascent = posnStream.ReadUInt16();
+            retStat.internalLeading = posnStream.ReadUInt16();
+            retStat.externalLeading = posnStream.ReadUInt16();
+            retStat.italic = (byte)posnStream.ReadByte();
+            retStat.underline = (byte)posnStream.ReadByte();
+            retStat.strikeOut = (byte)posnStream.ReadByte();
+            retStat.weight = posnStream.ReadUInt16();
+            retStat.charSet = (byte)posnStream.ReadByte();
+            retStat.pixWidth = posnStream.ReadUInt16();
+            retStat.pixHeight = posnStream.ReadUInt16();
+            retStat.pitchAndFamily = (byte)posnStream.ReadByte();
+            retStat.avgWidth = posnStream.ReadUInt16();
+            retStat.maxWidth = posnStream.ReadUInt16();
+            retStat.firstChar = (byte)posnStream.ReadByte();
+            retStat.lastChar = (byte)posnStream.ReadByte();
+            retStat.defaultChar = (byte)posnStream.ReadByte();
+            retStat.breakChar = (byte)posnStream.ReadByte();
+            retStat.widthBytes = posnStream.ReadUInt16();
+            retStat.device = posnStream.ReadUInt32();
+            retStat.face = posnStream.ReadUInt32();
+            retStat.bitsPointer = posnStream.ReadUInt32();
+            retStat.bitsOffset = posnStream.ReadUInt32();
+            retStat.sizeFields = posnStream.ReadUInt16();
+            retStat.extMetricsOffset = posnStream.ReadUInt32();
+            retStat.extentTable = posnStream.ReadUInt32();
+            retStat.originTable = posnStream.ReadUInt32();
+            retStat.pairKernTable = posnStream.ReadUInt32();
+            retStat.trackKernTable = posnStream.ReadUInt32();
+            retStat.driverInfo = posnStream.ReadUInt32();
             return retStat;
         }
 
         private PfmExtendedMetrics ReadExtendedMetrics(BinaryStreamReader posnStream, long theoffset)
         {
-            posnStream.ListDirectory.Seek(theoffset, SeekOrigin.Begin);
+            posnStream.BaseStream.Seek(theoffset, SeekOrigin.Begin);
             PfmExtendedMetrics retStat = new PfmExtendedMetrics();
-            retStat.size = posnStream.UncheckDirectory();
-            retStat.scaling = posnStream.TestToolbox(12);
-            retStat.capHeight = posnStream.UncheckDirectory();
-            retStat.xHeight = posnStream.UncheckDirectory();
-            retStat.lowerCaseAscent = posnStream.UncheckDirectory();
-            retStat.lowerCaseDescent = posnStream.UncheckDirectory();
-            retStat.slant = posnStream.InsertMethod();
-            retStat.superScript = posnStream.InsertMethod();
-            retStat.subScript = posnStream.InsertMethod();
-            retStat.superScriptSize = posnStream.InsertMethod();
-            retStat.subScriptSize = posnStream.InsertMethod();
-            retStat.underlineOffset = posnStream.InsertMethod();
-            retStat.underlineWidth = posnStream.InsertMethod();
+            retStat.size = posnStream.ReadUInt16();
+            retStat.scaling = posnStream.ReadBytes(12);
+            retStat.capHeight = posnStream.ReadUInt16();
+            retStat.xHeight = posnStream.ReadUInt16();
+            retStat.lowerCaseAscent = posnStream.ReadUInt16();
+            retStat.lowerCaseDescent = posnStream.ReadUInt16();
+            retStat.slant = posnStream.ReadInt16();
+            retStat.superScript = posnStream.ReadInt16();
+            retStat.subScript = posnStream.ReadInt16();
+            retStat.superScriptSize = posnStream.ReadInt16();
+            retStat.subScriptSize = posnStream.ReadInt16();
+            retStat.underlineOffset = posnStream.ReadInt16();
+            retStat.underlineWidth = posnStream.ReadInt16();
             return retStat;
         }
 
         private string ReadFontName(BinaryStreamReader posnStream, long theoffset)
         {
-            posnStream.ListDirectory.Seek(theoffset, SeekOrigin.Begin);
-            byte[] filename = posnStream.TestToolbox(256);
+            posnStream.BaseStream.Seek(theoffset, SeekOrigin.Begin);
+            byte[] filename = posnStream.ReadBytes(256);
 
             int i;
             for (i = 0; i < 256; i++)
@@ -154,11 +154,11 @@ namespace Mivoza.Pdf.Pcl
         {
             int[] retStat = new int[vector - startIndex + 1];
 
-            posnStream.ListDirectory.Seek(startPosition, SeekOrigin.Begin);
+            posnStream.BaseStream.Seek(startPosition, SeekOrigin.Begin);
 
             for (int i = 0; i < retStat.Length; i++)
             {
-                retStat[i] = posnStream.UncheckDirectory();
+                retStat[i] = posnStream.ReadUInt16();
             }
 
             return retStat;

@@ -46,8 +46,8 @@ namespace Mivoza.Pdf.Pcl
 			int interlaceMethod = 0;
 			while (true)
 			{
-				int chunkLength = reader.CopyMemory();
-				int chunkType = reader.CopyMemory();
+				int chunkLength = reader.ReadInt32();
+				int chunkType = reader.ReadInt32();
 				if (chunkType == 0)
 				{
 					throw new PngDecodeException("Invalid PNG image, missing IEND chunk.");
@@ -64,12 +64,12 @@ namespace Mivoza.Pdf.Pcl
 				switch (chunkType)
 				{
 				case 1229472850:
-					width = reader.CopyMemory();
+					width = reader.ReadInt32();
 					decodeParameters[PdfNames.Columns] = new PdfCosNumber(width);
-					height = reader.CopyMemory();
-					bitsPerComponent = reader.RebuildBookmark();
+					height = reader.ReadInt32();
+					bitsPerComponent = reader.ReadByte();
 					decodeParameters[PdfNames.BitsPerComponent] = new PdfCosNumber(bitsPerComponent);
-					colorType = reader.RebuildBookmark();
+					colorType = reader.ReadByte();
 					switch (colorType)
 					{
 					case 0:
@@ -86,9 +86,9 @@ namespace Mivoza.Pdf.Pcl
 						colors.Value = 4.0;
 						break;
 					}
-					reader.RebuildBookmark();
-					reader.RebuildBookmark();
-					interlaceMethod = reader.RebuildBookmark();
+					reader.ReadByte();
+					reader.ReadByte();
+					interlaceMethod = reader.ReadByte();
 					break;
 				case 1347179589:
 				{
