@@ -42,42 +42,42 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Get a byte at selected location. Value is from [0, 255].
 		/// </summary>
-		internal int InsertMethod(int index)
+		internal int GetByte(int index)
 		{
 			// The mask yields 0..255 regardless of the byte's sign.
 			return this.buffer[index] & 0xFF;
 		}
 
-		internal void UncheckDirectory(int index, int value)
+		internal void SetByte(int index, int value)
 		{
 			this.buffer[index] = (byte)value;
 		}
 
-		internal int CopyMemory()
+		internal int GetSize()
 		{
 			return this.size;
 		}
 
-		internal bool ProcessAspect()
+		internal bool IsEmpty()
 		{
 			return this.size == 0;
 		}
 
-		internal void ListDirectory(int value)
+		internal void Append(int value)
 		{
-			// Grows when empty or full to max(32, 2 * size), so 40 becomes 80. TestToolbox keeps a
+			// Grows when empty or full to max(32, 2 * size), so 40 becomes 80. EnsureCapacity keeps a
 			// buffer that is already large enough.
 			if (this.size == 0 || this.size >= this.buffer.Length)
 			{
 				var newCapacity = Math.Max(ByteBuffer.MinimumCapacity, size << 1);
-				this.TestToolbox(newCapacity);
+				this.EnsureCapacity(newCapacity);
 			}
 			this.buffer[size] = (byte)value;
 			size++;
 		}
 
 		// ensures that the buffer is large enough
-		internal void TestToolbox(int capacity)
+		internal void EnsureCapacity(int capacity)
 		{	
 			// buffer is null or small trying to create a new bigger array
 			if (this.buffer == null || this.buffer.Length < capacity)
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal void UncheckDirectory(byte[] source, int offset, int count)
+		internal void CopyFrom(byte[] source, int offset, int count)
 		{
 			// Replaces the buffer with a copy of count bytes from source at offset; prior contents
 			// are dropped.

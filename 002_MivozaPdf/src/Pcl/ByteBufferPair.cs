@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
 		private ByteBuffer second;
 
 		/// <summary>
-		/// The two buffers are kept as given. RebuildBookmark returns first and InsertMethod
+		/// The two buffers are kept as given. GetFirst returns first and GetSecond
 		/// returns second.
 		/// </summary>
 		internal ByteBufferPair(ByteBuffer first, ByteBuffer second)
@@ -18,12 +18,12 @@ namespace Mivoza.Pdf.Pcl
 			this.second = second;
 		}
 
-		internal ByteBuffer RebuildBookmark()
+		internal ByteBuffer GetFirst()
 		{
 			return this.first;
 		}
 
-		internal ByteBuffer InsertMethod()
+		internal ByteBuffer GetSecond()
 		{
 			return this.second;
 		}
