@@ -9,11 +9,11 @@ namespace Mivoza.Pdf.Pcl
 	internal sealed class PackedBitArray
 	{
 		/// <summary>
-		/// Bit i lives in word i &gt;&gt; 5 at position i &amp; 31. outputLength is the bit count,
+		/// Bit i lives in word i &gt;&gt; 5 at position i &amp; 31. size is the bit count,
 		/// not the word count.
 		/// </summary>
-		internal int[] syncObjectAvailable;
-		internal int outputLength;
+		internal int[] bits;
+		internal int size;
 
 		/// <summary>
 		/// Represents a class that processes and stores bits.
@@ -25,42 +25,42 @@ namespace Mivoza.Pdf.Pcl
 			{
 				throw new ArgumentException("Array size must be greater than 1.");
 			}
-			this.outputLength = size;
-			this.syncObjectAvailable = PackedBitArray.FindTreeNode(size);
+			this.size = size;
+			this.bits = PackedBitArray.MakeArray(size);
 		}
 
-		internal int InsertMethod()
+		internal int GetSize()
 		{
-			return this.outputLength;
+			return this.size;
 		}
 
-		internal bool UncheckDirectory(int index)
+		internal bool Get(int index)
 		{
-			return ((this.syncObjectAvailable[index >> 5] & (1 << (index & 0x1F))) != 0);
+			return ((this.bits[index >> 5] & (1 << (index & 0x1F))) != 0);
 		}
 
-		internal void CopyMemory(int index)
+		internal void Set(int index)
 		{
-			this.syncObjectAvailable[index >> 5] |= (1 << (index & 0x1F));
+			this.bits[index >> 5] |= (1 << (index & 0x1F));
 		}
 
-		internal void ProcessAspect(int index)
+		internal void Flip(int index)
 		{
-			this.syncObjectAvailable[index >> 5] ^= (1 << (index & 0x1F));
+			this.bits[index >> 5] ^= (1 << (index & 0x1F));
 		}
 
-		internal void ListDirectory(int index, int value)
+		internal void SetWord(int index, int value)
 		{
 			// Overwrites the whole 32-bit word that holds index, not a single bit.
-			this.syncObjectAvailable[index >> 5] = value;
+			this.bits[index >> 5] = value;
 		}
 
-		internal void TestToolbox()
+		internal void Clear()
 		{
-			int size = this.syncObjectAvailable.Length;
+			int size = this.bits.Length;
 			for (int i = 0; i < size; i++)
 			{
-				this.syncObjectAvailable[i] = 0;
+				this.bits[i] = 0;
 			}
 		}
 
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Tests whether every bit in [start, end) equals value. An empty range returns true, and
 		/// end &lt; start throws.
 		/// </summary>
-		internal bool ShowFunction(int start, int end, bool value)
+		internal bool IsRange(int start, int end, bool value)
 		{
 			if (end < start)
 			{
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Pcl
 				}
 
 				// Return false if we're looking for 1s and the masked bits[i] isn't all 1s (result is not 0) or we're looking for 0s and the masked bits[i] isn't all 0s (result is not mask).
-				if ((this.syncObjectAvailable[i] & mask) != (value ? mask : 0))
+				if ((this.bits[i] & mask) != (value ? mask : 0))
 				{
 					return false;
 				}
@@ -110,30 +110,30 @@ namespace Mivoza.Pdf.Pcl
 			return true;
 		}
 
-		internal int[] ShowWindow()
+		internal int[] GetBits()
 		{
-			return this.syncObjectAvailable;
+			return this.bits;
 		}
 
 		/// <summary>
-		/// Reverses the order of the first outputLength bits into a new array. Unused high bits of
+		/// Reverses the order of the first size bits into a new array. Unused high bits of
 		/// the last word end up 0.
 		/// </summary>
-		internal void ReduceConfig()
+		internal void Reverse()
 		{
-			var newBits = new int[this.syncObjectAvailable.Length];
-			int size = this.outputLength;
+			var newBits = new int[this.bits.Length];
+			int size = this.size;
 			for (int i = 0; i < size; i++)
 			{
-				if (UncheckDirectory(size - i - 1))
+				if (Get(size - i - 1))
 				{
 					newBits[i >> 5] |= 1 << (i & 0x1F);
 				}
 			}
-			this.syncObjectAvailable = newBits;
+			this.bits = newBits;
 		}
 
-		private static int[] FindTreeNode(int size)
+		private static int[] MakeArray(int size)
 		{
 			int arraySize = size >> 5;
 			// Rounds up, so 33 bits need 2 ints.
@@ -147,17 +147,17 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Builds a string representation of this object.
 		/// </summary>
-		public string RebuildBookmark()
+		public string ToBitString()
 		{
-			var result = new StringBuilder(this.outputLength);
-			for (int i = 0; i < this.outputLength; i++)
+			var result = new StringBuilder(this.size);
+			for (int i = 0; i < this.size; i++)
 			{
 				// A space precedes each group of 8 bits, so the string starts with a space.
 				if ((i & 0x07) == 0)
 				{
 					result.Append(' ');
 				}
-				result.Append(UncheckDirectory(i) ? 'X' : '.');
+				result.Append(Get(i) ? 'X' : '.');
 			}
 			return result.ToString();
 		}
