@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Sets the direction, the initial chaining value and the key (16, 24 or 32 bytes).
         /// </summary>
-        internal void ListDirectory(bool encrypt, byte[] iv, byte[] key)
+        internal void Initialize(bool encrypt, byte[] iv, byte[] key)
         {
             this.encrypt = encrypt;
             this.aes = Aes.Create();
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Processes the block at input[inOffset] into output[outOffset]; returns the block size.
         /// </summary>
-        internal int ShowWindow(byte[] input, int inOffset, byte[] output, int outOffset)
+        internal int ProcessBlock(byte[] input, int inOffset, byte[] output, int outOffset)
         {
             byte[] block = new byte[16];
             Buffer.BlockCopy(input, inOffset, block, 0, 16);

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
         {
             this.encrypt = encrypt;
             this.cipher = new AesCbcBlockCipher();
-            this.cipher.ListDirectory(encrypt, iv, key);
+            this.cipher.Initialize(encrypt, iv, key);
             this.bufferLength = 0;
         }
 
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 if (bufferLength == BlockSize)
                 {
-                    cipher.ShowWindow(buffer, 0, output, outOffset + written);
+                    cipher.ProcessBlock(buffer, 0, output, outOffset + written);
                     written += BlockSize;
                     bufferLength = 0;
                 }
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Pcl
             }
             if (encrypt && bufferLength == BlockSize)
             {
-                cipher.ShowWindow(buffer, 0, output, outOffset + written);
+                cipher.ProcessBlock(buffer, 0, output, outOffset + written);
                 written += BlockSize;
                 bufferLength = 0;
             }
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     buffer[i] = pad;
                 }
-                cipher.ShowWindow(buffer, 0, output, outOffset);
+                cipher.ProcessBlock(buffer, 0, output, outOffset);
                 written = BlockSize;
             }
             else
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Pcl
                     throw new CryptographicException("The encrypted data is not a whole number of blocks.");
                 }
                 byte[] block = new byte[BlockSize];
-                cipher.ShowWindow(buffer, 0, block, 0);
+                cipher.ProcessBlock(buffer, 0, block, 0);
                 int pad = block[BlockSize - 1];
                 if (pad < 1 || pad > BlockSize)
                 {

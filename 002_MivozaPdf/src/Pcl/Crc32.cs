@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Adds count bytes of data to the checksum.
         /// </summary>
-        internal void ShowWindow(byte[] data, int offset, int count)
+        internal void Update(byte[] data, int offset, int count)
         {
             uint c = crc;
             for (int i = offset; i < offset + count; i++)
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The checksum of the bytes added so far.
         /// </summary>
-        internal int ListDirectory
+        internal int Value
         {
             get { return (int)(crc ^ 0xFFFFFFFF); }
         }

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Returns the MD5 digest of data. Each call is a one-shot digest.
         /// </summary>
-        internal byte[] DetachAction(byte[] data)
+        internal byte[] ComputeHash(byte[] data)
         {
             return MD5.HashData(data);
         }
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Resets the digest. Every digest is one-shot, so nothing is carried between calls.
         /// </summary>
-        internal void UncheckConfig()
+        internal void Reset()
         {
         }
     }

@@ -9,14 +9,14 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Computes the digest of count bytes of input from offset.
         /// </summary>
-        internal abstract byte[] JoinTreeNode(byte[] input, int offset, int count);
+        internal abstract byte[] ComputeHash(byte[] input, int offset, int count);
 
         /// <summary>
         /// Computes the digest of the whole input.
         /// </summary>
         internal byte[] JoinTreeNode(byte[] input)
         {
-            return JoinTreeNode(input, 0, input.Length);
+            return ComputeHash(input, 0, input.Length);
         }
     }
 }

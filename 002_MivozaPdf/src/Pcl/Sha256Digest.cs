@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
     internal class Sha256Digest : MessageDigest
     {
         /// <summary>
-        /// Also used as the size of the output buffer in JoinTreeNode and as the return value of
+        /// Also used as the size of the output buffer in ComputeHash and as the return value of
         /// DoFinal.
         /// </summary>
         private const int DigestLength = 32; // 32 is the byte length of the hash
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Pcl
         /// Computes a one-shot digest. Reset runs first, so the result never depends on earlier
         /// calls.
         /// </summary>
-        internal override byte[] JoinTreeNode(byte[] input, int offset, int count)
+        internal override byte[] ComputeHash(byte[] input, int offset, int count)
         {
             byte[] result = new byte[Sha256Digest.DigestLength];
 
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Writes value in big-endian order, the inverse of ReadUInt32.
         /// </summary>
-        internal void EnableClient(uint value, byte[] output, int offset)
+        internal void WriteUInt32(uint value, byte[] output, int offset)
         {
             output[offset] = (byte)(value >> 24);
             output[offset + 1] = (byte)(value >> 16);
@@ -210,14 +210,14 @@ namespace Mivoza.Pdf.Pcl
         {
             Finish();
 
-            EnableClient(hash0, output, offset);
-            EnableClient(hash1, output, offset + 4);
-            EnableClient(hash2, output, offset + 8);
-            EnableClient(hash3, output, offset + 12);
-            EnableClient(hash4, output, offset + 16);
-            EnableClient(hash5, output, offset + 20);
-            EnableClient(hash6, output, offset + 24);
-            EnableClient(hash7, output, offset + 28);
+            WriteUInt32(hash0, output, offset);
+            WriteUInt32(hash1, output, offset + 4);
+            WriteUInt32(hash2, output, offset + 8);
+            WriteUInt32(hash3, output, offset + 12);
+            WriteUInt32(hash4, output, offset + 16);
+            WriteUInt32(hash5, output, offset + 20);
+            WriteUInt32(hash6, output, offset + 24);
+            WriteUInt32(hash7, output, offset + 28);
 
             return Sha256Digest.DigestLength;
         }

@@ -10,9 +10,9 @@ namespace Mivoza.Pdf.Pcl
     internal class Sha512Digest : MessageDigest
     {
         /// <summary>
-        /// Holds 384 or 512. Any other value leaves the initial hash values unset in CleanIcon.
+        /// Holds 384 or 512. Any other value leaves the initial hash hash3 unset in Reset.
         /// </summary>
-        protected int parentMessage; // digest size in bits
+        protected int digestBits; // digest size in bits
         private byte[] wordBuffer; // 8 bytes
         private int wordBufferOffset;
         /// <summary>
@@ -21,9 +21,9 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private long byteCount1, byteCount2; // low and high parts of the byte count
         /// <summary>
-        /// The eight 64-bit chaining values, in order a to h.
+        /// The eight 64-bit chaining hash3, in order a to h.
         /// </summary>
-        internal ulong outputLength, namesEnabled, parentFilter, values, previousVariable, outputMap, idHandle, versionInstance;
+        internal ulong hash0, hash1, hash2, hash3, hash4, hash5, hash6, hash7;
         private int wordOffset;
         /// <summary>
         /// Holds the 80-word message schedule. Only words 0 to 15 receive input.
@@ -32,10 +32,10 @@ namespace Mivoza.Pdf.Pcl
 
         internal Sha512Digest(int digestBits)
         {
-            parentMessage = digestBits;
+            this.digestBits = digestBits;
             wordBuffer = new byte[8];
 
-            CleanIcon();
+            Reset();
         }
 
         private static readonly ulong[] roundConstants = new ulong[]{
@@ -73,15 +73,15 @@ namespace Mivoza.Pdf.Pcl
         };
 
         /// <summary>
-        /// The output is 64 bytes for 512 bits and 48 for 384. UncheckConfig resets the state
+        /// The output is 64 bytes for 512 bits and 48 for 384. DoFinal resets the state
         /// afterwards, so the object can be reused.
         /// </summary>
-        internal override byte[] JoinTreeNode(byte[] input, int offset, int count)
+        internal override byte[] ComputeHash(byte[] input, int offset, int count)
         {
-            var result = new byte[parentMessage / 8];
+            var result = new byte[digestBits / 8];
 
-            ClearXmlFile(input, offset, count);
-            UncheckConfig(result, 0);
+            Update(input, offset, count);
+            DoFinal(result, 0);
 
             return (byte[])result;
         }
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Reads eight bytes as a big-endian 64-bit word, combined from two 32-bit halves.
         /// </summary>
-        internal ulong PrintCondition(byte[] input, int offset)
+        internal ulong ReadUInt64(byte[] input, int offset)
         {
             uint hi = ((uint)input[offset]) << 24;
             hi |= (((uint)input[offset + 1]) & 0xff) << 16;
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Writes value as eight big-endian bytes.
         /// </summary>
-        internal void FormatDisk(ulong value, byte[] output, int offset)
+        internal void WriteUInt64(ulong value, byte[] output, int offset)
         {
             output[offset] = (byte)(value >> 56);
             output[offset + 1] = (byte)(value >> 48);
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Pcl
         /// Same three phases as the SHA-256 Update: fill the partly filled word, take whole 8-byte
         /// words, then buffer the tail.
         /// </summary>
-        internal void ClearXmlFile(byte[] input, int offset, int count)
+        internal void Update(byte[] input, int offset, int count)
         {
             while (wordBufferOffset != 0 && count > 0)
             {
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (wordBufferOffset == wordBuffer.Length)
                 {
-                    words[wordOffset] = PrintCondition(wordBuffer, 0);
+                    words[wordOffset] = ReadUInt64(wordBuffer, 0);
 
                     if (++wordOffset == 16)
                         ProcessBlock();
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Pcl
             // bytes give one direct word and one buffered word.
             while (count > wordBuffer.Length)
             {
-                words[wordOffset] = PrintCondition(input, offset);
+                words[wordOffset] = ReadUInt64(input, offset);
 
                 if (++wordOffset == 16)
                     ProcessBlock();
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Pcl
                 wordBuffer[wordBufferOffset++] = input[offset];
                 if (wordBufferOffset == wordBuffer.Length)
                 {
-                    words[wordOffset] = PrintCondition(wordBuffer, 0);
+                    words[wordOffset] = ReadUInt64(wordBuffer, 0);
 
                     if (++wordOffset == 16)
                         ProcessBlock();
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Pcl
         /// Applies the padding: 0x80, zeros up to a word boundary, and a 128-bit length in words 14
         /// and 15.
         /// </summary>
-        internal void TestSymbol()
+        internal void Finish()
         {
             if (byteCount1 > 0x1fffffffffffffffL)
             {
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Pcl
 
             if (wordBufferOffset == wordBuffer.Length)
             {
-                words[wordOffset] = PrintCondition(wordBuffer, 0);
+                words[wordOffset] = ReadUInt64(wordBuffer, 0);
 
                 if (++wordOffset == 16)
                     ProcessBlock();
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Pcl
 
                 if (wordBufferOffset == wordBuffer.Length)
                 {
-                    words[wordOffset] = PrintCondition(wordBuffer, 0);
+                    words[wordOffset] = ReadUInt64(wordBuffer, 0);
 
                     if (++wordOffset == 16)
                         ProcessBlock();
@@ -240,9 +240,9 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Clears the buffers and counters and loads the initial values for the digest size.
+        /// Clears the buffers and counters and loads the initial hash3 for the digest size.
         /// </summary>
-        internal void CleanIcon()
+        internal void Reset()
         {
             // initialize
             wordOffset = 0;
@@ -253,35 +253,35 @@ namespace Mivoza.Pdf.Pcl
             Array.Clear(wordBuffer, 0, wordBuffer.Length);
 
             // initialHashValues must be set different for SHA-384 and SHA-512
-            if (parentMessage == 384)
+            if (digestBits == 384)
             {
-                outputLength = 0xcbbb9d5dc1059ed8L;
-                namesEnabled = 0x629a292a367cd507L;
-                parentFilter = 0x9159015a3070dd17L;
-                values = 0x152fecd8f70e5939L;
-                previousVariable = 0x67332667ffc00b31L;
-                outputMap = 0x8eb44a8768581511L;
-                idHandle = 0xdb0c2e0d64f98fa7L;
-                versionInstance = 0x47b5481dbefa4fa4L;
+                hash0 = 0xcbbb9d5dc1059ed8L;
+                hash1 = 0x629a292a367cd507L;
+                hash2 = 0x9159015a3070dd17L;
+                hash3 = 0x152fecd8f70e5939L;
+                hash4 = 0x67332667ffc00b31L;
+                hash5 = 0x8eb44a8768581511L;
+                hash6 = 0xdb0c2e0d64f98fa7L;
+                hash7 = 0x47b5481dbefa4fa4L;
             }
 
-            if (parentMessage == 512)
+            if (digestBits == 512)
             {
-                outputLength = 0x6a09e667f3bcc908L;
-                namesEnabled = 0xbb67ae8584caa73bL;
-                parentFilter = 0x3c6ef372fe94f82bL;
-                values = 0xa54ff53a5f1d36f1L;
-                previousVariable = 0x510e527fade682d1L;
-                outputMap = 0x9b05688c2b3e6c1fL;
-                idHandle = 0x1f83d9abfb41bd6bL;
-                versionInstance = 0x5be0cd19137e2179L;
+                hash0 = 0x6a09e667f3bcc908L;
+                hash1 = 0xbb67ae8584caa73bL;
+                hash2 = 0x3c6ef372fe94f82bL;
+                hash3 = 0xa54ff53a5f1d36f1L;
+                hash4 = 0x510e527fade682d1L;
+                hash5 = 0x9b05688c2b3e6c1fL;
+                hash6 = 0x1f83d9abfb41bd6bL;
+                hash7 = 0x5be0cd19137e2179L;
             }
         }
 
         private void ProcessBlock()
         {
             // Moves excess high bits of the byte count into byteCount2 so the shift by 3 in
-            // TestSymbol cannot overflow.
+            // Finish cannot overflow.
             if (byteCount1 > 0x1fffffffffffffffL)
             {
                 byteCount2 += (byteCount1 >> 61);
@@ -294,14 +294,14 @@ namespace Mivoza.Pdf.Pcl
                   + (((words[i - 15] << 63) | (words[i - 15] >> 1)) ^ ((words[i - 15] << 56) | (words[i - 15] >> 8)) ^ (words[i - 15] >> 7))
                    + words[i - 16];
 
-            ulong a = outputLength;
-            ulong b = namesEnabled;
-            ulong c = parentFilter;
-            ulong d = values;
-            ulong e = previousVariable;
-            ulong f = outputMap;
-            ulong g = idHandle;
-            ulong h = versionInstance;
+            ulong a = hash0;
+            ulong b = hash1;
+            ulong c = hash2;
+            ulong d = hash3;
+            ulong e = hash4;
+            ulong f = hash5;
+            ulong g = hash6;
+            ulong h = hash7;
 
             int j = 0;
 
@@ -335,40 +335,40 @@ namespace Mivoza.Pdf.Pcl
                 a += (((b << 36) | (b >> 28)) ^ ((b << 30) | (b >> 34)) ^ ((b << 25) | (b >> 39))) + ((b & c) ^ (b & d) ^ (c & d));
             }
 
-            outputLength += a;
-            namesEnabled += b;
-            parentFilter += c;
-            values += d;
-            previousVariable += e;
-            outputMap += f;
-            idHandle += g;
-            versionInstance += h;
+            hash0 += a;
+            hash1 += b;
+            hash2 += c;
+            hash3 += d;
+            hash4 += e;
+            hash5 += f;
+            hash6 += g;
+            hash7 += h;
 
             wordOffset = 0;
             // Clears words 0 to 15 so unfilled words are zero when the length is written.
             Array.Clear(words, 0, 16);
         }
 
-        internal void UncheckConfig(byte[] output, int offset)
+        internal void DoFinal(byte[] output, int offset)
         {
-            TestSymbol();
+            Finish();
 
-            FormatDisk(outputLength, output, offset);
-            FormatDisk(namesEnabled, output, offset + 8);
-            FormatDisk(parentFilter, output, offset + 16);
-            FormatDisk(values, output, offset + 24);
-            FormatDisk(previousVariable, output, offset + 32);
-            FormatDisk(outputMap, output, offset + 40);
+            WriteUInt64(hash0, output, offset);
+            WriteUInt64(hash1, output, offset + 8);
+            WriteUInt64(hash2, output, offset + 16);
+            WriteUInt64(hash3, output, offset + 24);
+            WriteUInt64(hash4, output, offset + 32);
+            WriteUInt64(hash5, output, offset + 40);
 
-            // SHA-384 keeps only the first six chaining values, which makes 48 bytes.
-            if (parentMessage == 512)
+            // SHA-384 keeps only the first six chaining hash3, which makes 48 bytes.
+            if (digestBits == 512)
             {
-                FormatDisk(idHandle, output, offset + 48);
-                FormatDisk(versionInstance, output, offset + 56);
+                WriteUInt64(hash6, output, offset + 48);
+                WriteUInt64(hash7, output, offset + 56);
             }
 
             // setting reusable fields
-            CleanIcon();
+            Reset();
         }
     }
 }

@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Core.Security
                 stream.WriteByte(0xFF);
             }
 
-            byte[] hash = this.md5.DetachAction(stream.ToArray());
+            byte[] hash = this.md5.ComputeHash(stream.ToArray());
 
             Array.Copy(hash, 0, this.encryptionKey, 0, this.encryptionKey.Length);
 
@@ -468,8 +468,8 @@ namespace Mivoza.Pdf.Core.Security
             {
                 for (int index = 0; index < 50; index++)
                 {
-                    Array.Copy(this.md5.DetachAction(this.encryptionKey), 0, this.encryptionKey, 0, this.encryptionKey.Length);
-                    this.md5.UncheckConfig();
+                    Array.Copy(this.md5.ComputeHash(this.encryptionKey), 0, this.encryptionKey, 0, this.encryptionKey.Length);
+                    this.md5.Reset();
                 }
             }
         }
@@ -478,13 +478,13 @@ namespace Mivoza.Pdf.Core.Security
         {
             if (ownerKeyValue == null)
             {
-                byte[] hash = this.md5.DetachAction(this.paddedOwnerPassword);
+                byte[] hash = this.md5.ComputeHash(this.paddedOwnerPassword);
 
                 if (this.keySize == 128 || this.revision == 3)
                 {
                     for (int i = 0; i < 50; i++)
                     {
-                        hash = this.md5.DetachAction(hash);
+                        hash = this.md5.ComputeHash(hash);
                     }
                 }
 
@@ -528,7 +528,7 @@ namespace Mivoza.Pdf.Core.Security
                     stream.Write(this.DocumentId, 0, this.DocumentId.Length);
                 }
 
-                byte[] hash = this.md5.DetachAction(stream.ToArray());
+                byte[] hash = this.md5.ComputeHash(stream.ToArray());
 
                 Array.Copy(hash, 0, userKey, 0, 16);
                 this.SetupRC4(encryptionKey, 0, encryptionKey.Length);
@@ -585,7 +585,7 @@ namespace Mivoza.Pdf.Core.Security
                 stream.Write(salt, 0, salt.Length);
             }
 
-            byte[] hash = this.md5.DetachAction(stream.ToArray());
+            byte[] hash = this.md5.ComputeHash(stream.ToArray());
             byte[] objectKey = new byte[objectKeyLength];
 
             Array.Copy(hash, 0, objectKey, 0, objectKeyLength);
@@ -864,11 +864,11 @@ namespace Mivoza.Pdf.Core.Security
                 Buffer.BlockCopy(k, 16, aesIv, 0, 16);
 
                 var c = new AesCbcBlockCipher();
-                c.ListDirectory(true, aesIv, aesKey);
+                c.Initialize(true, aesIv, aesKey);
 
                 i = 0;
                 for (; i < dataLength; i += 16)
-                    c.ShowWindow(k1, i, encrypted, i);
+                    c.ProcessBlock(k1, i, encrypted, i);
 
                 var max_value = 0;
                 for (var index = 0; index < 16; ++index)
@@ -876,7 +876,7 @@ namespace Mivoza.Pdf.Core.Security
 
                 max_value %= 3;
 
-                k = hashAlgorithms[max_value].JoinTreeNode(encrypted, 0, dataLength);
+                k = hashAlgorithms[max_value].ComputeHash(encrypted, 0, dataLength);
             }
 
             if (k.Length > 32)
@@ -1036,13 +1036,13 @@ namespace Mivoza.Pdf.Core.Security
                 this.md5 = hasher;
 
                 this.PadPasswords();
-                byte[] data = hasher.DetachAction(this.paddedOwnerPassword);
+                byte[] data = hasher.ComputeHash(this.paddedOwnerPassword);
 
                 if (this.keySize == 128 || this.revision == 3)
                 {
                     for (int index = 0; index < 50; index++)
                     {
-                        data = hasher.DetachAction(data);
+                        data = hasher.ComputeHash(data);
                     }
                 }
 

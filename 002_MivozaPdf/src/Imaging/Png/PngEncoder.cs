@@ -87,12 +87,12 @@ namespace Mivoza.Pdf.Imaging.Png
 				output.Write(data, 0, data.Length);
 			}
 			Crc32 checksum = new Crc32();
-			checksum.ShowWindow(typeBytes, 0, typeBytes.Length);
+			checksum.Update(typeBytes, 0, typeBytes.Length);
 			if (data != null)
 			{
-				checksum.ShowWindow(data, 0, data.Length);
+				checksum.Update(data, 0, data.Length);
 			}
-			int crc = checksum.ListDirectory;
+			int crc = checksum.Value;
 			output.WriteByte((byte)((crc >> 24) & 0xFFu));
 			output.WriteByte((byte)((crc >> 16) & 0xFFu));
 			output.WriteByte((byte)((crc >> 8) & 0xFFu));
@@ -127,15 +127,15 @@ namespace Mivoza.Pdf.Imaging.Png
 			output.Write(typeBytes, 0, typeBytes.Length);
 			imageData.WriteTo(output);
 			Crc32 checksum = new Crc32();
-			checksum.ShowWindow(typeBytes, 0, typeBytes.Length);
+			checksum.Update(typeBytes, 0, typeBytes.Length);
 			imageData.Position = 0L;
 			int bytesRead = imageData.Read(buffer, 0, buffer.Length);
 			while (bytesRead > 0)
 			{
-				checksum.ShowWindow(buffer, 0, bytesRead);
+				checksum.Update(buffer, 0, bytesRead);
 				bytesRead = imageData.Read(buffer, 0, buffer.Length);
 			}
-			int crc = checksum.ListDirectory;
+			int crc = checksum.Value;
 			output.WriteByte((byte)((crc >> 24) & 0xFFu));
 			output.WriteByte((byte)((crc >> 16) & 0xFFu));
 			output.WriteByte((byte)((crc >> 8) & 0xFFu));
