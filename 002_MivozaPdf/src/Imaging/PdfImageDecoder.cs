@@ -325,8 +325,8 @@ namespace Mivoza.Pdf.Imaging
 					case "/LZWDecode":
 					case "/LZW":
 						LzwDecoder lzw = new LzwDecoder(decodeParmsArray[i] as PdfCosDictionary);
-						lzw.ShowFunction();
-						lzw.ShowWindow((Stream)inStream, (Stream)outStream);
+						lzw.LoadState();
+						lzw.Decode((Stream)inStream, (Stream)outStream);
 						break;
 
 					default:

@@ -28,43 +28,43 @@ namespace Mivoza.Pdf.Pcl
 
         internal LzwDecoder(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters, bool alternateReader)
         {
-            ListDirectory(parameters, alternateReader);
+            Initialize(parameters, alternateReader);
         }
 
-        internal void ListDirectory(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters, bool alternateReader)
+        internal void Initialize(Mivoza.Pdf.Core.Cos.PdfCosDictionary parameters, bool alternateReader)
         {
             if (this.state == null)
             {
                 this.state = new LzwDecoderState();
             }
 
-            this.state.ShowWindow = false;
+            this.state.EndOfData = false;
 
             // EarlyChange defaults to 1 when the parameters or the key are absent.
-            this.state.ReduceConfig = parameters != null ? parameters.GetInt("/EarlyChange", 1) : 1;
+            this.state.EarlyChange = parameters != null ? parameters.GetInt("/EarlyChange", 1) : 1;
 
             // Codes 0-255 are single-byte sequences. A prefix of -1 marks the end of a sequence,
             // so the walk that rebuilds it stops there.
             for (int i = 0; i < 256; i++)
             {
-                this.state.ConnectConnection[i].ProcessAspect = (byte)i;
-                this.state.ConnectConnection[i].ListDirectory = (byte)i;
-                this.state.ConnectConnection[i].CopyMemory = 1;
-                this.state.ConnectConnection[i].UncheckDirectory = -1;
+                this.state.Table[i].LastByte = (byte)i;
+                this.state.Table[i].FirstByte = (byte)i;
+                this.state.Table[i].Length = 1;
+                this.state.Table[i].Prefix = -1;
             }
-            for (int i = 256; i < this.state.ConnectConnection.Length; i++)
+            for (int i = 256; i < this.state.Table.Length; i++)
             {
-                this.state.ConnectConnection[i].ProcessAspect = 0;
-                this.state.ConnectConnection[i].ListDirectory = 0;
-                this.state.ConnectConnection[i].CopyMemory = 0;
-                this.state.ConnectConnection[i].UncheckDirectory = -1;
+                this.state.Table[i].LastByte = 0;
+                this.state.Table[i].FirstByte = 0;
+                this.state.Table[i].Length = 0;
+                this.state.Table[i].Prefix = -1;
             }
 
-            this.state.FindTreeNode = 9;
-            this.state.ClearVector = -1;
+            this.state.CodeLength = 9;
+            this.state.Code = -1;
             // The first free code is 258, because 256 is the table reset and 257 is end of data.
-            this.state.ProcessToolbar = 256 + 2;
-            this.state.SelectWindow = -1;
+            this.state.NextCode = 256 + 2;
+            this.state.PreviousCode = -1;
 
             if (alternateReader)
             {
@@ -76,29 +76,29 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal void TestToolbox()
+        internal void ClearEndOfData()
         {
-            state.ShowWindow = false;
+            state.EndOfData = false;
         }
 
         /// <summary>
         /// Copies the starting values into the working fields. Call this before each decode,
-        /// because the two-argument ShowWindow does not reset them.
+        /// because the two-argument EndOfData does not reset them.
         /// </summary>
-        internal void ShowFunction()
+        internal void LoadState()
         {
-            codeLength = state.FindTreeNode;
-            code = state.ClearVector;
-            previousCode = state.SelectWindow;
-            nextCode = state.ProcessToolbar;
+            codeLength = state.CodeLength;
+            code = state.Code;
+            previousCode = state.PreviousCode;
+            nextCode = state.NextCode;
             sequenceLength = 0;
         }
 
-        internal void ShowWindow(System.IO.Stream input, System.IO.Stream output)
+        internal void Decode(System.IO.Stream input, System.IO.Stream output)
         {
             this.bitReader.InsertMethod(input);
 
-            while (!this.state.ShowWindow)
+            while (!this.state.EndOfData)
             {
                 code = this.bitReader.ReadBits(codeLength);
                 if (code == -1)
@@ -108,12 +108,12 @@ namespace Mivoza.Pdf.Pcl
 
                 if (input.Length == input.Position && this.bitReader.NoMoreData)
                 {
-                    this.state.ShowWindow = true;
+                    this.state.EndOfData = true;
                 }
 
                 if (code == (1 << 8) + 1)
                 {
-                    this.state.ShowWindow = true;
+                    this.state.EndOfData = true;
                     break;
                 }
 
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // After a reset, the first code must be a literal byte. A later code may be at
                     // most nextCode, the one entry the decoder is still building.
-                    if (code >= this.state.ConnectConnection.Length || code > nextCode || (previousCode == -1 && code > 255))
+                    if (code >= this.state.Table.Length || code > nextCode || (previousCode == -1 && code > 255))
                     {
                         break;
                     }
@@ -138,25 +138,25 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        if (nextCode >= this.state.ConnectConnection.Length)
+                        if (nextCode >= this.state.Table.Length)
                         {
                             break;
                         }
-                        this.state.ConnectConnection[nextCode].UncheckDirectory = previousCode;
+                        this.state.Table[nextCode].Prefix = previousCode;
 
-                        this.state.ConnectConnection[nextCode].ListDirectory = this.state.ConnectConnection[previousCode].ListDirectory;
+                        this.state.Table[nextCode].FirstByte = this.state.Table[previousCode].FirstByte;
 
-                        this.state.ConnectConnection[nextCode].CopyMemory = (ushort)(this.state.ConnectConnection[previousCode].CopyMemory + 1);
+                        this.state.Table[nextCode].Length = (ushort)(this.state.Table[previousCode].Length + 1);
 
                         if (code < nextCode)
                         {
-                            this.state.ConnectConnection[nextCode].ProcessAspect = this.state.ConnectConnection[code].ListDirectory;
+                            this.state.Table[nextCode].LastByte = this.state.Table[code].FirstByte;
                         }
                         else if (code == nextCode)
                         {
                             // Here the code is the entry being built, so its last byte equals its
                             // own first byte, which was copied from the previous sequence.
-                            this.state.ConnectConnection[nextCode].ProcessAspect = this.state.ConnectConnection[nextCode].ListDirectory;
+                            this.state.Table[nextCode].LastByte = this.state.Table[nextCode].FirstByte;
                         }
 
                         nextCode++;
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Pcl
                         // The code width grows once nextCode passes 2^width - EarlyChange - 1.
                         // With EarlyChange 1 at 9 bits, reaching 511 switches to 10 bits; with 0,
                         // it switches at 512. The width stops at 12.
-                        if (nextCode > (1 << codeLength) - this.state.ReduceConfig - 1)
+                        if (nextCode > (1 << codeLength) - this.state.EarlyChange - 1)
                         {
 
                             codeLength++;
@@ -180,37 +180,37 @@ namespace Mivoza.Pdf.Pcl
 
                     if (code > 255)
                     {
-                        sequenceLength = this.state.ConnectConnection[code].CopyMemory;
+                        sequenceLength = this.state.Table[code].Length;
 
-                        if (sequenceLength <= 0 || sequenceLength > this.state.BuildOutline.Length)
+                        if (sequenceLength <= 0 || sequenceLength > this.state.Sequence.Length)
                         {
                             break;
                         }
 
-                        this.state.QuoteOptions = 0;
+                        this.state.SequencePosition = 0;
 
-                        this.state.ConnectResource = sequenceLength;
+                        this.state.SequenceLength = sequenceLength;
 
-                        int i = this.state.ConnectResource;
+                        int i = this.state.SequenceLength;
                         do
                         {
                             // The prefix chain runs from the last byte to the first, so the buffer
                             // is filled from the back.
-                            this.state.BuildOutline[--i] = this.state.ConnectConnection[code].ProcessAspect;
-                            code = this.state.ConnectConnection[code].UncheckDirectory;
+                            this.state.Sequence[--i] = this.state.Table[code].LastByte;
+                            code = this.state.Table[code].Prefix;
                         }
                         while (code >= 0 && i > 0);
                     }
                     else
                     {
-                        this.state.BuildOutline[0] = (byte)code;
-                        this.state.QuoteOptions = 0;
-                        this.state.ConnectResource = 1;
+                        this.state.Sequence[0] = (byte)code;
+                        this.state.SequencePosition = 0;
+                        this.state.SequenceLength = 1;
                     }
 
-                    while (this.state.QuoteOptions < this.state.ConnectResource)
+                    while (this.state.SequencePosition < this.state.SequenceLength)
                     {
-                        output.WriteByte(this.state.BuildOutline[this.state.QuoteOptions++]);
+                        output.WriteByte(this.state.Sequence[this.state.SequencePosition++]);
                     }
                 }
             }
@@ -218,11 +218,11 @@ namespace Mivoza.Pdf.Pcl
 
         internal Mivoza.Pdf.Core.PdfBlockStream ShowWindow(System.IO.Stream input)
         {
-            ShowFunction();
+            LoadState();
 
             Mivoza.Pdf.Core.PdfBlockStream output = new Mivoza.Pdf.Core.PdfBlockStream();
 
-            ShowWindow(input, output);
+            Decode(input, output);
 
             // The position is rewound so the caller reads the decoded bytes from the start.
             output.Position = 0;

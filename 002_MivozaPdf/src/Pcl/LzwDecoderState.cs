@@ -13,46 +13,46 @@ namespace Mivoza.Pdf.Pcl
         internal struct TableEntry
         {
             /// <summary>Last byte of the sequence.</summary>
-            internal byte ProcessAspect;
+            internal byte LastByte;
 
             /// <summary>First byte of the sequence.</summary>
-            internal byte ListDirectory;
+            internal byte FirstByte;
 
             /// <summary>Length of the sequence.</summary>
-            internal ushort CopyMemory;
+            internal ushort Length;
 
             /// <summary>Code of the sequence without its last byte; -1 for single bytes.</summary>
-            internal int UncheckDirectory;
+            internal int Prefix;
         }
 
         /// <summary>The string table, one entry per 12-bit code.</summary>
-        internal TableEntry[] ConnectConnection = new TableEntry[4096];
+        internal TableEntry[] Table = new TableEntry[4096];
 
         /// <summary>The bytes of the current sequence, rebuilt back to front.</summary>
-        internal byte[] BuildOutline = new byte[4096];
+        internal byte[] Sequence = new byte[4096];
 
         /// <summary>EarlyChange: 1 when the code length grows one code early.</summary>
-        internal int ReduceConfig;
+        internal int EarlyChange;
 
         /// <summary>Current code length in bits.</summary>
-        internal int FindTreeNode;
+        internal int CodeLength;
 
         /// <summary>Last code read.</summary>
-        internal int ClearVector;
+        internal int Code;
 
         /// <summary>Next free code in the table.</summary>
-        internal int ProcessToolbar;
+        internal int NextCode;
 
         /// <summary>Previous code, -1 after a clear.</summary>
-        internal int SelectWindow;
+        internal int PreviousCode;
 
-        /// <summary>Next byte of BuildOutline to write out.</summary>
-        internal int QuoteOptions;
+        /// <summary>Next byte of Sequence to write out.</summary>
+        internal int SequencePosition;
 
-        /// <summary>Number of bytes of BuildOutline in use.</summary>
-        internal int ConnectResource;
+        /// <summary>Number of bytes of Sequence in use.</summary>
+        internal int SequenceLength;
 
         /// <summary>True once the end-of-data code (or the end of the input) is reached.</summary>
-        internal bool ShowWindow;
+        internal bool EndOfData;
     }
 }

@@ -150,12 +150,12 @@ namespace Mivoza.Pdf.Pcl
                else if (filterName == "/LZWDecode" || filterName == "/LZW")
                {
                   LzwDecoder _lzw = new LzwDecoder(decodeParameters[i] as PdfCosDictionary);
-                  // Must run before ShowWindow; decode errors are swallowed and whatever was
+                  // Must run before Decode; decode errors are swallowed and whatever was
                   // written before the failure is kept.
-                  _lzw.ShowFunction();
+                  _lzw.LoadState();
                   try
                   {
-                     _lzw.ShowWindow(source, target);
+                     _lzw.Decode(source, target);
                   }
                   catch
                   {
