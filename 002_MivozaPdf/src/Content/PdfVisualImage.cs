@@ -438,10 +438,10 @@ namespace Mivoza.Pdf.Content
                 PdfStream imageStream = _imageStream;
 
                 // For JPEG, the pixels for TIFF/PNG come from decoding the XObject again with
-                // PdfImageDecoder.RebuildQueue. _imageStream itself is left unchanged.
+                // PdfImageDecoder.DecodeImage. _imageStream itself is left unchanged.
                 if (_format == PdfVisualImageFormat.Jpeg)
                 {
-                    var tempImage = PdfImageDecoder.RebuildQueue(_xi, true);
+                    var tempImage = PdfImageDecoder.DecodeImage(_xi, true);
                     imageStream = tempImage._imageStream;
                 }
 
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.Content
                     if (_colorSpace.Type == PdfColorSpaceType.Indexed)
                     {
                         ((PdfIndexedColorSpace)_colorSpace).Init();
-                        pngEncoder.ListDirectory = ((PdfIndexedColorSpace)_colorSpace).RgbColorTable;
+                        pngEncoder.Palette = ((PdfIndexedColorSpace)_colorSpace).RgbColorTable;
                     }
                 }
 

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Core
 			this.stream = stream;
 		}
 
-		internal long UncheckDirectory
+		internal long BitsLeft
 		{
 			get
 			{
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Core
 			}
 		}
 
-		internal virtual void InsertMethod(Stream source)
+		internal virtual void SetStream(Stream source)
 		{
 			stream = source;
 		}

@@ -1241,10 +1241,10 @@ namespace Mivoza.Pdf.Core
 					byte[] bytes = PdfWinAnsiEncoding.Instance.Encode(header.ToString());
 					PdfBlockStream compressed = new PdfBlockStream();
 					FlateCompressor compressor = new FlateCompressor(compressed);
-					compressor.InsertMethod(new MemoryStream(bytes));
+					compressor.Compress(new MemoryStream(bytes));
 					data.Position = 0L;
-					compressor.InsertMethod(data);
-					compressor.UncheckDirectory();
+					compressor.Compress(data);
+					compressor.Finish();
 					objectStream.InternalStream = compressed;
 					objectStream[PdfNames.Filter] = PdfNames.FlateDecode;
 					objectStream[PdfNames.Type] = PdfNames.ObjStm;

@@ -119,14 +119,14 @@ namespace Mivoza.Pdf.Graphics
             ImageStream[PdfNames.Filter] = PdfNames.DCTDecode;
 
             var jpegImage = new JpegDecoder(ImageStream.InternalStream);
-            jpegImage.UpdateDatabase();
+            jpegImage.ReadHeader();
 
             var decodeValue1 = 0;
             var decodeValue2 = 1;
 
             // Flagged four-component data gets an inverted decode range, 1 to 0 per component,
             // instead of 0 to 1.
-            if (jpegImage.ListStream && jpegImage.OrderRegistry == 4)
+            if (jpegImage.HasAdobeMarker && jpegImage.ComponentCount == 4)
             {
                 decodeValue1 = 1;
                 decodeValue2 = 0;
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
 
             var decodeArray = new PdfCosArray();
             // Example: three components give [0 1 0 1 0 1].
-            for (var i = 0; i < jpegImage.OrderRegistry; ++i)
+            for (var i = 0; i < jpegImage.ComponentCount; ++i)
             {
                 decodeArray.Add(new PdfCosNumber(decodeValue1));
                 decodeArray.Add(new PdfCosNumber(decodeValue2));
@@ -142,16 +142,16 @@ namespace Mivoza.Pdf.Graphics
 
             ImageStream[PdfNames.Decode] = decodeArray;
 
-            ShowWindow = (ImageOrientation)jpegImage.SplitQueue;
+            ShowWindow = (ImageOrientation)jpegImage.Orientation;
 
             // These setters throw if the header parse produced zero or negative dimensions.
-            Width = jpegImage.IncreaseProject;
-            Height = jpegImage.PrintReference;
+            Width = jpegImage.Width;
+            Height = jpegImage.Height;
 
             ImageStream[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
 
             // Any component count other than 1, 3 or 4 leaves the color space unset.
-            switch (jpegImage.OrderRegistry)
+            switch (jpegImage.ComponentCount)
             {
                 case 1:
                     ColorSpace = new PdfGrayColorSpace();
@@ -248,36 +248,36 @@ namespace Mivoza.Pdf.Graphics
             ImageStream[PdfNames.Filter] = PdfNames.DCTDecode;
 
             var jpegImage = new JpegDecoder(stream);
-            jpegImage.UpdateDatabase();
+            jpegImage.ReadHeader();
 
             stream.Position = streamPosition;
 
             var decodeValue1 = 0;
             var decodeValue2 = 1;
 
-            if (jpegImage.ListStream && jpegImage.OrderRegistry == 4)
+            if (jpegImage.HasAdobeMarker && jpegImage.ComponentCount == 4)
             {
                 decodeValue1 = 1;
                 decodeValue2 = 0;
             }
 
             var decodeArray = new PdfCosArray();
-            for (var counter = 0; counter < jpegImage.OrderRegistry; ++counter)
+            for (var counter = 0; counter < jpegImage.ComponentCount; ++counter)
             {
                 decodeArray.Add(new PdfCosNumber(decodeValue1));
                 decodeArray.Add(new PdfCosNumber(decodeValue2));
             }
 
             ImageStream[PdfNames.Decode] = decodeArray;
-            ShowWindow = (ImageOrientation)jpegImage.SplitQueue;
+            ShowWindow = (ImageOrientation)jpegImage.Orientation;
 
 
-            Width = jpegImage.IncreaseProject;
-            Height = jpegImage.PrintReference;
+            Width = jpegImage.Width;
+            Height = jpegImage.Height;
 
             ImageStream[PdfNames.BitsPerComponent] = new PdfCosNumber(8);
 
-            switch (jpegImage.OrderRegistry)
+            switch (jpegImage.ComponentCount)
             {
                 case 1:
                     ColorSpace = new PdfGrayColorSpace();

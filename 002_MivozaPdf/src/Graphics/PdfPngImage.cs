@@ -28,8 +28,8 @@ namespace Mivoza.Pdf.Graphics
         private void Load(Stream stream)
         {
             PngImageReader decoder = new PngImageReader();
-            decoder.ListDirectory(stream);
-            this.ImageStream = decoder.TestToolbox();
+            decoder.Read(stream);
+            this.ImageStream = decoder.CreateImage();
             // "N" formatting gives 32 hex digits without dashes, upper-cased here, so each PNG
             // image gets a distinct name such as /Image_ followed by those digits.
             string imageId = Guid.NewGuid().ToString("N").ToUpper();

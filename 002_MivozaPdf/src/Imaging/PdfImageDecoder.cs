@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Imaging
 		{
 		}
 
-		internal static PdfVisualImage RebuildQueue(PdfCosStream imageObject, bool forceJpegDecoding)
+		internal static PdfVisualImage DecodeImage(PdfCosStream imageObject, bool forceJpegDecoding)
 		{
 			return Decode(imageObject, forceJpegDecoding, false, null);
 		}
@@ -301,13 +301,13 @@ namespace Mivoza.Pdf.Imaging
 					case "/CCITTFaxDecode":
 					case "/CCF":
 						CcittFaxDecoder cCITT = new CcittFaxDecoder(decodeParmsArray[i] as PdfCosDictionary);
-						cCITT.FindMenu(inStream, outStream);
+						cCITT.Decode(inStream, outStream);
 						break;
 
 					case "/JBIG2Decode":
 					case "/JBIG2":
 						Jbig2Filter jbig2 = new Jbig2Filter(decodeParmsArray[i] as PdfCosDictionary);
-						jbig2.DisconnectWindow(inStream, outStream);
+						jbig2.Decode(inStream, outStream);
 						break;
 
 					case "/DCTDecode":
@@ -457,8 +457,8 @@ namespace Mivoza.Pdf.Imaging
 			PdfArgbStream argbStream = new PdfArgbStream(checked(imageWidth * imageHeight));
 			imageObject.InternalStream.Position = 0;
 			ArgbImageDecoder inputStream = new ArgbImageDecoder(imageObject);
-			inputStream.InsertMethod = false;
-			inputStream.CopyMemory(imageObject.InternalStream, argbStream, true);
+			inputStream.InvertedCmyk = false;
+			inputStream.Decode(imageObject.InternalStream, argbStream, true);
 			return argbStream;
 		}
 

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// True when the CMYK samples are stored inverted (as Adobe writes CMYK JPEGs).
         /// </summary>
-        internal bool InsertMethod;
+        internal bool InvertedCmyk;
 
         internal ArgbImageDecoder(PdfCosStream image)
         {
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
         /// Decodes the image (whose encoded data is input, the XObject's own stream) into output,
         /// one ARGB int per pixel. With opaque set, alpha is 255; else it is left at 0.
         /// </summary>
-        internal void CopyMemory(PdfStream input, PdfArgbStream output, bool opaque)
+        internal void Decode(PdfStream input, PdfArgbStream output, bool opaque)
         {
             long position = input.Position;
             PdfStream samples = image.DecodedStream;
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Pcl
                 if (cmyk)
                 {
                     int c = sample[0], m = sample[1], y = sample[2], k = sample[3];
-                    if (InsertMethod)
+                    if (InvertedCmyk)
                     {
                         c = 255 - c; m = 255 - m; y = 255 - y; k = 255 - k;
                     }

@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Decodes the data from the input's current position to its end into output.
         /// </summary>
-        internal void FindMenu(Stream input, Stream output)
+        internal void Decode(Stream input, Stream output)
         {
             MemoryStream buffer = new MemoryStream();
             input.CopyTo(buffer);

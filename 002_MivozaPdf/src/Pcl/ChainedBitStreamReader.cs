@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Pcl
 		/// The first stream given becomes current. Later ones are queued as the follow-on,
 		/// replacing any stream queued before.
 		/// </summary>
-		internal override void InsertMethod(Stream source)
+		internal override void SetStream(Stream source)
 		{
 			if (stream == null)
 			{

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
       /// Reads in 16384-byte chunks until Read returns zero, so a stream that reports short reads
       /// mid-way is still read in full.
       /// </summary>
-      internal void InsertMethod(Stream input)
+      internal void Compress(Stream input)
       {         
          int read = input.Read(buffer, 0, buffer.Length);
          while (read > 0)
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
       /// Flushes and finishes the compressor, then rewinds the output so a caller can read the
       /// result straight away.
       /// </summary>
-      internal void UncheckDirectory()
+      internal void Finish()
       {         
          deflater.Flush();
          deflater.Finish();

@@ -59,8 +59,8 @@ namespace Mivoza.Pdf.Pcl
       internal void Decode(Stream input, PdfStream output, bool option)
       {         
          JpegDecoder decoder = new JpegDecoder(input);
-         decoder.GenerateMenu(this.isCmyk);
-         decoder.SortIcon(output, option);
+         decoder.SetCmyk(this.isCmyk);
+         decoder.Decode(output, option);
       }
 
       private PdfCosDictionary parameters;

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Pcl
             return buffer.ToArray();
         }
 
-        internal void DisconnectWindow(Stream input, Stream output)
+        internal void Decode(Stream input, Stream output)
         {
             byte[] embedded = ReadAll(input);
 

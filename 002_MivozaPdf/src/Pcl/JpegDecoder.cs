@@ -5,8 +5,8 @@ using Mivoza.Pdf.Core;
 namespace Mivoza.Pdf.Pcl
 {
    /// <summary>
-   /// JPEG (JFIF/Exif/Adobe) reader. UpdateDatabase reads the header: size, component count, the
-   /// Adobe marker and the Exif orientation. SortIcon decodes the whole image, baseline or
+   /// JPEG (JFIF/Exif/Adobe) reader. ReadHeader reads the header: size, component count, the
+   /// Adobe marker and the Exif orientation. Decode decodes the whole image, baseline or
    /// progressive Huffman coded, into interleaved 8-bit samples.
    /// </summary>
    internal class JpegDecoder
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// True when the file carries an Adobe APP14 marker; four-component data is then stored inverted.
       /// </summary>
-      internal bool ListStream
+      internal bool HasAdobeMarker
       {
          get { return adobe; }
       }
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// The number of colour components.
       /// </summary>
-      internal int OrderRegistry
+      internal int ComponentCount
       {
          get { return componentCount; }
       }
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// The Exif orientation, 1 to 8; 1 when the file has none.
       /// </summary>
-      internal int SplitQueue
+      internal int Orientation
       {
          get { return orientation; }
       }
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// The image width in pixels.
       /// </summary>
-      internal int IncreaseProject
+      internal int Width
       {
          get { return width; }
       }
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// The image height in pixels.
       /// </summary>
-      internal int PrintReference
+      internal int Height
       {
          get { return height; }
       }
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// Tells the decoder that four-component data is CMYK, so Adobe YCCK data is turned into CMYK.
       /// </summary>
-      internal void GenerateMenu(bool cmyk)
+      internal void SetCmyk(bool cmyk)
       {
          isCmyk = cmyk;
       }
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Pcl
       /// <summary>
       /// Reads the markers up to the frame header. A seekable stream is left where it was.
       /// </summary>
-      internal void UpdateDatabase()
+      internal void ReadHeader()
       {
          long start = input.CanSeek ? input.Position : 0;
          ReadMarkers(false);
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Pcl
       /// are RGB already; Adobe YCCK data in a CMYK image becomes CMYK. With rawComponents true the
       /// components are written as coded.
       /// </summary>
-      internal void SortIcon(PdfStream output, bool rawComponents)
+      internal void Decode(PdfStream output, bool rawComponents)
       {
          ReadMarkers(true);
          if (components == null)

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
         {
         }
 
-        internal void InsertMethod(Stream input, Stream output)
+        internal void Decode(Stream input, Stream output)
         {
             MemoryStream buffer = new MemoryStream();
             input.CopyTo(buffer);

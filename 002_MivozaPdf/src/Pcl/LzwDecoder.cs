@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal void Decode(System.IO.Stream input, System.IO.Stream output)
         {
-            this.bitReader.InsertMethod(input);
+            this.bitReader.SetStream(input);
 
             while (!this.state.EndOfData)
             {

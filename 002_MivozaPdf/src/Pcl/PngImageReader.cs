@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Pcl
 			imageData = new PdfBlockStream();
 		}
 
-		internal void ListDirectory(Stream input)
+		internal void Read(Stream input)
 		{
 			byte[] buffer = new byte[1024];
 			input.Read(buffer, 0, 8);
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Pcl
 			StreamFilters.Deinterlace(decodedData, width, height, bytesPerPixel, imageData);
 		}
 
-		internal PdfCosStream TestToolbox()
+		internal PdfCosStream CreateImage()
 		{
 			PdfCosStream image = new PdfCosStream();
 			image[PdfNames.Subtype] = PdfNames.Image;

@@ -380,7 +380,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (newVisualImage == null)
                         {
-                            newVisualImage = PdfImageDecoder.RebuildQueue(xObjectImage, true);
+                            newVisualImage = PdfImageDecoder.DecodeImage(xObjectImage, true);
 
                             if (newVisualImage.ImageFormat == PdfVisualImageFormat.Jpeg2000)
                             {                                

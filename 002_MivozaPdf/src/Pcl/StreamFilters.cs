@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Pcl
                else if (filterName == "/CCITTFaxDecode" || filterName == "/CCF")
                {
                   CcittFaxDecoder _ccitt = new CcittFaxDecoder(decodeParameters[i] as PdfCosDictionary);
-                  _ccitt.FindMenu(source, target);
+                  _ccitt.Decode(source, target);
 
                   decoded = true;
                }
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Pcl
                   try
                   {
                      Jbig2Filter _jbig2 = new Jbig2Filter(decodeParameters[i] as PdfCosDictionary);
-                     _jbig2.DisconnectWindow(source, target);
+                     _jbig2.Decode(source, target);
                   }
                   catch
                   {
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Pcl
                   try
                   {
                      JpxFilter _jpx = new JpxFilter();
-                     _jpx.InsertMethod(source, target);
+                     _jpx.Decode(source, target);
                   }
                   catch (Exception)
                   {

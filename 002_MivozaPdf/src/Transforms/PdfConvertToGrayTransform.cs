@@ -480,7 +480,7 @@ namespace Mivoza.Pdf.Transforms
             }
             else
             {
-                var img = PdfImageDecoder.RebuildQueue(source, true);
+                var img = PdfImageDecoder.DecodeImage(source, true);
 
                 source = GrayCosStream(img, deleteOriginalImageStream);
             }

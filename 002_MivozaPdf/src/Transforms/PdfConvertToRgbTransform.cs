@@ -368,7 +368,7 @@ namespace Mivoza.Pdf.Transforms
             }
             else
             {
-                PdfVisualImage testImage = PdfImageDecoder.RebuildQueue(resource, true);
+                PdfVisualImage testImage = PdfImageDecoder.DecodeImage(resource, true);
                 resource = this.CreateRgbImage(testImage, compress);
             }
             return resource;

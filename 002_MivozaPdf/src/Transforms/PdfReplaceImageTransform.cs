@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Transforms
                         PdfCosStream imgStream = XObjectDictionary[displayImgOp.ImageID] as PdfCosStream;
                         // The image is decoded only when DecodeOldImage is set and the name
                         // resolves to a stream.
-                        PdfVisualImage imgXObject = imgStream != null ? (this._decodeOldImage ? PdfImageDecoder.RebuildQueue(imgStream, true) : null) : null;
+                        PdfVisualImage imgXObject = imgStream != null ? (this._decodeOldImage ? PdfImageDecoder.DecodeImage(imgStream, true) : null) : null;
                         if (this.ReplaceImage != null)
                         {
                             PdfReplaceImageEventArgs pdfReplaceEveArgs = new PdfReplaceImageEventArgs(imgXObject, displayImgOp.ImageID);

@@ -68,8 +68,8 @@ namespace Mivoza.Pdf.Graphics.Operators
                 if (m_image == null)
                 {
                     // The decode happens once and the result is cached. The result with a null
-                    // stream depends on RebuildQueue.
-                    m_image = PdfImageDecoder.RebuildQueue(m_imageStream, false);
+                    // stream depends on DecodeImage.
+                    m_image = PdfImageDecoder.DecodeImage(m_imageStream, false);
                 }
                 return m_image;
             }

@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Imaging.Png
 			10
 		};
 
-		internal byte[] ListDirectory
+		internal byte[] Palette
 		{
 			get
 			{
