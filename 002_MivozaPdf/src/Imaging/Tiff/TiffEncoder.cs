@@ -6,54 +6,54 @@ namespace Mivoza.Pdf.Imaging.Tiff
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class TiffEncoder : ImageEncoder
     {
-        private int parentFilter;
-        private int values;
-        private byte[] syncObjectAvailable;
-        private bool previousVariable;
-        private short outputMap;
+        private int dpiX;
+        private int dpiY;
+        private byte[] palette;
+        private bool includeAlphaChannel;
+        private short photometricInterpretation;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public TiffEncoder(int width, int height, PdfStream input)
             : base(width, height, input)
         {
-            parentFilter = 96;
-            values = 96;
-            outputMap = 0;
+            dpiX = 96;
+            dpiY = 96;
+            photometricInterpretation = 0;
         }
        
         [EditorBrowsable(EditorBrowsableState.Never)]
         public int DpiX
         {
-            get { return parentFilter; }
-            set { parentFilter = value; }
+            get { return dpiX; }
+            set { dpiX = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public int DpiY
         {
-            get { return values; }
-            set { values = value; }
+            get { return dpiY; }
+            set { dpiY = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public byte[] Palette
         {
-            get { return syncObjectAvailable; }
-            set { syncObjectAvailable = value; }
+            get { return palette; }
+            set { palette = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public bool IncludeAlphaChannel
         {
-            get { return previousVariable; }
-            set { previousVariable = value; }
+            get { return includeAlphaChannel; }
+            set { includeAlphaChannel = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public short PhotometricInterpretation 
         {
-            get { return outputMap; }
-            set { outputMap = value; }
+            get { return photometricInterpretation; }
+            set { photometricInterpretation = value; }
         }      
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -79,89 +79,89 @@ namespace Mivoza.Pdf.Imaging.Tiff
 
             long positionAfterHeader = outputStream.Position;
 
-            // This count must equal the number of ReduceConfig calls below: 15 always, plus one
+            // This count must equal the number of WriteDirectoryEntry calls below: 15 always, plus one
             // for the palette and one for alpha.
-            short numOfDirectoryEntries = (short)(syncObjectAvailable != null ? 16 : 15);
-            if (previousVariable)
+            short numOfDirectoryEntries = (short)(palette != null ? 16 : 15);
+            if (includeAlphaChannel)
                 numOfDirectoryEntries++;
 
             writer.Write(numOfDirectoryEntries);
 
-            ReduceConfig(writer, 256, 4, width);
-            ReduceConfig(writer, 257, 4, height);
-            ReduceConfig(writer, 258, 3, bitsPerComponent);
+            WriteDirectoryEntry(writer, 256, 4, width);
+            WriteDirectoryEntry(writer, 257, 4, height);
+            WriteDirectoryEntry(writer, 258, 3, bitsPerComponent);
 
-            if (outputMap == 0 || outputMap == 1)
+            if (photometricInterpretation == 0 || photometricInterpretation == 1)
             {
                 if (bitsPerComponent == 1)
                 {
-                    ReduceConfig(writer, 259, 3, 4);
+                    WriteDirectoryEntry(writer, 259, 3, 4);
                 }
                 else
                 {
-                    ReduceConfig(writer, 259, 3, 1);
+                    WriteDirectoryEntry(writer, 259, 3, 1);
                 }
             }
             else
             {
-                ReduceConfig(writer, 259, 3, 1);
+                WriteDirectoryEntry(writer, 259, 3, 1);
             }
 
-            ReduceConfig(writer, 262, 3, outputMap);
-            ReduceConfig(writer, 266, 3, 1);
+            WriteDirectoryEntry(writer, 262, 3, photometricInterpretation);
+            WriteDirectoryEntry(writer, 266, 3, 1);
 
-            int paletteLength = (syncObjectAvailable != null ? syncObjectAvailable.Length * 2 : 0);
+            int paletteLength = (palette != null ? palette.Length * 2 : 0);
 
             // Offset layout: header position, 2-byte entry count, 12 bytes per entry, 4-byte
             // next-directory offset, then the 8-byte X and Y resolution rationals and the palette.
             // For example, with a header (position 8) and 15 entries: 8 + 2 + 180 + 4 + 16 = 210.
             long imageDataOffset = positionAfterHeader + 2 + (numOfDirectoryEntries * 12) + 4 + 8 + 8 + paletteLength;
 
-            ReduceConfig(writer, 273, 4, (int)imageDataOffset);
+            WriteDirectoryEntry(writer, 273, 4, (int)imageDataOffset);
 
             int samples = 1;
 
-            if (outputMap == 0 ||
-                outputMap == 1 ||
-                outputMap == 3)
+            if (photometricInterpretation == 0 ||
+                photometricInterpretation == 1 ||
+                photometricInterpretation == 3)
             {                
                 samples = 1;
             }
-            else if (outputMap == 2)
+            else if (photometricInterpretation == 2)
             {
                 samples = 3;
-                if (previousVariable)
+                if (includeAlphaChannel)
                     samples++;
             }
-            else if (outputMap == 5)
+            else if (photometricInterpretation == 5)
             {
                 samples = 4;
             }
 
-            ReduceConfig(writer, 277, 3, samples);
+            WriteDirectoryEntry(writer, 277, 3, samples);
            
-            if (previousVariable)
+            if (includeAlphaChannel)
             {
-                ReduceConfig(writer, 338, 3, 1);
+                WriteDirectoryEntry(writer, 338, 3, 1);
             }
 
-            ReduceConfig(writer, 278, 4, height);
+            WriteDirectoryEntry(writer, 278, 4, height);
 
             // The strip holds the whole input, so it must fit in an int.
-            ReduceConfig(writer, 279, 4, (int)input.Length);
+            WriteDirectoryEntry(writer, 279, 4, (int)input.Length);
             // Points back at the X resolution rational written after the directory; Y follows 8
             // bytes later.
-            ReduceConfig(writer, 282, 5, (int)imageDataOffset - paletteLength - 16);
-            ReduceConfig(writer, 283, 5, (int)imageDataOffset - paletteLength - 8);
-            ReduceConfig(writer, 292, 4, 0);
-            ReduceConfig(writer, 293, 4, 0);
-            ReduceConfig(writer, 296, 3, 2);
+            WriteDirectoryEntry(writer, 282, 5, (int)imageDataOffset - paletteLength - 16);
+            WriteDirectoryEntry(writer, 283, 5, (int)imageDataOffset - paletteLength - 8);
+            WriteDirectoryEntry(writer, 292, 4, 0);
+            WriteDirectoryEntry(writer, 293, 4, 0);
+            WriteDirectoryEntry(writer, 296, 3, 2);
 
-            if (syncObjectAvailable != null)
+            if (palette != null)
             {
                 // The count is the byte length of the palette, which equals 3 × the number of
                 // colours, one 16-bit value each.
-                ReduceConfig(writer, 320, 3, (int)imageDataOffset - paletteLength, syncObjectAvailable.Length);
+                ReduceConfig(writer, 320, 3, (int)imageDataOffset - paletteLength, palette.Length);
             }
 
             if ((frameType & 1) == 1)
@@ -177,30 +177,30 @@ namespace Mivoza.Pdf.Imaging.Tiff
 
             // Written as numerator/denominator, so the resolution is DpiX/1; this must directly
             // follow the next-directory offset to match the offsets in the entries above.
-            writer.Write(parentFilter);
+            writer.Write(dpiX);
             writer.Write(1);
 
-            writer.Write(values);
+            writer.Write(dpiY);
             writer.Write(1);
 
-            if (syncObjectAvailable != null)
+            if (palette != null)
             {
-                // The TIFF colour map holds 16-bit values, all reds, then all greens, then all
+                // The TIFF colour map holds 16-bit dpiY, all reds, then all greens, then all
                 // blues. Each byte is written twice, so 0x80 becomes 0x8080, which spans the full
                 // 16-bit range.
                 byte[] syncColorMap = new byte[paletteLength];
-                int syncMapSample = syncObjectAvailable.Length / 3;
+                int syncMapSample = palette.Length / 3;
 
                 for (int i = 0; i < syncMapSample; i++)
                 {
-                    syncColorMap[2 * i] = syncObjectAvailable[3 * i];
-                    syncColorMap[2 * i + 1] = syncObjectAvailable[3 * i];
+                    syncColorMap[2 * i] = palette[3 * i];
+                    syncColorMap[2 * i + 1] = palette[3 * i];
 
-                    syncColorMap[2 * (i + syncMapSample)] = syncObjectAvailable[3 * i + 1];
-                    syncColorMap[2 * (i + syncMapSample) + 1] = syncObjectAvailable[3 * i + 1];
+                    syncColorMap[2 * (i + syncMapSample)] = palette[3 * i + 1];
+                    syncColorMap[2 * (i + syncMapSample) + 1] = palette[3 * i + 1];
 
-                    syncColorMap[2 * (i + 2 * syncMapSample)] = syncObjectAvailable[3 * i + 2];
-                    syncColorMap[2 * (i + 2 * syncMapSample) + 1] = syncObjectAvailable[3 * i + 2];
+                    syncColorMap[2 * (i + 2 * syncMapSample)] = palette[3 * i + 2];
+                    syncColorMap[2 * (i + 2 * syncMapSample) + 1] = palette[3 * i + 2];
                 }
 
                 outputStream.Write(syncColorMap, 0, paletteLength);
@@ -209,19 +209,19 @@ namespace Mivoza.Pdf.Imaging.Tiff
             input.WriteTo(outputStream);
         }
                 
-        private void ReduceConfig(System.IO.BinaryWriter syncObjectAvailable, short outputLength, short namesEnabled, int parentFilter)
+        private void WriteDirectoryEntry(System.IO.BinaryWriter writer, short tag, short type, int value)
         {
-            ReduceConfig(syncObjectAvailable, outputLength, namesEnabled, parentFilter, 1);
+            ReduceConfig(writer, tag, type, value, 1);
         }
 
-        private void ReduceConfig(System.IO.BinaryWriter syncObjectAvailable, short outputLength, short namesEnabled, int parentFilter, int values)
+        private void ReduceConfig(System.IO.BinaryWriter writer, short tag, short type, int value, int count)
         {
-            syncObjectAvailable.Write(outputLength);
-            syncObjectAvailable.Write(namesEnabled);
+            writer.Write(tag);
+            writer.Write(type);
             // Entry layout is tag, type, count, value. For SHORT types the little-endian int puts
             // the value in the first two bytes.
-            syncObjectAvailable.Write(values);
-            syncObjectAvailable.Write(parentFilter);
+            writer.Write(count);
+            writer.Write(value);
         }       
        
     }
