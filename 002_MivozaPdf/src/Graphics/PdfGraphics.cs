@@ -2624,7 +2624,7 @@ namespace Mivoza.Pdf.Graphics
 
             this.pdfStream = new PdfCosStream();
             this.pdfStream.InternalStream = new PdfBlockStream();
-            this.pdfStream.SplitQueue = true;
+            this.pdfStream.IsGeneratedContent = true;
         }
 
         #region Internal Properties

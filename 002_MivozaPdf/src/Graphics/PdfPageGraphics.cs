@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Graphics
         #region Fields
 
         /// <summary>
-        /// Both streams use SplitQueue, and the Q stream is filled with " Q\n" once at
+        /// Both streams use IsGeneratedContent, and the Q stream is filled with " Q\n" once at
         /// construction. The GS stream is rewritten by ConnectResource.
         /// </summary>
         private PdfCosStream m_ContentGSStream;
@@ -29,11 +29,11 @@ namespace Mivoza.Pdf.Graphics
         {
             m_ContentGSStream = new PdfCosStream();
             m_ContentGSStream.InternalStream = new PdfBlockStream();
-            m_ContentGSStream.SplitQueue = true;
+            m_ContentGSStream.IsGeneratedContent = true;
 
             m_ContentQStream = new PdfCosStream();
             m_ContentQStream.InternalStream = new PdfBlockStream();
-            m_ContentQStream.SplitQueue = true;
+            m_ContentQStream.IsGeneratedContent = true;
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
             // stream in ConnectResource.
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
 
             PdfCosStream tempStream = new PdfCosStream();
             tempStream.InternalStream = new PdfBlockStream();
-            tempStream.SplitQueue = true;
+            tempStream.IsGeneratedContent = true;
             // After the page content is cleared, a single fresh stream becomes the drawing target.
             contentsArray.Add(tempStream);
             ContentStream = tempStream;
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Graphics
 
             ContentStream = new PdfCosStream();
             ContentStream.InternalStream = new PdfBlockStream();
-            ContentStream.SplitQueue = true;
+            ContentStream.IsGeneratedContent = true;
             contentsArray.Insert(index + 1, ContentStream);
         }
 

@@ -487,7 +487,7 @@ namespace Mivoza.Pdf.Pcl
 
                             PdfCosStream stream = me.ListDirectory as PdfCosStream;
                             // load encoded stream 
-                            if (stream != null && stream.GenerateMenu > 0 && stream.InternalStream == null)
+                            if (stream != null && stream.DataPosition > 0 && stream.InternalStream == null)
                             {
                                 var length = stream[PdfNames.Length] as PdfCosIndirectReference;
                                 if (length == null)
@@ -505,7 +505,7 @@ namespace Mivoza.Pdf.Pcl
 
                                 if (strLength != null)
                                 {
-                                    this.stream.Seek(stream.GenerateMenu, SeekOrigin.Begin);
+                                    this.stream.Seek(stream.DataPosition, SeekOrigin.Begin);
                                     stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.LoadedObjectNumber, (int)stream.GenerationNumber, securityHandler, buffer);
                                 }
                             }
@@ -1502,7 +1502,7 @@ namespace Mivoza.Pdf.Pcl
 
                                 PdfCosStream stream = o as PdfCosStream;
                                 // load encoded stream 
-                                if (stream != null && stream.GenerateMenu > 0 && stream.InternalStream == null)
+                                if (stream != null && stream.DataPosition > 0 && stream.InternalStream == null)
                                 {
                                     var length = stream[PdfNames.Length] as PdfCosIndirectReference;
                                     if (length != null)
@@ -1510,7 +1510,7 @@ namespace Mivoza.Pdf.Pcl
                                         PdfCosNumber strLength = LoadObject(length, securityHandler) as PdfCosNumber;
                                         if (strLength != null)
                                         {
-                                            this.stream.Seek(stream.GenerateMenu, SeekOrigin.Begin);
+                                            this.stream.Seek(stream.DataPosition, SeekOrigin.Begin);
                                             stream.InternalStream = this.objectParser.ReadStreamData((int)strLength.Value, (int)stream.LoadedObjectNumber, (int)stream.GenerationNumber, securityHandler, this.buffer);
                                         }
                                     }

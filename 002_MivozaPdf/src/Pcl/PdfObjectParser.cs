@@ -538,7 +538,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     dc = (cobj as PdfCosDictionary).ToStream();
                     (dc as PdfCosStream).InternalStream = h;
-                    (dc as PdfCosStream).GenerateMenu = fpos;
+                    (dc as PdfCosStream).DataPosition = fpos;
                 }
                 else
                 {

@@ -205,10 +205,10 @@ namespace Mivoza.Pdf.Redaction
 
                     if (contentStream != null)
                     {
-                        // Consecutive streams with SplitQueue false are concatenated, so an
+                        // Consecutive streams with IsGeneratedContent false are concatenated, so an
                         // operator sequence spanning several streams is parsed as a whole. Start
                         // records the first one.
-                        if (contentStream.SplitQueue == false && contentsArray != null)
+                        if (contentStream.IsGeneratedContent == false && contentsArray != null)
                         {
                             if (start == -1)
                             {
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Redaction
                         }
                         else
                         {
-                            // A SplitQueue stream first flushes the pending merged run: the run's
+                            // A IsGeneratedContent stream first flushes the pending merged run: the run's
                             // streams are replaced by a single new Flate-compressed stream at
                             // start.
                             if (stream.Position > 0)

@@ -316,9 +316,9 @@ namespace Mivoza.Pdf.Core.Cos
 		/// Wraps the given map without copying it and starts unchanged; a null map becomes an empty
 		/// one.
 		/// </summary>
-		internal PdfCosDictionary(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
+		internal PdfCosDictionary(Dictionary<PdfCosName, PdfCosObject> items)
 		{
-			items = syncObjectAvailable ?? new Dictionary<PdfCosName, PdfCosObject>();
+			this.items = items ?? new Dictionary<PdfCosName, PdfCosObject>();
 			modified = false;
 			this.objectType = PdfCosObjectType.Dictionary;
 		}

@@ -88,8 +88,8 @@ namespace Mivoza.Pdf.Core.Cos
 			objectType = PdfCosObjectType.Cos;
 		}
 
-		internal PdfCosDictionaryContainer(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
-			: base(syncObjectAvailable)
+		internal PdfCosDictionaryContainer(Dictionary<PdfCosName, PdfCosObject> items)
+			: base(items)
 		{
 			loadedNumber = 0L;
 			this.objectType = PdfCosObjectType.Cos;

@@ -12,23 +12,23 @@ namespace Mivoza.Pdf.Core.Cos
 	/// </summary>
 	public class PdfCosStream : PdfCosDictionaryContainer
 	{
-		private bool colorSet;
+		private bool isGeneratedContent;
 
 		private bool decodeFromPosition;
 
-		private long previousOptions;
+		private long dataPosition;
 
 		private PdfStream internalStream;
 
-		internal bool SplitQueue
+		internal bool IsGeneratedContent
 		{
 			get
 			{
-				return colorSet;
+				return isGeneratedContent;
 			}
 			set
 			{
-				colorSet = value;
+				isGeneratedContent = value;
 			}
 		}
 
@@ -44,15 +44,15 @@ namespace Mivoza.Pdf.Core.Cos
 			}
 		}
 
-		internal long GenerateMenu
+		internal long DataPosition
 		{
 			get
 			{
-				return previousOptions;
+				return dataPosition;
 			}
 			set
 			{
-				previousOptions = value;
+				dataPosition = value;
 			}
 		}
 
@@ -176,8 +176,8 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 		}
 
-		internal PdfCosStream(Dictionary<PdfCosName, PdfCosObject> syncObjectAvailable)
-			: base(syncObjectAvailable)
+		internal PdfCosStream(Dictionary<PdfCosName, PdfCosObject> items)
+			: base(items)
 		{
 		}
 
