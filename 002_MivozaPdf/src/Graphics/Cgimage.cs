@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Graphics
             var streamPosition = stream.Position;
 
             var nativeStream = new PdfCallbackStream(stream, disposeStream);
-            nativeStream.parentMessage += WriteImageData;
+            nativeStream.dataWriter += WriteImageData;
 
             ImageStream = nativeStream;
 

@@ -12,28 +12,28 @@ namespace Mivoza.Pdf.Pcl
 	/// </summary>
 	internal class PdfCallbackStream : PdfCosStream
 	{
-		protected Stream valuesSet;
+		protected Stream sourceStream;
 
-		private bool logInitialized;
+		private bool ownsSource;
 
-		internal StreamDataWriter parentMessage;
+		internal StreamDataWriter dataWriter;
 
-		internal bool SortIcon
+		internal bool OwnsSource
 		{
 			get
 			{
-				return logInitialized;
+				return ownsSource;
 			}
 			set
 			{
-				logInitialized = value;
+				ownsSource = value;
 			}
 		}
 
-		internal PdfCallbackStream(Stream syncObjectAvailable, bool outputLength)
+		internal PdfCallbackStream(Stream source, bool ownsSource)
 		{
-			valuesSet = syncObjectAvailable;
-			logInitialized = outputLength;
+			sourceStream = source;
+			this.ownsSource = ownsSource;
 			PdfCosNumber pdfCosNumber = new PdfCosNumber();
 			// Length is held as a separate numbered object, so the dictionary can be written
 			// before the body size is known.
@@ -46,35 +46,35 @@ namespace Mivoza.Pdf.Pcl
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", ObjectNumber, GenerationNumber, base.ToString());
 		}
 
-		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			if ((!IsModified) && syncObjectAvailable.IncrementalSave) return;
-			if (syncObjectAvailable.SaveId != saveContextID)
+			if ((!IsModified) && context.IncrementalSave) return;
+			if (context.SaveId != saveContextID)
 			{
-				saveContextID = syncObjectAvailable.SaveId;
-				syncObjectAvailable.ObjectOffsets[ObjectNumber] = syncObjectAvailable.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, ObjectNumber);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
-				WriteDictionary(syncObjectAvailable, ObjectNumber);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nstream\n");
+				saveContextID = context.SaveId;
+				context.ObjectOffsets[ObjectNumber] = context.OutputStream.Position;
+				PdfTokenWriter.ListDirectory(context.OutputStream, ObjectNumber);
+				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
+				WriteDictionary(context, ObjectNumber);
+				PdfTokenWriter.InsertMethod(context.OutputStream, "\nstream\n");
 				// The length is the number of bytes the callback writes between the two positions;
 				// for example, offsets 500 and 820 give 320.
-				long position = syncObjectAvailable.OutputStream.Position;
-				if (parentMessage != null)
+				long position = context.OutputStream.Position;
+				if (dataWriter != null)
 				{
-					parentMessage(valuesSet, syncObjectAvailable, ObjectNumber);
+					dataWriter(sourceStream, context, ObjectNumber);
 				}
-				long position2 = syncObjectAvailable.OutputStream.Position;
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendstream");
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendobj\n");
+				long position2 = context.OutputStream.Position;
+				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendstream");
+				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendobj\n");
 				PdfCosIndirectObject contextFactory = this[PdfNames.Length] as PdfCosIndirectObject;
 				PdfCosNumber pdfCosNumber = contextFactory.Value as PdfCosNumber;
 				pdfCosNumber.Value = position2 - position;
 				// The source stream is disposed after writing only when ownership was passed in at
 				// construction.
-				if (logInitialized)
+				if (ownsSource)
 				{
-					valuesSet.Dispose();
+					sourceStream.Dispose();
 				}
 			}
 		}
