@@ -49,11 +49,11 @@ namespace Mivoza.Pdf.Content
 
             // The provider's document settings are fetched once and copied into every page's
             // PieceInfo entry.
-            string docXml = batesNumberProvider.UncheckDirectory();
+            string docXml = batesNumberProvider.ExportState();
 
 			for (int i = 0; i < document.Pages.Count; i++)
 			{
-				string batesNumber = batesNumberProvider.CopyMemory(i);
+				string batesNumber = batesNumberProvider.GetText(i);
 
 				PdfStringAppearanceOptions so = new PdfStringAppearanceOptions(batesNumberAppearance.Font, null, batesNumberAppearance.Brush);
 				PdfStringLayoutOptions lo = new PdfStringLayoutOptions();

@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Content
         /// Exports the state.
         /// </summary>
         /// <returns>System.String.</returns>
-        internal String UncheckDirectory()
+        internal String ExportState()
         {
             // Prefix and suffix are XML-escaped before being inserted into the attributes. The numbers use the
             // invariant culture.
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Content
         /// </summary>
         /// <param name="increment">The increment.</param>
         /// <returns>System.String.</returns>
-        internal String CopyMemory(Int32 increment)
+        internal String GetText(Int32 increment)
         {
             // Example: start 1, increment 41, six digits gives "000042". PadLeft never truncates,
             // so longer numbers keep every digit. A negative value is padded in front of its sign,

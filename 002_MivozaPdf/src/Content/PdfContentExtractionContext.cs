@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Content
             this.contentList = new ContentExtractionContext(null);
         }
 
-        internal TextExtractionContext RebuildBookmark
+        internal TextExtractionContext TextContext
         {
             get { return this.textExtractionState; }
         }
@@ -40,12 +40,12 @@ namespace Mivoza.Pdf.Content
         public PdfTextExtractionOptions TextExtractionOptions
         {
             // The option is stored on the shared extraction state rather than on this object, so
-            // setting it changes what RebuildBookmark holds.
+            // setting it changes what TextContext holds.
             get { return this.textExtractionState.Options; }
             set { this.textExtractionState.Options = value; }
         }
 
-        internal ContentExtractionContext InsertMethod
+        internal ContentExtractionContext ContentContext
         {
             get { return this.contentList; }
         }

@@ -116,12 +116,12 @@ namespace Mivoza.Pdf.Content
 			{
 				VisualObjectContentParser content = new VisualObjectContentParser();
 
-				context.InsertMethod.Resources = _parentPage.ContentStreamContainer;
-				context.InsertMethod.Encodings = _encodings;
-				context.InsertMethod.SelectWindow = includeImageData;
-				context.InsertMethod.ProcessToolbar = keepGraphicContainers;
+				context.ContentContext.Resources = _parentPage.ContentStreamContainer;
+				context.ContentContext.Encodings = _encodings;
+				context.ContentContext.SelectWindow = includeImageData;
+				context.ContentContext.ProcessToolbar = keepGraphicContainers;
 
-				content.Context = context.InsertMethod;
+				content.Context = context.ContentContext;
 
 				PdfBlockStream blockStream = new PdfBlockStream();
 
@@ -360,18 +360,18 @@ namespace Mivoza.Pdf.Content
 			PdfCosArray contents = _parentPage.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
 			if (contents != null)
 			{
-				if (context.RebuildBookmark.Options != null && context.RebuildBookmark.Options.VisualExtractionBounds != null)
+				if (context.TextContext.Options != null && context.TextContext.Options.VisualExtractionBounds != null)
 				{
-					context.RebuildBookmark.Options.InsertMethod =
-						PdfPageUtility.InsertMethod(context.RebuildBookmark.Options.VisualExtractionBounds,
+					context.TextContext.Options.StandardExtractionBounds =
+						PdfPageUtility.InsertMethod(context.TextContext.Options.VisualExtractionBounds,
 							_parentPage);
 				}
 				T content = new T();
 
-				context.RebuildBookmark.Resources = _parentPage.ContentStreamContainer;
-				context.RebuildBookmark.Encodings = _encodings;
+				context.TextContext.Resources = _parentPage.ContentStreamContainer;
+				context.TextContext.Encodings = _encodings;
 
-				content.Context = context.RebuildBookmark;
+				content.Context = context.TextContext;
 
 				PdfBlockStream blockStr = new PdfBlockStream();				
 
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.Content
 
 				content.ParseContent(blockStr, true, true);
 
-				if (context.RebuildBookmark.Options != null && context.RebuildBookmark.Options.VisualExtractionBounds != null)
+				if (context.TextContext.Options != null && context.TextContext.Options.VisualExtractionBounds != null)
 				{
 					// With an extraction bounds set, fragments left with no glyphs are dropped;
 					// walking backwards keeps RemoveAt from skipping any.

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Content
         /// <summary>
         /// Kept alongside the visual bounds for internal use.
         /// </summary>
-        internal PdfStandardRectangle InsertMethod
+        internal PdfStandardRectangle StandardExtractionBounds
         {
             get { return standardExtractionBounds; }
             set { standardExtractionBounds = value; }

@@ -13,12 +13,12 @@ namespace Mivoza.Pdf.Content
         {
         }
 
-        internal void RebuildQueue(int index, PdfTextGlyph glyph)
+        internal void Insert(int index, PdfTextGlyph glyph)
         {
             Items.Insert(index, glyph);
         }
 
-        internal void DisconnectWindow(int index)
+        internal void RemoveAt(int index)
         {
             Items.RemoveAt(index);
         }

@@ -8,13 +8,13 @@ namespace Mivoza.Pdf.Content
 	/// </summary>
 	public class PdfVisualObjectGraphicsState
 	{
-		private double syncObjectAvailable;
+		private double fillAlpha;
 
-		private double outputLength;
+		private double strokeAlpha;
 
-		private PdfPathVisualObject namesEnabled;
+		private PdfPathVisualObject clippingPath;
 
-		private string parentFilter;
+		private string extGStateName;
 
 		/// <summary>
 		/// Internal constructor: instances are made only inside this library, with alphas at zero
@@ -28,11 +28,11 @@ namespace Mivoza.Pdf.Content
 		{
 			get
 			{
-				return syncObjectAvailable;
+				return fillAlpha;
 			}
 			internal set
 			{
-				syncObjectAvailable = value;
+				fillAlpha = value;
 			}
 		}
 
@@ -40,11 +40,11 @@ namespace Mivoza.Pdf.Content
 		{
 			get
 			{
-				return outputLength;
+				return strokeAlpha;
 			}
 			internal set
 			{
-				outputLength = value;
+				strokeAlpha = value;
 			}
 		}
 
@@ -52,23 +52,23 @@ namespace Mivoza.Pdf.Content
 		{
 			get
 			{
-				return namesEnabled;
+				return clippingPath;
 			}
 			internal set
 			{
-				namesEnabled = value;
+				clippingPath = value;
 			}
 		}
 
-		internal string UncheckDirectory
+		internal string ExtGStateName
 		{
 			get
 			{
-				return parentFilter;
+				return extGStateName;
 			}
 			set
 			{
-				parentFilter = value;
+				extGStateName = value;
 			}
 		}
 	}

@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Pcl
                     {
                         if (fragment.Glyphs[i].Code == 0 && fragment.Glyphs[i].Text == " ")
                         {
-                            fragment.Glyphs.DisconnectWindow(i);
+                            fragment.Glyphs.RemoveAt(i);
                         }
                     }
 

@@ -380,9 +380,9 @@ namespace Mivoza.Pdf.Pcl
 			}
 
 			state.Tlm.Translate(textWidth * scale * state.HorizontalScaling, 0.0);
-			if (options != null && options.InsertMethod != null)
+			if (options != null && options.StandardExtractionBounds != null)
 			{
-				layout = FilterGlyphsInArea(glyphs, options.InsertMethod, options.IncludePartialMatches, layout);
+				layout = FilterGlyphsInArea(glyphs, options.StandardExtractionBounds, options.IncludePartialMatches, layout);
 			}
 
 			StringBuilder stringBuilder = new StringBuilder();
@@ -450,7 +450,7 @@ namespace Mivoza.Pdf.Pcl
 				pdfTextGlyph.GlyphCorners[3].X = glyphs[index - 1].GlyphCorners[2].X;
 				pdfTextGlyph.GlyphCorners[3].Y = glyphs[index - 1].GlyphCorners[2].Y;
 			}
-			glyphs.RebuildQueue(index, pdfTextGlyph);
+			glyphs.Insert(index, pdfTextGlyph);
 		}
 
 		/// <summary>
@@ -485,7 +485,7 @@ namespace Mivoza.Pdf.Pcl
 				}
 				else
 				{
-					glyphs.DisconnectWindow(glyphIndex);
+					glyphs.RemoveAt(glyphIndex);
 				}
 			}
 			layout = filteredLayout.ToArray();

@@ -230,7 +230,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					imageVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
 					imageVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 					imageVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-					imageVisual.GraphicsState.UncheckDirectory = graphicsState.JoinAddin;
+					imageVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
 
 					visualObjects.Add(imageVisual);
 
@@ -325,7 +325,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 						formXObjectVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 						formXObjectVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
 						formXObjectVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
-						formXObjectVisual.GraphicsState.UncheckDirectory = graphicsState.JoinAddin;
+						formXObjectVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
 						formXObjectVisual.FormXObjectCorners = xObjectCorners;
 						formXObjectVisual.Width = maxX - minX;
 						formXObjectVisual.Height = maxY - minY;
@@ -393,7 +393,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			imageVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
 			imageVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 			imageVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-			imageVisual.GraphicsState.UncheckDirectory = graphicsState.JoinAddin;
+			imageVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
 
 			visualObjects.Add(imageVisual);
 
@@ -470,7 +470,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					shadingVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
 					shadingVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 					shadingVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-					shadingVisual.GraphicsState.UncheckDirectory = graphicsState.JoinAddin;
+					shadingVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
 
 					visualObjects.Add(shadingVisual);
 
@@ -533,7 +533,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				textVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
 				textVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 				textVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-				textVisual.GraphicsState.UncheckDirectory = graphicsState.JoinAddin;
+				textVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
 				textVisual.CharacterSpacing = graphicsState.CharacterSpacing;
 				textVisual.WordSpacing = graphicsState.WordSpacing;
 				textVisual.HorizontalScaling = graphicsState.HorizontalScaling;
@@ -619,7 +619,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-		pathVisual.GraphicsState.UncheckDirectory = state.JoinAddin;
+		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
 
 		visualObjects.Add(pathVisual);
 		currentPath = new List<PdfPathItem>();
@@ -643,7 +643,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-		pathVisual.GraphicsState.UncheckDirectory = state.JoinAddin;
+		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
 
 		visualObjects.Add(pathVisual);
 		currentPath = new List<PdfPathItem>();
@@ -669,7 +669,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-		pathVisual.GraphicsState.UncheckDirectory = state.JoinAddin;
+		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
 
 		visualObjects.Add(pathVisual);
 		currentPath = new List<PdfPathItem>();
@@ -687,7 +687,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-		pathVisual.GraphicsState.UncheckDirectory = state.JoinAddin;
+		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
 
 		visualObjects.Add(pathVisual);
 		// The clip becomes part of the current graphics state, so later objects record it as their
@@ -726,7 +726,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-		pathVisual.GraphicsState.UncheckDirectory = state.JoinAddin;
+		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
 
 		visualObjects.Add(pathVisual);
 		currentPath = new List<PdfPathItem>();
