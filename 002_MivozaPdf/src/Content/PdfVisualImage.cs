@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Content
         /// Gets or sets the xobject.
         /// </summary>
         /// <value>The xobject.</value>
-        internal PdfCosStream ConnectConnection
+        internal PdfCosStream ImageXObject
         {
             get
             {
@@ -451,10 +451,10 @@ namespace Mivoza.Pdf.Content
                         imageStream.WriteTo(stream);
                         break;
                     case PdfVisualImageSaveFormat.Tiff:
-                        BuildOutline(imageStream, stream);
+                        SaveAsTiff(imageStream, stream);
                         break;
                     case PdfVisualImageSaveFormat.Png:
-                        QuoteOptions(imageStream, stream);
+                        SaveAsPng(imageStream, stream);
                         break;
                 }
             }
@@ -469,7 +469,7 @@ namespace Mivoza.Pdf.Content
         /// </summary>
         /// <param name="imageStream">The image stream.</param>
         /// <param name="outputStream">The output stream.</param>
-        private void BuildOutline(PdfStream imageStream, Stream outputStream)
+        private void SaveAsTiff(PdfStream imageStream, Stream outputStream)
         {
             // 1-bit images with no colour space or a gray one are CCITT-encoded before TIFF
             // wrapping.
@@ -569,7 +569,7 @@ namespace Mivoza.Pdf.Content
         /// </summary>
         /// <param name="imageStream">The image stream.</param>
         /// <param name="outputStream">The output stream.</param>
-        private void QuoteOptions(PdfStream imageStream, Stream outputStream)
+        private void SaveAsPng(PdfStream imageStream, Stream outputStream)
         {
             Boolean indexedColorOutput = false;
             PdfStream maskStream = null;
@@ -712,7 +712,7 @@ namespace Mivoza.Pdf.Content
         /// <summary>
         /// Clears the image.
         /// </summary>
-        internal void ConnectResource()
+        internal void Clear()
         {
             // Clearing writes zero over the whole buffer. This requires the image data to be held
             // in a PdfMemoryStream.
@@ -727,12 +727,12 @@ namespace Mivoza.Pdf.Content
         /// <param name="y1">The y1.</param>
         /// <param name="x2">The x2.</param>
         /// <param name="y2">The y2.</param>
-        internal void LoadDrive(Int32 x1, Int32 y1, Int32 x2, Int32 y2)
+        internal void MaskArea(Int32 x1, Int32 y1, Int32 x2, Int32 y2)
         {
             // Both y bounds are inclusive.
             for (int j = y1; j <= y2; j++)
             {
-                CloneVector(x1, x2, j);
+                MaskLine(x1, x2, j);
             }
         }
 
@@ -742,7 +742,7 @@ namespace Mivoza.Pdf.Content
         /// <param name="x1">The x1.</param>
         /// <param name="x2">The x2.</param>
         /// <param name="y">The y.</param>
-        internal void CloneVector(Int32 x1, Int32 x2, Int32 y)
+        internal void MaskLine(Int32 x1, Int32 x2, Int32 y)
         {
             // An x2 of -1 means the row has nothing to mask.
             if (x2 == -1)
@@ -763,16 +763,16 @@ namespace Mivoza.Pdf.Content
             switch (bits)
             {
                 case 1:
-                    JoinTreeNode(x1, x2, y);
+                    MaskLine1Bit(x1, x2, y);
                     break;
                 case 8:
-                    CleanIcon(x1, x2, y);
+                    MaskLine8Bit(x1, x2, y);
                     break;
                 case 24:
-                    HideAssembly(x1, x2, y);
+                    MaskLine24Bit(x1, x2, y);
                     break;
                 case 32:
-                    EnableClient(x1, x2, y);
+                    MaskLine32Bit(x1, x2, y);
                     break;
                 default:
                     throw new PdfUnsupportedDataException("Image format not supported for redaction.");
@@ -785,7 +785,7 @@ namespace Mivoza.Pdf.Content
         /// <param name="xa">The xa.</param>
         /// <param name="xb">The xb.</param>
         /// <param name="y">The y.</param>
-        private void JoinTreeNode(Int32 xa, Int32 xb, Int32 y)
+        private void MaskLine1Bit(Int32 xa, Int32 xb, Int32 y)
         {
             PdfMemoryStream imageStream = _imageStream as PdfMemoryStream;
 
@@ -835,7 +835,7 @@ namespace Mivoza.Pdf.Content
         /// <param name="x1">The x1.</param>
         /// <param name="x2">The x2.</param>
         /// <param name="y1">The y1.</param>
-        private void CleanIcon(Int32 x1, Int32 x2, Int32 y1)
+        private void MaskLine8Bit(Int32 x1, Int32 x2, Int32 y1)
         {
             PdfMemoryStream imageStream = _imageStream as PdfMemoryStream;
 
@@ -854,7 +854,7 @@ namespace Mivoza.Pdf.Content
         /// <param name="x1">The x1.</param>
         /// <param name="x2">The x2.</param>
         /// <param name="y1">The y1.</param>
-        private void HideAssembly(Int32 x1, Int32 x2, Int32 y1)
+        private void MaskLine24Bit(Int32 x1, Int32 x2, Int32 y1)
         {
             PdfMemoryStream imageStream = _imageStream as PdfMemoryStream;
 
@@ -875,7 +875,7 @@ namespace Mivoza.Pdf.Content
         /// <param name="x1">The x1.</param>
         /// <param name="x2">The x2.</param>
         /// <param name="y1">The y1.</param>
-        private void EnableClient(Int32 x1, Int32 x2, Int32 y1)
+        private void MaskLine32Bit(Int32 x1, Int32 x2, Int32 y1)
         {
             PdfMemoryStream imageStream = _imageStream as PdfMemoryStream;
 

@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Imaging
 			}
 
 			PdfVisualImage visualImage = new PdfVisualImage();
-			visualImage.ConnectConnection = imageObject;
+			visualImage.ImageXObject = imageObject;
 			visualImage.ImageFormat = oImageFormat;
 			if (imageStream != null)
 			{

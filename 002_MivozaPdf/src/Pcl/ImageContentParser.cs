@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Pcl
                                 image.ColorSpace = PdfColorSpace.CreateFromCosColorSpace(decodeValue);
                             }
                             image.IsImageMask = xobject.GetKeyValueAsBool(PdfNames.ImageMask, false);
-                            image.ConnectConnection = xobject;
+                            image.ImageXObject = xobject;
                         }
 
                         // The resource name identifies the image. Inline images have no name and

@@ -429,11 +429,11 @@ namespace Mivoza.Pdf.Pcl
                         {
                             if (x_min == 0 && x_max == newVisualImage.Width - 1 && y_min == 0 && y_max == newVisualImage.Height - 1)
                             {
-                                newVisualImage.ConnectResource();
+                                newVisualImage.Clear();
                             }
                             else
                             {
-                                newVisualImage.LoadDrive(x_min, y_min, x_max, y_max);
+                                newVisualImage.MaskArea(x_min, y_min, x_max, y_max);
                             }
                         
                         }
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.Pcl
                             {
                                 if (startEndPoints[i] != null)
                                 {
-                                    newVisualImage.CloneVector(startEndPoints[i][0], startEndPoints[i][1], i + y_min);
+                                    newVisualImage.MaskLine(startEndPoints[i][0], startEndPoints[i][1], i + y_min);
                                 }
                             }                            
                         }                        
