@@ -281,7 +281,7 @@ namespace Mivoza.Pdf.Imaging
 
 					case "/FlateDecode":
 					case "/Fl":
-						StreamFilters.ProcessAspect((Stream)inStream, outStream);
+						StreamFilters.FlateDecodeTo((Stream)inStream, outStream);
 
 						PdfCosDictionary cosDict = decodeParmsArray[i] as PdfCosDictionary;
 

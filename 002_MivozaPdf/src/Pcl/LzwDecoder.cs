@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal Mivoza.Pdf.Core.PdfBlockStream ShowWindow(System.IO.Stream input)
+        internal Mivoza.Pdf.Core.PdfBlockStream DecodeToBlockStream(System.IO.Stream input)
         {
             LoadState();
 

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Computes the digest of the whole input.
         /// </summary>
-        internal byte[] JoinTreeNode(byte[] input)
+        internal byte[] ComputeFullHash(byte[] input)
         {
             return ComputeHash(input, 0, input.Length);
         }

@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Pcl
                   }
                   else
                   {
-                     ProcessAspect(source, target);
+                     FlateDecodeTo(source, target);
                   }
 
                   // With parameters present the inflated data is swapped into source so the
@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.Pcl
          RunFlate(input, output, ZlibCodecMode.outputLength);
          return output;
       }
-      internal static void ProcessAspect(Stream input, PdfBlockStream output)
+      internal static void FlateDecodeTo(Stream input, PdfBlockStream output)
       {
          RunFlate(input, output, ZlibCodecMode.outputLength);
       }
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Pcl
          RunFlate(input, output, ZlibCodecMode.syncObjectAvailable);
          return output;
       }
-      internal static void ListDirectory(Stream input, PdfBlockStream output)
+      internal static void FlateEncodeTo(Stream input, PdfBlockStream output)
       {
          input.Position = 0;
          RunFlate(input, output, ZlibCodecMode.syncObjectAvailable);

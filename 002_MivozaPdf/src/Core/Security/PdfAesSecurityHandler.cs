@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Core.Security
                 Buffer.BlockCopy(u, 0, input, password.Length + 8, 48);
             }
 
-            byte[] hash = new Sha256Digest().JoinTreeNode(input);
+            byte[] hash = new Sha256Digest().ComputeFullHash(input);
 
             if (this.Revision == 6)
             {

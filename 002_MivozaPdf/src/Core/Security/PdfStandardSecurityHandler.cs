@@ -931,7 +931,7 @@ namespace Mivoza.Pdf.Core.Security
 
                 Sha256Digest sha256 = new Sha256Digest();
 
-                byte[] hash = sha256.JoinTreeNode(hashInput);
+                byte[] hash = sha256.ComputeFullHash(hashInput);
 
                 if (revision == 6)
                 {
@@ -996,7 +996,7 @@ namespace Mivoza.Pdf.Core.Security
 
                 var sha256 = new Sha256Digest();
 
-                byte[] hash = sha256.JoinTreeNode(hashInput);
+                byte[] hash = sha256.ComputeFullHash(hashInput);
 
                 if (revision == 6)
                 {

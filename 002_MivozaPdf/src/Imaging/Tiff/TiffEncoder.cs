@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
             {
                 // The count is the byte length of the palette, which equals 3 × the number of
                 // colours, one 16-bit value each.
-                ReduceConfig(writer, 320, 3, (int)imageDataOffset - paletteLength, palette.Length);
+                WriteDirectoryEntryWithCount(writer, 320, 3, (int)imageDataOffset - paletteLength, palette.Length);
             }
 
             if ((frameType & 1) == 1)
@@ -211,10 +211,10 @@ namespace Mivoza.Pdf.Imaging.Tiff
                 
         private void WriteDirectoryEntry(System.IO.BinaryWriter writer, short tag, short type, int value)
         {
-            ReduceConfig(writer, tag, type, value, 1);
+            WriteDirectoryEntryWithCount(writer, tag, type, value, 1);
         }
 
-        private void ReduceConfig(System.IO.BinaryWriter writer, short tag, short type, int value, int count)
+        private void WriteDirectoryEntryWithCount(System.IO.BinaryWriter writer, short tag, short type, int value, int count)
         {
             writer.Write(tag);
             writer.Write(type);
