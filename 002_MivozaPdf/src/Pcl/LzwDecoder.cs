@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Pcl
 
         /// <summary>
         /// Copies the starting values into the working fields. Call this before each decode,
-        /// because the two-argument EndOfData does not reset them.
+        /// because the two-argument Decode does not reset them.
         /// </summary>
         internal void LoadState()
         {

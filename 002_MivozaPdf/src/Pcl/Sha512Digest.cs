@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
     internal class Sha512Digest : MessageDigest
     {
         /// <summary>
-        /// Holds 384 or 512. Any other value leaves the initial hash hash3 unset in Reset.
+        /// Holds 384 or 512. Any other value leaves the initial hash values unset in Reset.
         /// </summary>
         protected int digestBits; // digest size in bits
         private byte[] wordBuffer; // 8 bytes
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private long byteCount1, byteCount2; // low and high parts of the byte count
         /// <summary>
-        /// The eight 64-bit chaining hash3, in order a to h.
+        /// The eight 64-bit chaining values, in order a to h.
         /// </summary>
         internal ulong hash0, hash1, hash2, hash3, hash4, hash5, hash6, hash7;
         private int wordOffset;
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Clears the buffers and counters and loads the initial hash3 for the digest size.
+        /// Clears the buffers and counters and loads the initial values for the digest size.
         /// </summary>
         internal void Reset()
         {
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Pcl
             WriteUInt64(hash4, output, offset + 32);
             WriteUInt64(hash5, output, offset + 40);
 
-            // SHA-384 keeps only the first six chaining hash3, which makes 48 bytes.
+            // SHA-384 keeps only the first six chaining values, which makes 48 bytes.
             if (digestBits == 512)
             {
                 WriteUInt64(hash6, output, offset + 48);

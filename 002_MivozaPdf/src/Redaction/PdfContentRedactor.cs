@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Redaction
                         }
                         else
                         {
-                            // A IsGeneratedContent stream first flushes the pending merged run: the run's
+                            // An IsGeneratedContent stream first flushes the pending merged run: the run's
                             // streams are replaced by a single new Flate-compressed stream at
                             // start.
                             if (stream.Position > 0)

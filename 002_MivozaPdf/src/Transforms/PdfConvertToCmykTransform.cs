@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.Transforms
 
                 double[] right = new double[4];
                 // Three RGB components are turned into four CMYK values by
-                // PdfColorUtility.DecodeImage.
+                // PdfColorUtility.RebuildQueue.
                 PdfColorUtility.RebuildQueue(left[0], left[1], left[2], out right[0], out right[1], out right[2], out right[3]);
                 input = new PdfSetCmykStrokeOperator(right[0], right[1], right[2], right[3]);
             }

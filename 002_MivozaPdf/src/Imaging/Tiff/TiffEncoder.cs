@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
 
             if (palette != null)
             {
-                // The TIFF colour map holds 16-bit dpiY, all reds, then all greens, then all
+                // The TIFF colour map holds 16-bit values, all reds, then all greens, then all
                 // blues. Each byte is written twice, so 0x80 becomes 0x8080, which spans the full
                 // 16-bit range.
                 byte[] syncColorMap = new byte[paletteLength];
