@@ -350,7 +350,7 @@ namespace Mivoza.Pdf
             // The background stream opens a graphics-state save with q; the matching Q is appended
             // after the existing content, so whatever the original content changes in the graphics
             // state is undone before the foreground layer draws.
-            PdfTokenWriter.InsertMethod(cosStreamBackCommands.InternalStream, " q\n");
+            PdfTokenWriter.WriteText(cosStreamBackCommands.InternalStream, " q\n");
 
             // Inserted before the existing content and before the background graphics streams are
             // added, so after the inserts below the order is: background streams, this q stream,
@@ -359,7 +359,7 @@ namespace Mivoza.Pdf
 
             PdfCosStream cosStreamFrontCommands = new PdfCosStream();
             cosStreamFrontCommands.InternalStream = new PdfBlockStream();
-            PdfTokenWriter.InsertMethod(cosStreamFrontCommands.InternalStream, " Q\n");
+            PdfTokenWriter.WriteText(cosStreamFrontCommands.InternalStream, " Q\n");
 
             contentsArray.Add(cosStreamFrontCommands);
 

@@ -261,7 +261,7 @@ namespace Mivoza.Pdf
 
 				// see XMP spec part 3: http://www.adobe.com/devnet/xmp/pdfs/XMPSpecificationPart3.pdf
 				// see xpacket format: http://www.adobe.com/devnet/xmp/sdump/pdfs/XMPSpecificationPart2.pdf
-				PdfTokenWriter.InsertMethod(xmpMetadataCosStream.InternalStream, "<?xpacket begin=\"\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>\r\n");
+				PdfTokenWriter.WriteText(xmpMetadataCosStream.InternalStream, "<?xpacket begin=\"\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>\r\n");
 
 				var settings = new System.Xml.XmlWriterSettings();
 				settings.Encoding = Encoding.UTF8;
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf
 				// marker in the stream.
 				xmlWriter.Flush();
 
-				PdfTokenWriter.InsertMethod(xmpMetadataCosStream.InternalStream, "\r\n<?xpacket end=\"w\"?>");
+				PdfTokenWriter.WriteText(xmpMetadataCosStream.InternalStream, "\r\n<?xpacket end=\"w\"?>");
 			}
 			catch { }
 		}

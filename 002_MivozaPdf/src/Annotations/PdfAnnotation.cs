@@ -991,24 +991,24 @@ namespace Mivoza.Pdf.Annotations
 
                 // The q/Q pair isolates the clip and cm from the rest of the page content; without
                 // it, later content would inherit the clip and transform.
-                stream.InsertMethod(" q\n");
+                stream.WriteText(" q\n");
 
-                PdfTokenWriter.ProcessAspect(stream, new double[] { xOffset, yOffset, width, height });
+                PdfTokenWriter.WriteNumber_6(stream, new double[] { xOffset, yOffset, width, height });
 
                 // Clips to the annotation rectangle so appearance content outside its box is not
                 // painted onto the page.
-                stream.InsertMethod(" re W n\n");
+                stream.WriteText(" re W n\n");
 
-                PdfTokenWriter.ProcessAspect(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
+                PdfTokenWriter.WriteNumber_6(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
 
-                stream.InsertMethod(" cm\n");
+                stream.WriteText(" cm\n");
 
                 // A fresh GUID name for each flatten keeps the XObject key unique in the page
                 // resources, so flattening several annotations never overwrites an earlier entry.
                 string resName = "/" + Guid.NewGuid().ToString().ToUpper();
-                stream.InsertMethod(resName + " Do\n");
+                stream.WriteText(resName + " Do\n");
 
-                stream.InsertMethod(" Q\n");
+                stream.WriteText(" Q\n");
 
                 PdfCosDictionary resources = this.Page.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
 

@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.Annotations
 			
 			// write content stream
 			ap_n.InternalStream = new PdfBlockStream();
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, resourceFormat);
+			PdfTokenWriter.WriteText(ap_n.InternalStream, resourceFormat);
 
 			#endregion
 
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// stroking operator
 				int bufferLength5 = this.BorderColor.GetComponents(doubleBuffer, 0);
-				PdfTokenWriter.RebuildBookmark(ap_n.InternalStream, doubleBuffer, 0, bufferLength5, true);
+				PdfTokenWriter.WriteColor(ap_n.InternalStream, doubleBuffer, 0, bufferLength5, true);
 
 				appearanceStreamIndex = 2; // PdfFillType.Stroke
 			}
@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// non-stroking operator
 				int bufferLength = this.InteriorColor.GetComponents(doubleBuffer, 0);
-				PdfTokenWriter.RebuildBookmark(ap_n.InternalStream, doubleBuffer, 0, bufferLength, false);
+				PdfTokenWriter.WriteColor(ap_n.InternalStream, doubleBuffer, 0, bufferLength, false);
 
 				// fill, stroke or both
 				appearanceStreamIndex++;
@@ -299,8 +299,8 @@ namespace Mivoza.Pdf.Annotations
 			if (borderWidth > 0)
 			{
 				// set line width
-				PdfTokenWriter.ProcessAspect(ap_n.InternalStream, new double[] { borderWidth });
-				PdfTokenWriter.InsertMethod(ap_n.InternalStream, "w\n");
+				PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { borderWidth });
+				PdfTokenWriter.WriteText(ap_n.InternalStream, "w\n");
 			}
 
 			// origin of coordinate system - center
@@ -316,30 +316,30 @@ namespace Mivoza.Pdf.Annotations
 
 			// begin first arc
 			// move to first point
-			PdfTokenWriter.ProcessAspect(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 });
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, "m\n");
+			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 });
+			PdfTokenWriter.WriteText(ap_n.InternalStream, "m\n");
 
 			// curves defined by four points: the current point plus three specified in the operands x1 y1 x2 y2 x3 y3
-			PdfTokenWriter.ProcessAspect(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 + semiaxis2 * kappa,
+			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 + semiaxis2 * kappa,
 				center1 + semiaxis1 * kappa, center2 + semiaxis2, center1, center2 + semiaxis2 });
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, "c\n");
+			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 
-			PdfTokenWriter.ProcessAspect(ap_n.InternalStream, new double[] { center1 - semiaxis1 * kappa, center2 + semiaxis2,
+			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 - semiaxis1 * kappa, center2 + semiaxis2,
 				center1 - semiaxis1, center2 + semiaxis2 * kappa, center1 - semiaxis1, center2 });
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, "c\n");
+			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 			// end of first arc
 
 			// begin of second arc
-			PdfTokenWriter.ProcessAspect(ap_n.InternalStream, new double[] { center1 - semiaxis1, center2 - semiaxis2 * kappa,
+			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 - semiaxis1, center2 - semiaxis2 * kappa,
 				center1 - semiaxis1 * kappa, center2 - semiaxis2, center1, center2 - semiaxis2 });
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, "c\n");
+			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 
-			PdfTokenWriter.ProcessAspect(ap_n.InternalStream, new double[] { center1 + semiaxis1 * kappa, center2 - semiaxis2,
+			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 + semiaxis1 * kappa, center2 - semiaxis2,
 				center1 + semiaxis1, center2 - semiaxis2 * kappa, center1 + semiaxis1, center2 });
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, "c\n");
+			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 			// end of second arc
 
-			PdfTokenWriter.InsertMethod(ap_n.InternalStream, appearanceStreamMethods[appearanceStreamIndex] + "\n");
+			PdfTokenWriter.WriteText(ap_n.InternalStream, appearanceStreamMethods[appearanceStreamIndex] + "\n");
 			#endregion
 
 			// compress the appearance stream

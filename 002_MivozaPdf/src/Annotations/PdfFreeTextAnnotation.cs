@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // This "gs" must come before any drawing so that the border, the background and
                 // the text all pick up the same CA/ca value.
-                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "/Opacity gs\r\n");
+                PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "/Opacity gs\r\n");
             }
 
             // The offsets are all zero when no border is drawn. Otherwise each one equals the
@@ -627,11 +627,11 @@ namespace Mivoza.Pdf.Annotations
 
             // The text is wrapped in a /Tx marked-content section and a BT/ET text object. These
             // must stay paired with the "ET\nEMC\n" written at the end.
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
+            PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
 
             string textColorAppearance = this.CreateDefaultAppearanceString(fontWithNewSize, this.TextColor);
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, textColorAppearance);
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "\n");
+            PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, textColorAppearance);
+            PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "\n");
 
             // Process wrapping
             List<string> lines = null;
@@ -671,20 +671,20 @@ namespace Mivoza.Pdf.Annotations
                 // Td moves relative to the previous line start. The x offset is applied once, and
                 // later lines get 0 because previousOffsetX cancels it, while y steps down by one
                 // line height, for example -14.4 at size 12.
-                PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
-                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
+                PdfTokenWriter.WriteNumber_6(this.appearance.Graphics.ContentStream.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
+                PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                 // Trailing CR/LF characters are removed before encoding, so that line breaks are
                 // not drawn as glyphs.
                 byte[] line = fontResult.EncodeTextOperand(lines[lineNumber].TrimEnd('\r', '\n'));
                 this.appearance.Graphics.ContentStream.InternalStream.Write(line, 0, line.Length);
-                PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+                PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                 previousOffsetX = secondTextOffsetX;
                 textdeltaY      = -fontWithNewSize.Size * lineSpacingFactor;
             }
 
-            PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
+            PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
             // The form is compressed and closed only after every operator has been written, so
             // nothing may be appended after this call.
             this.appearance.Graphics.CompressAndClose();

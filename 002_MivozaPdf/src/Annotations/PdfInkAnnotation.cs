@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.Annotations
 
             appearanceStream[PdfNames.Resources] = resources;
             appearanceStream.InternalStream = new PdfBlockStream();
-            PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, stream);
+            PdfTokenWriter.WriteText(appearanceStream.InternalStream, stream);
 
             PdfStandardRectangle rect = Rectangle;
             double appWidth = rect.Width;
@@ -340,8 +340,8 @@ namespace Mivoza.Pdf.Annotations
 
                 double scaleX = rect.Width / appWidth;
                 double scaleY = rect.Height / appHeight;
-                PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, scaleY, 0, 0, scaleX);
-                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "0 0 cm\n");
+                PdfTokenWriter.WriteNumber_4(appearanceStream.InternalStream, scaleY, 0, 0, scaleX);
+                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "0 0 cm\n");
             }
             double[] bbox = new double[] { 0, 0, appWidth, appHeight };
             appearanceStream[PdfNames.BBox] = new PdfCosArray(bbox);
@@ -356,9 +356,9 @@ namespace Mivoza.Pdf.Annotations
             if (InkColor != null && lineWidth > 0)
             {
                 int finish = InkColor.GetComponents(doubleBuffer, 0);
-                PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, finish, true);
-                PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, lineWidth);
-                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "w\n");
+                PdfTokenWriter.WriteColor(appearanceStream.InternalStream, doubleBuffer, 0, finish, true);
+                PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, lineWidth);
+                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "w\n");
 
                 PdfCosArray inkList = ProcessActivity[PdfNames.InkList] as PdfCosArray;
                 if (inkList != null)
@@ -375,8 +375,8 @@ namespace Mivoza.Pdf.Annotations
                                 // form's bounding box starts at 0,0.
                                 double x0 = ink[0] - rect.LLX;
                                 double y0 = ink[1] - rect.LLY;
-                                PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, x0, y0);
-                                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "m\n");
+                                PdfTokenWriter.WriteNumber_2(appearanceStream.InternalStream, x0, y0);
+                                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "m\n");
                             }
 
                             // Steps by pairs starting after the first point. An odd final number
@@ -385,15 +385,15 @@ namespace Mivoza.Pdf.Annotations
                             {
                                 double x0 = ink[j] - rect.LLX;
                                 double y0 = ink[j + 1] - rect.LLY;
-                                PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, x0, y0);
-                                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "l\n");
+                                PdfTokenWriter.WriteNumber_2(appearanceStream.InternalStream, x0, y0);
+                                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "l\n");
                             }
 
                             // A stroke with a single point has a moveto but no stroke operator, so
                             // nothing is painted for it.
                             if (ink.Length > 3) // paint only if we have more points than the first or single point
                             {
-                                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "S\n");
+                                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "S\n");
                             }
                         }
                     }

@@ -517,7 +517,7 @@ namespace Mivoza.Pdf.Annotations
 
 			// The gs command, or an empty string, must come first so the opacity applies to
 			// everything drawn after it.
-			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, opacityCommand);
+			PdfTokenWriter.WriteText(appearanceStream.InternalStream, opacityCommand);
 
 			PdfStandardRectangle pageRectangle = this.Rectangle;
 			double calculatedWidth = pageRectangle.Width;
@@ -533,8 +533,8 @@ namespace Mivoza.Pdf.Annotations
 				//// rotating
 				double scaleX = pageRectangle.Width / calculatedWidth;
 				double scaleY = pageRectangle.Height / calculatedHeight;
-                PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { scaleY, 0, 0, scaleX });
-                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "0 0 cm\n");
+                PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { scaleY, 0, 0, scaleX });
+                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "0 0 cm\n");
 			}
 
             appearanceStream[PdfNames.BBox] = new PdfCosArray(new double[] { 0, 0, calculatedWidth, calculatedHeight });
@@ -551,21 +551,21 @@ namespace Mivoza.Pdf.Annotations
 			if (this.LineColor != null && lineWidth > 0)
 			{
 				int lineColorLength = this.LineColor.GetComponents(doubleBuffer, 0);
-				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, lineColorLength, true);
+				PdfTokenWriter.WriteColor(appearanceStream.InternalStream, doubleBuffer, 0, lineColorLength, true);
 				commandIndex = 2;
 			}
 			
 			if (this.InteriorColor != null)
 			{
 				int interiorColorLength = this.InteriorColor.GetComponents(doubleBuffer, 0);
-				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, interiorColorLength, false);
+				PdfTokenWriter.WriteColor(appearanceStream.InternalStream, doubleBuffer, 0, interiorColorLength, false);
 				commandIndex++;
 			}
 
             if (lineWidth > 0)
             {
-				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { lineWidth });
-				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "w\n");
+				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { lineWidth });
+				PdfTokenWriter.WriteText(appearanceStream.InternalStream, "w\n");
 			}
 			
 			PdfCosArray coordinates = this.ProcessActivity[PdfNames.L] as PdfCosArray;
@@ -581,13 +581,13 @@ namespace Mivoza.Pdf.Annotations
                 //// Draw the end symbol, and return the ending point of the line.
                 PdfPoint innerEnd = this.DrawEndSymbol(appearanceStream.InternalStream, start, end);
 
-				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { innerStart.X, innerStart.Y });
-                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "m\n");
-				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { innerEnd.X, innerEnd.Y });
+				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { innerStart.X, innerStart.Y });
+                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "m\n");
+				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { innerEnd.X, innerEnd.Y });
                 // This one paint operator applies to the whole path built so far, including any
                 // arrow or circle subpaths already written by the symbol methods, so the symbols
                 // take the same stroke and fill as the line.
-                PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "l " + drawCommand[commandIndex] + "\n");
+                PdfTokenWriter.WriteText(appearanceStream.InternalStream, "l " + drawCommand[commandIndex] + "\n");
             }
 
             // The stream is compressed, so Filter must name FlateDecode; otherwise viewers would
@@ -725,16 +725,16 @@ namespace Mivoza.Pdf.Annotations
             double x2 = x + (arrowHeight / 2) * Math.Sin(angle);
             double y2 = y + (arrowHeight / 2) * Math.Cos(angle);
 			
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { x1, y1 });
-            PdfTokenWriter.InsertMethod(contentStream, "m ");
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { start.X, start.Y });
-            PdfTokenWriter.InsertMethod(contentStream, "l ");
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { x2, y2 });
-            PdfTokenWriter.InsertMethod(contentStream, "l ");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { x1, y1 });
+            PdfTokenWriter.WriteText(contentStream, "m ");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X, start.Y });
+            PdfTokenWriter.WriteText(contentStream, "l ");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { x2, y2 });
+            PdfTokenWriter.WriteText(contentStream, "l ");
 
             if (!open)
             {
-				PdfTokenWriter.InsertMethod(contentStream, "h ");
+				PdfTokenWriter.WriteText(contentStream, "h ");
             }
 
             // A closed arrow returns its base point so the line stops where the filled head
@@ -770,16 +770,16 @@ namespace Mivoza.Pdf.Annotations
 			
 			// Four cubic curves trace the circle counterclockwise around start, beginning and
 			// ending at its rightmost point.
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { start.X + arrowHeight, start.Y });
-            PdfTokenWriter.InsertMethod(contentStream, "m\n");
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { start.X + arrowHeight, start.Y + arrowHeight * c, start.X + arrowHeight * c, start.Y + arrowHeight, start.X, start.Y + arrowHeight });
-            PdfTokenWriter.InsertMethod(contentStream, "c\n");
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { start.X - arrowHeight * c, start.Y + arrowHeight, start.X - arrowHeight, start.Y + arrowHeight * c, start.X - arrowHeight, start.Y });
-            PdfTokenWriter.InsertMethod(contentStream, "c\n");
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { start.X - arrowHeight, start.Y - arrowHeight * c, start.X - arrowHeight * c, start.Y - arrowHeight, start.X, start.Y - arrowHeight });
-            PdfTokenWriter.InsertMethod(contentStream, "c\n");
-			PdfTokenWriter.ProcessAspect(contentStream, new double[] { start.X + arrowHeight * c, start.Y - arrowHeight, start.X + arrowHeight, start.Y - arrowHeight * c, start.X + arrowHeight, start.Y });
-            PdfTokenWriter.InsertMethod(contentStream, "c\n");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X + arrowHeight, start.Y });
+            PdfTokenWriter.WriteText(contentStream, "m\n");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X + arrowHeight, start.Y + arrowHeight * c, start.X + arrowHeight * c, start.Y + arrowHeight, start.X, start.Y + arrowHeight });
+            PdfTokenWriter.WriteText(contentStream, "c\n");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X - arrowHeight * c, start.Y + arrowHeight, start.X - arrowHeight, start.Y + arrowHeight * c, start.X - arrowHeight, start.Y });
+            PdfTokenWriter.WriteText(contentStream, "c\n");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X - arrowHeight, start.Y - arrowHeight * c, start.X - arrowHeight * c, start.Y - arrowHeight, start.X, start.Y - arrowHeight });
+            PdfTokenWriter.WriteText(contentStream, "c\n");
+			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X + arrowHeight * c, start.Y - arrowHeight, start.X + arrowHeight, start.Y - arrowHeight * c, start.X + arrowHeight, start.Y });
+            PdfTokenWriter.WriteText(contentStream, "c\n");
 
 			// The returned point lies on the circle where the line meets it, so the line is drawn
 			// from the circle's edge rather than its center.

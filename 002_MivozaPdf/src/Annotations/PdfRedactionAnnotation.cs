@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Annotations
 			appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 
 			appearanceStream.InternalStream = new PdfBlockStream();
-			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, setGS);
+			PdfTokenWriter.WriteText(appearanceStream.InternalStream, setGS);
 
 			double wid = this.BorderWidth;
 
@@ -306,23 +306,23 @@ namespace Mivoza.Pdf.Annotations
 			if ((this.BorderColor != null) && (wid > 0.0))
 			{
 				int cPos = this.BorderColor.GetComponents(doubleBuffer, 0);
-				PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, true);
+				PdfTokenWriter.WriteColor(appearanceStream.InternalStream, doubleBuffer, 0, cPos, true);
 				drawPos = 2;
 			}
 
 			if (wid > 0.0)
 			{
-				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { wid }); //Set the line width to the appropriate width
-				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "w\n");
+				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { wid }); //Set the line width to the appropriate width
+				PdfTokenWriter.WriteText(appearanceStream.InternalStream, "w\n");
 			}
 
 			// The rectangle is inset by half the line width on each side so a stroke centred on
 			// the path stays inside the BBox; with width 100, height 50 and wid 4 it is drawn at
 			// 2,2 sized 96 by 46.
-			PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
-			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "re\n"); //append rectangle
+			PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
+			PdfTokenWriter.WriteText(appearanceStream.InternalStream, "re\n"); //append rectangle
 
-			PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
+			PdfTokenWriter.WriteText(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			
 			appearanceStream.InternalStream = StreamFilters.FlateEncode(appearanceStream.InternalStream);
 			
@@ -395,8 +395,8 @@ namespace Mivoza.Pdf.Annotations
 
 				// Scales the overlay form so its own size maps onto the box; a form 50 wide drawn
 				// into a box 100 wide gets a factor of 2.
-				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { width / overlayAppearance.Width, 0.0, 0.0, height / overlayAppearance.Height, 0.0, 0.0 }); // scale
-				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
+				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { width / overlayAppearance.Width, 0.0, 0.0, height / overlayAppearance.Height, 0.0, 0.0 }); // scale
+				PdfTokenWriter.WriteText(appearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
 			}
 			else
 			{
@@ -408,14 +408,14 @@ namespace Mivoza.Pdf.Annotations
 				if (this.OverlayInteriorColor != null)
 				{
 					int cPos = this.OverlayInteriorColor.GetComponents(doubleBuffer, 0);
-					PdfTokenWriter.RebuildBookmark(appearanceStream.InternalStream, doubleBuffer, 0, cPos, false);
+					PdfTokenWriter.WriteColor(appearanceStream.InternalStream, doubleBuffer, 0, cPos, false);
 					drawPos++;
 				}
 
-				PdfTokenWriter.ProcessAspect(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
-				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, "re\n"); //append rectangle
+				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
+				PdfTokenWriter.WriteText(appearanceStream.InternalStream, "re\n"); //append rectangle
 				
-				PdfTokenWriter.InsertMethod(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
+				PdfTokenWriter.WriteText(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
 			}
 
 			appearanceStream.InternalStream = StreamFilters.FlateEncode(appearanceStream.InternalStream);

@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Annotations
 			form.InternalStream = new PdfBlockStream();
 			// The gs operator, when present, is written first so it applies to the frame and the
 			// text alike.
-			PdfTokenWriter.InsertMethod(form.InternalStream, opacityCommand);
+			PdfTokenWriter.WriteText(form.InternalStream, opacityCommand);
 
 			// calculate attributes for box array
 			double[] bookmarkList = this.Rectangle.ConvertToDoubleArray();

@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Annotations
             styleObject[PdfNames.Matrix] = new PdfCosArray(rotationMatrix);
 
             styleObject.InternalStream = new PdfBlockStream(); // set an empty block stream to the object
-            PdfTokenWriter.InsertMethod(styleObject.InternalStream, extGStateString);
+            PdfTokenWriter.WriteText(styleObject.InternalStream, extGStateString);
 
             double borderWidth = BorderWidth;
             // pcOption indexes this table: 0 draws nothing, 1 fills (f), 2 strokes (S), 3 fills
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Annotations
             if (BorderColor != null && borderWidth > 0)
             {
                 int bufferSize = BorderColor.GetComponents(doubleBuffer, 0);
-                PdfTokenWriter.RebuildBookmark(styleObject.InternalStream, doubleBuffer, 0, bufferSize, true);
+                PdfTokenWriter.WriteColor(styleObject.InternalStream, doubleBuffer, 0, bufferSize, true);
                 // Stroke sets 2, and an interior colour then adds 1 to make B; fill alone stays at
                 // 1.
                 pcOption = 2;
@@ -309,21 +309,21 @@ namespace Mivoza.Pdf.Annotations
             if (InteriorColor != null)
             {
                 int bufferSize = InteriorColor.GetComponents(doubleBuffer, 0);
-                PdfTokenWriter.RebuildBookmark(styleObject.InternalStream, doubleBuffer, 0, bufferSize, false);
+                PdfTokenWriter.WriteColor(styleObject.InternalStream, doubleBuffer, 0, bufferSize, false);
                 pcOption++;
             }
 
             if (borderWidth > 0)
             {
-                PdfTokenWriter.ProcessAspect(styleObject.InternalStream, new double[] { borderWidth });
-                PdfTokenWriter.InsertMethod(styleObject.InternalStream, "w\n");
+                PdfTokenWriter.WriteNumber_6(styleObject.InternalStream, new double[] { borderWidth });
+                PdfTokenWriter.WriteText(styleObject.InternalStream, "w\n");
             }
 
             // The path is inset by half the width so the stroke stays inside the box: a 100x50 box
             // with width 4 gives 2 2 96 46 re.
-            PdfTokenWriter.ProcessAspect(styleObject.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, cropBoxWidth - borderWidth, cropBoxHeight - borderWidth });
-            PdfTokenWriter.InsertMethod(styleObject.InternalStream, "re\n");
-            PdfTokenWriter.InsertMethod(styleObject.InternalStream, pathConstructorOption[pcOption] + "\n");
+            PdfTokenWriter.WriteNumber_6(styleObject.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, cropBoxWidth - borderWidth, cropBoxHeight - borderWidth });
+            PdfTokenWriter.WriteText(styleObject.InternalStream, "re\n");
+            PdfTokenWriter.WriteText(styleObject.InternalStream, pathConstructorOption[pcOption] + "\n");
 
             // The content is compressed after it is fully written, and the Filter entry below must
             // match that compression.

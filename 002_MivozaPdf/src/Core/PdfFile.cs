@@ -758,7 +758,7 @@ namespace Mivoza.Pdf.Core
 			// The stored version is a name such as "/1.4". The leading slash is dropped before it
 			// is written into the header.
 			text = text.Substring(1);
-			PdfTokenWriter.RebuildQueue(stream, text);
+			PdfTokenWriter.WriteHeader(stream, text);
 		}
 
 		private PdfWriteContext WriteObjects(Stream stream, PdfSecurityHandler handler, bool compressObjects)
@@ -845,12 +845,12 @@ namespace Mivoza.Pdf.Core
 		{
 			long position = output.OutputStream.Position;
 			string header = string.Format(CultureInfo.InvariantCulture, "xref\r\n0 {0}\r\n", output.ObjectOffsets.Length);
-			PdfTokenWriter.InsertMethod(output.OutputStream, header);
-			PdfTokenWriter.InsertMethod(output.OutputStream, "0000000000 65535 f\r\n");
+			PdfTokenWriter.WriteText(output.OutputStream, header);
+			PdfTokenWriter.WriteText(output.OutputStream, "0000000000 65535 f\r\n");
 			for (int i = 1; i < output.ObjectOffsets.Length; i++)
 			{
 				string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ObjectOffsets[i]);
-				PdfTokenWriter.InsertMethod(output.OutputStream, entry);
+				PdfTokenWriter.WriteText(output.OutputStream, entry);
 			}
 			return position;
 		}
@@ -867,7 +867,7 @@ namespace Mivoza.Pdf.Core
 			// stream dictionary carries the trailer keys instead.
 			if (previousXref >= 0 && !useXrefStream)
 			{
-				PdfTokenWriter.InsertMethod(output.OutputStream, "trailer\r\n");
+				PdfTokenWriter.WriteText(output.OutputStream, "trailer\r\n");
 				PdfCosDictionary trailer = new PdfCosDictionary();
 				trailer[PdfNames.Size] = new PdfCosNumber(output.ObjectOffsets.Length);
 				trailer[PdfNames.Root] = catalog;
@@ -915,9 +915,9 @@ namespace Mivoza.Pdf.Core
 				output.SecurityHandler = new PdfNullSecurityHandler();
 				xrefStream.WriteTo(output, 0L);
 			}
-			PdfTokenWriter.InsertMethod(output.OutputStream, "\r\nstartxref\r\n");
-			PdfTokenWriter.ProcessAspect(output.OutputStream, new double[] { xrefPosition });
-			PdfTokenWriter.InsertMethod(output.OutputStream, "\r\n%%EOF\r\n");
+			PdfTokenWriter.WriteText(output.OutputStream, "\r\nstartxref\r\n");
+			PdfTokenWriter.WriteNumber_6(output.OutputStream, new double[] { xrefPosition });
+			PdfTokenWriter.WriteText(output.OutputStream, "\r\n%%EOF\r\n");
 		}
 
 		internal PdfWriteContext BeginSave(Stream stream, PdfSecurityHandler handler, long firstObjectNumber)
@@ -1047,7 +1047,7 @@ namespace Mivoza.Pdf.Core
 			long position = output.OutputStream.Position;
 			if (!useXrefStream)
 			{
-				PdfTokenWriter.InsertMethod(output.OutputStream, "xref\n");
+				PdfTokenWriter.WriteText(output.OutputStream, "xref\n");
 				for (int i = 1; i < output.ObjectOffsets.Length; i++)
 				{
 					if (output.ObjectOffsets[i] != 0)
@@ -1058,11 +1058,11 @@ namespace Mivoza.Pdf.Core
 							count++;
 						}
 						string section = string.Format(CultureInfo.InvariantCulture, "{0} {1}\n", i, count);
-						PdfTokenWriter.InsertMethod(output.OutputStream, section);
+						PdfTokenWriter.WriteText(output.OutputStream, section);
 						for (int k = i; k < i + count; k++)
 						{
 							string entry = string.Format(CultureInfo.InvariantCulture, "{0:0000000000} 00000 n\r\n", output.ObjectOffsets[k]);
-							PdfTokenWriter.InsertMethod(output.OutputStream, entry);
+							PdfTokenWriter.WriteText(output.OutputStream, entry);
 						}
 						// The loop's own i++ also skips the zero entry that ended the run, so each
 						// contiguous run of written objects becomes one subsection.
@@ -1073,7 +1073,7 @@ namespace Mivoza.Pdf.Core
 				// subsection keeps the section well formed.
 				if (output.OutputStream.Position - position <= 5)
 				{
-					PdfTokenWriter.InsertMethod(output.OutputStream, "0 0\n");
+					PdfTokenWriter.WriteText(output.OutputStream, "0 0\n");
 				}
 			}
 			return position;

@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Forms
 
             resources[PdfNames.ProcSet] = procSet;
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
 
             var dsz = RegisterVector(Font, TextColor);
 
@@ -150,8 +150,8 @@ namespace Mivoza.Pdf.Forms
                 Font.Size = 0;
             }
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, dsz);
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, dsz);
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "\n");
 
             // Centres the text vertically. For example, height 20 and CapHeight 12 give ty 4; a
             // negative result is clamped to 1.
@@ -166,16 +166,16 @@ namespace Mivoza.Pdf.Forms
             // a border of 3 gives 6.
             var tx = System.Math.Max(borders[0] * 2d, 2d);
 
-            PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, new double[] { tx, ty });
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
+            PdfTokenWriter.WriteNumber_6(appearance.Graphics.ContentStream.InternalStream, new double[] { tx, ty });
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
             // The item's display name is drawn, not its export value.
             var ts = Font.EncodeTextOperand(BuildTreeNode.SelectedItem.Name);
 
             appearance.Graphics.ContentStream.InternalStream.Write(ts, 0, ts.Length);
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
 
             appearance.Graphics.CompressAndClose();
         }

@@ -696,7 +696,7 @@ namespace Mivoza.Pdf.Forms
             filter.ObjectOffsets = new long[2];
 
             // header
-            PdfTokenWriter.InsertMethod(stream, "%FDF-1.2\n");
+            PdfTokenWriter.WriteText(stream, "%FDF-1.2\n");
 
             // build document dictionary.
             PdfCosDictionaryContainer dictionary = new PdfCosDictionaryContainer();
@@ -736,7 +736,7 @@ namespace Mivoza.Pdf.Forms
             dictionary.WriteTo(filter, 1);
 
             // trailer
-            PdfTokenWriter.InsertMethod(stream, "trailer\n<</Root 1 0 R>>\n");
+            PdfTokenWriter.WriteText(stream, "trailer\n<</Root 1 0 R>>\n");
 
             stream.Flush();
         }

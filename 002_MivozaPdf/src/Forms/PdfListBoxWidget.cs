@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Forms
 
         internal override void BuildAppearance()
         {
-            // Nothing is drawn when InsertMethod is set on the rectangle.
+            // Nothing is drawn when WriteText is set on the rectangle.
             if (Rectangle.IsEmptyRectangle) return;
 
             var rect = Rectangle;
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Forms
                     }
                 }
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\n");
+                Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\n");
 
                 // draw highlight if selected
                 if (AllocateClient.SelectedIndex != -1)
@@ -199,13 +199,13 @@ namespace Mivoza.Pdf.Forms
                     appearance.Graphics.DrawRectangle(brush, 0, highlightTop, width, lineHeight);
                 }
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "BT\n");
+                Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "BT\n");
 
                 var tc1 = RegisterVector(Font, TextColor);
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, tc1);
+                Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, tc1);
 
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "\n");
+                Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "\n");
 
                 // Only the first Td is absolute and uses at least 2 units of left inset. Td
                 // offsets are relative, so later moves have no x shift.
@@ -213,15 +213,15 @@ namespace Mivoza.Pdf.Forms
 
                 for (int i = startIndex; i <= endIndex; i++)
                 {
-                    Pcl.PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, offset, y);
+                    Pcl.PdfTokenWriter.WriteNumber_2(appearance.Graphics.ContentStream.InternalStream, offset, y);
 
-                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     var utf8Bytes = Font.EncodeTextOperand(AllocateClient.Items[i].Name);
 
                     appearance.Graphics.ContentStream.InternalStream.Write(utf8Bytes, 0, utf8Bytes.Length);
 
-                    Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                     offset = 0;
                     // Each later move goes one line pitch down relative to the previous line.
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Forms
 
                 // This closes the text object and the /Tx marked content opened above. It must be
                 // written before the stream is compressed.
-                Pcl.PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
+                Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
 
                 appearance.Graphics.CompressAndClose();
             }

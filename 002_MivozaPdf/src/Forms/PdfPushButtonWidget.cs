@@ -514,7 +514,7 @@ namespace Mivoza.Pdf.Forms
 
             resources[PdfNames.ProcSet] = procsets;
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "BT\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "BT\n");
 
             var colorOperator = RegisterVector(currendFont, TextColor);
 
@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.Forms
                 colorOperator = RegisterVector(currendFont, TextColor);
             }
 
-            PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, colorOperator + "\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, colorOperator + "\n");
             
             // The caption is centred vertically. When the line is taller than the box it is pinned
             // one unit above the bottom instead of going negative; for example a height of 8 and a
@@ -644,16 +644,16 @@ namespace Mivoza.Pdf.Forms
             // this block only.
             if (this.IconLayout != PdfPushButtonIconLayout.IconOnly)
             {
-                PdfTokenWriter.ProcessAspect(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
-                PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "Td\n");
+                PdfTokenWriter.WriteNumber_6(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
+                PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                 var stringBytes = currendFont.EncodeTextOperand(text);
 
                 appearance.Graphics.ContentStream.InternalStream.Write(stringBytes, 0, stringBytes.Length);
 
-                PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+                PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
-                PdfTokenWriter.InsertMethod(appearance.Graphics.ContentStream.InternalStream, "ET\n");
+                PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "ET\n");
             }
 
             // This must come last, because later writes to the content stream would not be part of

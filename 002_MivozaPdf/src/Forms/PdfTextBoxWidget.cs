@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.Forms
 
             asResources[PdfNames.ProcSet] = procset;
 
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
+            Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "/Tx BMC\nBT\n");
 
             string drFontAndSize = RegisterVector(fontToUse, this.TextColor);
 
@@ -261,8 +261,8 @@ namespace Mivoza.Pdf.Forms
                 drFontAndSize = RegisterVector(fontToUse, this.TextColor);
             }
 
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, drFontAndSize);
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "\n");
+            Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, drFontAndSize);
+            Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "\n");
 
             bool xfa = this.Field.Form != null ? !(this.Field.Form.TestToolbox[PdfNames.XFA] == null) : false;
 
@@ -332,13 +332,13 @@ namespace Mivoza.Pdf.Forms
 
                     // Td moves relative to the previous line start, so the x offset subtracts the
                     // last pen position; after the first line y holds only the downward step.
-                    Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { tx - lastPenPosition, y });
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.WriteNumber_6(this.appearance.Graphics.ContentStream.InternalStream, new double[] { tx - lastPenPosition, y });
+                    Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.EncodeTextOperand(linesToShow[i].TrimEnd('\r', '\n'));
                     this.appearance.Graphics.ContentStream.InternalStream.Write(contents, 0, contents.Length);
 
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                     lastPenPosition = tx;
 
@@ -375,13 +375,13 @@ namespace Mivoza.Pdf.Forms
                     double newCharPos = (startIndex + i) * charSpace + ((charSpace - charWidth) / 2);
                     double charX = newCharPos - lastCharWidth;
 
-                    Pcl.PdfTokenWriter.ProcessAspect(this.appearance.Graphics.ContentStream.InternalStream, new double[] { charX, y });
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
+                    Pcl.PdfTokenWriter.WriteNumber_6(this.appearance.Graphics.ContentStream.InternalStream, new double[] { charX, y });
+                    Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.EncodeTextOperand(value.Substring(i, 1));
                     this.appearance.Graphics.ContentStream.InternalStream.Write(contents, 0, contents.Length);
 
-                    Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
+                    Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, " Tj\n");
 
                     lastCharWidth = newCharPos;
                     y = 0;
@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Forms
                 this.Font.Size = 0;
             }
 
-            Pcl.PdfTokenWriter.InsertMethod(this.appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
+            Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "ET\nEMC\n");
 
             this.appearance.Graphics.CompressAndClose();
         }

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
             // stream in ConnectResource.
-            PdfTokenWriter.InsertMethod(m_ContentQStream.InternalStream, " Q\n");
+            PdfTokenWriter.WriteText(m_ContentQStream.InternalStream, " Q\n");
         }
 
         #endregion
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Graphics
             m_ContentGSStream.InternalStream.Position = 0;
             m_ContentGSStream.InternalStream.SetLength(0);
 
-            PdfTokenWriter.InsertMethod(m_ContentGSStream.InternalStream, " q\n");
+            PdfTokenWriter.WriteText(m_ContentGSStream.InternalStream, " q\n");
             int rotation = ((PdfPage)graphicsContainer).Rotation;
             // The page rotation is passed along so the clip rectangle is applied in the rotated
             // page space.

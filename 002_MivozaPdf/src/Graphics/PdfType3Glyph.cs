@@ -41,13 +41,13 @@ namespace Mivoza.Pdf.Graphics
             _g.ContentStream.InternalStream = new PdfBlockStream();
             if (coloredGlyph)
             {
-                PdfTokenWriter.ProcessAspect((Stream)_g.ContentStream.InternalStream, new double[] { size.Width });
-                PdfTokenWriter.InsertMethod(_g.ContentStream.InternalStream, " 0 d0\n");
+                PdfTokenWriter.WriteNumber_6((Stream)_g.ContentStream.InternalStream, new double[] { size.Width });
+                PdfTokenWriter.WriteText(_g.ContentStream.InternalStream, " 0 d0\n");
             }
             else
             {
-                PdfTokenWriter.ProcessAspect((Stream)_g.ContentStream.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
-                PdfTokenWriter.InsertMethod(_g.ContentStream.InternalStream, " d1\n");
+                PdfTokenWriter.WriteNumber_6((Stream)_g.ContentStream.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
+                PdfTokenWriter.WriteText(_g.ContentStream.InternalStream, " d1\n");
 
             }
 

@@ -298,11 +298,11 @@ namespace Mivoza.Pdf.Pcl
 
                 if (this.extractionDepth > 0)
                 {
-                    PdfTokenWriter.InsertMethod(this.outputStream, "\nBI\n");
+                    PdfTokenWriter.WriteText(this.outputStream, "\nBI\n");
 
                     imageDictionary.WriteEntries(this.outputWriter, 0);
 
-                    PdfTokenWriter.InsertMethod(this.outputStream, "\nID");
+                    PdfTokenWriter.WriteText(this.outputStream, "\nID");
                 }
 
                 // One whitespace byte follows ID. A CR LF pair counts as a single separator.
@@ -562,7 +562,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (this.extractionDepth == 0)
                         {
-                            PdfTokenWriter.InsertMethod(this.outputStream, "\n");
+                            PdfTokenWriter.WriteText(this.outputStream, "\n");
 
                             int cIndex = this.graphicsState.Count;
 
@@ -582,7 +582,7 @@ namespace Mivoza.Pdf.Pcl
                             {
                                 this.WriteGraphicsState(this.outputStream, stack[t]);
 
-                                PdfTokenWriter.InsertMethod(this.outputStream, "q\n");
+                                PdfTokenWriter.WriteText(this.outputStream, "q\n");
                             }
 
                             for (int z = 0; z < stack.Count; z++)
@@ -598,22 +598,22 @@ namespace Mivoza.Pdf.Pcl
                             // object. The text matrix is repeated after it because BT resets it.
                             if (this.insideTextObject)
                             {
-                                PdfTokenWriter.InsertMethod(this.outputStream, "BT\n");
+                                PdfTokenWriter.WriteText(this.outputStream, "BT\n");
 
                                 if (!string.IsNullOrEmpty(gs.FontDictionaryID))
                                 {
-                                    PdfTokenWriter.InsertMethod(this.outputStream, gs.FontDictionaryID + " ");
+                                    PdfTokenWriter.WriteText(this.outputStream, gs.FontDictionaryID + " ");
 
-                                    PdfTokenWriter.ProcessAspect(this.outputStream, new double[1] { gs.FontSize });
+                                    PdfTokenWriter.WriteNumber_6(this.outputStream, new double[1] { gs.FontSize });
 
-                                    PdfTokenWriter.InsertMethod(this.outputStream, "Tf\n");
+                                    PdfTokenWriter.WriteText(this.outputStream, "Tf\n");
                                 }
 
-                                PdfTokenWriter.ListDirectory(this.outputStream, new long[1] { (int)gs.TextRenderingMode });
+                                PdfTokenWriter.WriteInteger_3(this.outputStream, new long[1] { (int)gs.TextRenderingMode });
 
-                                PdfTokenWriter.InsertMethod(this.outputStream, "Tr\n");
+                                PdfTokenWriter.WriteText(this.outputStream, "Tr\n");
 
-                                PdfTokenWriter.ProcessAspect(this.outputStream, new double[6]
+                                PdfTokenWriter.WriteNumber_6(this.outputStream, new double[6]
                                 {
                                     gs.Tm.M11,
                                     gs.Tm.M12,
@@ -623,7 +623,7 @@ namespace Mivoza.Pdf.Pcl
                                     gs.Tm.TY
                                 });
 
-                                PdfTokenWriter.InsertMethod(this.outputStream, "Tm\n");
+                                PdfTokenWriter.WriteText(this.outputStream, "Tm\n");
                             }
                         }
                     }
@@ -658,18 +658,18 @@ namespace Mivoza.Pdf.Pcl
                 {
                     if (insideTextObject)
                     {
-                        PdfTokenWriter.InsertMethod(this.outputStream, "ET\n");
+                        PdfTokenWriter.WriteText(this.outputStream, "ET\n");
                     }
 
                     // EMC is written before the Q operators so the marked content closes inside
                     // the same q level it opened in. The Q count is the stack size less the
                     // initial state, which matches the q operators written when the layer started.
                     // ET comes first so a text object opened for the layer is closed before EMC.
-                    PdfTokenWriter.InsertMethod(this.outputStream, "\nEMC\n");
+                    PdfTokenWriter.WriteText(this.outputStream, "\nEMC\n");
 
                     for (int za = 0; za < this.graphicsState.Count - 1; za++)
                     {
-                        PdfTokenWriter.InsertMethod(this.outputStream, "Q\n");
+                        PdfTokenWriter.WriteText(this.outputStream, "Q\n");
                     }
                 }
 
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     if (doubleOperands[0] > 0)
                     {
-                        PdfTokenWriter.ProcessAspect(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
+                        PdfTokenWriter.WriteNumber_7(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
 
                     for (int za = 0; za < objectOperands.Count; za++)
@@ -712,13 +712,13 @@ namespace Mivoza.Pdf.Pcl
 
                     if (doubleOperands[0] > 0)
                     {
-                        PdfTokenWriter.ProcessAspect(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
+                        PdfTokenWriter.WriteNumber_7(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
                 }
 
                 string operatorName = PdfContentStreamOperator.UpdateDatabase(op);
 
-                PdfTokenWriter.InsertMethod(this.outputStream, operatorName + "\n");
+                PdfTokenWriter.WriteText(this.outputStream, operatorName + "\n");
             }
         }
 
@@ -788,22 +788,22 @@ namespace Mivoza.Pdf.Pcl
 
             PdfContentStreamUtility.QuoteOptions(stream, state.DashPattern, state.DashPhase);
 
-            PdfTokenWriter.InsertMethod(stream, "BT\n");
+            PdfTokenWriter.WriteText(stream, "BT\n");
 
             if (!string.IsNullOrEmpty(state.FontDictionaryID))
             {
-                PdfTokenWriter.InsertMethod(stream, state.FontDictionaryID + " ");
+                PdfTokenWriter.WriteText(stream, state.FontDictionaryID + " ");
 
-                PdfTokenWriter.ProcessAspect(stream, new double[1] { state.FontSize });
+                PdfTokenWriter.WriteNumber_6(stream, new double[1] { state.FontSize });
 
-                PdfTokenWriter.InsertMethod(stream, "Tf\n");
+                PdfTokenWriter.WriteText(stream, "Tf\n");
             }
 
-            PdfTokenWriter.ListDirectory(stream, new long[1] { (int)state.TextRenderingMode });
+            PdfTokenWriter.WriteInteger_3(stream, new long[1] { (int)state.TextRenderingMode });
 
-            PdfTokenWriter.InsertMethod(stream, "Tr\n");
+            PdfTokenWriter.WriteText(stream, "Tr\n");
 
-            PdfTokenWriter.ProcessAspect(stream, new double[6]
+            PdfTokenWriter.WriteNumber_6(stream, new double[6]
             {
                 state.Tm.M11,
                 state.Tm.M12,
@@ -813,9 +813,9 @@ namespace Mivoza.Pdf.Pcl
                 state.Tm.TY
             });
 
-            PdfTokenWriter.InsertMethod(stream, "Tm\n");
+            PdfTokenWriter.WriteText(stream, "Tm\n");
 
-            PdfTokenWriter.InsertMethod(stream, "ET\n");
+            PdfTokenWriter.WriteText(stream, "ET\n");
         }
     }
 }

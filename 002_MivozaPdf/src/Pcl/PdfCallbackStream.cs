@@ -53,10 +53,10 @@ namespace Mivoza.Pdf.Pcl
 			{
 				saveContextID = context.SaveId;
 				context.ObjectOffsets[ObjectNumber] = context.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(context.OutputStream, ObjectNumber);
-				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
+				PdfTokenWriter.WriteInteger(context.OutputStream, ObjectNumber);
+				PdfTokenWriter.WriteText(context.OutputStream, "0 obj\n");
 				WriteDictionary(context, ObjectNumber);
-				PdfTokenWriter.InsertMethod(context.OutputStream, "\nstream\n");
+				PdfTokenWriter.WriteText(context.OutputStream, "\nstream\n");
 				// The length is the number of bytes the callback writes between the two positions;
 				// for example, offsets 500 and 820 give 320.
 				long position = context.OutputStream.Position;
@@ -65,8 +65,8 @@ namespace Mivoza.Pdf.Pcl
 					dataWriter(sourceStream, context, ObjectNumber);
 				}
 				long position2 = context.OutputStream.Position;
-				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendstream");
-				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendobj\n");
+				PdfTokenWriter.WriteText(context.OutputStream, "\nendstream");
+				PdfTokenWriter.WriteText(context.OutputStream, "\nendobj\n");
 				PdfCosIndirectObject contextFactory = this[PdfNames.Length] as PdfCosIndirectObject;
 				PdfCosNumber pdfCosNumber = contextFactory.Value as PdfCosNumber;
 				pdfCosNumber.Value = position2 - position;

@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
+                // Same as WriteNumber, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {
@@ -423,64 +423,64 @@ namespace Mivoza.Pdf.Pcl
             // content stays inside the page.
             if (angle == 0)
             {
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
-                PdfTokenWriter.ProcessAspect(stream, x, height);
-                PdfTokenWriter.InsertMethod(stream, "cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
+                PdfTokenWriter.WriteNumber_2(stream, x, height);
+                PdfTokenWriter.WriteText(stream, "cm\n");
                 // The last flip makes y point downwards, the orientation the emulator draws in.
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 -1 0 0 cm\n");
             }
 
             if (angle == 90)
             {
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
-                PdfTokenWriter.ProcessAspect(stream, x, y);
-                PdfTokenWriter.InsertMethod(stream, "cm\n");
-                PdfTokenWriter.InsertMethod(stream, "0 1 -1 0 0 0 cm\n");
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
+                PdfTokenWriter.WriteNumber_2(stream, x, y);
+                PdfTokenWriter.WriteText(stream, "cm\n");
+                PdfTokenWriter.WriteText(stream, "0 1 -1 0 0 0 cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 -1 0 0 cm\n");
             }
 
             if (angle == 180)
             {
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
-                PdfTokenWriter.ProcessAspect(stream, width, y);
-                PdfTokenWriter.InsertMethod(stream, "cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
+                PdfTokenWriter.WriteNumber_2(stream, width, y);
+                PdfTokenWriter.WriteText(stream, "cm\n");
                 // Unlike the other cases, 180 mirrors x with no extra y flip; the result equals
                 // rotating a y-down system by 180°.
-                PdfTokenWriter.InsertMethod(stream, "-1 0 0 1 0 0 cm\n");
+                PdfTokenWriter.WriteText(stream, "-1 0 0 1 0 0 cm\n");
             }
 
             if ((angle == 270) || (angle == -90))
             {
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 1 ");
-                PdfTokenWriter.ProcessAspect(stream, width, height);
-                PdfTokenWriter.InsertMethod(stream, "cm\n");
-                PdfTokenWriter.InsertMethod(stream, "0 -1 1 0 0 0 cm\n");
-                PdfTokenWriter.InsertMethod(stream, "1 0 0 -1 0 0 cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
+                PdfTokenWriter.WriteNumber_2(stream, width, height);
+                PdfTokenWriter.WriteText(stream, "cm\n");
+                PdfTokenWriter.WriteText(stream, "0 -1 1 0 0 0 cm\n");
+                PdfTokenWriter.WriteText(stream, "1 0 0 -1 0 0 cm\n");
             }
         }
 
         internal static void SelectWindow(Stream stream, double width)
         {
-            PdfTokenWriter.ProcessAspect(stream, width);
-            PdfTokenWriter.InsertMethod(stream, "w\n");
+            PdfTokenWriter.WriteNumber(stream, width);
+            PdfTokenWriter.WriteText(stream, "w\n");
         }
 
         internal static void ProcessToolbar(Stream stream, double miterLimit)
         {
-            PdfTokenWriter.ProcessAspect(stream, miterLimit);
-            PdfTokenWriter.InsertMethod(stream, "M\n");
+            PdfTokenWriter.WriteNumber(stream, miterLimit);
+            PdfTokenWriter.WriteText(stream, "M\n");
         }
 
         internal static void ConnectConnection(Stream stream, int lineCap)
         {
-            PdfTokenWriter.ProcessAspect(stream, lineCap);
-            PdfTokenWriter.InsertMethod(stream, "J\n");
+            PdfTokenWriter.WriteNumber(stream, lineCap);
+            PdfTokenWriter.WriteText(stream, "J\n");
         }
 
         internal static void BuildOutline(Stream stream, int lineJoin)
         {
-            PdfTokenWriter.ProcessAspect(stream, lineJoin);
-            PdfTokenWriter.InsertMethod(stream, "j\n");
+            PdfTokenWriter.WriteNumber(stream, lineJoin);
+            PdfTokenWriter.WriteText(stream, "j\n");
         }
 
         internal static void QuoteOptions(Stream stream, double[] dash, double phase)
@@ -489,68 +489,68 @@ namespace Mivoza.Pdf.Pcl
             // through the array writer instead.
             if (dash == null)
             {
-                PdfTokenWriter.InsertMethod(stream, "[] 0 d\n");
+                PdfTokenWriter.WriteText(stream, "[] 0 d\n");
             }
             else
             {
-                PdfTokenWriter.InsertMethod(stream, "[");
-                PdfTokenWriter.ProcessAspect(stream, dash);
-                PdfTokenWriter.InsertMethod(stream, "] ");
-                PdfTokenWriter.ProcessAspect(stream, phase);
-                PdfTokenWriter.InsertMethod(stream, "d\n");
+                PdfTokenWriter.WriteText(stream, "[");
+                PdfTokenWriter.WriteNumber_6(stream, dash);
+                PdfTokenWriter.WriteText(stream, "] ");
+                PdfTokenWriter.WriteNumber(stream, phase);
+                PdfTokenWriter.WriteText(stream, "d\n");
             }
         }
 
         internal static void ConnectResource(Stream stream, double scaleX, double shearY, double shearX, double scaleY, double transateX, double translateY)
         {
-            PdfTokenWriter.ProcessAspect(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
-            PdfTokenWriter.InsertMethod(stream, "cm\n");
+            PdfTokenWriter.WriteNumber_5(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
+            PdfTokenWriter.WriteText(stream, "cm\n");
         }
 
         internal static void LoadDrive(Stream stream, string parameterName)
         {
-            PdfTokenWriter.InsertMethod(stream, parameterName);
-            PdfTokenWriter.InsertMethod(stream, " gs\n");
+            PdfTokenWriter.WriteText(stream, parameterName);
+            PdfTokenWriter.WriteText(stream, " gs\n");
         }
 
         internal static void CloneVector(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "q\n");
+            PdfTokenWriter.WriteText(stream, "q\n");
         }
 
         internal static void JoinTreeNode(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "Q\n");
+            PdfTokenWriter.WriteText(stream, "Q\n");
         }
 
         internal static void CleanIcon(Stream stream)
         {
             // The n after W ends the path without painting it, so the clip takes effect without
             // drawing an outline.
-            PdfTokenWriter.InsertMethod(stream, "W\nn\n");
+            PdfTokenWriter.WriteText(stream, "W\nn\n");
         }
 
         internal static void HideAssembly(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "W*\nn\n");
+            PdfTokenWriter.WriteText(stream, "W*\nn\n");
         }
 
         internal static void EnableClient(Stream stream, string resourceKey)
         {
-            PdfTokenWriter.InsertMethod(stream, resourceKey);
-            PdfTokenWriter.InsertMethod(stream, " CS\n");
+            PdfTokenWriter.WriteText(stream, resourceKey);
+            PdfTokenWriter.WriteText(stream, " CS\n");
         }
 
         internal static void ClearXmlFile(Stream stream, string resourceKey)
         {
-            PdfTokenWriter.InsertMethod(stream, resourceKey);
-            PdfTokenWriter.InsertMethod(stream, " cs\n");
+            PdfTokenWriter.WriteText(stream, resourceKey);
+            PdfTokenWriter.WriteText(stream, " cs\n");
         }
 
         internal static void TestSymbol(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
-            PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
-            PdfTokenWriter.InsertMethod(stream, colorSpace.StrokeOperator + "\n");
+            PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
+            PdfTokenWriter.WriteText(stream, colorSpace.StrokeOperator + "\n");
         }
 
         internal static void AddForm(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
@@ -559,109 +559,109 @@ namespace Mivoza.Pdf.Pcl
             // a coloured pattern only the name, and with neither present SCN is written bare.
             if (colorComponents != null)
             {
-                PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
+                PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
             }
 
             if (patternCode != null)
             {
-                PdfTokenWriter.InsertMethod(stream, patternCode + " ");
+                PdfTokenWriter.WriteText(stream, patternCode + " ");
             }
 
-            PdfTokenWriter.InsertMethod(stream, "SCN\n");
+            PdfTokenWriter.WriteText(stream, "SCN\n");
         }
 
         internal static void LoadRegistry(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
-            PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
-            PdfTokenWriter.InsertMethod(stream, colorSpace.FillOperator + "\n");
+            PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
+            PdfTokenWriter.WriteText(stream, colorSpace.FillOperator + "\n");
         }
 
         internal static void UncheckConfig(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
         {
             if (colorComponents != null)
             {
-                PdfTokenWriter.ProcessAspect(stream, colorComponents, operatorIndex, componentCount);
+                PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
             }
 
             if (patternCode != null)
             {
-                PdfTokenWriter.InsertMethod(stream, patternCode + " ");
+                PdfTokenWriter.WriteText(stream, patternCode + " ");
             }
 
-            PdfTokenWriter.InsertMethod(stream, "scn\n");
+            PdfTokenWriter.WriteText(stream, "scn\n");
         }
 
         // Graphics operators..................................................................
 
         internal static void SearchNode(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "S\n");
+            PdfTokenWriter.WriteText(stream, "S\n");
         }
 
         internal static void ProcessComponent(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "f\n");
+            PdfTokenWriter.WriteText(stream, "f\n");
         }
 
         internal static void NavigateEmulator(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "f*\n");
+            PdfTokenWriter.WriteText(stream, "f*\n");
         }
 
         internal static void BuildReference(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "B\n");
+            PdfTokenWriter.WriteText(stream, "B\n");
         }
 
         internal static void ProcessNetwork(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "B*\n");
+            PdfTokenWriter.WriteText(stream, "B*\n");
         }
 
         internal static void PrintCondition(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "n\n");
+            PdfTokenWriter.WriteText(stream, "n\n");
         }
 
         internal static void FormatDisk(Stream stream, string shadingName)
         {
-            PdfTokenWriter.InsertMethod(stream, shadingName);
-            PdfTokenWriter.InsertMethod(stream, " sh\n");
+            PdfTokenWriter.WriteText(stream, shadingName);
+            PdfTokenWriter.WriteText(stream, " sh\n");
         }
 
         internal static void SearchNetwork(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "h\n");
+            PdfTokenWriter.WriteText(stream, "h\n");
         }
 
         internal static void UnregisterQueue(Stream stream, double x, double y)
         {
-            PdfTokenWriter.ProcessAspect(stream, x, y);
-            PdfTokenWriter.InsertMethod(stream, "m\n");
+            PdfTokenWriter.WriteNumber_2(stream, x, y);
+            PdfTokenWriter.WriteText(stream, "m\n");
         }
 
         internal static void SortPlugin(Stream stream, double x, double y)
         {
-            PdfTokenWriter.ProcessAspect(stream, x, y);
-            PdfTokenWriter.InsertMethod(stream, "l\n");
+            PdfTokenWriter.WriteNumber_2(stream, x, y);
+            PdfTokenWriter.WriteText(stream, "l\n");
         }
 
         internal static void ChangeAssembly(Stream stream, double x2, double y2, double x3, double y3, double x4, double y4)
         {
-            PdfTokenWriter.ProcessAspect(stream, x2, y2, x3, y3, x4, y4);
-            PdfTokenWriter.InsertMethod(stream, "c\n");
+            PdfTokenWriter.WriteNumber_5(stream, x2, y2, x3, y3, x4, y4);
+            PdfTokenWriter.WriteText(stream, "c\n");
         }
 
         internal static void AddDatabase(Stream stream, double x3, double y3, double x4, double y4)
         {
-            PdfTokenWriter.ProcessAspect(stream, x3, y3, x4, y4);
-            PdfTokenWriter.InsertMethod(stream, "v\n");
+            PdfTokenWriter.WriteNumber_4(stream, x3, y3, x4, y4);
+            PdfTokenWriter.WriteText(stream, "v\n");
         }
 
         internal static void JoinAddin(Stream stream, double x2, double y2, double x3, double y3)
         {
-            PdfTokenWriter.ProcessAspect(stream, x2, y2, x3, y3);
-            PdfTokenWriter.InsertMethod(stream, "y\n");
+            PdfTokenWriter.WriteNumber_4(stream, x2, y2, x3, y3);
+            PdfTokenWriter.WriteText(stream, "y\n");
         }
 
         internal static void DetachAction(Stream stream, double x, double y, double x2, double y2)
@@ -1124,15 +1124,15 @@ namespace Mivoza.Pdf.Pcl
                 RebuildQueue(x, y, x + width, y + height, -angle, out kx, out ky);
             }
 
-            PdfTokenWriter.InsertMethod(stream, "q\n");
-            PdfTokenWriter.ProcessAspect(stream, c, s, -s, c, kx, ky);
-            PdfTokenWriter.InsertMethod(stream, "cm\n");
+            PdfTokenWriter.WriteText(stream, "q\n");
+            PdfTokenWriter.WriteNumber_5(stream, c, s, -s, c, kx, ky);
+            PdfTokenWriter.WriteText(stream, "cm\n");
             // The mirror factors are swapped on purpose: verticalMirror scales x and
             // horizontalMirror scales y, and y is also negated to undo the page's y-down
             // orientation.
-            PdfTokenWriter.ProcessAspect(stream, sx * verticalMirror, 0, 0, (-1) * sy * horizontalMirror, 0, 0);
-            PdfTokenWriter.InsertMethod(stream, "cm\n");
-            PdfTokenWriter.InsertMethod(stream, symbol + " Do\nQ\n");
+            PdfTokenWriter.WriteNumber_5(stream, sx * verticalMirror, 0, 0, (-1) * sy * horizontalMirror, 0, 0);
+            PdfTokenWriter.WriteText(stream, "cm\n");
+            PdfTokenWriter.WriteText(stream, symbol + " Do\nQ\n");
         }
 
         internal static void SplitQueue(
@@ -1159,16 +1159,16 @@ namespace Mivoza.Pdf.Pcl
             double rs = Math.Sin(Math.PI * r / 180);
             double rc = Math.Cos(Math.PI * r / 180);
 
-            PdfTokenWriter.InsertMethod(stream, "BT\n");
-            PdfTokenWriter.ProcessAspect(stream, rc, rs, rs, -rc, x, y);
-            PdfTokenWriter.InsertMethod(stream, "Tm\n");
-            PdfTokenWriter.InsertMethod(stream, renderMode + " Tr\n");
+            PdfTokenWriter.WriteText(stream, "BT\n");
+            PdfTokenWriter.WriteNumber_5(stream, rc, rs, rs, -rc, x, y);
+            PdfTokenWriter.WriteText(stream, "Tm\n");
+            PdfTokenWriter.WriteText(stream, renderMode + " Tr\n");
         }
 
         internal static void GenerateMenu(Stream stream, int value)
         {
-            PdfTokenWriter.ListDirectory(stream, value);
-            PdfTokenWriter.InsertMethod(stream, "Tr\n");
+            PdfTokenWriter.WriteInteger(stream, value);
+            PdfTokenWriter.WriteText(stream, "Tr\n");
         }
 
         internal static void SortIcon(Stream stream, byte[] text)
@@ -1177,76 +1177,76 @@ namespace Mivoza.Pdf.Pcl
             // content, such as strings and kerning numbers.
             stream.WriteByte((byte)'[');
             stream.Write(text, 0, text.Length);
-            PdfTokenWriter.InsertMethod(stream, "] TJ\n");
+            PdfTokenWriter.WriteText(stream, "] TJ\n");
         }
 
         internal static void ListFunction(Stream stream, double value)
         {
-            PdfTokenWriter.ProcessAspect(stream, value);
-            PdfTokenWriter.InsertMethod(stream, "Tw\n");
+            PdfTokenWriter.WriteNumber(stream, value);
+            PdfTokenWriter.WriteText(stream, "Tw\n");
         }
 
         internal static void Disable(Stream stream, double tx, double ty)
         {
-            PdfTokenWriter.ProcessAspect(stream, tx, ty);
-            PdfTokenWriter.InsertMethod(stream, "Td\n");
+            PdfTokenWriter.WriteNumber_2(stream, tx, ty);
+            PdfTokenWriter.WriteText(stream, "Td\n");
         }
 
         internal static void InsertDomain(Stream stream, string resourceKey, double size)
         {
-            PdfTokenWriter.InsertMethod(stream, resourceKey + " ");
-            PdfTokenWriter.ProcessAspect(stream, size);
-            PdfTokenWriter.InsertMethod(stream, "Tf\n");
+            PdfTokenWriter.WriteText(stream, resourceKey + " ");
+            PdfTokenWriter.WriteNumber(stream, size);
+            PdfTokenWriter.WriteText(stream, "Tf\n");
         }
 
         internal static void OrderPartition(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "ET\n");
+            PdfTokenWriter.WriteText(stream, "ET\n");
         }
 
         internal static void AttachForm(Stream stream, double charSpacing)
         {
-            PdfTokenWriter.ProcessAspect(stream, charSpacing);
-            PdfTokenWriter.InsertMethod(stream, "Tc\n");
+            PdfTokenWriter.WriteNumber(stream, charSpacing);
+            PdfTokenWriter.WriteText(stream, "Tc\n");
         }
 
         internal static void RegisterVector(Stream stream, double wordSpaceSpacing)
         {
-            PdfTokenWriter.ProcessAspect(stream, wordSpaceSpacing);
+            PdfTokenWriter.WriteNumber(stream, wordSpaceSpacing);
             // Tz sets horizontal scaling as a percentage, so the value is applied as that rather
             // than as a word space.
-            PdfTokenWriter.InsertMethod(stream, "Tz\n");
+            PdfTokenWriter.WriteText(stream, "Tz\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag)
         {
             // The second argument tells the name writer whether tag already starts with a slash.
             string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
-            PdfTokenWriter.InsertMethod(stream, name + " BMC\n");
+            PdfTokenWriter.WriteText(stream, name + " BMC\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag, PdfCosDictionary properties)
         {
             string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
-            PdfTokenWriter.InsertMethod(stream, name + " ");
+            PdfTokenWriter.WriteText(stream, name + " ");
 
             // The property dictionary is written straight into the content stream inline, between
             // the tag name and BDC.
             PdfWriteContext codecStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
             properties.WriteTo(codecStream, 0);
-            PdfTokenWriter.InsertMethod(stream, " BDC\n");
+            PdfTokenWriter.WriteText(stream, " BDC\n");
         }
 
         internal static void RegisterServer(Stream stream, string propertyListResourceKey)
         {
             // propertyListResourceKey must be a name from the page's Properties resources,
             // including its leading slash. The marked section has to be closed later with EMC.
-            PdfTokenWriter.InsertMethod(stream, "/OC " + propertyListResourceKey + " BDC\n");
+            PdfTokenWriter.WriteText(stream, "/OC " + propertyListResourceKey + " BDC\n");
         }
 
         internal static void ProcessActivity(Stream stream)
         {
-            PdfTokenWriter.InsertMethod(stream, "EMC\n");
+            PdfTokenWriter.WriteText(stream, "EMC\n");
         }
 
         #endregion

@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Pcl {
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext writer, long objectNumber)
 		{
-			PdfTokenWriter.InsertMethod(writer.OutputStream, "null");
+			PdfTokenWriter.WriteText(writer.OutputStream, "null");
 		}
 		#endregion PdfCosObject members
     }

@@ -102,10 +102,10 @@ namespace Mivoza.Pdf.Pcl
 			{
 				writtenContextId = syncObjectAvailable.SaveId;
 				syncObjectAvailable.ObjectOffsets[number] = syncObjectAvailable.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(syncObjectAvailable.OutputStream, number);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "0 obj\n");
+				PdfTokenWriter.WriteInteger(syncObjectAvailable.OutputStream, number);
+				PdfTokenWriter.WriteText(syncObjectAvailable.OutputStream, "0 obj\n");
 				Value.WriteTo(syncObjectAvailable, number);
-				PdfTokenWriter.InsertMethod(syncObjectAvailable.OutputStream, "\nendobj\n");
+				PdfTokenWriter.WriteText(syncObjectAvailable.OutputStream, "\nendobj\n");
 			}
 		}
 

@@ -67,8 +67,8 @@ namespace Mivoza.Pdf.Pcl {
 		internal override void WriteTo(PdfWriteContext writer, long objectNumber)
 		{
             // Number and generation are written by the helper, followed by the "R" keyword.
-            PdfTokenWriter.ListDirectory(writer.OutputStream, number, generation);
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "R");
+            PdfTokenWriter.WriteInteger_2(writer.OutputStream, number, generation);
+            PdfTokenWriter.WriteText(writer.OutputStream, "R");
 		}
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal override void WriteTo(PdfWriteContext stream, long outputLength)
 		{
-			PdfTokenWriter.InsertMethod(stream.OutputStream, this.ToString());
+			PdfTokenWriter.WriteText(stream.OutputStream, this.ToString());
 		}
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
-            PdfTokenWriter.InsertMethod(writer.OutputStream, text);
+            PdfTokenWriter.WriteText(writer.OutputStream, text);
         }
 
         internal override PdfCosObject Clone()

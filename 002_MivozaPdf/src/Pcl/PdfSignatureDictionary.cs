@@ -125,23 +125,23 @@ namespace Mivoza.Pdf.Pcl {
 			// Records this object's offset in the cross-reference table before writing its header.
 			writer.ObjectOffsets[ObjectNumber] = writer.OutputStream.Position;
 
-            PdfTokenWriter.ListDirectory(writer.OutputStream, ObjectNumber);
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "0 obj\n");
+            PdfTokenWriter.WriteInteger(writer.OutputStream, ObjectNumber);
+            PdfTokenWriter.WriteText(writer.OutputStream, "0 obj\n");
 
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "<<\n");
+            PdfTokenWriter.WriteText(writer.OutputStream, "<<\n");
 
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in Items)
 			{
                 PdfCosDictionaryContainer container = entry.Value as PdfCosDictionaryContainer;
 				if (container != null)
 				{
-                    PdfTokenWriter.InsertMethod(writer.OutputStream, entry.Key.Value + " ");
-                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.ObjectNumber);
-                    PdfTokenWriter.InsertMethod(writer.OutputStream, "0 R\n");
+                    PdfTokenWriter.WriteText(writer.OutputStream, entry.Key.Value + " ");
+                    PdfTokenWriter.WriteInteger(writer.OutputStream, container.ObjectNumber);
+                    PdfTokenWriter.WriteText(writer.OutputStream, "0 R\n");
 				}
 				else
 				{
-                    PdfTokenWriter.InsertMethod(writer.OutputStream, entry.Key.Value + " ");
+                    PdfTokenWriter.WriteText(writer.OutputStream, entry.Key.Value + " ");
 
 					// Offsets are taken after the key and its space have been written, so they
 					// point exactly at the value.
@@ -166,8 +166,8 @@ namespace Mivoza.Pdf.Pcl {
 				} 
 			}
 
-            PdfTokenWriter.InsertMethod(writer.OutputStream, ">>");
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "\nendobj\r\n");
+            PdfTokenWriter.WriteText(writer.OutputStream, ">>");
+            PdfTokenWriter.WriteText(writer.OutputStream, "\nendobj\r\n");
 		}
 		#endregion PdfCosObject members
     }

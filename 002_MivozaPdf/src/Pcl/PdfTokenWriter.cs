@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Writes the text one byte per character (the low 8 bits of each character).
         /// </summary>
-        internal static void InsertMethod(this Stream stream, string text)
+        internal static void WriteText(this Stream stream, string text)
         {
             if (string.IsNullOrEmpty(text))
             {
@@ -30,78 +30,78 @@ namespace Mivoza.Pdf.Pcl
         /// Writes the file header for the given version ("1.4"), followed by a comment of four bytes above 127
         /// that marks the file as binary.
         /// </summary>
-        internal static void RebuildQueue(Stream stream, string version)
+        internal static void WriteHeader(Stream stream, string version)
         {
-            InsertMethod(stream, "%PDF-" + version + "\n");
+            WriteText(stream, "%PDF-" + version + "\n");
             stream.Write(new byte[] { 0x25, 0xE2, 0xE3, 0xCF, 0xD3, 0x0A }, 0, 6);
         }
 
-        internal static void ProcessAspect(Stream stream, double value)
+        internal static void WriteNumber(Stream stream, double value)
         {
-            InsertMethod(stream, FormatNumber(value));
+            WriteText(stream, FormatNumber(value));
             stream.WriteByte(0x20);
         }
 
-        internal static void ProcessAspect(Stream stream, double x, double y)
+        internal static void WriteNumber_2(Stream stream, double x, double y)
         {
-            ProcessAspect(stream, x);
-            ProcessAspect(stream, y);
+            WriteNumber(stream, x);
+            WriteNumber(stream, y);
         }
 
-        internal static void ProcessAspect(Stream stream, double a, double b, double c)
+        internal static void WriteNumber_3(Stream stream, double a, double b, double c)
         {
-            ProcessAspect(stream, a, b);
-            ProcessAspect(stream, c);
+            WriteNumber_2(stream, a, b);
+            WriteNumber(stream, c);
         }
 
-        internal static void ProcessAspect(Stream stream, double a, double b, double c, double d)
+        internal static void WriteNumber_4(Stream stream, double a, double b, double c, double d)
         {
-            ProcessAspect(stream, a, b);
-            ProcessAspect(stream, c, d);
+            WriteNumber_2(stream, a, b);
+            WriteNumber_2(stream, c, d);
         }
 
-        internal static void ProcessAspect(Stream stream, double a, double b, double c, double d, double e, double f)
+        internal static void WriteNumber_5(Stream stream, double a, double b, double c, double d, double e, double f)
         {
-            ProcessAspect(stream, a, b, c, d);
-            ProcessAspect(stream, e, f);
+            WriteNumber_4(stream, a, b, c, d);
+            WriteNumber_2(stream, e, f);
         }
 
-        internal static void ProcessAspect(Stream stream, double[] values)
+        internal static void WriteNumber_6(Stream stream, double[] values)
         {
-            ProcessAspect(stream, values, 0, values.Length);
+            WriteNumber_7(stream, values, 0, values.Length);
         }
 
         /// <summary>
         /// Writes count numbers of the array starting at offset.
         /// </summary>
-        internal static void ProcessAspect(Stream stream, double[] values, int offset, int count)
+        internal static void WriteNumber_7(Stream stream, double[] values, int offset, int count)
         {
             for (int i = offset; i < offset + count; i++)
             {
-                ProcessAspect(stream, values[i]);
+                WriteNumber(stream, values[i]);
             }
         }
 
-        internal static void ListDirectory(Stream stream, long value)
+        internal static void WriteInteger(Stream stream, long value)
         {
-            InsertMethod(stream, value.ToString(CultureInfo.InvariantCulture));
+            WriteText(stream, value.ToString(CultureInfo.InvariantCulture));
             stream.WriteByte(0x20);
         }
 
         /// <summary>
         /// Writes an object number and its generation, as in "12 0 ".
         /// </summary>
-        internal static void ListDirectory(Stream stream, long number, int generation)
+        internal static void WriteInteger_2(Stream stream, long number, int generation)
         {
-            ListDirectory(stream, number);
-            ListDirectory(stream, (long)generation);
+            WriteInteger(stream, number);
+            WriteInteger(stream, (long)generation);
         }
 
-        internal static void ListDirectory(Stream stream, long[] values)
+        internal static void WriteInteger_3(Stream stream, long[] values)
         {
             for (int i = 0; i < values.Length; i++)
             {
-                ListDirectory(stream, values[i]);
+                WriteInteger(stream, values[i]);
             }
         }
 
@@ -109,11 +109,11 @@ namespace Mivoza.Pdf.Pcl
         /// Writes the colour components followed by the operator that sets a gray (g), RGB (rg) or CMYK (k)
         /// colour, in capitals for the stroke colour.
         /// </summary>
-        internal static void RebuildBookmark(Stream stream, double[] components, int offset, int count, bool stroke)
+        internal static void WriteColor(Stream stream, double[] components, int offset, int count, bool stroke)
         {
-            ProcessAspect(stream, components, offset, count);
+            WriteNumber_7(stream, components, offset, count);
             string op = count == 1 ? "g" : (count == 4 ? "k" : "rg");
-            InsertMethod(stream, (stroke ? op.ToUpperInvariant() : op) + "\n");
+            WriteText(stream, (stroke ? op.ToUpperInvariant() : op) + "\n");
         }
 
         /// <summary>

@@ -84,12 +84,12 @@ namespace Mivoza.Pdf.Pcl
                     if (codeToCheck == "/Image")
                     {
                         RedactImage(graphicsState.Peek(), context as RedactionScope, end);
-                        PdfTokenWriter.InsertMethod(outputStream, start.Value + " Do\n");
+                        PdfTokenWriter.WriteText(outputStream, start.Value + " Do\n");
                     }
                     else if (codeToCheck == "/Form")
                     {
                         RedactFormXObject(graphicsState.Peek(), context as RedactionScope, end);
-                        PdfTokenWriter.InsertMethod(outputStream, start.Value + " Do\n");
+                        PdfTokenWriter.WriteText(outputStream, start.Value + " Do\n");
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Pcl
 
                 arrayToWrite.WriteTo(stream, 0);
 
-                PdfTokenWriter.InsertMethod(outputStream, "TJ\n");
+                PdfTokenWriter.WriteText(outputStream, "TJ\n");
             }
             else
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="encodedStringsArray">Text operands.</param>
         private void WriteRedactedTextArray(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosArray encodedStringsArray)
         {
-            PdfTokenWriter.InsertMethod(outputStream, "\n");
+            PdfTokenWriter.WriteText(outputStream, "\n");
 
             PdfCosArray resultArray = new PdfCosArray();
             double parent_count = 0;
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Pcl
 
             resultArray.WriteTo(stream, 0);
 
-            PdfTokenWriter.InsertMethod(outputStream, "TJ\n");
+            PdfTokenWriter.WriteText(outputStream, "TJ\n");
         }
 
         /// <summary>

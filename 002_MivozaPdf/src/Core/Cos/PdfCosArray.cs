@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Core.Cos
         /// </summary>
         internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "[");
+            PdfTokenWriter.WriteText(writer.OutputStream, "[");
 
             for (int i = 0; i < elements.Count; i++)
             {
@@ -404,17 +404,17 @@ namespace Mivoza.Pdf.Core.Cos
                 {
                     // Only the object number is written here. The generation is always 0, and the
                     // "0 R " string supplies it along with the separator.
-                    PdfTokenWriter.ListDirectory(writer.OutputStream, container.ObjectNumber);
-                    PdfTokenWriter.InsertMethod(writer.OutputStream, "0 R ");
+                    PdfTokenWriter.WriteInteger(writer.OutputStream, container.ObjectNumber);
+                    PdfTokenWriter.WriteText(writer.OutputStream, "0 R ");
                 }
                 else
                 {
                     elements[i].WriteTo(writer, objectNumber);
-                    PdfTokenWriter.InsertMethod(writer.OutputStream, " ");
+                    PdfTokenWriter.WriteText(writer.OutputStream, " ");
                 }
             }
 
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "]");
+            PdfTokenWriter.WriteText(writer.OutputStream, "]");
         }
 
         /// <summary>

@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Core.Cos
         {
             // The literal is written from the flag, so output always matches Value even after a
             // change.
-            PdfTokenWriter.InsertMethod(writer.OutputStream, flag ? "true" : "false");
+            PdfTokenWriter.WriteText(writer.OutputStream, flag ? "true" : "false");
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

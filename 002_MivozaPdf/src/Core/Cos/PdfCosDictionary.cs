@@ -374,9 +374,9 @@ namespace Mivoza.Pdf.Core.Cos
 
 		internal void WriteDictionary(PdfWriteContext context, long objectNumber)
 		{
-			PdfTokenWriter.InsertMethod(context.OutputStream, "<<");
+			PdfTokenWriter.WriteText(context.OutputStream, "<<");
 			WriteEntries(context, objectNumber);
-			PdfTokenWriter.InsertMethod(context.OutputStream, ">>");
+			PdfTokenWriter.WriteText(context.OutputStream, ">>");
 		}
 
 		/// <summary>
@@ -387,13 +387,13 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
-				PdfTokenWriter.InsertMethod(context.OutputStream, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
+				PdfTokenWriter.WriteText(context.OutputStream, PdfByteUtility.UncheckDirectory(item.Key.Value, true));
 				context.OutputStream.WriteByte(32);
 				IPdfNumberedObject methodHelper = item.Value as IPdfNumberedObject;
 				if (methodHelper != null)
 				{
-					PdfTokenWriter.ListDirectory(context.OutputStream, methodHelper.Number);
-					PdfTokenWriter.InsertMethod(context.OutputStream, "0 R");
+					PdfTokenWriter.WriteInteger(context.OutputStream, methodHelper.Number);
+					PdfTokenWriter.WriteText(context.OutputStream, "0 R");
 				}
 				else
 				{

@@ -161,10 +161,10 @@ namespace Mivoza.Pdf.Core.Cos
 			{
 				saveContextID = context.SaveId;
 				context.ObjectOffsets[number] = context.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(context.OutputStream, number);
-				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
+				PdfTokenWriter.WriteInteger(context.OutputStream, number);
+				PdfTokenWriter.WriteText(context.OutputStream, "0 obj\n");
 				base.WriteTo(context, number);
-				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendobj\r\n");
+				PdfTokenWriter.WriteText(context.OutputStream, "\nendobj\r\n");
 			}
 		}
 

@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Core.Cos
         {
             // The name is passed through an escaping helper before being written, while ToString
             // returns it raw.
-            PdfTokenWriter.InsertMethod(writer.OutputStream, PdfByteUtility.UncheckDirectory(name, true));
+            PdfTokenWriter.WriteText(writer.OutputStream, PdfByteUtility.UncheckDirectory(name, true));
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

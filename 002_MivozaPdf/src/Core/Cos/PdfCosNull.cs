@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         internal override void WriteTo(PdfWriteContext writer, long objectNumber)
         {
-            PdfTokenWriter.InsertMethod(writer.OutputStream, "null");
+            PdfTokenWriter.WriteText(writer.OutputStream, "null");
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

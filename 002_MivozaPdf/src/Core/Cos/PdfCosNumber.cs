@@ -59,8 +59,8 @@ namespace Mivoza.Pdf.Core.Cos
 		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext context, long objectNumber)
 		{
 			// Hands over the raw double, not ToString(), so the written form depends on
-			// ProcessAspect rather than the nine-decimal format above.
-			Mivoza.Pdf.Pcl.PdfTokenWriter.ProcessAspect(context.OutputStream, _value);
+			// WriteNumber rather than the nine-decimal format above.
+			Mivoza.Pdf.Pcl.PdfTokenWriter.WriteNumber(context.OutputStream, _value);
 		}
 
 		protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -204,16 +204,16 @@ namespace Mivoza.Pdf.Core.Cos
 					this["/Length"] = new PdfCosNumber(pdfStream.Length);
 				}
 				context.ObjectOffsets[ObjectNumber] = context.OutputStream.Position;
-				PdfTokenWriter.ListDirectory(context.OutputStream, ObjectNumber);
-				PdfTokenWriter.InsertMethod(context.OutputStream, "0 obj\n");
+				PdfTokenWriter.WriteInteger(context.OutputStream, ObjectNumber);
+				PdfTokenWriter.WriteText(context.OutputStream, "0 obj\n");
 				WriteDictionary(context, ObjectNumber);
 				if (pdfStream != null)
 				{
-					PdfTokenWriter.InsertMethod(context.OutputStream, "\nstream\n");
+					PdfTokenWriter.WriteText(context.OutputStream, "\nstream\n");
 					pdfStream.WriteTo(context.OutputStream);
-					PdfTokenWriter.InsertMethod(context.OutputStream, "\nendstream");
+					PdfTokenWriter.WriteText(context.OutputStream, "\nendstream");
 				}
-				PdfTokenWriter.InsertMethod(context.OutputStream, "\nendobj\r\n");
+				PdfTokenWriter.WriteText(context.OutputStream, "\nendobj\r\n");
 			}
 		}
 	}

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Core.Xml
 
 		internal void Save(Stream stream)
 		{
-			PdfTokenWriter.InsertMethod(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
+			PdfTokenWriter.WriteText(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
 
 			System.Xml.XmlWriterSettings xws = new XmlWriterSettings();
 			xws.Encoding = new UTF8Encoding(false);

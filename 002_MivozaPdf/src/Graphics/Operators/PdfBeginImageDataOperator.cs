@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             {
                 // Writes BI, ID and EI itself instead of calling the base writer, because an
                 // inline image spans three tokens.
-                PdfTokenWriter.InsertMethod(stream, "BI\n");
+                PdfTokenWriter.WriteText(stream, "BI\n");
 
                 PdfWriteContext functionStream = new PdfWriteContext(0, stream, new PdfNullSecurityHandler(), false);
 
@@ -79,14 +79,14 @@ namespace Mivoza.Pdf.Graphics.Operators
                 // written as "N 0 R" using only its object number.
                 foreach (KeyValuePair<PdfCosName, PdfCosObject> item in m_imageDictionary.Items)
                 {
-                    PdfTokenWriter.InsertMethod(stream, item.Key.Value);
+                    PdfTokenWriter.WriteText(stream, item.Key.Value);
                     stream.WriteByte((byte)' ');
 
                     PdfCosDictionaryContainer itemObjectReference = item.Value as PdfCosDictionaryContainer;
                     if (itemObjectReference != null)
                     {
-                        PdfTokenWriter.ListDirectory(stream, itemObjectReference.ObjectNumber);
-                        PdfTokenWriter.InsertMethod(stream, "0 R");
+                        PdfTokenWriter.WriteInteger(stream, itemObjectReference.ObjectNumber);
+                        PdfTokenWriter.WriteText(stream, "0 R");
                     }
                     else
                     {
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                     stream.WriteByte((byte)'\n');
                 }
 
-                PdfTokenWriter.InsertMethod(stream, "ID\n");
+                PdfTokenWriter.WriteText(stream, "ID\n");
 
                 // Throws when ImageData is null while the dictionary is set; the setter does not
                 // guard against this.
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Graphics.Operators
                 // The newline keeps the final data byte apart from the EI token.
                 stream.WriteByte((byte)'\n');
 
-                PdfTokenWriter.InsertMethod(stream, "EI\n");
+                PdfTokenWriter.WriteText(stream, "EI\n");
             }
         }
     }

@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // A null tag from a constructor is skipped, which writes a bare BMC with no operand.
             if (m_tag != null)
             {
-                PdfTokenWriter.InsertMethod(stream, m_tag.Value);
+                PdfTokenWriter.WriteText(stream, m_tag.Value);
                 stream.WriteByte((byte)' ');
             }
 

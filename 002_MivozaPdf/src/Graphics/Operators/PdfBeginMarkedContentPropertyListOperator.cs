@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // requires.
             if (m_tag != null)
             {
-                PdfTokenWriter.InsertMethod(stream, m_tag.Value);
+                PdfTokenWriter.WriteText(stream, m_tag.Value);
                 stream.WriteByte((byte)' ');
             }
 

@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         {
             // Base writer emits only the opcode; subclasses write their operands first and then
             // call this.
-            PdfTokenWriter.InsertMethod(stream, s_opCodes[m_type]);
+            PdfTokenWriter.WriteText(stream, s_opCodes[m_type]);
         }
 
         /// <summary>

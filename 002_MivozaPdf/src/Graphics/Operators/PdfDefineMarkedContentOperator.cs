@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // A null tag is skipped, which writes a bare MP with no operand.
             if (m_tag != null)
             {
-                PdfTokenWriter.InsertMethod(stream, m_tag.Value);
+                PdfTokenWriter.WriteText(stream, m_tag.Value);
                 stream.WriteByte((byte)' ');
             }
 

@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // Each missing operand is skipped, so the output can lack operands that DP requires.
             if (m_tag != null)
             {
-                PdfTokenWriter.InsertMethod(stream, m_tag.Value);
+                PdfTokenWriter.WriteText(stream, m_tag.Value);
                 stream.WriteByte((byte)' ');
             }
 

@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // Without an ID neither the name nor the opcode is written.
             if (m_formXObjectID != null)
             {
-                PdfTokenWriter.InsertMethod(stream, m_formXObjectID.Value);
+                PdfTokenWriter.WriteText(stream, m_formXObjectID.Value);
                 stream.WriteByte((byte)' ');
 
                 base.Write(stream);

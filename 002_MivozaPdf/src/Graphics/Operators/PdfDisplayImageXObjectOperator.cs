@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             // Without an ID neither the name nor the opcode is written.
             if (m_imageID != null)
             {
-                PdfTokenWriter.InsertMethod(stream, m_imageID.Value);
+                PdfTokenWriter.WriteText(stream, m_imageID.Value);
                 stream.WriteByte((byte)' ');
 
                 base.Write(stream);

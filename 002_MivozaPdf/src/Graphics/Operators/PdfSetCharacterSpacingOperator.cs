@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// Writes the spacing operand before the base call, which appends the keyword, so the
 			// emitted text reads as the value followed by Tc.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, keywordsPosition);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, keywordsPosition);
 			base.Write(syncObjectAvailable);
 		}
 	}

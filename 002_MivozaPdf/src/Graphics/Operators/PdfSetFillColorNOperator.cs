@@ -64,12 +64,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (filterPosition != null)
 			{
-				PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.WriteNumber_6(syncObjectAvailable, filterPosition);
 			}
 
 			if (urlHeader != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, urlHeader.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, urlHeader.Value);
 				// A space separates the name from the keyword that the base call writes next.
 				syncObjectAvailable.WriteByte(0x20);
 			}

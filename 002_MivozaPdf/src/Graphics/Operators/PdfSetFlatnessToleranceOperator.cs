@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream syncObjectAvailable)
 		{
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, cancelCache);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, cancelCache);
 			base.Write(syncObjectAvailable);
 		}
 	}

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// stream stays free of a bare gs.
 			if (addressMap != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, addressMap.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, addressMap.Value);
 				syncObjectAvailable.WriteByte(0x20);
 				base.Write(syncObjectAvailable);
 			}

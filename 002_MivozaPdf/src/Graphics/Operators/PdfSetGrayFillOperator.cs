@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The gray level is written as the operand ahead of the g keyword appended by the base
 			// call.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeCaption);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, activeCaption);
 			base.Write(syncObjectAvailable);
 		}
 	}

@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The gray level is written as the operand ahead of the G keyword appended by the base
 			// call.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeCaption);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, activeCaption);
 			base.Write(syncObjectAvailable);
 		}
 	}

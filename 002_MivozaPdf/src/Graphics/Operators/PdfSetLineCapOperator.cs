@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// Writes the enum's numeric value as an integer operand, so the enum's underlying
 			// values must equal the codes expected in the output.
-			PdfTokenWriter.ListDirectory(syncObjectAvailable, (long)userDataAvailable);
+			PdfTokenWriter.WriteInteger(syncObjectAvailable, (long)userDataAvailable);
 			base.Write(syncObjectAvailable);
 		}
 	}

@@ -60,14 +60,14 @@ namespace Mivoza.Pdf.Graphics.Operators
 			syncObjectAvailable.WriteByte(0x5B);
 			if (userDataList != null)
 			{
-				PdfTokenWriter.ProcessAspect(syncObjectAvailable, userDataList);
+				PdfTokenWriter.WriteNumber_6(syncObjectAvailable, userDataList);
 			}
 
 			syncObjectAvailable.WriteByte(0x5D);
 			syncObjectAvailable.WriteByte(0x20);
 			// The phase follows the closing bracket and a space, ahead of the keyword written by
 			// the base call.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, addressToken);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, addressToken);
 			base.Write(syncObjectAvailable);
 		}
 	}

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The width is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, lineLength);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, lineLength);
 			base.Write(syncObjectAvailable);
 		}
 	}

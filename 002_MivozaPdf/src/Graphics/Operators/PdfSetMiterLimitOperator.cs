@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The limit is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterID);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, filterID);
 			base.Write(syncObjectAvailable);
 		}
 	}

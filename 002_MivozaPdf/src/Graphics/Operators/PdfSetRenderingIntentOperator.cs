@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// from the constructor, since the setter rejects it.
 			if (rootTimer != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, rootTimer.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, rootTimer.Value);
 				// A space separates the intent name from the keyword that the base call writes
 				// next.
 				syncObjectAvailable.WriteByte(0x20);

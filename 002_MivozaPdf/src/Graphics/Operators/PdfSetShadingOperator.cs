@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// then sh.
 			if (activeManager != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, activeManager.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, activeManager.Value);
 				syncObjectAvailable.WriteByte(0x20);
 				base.Write(syncObjectAvailable);
 			}

@@ -62,12 +62,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (filterPosition != null)
 			{
-				PdfTokenWriter.ProcessAspect(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.WriteNumber_6(syncObjectAvailable, filterPosition);
 			}
 
 			if (urlHeader != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, urlHeader.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, urlHeader.Value);
 				syncObjectAvailable.WriteByte(0x20);
 			}
 

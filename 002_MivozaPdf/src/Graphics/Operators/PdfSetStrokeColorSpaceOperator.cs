@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (pathLength != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, pathLength.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, pathLength.Value);
 				syncObjectAvailable.WriteByte(0x20);
 
 				base.Write(syncObjectAvailable);

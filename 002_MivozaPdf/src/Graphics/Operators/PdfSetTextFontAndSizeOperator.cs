@@ -101,9 +101,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 			// the size, then Tf, for example "/F1 12 Tf".
 			if (queryPosition != null)
 			{
-				PdfTokenWriter.InsertMethod(syncObjectAvailable, queryPosition.Value);
+				PdfTokenWriter.WriteText(syncObjectAvailable, queryPosition.Value);
 				syncObjectAvailable.WriteByte(0x20);
-				PdfTokenWriter.ProcessAspect(syncObjectAvailable, activeQuery);
+				PdfTokenWriter.WriteNumber(syncObjectAvailable, activeQuery);
 				base.Write(syncObjectAvailable);
 				
 				// Writes the font into Resources/Font under the same ID used in the operator,

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal override void Write(Stream syncObjectAvailable)
 		{
 			// The scaling value is written as given, unclamped, ahead of the Tz keyword.
-			PdfTokenWriter.ProcessAspect(syncObjectAvailable, versionCollection);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, versionCollection);
 			base.Write(syncObjectAvailable);
 		}
 	}
