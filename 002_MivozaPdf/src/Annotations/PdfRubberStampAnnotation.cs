@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Annotations
 				// The stored name keeps its leading slash, which is stripped here before further
 				// processing.
 				string name = this.ProcessActivity.GetString("/Name", "/").Substring(1);
-				return PdfByteUtility.CopyMemory(name);
+				return PdfByteUtility.UnescapeName(name);
 			}
 			set
 			{
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Annotations
 				else if (value != this.StampName)
 				{
 					// Only the fourteen standard names regenerate the appearance; any other name
-					// is stored after passing through PdfByteUtility.UncheckDirectory, and the
+					// is stored after passing through PdfByteUtility.EscapeName, and the
 					// existing appearance is kept.
 					if (PdfRubberStampAnnotationName.RebuildQueue(value))
 					{
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Annotations
 					}
 					else
 					{
-						this.ProcessActivity[PdfNames.Name] = PdfNames.GetMatchingName("/" + PdfByteUtility.UncheckDirectory(value));
+						this.ProcessActivity[PdfNames.Name] = PdfNames.GetMatchingName("/" + PdfByteUtility.EscapeName(value));
 					}
 				}
 			}

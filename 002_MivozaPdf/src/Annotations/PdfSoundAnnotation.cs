@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Annotations
                 // becomes "Note".
                 string name = ProcessActivity.GetString("/Name", "/").Substring(1);
 
-                return PdfByteUtility.CopyMemory(name); 
+                return PdfByteUtility.UnescapeName(name); 
             }
             set
             {
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // Only Speaker and Microphone take the branch that rebuilds the appearance;
                     // any other name is written after passing through
-                    // PdfByteUtility.UncheckDirectory and leaves the appearance as it was.
+                    // PdfByteUtility.EscapeName and leaves the appearance as it was.
                     if (PdfSoundAnnotationName.RebuildQueue(value) == true)
                     {
                         ProcessActivity[PdfNames.Name] = new PdfCosName("/" + value);
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Annotations
                     }
                     else
                     {
-                        ProcessActivity[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(value));
+                        ProcessActivity[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.EscapeName(value));
                     }
                 }
             }

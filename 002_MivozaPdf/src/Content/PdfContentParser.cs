@@ -1157,9 +1157,9 @@ namespace Mivoza.Pdf.Content
 
 				if (nextByte == (int)'I')
 				{
-					if (PdfByteUtility.RebuildBookmark(objectParser.Stream.Peek()))
+					if (PdfByteUtility.IsWhitespace(objectParser.Stream.Peek()))
 					{
-						if (PdfByteUtility.RebuildBookmark(previousByte) || (previousByte == (int)'>') || (previousByte == (int)'~'))
+						if (PdfByteUtility.IsWhitespace(previousByte) || (previousByte == (int)'>') || (previousByte == (int)'~'))
 						{
 							break;
 						}

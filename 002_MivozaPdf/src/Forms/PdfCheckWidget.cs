@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Forms
 							
 							// State keys carry a leading slash, so it is cut off before the name
 							// is stored.
-							exportValue = PdfByteUtility.CopyMemory( key.Substring( 1 ) );
+							exportValue = PdfByteUtility.UnescapeName( key.Substring( 1 ) );
 							
 							
 							
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Forms
 				string stateName = "";
 				
 				if ( optionIndex == -1 )
-					stateName = "/" + PdfByteUtility.UncheckDirectory( ExportValue );
+					stateName = "/" + PdfByteUtility.EscapeName( ExportValue );
 				else
 					stateName = "/" + optionIndex;
 				
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.Forms
 					
 					// The old state name is computed before the field changes, so the stream
 					// stored under it can be moved to the new name.
-					string oldStateName = "/" + PdfByteUtility.UncheckDirectory( exportValue );
+					string oldStateName = "/" + PdfByteUtility.EscapeName( exportValue );
 					
 					exportValue = value;
 					
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Forms
 							
 							// If there was no stream under the old name, this stores a null entry
 							// under the new name.
-							normalStates["/" + PdfByteUtility.UncheckDirectory( exportValue )] = stream;
+							normalStates["/" + PdfByteUtility.EscapeName( exportValue )] = stream;
 							
 						}
 					}
@@ -387,7 +387,7 @@ namespace Mivoza.Pdf.Forms
 						if ( widget.ExportValue == ExportValue )
 						{
 							
-							widget.EnableActivity = PdfByteUtility.CopyMemory( widget.RebuildNode );
+							widget.EnableActivity = PdfByteUtility.UnescapeName( widget.RebuildNode );
 							fieldDictionary[PdfNames.V] = new PdfCosName( widget.EnableActivity );
 							
 						}
@@ -598,7 +598,7 @@ namespace Mivoza.Pdf.Forms
 			// added back, so every key is built the same way.
 			stateName = stateName.Substring( 1 );
 			
-			stateName = PdfByteUtility.UncheckDirectory( PdfByteUtility.CopyMemory( stateName ) );
+			stateName = PdfByteUtility.EscapeName( PdfByteUtility.UnescapeName( stateName ) );
 			
 			stateName = "/" + stateName;
 			

@@ -856,7 +856,7 @@ namespace Mivoza.Pdf.Forms
                     if (fieldValue.StartsWith("/"))
                     {
                         fieldValue = fieldValue.Substring(1);
-                        fieldValue = PdfByteUtility.CopyMemory(fieldValue);
+                        fieldValue = PdfByteUtility.UnescapeName(fieldValue);
                     }
 
                     writer.WriteString(fieldValue);
@@ -936,7 +936,7 @@ namespace Mivoza.Pdf.Forms
                     if (fieldValue.StartsWith("/"))
                     {
                         fieldValue = fieldValue.Substring(1);
-                        fieldValue = PdfByteUtility.CopyMemory(fieldValue);
+                        fieldValue = PdfByteUtility.UnescapeName(fieldValue);
                     }
 
                     // The value is written as text content after any child elements.

@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Graphics
                 if (name != null)
                 {
                     // Substring(1) drops the leading slash of the stored name before mapping.
-                    string s = PdfByteUtility.CopyMemory(name.Value.Substring(1));
+                    string s = PdfByteUtility.UnescapeName(name.Value.Substring(1));
                     // Calls base.InsertItem directly so that loading does not write the names back
                     // into the array.
                     base.InsertItem(a, s);
@@ -39,13 +39,13 @@ namespace Mivoza.Pdf.Graphics
             base.InsertItem(index, item);
             // Each edit is mirrored into the backing array at the same index, keeping both lists
             // in the same order.
-            this.array.Insert(index, new PdfCosName("/" + PdfByteUtility.UncheckDirectory(item)));
+            this.array.Insert(index, new PdfCosName("/" + PdfByteUtility.EscapeName(item)));
         }
 
         protected override void SetItem(int index, string item)
         {
             base.SetItem(index, item);
-            this.array[index] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(item));
+            this.array[index] = new PdfCosName("/" + PdfByteUtility.EscapeName(item));
         }
 
         protected override void RemoveItem(int index)

@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// Substring(1) removes the leading slash of the stored name before it is returned.
 				string colorant = AddForm.GetElementAsString(1).Substring(1);
-				return PdfByteUtility.CopyMemory(colorant);
+				return PdfByteUtility.UnescapeName(colorant);
 			}
 			set 
 			{
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new ArgumentNullException("Colorant", "Colorant cannot be null or empty.");
 				}
 				// The slash is added back so element 1 is stored as a name object.
-				AddForm[1] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(value));
+				AddForm[1] = new PdfCosName("/" + PdfByteUtility.EscapeName(value));
 			}
 		}
 

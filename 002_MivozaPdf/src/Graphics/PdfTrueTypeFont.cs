@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			if (descriptor != null)
 			{
-				string metricsName = PdfByteUtility.CopyMemory(descriptor.GetString("/FontName", "/").Substring(1));
+				string metricsName = PdfByteUtility.UnescapeName(descriptor.GetString("/FontName", "/").Substring(1));
 				PdfCosArray bbox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (bbox == null)
 				{

@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			PdfCosDictionaryContainer descriptor = new PdfCosDictionaryContainer();
 			descriptor[PdfNames.Type] = PdfNames.FontDescriptor;
-			descriptor[PdfNames.FontName] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.FontName));
+			descriptor[PdfNames.FontName] = new PdfCosName("/" + PdfByteUtility.EscapeName(metrics.FontName));
 			descriptor[PdfNames.CapHeight] = new PdfCosNumber(metrics.CapHeight);
 			descriptor[PdfNames.Ascent] = new PdfCosNumber(metrics.Ascender);
 			descriptor[PdfNames.Descent] = new PdfCosNumber(metrics.Descender);
@@ -96,8 +96,8 @@ namespace Mivoza.Pdf.Graphics
 			PdfCosDictionaryContainer font = new PdfCosDictionaryContainer();
 			font[PdfNames.Type] = PdfNames.Font;
 			font[PdfNames.Subtype] = PdfNames.Type1;
-			font[PdfNames.BaseFont] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.FontName));
-			font[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.UncheckDirectory(metrics.FontName));
+			font[PdfNames.BaseFont] = new PdfCosName("/" + PdfByteUtility.EscapeName(metrics.FontName));
+			font[PdfNames.Name] = new PdfCosName("/" + PdfByteUtility.EscapeName(metrics.FontName));
 			// The encoding is always WinAnsi, matching the encoder used for text in the metrics
 			// constructor.
 			font[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;
@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				// Drops the leading slash of the name; a missing entry gives "/" and so an empty
 				// name.
-				string fontName = PdfByteUtility.CopyMemory(descriptor.GetString("/FontName", "/").Substring(1));
+				string fontName = PdfByteUtility.UnescapeName(descriptor.GetString("/FontName", "/").Substring(1));
 				PdfCosArray fontBBox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (fontBBox == null)
 				{

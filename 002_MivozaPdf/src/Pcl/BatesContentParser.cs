@@ -191,13 +191,13 @@ namespace Mivoza.Pdf.Pcl
                     {
                         curByte = objectParser.Stream.ReadByte();
                         // "EI" only counts as the end when the next byte passes
-                        // PdfByteUtility.RebuildBookmark. This keeps an "EI" pair inside the image
+                        // PdfByteUtility.IsWhitespace. This keeps an "EI" pair inside the image
                         // bytes from ending the skip.
-                        if ((curByte == 'I') && (PdfByteUtility.RebuildBookmark(objectParser.Stream.Peek())))  //EI must be followed by SPACE.
+                        if ((curByte == 'I') && (PdfByteUtility.IsWhitespace(objectParser.Stream.Peek())))  //EI must be followed by SPACE.
                         {
                             // The byte before "E" must also pass that check or be '>'; otherwise
                             // scanning goes on.
-                            if ((PdfByteUtility.RebuildBookmark(byteBefore1)) || (byteBefore1 == '>'))
+                            if ((PdfByteUtility.IsWhitespace(byteBefore1)) || (byteBefore1 == '>'))
                             {
                                 break;
                             }

@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Pcl
             var fontDescDict = descDict[PdfNames.FontDescriptor] as PdfCosDictionary;
             // Strips the leading slash from the name. A missing /FontName defaults to "/" and
             // becomes an empty name.
-            var fontName = PdfByteUtility.CopyMemory(fontDescDict.GetString("/FontName", "/").Substring(1));
+            var fontName = PdfByteUtility.UnescapeName(fontDescDict.GetString("/FontName", "/").Substring(1));
             var fontBBox = fontDescDict[PdfNames.FontBBox] as PdfCosArray;
             var fontBBoxTextObj = fontDescDict[PdfNames.FontBBox] as PdfCosRawValue;
             if (fontBBox == null && fontBBoxTextObj != null)

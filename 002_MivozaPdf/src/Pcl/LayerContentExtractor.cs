@@ -435,9 +435,9 @@ namespace Mivoza.Pdf.Pcl
                         // whitespace, '>' or '~'. This keeps EI bytes that occur inside binary
                         // data from ending the image too soon. '>' and '~' are the end markers of
                         // ASCIIHex and ASCII85 data.
-                        if (c == (int)'I' && PdfByteUtility.RebuildBookmark(this.objectParser.Stream.Peek()))
+                        if (c == (int)'I' && PdfByteUtility.IsWhitespace(this.objectParser.Stream.Peek()))
                         {
-                            if (PdfByteUtility.RebuildBookmark(o) || o == (int)'>' || o == (int)'~')
+                            if (PdfByteUtility.IsWhitespace(o) || o == (int)'>' || o == (int)'~')
                             {
                                 if (this.extractionDepth > 0)
                                 {

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
 
 		#endregion
 
-		internal static int RebuildQueue(byte[] data, int offset, byte[] pattern)
+		internal static int IndexOf(byte[] data, int offset, byte[] pattern)
 				/* strstr */
 		{
 			int locator /* first index */, j;
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Pcl
 			return -1;
 		}
 
-		internal static bool DisconnectWindow(byte[] data, int offset, byte[] other, int otherOffset, int count)
+		internal static bool AreEqual(byte[] data, int offset, byte[] other, int otherOffset, int count)
 				/* memcmp */
 		{
 			bool b = true;
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Pcl
 			return b;
 		}
 
-		internal static bool RebuildBookmark(int value)
+		internal static bool IsWhitespace(int value)
 		{
 			switch (value)
 			{
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Pcl
 			return false;
 		}
 
-		internal static bool InsertMethod(int value)
+		internal static bool IsDelimiter(int value)
 		{
 			return value == 0x28 // '('
 				|| value == 0x29 // ')'
@@ -91,17 +91,17 @@ namespace Mivoza.Pdf.Pcl
 				|| value == 0x2f; // '/'
 		}
 
-		internal static string UncheckDirectory(string name)
+		internal static string EscapeName(string name)
 		{
-			return UncheckDirectory(name, false);
+			return EscapeName_2(name, false);
 		}
 
-		internal static string UncheckDirectory(string name, bool hasLeadingSlash)
+		internal static string EscapeName_2(string name, bool hasLeadingSlash)
 		{
 			StringBuilder stringbuilder = new StringBuilder(hasLeadingSlash ? "/" : "");
 			for (int index = hasLeadingSlash ? 1 : 0; index < name.Length; ++index)
 			{
-				if (PdfByteUtility.InsertMethod((int)name[index]) || PdfByteUtility.RebuildBookmark((int)name[index]) || ((int)name[index] > 127 || name[index] == '#') || name[index] == '%')
+				if (PdfByteUtility.IsDelimiter((int)name[index]) || PdfByteUtility.IsWhitespace((int)name[index]) || ((int)name[index] > 127 || name[index] == '#') || name[index] == '%')
 				{
 					stringbuilder.AppendFormat((IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, "#{0:X2}", (object)(byte)name[index]);
 				}
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Pcl
 			return ((object)stringbuilder).ToString();
 		}
 
-		internal static string CopyMemory(string name)
+		internal static string UnescapeName(string name)
 		{
 			if (name == null)
 			{
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Pcl
 			return ((object)stringbuilder).ToString();
 		}
 
-		internal static void ProcessAspect(byte[] buffer, byte value)
+		internal static void Fill(byte[] buffer, byte value)
 		{
 			int num1 = 32;
 			int dstOffset = 0;
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 		}
 
-		internal static byte[] ListDirectory(int length)
+		internal static byte[] CreateRandomBytes(int length)
 		{
 			var bytes = new byte[length];
 			var random = new Random((int)(GC.GetTotalMemory(false) + DateTime.Now.Ticks + (long)Environment.TickCount));

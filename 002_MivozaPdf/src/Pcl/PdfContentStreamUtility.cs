@@ -1221,13 +1221,13 @@ namespace Mivoza.Pdf.Pcl
         internal static void LoadDirectory(Stream stream, string tag)
         {
             // The second argument tells the name writer whether tag already starts with a slash.
-            string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
+            string name = PdfByteUtility.EscapeName_2(tag, tag.StartsWith("/"));
             PdfTokenWriter.WriteText(stream, name + " BMC\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag, PdfCosDictionary properties)
         {
-            string name = PdfByteUtility.UncheckDirectory(tag, tag.StartsWith("/"));
+            string name = PdfByteUtility.EscapeName_2(tag, tag.StartsWith("/"));
             PdfTokenWriter.WriteText(stream, name + " ");
 
             // The property dictionary is written straight into the content stream inline, between

@@ -98,14 +98,14 @@ namespace Mivoza.Pdf.Pcl
                 // a missing subtype reads as an empty string.
                 if (subtype.Length > 0)
                 {
-                    subtype = PdfByteUtility.CopyMemory(subtype.Substring(1));
+                    subtype = PdfByteUtility.UnescapeName(subtype.Substring(1));
                 }
 
                 return subtype;
             }
             set
             {
-                PdfByteUtility.UncheckDirectory(value);
+                PdfByteUtility.EscapeName(value);
                 // The slash is added back so the value is stored as a name object.
                 m_stream[PdfNames.Subtype] = new PdfCosName("/" + value);
             }

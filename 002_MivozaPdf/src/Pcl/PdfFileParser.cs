@@ -1152,7 +1152,7 @@ namespace Mivoza.Pdf.Pcl
             this.stream.Read(this.buffer, 0, 1024);
             byte[] government = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D };
 
-            int pos = PdfByteUtility.RebuildQueue(this.buffer, 0, government);
+            int pos = PdfByteUtility.IndexOf(this.buffer, 0, government);
             if (pos >= 0)
             {
                 this.pdfVersion = PdfWinAnsiEncoding.Instance.Decode(this.buffer, pos + 5, 3);
@@ -1174,10 +1174,10 @@ namespace Mivoza.Pdf.Pcl
                 byte[] x = new byte[] { 0x73, 0x74, 0x61, 0x72, 0x74, 0x78, 0x72, 0x65, 0x66 };
                 for (int id = ch - x.Length; id >= 0; id--)
                 {
-                    if (PdfByteUtility.DisconnectWindow(y, id, x, 0, x.Length))
+                    if (PdfByteUtility.AreEqual(y, id, x, 0, x.Length))
                     {
                         id = id + 9;
-                        while (PdfByteUtility.RebuildBookmark(y[id]) && id < ch)
+                        while (PdfByteUtility.IsWhitespace(y[id]) && id < ch)
                         {
                             id++;
                         }
@@ -1239,7 +1239,7 @@ namespace Mivoza.Pdf.Pcl
             this.stream.Seek(offset, SeekOrigin.Begin);
 
             int val = this.stream.ReadByte();
-            while (PdfByteUtility.RebuildBookmark(val))
+            while (PdfByteUtility.IsWhitespace(val))
             {
                 val = this.stream.ReadByte();
             }
@@ -1266,7 +1266,7 @@ namespace Mivoza.Pdf.Pcl
             this.stream.ReadLine(buffer);
 
             // trim xref token
-            if (PdfByteUtility.RebuildQueue(buffer, 0, xref) == -1)
+            if (PdfByteUtility.IndexOf(buffer, 0, xref) == -1)
             {
                 return false;
             }
@@ -1896,7 +1896,7 @@ namespace Mivoza.Pdf.Pcl
 
             byte[] s = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D };
 
-            int usno = PdfByteUtility.RebuildQueue(this.buffer, 0, s);
+            int usno = PdfByteUtility.IndexOf(this.buffer, 0, s);
 
             if (usno >= 0)
             {
@@ -2132,7 +2132,7 @@ namespace Mivoza.Pdf.Pcl
 
                         // read bytes 
                         this.stream.Read(this.buffer, 0, minLen);
-                        while ((!PdfByteUtility.DisconnectWindow(this.buffer, 0, szEndstream, 0, minLen)) && (!PdfByteUtility.DisconnectWindow(this.buffer, 0, szEndobj, 0, minLen)))
+                        while ((!PdfByteUtility.AreEqual(this.buffer, 0, szEndstream, 0, minLen)) && (!PdfByteUtility.AreEqual(this.buffer, 0, szEndobj, 0, minLen)))
                         {
                             valch = this.stream.ReadByte();
                             if (valch == -1)

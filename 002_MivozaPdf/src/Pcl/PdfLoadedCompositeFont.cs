@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				// The leading slash is cut from the name, and a missing /FontName yields an empty
 				// string.
-				string fontName = PdfByteUtility.CopyMemory(descriptor.GetString("/FontName", "/").Substring(1));
+				string fontName = PdfByteUtility.UnescapeName(descriptor.GetString("/FontName", "/").Substring(1));
 				PdfCosArray bbox = descriptor[PdfNames.FontBBox] as PdfCosArray;
 				if (bbox == null)
 				{

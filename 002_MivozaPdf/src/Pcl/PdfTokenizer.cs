@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Reads bytes for as long as PdfByteUtility.RebuildBookmark accepts them. It then steps back
+        /// Reads bytes for as long as PdfByteUtility.IsWhitespace accepts them. It then steps back
         /// one byte so the byte that stopped the loop is read next. At end of stream there is
         /// nothing to step back over.
         /// </summary>
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 num = this.stream.ReadByte();
             }
-            while (PdfByteUtility.RebuildBookmark(num));
+            while (PdfByteUtility.IsWhitespace(num));
             // Seeking back after -1 would move the position onto the last real byte and read it
             // twice.
             if (num != -1)

@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Pcl
                output.WriteByte((byte)value);
                break;
             }
-            else if (!PdfByteUtility.RebuildBookmark(character))
+            else if (!PdfByteUtility.IsWhitespace(character))
             {
                break; 
             }
@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Pcl
                break;
             }
 
-            else if (!PdfByteUtility.RebuildBookmark(character))
+            else if (!PdfByteUtility.IsWhitespace(character))
             {
                break; 
             }

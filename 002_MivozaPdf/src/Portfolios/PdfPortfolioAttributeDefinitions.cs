@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // The key gets the same conversion and leading slash as the setter applies, so
                 // both sides produce identical dictionary keys.
-                key = "/" + PdfByteUtility.UncheckDirectory(key);
+                key = "/" + PdfByteUtility.EscapeName(key);
 
                 if (definitions.ContainsKey(key))
                 {
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Portfolios
                     throw new ArgumentException("'Type' is a reserved key.", "key");
                 }
 
-                key = "/" + PdfByteUtility.UncheckDirectory(key);
+                key = "/" + PdfByteUtility.EscapeName(key);
                 if (value != null)
                 {
                     // set valueg
@@ -117,9 +117,9 @@ namespace Mivoza.Pdf.Portfolios
 
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    // Removes the leading slash and converts back with CopyMemory, the counterpart
+                    // Removes the leading slash and converts back with UnescapeName, the counterpart
                     // to the conversion used by the indexer.
-                    keys[i] = PdfByteUtility.CopyMemory(keys[i].Substring(1));
+                    keys[i] = PdfByteUtility.UnescapeName(keys[i].Substring(1));
                 }
 
                 return keys;

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // Public keys are plain strings, while the stored keys are names with a leading
                 // slash, encoded through PdfByteUtility.
-                attributeKey = "/" + PdfByteUtility.UncheckDirectory(attributeKey);
+                attributeKey = "/" + PdfByteUtility.EscapeName(attributeKey);
                 return this.dictionary[attributeKey];
             }
             set
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Portfolios
                 if (attributeKey == "Type")
                     throw new ArgumentException("'Type' is a reserved key, it cannot be used as an attribute key.", "attributeKey");
 
-                attributeKey = "/" + PdfByteUtility.UncheckDirectory(attributeKey);
+                attributeKey = "/" + PdfByteUtility.EscapeName(attributeKey);
 
                 if (value != null)
                 {
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Portfolios
 
                     // The key is decoded after its leading slash is stripped, reversing the
                     // encoding done in the indexer.
-                    string key = PdfByteUtility.CopyMemory(cosKeys[i].Substring(1));
+                    string key = PdfByteUtility.UnescapeName(cosKeys[i].Substring(1));
                     keys.Add(key);
                 }
 

@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Portfolios
                         } 
 
                         //name objects can contant escape symbols #xx
-                        fieldName = PdfByteUtility.CopyMemory(fieldName);  
+                        fieldName = PdfByteUtility.UnescapeName(fieldName);  
 
                         fieldNames[i] = fieldName;
                     }
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 for (int i = 0; i < value.Length; i++)
                 {
-                    string a = "/" + PdfByteUtility.UncheckDirectory(value[i]);
+                    string a = "/" + PdfByteUtility.EscapeName(value[i]);
 
                     sArray.Add(new PdfCosName(a));
                 }
