@@ -164,14 +164,14 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    return PdfValueConverter.ProcessAspect(date);
+                    return PdfValueConverter.ParsePdfDate(date);
                 }
             }
             set
             {
                 // Setting DateTime.MinValue removes the entry, so it reads back as
                 // DateTime.MinValue, matching the getter.
-                string val = (value == DateTime.MinValue) ? (null) : (PdfValueConverter.CopyMemory(value));
+                string val = (value == DateTime.MinValue) ? (null) : (PdfValueConverter.FormatPdfDate(value));
                 SetStringValue(PdfNames.CreationDate, val);
             }
         }
@@ -191,14 +191,14 @@ namespace Mivoza.Pdf
                 }
                 else
                 {
-                    return PdfValueConverter.ProcessAspect(date);
+                    return PdfValueConverter.ParsePdfDate(date);
                 }
             }
             set
             {
                 // As with CreationDate, DateTime.MinValue removes /ModDate instead of writing a
                 // date.
-                string val = (value == DateTime.MinValue) ? (null) : (PdfValueConverter.CopyMemory(value));
+                string val = (value == DateTime.MinValue) ? (null) : (PdfValueConverter.FormatPdfDate(value));
                 SetStringValue(PdfNames.ModDate, val);
             }
         }

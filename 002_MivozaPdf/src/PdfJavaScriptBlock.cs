@@ -132,7 +132,7 @@ namespace Mivoza.Pdf
                 PdfCosStream stream = m_javaScript[PdfNames.JS] as PdfCosStream;
                 // The stream is decoded before the bytes are turned back into text.
                 byte[] data = (stream.DecodedStream as PdfBlockStream).ToArray();
-                script = PdfValueConverter.DisconnectWindow(data, 0, data.Length);
+                script = PdfValueConverter.DecodeTextString(data, 0, data.Length);
                 return script;
             }
             set

@@ -458,9 +458,9 @@ namespace Mivoza.Pdf
 				xmpCreateDateNode.ParentNode = parentXmlNode;
 			}
 
-			// Dates are converted by PdfValueConverter.UncheckDirectory before being stored as XMP
+			// Dates are converted by PdfValueConverter.FormatXmpDate before being stored as XMP
 			// text.
-			xmpCreateDateNode.Content = PdfValueConverter.UncheckDirectory(documentInformation.CreationDate);
+			xmpCreateDateNode.Content = PdfValueConverter.FormatXmpDate(documentInformation.CreationDate);
 
 			#endregion
 
@@ -474,7 +474,7 @@ namespace Mivoza.Pdf
 				xmpModifyDateNode.ParentNode = parentXmlNode;
 			}
 
-			xmpModifyDateNode.Content = PdfValueConverter.UncheckDirectory(documentInformation.ModifyDate);
+			xmpModifyDateNode.Content = PdfValueConverter.FormatXmpDate(documentInformation.ModifyDate);
 
 			#endregion
 		}

@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Actions
 
                 byte[] encodedString = (scriptStream.DecodedStream as PdfBlockStream).ToArray();
 
-                return PdfValueConverter.DisconnectWindow(encodedString, 0, encodedString.Length);
+                return PdfValueConverter.DecodeTextString(encodedString, 0, encodedString.Length);
             }
 
             set

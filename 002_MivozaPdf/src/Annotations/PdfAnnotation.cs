@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Annotations
             annotationDictionary[PdfNames.Type] = PdfNames.Annot;
             // Default flag 4 marks the annotation as printable.
             annotationDictionary[PdfNames.F] = new PdfCosNumber(4);
-            annotationDictionary[PdfNames.M] = new PdfCosString(PdfValueConverter.CopyMemory(DateTime.Now));
+            annotationDictionary[PdfNames.M] = new PdfCosString(PdfValueConverter.FormatPdfDate(DateTime.Now));
             annotationDictionary[PdfNames.NM] = new PdfCosString(Guid.NewGuid().ToString("D"));
             // Placeholder 1x1 Rect so the required key exists before the real rectangle is set.
             annotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
@@ -348,14 +348,14 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 string valuePart = annotationDictionary.GetString("/CreationDate", "");
-                return PdfValueConverter.ProcessAspect(valuePart);
+                return PdfValueConverter.ParsePdfDate(valuePart);
 
             }
             set
             {
                 if (value != CreationDate)
                 {
-                    annotationDictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
+                    annotationDictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.FormatPdfDate(value));
                 }
             }
         }
@@ -368,13 +368,13 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 string dateTimeValue = annotationDictionary.GetString("/M", "");
-                return PdfValueConverter.ProcessAspect(dateTimeValue);
+                return PdfValueConverter.ParsePdfDate(dateTimeValue);
             }
             set
             {
                 if (value != ModifiedDate)
                 {
-                    annotationDictionary[PdfNames.M] = new PdfCosString(PdfValueConverter.CopyMemory(value));
+                    annotationDictionary[PdfNames.M] = new PdfCosString(PdfValueConverter.FormatPdfDate(value));
                 }
             }
         }

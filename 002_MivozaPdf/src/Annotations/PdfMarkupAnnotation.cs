@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// constructor should be used by all derived classes
 
-			this.ProcessActivity[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.CopyMemory(System.DateTime.Now));
+			this.ProcessActivity[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.FormatPdfDate(System.DateTime.Now));
 			this.Subject = this.GetType().Name;
 		}
 

@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Content
 				// most recent stamp.
 				pieceInfo["/MIVOZAPDF:BatesNumber"] = mivozaPieceInfo;
 
-				mivozaPieceInfo["/LastModified"] = new PdfCosString(PdfValueConverter.UncheckDirectory(DateTime.Now));
+				mivozaPieceInfo["/LastModified"] = new PdfCosString(PdfValueConverter.FormatXmpDate(DateTime.Now));
 				// RemoveKey finds entries by this Private value rather than by the key name.
 				mivozaPieceInfo["/Private"] = new PdfCosName("/BatesN");
 				mivozaPieceInfo["/DocSettings"] = new PdfCosString(docXml);

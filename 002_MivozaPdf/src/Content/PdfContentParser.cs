@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Content
 						}
 
 						doubleOperands[0] = doubleOperands[0] + 1;
-						doubleOperands[(int) doubleOperands[0]] = PdfValueConverter.InsertMethod(workBuffer, 0, tokenLength);
+						doubleOperands[(int) doubleOperands[0]] = PdfValueConverter.ParseNumber(workBuffer, 0, tokenLength);
 						break;
 					case PdfTokenType.String:
 						// The bytes are copied because workBuffer is overwritten by the next

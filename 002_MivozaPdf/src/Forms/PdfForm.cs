@@ -710,7 +710,7 @@ namespace Mivoza.Pdf.Forms
 
             PdfCosArray id = new PdfCosArray();
             // The same document ID is used as both the first and second /ID element.
-            PdfCosRawValue documentId = new PdfCosRawValue(PdfValueConverter.RebuildBookmark(this.document.ID));
+            PdfCosRawValue documentId = new PdfCosRawValue(PdfValueConverter.ToHexString(this.document.ID));
 
             id.Add(documentId);
             id.Add(documentId);
@@ -796,7 +796,7 @@ namespace Mivoza.Pdf.Forms
             writer.WriteEndElement();
 
             writer.WriteStartElement("ids");
-            string documentId = PdfValueConverter.RebuildBookmark(this.document.ID);
+            string documentId = PdfValueConverter.ToHexString(this.document.ID);
             // Drops the first and last character of the returned id; a value shorter than two
             // characters makes Substring throw.
             documentId = documentId.Substring(1, documentId.Length - 2);

@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Forms
             var dateCosObject = SignatureField.Signature.DictionaryWrapper[PdfNames.M] as PdfCosString;
 
             if (dateCosObject != null)
-                dateString = string.Format(CultureInfo.InvariantCulture, "{0}", PdfValueConverter.ProcessAspect(dateCosObject.Value));
+                dateString = string.Format(CultureInfo.InvariantCulture, "{0}", PdfValueConverter.ParsePdfDate(dateCosObject.Value));
 
             var subjectStringLength = font.GetTextWidth(subjectString);
             var reasonStringLength = font.GetTextWidth(reasonString);

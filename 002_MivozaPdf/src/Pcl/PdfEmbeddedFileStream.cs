@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Pcl
 
                     if (d != "")
                     {
-                        date = PdfValueConverter.ProcessAspect(d);
+                        date = PdfValueConverter.ParsePdfDate(d);
                     }
                 }
 
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Pcl
                     m_stream[PdfNames.Params] = paramsDictionary;
                 }
 
-                paramsDictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
+                paramsDictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.FormatPdfDate(value));
             }
         }
 
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Pcl
 
                     if (d != "")
                     {
-                        date = PdfValueConverter.ProcessAspect(d);
+                        date = PdfValueConverter.ParsePdfDate(d);
                     }
                 }
 
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Pcl
                     m_stream[PdfNames.Params] = paramsDictionary;
                 }
 
-                paramsDictionary[PdfNames.ModDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
+                paramsDictionary[PdfNames.ModDate] = new PdfCosString(PdfValueConverter.FormatPdfDate(value));
             }
         }
 

@@ -1188,7 +1188,7 @@ namespace Mivoza.Pdf.Pcl
                             id++;
                         }
 
-                        offset = (long)PdfValueConverter.InsertMethod(y, len, id - len);
+                        offset = (long)PdfValueConverter.ParseNumber(y, len, id - len);
                         break;
                     }
                 }
@@ -1288,7 +1288,7 @@ namespace Mivoza.Pdf.Pcl
                         return false;
                     }
 
-                    int startXref = (int)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
+                    int startXref = (int)PdfValueConverter.ParseNumber(buffer, 0, bytesRead);
 
                     bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                     if (valueRead != PdfTokenType.Integer)
@@ -1296,7 +1296,7 @@ namespace Mivoza.Pdf.Pcl
                         return false;
                     }
 
-                    int xrefCount = (int)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
+                    int xrefCount = (int)PdfValueConverter.ParseNumber(buffer, 0, bytesRead);
 
                     if (startXref < 0 || xrefCount < 0)
                     {
@@ -1313,14 +1313,14 @@ namespace Mivoza.Pdf.Pcl
                             return false;
                         }
 
-                        long offset = (long)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
+                        long offset = (long)PdfValueConverter.ParseNumber(buffer, 0, bytesRead);
                         bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                         if (valueRead != PdfTokenType.Integer)
                         {
                             return false;
                         }
 
-                        int objGen = (int)PdfValueConverter.InsertMethod(buffer, 0, bytesRead);
+                        int objGen = (int)PdfValueConverter.ParseNumber(buffer, 0, bytesRead);
 
                         bytesRead = this.objectParser.Tokenizer.NextToken(buffer, out valueRead);
                         char inUse = (char)buffer[0];
@@ -1575,14 +1575,14 @@ namespace Mivoza.Pdf.Pcl
 
                 if (od == PdfTokenType.Integer)
                 {
-                    on[i] = (int)PdfValueConverter.InsertMethod(this.buffer, 0, readbyte);
+                    on[i] = (int)PdfValueConverter.ParseNumber(this.buffer, 0, readbyte);
                 }
 
                 readbyte = newcop.Tokenizer.NextToken(this.buffer, out od);
 
                 if (od == PdfTokenType.Integer)
                 {
-                    off[i] = (int)PdfValueConverter.InsertMethod(this.buffer, 0, readbyte);
+                    off[i] = (int)PdfValueConverter.ParseNumber(this.buffer, 0, readbyte);
                 }
             }
 
@@ -1931,7 +1931,7 @@ namespace Mivoza.Pdf.Pcl
                     objNum = prevGen;
                     lastOffset = offset;
 
-                    prevGen = (int)PdfValueConverter.InsertMethod(this.buffer, 0, val);
+                    prevGen = (int)PdfValueConverter.ParseNumber(this.buffer, 0, val);
                 }
 
                 if (errno == PdfTokenType.Obj)

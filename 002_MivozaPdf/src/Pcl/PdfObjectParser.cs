@@ -80,11 +80,11 @@ namespace Mivoza.Pdf.Pcl
                     case PdfTokenType.Integer: // validated number, obj filled
                         if (xy == 0)
                         {
-                            x = (int)PdfValueConverter.InsertMethod(buffer, 0, len);
+                            x = (int)PdfValueConverter.ParseNumber(buffer, 0, len);
                         }
                         if (xy == 1)
                         {
-                            t1 = (int)PdfValueConverter.InsertMethod(buffer, 0, len);
+                            t1 = (int)PdfValueConverter.ParseNumber(buffer, 0, len);
                         }
                         xy++;
                         break;
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Pcl
                         array.Add(PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, len)));
                         break;
                     case PdfTokenType.Real: // number
-                        array.Add(new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, len)));
+                        array.Add(new PdfCosNumber(PdfValueConverter.ParseNumber(buffer, 0, len)));
                         break;
                     case PdfTokenType.String: // string
                         byte[] val = new byte[len];
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Pcl
                         {
                             val = new byte[0];
                         }
-                        PdfCosString strobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
+                        PdfCosString strobj = new PdfCosString(PdfValueConverter.DecodeTextString(val, 0, val.Length));
                         strobj.BinaryValue = val;
                         array.Add(strobj);
                         break;
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Pcl
                             cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, len));
                             break;
                         case PdfTokenType.Real: // number
-                            cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, len));
+                            cobj = new PdfCosNumber(PdfValueConverter.ParseNumber(buffer, 0, len));
                             break;
                         case PdfTokenType.String: // string
                             byte[] val = new byte[len];
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Pcl
                             val = this.securityHandler.Decrypt(val, (int)objectNumber, generation);
                             if (val != null)
                             {
-                                cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
+                                cobj = new PdfCosString(PdfValueConverter.DecodeTextString(val, 0, val.Length));
                                 (cobj as PdfCosString).BinaryValue = val;
                             }
                             else
@@ -249,7 +249,7 @@ namespace Mivoza.Pdf.Pcl
                             cobj = PdfCosNull.Instance;
                             break;
                         case PdfTokenType.Integer: // number or reference
-                           objn = PdfValueConverter.InsertMethod(buffer, 0, len);
+                           objn = PdfValueConverter.ParseNumber(buffer, 0, len);
                             len = this.tokenizer.NextToken(buffer, out obj);
                             if (len < 0)
                             {
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Pcl
                             }
                             else if (obj == PdfTokenType.Integer)
                             {    
-                                f = PdfValueConverter.InsertMethod(buffer, 0, len);
+                                f = PdfValueConverter.ParseNumber(buffer, 0, len);
                                 len = this.tokenizer.NextToken(buffer, out obj);
                                 if (len < 0)
                                 {
@@ -332,10 +332,10 @@ namespace Mivoza.Pdf.Pcl
                     break;
                 case PdfTokenType.Integer:
                 case PdfTokenType.Real:
-                    resultToken = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, num));
+                    resultToken = new PdfCosNumber(PdfValueConverter.ParseNumber(buffer, 0, num));
                     break;
                 case PdfTokenType.String:
-                    resultToken = new PdfCosString(PdfValueConverter.DisconnectWindow(buffer, 0, num));
+                    resultToken = new PdfCosString(PdfValueConverter.DecodeTextString(buffer, 0, num));
                     break;
                 case PdfTokenType.True:
                     resultToken = new PdfCosBoolean(true);
@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            framenum = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
+            framenum = (int)PdfValueConverter.ParseNumber(buffer, 0, num);
 
             num = tokenizer.NextToken(buffer, out obj);
             if (num < 0)
@@ -383,7 +383,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 return null;
             }
-            genNum = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
+            genNum = (int)PdfValueConverter.ParseNumber(buffer, 0, num);
 
             num = tokenizer.NextToken(buffer, out obj);
             if (num < 0)
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Pcl
                     cobj = PdfNames.GetMatchingName("/" + PdfWinAnsiEncoding.Instance.Decode(buffer, 0, num));
                     break;
                 case PdfTokenType.Real:
-                    cobj = new PdfCosNumber(PdfValueConverter.InsertMethod(buffer, 0, num));
+                    cobj = new PdfCosNumber(PdfValueConverter.ParseNumber(buffer, 0, num));
                     break;
                 case PdfTokenType.String:
                     byte[] val = new byte[num];
@@ -433,7 +433,7 @@ namespace Mivoza.Pdf.Pcl
                     val = securityHandler.Decrypt(val, (int)framenum, genNum);
                     if (val != null)
                     {
-                        cobj = new PdfCosString(PdfValueConverter.DisconnectWindow(val, 0, val.Length));
+                        cobj = new PdfCosString(PdfValueConverter.DecodeTextString(val, 0, val.Length));
                     }
                     else
                     {
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.Pcl
                     cobj = PdfCosNull.Instance;
                     break;
                 case PdfTokenType.Integer: // number or reference
-                     int len1 = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
+                     int len1 = (int)PdfValueConverter.ParseNumber(buffer, 0, num);
                     num = tokenizer.NextToken(buffer, out obj);
                     if (num < 0)
                     {
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else if (obj == PdfTokenType.Integer)
                     {
-                        int len2 = (int)PdfValueConverter.InsertMethod(buffer, 0, num);
+                        int len2 = (int)PdfValueConverter.ParseNumber(buffer, 0, num);
                         num = tokenizer.NextToken(buffer, out obj);
                         if (num < 0)
                         {

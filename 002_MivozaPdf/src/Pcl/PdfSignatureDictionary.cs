@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Pcl {
                     {
                         // An existing Contents entry is re-encoded as hex and stored as a raw
                         // value, so its length stays fixed.
-                        hexContents = PdfValueConverter.RebuildBookmark(contents.BinaryValue);
+                        hexContents = PdfValueConverter.ToHexString(contents.BinaryValue);
                         this[PdfNames.Contents] = new PdfCosRawValue(hexContents);
                     }
                     
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Pcl {
 
 			// Reserves space for 4096 signature bytes whatever Contents held before. This
 			// overwrites any Contents copied in the constructor.
-			string placeholder = PdfValueConverter.RebuildBookmark(new byte[contentsSize]);
+			string placeholder = PdfValueConverter.ToHexString(new byte[contentsSize]);
 
 			this[PdfNames.Contents] = new PdfCosRawValue(placeholder);
 

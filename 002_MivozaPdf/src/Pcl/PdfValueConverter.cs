@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
 		/// With RequiresUnicode true the text becomes UTF-16BE behind an FE FF mark, e.g. "A" -&gt; FE
 		/// FF 00 41. Otherwise Instance encodes it. Null gives null.
 		/// </summary>
-		internal static byte[] RebuildQueue(string text)
+		internal static byte[] EncodeTextString(string text)
 		{
 			byte[] byteString = null;
 
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Pcl
 		/// the 2 mark bytes. Anything else goes to Decode. Null content or length &lt;= 0
 		/// gives "".
 		/// </summary>
-		internal static string DisconnectWindow(byte[] content, int offset, int length)
+		internal static string DecodeTextString(byte[] content, int offset, int length)
 		{
 			if (content != null && length > 0)
 			{
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Hex string with two uppercase digits per byte: {0x0A, 0xFF} -&gt; "&lt;0AFF&gt;". Null
 		/// or empty gives "&lt;&gt;".
 		/// </summary>
-		internal static string RebuildBookmark(byte[] content)
+		internal static string ToHexString(byte[] content)
 		{
 			StringBuilder builder = new StringBuilder();
 
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Pcl
 		/// -&gt; 0.5, 2 -&gt; 2.5, 1 -&gt; 12.5. A minus negates what lies to its right. Whitespace
 		/// and other bytes are skipped.
 		/// </summary>
-		internal static double InsertMethod(byte[] content, int offset, int length)
+		internal static double ParseNumber(byte[] content, int offset, int length)
 		{
 			double resultValue = 0;
 			double divider = 1;
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Gives "yyyy-MM-ddTHH:mm:ss+hh:mm". DateTime.MinValue stands for the current time.
 		/// </summary>
-		internal static string UncheckDirectory(DateTime dateTime)
+		internal static string FormatXmpDate(DateTime dateTime)
 		{
 			if (dateTime == DateTime.MinValue)
 			{
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Pcl
 			return dateText;
 		}
 
-		internal static string CopyMemory(DateTime dateTime)
+		internal static string FormatPdfDate(DateTime dateTime)
 		{
 			if (dateTime == DateTime.MinValue)
 			{
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Null, empty or unparsable text gives DateTime.MinValue. The offset is subtracted to
 		/// reach UTC. ToLocalTime treats the Unspecified result of ParseExact as UTC.
 		/// </summary>
-		internal static DateTime ProcessAspect(string dateText)
+		internal static DateTime ParsePdfDate(string dateText)
 		{
 			DateTime dateTime = DateTime.MinValue;
 

@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.PdfFunctions
                         break;
                     case (Pcl.PdfTokenType.Integer):
                     case (Pcl.PdfTokenType.Real):
-                        double number = Pcl.PdfValueConverter.InsertMethod(buffer, 0, length);
+                        double number = Pcl.PdfValueConverter.ParseNumber(buffer, 0, length);
                         instruction = new Instruction(InstructionType.Number, number);
                         instructions.Add(instruction);
                         break;

@@ -103,14 +103,14 @@ namespace Mivoza.Pdf.Portfolios
 
                 // With no stored date the getter returns DateTime.MinValue rather than throwing.
                 if (dateString != "")
-                    date = PdfValueConverter.ProcessAspect(dateString);
+                    date = PdfValueConverter.ParsePdfDate(dateString);
 
                 return date;
 
             }
             set
             {
-                this.dictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
+                this.dictionary[PdfNames.CreationDate] = new PdfCosString(PdfValueConverter.FormatPdfDate(value));
             }
         }
         public DateTime ModifyDate
@@ -121,13 +121,13 @@ namespace Mivoza.Pdf.Portfolios
                 string dateString = this.dictionary.GetString("/ModDate", "") as string;
 
                 if (dateString != "")
-                    date = PdfValueConverter.ProcessAspect(dateString);
+                    date = PdfValueConverter.ParsePdfDate(dateString);
 
                 return date;
             }
             set
             {
-                this.dictionary[PdfNames.ModDate] = new PdfCosString(PdfValueConverter.CopyMemory(value));
+                this.dictionary[PdfNames.ModDate] = new PdfCosString(PdfValueConverter.FormatPdfDate(value));
             }
         }
         public PdfPortfolioFolder Parent

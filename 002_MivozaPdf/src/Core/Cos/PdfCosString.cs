@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Core.Cos
 		internal override void WriteTo(Mivoza.Pdf.Pcl.PdfWriteContext context, long objectNumber)
 		{
 			// The text is converted first, but binary content, when present, replaces it below.
-			byte[] bytes = Pcl.PdfValueConverter.RebuildQueue(_value);
+			byte[] bytes = Pcl.PdfValueConverter.EncodeTextString(_value);
 
 			if (_binaryValue != null)
 			{

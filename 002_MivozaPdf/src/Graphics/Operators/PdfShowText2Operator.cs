@@ -43,7 +43,7 @@ public class PdfShowText2Operator : PdfContentStreamOperator
 
                     // Raw bytes are preferred when present; otherwise the bytes are derived from
                     // the string value.
-                    byte[] bytes = (s.BinaryValue != null) ? s.BinaryValue : PdfValueConverter.RebuildQueue(s.Value);
+                    byte[] bytes = (s.BinaryValue != null) ? s.BinaryValue : PdfValueConverter.EncodeTextString(s.Value);
 
                     s.WriteLiteralString(stream, bytes);
                 }

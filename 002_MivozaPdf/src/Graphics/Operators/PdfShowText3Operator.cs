@@ -29,7 +29,7 @@ public class PdfShowText3Operator : PdfContentStreamOperator
         {
             // Raw bytes are used when present, otherwise the bytes are derived from the string
             // value.
-            byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : PdfValueConverter.RebuildQueue(text.Value);
+            byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : PdfValueConverter.EncodeTextString(text.Value);
 
             text.WriteLiteralString(stream, bytes);
 

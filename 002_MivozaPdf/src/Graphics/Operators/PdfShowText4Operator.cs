@@ -48,7 +48,7 @@ public class PdfShowText4Operator : PdfContentStreamOperator
             // string.
             PdfTokenWriter.WriteNumber_6(stream, new double[] { wordSpacing, characterSpacing });
 
-            byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : PdfValueConverter.RebuildQueue(text.Value);
+            byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : PdfValueConverter.EncodeTextString(text.Value);
 
             text.WriteLiteralString(stream, bytes);
 
