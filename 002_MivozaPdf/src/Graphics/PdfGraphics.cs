@@ -1224,7 +1224,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosAttachedObject fTypeDef = font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                 if (fTypeDef != null)
-                    trueTypeFont.FontProgram = fTypeDef.AttachForm as TrueTypeFontProgram;
+                    trueTypeFont.FontProgram = fTypeDef.AttachedObject as TrueTypeFontProgram;
 
                 trueTypeFont.AddCharsToSubset(text);
             }
@@ -1342,7 +1342,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfCosAttachedObject fTypeDef = appearanceOptions.Font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                 if (fTypeDef != null)
-                    trueTypeFont.FontProgram = fTypeDef.AttachForm as TrueTypeFontProgram;
+                    trueTypeFont.FontProgram = fTypeDef.AttachedObject as TrueTypeFontProgram;
 
                 trueTypeFont.AddCharsToSubset(text);
             }
@@ -1808,7 +1808,7 @@ namespace Mivoza.Pdf.Graphics
                         PdfCosAttachedObject fTypeDef = textBlock.Font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                         if (fTypeDef != null)
-                            trueTypeFont.FontProgram = fTypeDef.AttachForm as TrueTypeFontProgram;
+                            trueTypeFont.FontProgram = fTypeDef.AttachedObject as TrueTypeFontProgram;
 
                         trueTypeFont.AddCharsToSubset(txt);
                     }
@@ -1984,7 +1984,7 @@ namespace Mivoza.Pdf.Graphics
                         PdfCosAttachedObject fTypeDef = textBlock.Font.FontDictionary["/XFPDF:P"] as PdfCosAttachedObject;
 
                         if (fTypeDef != null)
-                            trueTypeFont.FontProgram = fTypeDef.AttachForm as TrueTypeFontProgram;
+                            trueTypeFont.FontProgram = fTypeDef.AttachedObject as TrueTypeFontProgram;
 
                         trueTypeFont.AddCharsToSubset(textBlock.Text);
                     }

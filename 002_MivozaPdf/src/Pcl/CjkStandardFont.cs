@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 // The bounding box may be stored as text such as "[a b c d]". It is converted only
                 // when it splits into exactly four parts.
-                var fontBBoxPartsStr = fontBBoxTextObj.InsertQueue.Split(new[] { ' ', '[', ']' }, StringSplitOptions.RemoveEmptyEntries);
+                var fontBBoxPartsStr = fontBBoxTextObj.Text.Split(new[] { ' ', '[', ']' }, StringSplitOptions.RemoveEmptyEntries);
                 if (fontBBoxPartsStr.Length == 4)
                 {
                     fontBBox = new PdfCosArray();

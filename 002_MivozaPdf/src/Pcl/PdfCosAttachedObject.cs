@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Pcl {
 		
 		#region PdfCosObject members
 				
-		internal object AttachForm 
+		internal object AttachedObject 
 		{
 			get
 			{

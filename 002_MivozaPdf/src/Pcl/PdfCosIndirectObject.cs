@@ -96,16 +96,16 @@ namespace Mivoza.Pdf.Pcl
 		/// Writes "N 0 obj", the wrapped value and "endobj" once per context, and records the byte
 		/// offset first so the cross-reference entry points at the header.
 		/// </summary>
-		internal override void WriteTo(PdfWriteContext syncObjectAvailable, long outputLength)
+		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			if (syncObjectAvailable.SaveId != writtenContextId)
+			if (context.SaveId != writtenContextId)
 			{
-				writtenContextId = syncObjectAvailable.SaveId;
-				syncObjectAvailable.ObjectOffsets[number] = syncObjectAvailable.OutputStream.Position;
-				PdfTokenWriter.WriteInteger(syncObjectAvailable.OutputStream, number);
-				PdfTokenWriter.WriteText(syncObjectAvailable.OutputStream, "0 obj\n");
-				Value.WriteTo(syncObjectAvailable, number);
-				PdfTokenWriter.WriteText(syncObjectAvailable.OutputStream, "\nendobj\n");
+				writtenContextId = context.SaveId;
+				context.ObjectOffsets[number] = context.OutputStream.Position;
+				PdfTokenWriter.WriteInteger(context.OutputStream, number);
+				PdfTokenWriter.WriteText(context.OutputStream, "0 obj\n");
+				Value.WriteTo(context, number);
+				PdfTokenWriter.WriteText(context.OutputStream, "\nendobj\n");
 			}
 		}
 

@@ -60,9 +60,9 @@ namespace Mivoza.Pdf.Pcl
 		/// Writes the operator text as is, with no delimiters or escaping, unlike strings;
 		/// outputLength is not used here.
 		/// </summary>
-		internal override void WriteTo(PdfWriteContext stream, long outputLength)
+		internal override void WriteTo(PdfWriteContext context, long objectNumber)
 		{
-			PdfTokenWriter.WriteText(stream.OutputStream, this.ToString());
+			PdfTokenWriter.WriteText(context.OutputStream, this.ToString());
 		}
 
 		/// <summary>

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The value as it is written.
         /// </summary>
-        internal string InsertQueue
+        internal string Text
         {
             get { return text; }
             set { text = value; }

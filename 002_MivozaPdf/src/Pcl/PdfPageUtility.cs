@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Pcl
 
 						if (customFontProvider != null)
 						{
-							var fontFace = customFontProvider.AttachForm as TrueTypeFontProgram;
+							var fontFace = customFontProvider.AttachedObject as TrueTypeFontProgram;
 							var encoding = fontObject.GetString("/Encoding", "");
 							if (encoding == "/Identity-H")
 							{
