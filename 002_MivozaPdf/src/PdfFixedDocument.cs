@@ -1532,7 +1532,7 @@ namespace Mivoza.Pdf
                 {
                     if (this.pdfFile.Parser.XrefEntries[i] != null)
                     {
-                        this.objects[i] = this.pdfFile.Parser.XrefEntries[i].ListDirectory;
+                        this.objects[i] = this.pdfFile.Parser.XrefEntries[i].LoadedObject;
                     }
                 }
             }

@@ -188,9 +188,9 @@ namespace Mivoza.Pdf.Core
 				CrossReferenceEntry entry = parser.XrefEntries[objectNumber];
 				if (entry != null)
 				{
-					if (entry.ListDirectory != null)
+					if (entry.LoadedObject != null)
 					{
-						pdfCosObject = entry.ListDirectory;
+						pdfCosObject = entry.LoadedObject;
 					}
 					else
 					{
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Core
 						pdfCosObject = parser.LoadObject(objectReference, securityHandler);
 						// The parsed object is cached on its entry, so later calls skip parsing.
 						// Only generation 0 is looked up.
-						entry.ListDirectory = pdfCosObject;
+						entry.LoadedObject = pdfCosObject;
 					}
 				}
 			}

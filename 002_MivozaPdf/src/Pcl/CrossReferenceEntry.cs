@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The loaded object, or null while it has not been read.
         /// </summary>
-        internal PdfCosObject ListDirectory
+        internal PdfCosObject LoadedObject
         {
             get { return loadedObject; }
             set { loadedObject = value; }
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The entry type: 'n' in use, 'o' in an object stream, 'f' free.
         /// </summary>
-        internal char ProcessAspect
+        internal char EntryType
         {
             get { return entryType; }
         }
@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// The byte offset of the object, or for an 'o' entry the number of its object stream.
         /// </summary>
-        internal long UncheckDirectory
+        internal long Offset
         {
             get { return offset; }
         }

@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Pcl
             catalog.LoadedObjectNumber = root.LoadedObjectNumber;
             catalog.OriginalObjectNumber = root.LoadedObjectNumber;
 
-            xrefEntries[root.LoadedObjectNumber].ListDirectory = catalog;
+            xrefEntries[root.LoadedObjectNumber].LoadedObject = catalog;
         }
 
         internal void LoadOCProperties()
@@ -476,16 +476,16 @@ namespace Mivoza.Pdf.Pcl
             {
                 var me = xrefEntries[i];
 
-                if (me != null && me.ListDirectory == null)
+                if (me != null && me.LoadedObject == null)
                 {
-                    switch (me.ProcessAspect)
+                    switch (me.EntryType)
                     {
                         case 'n':
                             // seek to obj pos
-                            this.stream.Seek(me.UncheckDirectory, SeekOrigin.Begin);
-                            me.ListDirectory = this.objectParser.ReadIndirectObject(this.buffer);
+                            this.stream.Seek(me.Offset, SeekOrigin.Begin);
+                            me.LoadedObject = this.objectParser.ReadIndirectObject(this.buffer);
 
-                            PdfCosStream stream = me.ListDirectory as PdfCosStream;
+                            PdfCosStream stream = me.LoadedObject as PdfCosStream;
                             // load encoded stream 
                             if (stream != null && stream.DataPosition > 0 && stream.InternalStream == null)
                             {
@@ -512,13 +512,13 @@ namespace Mivoza.Pdf.Pcl
                             break;
 
                         case 'o':
-                            PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)me.UncheckDirectory, 0);
+                            PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)me.Offset, 0);
                             var objStream = LoadObject(sRef, securityHandler) as PdfCosStream;
                             LoadObjectStream(objStream, i);
                             break;
 
                         case 'f':
-                            me.ListDirectory = PdfCosNull.Instance;
+                            me.LoadedObject = PdfCosNull.Instance;
                             break;
 
                         default:
@@ -743,7 +743,7 @@ namespace Mivoza.Pdf.Pcl
                             contents = LoadObject(indRef, this.securityHandler);
                             if (contents.Type == PdfCosObjectType.Cos)
                             {
-                                xrefEntries[c_id].ListDirectory = null;
+                                xrefEntries[c_id].LoadedObject = null;
                                 PdfCosArray contents_array = new PdfCosArray();
                                 contents_array.Add(indRef);
                                 page[PdfNames.Contents] = contents_array;
@@ -893,7 +893,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
                         }
 
-                        var offDict = offEle.ListDirectory as PdfCosDictionary;
+                        var offDict = offEle.LoadedObject as PdfCosDictionary;
                         if (offDict == null)
                         {
                             break;
@@ -926,12 +926,12 @@ namespace Mivoza.Pdf.Pcl
                                     break;
                                 }
 
-                                if (offEle.ListDirectory == null)
+                                if (offEle.LoadedObject == null)
                                 {
-                                    offEle.ListDirectory = LoadObject(pRef, securityHandler) as PdfCosArray;
+                                    offEle.LoadedObject = LoadObject(pRef, securityHandler) as PdfCosArray;
                                 }
 
-                                list = offEle.ListDirectory as PdfCosArray;
+                                list = offEle.LoadedObject as PdfCosArray;
                             }
                         }
 
@@ -970,7 +970,7 @@ namespace Mivoza.Pdf.Pcl
                             break;
                         }
 
-                        var offDict = offEle.ListDirectory as PdfCosDictionary;
+                        var offDict = offEle.LoadedObject as PdfCosDictionary;
                         if (offDict == null)
                         {
                             break;
@@ -1107,9 +1107,9 @@ namespace Mivoza.Pdf.Pcl
                     {
                         if (this.xrefEntries[i] != null)
                         {
-                            if (this.xrefEntries[i].ProcessAspect == 'n')
+                            if (this.xrefEntries[i].EntryType == 'n')
                             {
-                                if (this.xrefEntries[i].UncheckDirectory < 0 || this.xrefEntries[i].UncheckDirectory >= this.stream.Length)
+                                if (this.xrefEntries[i].Offset < 0 || this.xrefEntries[i].Offset >= this.stream.Length)
                                 {
                                     b = false;
                                     break;
@@ -1489,15 +1489,15 @@ namespace Mivoza.Pdf.Pcl
                 var offset = this.xrefEntries[num];
                 if (offset != null)
                 {
-                    o = offset.ListDirectory;
+                    o = offset.LoadedObject;
                     if (o == null)
                     {
-                        switch (offset.ProcessAspect)
+                        switch (offset.EntryType)
                         {
                             case 'n':
                                 //direct object
                                 // seek to obj pos
-                                this.stream.Seek(offset.UncheckDirectory, SeekOrigin.Begin);
+                                this.stream.Seek(offset.Offset, SeekOrigin.Begin);
                                 o = this.objectParser.ReadIndirectObject(this.buffer);
 
                                 PdfCosStream stream = o as PdfCosStream;
@@ -1519,12 +1519,12 @@ namespace Mivoza.Pdf.Pcl
 
                             case 'o':
                                 // compressed objects
-                                PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)offset.UncheckDirectory, 0);
+                                PdfCosIndirectReference sRef = new PdfCosIndirectReference((int)offset.Offset, 0);
                                 var objStream = LoadObject(sRef, securityHandler) as PdfCosStream;
 
                                 // sort out all objects in stm and their offsets
                                 LoadObjectStream(objStream, (int)num);
-                                o = this.xrefEntries[num].ListDirectory;
+                                o = this.xrefEntries[num].LoadedObject;
 
                                 PdfCosDictionary oDict = o as PdfCosDictionary;
                                 if (oDict != null)
@@ -1532,7 +1532,7 @@ namespace Mivoza.Pdf.Pcl
                                     PdfCosDictionaryContainer dictContainer = new PdfCosDictionaryContainer(oDict);
                                     dictContainer.LoadedObjectNumber = num;
                                     dictContainer.OriginalObjectNumber = num;
-                                    this.xrefEntries[num].ListDirectory = dictContainer;
+                                    this.xrefEntries[num].LoadedObject = dictContainer;
                                     o = dictContainer;
                                 }
 
@@ -1543,7 +1543,7 @@ namespace Mivoza.Pdf.Pcl
                                 break;
                         }
 
-                        offset.ListDirectory = o;
+                        offset.LoadedObject = o;
                     }
                 }
             }
@@ -1599,9 +1599,9 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosObject roce = newcop.ReadObject(this.buffer, on[i]);
 
                 // set object
-                if (this.xrefEntries[on[i]].ProcessAspect == 'o' && this.xrefEntries[on[i]].UncheckDirectory == objectStream.LoadedObjectNumber)
+                if (this.xrefEntries[on[i]].EntryType == 'o' && this.xrefEntries[on[i]].Offset == objectStream.LoadedObjectNumber)
                 {
-                    this.xrefEntries[on[i]].ListDirectory = roce;
+                    this.xrefEntries[on[i]].LoadedObject = roce;
                 }
             }
         }
@@ -1610,17 +1610,17 @@ namespace Mivoza.Pdf.Pcl
         {
             for (int i = 0; i < this.xrefEntries.Length; i++)
             {
-                if (this.xrefEntries[i] != null && this.xrefEntries[i].ListDirectory != null)
+                if (this.xrefEntries[i] != null && this.xrefEntries[i].LoadedObject != null)
                 {
-                    switch (this.xrefEntries[i].ListDirectory.Type)
+                    switch (this.xrefEntries[i].LoadedObject.Type)
                     {
                         case PdfCosObjectType.Cos:
                         case PdfCosObjectType.Dictionary:
-                            ResolveDictionaryReferences(this.xrefEntries[i].ListDirectory as PdfCosDictionary);
+                            ResolveDictionaryReferences(this.xrefEntries[i].LoadedObject as PdfCosDictionary);
                             break;
 
                         case PdfCosObjectType.Array:
-                            ResolveArrayReferences(this.xrefEntries[i].ListDirectory as PdfCosArray);
+                            ResolveArrayReferences(this.xrefEntries[i].LoadedObject as PdfCosArray);
                             break;
 
                         default:
@@ -2164,7 +2164,7 @@ namespace Mivoza.Pdf.Pcl
             if (rootRef != null)
             {
                 var cat = XrefEntries[rootRef.ObjectNumber];
-                this.catalog = new PdfCatalog(cat.ListDirectory as PdfCosDictionary);
+                this.catalog = new PdfCatalog(cat.LoadedObject as PdfCosDictionary);
             }
         }
     }
