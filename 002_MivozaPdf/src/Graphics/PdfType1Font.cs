@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics
 				int[] lengths = new int[3];
 				// lengths receives the clear-text, encrypted and trailer sizes written as
 				// Length1..Length3.
-				PdfBlockStream blockStream = PfbReader.RebuildQueue(fontStream, out lengths);
+				PdfBlockStream blockStream = PfbReader.ReadFontProgram(fontStream, out lengths);
 				PdfCosStream fontFile = new PdfCosStream();
 				fontFile.InternalStream = StreamFilters.FlateEncode(blockStream);
 				blockStream.Dispose();
@@ -178,12 +178,12 @@ namespace Mivoza.Pdf.Graphics
 			AfmFontMetrics metrics;
 			if (isAfm)
 			{
-				metrics = AfmParser.RebuildQueue(metricsStream);
+				metrics = AfmParser.Parse(metricsStream);
 			}
 			else
 			{
 				PfmParser pfmParser = new PfmParser("");
-				metrics = pfmParser.DisconnectWindow(metricsStream);
+				metrics = pfmParser.Parse(metricsStream);
 			}
 			FontDictionary = CreateFontDictionary(metrics, (!embed) ? null : fontStream);
 			encoding = PdfWinAnsiEncoding.Instance;

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Parses an AFM stream in three phases: header keys up to StartCharMetrics, per-character
 		/// widths up to EndCharMetrics, then a scan for EndFontMetrics. A missing section throws.
 		/// </summary>
-		internal static AfmFontMetrics RebuildQueue(Stream stream)
+		internal static AfmFontMetrics Parse(Stream stream)
 		{
 			StreamReader reader = new StreamReader(stream, Encoding.UTF8);
 			string line = reader.ReadLine();

@@ -7,13 +7,13 @@ namespace Mivoza.Pdf.Pcl
     {
         public PfbReader() { }
 
-        static internal Core.PdfBlockStream RebuildQueue(Stream stream, out int[] areaStartOffesets)
+        static internal Core.PdfBlockStream ReadFontProgram(Stream stream, out int[] sectionLengths)
         {
             int fontLength = (int)stream.Length;
 
             Core.PdfBlockStream output = new Core.PdfBlockStream();
 
-            areaStartOffesets = new int[3];
+            sectionLengths = new int[3];
 
             byte[] csectionTypes = new byte[] { 0x01, 0x02, 0x01 };
 
@@ -28,10 +28,10 @@ namespace Mivoza.Pdf.Pcl
                 length1 += (int)(stream.ReadByte() << 8);
                 length1 += (int)(stream.ReadByte() << 16);
                 length1 += (int)(stream.ReadByte() << 24);
-                areaStartOffesets[idx] = length1;
+                sectionLengths[idx] = length1;
 
                 if (idx == 2)
-                    length1 = fontLength - 0x12 - areaStartOffesets[0] - areaStartOffesets[1];
+                    length1 = fontLength - 0x12 - sectionLengths[0] - sectionLengths[1];
 
                 if (length1 < 0 || length1 > fontLength - stream.Position)
                     throw new Exception(string.Format("Section {0} length is invalid in PFB stream", idx));

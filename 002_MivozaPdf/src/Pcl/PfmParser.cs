@@ -7,16 +7,16 @@ namespace Mivoza.Pdf.Pcl
     {
 
 
-        protected string valueList;
-        internal PfmParser(string theValueList)
+        protected string fileName;
+        internal PfmParser(string fileName)
         {
-            this.valueList = theValueList;
+            this.fileName = fileName;
         }
 
 
-        internal AfmFontMetrics DisconnectWindow(Stream syncObject)
+        internal AfmFontMetrics Parse(Stream stream)
         {
-            LittleEndianReader docuStream = new LittleEndianReader(syncObject);
+            LittleEndianReader docuStream = new LittleEndianReader(stream);
             PfmHeader soCtrlArea = ReadHeader(docuStream);
             PfmExtendedMetrics soScrlArea = ReadExtendedMetrics(docuStream, (long)soCtrlArea.extMetricsOffset);
 
@@ -24,11 +24,11 @@ namespace Mivoza.Pdf.Pcl
 
             if (fileName == "")
             {
-                int temp = this.valueList.LastIndexOf("\\");
+                int temp = this.fileName.LastIndexOf("\\");
                 temp = temp == -1 ? 0 : temp + 1;
-                int temp2 = this.valueList.LastIndexOf(".");
-                temp2 = temp2 == -1 ? this.valueList.Length : temp2;
-                fileName = this.valueList.Substring(temp, temp2 - temp);
+                int temp2 = this.fileName.LastIndexOf(".");
+                temp2 = temp2 == -1 ? this.fileName.Length : temp2;
+                fileName = this.fileName.Substring(temp, temp2 - temp);
             }
 
             int[] intFontArray =
@@ -72,72 +72,72 @@ namespace Mivoza.Pdf.Pcl
             return retStat;
         }
 
-        private PfmHeader ReadHeader(BinaryStreamReader posnStream)
+        private PfmHeader ReadHeader(BinaryStreamReader reader)
         {
             PfmHeader retStat = new PfmHeader();
-            retStat.version = posnStream.ReadUInt16();
-            retStat.size = posnStream.ReadUInt32();
-            retStat.copyright = posnStream.ReadBytes(60);
-            retStat.type = posnStream.ReadUInt16();
-            retStat.points = posnStream.ReadUInt16();
-            retStat.vertRes = posnStream.ReadUInt16();
-            retStat.horizRes = posnStream.ReadUInt16();
-            retStat.ascent = posnStream.ReadUInt16();
-            retStat.internalLeading = posnStream.ReadUInt16();
-            retStat.externalLeading = posnStream.ReadUInt16();
-            retStat.italic = (byte)posnStream.ReadByte();
-            retStat.underline = (byte)posnStream.ReadByte();
-            retStat.strikeOut = (byte)posnStream.ReadByte();
-            retStat.weight = posnStream.ReadUInt16();
-            retStat.charSet = (byte)posnStream.ReadByte();
-            retStat.pixWidth = posnStream.ReadUInt16();
-            retStat.pixHeight = posnStream.ReadUInt16();
-            retStat.pitchAndFamily = (byte)posnStream.ReadByte();
-            retStat.avgWidth = posnStream.ReadUInt16();
-            retStat.maxWidth = posnStream.ReadUInt16();
-            retStat.firstChar = (byte)posnStream.ReadByte();
-            retStat.lastChar = (byte)posnStream.ReadByte();
-            retStat.defaultChar = (byte)posnStream.ReadByte();
-            retStat.breakChar = (byte)posnStream.ReadByte();
-            retStat.widthBytes = posnStream.ReadUInt16();
-            retStat.device = posnStream.ReadUInt32();
-            retStat.face = posnStream.ReadUInt32();
-            retStat.bitsPointer = posnStream.ReadUInt32();
-            retStat.bitsOffset = posnStream.ReadUInt32();
-            retStat.sizeFields = posnStream.ReadUInt16();
-            retStat.extMetricsOffset = posnStream.ReadUInt32();
-            retStat.extentTable = posnStream.ReadUInt32();
-            retStat.originTable = posnStream.ReadUInt32();
-            retStat.pairKernTable = posnStream.ReadUInt32();
-            retStat.trackKernTable = posnStream.ReadUInt32();
-            retStat.driverInfo = posnStream.ReadUInt32();
+            retStat.version = reader.ReadUInt16();
+            retStat.size = reader.ReadUInt32();
+            retStat.copyright = reader.ReadBytes(60);
+            retStat.type = reader.ReadUInt16();
+            retStat.points = reader.ReadUInt16();
+            retStat.vertRes = reader.ReadUInt16();
+            retStat.horizRes = reader.ReadUInt16();
+            retStat.ascent = reader.ReadUInt16();
+            retStat.internalLeading = reader.ReadUInt16();
+            retStat.externalLeading = reader.ReadUInt16();
+            retStat.italic = (byte)reader.ReadByte();
+            retStat.underline = (byte)reader.ReadByte();
+            retStat.strikeOut = (byte)reader.ReadByte();
+            retStat.weight = reader.ReadUInt16();
+            retStat.charSet = (byte)reader.ReadByte();
+            retStat.pixWidth = reader.ReadUInt16();
+            retStat.pixHeight = reader.ReadUInt16();
+            retStat.pitchAndFamily = (byte)reader.ReadByte();
+            retStat.avgWidth = reader.ReadUInt16();
+            retStat.maxWidth = reader.ReadUInt16();
+            retStat.firstChar = (byte)reader.ReadByte();
+            retStat.lastChar = (byte)reader.ReadByte();
+            retStat.defaultChar = (byte)reader.ReadByte();
+            retStat.breakChar = (byte)reader.ReadByte();
+            retStat.widthBytes = reader.ReadUInt16();
+            retStat.device = reader.ReadUInt32();
+            retStat.face = reader.ReadUInt32();
+            retStat.bitsPointer = reader.ReadUInt32();
+            retStat.bitsOffset = reader.ReadUInt32();
+            retStat.sizeFields = reader.ReadUInt16();
+            retStat.extMetricsOffset = reader.ReadUInt32();
+            retStat.extentTable = reader.ReadUInt32();
+            retStat.originTable = reader.ReadUInt32();
+            retStat.pairKernTable = reader.ReadUInt32();
+            retStat.trackKernTable = reader.ReadUInt32();
+            retStat.driverInfo = reader.ReadUInt32();
             return retStat;
         }
 
-        private PfmExtendedMetrics ReadExtendedMetrics(BinaryStreamReader posnStream, long theoffset)
+        private PfmExtendedMetrics ReadExtendedMetrics(BinaryStreamReader reader, long offset)
         {
-            posnStream.BaseStream.Seek(theoffset, SeekOrigin.Begin);
+            reader.BaseStream.Seek(offset, SeekOrigin.Begin);
             PfmExtendedMetrics retStat = new PfmExtendedMetrics();
-            retStat.size = posnStream.ReadUInt16();
-            retStat.scaling = posnStream.ReadBytes(12);
-            retStat.capHeight = posnStream.ReadUInt16();
-            retStat.xHeight = posnStream.ReadUInt16();
-            retStat.lowerCaseAscent = posnStream.ReadUInt16();
-            retStat.lowerCaseDescent = posnStream.ReadUInt16();
-            retStat.slant = posnStream.ReadInt16();
-            retStat.superScript = posnStream.ReadInt16();
-            retStat.subScript = posnStream.ReadInt16();
-            retStat.superScriptSize = posnStream.ReadInt16();
-            retStat.subScriptSize = posnStream.ReadInt16();
-            retStat.underlineOffset = posnStream.ReadInt16();
-            retStat.underlineWidth = posnStream.ReadInt16();
+            retStat.size = reader.ReadUInt16();
+            retStat.scaling = reader.ReadBytes(12);
+            retStat.capHeight = reader.ReadUInt16();
+            retStat.xHeight = reader.ReadUInt16();
+            retStat.lowerCaseAscent = reader.ReadUInt16();
+            retStat.lowerCaseDescent = reader.ReadUInt16();
+            retStat.slant = reader.ReadInt16();
+            retStat.superScript = reader.ReadInt16();
+            retStat.subScript = reader.ReadInt16();
+            retStat.superScriptSize = reader.ReadInt16();
+            retStat.subScriptSize = reader.ReadInt16();
+            retStat.underlineOffset = reader.ReadInt16();
+            retStat.underlineWidth = reader.ReadInt16();
             return retStat;
         }
 
-        private string ReadFontName(BinaryStreamReader posnStream, long theoffset)
+        private string ReadFontName(BinaryStreamReader reader, long offset)
         {
-            posnStream.BaseStream.Seek(theoffset, SeekOrigin.Begin);
-            byte[] filename = posnStream.ReadBytes(256);
+            reader.BaseStream.Seek(offset, SeekOrigin.Begin);
+            byte[] filename = reader.ReadBytes(256);
 
             int i;
             for (i = 0; i < 256; i++)
@@ -150,15 +150,15 @@ namespace Mivoza.Pdf.Pcl
             return str;
         }
 
-        private int[] ReadWidths(BinaryStreamReader posnStream, long startPosition, byte startIndex, byte vector)
+        private int[] ReadWidths(BinaryStreamReader reader, long startPosition, byte startIndex, byte lastIndex)
         {
-            int[] retStat = new int[vector - startIndex + 1];
+            int[] retStat = new int[lastIndex - startIndex + 1];
 
-            posnStream.BaseStream.Seek(startPosition, SeekOrigin.Begin);
+            reader.BaseStream.Seek(startPosition, SeekOrigin.Begin);
 
             for (int i = 0; i < retStat.Length; i++)
             {
-                retStat[i] = posnStream.ReadUInt16();
+                retStat[i] = reader.ReadUInt16();
             }
 
             return retStat;
