@@ -118,8 +118,8 @@ namespace Mivoza.Pdf.Content
 
 				context.ContentContext.Resources = _parentPage.ContentStreamContainer;
 				context.ContentContext.Encodings = _encodings;
-				context.ContentContext.SelectWindow = includeImageData;
-				context.ContentContext.ProcessToolbar = keepGraphicContainers;
+				context.ContentContext.IncludeImageData = includeImageData;
+				context.ContentContext.KeepGraphicContainers = keepGraphicContainers;
 
 				content.Context = context.ContentContext;
 

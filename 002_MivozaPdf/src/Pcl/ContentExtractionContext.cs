@@ -9,36 +9,36 @@ namespace Mivoza.Pdf.Pcl
 	/// </summary>
 	internal class ContentExtractionContext : TextExtractionContext
 	{
-		private bool previousVariable;
+		private bool includeImageData;
 
-		private bool outputMap;
+		private bool keepGraphicContainers;
 
-		internal bool SelectWindow
+		internal bool IncludeImageData
 		{
 			get
 			{
-				return previousVariable;
+				return includeImageData;
 			}
 			set
 			{
-				previousVariable = value;
+				includeImageData = value;
 			}
 		}
 
-		internal bool ProcessToolbar
+		internal bool KeepGraphicContainers
 		{
 			get
 			{
-				return outputMap;
+				return keepGraphicContainers;
 			}
 			set
 			{
-				outputMap = value;
+				keepGraphicContainers = value;
 			}
 		}
 
-		internal ContentExtractionContext(PdfCosDictionary syncObjectAvailable)
-			: base(syncObjectAvailable)
+		internal ContentExtractionContext(PdfCosDictionary resources)
+			: base(resources)
 		{
 		}
 	}

@@ -245,10 +245,10 @@ namespace Mivoza.Pdf.Pcl
 
                     for (int idx = 0; idx < glyphs.Count; idx++)
                     {
-                        for (int idx2 = 0; idx2 < renderingScope.ConnectConnection.Count; idx2++)
+                        for (int idx2 = 0; idx2 < renderingScope.RedactionRectangles.Count; idx2++)
                         {
-                            if ((renderingScope.BuildOutline[idx2] & PdfContentRedactType.Text) != 0 &&
-                              PdfContentStreamUtility.InsertMethod(renderingScope.ConnectConnection[idx2], glyphs[idx].GlyphCorners))
+                            if ((renderingScope.RedactionTypes[idx2] & PdfContentRedactType.Text) != 0 &&
+                              PdfContentStreamUtility.InsertMethod(renderingScope.RedactionRectangles[idx2], glyphs[idx].GlyphCorners))
                             {
                                 if (texts.Count == 0)
                                 {
@@ -368,11 +368,11 @@ namespace Mivoza.Pdf.Pcl
 
             PdfVisualImage newVisualImage = null;
 
-            for (int idx1 = 0; idx1 < scope.ConnectConnection.Count; idx1++)
+            for (int idx1 = 0; idx1 < scope.RedactionRectangles.Count; idx1++)
             {
-                if ((scope.BuildOutline[idx1] & PdfContentRedactType.Image) != 0)
+                if ((scope.RedactionTypes[idx1] & PdfContentRedactType.Image) != 0)
                 {
-                    PdfPoint[] redactionAreaPageCoordinates = scope.ConnectConnection[idx1].ProcessPoints(imagePixelCorners);
+                    PdfPoint[] redactionAreaPageCoordinates = scope.RedactionRectangles[idx1].ProcessPoints(imagePixelCorners);
 
                     if (redactionAreaPageCoordinates != null && redactionAreaPageCoordinates.Length > 0)
                     {
@@ -666,8 +666,8 @@ namespace Mivoza.Pdf.Pcl
             RedactionContentParser redactScope = new RedactionContentParser(graphicsState);           
             RedactionScope formRedScope = new RedactionScope(end);
 
-            formRedScope.ConnectConnection.AddRange(scope.ConnectConnection);
-            formRedScope.BuildOutline.AddRange(scope.BuildOutline);
+            formRedScope.RedactionRectangles.AddRange(scope.RedactionRectangles);
+            formRedScope.RedactionTypes.AddRange(scope.RedactionTypes);
 
             redactScope.Context = formRedScope;
 

@@ -23,15 +23,15 @@ namespace Mivoza.Pdf.Pcl
         }
 
         /// <summary>
-        /// Index i pairs with index i of BuildOutline; both are filled together from the redactor's
+        /// Index i pairs with index i of RedactionTypes; both are filled together from the redactor's
         /// parallel lists.
         /// </summary>
-        internal List<PdfStandardRectangle> ConnectConnection
+        internal List<PdfStandardRectangle> RedactionRectangles
         {
             get { return redactionRectangles; }
         }
 
-        internal List<PdfContentRedactType> BuildOutline
+        internal List<PdfContentRedactType> RedactionTypes
         {
             get { return redactionTypes; }
         }

@@ -184,9 +184,9 @@ internal class VisualObjectContentParser : PdfContentParser {
 			if (xObject != null) {
 				string subType = xObject.GetKeyValueAsString(PdfNames.Subtype, "");
 				if (subType == PdfNames.Image.Value) {
-					// Pixel data is only decoded when the page's SelectWindow flag is set.
+					// Pixel data is only decoded when the page's IncludeImageData flag is set.
 					// Otherwise an empty image still records placement, size and colour space.
-					PdfVisualImage image = ownerPage.SelectWindow ? PdfImageDecoder.Decode(xObject, false, true, null) : new PdfVisualImage();
+					PdfVisualImage image = ownerPage.IncludeImageData ? PdfImageDecoder.Decode(xObject, false, true, null) : new PdfVisualImage();
 
 					image.ImageID = name.Value;
 
@@ -280,12 +280,12 @@ internal class VisualObjectContentParser : PdfContentParser {
 					xObject[PdfNames.Parent] = null;
 					ownerPage.Resources = savedCurrentDisplayFunction;
 
-					// With ProcessToolbar set, the form's children are wrapped in one group visual
+					// With KeepGraphicContainers set, the form's children are wrapped in one group visual
 					// with its BBox corners in device space. Otherwise they are flattened into
 					// this list. BBox values are ordered with min and max because the array's
 					// corners may come in either order. With no BBox, the corners stay null and
 					// the size is 0x0.
-					if (ownerPage.ProcessToolbar) {
+					if (ownerPage.KeepGraphicContainers) {
 						PdfPoint[] xObjectCorners = null;
 						double minX = 0;
 						double minY = 0;
@@ -379,7 +379,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				image.DpiY = (image.Height * 72) / image.DisplayHeight;
 			}
 
-			PdfVisualImage imageStream = HandleInlineImage(new PdfContentStreamContainer(ownerPage.Resources as PdfCosDictionaryContainer), imageDictionary, ownerPage.SelectWindow);
+			PdfVisualImage imageStream = HandleInlineImage(new PdfContentStreamContainer(ownerPage.Resources as PdfCosDictionaryContainer), imageDictionary, ownerPage.IncludeImageData);
 			if (imageStream != null) {
 				image.ImageStream = imageStream.ImageStream;
 

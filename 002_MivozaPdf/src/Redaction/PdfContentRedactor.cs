@@ -190,8 +190,8 @@ namespace Mivoza.Pdf.Redaction
             {
                 RedactionContentParser contentParser = new RedactionContentParser();
                 RedactionScope context = new RedactionScope(page.ContentStreamContainer);
-                context.ConnectConnection.AddRange(rectangles);
-                context.BuildOutline.AddRange(types);
+                context.RedactionRectangles.AddRange(rectangles);
+                context.RedactionTypes.AddRange(types);
                 contentParser.Context = context;
                 PdfBlockStream stream = new PdfBlockStream();
                 int pos = 0;
