@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="scope">The object where processing takes place.</param>
         /// <param name="encodedString">Encoded string operand which should be redacted</param>
         /// <returns>Encoded strings array.</returns>
-        private PdfCosArray RedactEncodedString(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosString encodedString, double parent_count)
+        private PdfCosArray RedactEncodedString(PdfGraphicsState graphicsState, TextExtractionContext scope, PdfCosString encodedString, double adjustment)
         {
             PdfCosArray newStringArrayToWrite = null;
 
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.Pcl
                 List<PdfTextGlyph> glyphs = textFont.DecodeGlyphs(codes);
                 for (int i = 0; i < glyphs.Count; i++)
                 {
-                    glyphs[i].GlyphCorners[0].X = parent_count;
+                    glyphs[i].GlyphCorners[0].X = adjustment;
                 }
                 PdfTextFragment fragment = new PdfTextFragment();
                 fragment.FontSize = graphicsState.FontSize;
@@ -652,10 +652,10 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         /// <param name="graphicsState">Current graphics state.</param>
         /// <param name="scope">The object where processing takes place.</param>
-        /// <param name="end">PdfCosStream representing a FormXObject to RedactionContentParser.</param>
-        private void RedactFormXObject(PdfGraphicsState graphicsState, RedactionScope scope, PdfCosStream end)
+        /// <param name="form">PdfCosStream representing a FormXObject to RedactionContentParser.</param>
+        private void RedactFormXObject(PdfGraphicsState graphicsState, RedactionScope scope, PdfCosStream form)
         {
-            PdfCosArray formMatrix = end[Core.PdfNames.Matrix] as PdfCosArray;
+            PdfCosArray formMatrix = form[Core.PdfNames.Matrix] as PdfCosArray;
             if (formMatrix != null)
             {
                 PdfMatrix graphicsMatrix = new PdfMatrix(formMatrix.ToDoubleArray());
@@ -664,7 +664,7 @@ namespace Mivoza.Pdf.Pcl
             }
 
             RedactionContentParser redactScope = new RedactionContentParser(graphicsState);           
-            RedactionScope formRedScope = new RedactionScope(end);
+            RedactionScope formRedScope = new RedactionScope(form);
 
             formRedScope.RedactionRectangles.AddRange(scope.RedactionRectangles);
             formRedScope.RedactionTypes.AddRange(scope.RedactionTypes);
@@ -672,12 +672,12 @@ namespace Mivoza.Pdf.Pcl
             redactScope.Context = formRedScope;
 
             redactScope.OutputStream = new PdfBlockStream();
-            redactScope.ParseContent(end.DecodedStream, true, true);
+            redactScope.ParseContent(form.DecodedStream, true, true);
 
             redactScope.OutputStream.Position = 0;
-            end[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
-            end[Core.PdfNames.DecodeParms] = null;
-            end.InternalStream = StreamFilters.FlateEncode(redactScope.OutputStream);
+            form[Core.PdfNames.Filter] = Core.PdfNames.FlateDecode;
+            form[Core.PdfNames.DecodeParms] = null;
+            form.InternalStream = StreamFilters.FlateEncode(redactScope.OutputStream);
         }
     }
 }
