@@ -416,10 +416,10 @@ namespace Mivoza.Pdf.Pcl
         {
             PdfCosDictionary node = catalog[PdfNames.Pages] as PdfCosDictionary;
 
-            HideAssembly(node);
+            CollectPageObjectNumbersFrom(node);
         }
 
-        private void HideAssembly(PdfCosDictionary node)
+        private void CollectPageObjectNumbersFrom(PdfCosDictionary node)
         {
             if (node["/Visited"] != null)
             {
@@ -824,7 +824,7 @@ namespace Mivoza.Pdf.Pcl
             return page;
         }
 
-        internal PdfCosDictionary LoadPage(int pageIndex, bool outputLength, bool namesEnabled)
+        internal PdfCosDictionary LoadPage(int pageIndex, bool copyPage, bool extendedLoad)
         {
             if (pageIndex < 0 || pageIndex >= pageCount)
             {
@@ -834,7 +834,7 @@ namespace Mivoza.Pdf.Pcl
             var bkpOffsets = xrefEntries;
 
             //copy merging offset
-            if (outputLength && !namesEnabled)
+            if (copyPage && !extendedLoad)
             {
                 var mergingOffsets = new CrossReferenceEntry[xrefEntries.Length];
                 for (int i = 0; i < mergingOffsets.Length; i++)
@@ -852,7 +852,7 @@ namespace Mivoza.Pdf.Pcl
 
             InheritResources(page);
 
-            if (outputLength)
+            if (copyPage)
             {
                 long origNum = ((PdfCosDictionaryContainer)page).OriginalObjectNumber;
 
@@ -1551,7 +1551,7 @@ namespace Mivoza.Pdf.Pcl
             return o;
         }
 
-        private void LoadObjectStream(PdfCosStream objectStream, int outputLength)
+        private void LoadObjectStream(PdfCosStream objectStream, int objectNumber)
         {
             int N = objectStream.GetInt("/N", 0);
             int first = objectStream.GetInt("/First", 0);
@@ -1712,28 +1712,28 @@ namespace Mivoza.Pdf.Pcl
 
             int c = 0;
 
-            page = AttachForm(root, pageIndex, ref c);
+            page = FindPageInTree(root, pageIndex, ref c);
 
             return page;
         }
 
-        private PdfCosDictionary AttachForm(PdfCosDictionary syncObjectAvailable, int outputLength, ref int namesEnabled)
+        private PdfCosDictionary FindPageInTree(PdfCosDictionary node, int pageIndex, ref int pagesBefore)
         {
-            if (syncObjectAvailable.GetString("/Type", string.Empty) == "/Page" || syncObjectAvailable[PdfNames.Kids] == null)
+            if (node.GetString("/Type", string.Empty) == "/Page" || node[PdfNames.Kids] == null)
             {
-                if (outputLength == namesEnabled)
+                if (pageIndex == pagesBefore)
                 {
-                    return syncObjectAvailable;
+                    return node;
                 }
             }
 
-            int TotalCount = syncObjectAvailable.GetInt("/Count", 1);
-            if (outputLength >= namesEnabled && outputLength < namesEnabled + TotalCount)
+            int TotalCount = node.GetInt("/Count", 1);
+            if (pageIndex >= pagesBefore && pageIndex < pagesBefore + TotalCount)
             {
-                PdfCosArray kids = syncObjectAvailable[PdfNames.Kids] as PdfCosArray;
+                PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
                 if (kids == null)
                 {
-                    var oKids = syncObjectAvailable[PdfNames.Kids] as PdfCosIndirectReference;
+                    var oKids = node[PdfNames.Kids] as PdfCosIndirectReference;
                     if (oKids != null)
                     {
                         kids = LoadObject(oKids, this.securityHandler) as PdfCosArray;
@@ -1760,7 +1760,7 @@ namespace Mivoza.Pdf.Pcl
                         }
                     }
 
-                    child = AttachForm(child, outputLength, ref namesEnabled);
+                    child = FindPageInTree(child, pageIndex, ref pagesBefore);
                     if (child != null)
                     {
                         return child;
@@ -1769,61 +1769,61 @@ namespace Mivoza.Pdf.Pcl
             }
             else
             {
-                namesEnabled = namesEnabled + TotalCount;
+                pagesBefore = pagesBefore + TotalCount;
             }
 
             return null;
         }
 
-        private void LoadReferencedObjects(PdfCosObject syncObjectAvailable, bool outputLength)
+        private void LoadReferencedObjects(PdfCosObject current, bool markAsNew)
         {
             Stack<PdfCosObject> path = new Stack<PdfCosObject>();
-            path.Push(syncObjectAvailable);
+            path.Push(current);
 
             while (path.Count > 0)
             {
-                syncObjectAvailable = path.Pop();
-                switch (syncObjectAvailable.Type)
+                current = path.Pop();
+                switch (current.Type)
                 {
                     case PdfCosObjectType.Cos:
                     case PdfCosObjectType.Dictionary:
 
-                        if (syncObjectAvailable.Type == PdfCosObjectType.Cos)
+                        if (current.Type == PdfCosObjectType.Cos)
                         {
-                            if (outputLength)
+                            if (markAsNew)
                             {
-                                ((PdfCosDictionaryContainer)syncObjectAvailable).LoadedObjectNumber = 0;
-                                ((PdfCosDictionaryContainer)syncObjectAvailable).IsModified = true;
+                                ((PdfCosDictionaryContainer)current).LoadedObjectNumber = 0;
+                                ((PdfCosDictionaryContainer)current).IsModified = true;
                             }
                         }
 
-                        PdfCosDictionary syncObject = syncObjectAvailable as PdfCosDictionary;
+                        PdfCosDictionary syncObject = current as PdfCosDictionary;
 
                         string[] keys = syncObject.Keys;
 
                         for (int i = 0; i < keys.Length; i++)
                         {
-                            syncObjectAvailable = syncObject[keys[i]];
+                            current = syncObject[keys[i]];
 
-                            PdfCosObjectType type = syncObjectAvailable.Type;
+                            PdfCosObjectType type = current.Type;
 
                             if (type == PdfCosObjectType.IndirectReference)
                             {
-                                syncObjectAvailable = LoadObject(syncObjectAvailable as PdfCosIndirectReference, securityHandler);
+                                current = LoadObject(current as PdfCosIndirectReference, securityHandler);
 
-                                if (syncObjectAvailable != null)
+                                if (current != null)
                                 {
                                     PdfCosObject syncObjectAvailableRef = syncObject[keys[i]];
 
-                                    type = syncObjectAvailable.Type;
-                                    syncObject[keys[i]] = syncObjectAvailable;
+                                    type = current.Type;
+                                    syncObject[keys[i]] = current;
 
-                                    if (syncObjectAvailable.Type == PdfCosObjectType.Cos)
+                                    if (current.Type == PdfCosObjectType.Cos)
                                     {
-                                        syncObjectAvailable = syncObjectAvailable as PdfCosDictionaryContainer;
+                                        current = current as PdfCosDictionaryContainer;
                                         type = PdfCosObjectType.Dictionary;
 
-                                        PdfCosDictionary syncObjectAvailableObject = syncObjectAvailable as PdfCosDictionary;
+                                        PdfCosDictionary syncObjectAvailableObject = current as PdfCosDictionary;
                                         string t = syncObjectAvailableObject.GetString("/Type", string.Empty);
 
                                         if (t == "/Page" || t == "/Pages")
@@ -1837,7 +1837,7 @@ namespace Mivoza.Pdf.Pcl
 
                             if (type == PdfCosObjectType.Array || type == PdfCosObjectType.Dictionary)
                             {
-                                path.Push(syncObjectAvailable);
+                                path.Push(current);
                             }
                         }
 
@@ -1845,39 +1845,39 @@ namespace Mivoza.Pdf.Pcl
                         break;
 
                     case PdfCosObjectType.Array:
-                        PdfCosArray syncObjectAvailableArray = syncObjectAvailable as PdfCosArray;
+                        PdfCosArray syncObjectAvailableArray = current as PdfCosArray;
 
                         for (int i = 0; i < syncObjectAvailableArray.Length; i++)
                         {
-                            syncObjectAvailable = syncObjectAvailableArray[i];
+                            current = syncObjectAvailableArray[i];
 
-                            PdfCosObjectType type = syncObjectAvailable.Type;
+                            PdfCosObjectType type = current.Type;
 
                             if (type == PdfCosObjectType.IndirectReference)
                             {
-                                syncObjectAvailable = LoadObject(syncObjectAvailable as PdfCosIndirectReference, securityHandler);
+                                current = LoadObject(current as PdfCosIndirectReference, securityHandler);
 
-                                if (syncObjectAvailable != null)
+                                if (current != null)
                                 {
-                                    if (syncObjectAvailable.Type == PdfCosObjectType.Cos)
+                                    if (current.Type == PdfCosObjectType.Cos)
                                     {
-                                        if (((PdfCosDictionary)syncObjectAvailable).GetString("/Type", string.Empty) != "/Page")
+                                        if (((PdfCosDictionary)current).GetString("/Type", string.Empty) != "/Page")
                                         {
-                                            syncObjectAvailableArray[i] = syncObjectAvailable;
+                                            syncObjectAvailableArray[i] = current;
                                             type = PdfCosObjectType.Dictionary;
                                         }
                                     }
                                     else
                                     {
-                                        type = syncObjectAvailable.Type;
-                                        syncObjectAvailableArray[i] = syncObjectAvailable;
+                                        type = current.Type;
+                                        syncObjectAvailableArray[i] = current;
                                     }
                                 }
                             }
 
                             if (type == PdfCosObjectType.Array || type == PdfCosObjectType.Dictionary)
                             {
-                                path.Push(syncObjectAvailable);
+                                path.Push(current);
                             }
                         }
 
