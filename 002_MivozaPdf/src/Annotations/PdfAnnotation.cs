@@ -993,13 +993,13 @@ namespace Mivoza.Pdf.Annotations
                 // it, later content would inherit the clip and transform.
                 stream.WriteText(" q\n");
 
-                PdfTokenWriter.WriteNumber_6(stream, new double[] { xOffset, yOffset, width, height });
+                PdfTokenWriter.WriteNumber(stream, new double[] { xOffset, yOffset, width, height });
 
                 // Clips to the annotation rectangle so appearance content outside its box is not
                 // painted onto the page.
                 stream.WriteText(" re W n\n");
 
-                PdfTokenWriter.WriteNumber_6(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
+                PdfTokenWriter.WriteNumber(stream, new double[] { hScale, 0, 0, vScale, hOffset, vOffset });
 
                 stream.WriteText(" cm\n");
 

@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Annotations
 			if (borderWidth > 0)
 			{
 				// set line width
-				PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { borderWidth });
+				PdfTokenWriter.WriteNumber(ap_n.InternalStream, new double[] { borderWidth });
 				PdfTokenWriter.WriteText(ap_n.InternalStream, "w\n");
 			}
 
@@ -316,25 +316,25 @@ namespace Mivoza.Pdf.Annotations
 
 			// begin first arc
 			// move to first point
-			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 });
+			PdfTokenWriter.WriteNumber(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 });
 			PdfTokenWriter.WriteText(ap_n.InternalStream, "m\n");
 
 			// curves defined by four points: the current point plus three specified in the operands x1 y1 x2 y2 x3 y3
-			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 + semiaxis2 * kappa,
+			PdfTokenWriter.WriteNumber(ap_n.InternalStream, new double[] { center1 + semiaxis1, center2 + semiaxis2 * kappa,
 				center1 + semiaxis1 * kappa, center2 + semiaxis2, center1, center2 + semiaxis2 });
 			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 
-			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 - semiaxis1 * kappa, center2 + semiaxis2,
+			PdfTokenWriter.WriteNumber(ap_n.InternalStream, new double[] { center1 - semiaxis1 * kappa, center2 + semiaxis2,
 				center1 - semiaxis1, center2 + semiaxis2 * kappa, center1 - semiaxis1, center2 });
 			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 			// end of first arc
 
 			// begin of second arc
-			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 - semiaxis1, center2 - semiaxis2 * kappa,
+			PdfTokenWriter.WriteNumber(ap_n.InternalStream, new double[] { center1 - semiaxis1, center2 - semiaxis2 * kappa,
 				center1 - semiaxis1 * kappa, center2 - semiaxis2, center1, center2 - semiaxis2 });
 			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 
-			PdfTokenWriter.WriteNumber_6(ap_n.InternalStream, new double[] { center1 + semiaxis1 * kappa, center2 - semiaxis2,
+			PdfTokenWriter.WriteNumber(ap_n.InternalStream, new double[] { center1 + semiaxis1 * kappa, center2 - semiaxis2,
 				center1 + semiaxis1, center2 - semiaxis2 * kappa, center1 + semiaxis1, center2 });
 			PdfTokenWriter.WriteText(ap_n.InternalStream, "c\n");
 			// end of second arc

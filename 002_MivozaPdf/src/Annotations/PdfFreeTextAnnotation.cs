@@ -671,7 +671,7 @@ namespace Mivoza.Pdf.Annotations
                 // Td moves relative to the previous line start. The x offset is applied once, and
                 // later lines get 0 because previousOffsetX cancels it, while y steps down by one
                 // line height, for example -14.4 at size 12.
-                PdfTokenWriter.WriteNumber_6(this.appearance.Graphics.ContentStream.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
+                PdfTokenWriter.WriteNumber(this.appearance.Graphics.ContentStream.InternalStream, new double[] { secondTextOffsetX - previousOffsetX, textdeltaY });
                 PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                 // Trailing CR/LF characters are removed before encoding, so that line breaks are

@@ -340,7 +340,7 @@ namespace Mivoza.Pdf.Annotations
 
                 double scaleX = rect.Width / appWidth;
                 double scaleY = rect.Height / appHeight;
-                PdfTokenWriter.WriteNumber_4(appearanceStream.InternalStream, scaleY, 0, 0, scaleX);
+                PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, scaleY, 0, 0, scaleX);
                 PdfTokenWriter.WriteText(appearanceStream.InternalStream, "0 0 cm\n");
             }
             double[] bbox = new double[] { 0, 0, appWidth, appHeight };
@@ -375,7 +375,7 @@ namespace Mivoza.Pdf.Annotations
                                 // form's bounding box starts at 0,0.
                                 double x0 = ink[0] - rect.LLX;
                                 double y0 = ink[1] - rect.LLY;
-                                PdfTokenWriter.WriteNumber_2(appearanceStream.InternalStream, x0, y0);
+                                PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, x0, y0);
                                 PdfTokenWriter.WriteText(appearanceStream.InternalStream, "m\n");
                             }
 
@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Annotations
                             {
                                 double x0 = ink[j] - rect.LLX;
                                 double y0 = ink[j + 1] - rect.LLY;
-                                PdfTokenWriter.WriteNumber_2(appearanceStream.InternalStream, x0, y0);
+                                PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, x0, y0);
                                 PdfTokenWriter.WriteText(appearanceStream.InternalStream, "l\n");
                             }
 

@@ -533,7 +533,7 @@ namespace Mivoza.Pdf.Annotations
 				//// rotating
 				double scaleX = pageRectangle.Width / calculatedWidth;
 				double scaleY = pageRectangle.Height / calculatedHeight;
-                PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { scaleY, 0, 0, scaleX });
+                PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { scaleY, 0, 0, scaleX });
                 PdfTokenWriter.WriteText(appearanceStream.InternalStream, "0 0 cm\n");
 			}
 
@@ -564,7 +564,7 @@ namespace Mivoza.Pdf.Annotations
 
             if (lineWidth > 0)
             {
-				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { lineWidth });
+				PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { lineWidth });
 				PdfTokenWriter.WriteText(appearanceStream.InternalStream, "w\n");
 			}
 			
@@ -581,9 +581,9 @@ namespace Mivoza.Pdf.Annotations
                 //// Draw the end symbol, and return the ending point of the line.
                 PdfPoint innerEnd = this.DrawEndSymbol(appearanceStream.InternalStream, start, end);
 
-				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { innerStart.X, innerStart.Y });
+				PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { innerStart.X, innerStart.Y });
                 PdfTokenWriter.WriteText(appearanceStream.InternalStream, "m\n");
-				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { innerEnd.X, innerEnd.Y });
+				PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { innerEnd.X, innerEnd.Y });
                 // This one paint operator applies to the whole path built so far, including any
                 // arrow or circle subpaths already written by the symbol methods, so the symbols
                 // take the same stroke and fill as the line.
@@ -725,11 +725,11 @@ namespace Mivoza.Pdf.Annotations
             double x2 = x + (arrowHeight / 2) * Math.Sin(angle);
             double y2 = y + (arrowHeight / 2) * Math.Cos(angle);
 			
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { x1, y1 });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { x1, y1 });
             PdfTokenWriter.WriteText(contentStream, "m ");
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X, start.Y });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { start.X, start.Y });
             PdfTokenWriter.WriteText(contentStream, "l ");
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { x2, y2 });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { x2, y2 });
             PdfTokenWriter.WriteText(contentStream, "l ");
 
             if (!open)
@@ -770,15 +770,15 @@ namespace Mivoza.Pdf.Annotations
 			
 			// Four cubic curves trace the circle counterclockwise around start, beginning and
 			// ending at its rightmost point.
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X + arrowHeight, start.Y });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { start.X + arrowHeight, start.Y });
             PdfTokenWriter.WriteText(contentStream, "m\n");
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X + arrowHeight, start.Y + arrowHeight * c, start.X + arrowHeight * c, start.Y + arrowHeight, start.X, start.Y + arrowHeight });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { start.X + arrowHeight, start.Y + arrowHeight * c, start.X + arrowHeight * c, start.Y + arrowHeight, start.X, start.Y + arrowHeight });
             PdfTokenWriter.WriteText(contentStream, "c\n");
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X - arrowHeight * c, start.Y + arrowHeight, start.X - arrowHeight, start.Y + arrowHeight * c, start.X - arrowHeight, start.Y });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { start.X - arrowHeight * c, start.Y + arrowHeight, start.X - arrowHeight, start.Y + arrowHeight * c, start.X - arrowHeight, start.Y });
             PdfTokenWriter.WriteText(contentStream, "c\n");
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X - arrowHeight, start.Y - arrowHeight * c, start.X - arrowHeight * c, start.Y - arrowHeight, start.X, start.Y - arrowHeight });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { start.X - arrowHeight, start.Y - arrowHeight * c, start.X - arrowHeight * c, start.Y - arrowHeight, start.X, start.Y - arrowHeight });
             PdfTokenWriter.WriteText(contentStream, "c\n");
-			PdfTokenWriter.WriteNumber_6(contentStream, new double[] { start.X + arrowHeight * c, start.Y - arrowHeight, start.X + arrowHeight, start.Y - arrowHeight * c, start.X + arrowHeight, start.Y });
+			PdfTokenWriter.WriteNumber(contentStream, new double[] { start.X + arrowHeight * c, start.Y - arrowHeight, start.X + arrowHeight, start.Y - arrowHeight * c, start.X + arrowHeight, start.Y });
             PdfTokenWriter.WriteText(contentStream, "c\n");
 
 			// The returned point lies on the circle where the line meets it, so the line is drawn

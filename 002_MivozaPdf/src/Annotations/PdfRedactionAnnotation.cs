@@ -312,14 +312,14 @@ namespace Mivoza.Pdf.Annotations
 
 			if (wid > 0.0)
 			{
-				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { wid }); //Set the line width to the appropriate width
+				PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { wid }); //Set the line width to the appropriate width
 				PdfTokenWriter.WriteText(appearanceStream.InternalStream, "w\n");
 			}
 
 			// The rectangle is inset by half the line width on each side so a stroke centred on
 			// the path stays inside the BBox; with width 100, height 50 and wid 4 it is drawn at
 			// 2,2 sized 96 by 46.
-			PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
+			PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
 			PdfTokenWriter.WriteText(appearanceStream.InternalStream, "re\n"); //append rectangle
 
 			PdfTokenWriter.WriteText(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command
@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Annotations
 
 				// Scales the overlay form so its own size maps onto the box; a form 50 wide drawn
 				// into a box 100 wide gets a factor of 2.
-				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { width / overlayAppearance.Width, 0.0, 0.0, height / overlayAppearance.Height, 0.0, 0.0 }); // scale
+				PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { width / overlayAppearance.Width, 0.0, 0.0, height / overlayAppearance.Height, 0.0, 0.0 }); // scale
 				PdfTokenWriter.WriteText(appearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
 			}
 			else
@@ -412,7 +412,7 @@ namespace Mivoza.Pdf.Annotations
 					drawPos++;
 				}
 
-				PdfTokenWriter.WriteNumber_6(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
+				PdfTokenWriter.WriteNumber(appearanceStream.InternalStream, new double[] { wid / 2.0, wid / 2.0, width - wid, height - wid }); // rect
 				PdfTokenWriter.WriteText(appearanceStream.InternalStream, "re\n"); //append rectangle
 				
 				PdfTokenWriter.WriteText(appearanceStream.InternalStream, drawCmd[drawPos] + "\n"); //adds draw command

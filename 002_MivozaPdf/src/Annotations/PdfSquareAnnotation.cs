@@ -315,13 +315,13 @@ namespace Mivoza.Pdf.Annotations
 
             if (borderWidth > 0)
             {
-                PdfTokenWriter.WriteNumber_6(styleObject.InternalStream, new double[] { borderWidth });
+                PdfTokenWriter.WriteNumber(styleObject.InternalStream, new double[] { borderWidth });
                 PdfTokenWriter.WriteText(styleObject.InternalStream, "w\n");
             }
 
             // The path is inset by half the width so the stroke stays inside the box: a 100x50 box
             // with width 4 gives 2 2 96 46 re.
-            PdfTokenWriter.WriteNumber_6(styleObject.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, cropBoxWidth - borderWidth, cropBoxHeight - borderWidth });
+            PdfTokenWriter.WriteNumber(styleObject.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, cropBoxWidth - borderWidth, cropBoxHeight - borderWidth });
             PdfTokenWriter.WriteText(styleObject.InternalStream, "re\n");
             PdfTokenWriter.WriteText(styleObject.InternalStream, pathConstructorOption[pcOption] + "\n");
 

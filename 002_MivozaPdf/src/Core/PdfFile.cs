@@ -916,7 +916,7 @@ namespace Mivoza.Pdf.Core
 				xrefStream.WriteTo(output, 0L);
 			}
 			PdfTokenWriter.WriteText(output.OutputStream, "\r\nstartxref\r\n");
-			PdfTokenWriter.WriteNumber_6(output.OutputStream, new double[] { xrefPosition });
+			PdfTokenWriter.WriteNumber(output.OutputStream, new double[] { xrefPosition });
 			PdfTokenWriter.WriteText(output.OutputStream, "\r\n%%EOF\r\n");
 		}
 

@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Forms
             // a border of 3 gives 6.
             var tx = System.Math.Max(borders[0] * 2d, 2d);
 
-            PdfTokenWriter.WriteNumber_6(appearance.Graphics.ContentStream.InternalStream, new double[] { tx, ty });
+            PdfTokenWriter.WriteNumber(appearance.Graphics.ContentStream.InternalStream, new double[] { tx, ty });
             PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
             // The item's display name is drawn, not its export value.

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Forms
 
         internal override void BuildAppearance()
         {
-            // Nothing is drawn when WriteText is set on the rectangle.
+            // Nothing is drawn when InsertMethod is set on the rectangle.
             if (Rectangle.IsEmptyRectangle) return;
 
             var rect = Rectangle;
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Forms
 
                 for (int i = startIndex; i <= endIndex; i++)
                 {
-                    Pcl.PdfTokenWriter.WriteNumber_2(appearance.Graphics.ContentStream.InternalStream, offset, y);
+                    Pcl.PdfTokenWriter.WriteNumber(appearance.Graphics.ContentStream.InternalStream, offset, y);
 
                     Pcl.PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 

@@ -644,7 +644,7 @@ namespace Mivoza.Pdf.Forms
             // this block only.
             if (this.IconLayout != PdfPushButtonIconLayout.IconOnly)
             {
-                PdfTokenWriter.WriteNumber_6(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
+                PdfTokenWriter.WriteNumber(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
                 PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                 var stringBytes = currendFont.EncodeTextOperand(text);

@@ -332,7 +332,7 @@ namespace Mivoza.Pdf.Forms
 
                     // Td moves relative to the previous line start, so the x offset subtracts the
                     // last pen position; after the first line y holds only the downward step.
-                    Pcl.PdfTokenWriter.WriteNumber_6(this.appearance.Graphics.ContentStream.InternalStream, new double[] { tx - lastPenPosition, y });
+                    Pcl.PdfTokenWriter.WriteNumber(this.appearance.Graphics.ContentStream.InternalStream, new double[] { tx - lastPenPosition, y });
                     Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.EncodeTextOperand(linesToShow[i].TrimEnd('\r', '\n'));
@@ -375,7 +375,7 @@ namespace Mivoza.Pdf.Forms
                     double newCharPos = (startIndex + i) * charSpace + ((charSpace - charWidth) / 2);
                     double charX = newCharPos - lastCharWidth;
 
-                    Pcl.PdfTokenWriter.WriteNumber_6(this.appearance.Graphics.ContentStream.InternalStream, new double[] { charX, y });
+                    Pcl.PdfTokenWriter.WriteNumber(this.appearance.Graphics.ContentStream.InternalStream, new double[] { charX, y });
                     Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
                     byte[] contents = fontToUse.EncodeTextOperand(value.Substring(i, 1));

@@ -41,12 +41,12 @@ namespace Mivoza.Pdf.Graphics
             _g.ContentStream.InternalStream = new PdfBlockStream();
             if (coloredGlyph)
             {
-                PdfTokenWriter.WriteNumber_6((Stream)_g.ContentStream.InternalStream, new double[] { size.Width });
+                PdfTokenWriter.WriteNumber((Stream)_g.ContentStream.InternalStream, new double[] { size.Width });
                 PdfTokenWriter.WriteText(_g.ContentStream.InternalStream, " 0 d0\n");
             }
             else
             {
-                PdfTokenWriter.WriteNumber_6((Stream)_g.ContentStream.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
+                PdfTokenWriter.WriteNumber((Stream)_g.ContentStream.InternalStream, new double[] { size.Width, 0, bbox.LLX, bbox.LLY, bbox.URX, bbox.URY });
                 PdfTokenWriter.WriteText(_g.ContentStream.InternalStream, " d1\n");
 
             }

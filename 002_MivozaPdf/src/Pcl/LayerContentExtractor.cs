@@ -604,16 +604,16 @@ namespace Mivoza.Pdf.Pcl
                                 {
                                     PdfTokenWriter.WriteText(this.outputStream, gs.FontDictionaryID + " ");
 
-                                    PdfTokenWriter.WriteNumber_6(this.outputStream, new double[1] { gs.FontSize });
+                                    PdfTokenWriter.WriteNumber(this.outputStream, new double[1] { gs.FontSize });
 
                                     PdfTokenWriter.WriteText(this.outputStream, "Tf\n");
                                 }
 
-                                PdfTokenWriter.WriteInteger_3(this.outputStream, new long[1] { (int)gs.TextRenderingMode });
+                                PdfTokenWriter.WriteInteger(this.outputStream, new long[1] { (int)gs.TextRenderingMode });
 
                                 PdfTokenWriter.WriteText(this.outputStream, "Tr\n");
 
-                                PdfTokenWriter.WriteNumber_6(this.outputStream, new double[6]
+                                PdfTokenWriter.WriteNumber(this.outputStream, new double[6]
                                 {
                                     gs.Tm.M11,
                                     gs.Tm.M12,
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     if (doubleOperands[0] > 0)
                     {
-                        PdfTokenWriter.WriteNumber_7(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
+                        PdfTokenWriter.WriteNumber(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
 
                     for (int za = 0; za < objectOperands.Count; za++)
@@ -712,7 +712,7 @@ namespace Mivoza.Pdf.Pcl
 
                     if (doubleOperands[0] > 0)
                     {
-                        PdfTokenWriter.WriteNumber_7(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
+                        PdfTokenWriter.WriteNumber(this.outputStream, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
                 }
 
@@ -794,16 +794,16 @@ namespace Mivoza.Pdf.Pcl
             {
                 PdfTokenWriter.WriteText(stream, state.FontDictionaryID + " ");
 
-                PdfTokenWriter.WriteNumber_6(stream, new double[1] { state.FontSize });
+                PdfTokenWriter.WriteNumber(stream, new double[1] { state.FontSize });
 
                 PdfTokenWriter.WriteText(stream, "Tf\n");
             }
 
-            PdfTokenWriter.WriteInteger_3(stream, new long[1] { (int)state.TextRenderingMode });
+            PdfTokenWriter.WriteInteger(stream, new long[1] { (int)state.TextRenderingMode });
 
             PdfTokenWriter.WriteText(stream, "Tr\n");
 
-            PdfTokenWriter.WriteNumber_6(stream, new double[6]
+            PdfTokenWriter.WriteNumber(stream, new double[6]
             {
                 state.Tm.M11,
                 state.Tm.M12,

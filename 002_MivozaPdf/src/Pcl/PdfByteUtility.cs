@@ -93,10 +93,10 @@ namespace Mivoza.Pdf.Pcl
 
 		internal static string EscapeName(string name)
 		{
-			return EscapeName_2(name, false);
+			return EscapeName(name, false);
 		}
 
-		internal static string EscapeName_2(string name, bool hasLeadingSlash)
+		internal static string EscapeName(string name, bool hasLeadingSlash)
 		{
 			StringBuilder stringbuilder = new StringBuilder(hasLeadingSlash ? "/" : "");
 			for (int index = hasLeadingSlash ? 1 : 0; index < name.Length; ++index)

@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as WriteNumber, but keeps X >= x, which removes what lies left of the
+                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {
@@ -424,7 +424,7 @@ namespace Mivoza.Pdf.Pcl
             if (angle == 0)
             {
                 PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
-                PdfTokenWriter.WriteNumber_2(stream, x, height);
+                PdfTokenWriter.WriteNumber(stream, x, height);
                 PdfTokenWriter.WriteText(stream, "cm\n");
                 // The last flip makes y point downwards, the orientation the emulator draws in.
                 PdfTokenWriter.WriteText(stream, "1 0 0 -1 0 0 cm\n");
@@ -433,7 +433,7 @@ namespace Mivoza.Pdf.Pcl
             if (angle == 90)
             {
                 PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
-                PdfTokenWriter.WriteNumber_2(stream, x, y);
+                PdfTokenWriter.WriteNumber(stream, x, y);
                 PdfTokenWriter.WriteText(stream, "cm\n");
                 PdfTokenWriter.WriteText(stream, "0 1 -1 0 0 0 cm\n");
                 PdfTokenWriter.WriteText(stream, "1 0 0 -1 0 0 cm\n");
@@ -442,7 +442,7 @@ namespace Mivoza.Pdf.Pcl
             if (angle == 180)
             {
                 PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
-                PdfTokenWriter.WriteNumber_2(stream, width, y);
+                PdfTokenWriter.WriteNumber(stream, width, y);
                 PdfTokenWriter.WriteText(stream, "cm\n");
                 // Unlike the other cases, 180 mirrors x with no extra y flip; the result equals
                 // rotating a y-down system by 180°.
@@ -452,7 +452,7 @@ namespace Mivoza.Pdf.Pcl
             if ((angle == 270) || (angle == -90))
             {
                 PdfTokenWriter.WriteText(stream, "1 0 0 1 ");
-                PdfTokenWriter.WriteNumber_2(stream, width, height);
+                PdfTokenWriter.WriteNumber(stream, width, height);
                 PdfTokenWriter.WriteText(stream, "cm\n");
                 PdfTokenWriter.WriteText(stream, "0 -1 1 0 0 0 cm\n");
                 PdfTokenWriter.WriteText(stream, "1 0 0 -1 0 0 cm\n");
@@ -494,7 +494,7 @@ namespace Mivoza.Pdf.Pcl
             else
             {
                 PdfTokenWriter.WriteText(stream, "[");
-                PdfTokenWriter.WriteNumber_6(stream, dash);
+                PdfTokenWriter.WriteNumber(stream, dash);
                 PdfTokenWriter.WriteText(stream, "] ");
                 PdfTokenWriter.WriteNumber(stream, phase);
                 PdfTokenWriter.WriteText(stream, "d\n");
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal static void ConnectResource(Stream stream, double scaleX, double shearY, double shearX, double scaleY, double transateX, double translateY)
         {
-            PdfTokenWriter.WriteNumber_5(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
+            PdfTokenWriter.WriteNumber(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
             PdfTokenWriter.WriteText(stream, "cm\n");
         }
 
@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal static void TestSymbol(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
-            PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
+            PdfTokenWriter.WriteNumber(stream, colorComponents, operatorIndex, componentCount);
             PdfTokenWriter.WriteText(stream, colorSpace.StrokeOperator + "\n");
         }
 
@@ -559,7 +559,7 @@ namespace Mivoza.Pdf.Pcl
             // a coloured pattern only the name, and with neither present SCN is written bare.
             if (colorComponents != null)
             {
-                PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
+                PdfTokenWriter.WriteNumber(stream, colorComponents, operatorIndex, componentCount);
             }
 
             if (patternCode != null)
@@ -572,7 +572,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal static void LoadRegistry(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
-            PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
+            PdfTokenWriter.WriteNumber(stream, colorComponents, operatorIndex, componentCount);
             PdfTokenWriter.WriteText(stream, colorSpace.FillOperator + "\n");
         }
 
@@ -580,7 +580,7 @@ namespace Mivoza.Pdf.Pcl
         {
             if (colorComponents != null)
             {
-                PdfTokenWriter.WriteNumber_7(stream, colorComponents, operatorIndex, componentCount);
+                PdfTokenWriter.WriteNumber(stream, colorComponents, operatorIndex, componentCount);
             }
 
             if (patternCode != null)
@@ -636,31 +636,31 @@ namespace Mivoza.Pdf.Pcl
 
         internal static void UnregisterQueue(Stream stream, double x, double y)
         {
-            PdfTokenWriter.WriteNumber_2(stream, x, y);
+            PdfTokenWriter.WriteNumber(stream, x, y);
             PdfTokenWriter.WriteText(stream, "m\n");
         }
 
         internal static void SortPlugin(Stream stream, double x, double y)
         {
-            PdfTokenWriter.WriteNumber_2(stream, x, y);
+            PdfTokenWriter.WriteNumber(stream, x, y);
             PdfTokenWriter.WriteText(stream, "l\n");
         }
 
         internal static void ChangeAssembly(Stream stream, double x2, double y2, double x3, double y3, double x4, double y4)
         {
-            PdfTokenWriter.WriteNumber_5(stream, x2, y2, x3, y3, x4, y4);
+            PdfTokenWriter.WriteNumber(stream, x2, y2, x3, y3, x4, y4);
             PdfTokenWriter.WriteText(stream, "c\n");
         }
 
         internal static void AddDatabase(Stream stream, double x3, double y3, double x4, double y4)
         {
-            PdfTokenWriter.WriteNumber_4(stream, x3, y3, x4, y4);
+            PdfTokenWriter.WriteNumber(stream, x3, y3, x4, y4);
             PdfTokenWriter.WriteText(stream, "v\n");
         }
 
         internal static void JoinAddin(Stream stream, double x2, double y2, double x3, double y3)
         {
-            PdfTokenWriter.WriteNumber_4(stream, x2, y2, x3, y3);
+            PdfTokenWriter.WriteNumber(stream, x2, y2, x3, y3);
             PdfTokenWriter.WriteText(stream, "y\n");
         }
 
@@ -1125,12 +1125,12 @@ namespace Mivoza.Pdf.Pcl
             }
 
             PdfTokenWriter.WriteText(stream, "q\n");
-            PdfTokenWriter.WriteNumber_5(stream, c, s, -s, c, kx, ky);
+            PdfTokenWriter.WriteNumber(stream, c, s, -s, c, kx, ky);
             PdfTokenWriter.WriteText(stream, "cm\n");
             // The mirror factors are swapped on purpose: verticalMirror scales x and
             // horizontalMirror scales y, and y is also negated to undo the page's y-down
             // orientation.
-            PdfTokenWriter.WriteNumber_5(stream, sx * verticalMirror, 0, 0, (-1) * sy * horizontalMirror, 0, 0);
+            PdfTokenWriter.WriteNumber(stream, sx * verticalMirror, 0, 0, (-1) * sy * horizontalMirror, 0, 0);
             PdfTokenWriter.WriteText(stream, "cm\n");
             PdfTokenWriter.WriteText(stream, symbol + " Do\nQ\n");
         }
@@ -1160,7 +1160,7 @@ namespace Mivoza.Pdf.Pcl
             double rc = Math.Cos(Math.PI * r / 180);
 
             PdfTokenWriter.WriteText(stream, "BT\n");
-            PdfTokenWriter.WriteNumber_5(stream, rc, rs, rs, -rc, x, y);
+            PdfTokenWriter.WriteNumber(stream, rc, rs, rs, -rc, x, y);
             PdfTokenWriter.WriteText(stream, "Tm\n");
             PdfTokenWriter.WriteText(stream, renderMode + " Tr\n");
         }
@@ -1188,7 +1188,7 @@ namespace Mivoza.Pdf.Pcl
 
         internal static void Disable(Stream stream, double tx, double ty)
         {
-            PdfTokenWriter.WriteNumber_2(stream, tx, ty);
+            PdfTokenWriter.WriteNumber(stream, tx, ty);
             PdfTokenWriter.WriteText(stream, "Td\n");
         }
 
@@ -1221,13 +1221,13 @@ namespace Mivoza.Pdf.Pcl
         internal static void LoadDirectory(Stream stream, string tag)
         {
             // The second argument tells the name writer whether tag already starts with a slash.
-            string name = PdfByteUtility.EscapeName_2(tag, tag.StartsWith("/"));
+            string name = PdfByteUtility.EscapeName(tag, tag.StartsWith("/"));
             PdfTokenWriter.WriteText(stream, name + " BMC\n");
         }
 
         internal static void LoadDirectory(Stream stream, string tag, PdfCosDictionary properties)
         {
-            string name = PdfByteUtility.EscapeName_2(tag, tag.StartsWith("/"));
+            string name = PdfByteUtility.EscapeName(tag, tag.StartsWith("/"));
             PdfTokenWriter.WriteText(stream, name + " ");
 
             // The property dictionary is written straight into the content stream inline, between

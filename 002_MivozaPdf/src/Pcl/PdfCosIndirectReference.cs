@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl {
 		internal override void WriteTo(PdfWriteContext writer, long objectNumber)
 		{
             // Number and generation are written by the helper, followed by the "R" keyword.
-            PdfTokenWriter.WriteInteger_2(writer.OutputStream, number, generation);
+            PdfTokenWriter.WriteInteger(writer.OutputStream, number, generation);
             PdfTokenWriter.WriteText(writer.OutputStream, "R");
 		}
 

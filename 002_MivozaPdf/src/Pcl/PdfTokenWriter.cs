@@ -42,39 +42,39 @@ namespace Mivoza.Pdf.Pcl
             stream.WriteByte(0x20);
         }
 
-        internal static void WriteNumber_2(Stream stream, double x, double y)
+        internal static void WriteNumber(Stream stream, double x, double y)
         {
             WriteNumber(stream, x);
             WriteNumber(stream, y);
         }
 
-        internal static void WriteNumber_3(Stream stream, double a, double b, double c)
+        internal static void WriteNumber(Stream stream, double a, double b, double c)
         {
-            WriteNumber_2(stream, a, b);
+            WriteNumber(stream, a, b);
             WriteNumber(stream, c);
         }
 
-        internal static void WriteNumber_4(Stream stream, double a, double b, double c, double d)
+        internal static void WriteNumber(Stream stream, double a, double b, double c, double d)
         {
-            WriteNumber_2(stream, a, b);
-            WriteNumber_2(stream, c, d);
+            WriteNumber(stream, a, b);
+            WriteNumber(stream, c, d);
         }
 
-        internal static void WriteNumber_5(Stream stream, double a, double b, double c, double d, double e, double f)
+        internal static void WriteNumber(Stream stream, double a, double b, double c, double d, double e, double f)
         {
-            WriteNumber_4(stream, a, b, c, d);
-            WriteNumber_2(stream, e, f);
+            WriteNumber(stream, a, b, c, d);
+            WriteNumber(stream, e, f);
         }
 
-        internal static void WriteNumber_6(Stream stream, double[] values)
+        internal static void WriteNumber(Stream stream, double[] values)
         {
-            WriteNumber_7(stream, values, 0, values.Length);
+            WriteNumber(stream, values, 0, values.Length);
         }
 
         /// <summary>
         /// Writes count numbers of the array starting at offset.
         /// </summary>
-        internal static void WriteNumber_7(Stream stream, double[] values, int offset, int count)
+        internal static void WriteNumber(Stream stream, double[] values, int offset, int count)
         {
             for (int i = offset; i < offset + count; i++)
             {
@@ -91,13 +91,13 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Writes an object number and its generation, as in "12 0 ".
         /// </summary>
-        internal static void WriteInteger_2(Stream stream, long number, int generation)
+        internal static void WriteInteger(Stream stream, long number, int generation)
         {
             WriteInteger(stream, number);
             WriteInteger(stream, (long)generation);
         }
 
-        internal static void WriteInteger_3(Stream stream, long[] values)
+        internal static void WriteInteger(Stream stream, long[] values)
         {
             for (int i = 0; i < values.Length; i++)
             {
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal static void WriteColor(Stream stream, double[] components, int offset, int count, bool stroke)
         {
-            WriteNumber_7(stream, components, offset, count);
+            WriteNumber(stream, components, offset, count);
             string op = count == 1 ? "g" : (count == 4 ? "k" : "rg");
             WriteText(stream, (stroke ? op.ToUpperInvariant() : op) + "\n");
         }

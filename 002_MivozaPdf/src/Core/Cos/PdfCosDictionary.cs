@@ -387,7 +387,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			foreach (KeyValuePair<PdfCosName, PdfCosObject> item in items)
 			{
-				PdfTokenWriter.WriteText(context.OutputStream, PdfByteUtility.EscapeName_2(item.Key.Value, true));
+				PdfTokenWriter.WriteText(context.OutputStream, PdfByteUtility.EscapeName(item.Key.Value, true));
 				context.OutputStream.WriteByte(32);
 				IPdfNumberedObject methodHelper = item.Value as IPdfNumberedObject;
 				if (methodHelper != null)

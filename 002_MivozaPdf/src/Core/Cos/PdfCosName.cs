@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Core.Cos
         {
             // The name is passed through an escaping helper before being written, while ToString
             // returns it raw.
-            PdfTokenWriter.WriteText(writer.OutputStream, PdfByteUtility.EscapeName_2(name, true));
+            PdfTokenWriter.WriteText(writer.OutputStream, PdfByteUtility.EscapeName(name, true));
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

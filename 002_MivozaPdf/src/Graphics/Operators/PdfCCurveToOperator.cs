@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         {
             // Operands are written before the opcode because content streams use postfix notation:
             // "10 20 30 40 50 60 c".
-            PdfTokenWriter.WriteNumber_5(stream, m_x1, m_y1, m_x2, m_y2, m_x3, m_y3);
+            PdfTokenWriter.WriteNumber(stream, m_x1, m_y1, m_x2, m_y2, m_x3, m_y3);
 
             // Emits the opcode last, after all six operands.
             base.Write(stream);

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         {
             // Written in array order a b c d e f, e.g. "1 0 0 1 72 72 cm" shifts by 72 units on
             // each axis. The opcode follows the operands.
-            PdfTokenWriter.WriteNumber_5(stream, m_m11, m_m12, m_m21, m_m22, m_dx, m_dy);
+            PdfTokenWriter.WriteNumber(stream, m_m11, m_m12, m_m21, m_m22, m_dx, m_dy);
 
             base.Write(stream);
         }

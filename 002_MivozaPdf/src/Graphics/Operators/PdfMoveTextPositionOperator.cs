@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void Write(Stream stream)
         {
             // Writes "tx ty Td", e.g. "0 -14 Td" moves down one 14-unit line.
-            PdfTokenWriter.WriteNumber_2(stream, m_tx, m_ty);
+            PdfTokenWriter.WriteNumber(stream, m_tx, m_ty);
 
             base.Write(stream);
         }

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void Write(Stream stream)
         {
             // Writes "tx ty TD", e.g. "0 -14 TD" moves down and sets leading to 14.
-            PdfTokenWriter.WriteNumber_2(stream, m_tx, m_ty);
+            PdfTokenWriter.WriteNumber(stream, m_tx, m_ty);
 
             base.Write(stream);
         }

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void Write(Stream stream)
         {
             // Writes "x y" before the opcode, e.g. "10 10 m".
-            PdfTokenWriter.WriteNumber_2(stream, m_x, m_y);
+            PdfTokenWriter.WriteNumber(stream, m_x, m_y);
 
             base.Write(stream);
         }

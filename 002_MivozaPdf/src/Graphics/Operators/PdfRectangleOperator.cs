@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void Write(Stream stream)
         {
             // Operand order x y width height, e.g. "0 0 100 50 re".
-            PdfTokenWriter.WriteNumber_4(stream, m_x, m_y, m_width, m_height);
+            PdfTokenWriter.WriteNumber(stream, m_x, m_y, m_width, m_height);
 
             base.Write(stream);
         }

@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// Operands are written in C, M, Y, K order ahead of the keyword; swapping the
 			// arguments would swap the channels in the output.
-			PdfTokenWriter.WriteNumber_4(syncObjectAvailable, cancelToken, filterID, rootFilter, outputToken);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, cancelToken, filterID, rootFilter, outputToken);
 			base.Write(syncObjectAvailable);
 		}
 	}

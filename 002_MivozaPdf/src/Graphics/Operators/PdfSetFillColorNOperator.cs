@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (filterPosition != null)
 			{
-				PdfTokenWriter.WriteNumber_6(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.WriteNumber(syncObjectAvailable, filterPosition);
 			}
 
 			if (urlHeader != null)

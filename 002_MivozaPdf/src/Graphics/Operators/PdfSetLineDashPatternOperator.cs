@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			syncObjectAvailable.WriteByte(0x5B);
 			if (userDataList != null)
 			{
-				PdfTokenWriter.WriteNumber_6(syncObjectAvailable, userDataList);
+				PdfTokenWriter.WriteNumber(syncObjectAvailable, userDataList);
 			}
 
 			syncObjectAvailable.WriteByte(0x5D);

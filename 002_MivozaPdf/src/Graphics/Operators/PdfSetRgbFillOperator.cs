@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Writes the operands in R, G, B order ahead of the rg keyword.
-			PdfTokenWriter.WriteNumber_3(syncObjectAvailable, activeNames, activeCaption, childPath);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, activeNames, activeCaption, childPath);
 			base.Write(syncObjectAvailable);
 		}
 	}

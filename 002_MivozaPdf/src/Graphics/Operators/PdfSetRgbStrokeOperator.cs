@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal override void Write(Stream syncObjectAvailable)
 		{
 			// Writes the operands in R, G, B order ahead of the RG keyword.
-			PdfTokenWriter.WriteNumber_3(syncObjectAvailable, activeNames, activeCaption, childPath);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, activeNames, activeCaption, childPath);
             base.Write(syncObjectAvailable);
 		}
 	}

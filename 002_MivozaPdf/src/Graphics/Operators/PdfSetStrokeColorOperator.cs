@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream syncObjectAvailable)
 		{
-			PdfTokenWriter.WriteNumber_6(syncObjectAvailable, filterPosition);
+			PdfTokenWriter.WriteNumber(syncObjectAvailable, filterPosition);
 			base.Write(syncObjectAvailable);
 		}
 	}

@@ -27,7 +27,7 @@ public class PdfSetTextLeadingOperator : PdfContentStreamOperator
     {
         // Writes the leading as the single operand; the base call then writes the operator itself,
         // so the operand must come first.
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { textLeading });
+        PdfTokenWriter.WriteNumber(stream, new double[] { textLeading });
         base.Write(stream);
     }
 }

@@ -68,7 +68,7 @@ public class PdfSetTextMatrixOperator : PdfContentStreamOperator
     {
         // The six values are written in the order m11, m12, m21, m22, dx, dy, so the order in this
         // array must not change.
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { m11, m12, m21, m22, dx, dy });
+        PdfTokenWriter.WriteNumber(stream, new double[] { m11, m12, m21, m22, dx, dy });
         base.Write(stream);
     }
 }

@@ -26,7 +26,7 @@ public class PdfSetTextRenderingOperator : PdfContentStreamOperator
     internal override void Write(Stream stream)
     {
         // The mode is an integer, so it goes through the long overload instead of the double one.
-        PdfTokenWriter.WriteInteger_3(stream, new long[] { textRendering });
+        PdfTokenWriter.WriteInteger(stream, new long[] { textRendering });
 
         base.Write(stream);
     }

@@ -26,7 +26,7 @@ public class PdfSetTextRiseOperator : PdfContentStreamOperator
     internal override void Write(Stream stream)
     {
         // The rise is the single operand and is written before the operator.
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { textRise });
+        PdfTokenWriter.WriteNumber(stream, new double[] { textRise });
         base.Write(stream);
 
     }

@@ -68,7 +68,7 @@ public class PdfSetType3GlyphWidthAndBoundingBoxOperator : PdfContentStreamOpera
     {
         // All six operands are written in one call, in the order width first and box second,
         // before the operator.
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { wx, wy, llx, lly, urx, ury });
+        PdfTokenWriter.WriteNumber(stream, new double[] { wx, wy, llx, lly, urx, ury });
         base.Write(stream);
     }
 }

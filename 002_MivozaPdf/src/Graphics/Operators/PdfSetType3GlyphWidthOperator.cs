@@ -33,7 +33,7 @@ public class PdfSetType3GlyphWidthOperator : PdfContentStreamOperator
 
     internal override void Write(Stream stream)
     {
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { wx, wy });
+        PdfTokenWriter.WriteNumber(stream, new double[] { wx, wy });
         base.Write(stream);
 
     }

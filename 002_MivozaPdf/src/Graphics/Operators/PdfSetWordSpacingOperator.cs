@@ -23,7 +23,7 @@ public class PdfSetWordSpacingOperator : PdfContentStreamOperator
     internal override void Write(Stream stream)
     {
         // The word spacing is the single operand and is written before the operator.
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { wordSpacing });
+        PdfTokenWriter.WriteNumber(stream, new double[] { wordSpacing });
 
         base.Write(stream);
     }

@@ -35,7 +35,7 @@ public class PdfShowText2Operator : PdfContentStreamOperator
             {
                 if (text[a].Type == PdfCosObjectType.Number)
                 {
-                    PdfTokenWriter.WriteNumber_6(stream, new double[] { (text[a] as PdfCosNumber).Value });
+                    PdfTokenWriter.WriteNumber(stream, new double[] { (text[a] as PdfCosNumber).Value });
                 }
                 else if (text[a].Type == PdfCosObjectType.String)
                 {

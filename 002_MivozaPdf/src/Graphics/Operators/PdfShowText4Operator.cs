@@ -46,7 +46,7 @@ public class PdfShowText4Operator : PdfContentStreamOperator
         {
             // The word spacing comes first and the character spacing second, followed by the
             // string.
-            PdfTokenWriter.WriteNumber_6(stream, new double[] { wordSpacing, characterSpacing });
+            PdfTokenWriter.WriteNumber(stream, new double[] { wordSpacing, characterSpacing });
 
             byte[] bytes = (text.BinaryValue != null) ? text.BinaryValue : PdfValueConverter.EncodeTextString(text.Value);
 

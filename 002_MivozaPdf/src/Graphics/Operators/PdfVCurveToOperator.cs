@@ -50,7 +50,7 @@ public class PdfVCurveToOperator : PdfContentStreamOperator
 
     internal override void Write(Stream stream)
     {
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { x2, y2, x3, y3 });
+        PdfTokenWriter.WriteNumber(stream, new double[] { x2, y2, x3, y3 });
         base.Write(stream);
     }
 

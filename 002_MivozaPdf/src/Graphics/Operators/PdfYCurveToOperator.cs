@@ -50,7 +50,7 @@ public class PdfYCurveToOperator : PdfContentStreamOperator
 
     internal override void Write(Stream stream)
     {
-        PdfTokenWriter.WriteNumber_6(stream, new double[] { x1, y1, x3, y3 });
+        PdfTokenWriter.WriteNumber(stream, new double[] { x1, y1, x3, y3 });
         base.Write(stream);
     }
 }
