@@ -180,12 +180,12 @@ namespace Mivoza.Pdf.Pcl
 		{
 			if (segment.Eci > 0)
 			{
-				bits.TestToolbox(7, 4);
-				bits.TestToolbox(segment.Eci, 8);
+				bits.AddBits(7, 4);
+				bits.AddBits(segment.Eci, 8);
 			}
 
-			bits.TestToolbox(segment.Mode, 4);
-			bits.TestToolbox(segment.CharacterCount, CharacterCountBits(segment.Mode, version));
+			bits.AddBits(segment.Mode, 4);
+			bits.AddBits(segment.CharacterCount, CharacterCountBits(segment.Mode, version));
 			byte[] data = segment.Data;
 			if (segment.Mode == 1)
 			{
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Pcl
 					{
 						value = value * 10 + (data[i + k] - '0');
 					}
-					bits.TestToolbox(value, count * 3 + 1);
+					bits.AddBits(value, count * 3 + 1);
 				}
 			}
 			else if (segment.Mode == 2)
@@ -208,11 +208,11 @@ namespace Mivoza.Pdf.Pcl
 				{
 					if (i + 1 < data.Length)
 					{
-						bits.TestToolbox(AlphanumericCharset.IndexOf((char)data[i]) * 45 + AlphanumericCharset.IndexOf((char)data[i + 1]), 11);
+						bits.AddBits(AlphanumericCharset.IndexOf((char)data[i]) * 45 + AlphanumericCharset.IndexOf((char)data[i + 1]), 11);
 					}
 					else
 					{
-						bits.TestToolbox(AlphanumericCharset.IndexOf((char)data[i]), 6);
+						bits.AddBits(AlphanumericCharset.IndexOf((char)data[i]), 6);
 					}
 				}
 			}
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Pcl
 			{
 				for (int i = 0; i < data.Length; i++)
 				{
-					bits.TestToolbox(data[i], 8);
+					bits.AddBits(data[i], 8);
 				}
 			}
 		}
@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Pcl
 
 				bits = new BitQueue();
 				AppendSegment(bits, segment, version);
-				if (segment.CharacterCount < (1 << CharacterCountBits(segment.Mode, version)) && bits.CopyMemory() <= DataCodewords(version, levelIndex) * 8)
+				if (segment.CharacterCount < (1 << CharacterCountBits(segment.Mode, version)) && bits.GetSize() <= DataCodewords(version, levelIndex) * 8)
 				{
 					break;
 				}
@@ -248,20 +248,20 @@ namespace Mivoza.Pdf.Pcl
 			// Terminator of up to four zero bits, zero bits to the byte boundary, then the
 			// alternating pad codewords EC and 11.
 			int capacityBits = DataCodewords(version, levelIndex) * 8;
-			bits.TestToolbox(0, Math.Min(4, capacityBits - bits.CopyMemory()));
-			bits.TestToolbox(0, (8 - bits.CopyMemory() % 8) % 8);
-			for (int pad = 0xEC; bits.CopyMemory() < capacityBits; pad ^= 0xEC ^ 0x11)
+			bits.AddBits(0, Math.Min(4, capacityBits - bits.GetSize()));
+			bits.AddBits(0, (8 - bits.GetSize() % 8) % 8);
+			for (int pad = 0xEC; bits.GetSize() < capacityBits; pad ^= 0xEC ^ 0x11)
 			{
-				bits.TestToolbox(pad, 8);
+				bits.AddBits(pad, 8);
 			}
 
 			byte[] data = new byte[capacityBits / 8];
-			Array.Copy(bits.ReduceConfig(), data, data.Length);
+			Array.Copy(bits.GetArray(), data, data.Length);
 			byte[] codewords = AddErrorCorrection(data, version, levelIndex);
 
 			int size = version * 4 + 17;
 			var matrix = new ByteMatrix(size, size);
-			matrix.ShowFunction((sbyte)-1);
+			matrix.Clear((sbyte)-1);
 			DrawFunctionPatterns(matrix, version);
 			// Reserve the format areas so that data skips them; they are written with the mask.
 			DrawFormatBits(matrix, 0, 0);
@@ -271,7 +271,7 @@ namespace Mivoza.Pdf.Pcl
 				isFunction[y] = new bool[size];
 				for (int x = 0; x < size; x++)
 				{
-					isFunction[y][x] = matrix.ProcessAspect(x, y) != -1;
+					isFunction[y][x] = matrix.Get(x, y) != -1;
 				}
 			}
 			DrawCodewords(matrix, isFunction, codewords);
@@ -386,12 +386,12 @@ namespace Mivoza.Pdf.Pcl
 
 		private static void SetModule(ByteMatrix matrix, int x, int y, bool dark)
 		{
-			matrix.TestToolbox(x, y, dark ? 0 : 1);
+			matrix.Set(x, y, dark ? 0 : 1);
 		}
 
 		private static void DrawFunctionPatterns(ByteMatrix matrix, int version)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			for (int i = 0; i < size; i++)
 			{
 				SetModule(matrix, 6, i, i % 2 == 0);
@@ -444,7 +444,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private static void DrawFinderPattern(ByteMatrix matrix, int centerX, int centerY)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			for (int dy = -4; dy <= 4; dy++)
 			{
 				for (int dx = -4; dx <= 4; dx++)
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		private static void DrawFormatBits(ByteMatrix matrix, int levelBits, int mask)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			int data = levelBits << 3 | mask;
 			int remainder = data;
 			for (int i = 0; i < 10; i++)
@@ -522,7 +522,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		private static void DrawCodewords(ByteMatrix matrix, bool[][] isFunction, byte[] codewords)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			int bitIndex = 0;
 			for (int right = size - 1; right >= 1; right -= 2)
 			{
@@ -554,7 +554,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private static void ApplyMask(ByteMatrix matrix, bool[][] isFunction, int mask)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			for (int y = 0; y < size; y++)
 			{
 				for (int x = 0; x < size; x++)
@@ -573,7 +573,7 @@ namespace Mivoza.Pdf.Pcl
 					}
 					if (invert && !isFunction[y][x])
 					{
-						matrix.TestToolbox(x, y, 1 - matrix.ProcessAspect(x, y));
+						matrix.Set(x, y, 1 - matrix.Get(x, y));
 					}
 				}
 			}
@@ -581,7 +581,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private static bool IsDark(ByteMatrix matrix, int x, int y)
 		{
-			return matrix.ProcessAspect(x, y) == 0;
+			return matrix.Get(x, y) == 0;
 		}
 
 		/// <summary>
@@ -591,7 +591,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		private static int Penalty(ByteMatrix matrix)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			int penalty = 0;
 			int darkCount = 0;
 
@@ -669,7 +669,7 @@ namespace Mivoza.Pdf.Pcl
 
 		private static bool IsLightRange(ByteMatrix matrix, int pass, int line, int from, int to)
 		{
-			int size = matrix.CopyMemory();
+			int size = matrix.GetWidth();
 			from = Math.Max(from, 0);
 			to = Math.Min(to, size);
 			for (int k = from; k < to; k++)

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Gets a module (bit) at selected position.
 		/// </summary>
 		/// <returns>0 or 1.</returns>
-		internal int UncheckDirectory(int index)
+		internal int GetBit(int index)
 		{
 			if (index < 0 || index >= this.bitCount)
 			{
@@ -43,12 +43,12 @@ namespace Mivoza.Pdf.Pcl
 		/// Gets a size the queue.
 		/// </summary>
 		/// <returns>Bits in the queue.</returns>
-		internal int CopyMemory()
+		internal int GetSize()
 		{
 			return this.bitCount;
 		}
 
-		internal int ProcessAspect()
+		internal int GetSizeInBytes()
 		{
 			// Rounds up, so 9 bits occupy 2 bytes.
 			return (this.bitCount + 7) >> 3;
@@ -57,18 +57,18 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Adds a bit.
 		/// </summary>
-		internal void ListDirectory(int bit)
+		internal void AddBit(int bit)
 		{
 			if (bit != 0 && bit != 1)
 			{
 				throw new ArgumentOutOfRangeException("bit");
 			}
-			// At a byte boundary FindTreeNode appends a zero byte, growing the array if needed,
+			// At a byte boundary AddByte appends a zero byte, growing the array if needed,
 			// and adds 8. The count is pulled back before the write so it advances by exactly one.
 			int bitOffset = this.bitCount & 0x07; // last byte offset if 0 - may need extra byte
 			if (bitOffset == 0)
 			{
-				this.FindTreeNode(0);
+				this.AddByte(0);
 				this.bitCount -= 8;
 			}
 			this.bytes[this.bitCount >> 3] |= (byte)(bit << (7 - bitOffset));
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Adds a number of bits with selected value.
 		/// </summary>
-		internal void TestToolbox(int value, int numberOfBits)
+		internal void AddBits(int value, int numberOfBits)
 		{
 			// Accepts 0..32 bits, taken from the top of the requested width down. For example,
 			// value 0x1A5 with 9 bits on a byte boundary writes byte 0xD2 whole, then the single
@@ -93,13 +93,13 @@ namespace Mivoza.Pdf.Pcl
 				if ((this.bitCount & 0x07) == 0 && startIndex >= 8)
 				{
 					int nextByte = (value >> (startIndex - 8)) & 0xFF;
-					FindTreeNode(nextByte);
+					AddByte(nextByte);
 					startIndex -= 8;
 				}
 				else
 				{
 					int nextBit = (value >> (startIndex - 1)) & 0x01;
-					ListDirectory(nextBit);
+					AddBit(nextBit);
 					startIndex--;
 				}
 			}
@@ -108,19 +108,19 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Adds queue to the queue.
 		/// </summary>
-		internal void ShowFunction(BitQueue other)
+		internal void AddQueue(BitQueue other)
 		{
-			int queueSize = other.CopyMemory();
+			int queueSize = other.GetSize();
 			for (int i = 0; i < queueSize; i++)
 			{
-				this.ListDirectory(other.UncheckDirectory(i));
+				this.AddBit(other.GetBit(i));
 			}
 		}
 
 		/// <summary>
 		/// Combines the queue with another queue by XOR.
 		/// </summary>
-		internal void ShowWindow(BitQueue other)
+		internal void Xor(BitQueue other)
 		{			
 			// Covers this queue's used bytes; other must have at least that many bytes in its
 			// array.
@@ -134,17 +134,17 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Converts the queue to string representation.
 		/// </summary>
-		public string InsertMethod()
+		public string ToBitString()
 		{
 			var result = new StringBuilder(this.bitCount);
 
 			for (int i = 0; i < this.bitCount; i++)
 			{
-				if (UncheckDirectory(i) == 0)
+				if (GetBit(i) == 0)
 				{
 					result.Append('0');
 				}
-				else if (UncheckDirectory(i) == 1)
+				else if (GetBit(i) == 1)
 				{
 					result.Append('1');
 				}
@@ -157,14 +157,14 @@ namespace Mivoza.Pdf.Pcl
 		/// Gets a native stored array.
 		/// </summary>
 		/// <returns>Array of bytes stored by queue.</returns>
-		internal byte[] ReduceConfig()
+		internal byte[] GetArray()
 		{
-			// This is the internal array, not a copy. Its length is the capacity, so ProcessAspect
+			// This is the internal array, not a copy. Its length is the capacity, so GetSizeInBytes
 			// gives the used byte count.
 			return this.bytes;
 		}
 
-		private void FindTreeNode(int value)
+		private void AddByte(int value)
 		{
 			if (this.bitCount >> 3 == this.bytes.Length)
 			{

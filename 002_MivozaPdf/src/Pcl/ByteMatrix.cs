@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Gets the number of rows in this matrix.
 		/// </summary>
-		internal int UncheckDirectory()
+		internal int GetHeight()
 		{
 			return this.height;
 		}
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Gets the number of columns in this matrix.
 		/// </summary>
-		internal int CopyMemory()
+		internal int GetWidth()
 		{
 			return this.width;
 		}
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Gets the value at the specified location.
 		/// </summary>
-		internal sbyte ProcessAspect(int x, int y)
+		internal sbyte Get(int x, int y)
 		{
 			return this.bytes[y][x];
 		}
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Gets the bytes backing the matrix.
 		/// </summary>
-		internal sbyte[][] ListDirectory()
+		internal sbyte[][] GetArray()
 		{
 			return this.bytes;
 		}
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Sets the value at the specified location.
 		/// </summary>
-		internal void TestToolbox(int x, int y, sbyte value)
+		internal void SetSByte(int x, int y, sbyte value)
 		{
 			this.bytes[y][x] = value;
 		}
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Sets the value at the specified location.
 		/// </summary>
-		internal void TestToolbox(int x, int y, int value)
+		internal void Set(int x, int y, int value)
 		{
 			// In an unchecked context values above 127 wrap, so 200 is stored as -56.
 			this.bytes[y][x] = (sbyte) value;
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Sets all cells to the specified value.
 		/// </summary>
-		internal void ShowFunction(sbyte value)
+		internal void Clear(sbyte value)
 		{
 			for (int row = 0; row < this.height; row++)
 			{
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// Converts the byte to string representation.
 		/// </summary>
-		public string InsertMethod()
+		public string ToMatrixString()
 		{
 			int totalBytes = 2 * (this.width) * (this.height) + 2;
 			var result = new System.Text.StringBuilder(totalBytes);

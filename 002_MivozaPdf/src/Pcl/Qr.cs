@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal int GetModuleCount()
 		{
-			return matrix.CopyMemory();
+			return matrix.GetWidth();
 		}
 
 		/// <summary>
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal int GetSizeInModules()
 		{
-			return matrix.UncheckDirectory();
+			return matrix.GetHeight();
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
 		/// </summary>
 		internal sbyte[][] GetMatrix()
 		{
-			return matrix.ListDirectory();
+			return matrix.GetArray();
 		}
 	}
 }
