@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
 				// example, a module count of 10 with 1-module zones at an xDimension of 2 gives
 				// (10 + 1 + 1) * 2 = 24. If no symbol size fits, the result is 0 rather than an
 				// exception.
-				width = (options.ShowFunction * this.xDimension) + ((this.QuietZoneLeft + this.QuietZoneRight) * this.xDimension);
+				width = (options.SymbolColumns * this.xDimension) + ((this.QuietZoneLeft + this.QuietZoneRight) * this.xDimension);
 			}
 
 			return width;
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Graphics
 			if (options != null)
 			{
 				// Height also uses xDimension, so modules are always square.
-				height = (options.TestToolbox * this.xDimension) + ((this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension);
+				height = (options.SymbolRows * this.xDimension) + ((this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension);
 			}
 
 			return height;
@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			DataMatrixEncoding encodingScheme = GetEncodingScheme();
 			DataMatrixEncoder encoder = this.CreateEncoder(encodingScheme);
-			byte[] data = encoder.RebuildQueue(GetData());
+			byte[] data = encoder.Encode(GetData());
 			return data;
 		}
 
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				options = PdfDataMatrixBarcode.symbolSizes[(int)this.barcodeSize];
 				// A fixed size that is too small yields null, and Render then throws.
-				if (codewords.Length > options.ConnectConnection)
+				if (codewords.Length > options.DataCodewords)
 				{
 					options = null; // the user specified size is too small
 				}
@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.Graphics
 				// result is null when none does.
 				for (int i = 0; i < PdfDataMatrixBarcode.symbolSizes.Length; i++)
 				{
-					if (codewords.Length <= PdfDataMatrixBarcode.symbolSizes[i].ConnectConnection)
+					if (codewords.Length <= PdfDataMatrixBarcode.symbolSizes[i].DataCodewords)
 					{
 						options = PdfDataMatrixBarcode.symbolSizes[i];
 						break;
@@ -270,9 +270,9 @@ namespace Mivoza.Pdf.Graphics
 			byte[] ncw = codewords;
 
 			// Data that already fills the capacity is returned unchanged, as the same array.
-			if (codewords.Length < symbol.ConnectConnection)
+			if (codewords.Length < symbol.DataCodewords)
 			{
-				ncw = new byte[symbol.ConnectConnection];
+				ncw = new byte[symbol.DataCodewords];
 				Array.Copy(codewords, 0, ncw, 0, codewords.Length);
 
 				for (int i = codewords.Length; i < ncw.Length; i++)
@@ -298,9 +298,9 @@ namespace Mivoza.Pdf.Graphics
 			byte[] result = null;
 			byte[] ncw = this.PadCodewords(codewords, symbol);
 
-			if (symbol.QuoteOptions == 1)
+			if (symbol.DataBlockSize == 1)
 			{
-				byte[] ecw = ReedSolomonEncoder.DisconnectWindow(ncw, symbol.BuildOutline, 256, PdfDataMatrixBarcode.primitivePolynomial);
+				byte[] ecw = ReedSolomonEncoder.GetCheckCodewords(ncw, symbol.ErrorCodewords, 256, PdfDataMatrixBarcode.primitivePolynomial);
 
 				result = new byte[ncw.Length + ecw.Length - 1];
 
@@ -310,14 +310,14 @@ namespace Mivoza.Pdf.Graphics
 			else
 			{
 				// In this size the last two blocks carry one data codeword fewer.
-				bool specialError = symbol.TestToolbox == 144 && symbol.ShowFunction == 144;
-				byte[][] ncws = new byte[symbol.QuoteOptions][];
-				byte[][] ecws = new byte[symbol.QuoteOptions][];
-				int blockLength = symbol.ConnectResource;
+				bool specialError = symbol.SymbolRows == 144 && symbol.SymbolColumns == 144;
+				byte[][] ncws = new byte[symbol.DataBlockSize][];
+				byte[][] ecws = new byte[symbol.DataBlockSize][];
+				int blockLength = symbol.ErrorBlockSize;
 				// Check codewords are split evenly, for example 112 over 2 blocks is 56 per block.
-				int errorsCount = symbol.BuildOutline / symbol.QuoteOptions;
+				int errorsCount = symbol.ErrorCodewords / symbol.DataBlockSize;
 
-				for (int i = 0; i < symbol.QuoteOptions; i++)
+				for (int i = 0; i < symbol.DataBlockSize; i++)
 				{
 					ncws[i] = new byte[blockLength];
 				}
@@ -327,9 +327,9 @@ namespace Mivoza.Pdf.Graphics
 				// past the data stay 0.
 				for (int i = 0; i < blockLength; i++)
 				{
-					for (int j = 0; j < symbol.QuoteOptions; j++)
+					for (int j = 0; j < symbol.DataBlockSize; j++)
 					{
-						int index = i * symbol.QuoteOptions + j;
+						int index = i * symbol.DataBlockSize + j;
 						if (index < ncw.Length)
 						{
 							ncws[j][i] = ncw[index];
@@ -337,25 +337,25 @@ namespace Mivoza.Pdf.Graphics
 					}
 				}
 
-				for (int i = 0; i < symbol.QuoteOptions; i++)
+				for (int i = 0; i < symbol.DataBlockSize; i++)
 				{
 					int dataLength = ncws[i].Length;
-					if (specialError && i >= symbol.QuoteOptions - 2)
+					if (specialError && i >= symbol.DataBlockSize - 2)
 					{
 						dataLength--;
 					}
-					ecws[i] = ReedSolomonEncoder.DisconnectWindow(ncws[i], dataLength, errorsCount, 256, PdfDataMatrixBarcode.primitivePolynomial);
+					ecws[i] = ReedSolomonEncoder.ComputeCheckCodewords(ncws[i], dataLength, errorsCount, 256, PdfDataMatrixBarcode.primitivePolynomial);
 				}
 
-				byte[] ecAll = new byte[symbol.BuildOutline];
+				byte[] ecAll = new byte[symbol.ErrorCodewords];
 
 				// Check codewords are interleaved the same way as the data, so byte i of block j
 				// lands at i * blocks + j.
 				for (int i = 0; i < errorsCount; i++)
 				{
-					for (int j = 0; j < symbol.QuoteOptions; j++)
+					for (int j = 0; j < symbol.DataBlockSize; j++)
 					{
-						ecAll[i * symbol.QuoteOptions + j] = ecws[j][i];
+						ecAll[i * symbol.DataBlockSize + j] = ecws[j][i];
 					}
 				}
 
@@ -382,9 +382,9 @@ namespace Mivoza.Pdf.Graphics
 			byte[] dataWithWreed = this.AddErrorCorrection(data, options);
 			DataMatrixPlacement objPageSettings = new DataMatrixPlacement();
 
-			// Row-major, ProcessToolbar cells per row. 0 means light, 1 means always dark, and any
+			// Row-major, MappingColumns cells per row. 0 means light, 1 means always dark, and any
 			// other value names a codeword and bit (see below).
-			int[] pixels = objPageSettings.ShowFunction(options.SelectWindow, options.ProcessToolbar);
+			int[] pixels = objPageSettings.Place(options.MappingRows, options.MappingColumns);
 			objPageSettings = null;
 
 			double _xDimension = this.xDimension;
@@ -406,17 +406,17 @@ namespace Mivoza.Pdf.Graphics
 			// paddingY is the horizontal step between regions and paddingX the vertical one. Each
 			// region is its data modules plus a two-module border, for example 8 data columns make
 			// a 10-module step.
-			double paddingY = (options.ReduceConfig + 2) * _xDimension;
-			double paddingX = (options.ShowWindow + 2) * _yDimension;
+			double paddingY = (options.RegionColumns + 2) * _xDimension;
+			double paddingX = (options.RegionRows + 2) * _yDimension;
 
-			for (int yCounter = 0; yCounter < options.ClearVector; yCounter++)
+			for (int yCounter = 0; yCounter < options.VerticalRegions; yCounter++)
 			{
-				for (int xCounter = 0; xCounter < options.FindTreeNode; xCounter++)
+				for (int xCounter = 0; xCounter < options.HorizontalRegions; xCounter++)
 				{
 					// Each region gets a solid left column and bottom row.
 					this.renderer.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX), _xDimension, paddingX, this.barColor);
 					this.renderer.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX) + paddingX - _yDimension, paddingY, _yDimension, this.barColor);
-					for (int secColCount = 0; secColCount < options.ReduceConfig; secColCount++)
+					for (int secColCount = 0; secColCount < options.RegionColumns; secColCount++)
 					{
 						// Only odd positions are dark, offset one module past the left column,
 						// giving the alternating top row and right column.
@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.Graphics
 						}
 					}
 
-					for (int secRowCount = 0; secRowCount < options.ShowWindow; secRowCount++)
+					for (int secRowCount = 0; secRowCount < options.RegionRows; secRowCount++)
 					{
 						if (secRowCount % 2 == 1)
 						{
@@ -440,11 +440,11 @@ namespace Mivoza.Pdf.Graphics
 			_left = left + (this.QuietZoneLeft * this.xDimension) + _xDimension;
 			_top = this.outputLength + (this.QuietZoneTop * this.xDimension) + _yDimension;
 
-			for (int yCounter = 0; yCounter < options.SelectWindow; yCounter++)
+			for (int yCounter = 0; yCounter < options.MappingRows; yCounter++)
 			{
-				for (int xCounter = 0; xCounter < options.ProcessToolbar; xCounter++)
+				for (int xCounter = 0; xCounter < options.MappingColumns; xCounter++)
 				{
-					int putPixel = pixels[(yCounter * options.ProcessToolbar) + xCounter];
+					int putPixel = pixels[(yCounter * options.MappingColumns) + xCounter];
 					if (putPixel != 0)
 					{
 						double yLeft = _left + (xCounter * _xDimension);
@@ -452,8 +452,8 @@ namespace Mivoza.Pdf.Graphics
 						// Skips the two border modules of every region already crossed. For
 						// example, with 8 data columns, column 10 is in region 1 and shifts right
 						// by 2 modules.
-						yLeft += ((xCounter / options.ReduceConfig) * 2) * _xDimension;
-						yTop += ((yCounter / options.ShowWindow) * 2) * _yDimension;
+						yLeft += ((xCounter / options.RegionColumns) * 2) * _xDimension;
+						yTop += ((yCounter / options.RegionRows) * 2) * _yDimension;
 						if (putPixel == 1)
 						{
 							this.renderer.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
             return (byte)(val - 256);
         }
 
-        internal override byte [] RebuildQueue(byte [] data)
+        internal override byte [] Encode(byte [] data)
         {
             if(data == null)
             {

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Pcl
         {
         }
 		
-        internal virtual byte [] RebuildQueue(byte [] data)
+        internal virtual byte [] Encode(byte [] data)
         {
             return null;
         }

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Pcl
         {
         }
 		
-        internal override byte [] RebuildQueue(byte [] data)
+        internal override byte [] Encode(byte [] data)
         {
             if(data == null)
             {

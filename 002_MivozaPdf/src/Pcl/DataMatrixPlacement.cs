@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Pcl
             PlaceModule(1       , columns - 1, codeword, 8);
         }
 
-        internal int[] ShowFunction(int rows, int columns)
+        internal int[] Place(int rows, int columns)
 		{
             this.rows = rows;
             this.columns = columns;

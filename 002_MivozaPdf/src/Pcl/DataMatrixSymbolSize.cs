@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
             this.errorBlockSize = errorBlockSize;
         }
 
-        internal int TestToolbox
+        internal int SymbolRows
         {
             get
             {
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-		internal int ShowFunction
+		internal int SymbolColumns
         {
             get
             {
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int ShowWindow
+        internal int RegionRows
         {
             get
             {
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int ReduceConfig
+        internal int RegionColumns
         {
             get
             {
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int FindTreeNode
+        internal int HorizontalRegions
         {
             get
             {
@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int ClearVector
+        internal int VerticalRegions
         {
             get
             {
@@ -71,23 +71,23 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int SelectWindow
+        internal int MappingRows
         {
             get
             {
-                return ShowWindow * verticalRegions;
+                return RegionRows * verticalRegions;
             }
         }
 
-        internal int ProcessToolbar
+        internal int MappingColumns
         {
             get
             {
-                return ReduceConfig * horizontalRegions;
+                return RegionColumns * horizontalRegions;
             }
         }
 
-        internal int ConnectConnection
+        internal int DataCodewords
         {
             get
             {
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int BuildOutline
+        internal int ErrorCodewords
         {
             get
             {
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int QuoteOptions
+        internal int DataBlockSize
         {
             get
             {
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal int ConnectResource
+        internal int ErrorBlockSize
         {
             get
             {

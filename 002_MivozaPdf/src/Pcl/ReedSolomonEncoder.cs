@@ -10,9 +10,9 @@ namespace Mivoza.Pdf.Pcl
 		/// Check codewords of all of data. The array has one slot more than ecCount, the highest
 		/// coefficient of the division register, which is always 0 and is not part of the symbol.
 		/// </summary>
-		internal static byte[] DisconnectWindow(byte[] data, int ecCount, int fieldSize, int primitivePolynomial)
+		internal static byte[] GetCheckCodewords(byte[] data, int ecCount, int fieldSize, int primitivePolynomial)
 		{
-			byte[] ecc = DisconnectWindow(data, data.Length, ecCount, fieldSize, primitivePolynomial);
+			byte[] ecc = ComputeCheckCodewords(data, data.Length, ecCount, fieldSize, primitivePolynomial);
 			byte[] result = new byte[ecCount + 1];
 			System.Array.Copy(ecc, result, ecCount);
 			return result;
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// The ecCount check codewords of the first dataLength codewords of data, highest degree first.
 		/// </summary>
-		internal static byte[] DisconnectWindow(byte[] data, int dataLength, int ecCount, int fieldSize, int primitivePolynomial)
+		internal static byte[] ComputeCheckCodewords(byte[] data, int dataLength, int ecCount, int fieldSize, int primitivePolynomial)
 		{
 			int[] exp = new int[fieldSize];
 			int[] log = new int[fieldSize];
