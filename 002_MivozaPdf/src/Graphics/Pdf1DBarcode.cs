@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.Graphics
             }
 
             if (this.backgroundColor != null)
-                this.renderer.InsertMethod(this.left, this.outputLength, width, height, this.backgroundColor);
+                this.renderer.DrawBar(this.left, this.outputLength, width, height, this.backgroundColor);
 
             // From here on, height is the area left after removing the vertical quiet zones.
             height -= (this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension;
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Graphics
                 PdfStringVerticalAlign verticalAlign =
                     (this.barcodeTextPosition == PdfBarcodeTextPosition.Top || this.barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 
-                this.renderer.UncheckDirectory(barcodeText, this.font, this.left, this.outputLength + this.QuietZoneTop * this.xDimension,
+                this.renderer.DrawCenteredText(barcodeText, this.font, this.left, this.outputLength + this.QuietZoneTop * this.xDimension,
                     barcodeWidth, height, textWidth, verticalAlign, this.textColor, this.backgroundColor);
             }
         }
@@ -283,17 +283,17 @@ namespace Mivoza.Pdf.Graphics
 
             if (code128 != null)
             {
-                for (int i = 0; i < code128.ProcessAspect.Length; i++)
+                for (int i = 0; i < code128.Widths.Length; i++)
                 {
                     // Each bar is narrowed by barWidthReduction and centred by shifting it half
                     // that amount; a bar that would end up zero or negative in width is skipped,
                     // but the position still advances by its full width.
-                    if (i % 2 == 0 && ((code128.ProcessAspect[i] * values) - this.barWidthReduction) > 0)
+                    if (i % 2 == 0 && ((code128.Widths[i] * values) - this.barWidthReduction) > 0)
                     {
-                        this.renderer.InsertMethod(outputLength + this.barWidthReduction / 2,
-                            namesEnabled, ((code128.ProcessAspect[i] * values) - this.barWidthReduction), parentFilter, this.barColor);
+                        this.renderer.DrawBar(outputLength + this.barWidthReduction / 2,
+                            namesEnabled, ((code128.Widths[i] * values) - this.barWidthReduction), parentFilter, this.barColor);
                     }
-                    outputLength += (code128.ProcessAspect[i] * values);
+                    outputLength += (code128.Widths[i] * values);
                 }
             }
             return outputLength - this.left - savedLeft;
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.Graphics
                 return 0;
 
             // A ratio of 1 means the stored widths are summed exactly as given.
-            return code128.InsertMethod(1.0);
+            return code128.GetWidth(1.0);
         }
 
         /// <summary>
@@ -338,8 +338,8 @@ namespace Mivoza.Pdf.Graphics
         protected char GetSymbolByValue(int checkValue)
         {
             foreach (var symbol in this.cancelCache)
-                if (symbol.Value.CopyMemory == checkValue)
-                    return symbol.Value.UncheckDirectory;
+                if (symbol.Value.CheckSumValue == checkValue)
+                    return symbol.Value.Character;
             return '\0';
         }
 

@@ -105,12 +105,12 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.renderer.DisconnectWindow;
+                return this.renderer.Graphics;
             }
 
             set
             {
-                this.renderer.DisconnectWindow = value;
+                this.renderer.Graphics = value;
             }
         }
 
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Bars are drawn only in barColor. Text and background colours are not used
                     // here.
-                    this.renderer.InsertMethod(left, top, bars[i] * barWidth, barHeight, this.barColor);
+                    this.renderer.DrawBar(left, top, bars[i] * barWidth, barHeight, this.barColor);
                 }
 
                 // The position always advances, bar or space, so the returned width covers the

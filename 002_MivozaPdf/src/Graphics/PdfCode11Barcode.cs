@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics
                     // already have been validated.
                     var code11 = this.cancelCache[data[i]];
                     if (code11 != null)
-                        symbolAsciiCode += code11.CopyMemory * weight;
+                        symbolAsciiCode += code11.CheckSumValue * weight;
                 }
                 symbolAsciiCode %= 11;
                 symbol = this.GetSymbolByValue(symbolAsciiCode);
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Graphics
 
                         var code11 = this.cancelCache[data[i]];
                         if (code11 != null)
-                            symbolAsciiCode += code11.CopyMemory * weight;
+                            symbolAsciiCode += code11.CheckSumValue * weight;
                     }
                     symbolAsciiCode %= 11;
                     symbol2 = this.GetSymbolByValue(symbolAsciiCode);

@@ -63,13 +63,13 @@ namespace Mivoza.Pdf.Graphics
 
                 BarcodeSymbol code128 = this.cancelCache[this.startSymbol];
 
-                int checkValue = code128.CopyMemory;
+                int checkValue = code128.CheckSumValue;
 
                 for (int i = 0; i < data.Length; i++)
                 {
                     code128 = this.cancelCache[data[i]];
                     if (code128 != null)
-                        checkValue += code128.CopyMemory * (i + 1);
+                        checkValue += code128.CheckSumValue * (i + 1);
                 }
 
                 checkValue = checkValue % 103;
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Graphics
                     symbol = code128A.Symbols[originalData[0]];
                     // The check value is taken mod 103 straight away here; the check symbol is
                     // added under its own set's key rather than through LoadStub.
-                    checksum = (checksum + symbol.CopyMemory) % 103;
+                    checksum = (checksum + symbol.CheckSumValue) % 103;
                     char checksumSymbol = code128A.GetSymbolByValue(checksum);
                     this.cancelCache[checksumSymbol] = code128A.Symbols[checksumSymbol];
                     return originalData;
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Graphics
 
                     this.cancelCache[originalData[0]] = code128B.Symbols[originalData[0]];
                     symbol = code128B.Symbols[originalData[0]];
-                    checksum = (checksum + symbol.CopyMemory) % 103;
+                    checksum = (checksum + symbol.CheckSumValue) % 103;
                     char checksumSymbol = code128B.GetSymbolByValue(checksum);
                     this.cancelCache[checksumSymbol] = code128B.Symbols[checksumSymbol];
                     return originalData;
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
                 dataToEncode.Append(encodedSymbol);
                 positionInText += 2;
                 symbol = codeC.Symbols[digitCode];
-                checksum += symbol.CopyMemory * weight;
+                checksum += symbol.CheckSumValue * weight;
                 weight++;
             }
             else
@@ -212,10 +212,10 @@ namespace Mivoza.Pdf.Graphics
 
                     positionInText += 2;
                     symbol = code128B.Symbols[originalData[0]];
-                    checksum += symbol.CopyMemory * weight;
+                    checksum += symbol.CheckSumValue * weight;
                     weight++;
                     symbol = code128B.Symbols[originalData[1]];
-                    checksum += symbol.CopyMemory * weight;
+                    checksum += symbol.CheckSumValue * weight;
                     weight++;
                 }
                 else
@@ -237,10 +237,10 @@ namespace Mivoza.Pdf.Graphics
 
                         positionInText += 2;
                         symbol = code128A.Symbols[originalData[0]];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                         symbol = code128A.Symbols[originalData[1]];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                     }
                     else
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.Graphics
 
                             positionInText++;
                             symbol = code128B.Symbols[originalData[0]];
-                            checksum += symbol.CopyMemory * weight;
+                            checksum += symbol.CheckSumValue * weight;
                             weight++;
                         }
                         else
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Graphics
 
                             positionInText++;
                             symbol = code128A.Symbols[originalData[0]];
-                            checksum += symbol.CopyMemory * weight;
+                            checksum += symbol.CheckSumValue * weight;
                             weight++;
                         }
 
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Graphics
                         dataToEncode.Append('ü');
                         this.cancelCache['ü'] = code128A.Symbols['ü'];
                         symbol = code128A.Symbols['ü'];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                     }
                     else if (code128A.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.Graphics
                         dataToEncode.Append(encodedSymbol);
                         this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
                         symbol = code128A.Symbols[originalData[positionInText]];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                         positionInText++;
                     }
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Graphics
                                 dataToEncode.Append('û');
                                 this.cancelCache['û'] = code128A.Symbols['û'];
                                 symbol = code128A.Symbols['û'];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                             }
                             else
@@ -336,10 +336,10 @@ namespace Mivoza.Pdf.Graphics
                                 dataToEncode.Append(encodedSymbol);
                                 this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
                                 symbol = code128A.Symbols['ô'];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                                 symbol = code128B.Symbols[originalData[positionInText]];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                                 positionInText++;
                             }
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Graphics
                         dataToEncode.Append('ü');
                         this.cancelCache['ü'] = code128B.Symbols['ü'];
                         symbol = code128B.Symbols['ü'];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                     }
                     else if (code128B.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Graphics
                         dataToEncode.Append(encodedSymbol);
                         this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
                         symbol = code128B.Symbols[originalData[positionInText]];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                         positionInText++;
                     }
@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.Graphics
                                 dataToEncode.Append('ú');
                                 this.cancelCache['ú'] = code128B.Symbols['ú'];
                                 symbol = code128B.Symbols['ú'];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                             }
                             else
@@ -393,10 +393,10 @@ namespace Mivoza.Pdf.Graphics
                                 dataToEncode.Append(encodedSymbol);
                                 this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
                                 symbol = code128B.Symbols['ô'];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                                 symbol = code128A.Symbols[originalData[positionInText]];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                                 positionInText++;
                             }
@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Graphics
                         dataToEncode.Append(digitCodeSymbol);
                         positionInText += 2;
                         symbol = codeC.Symbols[digitCode];
-                        checksum += symbol.CopyMemory * weight;
+                        checksum += symbol.CheckSumValue * weight;
                         weight++;
                     }
                     else
@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.Graphics
                             dataToEncode.Append('û');
                             this.cancelCache['û'] = codeC.Symbols['û'];
                             symbol = codeC.Symbols['û'];
-                            checksum += symbol.CopyMemory * weight;
+                            checksum += symbol.CheckSumValue * weight;
                             weight++;
                         }
                         else
@@ -437,7 +437,7 @@ namespace Mivoza.Pdf.Graphics
                                 dataToEncode.Append('ú');
                                 this.cancelCache['ú'] = codeC.Symbols['ú'];
                                 symbol = codeC.Symbols['ú'];
-                                checksum += symbol.CopyMemory * weight;
+                                checksum += symbol.CheckSumValue * weight;
                                 weight++;
                             }
                             else
@@ -447,7 +447,7 @@ namespace Mivoza.Pdf.Graphics
                                     dataToEncode.Append('û');
                                     this.cancelCache['û'] = codeC.Symbols['û'];
                                     symbol = codeC.Symbols['û'];
-                                    checksum += symbol.CopyMemory * weight;
+                                    checksum += symbol.CheckSumValue * weight;
                                     weight++;
                                 }
                                 else
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Graphics
                                     dataToEncode.Append('ú');
                                     this.cancelCache['ú'] = codeC.Symbols['ú'];
                                     symbol = codeC.Symbols['ú'];
-                                    checksum += symbol.CopyMemory * weight;
+                                    checksum += symbol.CheckSumValue * weight;
                                     weight++;
                                 }
                 }

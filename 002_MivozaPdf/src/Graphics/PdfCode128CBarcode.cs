@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Graphics
       if (enableCheckSum)
       {
         BarcodeSymbol em = cancelCache[startSymbol];
-        int res = em.CopyMemory;
+        int res = em.CheckSumValue;
 
         string data = GetDataForChecksum();
 
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Graphics
           // Weights are 1-based pair positions. Example: "1234" gives 105 + 12*1 + 34*2 = 185, and
           // 185 % 103 = 82.
           if (em != null)
-            res += em.CopyMemory * position;
+            res += em.CheckSumValue * position;
           position++;
         }
 

@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
     {
       BarcodeSymbol editor = cancelCache[symbol];
 
-      return editor == null ? 0 : editor.InsertMethod(wideToNarrowRatio);
+      return editor == null ? 0 : editor.GetWidth(wideToNarrowRatio);
     }
 
     /// <summary>
@@ -128,18 +128,18 @@ namespace Mivoza.Pdf.Graphics
 
       if (editor != null)
       {
-        for (int pos = 0; pos < editor.ProcessAspect.Length; pos++)
+        for (int pos = 0; pos < editor.Widths.Length; pos++)
         {
           // Even positions are bars and odd positions are spaces; only bars are painted.
           if (pos % 2 == 0)
           {
-            if (editor.ProcessAspect[pos] > 1)
+            if (editor.Widths[pos] > 1)
             {
               double value = narrowWidth * wideToNarrowRatio;
 
               // Each bar is narrowed by barWidthReduction and centred, but x still advances by the
               // full width so spacing is unaffected.
-              this.renderer.InsertMethod(x + barWidthReduction / 2, y,
+              this.renderer.DrawBar(x + barWidthReduction / 2, y,
                 value - barWidthReduction, height, barColor);
 
               x += value;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Graphics
             {
               double value = narrowWidth;
 
-              this.renderer.InsertMethod(x + barWidthReduction / 2, y,
+              this.renderer.DrawBar(x + barWidthReduction / 2, y,
                 value - barWidthReduction, height, barColor);
 
               x += value;
@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Graphics
           }
           else
           {
-            if (editor.ProcessAspect[pos] > 1)
+            if (editor.Widths[pos] > 1)
               x += narrowWidth * wideToNarrowRatio;
             else
               x += narrowWidth;

@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
             string toEncode = GetDataToEncode(data);
             for (int i = 0; i < toEncode.Length; i++)
             {
-                sum += cancelCache[toEncode[i]].CopyMemory;
+                sum += cancelCache[toEncode[i]].CheckSumValue;
             }
 
             return new char[] { GetSymbolByValue(sum % 43) };
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
         {
             BarcodeSymbol editor = cancelCache[symbol];
 
-            return editor == null ? 0 : editor.InsertMethod(wideToNarrowRatio);
+            return editor == null ? 0 : editor.GetWidth(wideToNarrowRatio);
         }
 
         internal override double OrderRegistry(char symbol, double x, double y, double height, double narrowWidth)
@@ -122,14 +122,14 @@ namespace Mivoza.Pdf.Graphics
             x += left;
             if (editor != null)
             {
-                for (int pos = 0; pos < editor.ProcessAspect.Length; pos++)
+                for (int pos = 0; pos < editor.Widths.Length; pos++)
                 {
-                    double width = editor.ProcessAspect[pos] > 1 ? narrowWidth * wideToNarrowRatio : narrowWidth;
+                    double width = editor.Widths[pos] > 1 ? narrowWidth * wideToNarrowRatio : narrowWidth;
 
                     // Even positions are bars and odd positions spaces; only bars are painted.
                     if (pos % 2 == 0)
                     {
-                        this.renderer.InsertMethod(x + barWidthReduction / 2, y, width - barWidthReduction, height, barColor);
+                        this.renderer.DrawBar(x + barWidthReduction / 2, y, width - barWidthReduction, height, barColor);
                     }
                     x += width;
                 }

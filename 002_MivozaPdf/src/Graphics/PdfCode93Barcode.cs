@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Graphics
 
 					if (cancelEntry != null)
 					{
-						sum += cancelEntry.CopyMemory * weight;
+						sum += cancelEntry.CheckSumValue * weight;
 					}
 				}
 
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
 
 					if (cancelEntry != null)
 					{
-						sum += cancelEntry.CopyMemory * weight;
+						sum += cancelEntry.CheckSumValue * weight;
 					}
 				}
 

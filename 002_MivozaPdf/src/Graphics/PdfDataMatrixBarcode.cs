@@ -397,7 +397,7 @@ namespace Mivoza.Pdf.Graphics
 			// before any module.
 			if (backgroundColor != null)
 			{
-				this.renderer.InsertMethod(_left, _top, this.Width, this.Height, this.backgroundColor);
+				this.renderer.DrawBar(_left, _top, this.Width, this.Height, this.backgroundColor);
 			}
 
 			_left += this.QuietZoneLeft * this.xDimension;
@@ -414,15 +414,15 @@ namespace Mivoza.Pdf.Graphics
 				for (int xCounter = 0; xCounter < options.HorizontalRegions; xCounter++)
 				{
 					// Each region gets a solid left column and bottom row.
-					this.renderer.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX), _xDimension, paddingX, this.barColor);
-					this.renderer.InsertMethod(_left + (xCounter * paddingY), _top + (yCounter * paddingX) + paddingX - _yDimension, paddingY, _yDimension, this.barColor);
+					this.renderer.DrawBar(_left + (xCounter * paddingY), _top + (yCounter * paddingX), _xDimension, paddingX, this.barColor);
+					this.renderer.DrawBar(_left + (xCounter * paddingY), _top + (yCounter * paddingX) + paddingX - _yDimension, paddingY, _yDimension, this.barColor);
 					for (int secColCount = 0; secColCount < options.RegionColumns; secColCount++)
 					{
 						// Only odd positions are dark, offset one module past the left column,
 						// giving the alternating top row and right column.
 						if (secColCount % 2 == 1)
 						{
-							this.renderer.InsertMethod(_left + (xCounter * paddingY) + _xDimension + (secColCount * _xDimension), _top + (yCounter * paddingX), _xDimension, _yDimension, this.barColor);
+							this.renderer.DrawBar(_left + (xCounter * paddingY) + _xDimension + (secColCount * _xDimension), _top + (yCounter * paddingX), _xDimension, _yDimension, this.barColor);
 						}
 					}
 
@@ -430,7 +430,7 @@ namespace Mivoza.Pdf.Graphics
 					{
 						if (secRowCount % 2 == 1)
 						{
-							this.renderer.InsertMethod(_left + (xCounter * paddingY) + paddingY - _xDimension, _top + yCounter * paddingX + (secRowCount * _yDimension), _xDimension, _yDimension, this.barColor);
+							this.renderer.DrawBar(_left + (xCounter * paddingY) + paddingY - _xDimension, _top + yCounter * paddingX + (secRowCount * _yDimension), _xDimension, _yDimension, this.barColor);
 						}
 					}
 				}
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Graphics
 						yTop += ((yCounter / options.RegionRows) * 2) * _yDimension;
 						if (putPixel == 1)
 						{
-							this.renderer.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);
+							this.renderer.DrawBar(yLeft, yTop, _xDimension, _yDimension, this.barColor);
 						}
 						else
 						{
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.Graphics
 							tempByte = (byte)(tempByte >> (8 - bitNdx));
 							if ((tempByte & 1) == 1)
 							{
-								this.renderer.InsertMethod(yLeft, yTop, _xDimension, _yDimension, this.barColor);
+								this.renderer.DrawBar(yLeft, yTop, _xDimension, _yDimension, this.barColor);
 							}
 						}
 					}

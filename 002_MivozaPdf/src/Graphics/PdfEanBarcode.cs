@@ -496,7 +496,7 @@ namespace Mivoza.Pdf.Graphics
 				for (int i = 0; i < addinString.Length; i++)
 				{
 					BarcodeSymbol ce = (BarcodeSymbol)this.cancelCache[addinString[i]];
-					addinWidth += ce.InsertMethod(1) * this.xDimension;
+					addinWidth += ce.GetWidth(1) * this.xDimension;
 				}
 
 				// The leading gap and right quiet zone are counted here, so callers that need only
@@ -547,7 +547,7 @@ namespace Mivoza.Pdf.Graphics
 			//background
 			if (this.backgroundColor != null)
 			{
-				this.renderer.InsertMethod(this.left, this.outputLength, width, (height), this.backgroundColor);
+				this.renderer.DrawBar(this.left, this.outputLength, width, (height), this.backgroundColor);
 			}
 
 			// From here on, height excludes the quiet zones.
@@ -611,7 +611,7 @@ namespace Mivoza.Pdf.Graphics
 					paintHeight = height - fonHeight;
 				}
 
-				this.renderer.UncheckDirectory(this.GetFirstDigit(), this.font, this.left + this.QuietZoneLeft * xDim, top, firstDigitWidth, paintHeight, firstDigitWidth, PdfStringHorizontalAlign.Left, textAlign, this.textColor, null);
+				this.renderer.DrawText(this.GetFirstDigit(), this.font, this.left + this.QuietZoneLeft * xDim, top, firstDigitWidth, paintHeight, firstDigitWidth, PdfStringHorizontalAlign.Left, textAlign, this.textColor, null);
 			}
 
 			// Width of the 3-module start guard, used to place the text.
@@ -629,7 +629,7 @@ namespace Mivoza.Pdf.Graphics
 				string diffit = fullText.Substring(hiddenfirstDigit, this.groupDisplayCount );
 
 				textHeight = this.font.GetTextWidth(diffit);
-				this.renderer.UncheckDirectory(diffit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth, barTop, halfoflength, height, textHeight,
+				this.renderer.DrawCenteredText(diffit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth, barTop, halfoflength, height, textHeight,
 												textAlign, this.textColor, null);
 
 				//draw the other half
@@ -643,7 +643,7 @@ namespace Mivoza.Pdf.Graphics
 				textHeight = this.font.GetTextWidth(sydigit);
 				// The second half starts after the start guard, the first group, and the 5-module
 				// middle guard.
-				this.renderer.UncheckDirectory(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth + halfoflength + symbolswidth + xDim, barTop, halfoflength, height, textHeight,
+				this.renderer.DrawCenteredText(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + symbolswidth + halfoflength + symbolswidth + xDim, barTop, halfoflength, height, textHeight,
 												textAlign, this.textColor, null);
 			}
 			else
@@ -662,7 +662,7 @@ namespace Mivoza.Pdf.Graphics
 					sydigit = sydigit.Substring(0, sydigit.Length - 1);
 				}
 
-				this.renderer.UncheckDirectory(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + 1 + symbolswidth, barTop, textHeight, height, textHeight,
+				this.renderer.DrawCenteredText(sydigit, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + 1 + symbolswidth, barTop, textHeight, height, textHeight,
 												textAlign, this.textColor, null);
 			}
 
@@ -674,7 +674,7 @@ namespace Mivoza.Pdf.Graphics
                 double baseWidth = base.GetActualWidth() - (this.QuietZoneLeft + this.QuietZoneRight) * xDim;
 
 				string textSynd = fullText.Substring(fullText.Length - 1);
-                this.renderer.UncheckDirectory(textSynd, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + baseWidth, barTop + fonHeight / 2, syndromeWidth, height - fonHeight, syndromeWidth, PdfStringHorizontalAlign.Right, textSYAlign, this.textColor, null);
+                this.renderer.DrawText(textSynd, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + baseWidth, barTop + fonHeight / 2, syndromeWidth, height - fonHeight, syndromeWidth, PdfStringHorizontalAlign.Right, textSYAlign, this.textColor, null);
 			}
 
 			// Height already excludes the quiet zones; subtracting them again matches the value
@@ -730,18 +730,18 @@ namespace Mivoza.Pdf.Graphics
 			if (se != null)
 			{
 				double obvoffset = xdim * codeoffset;
-				for (int i = 0; i < se.ProcessAspect.Length; i++)
+				for (int i = 0; i < se.Widths.Length; i++)
 				{
 					// Even entries are bars; a bar is skipped when the width reduction would leave
 					// it zero or less wide.
-					if (i % 2 == 0 && se.ProcessAspect[i] * xdim - this.barWidthReduction > 0)
-						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top, se.ProcessAspect[i] * xdim - this.barWidthReduction - obvoffset, height, this.barColor);
+					if (i % 2 == 0 && se.Widths[i] * xdim - this.barWidthReduction > 0)
+						this.renderer.DrawBar(left + this.barWidthReduction / 2, top, se.Widths[i] * xdim - this.barWidthReduction - obvoffset, height, this.barColor);
 
 					// Zero-width entries, such as the leading space, neither move the pen nor flip
 					// the sign.
-					if (se.ProcessAspect[i] > 0)
+					if (se.Widths[i] > 0)
 					{
-						left = left + se.ProcessAspect[i] * xdim + sign * obvoffset;
+						left = left + se.Widths[i] * xdim + sign * obvoffset;
 
 						sign = -sign;
 					}
@@ -794,7 +794,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					PdfStringVerticalAlign strHeight = this.supplementTextPosition == PdfBarcodeTextPosition.TopEmbedded || this.supplementTextPosition == PdfBarcodeTextPosition.Top ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
 					double suppTextWidth = this.font.GetTextWidth(this.supplement);
-					this.renderer.UncheckDirectory(this.supplement, this.font, this.left + this.Width - addnWidth, barTop + addedOffset,
+					this.renderer.DrawCenteredText(this.supplement, this.font, this.left + this.Width - addnWidth, barTop + addedOffset,
 											addnWidth, addheight, suppTextWidth,
 											strHeight, this.textColor, null);
 				}

@@ -87,15 +87,15 @@ namespace Mivoza.Pdf.Graphics
 
 			// A first width above 1 marks the wide bar, drawn at wideToNarrowRatio times the
 			// narrow width.
-			if (symbolPattern.ProcessAspect[0] > 1)
+			if (symbolPattern.Widths[0] > 1)
 			{
 				// Half the width reduction shifts the start so the bar stays centred on its slot.
-				this.renderer.InsertMethod(currentPosition + barWidthReduction / 2, top, barWidth * wideToNarrowRatio - barWidthReduction, height, barColor);
+				this.renderer.DrawBar(currentPosition + barWidthReduction / 2, top, barWidth * wideToNarrowRatio - barWidthReduction, height, barColor);
 				currentPosition = currentPosition + barWidth * wideToNarrowRatio;
 			}
 			else
 			{
-				this.renderer.InsertMethod(currentPosition + barWidthReduction / 2, top, barWidth - barWidthReduction, height, barColor);
+				this.renderer.DrawBar(currentPosition + barWidthReduction / 2, top, barWidth - barWidthReduction, height, barColor);
 				currentPosition = currentPosition + barWidth;
 			}
 

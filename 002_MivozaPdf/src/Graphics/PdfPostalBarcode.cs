@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
 
 			if (this.backgroundColor != null)
             {
-                this.renderer.InsertMethod(this.left, this.outputLength, width, this.Height, this.backgroundColor);
+                this.renderer.DrawBar(this.left, this.outputLength, width, this.Height, this.backgroundColor);
             }
 
             height = height - (this.QuietZoneTop + this.QuietZoneBottom) * this.xDimension;
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics
             if (this.BarcodeTextPosition != PdfBarcodeTextPosition.None)
             {
                 PdfStringVerticalAlign textAlign = this.BarcodeTextPosition == PdfBarcodeTextPosition.Top || this.BarcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
-                this.renderer.UncheckDirectory(barcodeText, this.font, 
+                this.renderer.DrawCenteredText(barcodeText, this.font, 
 												this.left, 
 												this.outputLength + this.QuietZoneTop  * this.xDimension, 
 												this.Width, 
@@ -105,36 +105,36 @@ namespace Mivoza.Pdf.Graphics
 			left += this.left;
 			if (ce != null)
 			{
-				for (int i = 0; i < ce.ProcessAspect.Length; i++)
+				for (int i = 0; i < ce.Widths.Length; i++)
 				{
 					// Value 1 is the lower half, 2 is full height, 3 is the top 5/8, 0 is the
 					// middle 2/8 and 6 is the bottom 5/8.
-					if (ce.ProcessAspect[i] == 1)
+					if (ce.Widths[i] == 1)
 					{
-						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top + height / 2, xdim - this.barWidthReduction, height / 2, this.barColor);
+						this.renderer.DrawBar(left + this.barWidthReduction / 2, top + height / 2, xdim - this.barWidthReduction, height / 2, this.barColor);
 					}
-					if (ce.ProcessAspect[i] == 2)
+					if (ce.Widths[i] == 2)
 					{
-						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, height, this.barColor);
+						this.renderer.DrawBar(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, height, this.barColor);
 					}
-					if (ce.ProcessAspect[i] == 3)
+					if (ce.Widths[i] == 3)
 					{
-						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
+						this.renderer.DrawBar(left + this.barWidthReduction / 2, top, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
 					}
-					if (ce.ProcessAspect[i] == 0)
+					if (ce.Widths[i] == 0)
 					{
-						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 2 * height / 8, this.barColor);
+						this.renderer.DrawBar(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 2 * height / 8, this.barColor);
 					}
-					if (ce.ProcessAspect[i] == 6)
+					if (ce.Widths[i] == 6)
 					{
-						this.renderer.InsertMethod(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
+						this.renderer.DrawBar(left + this.barWidthReduction / 2, top + 3 * height / 8, xdim - this.barWidthReduction, 5 * height / 8, this.barColor);
 					}
 
 					left += xdim;
 
 					// Each bar is followed by one module of space, except the last, so the symbol
 					// ends right after its final bar.
-					if (i != ce.ProcessAspect.Length - 1)
+					if (i != ce.Widths.Length - 1)
 					{
 						left += xdim;
 					}

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
             for (int i = 0; i < toEncode.Length; i++)
             {
                 BarcodeSymbol element = cancelCache[toEncode[i]];
-                checkSum += element.CopyMemory*multiplier;
+                checkSum += element.CheckSumValue*multiplier;
                 multiplier++;
             }
 

@@ -110,12 +110,12 @@ namespace Mivoza.Pdf.Graphics
 			// The background is drawn first so the module squares paint over it. It is skipped
 			// when null.
 			if (this.backgroundColor != null)
-				this.renderer.InsertMethod(this.left, this.outputLength, this.qr.GetModuleCount() * this.xDimension, this.qr.GetSizeInModules() * this.xDimension, this.backgroundColor);
+				this.renderer.DrawBar(this.left, this.outputLength, this.qr.GetModuleCount() * this.xDimension, this.qr.GetSizeInModules() * this.xDimension, this.backgroundColor);
 
 			for (int y = 0; y < matrix.Length; y++)
 				for (int x = 0; x < matrix[y].Length; x++)
 					if (matrix[y][x] == 0)
-						this.renderer.InsertMethod(this.left + x * this.xDimension, this.outputLength + y * this.xDimension, this.xDimension, this.xDimension, this.barColor);
+						this.renderer.DrawBar(this.left + x * this.xDimension, this.outputLength + y * this.xDimension, this.xDimension, this.xDimension, this.barColor);
 		}
 
 		#endregion

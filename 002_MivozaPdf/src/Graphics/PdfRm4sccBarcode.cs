@@ -133,8 +133,8 @@ namespace Mivoza.Pdf.Graphics
 					PostalBarcodeSymbol item = (PostalBarcodeSymbol)cancelCache[data[i]];
 					// For data "01" the row sum is 1+2 = 3 and the column sum 1+1 = 2, which
 					// selects checkSumTable[3][2] = 'D'.
-					checkSum1 = checkSum1 + (item.CopyMemory >> 8);
-					checkSum2 = checkSum2 + (item.CopyMemory & 0xFF);
+					checkSum1 = checkSum1 + (item.CheckSumValue >> 8);
+					checkSum2 = checkSum2 + (item.CheckSumValue & 0xFF);
 				}
 
 				checkSum1 = checkSum1 % 6;

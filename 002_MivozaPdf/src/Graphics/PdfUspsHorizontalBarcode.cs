@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (backgroundColor != null)
             {
-                renderer.InsertMethod((left), outputLength, barWidth, barHeight, backgroundColor);
+                renderer.DrawBar((left), outputLength, barWidth, barHeight, backgroundColor);
             }
 
             // Only the area inside the top and bottom quiet zones is passed on as the drawing
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Graphics
             double x = left + QuietZoneLeft*xDimension;
             for (var i = 0; i < barcode.Length; i++)
             {
-                renderer.InsertMethod(x, actualY, yDimension, xDimension, barColor);
+                renderer.DrawBar(x, actualY, yDimension, xDimension, barColor);
                 // Each bar is one xDimension high and is followed by an equal gap, so the next bar
                 // starts 2 × xDimension lower.
                 actualY += 2*xDimension;
@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.Graphics
                     align = PdfStringVerticalAlign.Bottom;
                 }
 
-                renderer.UncheckDirectory(barcodeText, font, left, outputLength + QuietZoneTop*xDimension, width, barHeight,
+                renderer.DrawCenteredText(barcodeText, font, left, outputLength + QuietZoneTop*xDimension, width, barHeight,
                     textWidth, align, textColor, backgroundColor);
             }
         }

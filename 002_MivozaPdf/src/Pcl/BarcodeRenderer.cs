@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
         {
         }
 
-		internal PdfGraphics DisconnectWindow
+		internal PdfGraphics Graphics
         {
             get
             {
@@ -22,13 +22,13 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 		
-        internal void RebuildBookmark(double x, double y, double w, double h, PdfColor color)
+        internal void DrawLine(double x, double y, double w, double h, PdfColor color)
         {
 			PdfPen pen = new PdfPen(color, 0.3f);
 			graphics.DrawLine(pen, x, y, w, h);
         }
 
-		internal void InsertMethod(double x, double y, double w, double h, PdfColor color)
+		internal void DrawBar(double x, double y, double w, double h, PdfColor color)
 		{
 			if(w == 0)
 			{
@@ -40,12 +40,12 @@ namespace Mivoza.Pdf.Pcl
 			graphics.DrawRectangle(null, brush, x, y, w, h, 0);
 		}
 
-		internal void UncheckDirectory(string text, PdfFont font, double x, double y, double width, double height, double backgroundWidth, PdfStringVerticalAlign verticalAlign, PdfColor textColor, PdfColor backgroundColor)
+		internal void DrawCenteredText(string text, PdfFont font, double x, double y, double width, double height, double backgroundWidth, PdfStringVerticalAlign verticalAlign, PdfColor textColor, PdfColor backgroundColor)
 		{
-			UncheckDirectory(text, font, x, y, width, height, backgroundWidth, PdfStringHorizontalAlign.Center, verticalAlign, textColor, backgroundColor);
+			DrawText(text, font, x, y, width, height, backgroundWidth, PdfStringHorizontalAlign.Center, verticalAlign, textColor, backgroundColor);
 		}
 
-		internal void UncheckDirectory(string text, PdfFont font, double x, double y, double width, double height, double backgroundWidth, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, PdfColor textColor, PdfColor backgroundColor)
+		internal void DrawText(string text, PdfFont font, double x, double y, double width, double height, double backgroundWidth, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, PdfColor textColor, PdfColor backgroundColor)
 		{
 			PdfBrush textBrush = new PdfBrush(textColor);
 			PdfBrush backgroundBrush = null;

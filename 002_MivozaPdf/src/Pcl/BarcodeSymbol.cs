@@ -8,36 +8,36 @@ namespace Mivoza.Pdf.Pcl
     /// </summary>
     internal class BarcodeSymbol
     {
-        protected Char syncObjectAvailable;
-        protected int outputLength;
-        protected byte[] namesEnabled;
+        protected Char character;
+        protected int checkSumValue;
+        protected byte[] widths;
 
         internal BarcodeSymbol()
         { }
 
-         internal BarcodeSymbol(Char syncObjectAvailable, int outputLength, byte[] namesEnabled)
+         internal BarcodeSymbol(Char character, int checkSumValue, byte[] widths)
         {
-            this.syncObjectAvailable = syncObjectAvailable;
-            this.outputLength = outputLength;
-            this.namesEnabled = namesEnabled;
+            this.character = character;
+            this.checkSumValue = checkSumValue;
+            this.widths = widths;
         }
 
-        internal Char UncheckDirectory
+        internal Char Character
         {
-            get { return syncObjectAvailable; }
-            set { syncObjectAvailable = value; }
+            get { return character; }
+            set { character = value; }
         }
 
-        internal int CopyMemory
+        internal int CheckSumValue
         {
-            get { return outputLength; }
-            set { outputLength = value; }
+            get { return checkSumValue; }
+            set { checkSumValue = value; }
         }
 
-        internal byte[] ProcessAspect
+        internal byte[] Widths
         {
-            get { return namesEnabled; }
-            set { namesEnabled = value; }
+            get { return widths; }
+            set { widths = value; }
         }
 
         /// <summary>
@@ -45,27 +45,27 @@ namespace Mivoza.Pdf.Pcl
         /// given; otherwise every element wider than 1 counts as the given ratio. Example: widths
         /// {1,1,2,1,2} with 1 give 7, with 3 give 1+1+3+1+3 = 9. A null width array gives 0.
         /// </summary>
-        internal virtual double InsertMethod(double syncObjectAvailable)
+        internal virtual double GetWidth(double wideToNarrowRatio)
         {
             double code128Width = 0;
             double narrowBar = 1;
 
-            if (namesEnabled != null)
+            if (widths != null)
             {
-                if (syncObjectAvailable == 1)
+                if (wideToNarrowRatio == 1)
                 {
-                    for (int i = 0; i < namesEnabled.Length; i++)
+                    for (int i = 0; i < widths.Length; i++)
                     {
-                        code128Width += namesEnabled[i];
+                        code128Width += widths[i];
                     }
                 }
                 else
                 {
-                    for (int i = 0; i < namesEnabled.Length; i++)
+                    for (int i = 0; i < widths.Length; i++)
                     {
-                        if (namesEnabled[i] > 1)
+                        if (widths[i] > 1)
                         {
-                            code128Width += syncObjectAvailable * narrowBar;
+                            code128Width += wideToNarrowRatio * narrowBar;
                         }
                         else
                         {
@@ -86,19 +86,19 @@ namespace Mivoza.Pdf.Pcl
     {
         internal PostalBarcodeSymbol() { }
 
-        internal PostalBarcodeSymbol(Char syncObjectAvailable, int outputLength, byte[] namesEnabled)
+        internal PostalBarcodeSymbol(Char character, int checkSumValue, byte[] widths)
             :
-            base(syncObjectAvailable, outputLength, namesEnabled)
+            base(character, checkSumValue, widths)
         { }
 
-        internal override double InsertMethod(double syncObjectAvailable)
+        internal override double GetWidth(double wideToNarrowRatio)
         {
             double code128Width = 0;
 
-            if (namesEnabled != null)
+            if (widths != null)
             {
                 // Example: 7 elements give 13 units.
-                code128Width = (2 * namesEnabled.Length) - 1;
+                code128Width = (2 * widths.Length) - 1;
             }
             return code128Width;
         }
