@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Graphics
     public abstract class Pdf1DBarcode
         : PdfBarcode
     {
-        internal Dictionary<Char, BarcodeSymbol> cancelCache;
+        internal Dictionary<Char, BarcodeSymbol> symbols;
         protected double barWidthReduction;
         protected bool enableCheckSum;
         protected PdfFont font;
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
             this.startSymbol = '\0';
             this.stopSymbol = '\0';
             this.allowedSymbols = "";
-            this.cancelCache = new Dictionary<Char, BarcodeSymbol>();
+            this.symbols = new Dictionary<Char, BarcodeSymbol>();
             this.barWidthReduction = 0;
 
             // Runs after all defaults are set so a subclass override can replace them, such as the
@@ -104,25 +104,25 @@ namespace Mivoza.Pdf.Graphics
             set { requiredLength = value; }
         }
 
-        internal char versionInstance
+        internal char StartSymbol
         {
             get { return startSymbol; }
             set { startSymbol = value; }
         }
 
-        internal char colorSet
+        internal char StopSymbol
         {
             get { return stopSymbol; }
             set { stopSymbol = value; }
         }
 
-        internal double ClearBuilder
+        internal double IntercharacterGapSize
         {
             get { return intercharacterGapSize; }
             set { intercharacterGapSize = value; }
         }
 
-        internal string ToggleTreeNode
+        internal string AllowedSymbols
         {
             get { return allowedSymbols; }
             set { allowedSymbols = value; }
@@ -130,8 +130,8 @@ namespace Mivoza.Pdf.Graphics
 
         internal System.Collections.Generic.Dictionary<char, Mivoza.Pdf.Pcl.BarcodeSymbol> Symbols
         {
-            get { return cancelCache; }
-            set { cancelCache = value; }
+            get { return symbols; }
+            set { symbols = value; }
         }
         
         /// <summary>
@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.Graphics
 
             for (int i = 0; i < barcodeSymbols.Length; i++)
             {
-                double symbolWidth = this.OrderRegistry(barcodeSymbols[i], x, y1, y2, this.xDimension);
+                double symbolWidth = this.DrawSymbol(barcodeSymbols[i], x, y1, y2, this.xDimension);
                 x += symbolWidth + this.intercharacterGapSize * this.xDimension;
             }
 
@@ -271,15 +271,15 @@ namespace Mivoza.Pdf.Graphics
         /// in page units. Only even-index elements are bars; odd ones are spaces that just move the
         /// position forward.
         /// </summary>
-        internal override double OrderRegistry(Char syncObjectAvailable, double outputLength, double namesEnabled, double parentFilter, double values)
+        internal override double DrawSymbol(Char symbol, double x, double y, double height, double xDimension)
         {
             // The symbol must be in the table; the dictionary indexer throws when the key is
             // missing.
-            BarcodeSymbol code128 = cancelCache[syncObjectAvailable];
+            BarcodeSymbol code128 = symbols[symbol];
 
-            double savedLeft = outputLength;
+            double savedLeft = x;
 
-            outputLength = this.left + outputLength;
+            x = this.left + x;
 
             if (code128 != null)
             {
@@ -288,20 +288,20 @@ namespace Mivoza.Pdf.Graphics
                     // Each bar is narrowed by barWidthReduction and centred by shifting it half
                     // that amount; a bar that would end up zero or negative in width is skipped,
                     // but the position still advances by its full width.
-                    if (i % 2 == 0 && ((code128.Widths[i] * values) - this.barWidthReduction) > 0)
+                    if (i % 2 == 0 && ((code128.Widths[i] * xDimension) - this.barWidthReduction) > 0)
                     {
-                        this.renderer.DrawBar(outputLength + this.barWidthReduction / 2,
-                            namesEnabled, ((code128.Widths[i] * values) - this.barWidthReduction), parentFilter, this.barColor);
+                        this.renderer.DrawBar(x + this.barWidthReduction / 2,
+                            y, ((code128.Widths[i] * xDimension) - this.barWidthReduction), height, this.barColor);
                     }
-                    outputLength += (code128.Widths[i] * values);
+                    x += (code128.Widths[i] * xDimension);
                 }
             }
-            return outputLength - this.left - savedLeft;
+            return x - this.left - savedLeft;
         }
 
-        internal virtual double SplitQueue(Char syncObjectAvailable)
+        internal virtual double GetSymbolWidth(Char symbol)
         {
-            BarcodeSymbol code128 = this.cancelCache[syncObjectAvailable];
+            BarcodeSymbol code128 = this.symbols[symbol];
 
             if (code128 == null)
                 return 0;
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Graphics
 
             for (int i = 0; i < barcodeSymbols.Length; i++)
             {
-                barcodeWidth += this.SplitQueue(barcodeSymbols[i]);
+                barcodeWidth += this.GetSymbolWidth(barcodeSymbols[i]);
                 if (i != barcodeSymbols.Length - 1)
                     barcodeWidth += this.intercharacterGapSize;
             }
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         protected char GetSymbolByValue(int checkValue)
         {
-            foreach (var symbol in this.cancelCache)
+            foreach (var symbol in this.symbols)
                 if (symbol.Value.CheckSumValue == checkValue)
                     return symbol.Value.Character;
             return '\0';

@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Character output hook. Base implementation returns zero.
         /// </summary>
-        internal virtual double OrderRegistry(char character, double x, double y, double width, double height)
+        internal virtual double DrawSymbol(char character, double x, double y, double width, double height)
         {
             return 0;
         }

@@ -40,24 +40,24 @@ namespace Mivoza.Pdf.Graphics
 
             // Every symbol has 7 elements, four bars and three spaces, and a check value of 0, so
             // GetSymbolByValue is not meaningful for Codabar.
-            this.cancelCache['0'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 1, 2, 2 });
-            this.cancelCache['1'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('1', 0, new byte[] { 1, 1, 1, 1, 2, 2, 1 });
-            this.cancelCache['2'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('2', 0, new byte[] { 1, 1, 1, 2, 1, 1, 2 });
-            this.cancelCache['3'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('3', 0, new byte[] { 2, 2, 1, 1, 1, 1, 1 });
-            this.cancelCache['4'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('4', 0, new byte[] { 1, 1, 2, 1, 1, 2, 1 });
-            this.cancelCache['5'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('5', 0, new byte[] { 2, 1, 1, 1, 1, 2, 1 });
-            this.cancelCache['6'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('6', 0, new byte[] { 1, 2, 1, 1, 1, 1, 2 });
-            this.cancelCache['7'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('7', 0, new byte[] { 1, 2, 1, 1, 2, 1, 1 });
-            this.cancelCache['8'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('8', 0, new byte[] { 1, 2, 2, 1, 1, 1, 1 });
-            this.cancelCache['9'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('9', 0, new byte[] { 2, 1, 1, 2, 1, 1, 1 });
-            this.cancelCache['-'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('-', 0, new byte[] { 1, 1, 1, 2, 2, 1, 1 });
-            this.cancelCache['$'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('$', 0, new byte[] { 1, 1, 2, 2, 1, 1, 1 });
-            this.cancelCache[':'] = new Mivoza.Pdf.Pcl.BarcodeSymbol(':', 0, new byte[] { 2, 1, 1, 1, 2, 1, 2 });
-            this.cancelCache['/'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('/', 0, new byte[] { 2, 1, 2, 1, 1, 1, 2 });
-            this.cancelCache['.'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('.', 0, new byte[] { 2, 1, 2, 1, 2, 1, 1 });
-            this.cancelCache['+'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('+', 0, new byte[] { 1, 1, 2, 1, 2, 1, 2 });
-            this.cancelCache['A'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('A', 0, new byte[] { 1, 1, 2, 2, 1, 2, 1 });
-            this.cancelCache['B'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('B', 0, new byte[] { 1, 2, 1, 2, 1, 1, 2 });
+            this.symbols['0'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 1, 2, 2 });
+            this.symbols['1'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('1', 0, new byte[] { 1, 1, 1, 1, 2, 2, 1 });
+            this.symbols['2'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('2', 0, new byte[] { 1, 1, 1, 2, 1, 1, 2 });
+            this.symbols['3'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('3', 0, new byte[] { 2, 2, 1, 1, 1, 1, 1 });
+            this.symbols['4'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('4', 0, new byte[] { 1, 1, 2, 1, 1, 2, 1 });
+            this.symbols['5'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('5', 0, new byte[] { 2, 1, 1, 1, 1, 2, 1 });
+            this.symbols['6'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('6', 0, new byte[] { 1, 2, 1, 1, 1, 1, 2 });
+            this.symbols['7'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('7', 0, new byte[] { 1, 2, 1, 1, 2, 1, 1 });
+            this.symbols['8'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('8', 0, new byte[] { 1, 2, 2, 1, 1, 1, 1 });
+            this.symbols['9'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('9', 0, new byte[] { 2, 1, 1, 2, 1, 1, 1 });
+            this.symbols['-'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('-', 0, new byte[] { 1, 1, 1, 2, 2, 1, 1 });
+            this.symbols['$'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('$', 0, new byte[] { 1, 1, 2, 2, 1, 1, 1 });
+            this.symbols[':'] = new Mivoza.Pdf.Pcl.BarcodeSymbol(':', 0, new byte[] { 2, 1, 1, 1, 2, 1, 2 });
+            this.symbols['/'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('/', 0, new byte[] { 2, 1, 2, 1, 1, 1, 2 });
+            this.symbols['.'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('.', 0, new byte[] { 2, 1, 2, 1, 2, 1, 1 });
+            this.symbols['+'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('+', 0, new byte[] { 1, 1, 2, 1, 2, 1, 2 });
+            this.symbols['A'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('A', 0, new byte[] { 1, 1, 2, 2, 1, 2, 1 });
+            this.symbols['B'] = new Mivoza.Pdf.Pcl.BarcodeSymbol('B', 0, new byte[] { 1, 2, 1, 2, 1, 1, 2 });
         }
     }
 }

@@ -35,18 +35,18 @@ namespace Mivoza.Pdf.Graphics
 
             // The second argument is the value used in the check sum: digits count as themselves
             // and '-' counts as 10.
-            this.cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 2 });
-            this.cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 2, 1, 1, 1, 2 });
-            this.cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 2, 1, 1, 2 });
-            this.cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 2, 2, 1, 1, 1 });
-            this.cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 2, 1, 2 });
-            this.cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 2, 1, 2, 1, 1 });
-            this.cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 2, 2, 1, 1 });
-            this.cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 2, 2 });
-            this.cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 2, 1, 1, 2, 1 });
-            this.cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 2, 1, 1, 1, 1 });
-            this.cancelCache['-'] = new BarcodeSymbol('-', 10, new byte[] { 1, 1, 2, 1, 1 });
-            this.cancelCache['*'] = new BarcodeSymbol('*', 0, new byte[] { 1, 1, 2, 2, 1 });
+            this.symbols['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 2 });
+            this.symbols['1'] = new BarcodeSymbol('1', 1, new byte[] { 2, 1, 1, 1, 2 });
+            this.symbols['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 2, 1, 1, 2 });
+            this.symbols['3'] = new BarcodeSymbol('3', 3, new byte[] { 2, 2, 1, 1, 1 });
+            this.symbols['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 2, 1, 2 });
+            this.symbols['5'] = new BarcodeSymbol('5', 5, new byte[] { 2, 1, 2, 1, 1 });
+            this.symbols['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+            this.symbols['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 2, 2 });
+            this.symbols['8'] = new BarcodeSymbol('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+            this.symbols['9'] = new BarcodeSymbol('9', 9, new byte[] { 2, 1, 1, 1, 1 });
+            this.symbols['-'] = new BarcodeSymbol('-', 10, new byte[] { 1, 1, 2, 1, 1 });
+            this.symbols['*'] = new BarcodeSymbol('*', 0, new byte[] { 1, 1, 2, 2, 1 });
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics
                         weight = 10;
                     // The indexer throws for a character missing from the table, so the data must
                     // already have been validated.
-                    var code11 = this.cancelCache[data[i]];
+                    var code11 = this.symbols[data[i]];
                     if (code11 != null)
                         symbolAsciiCode += code11.CheckSumValue * weight;
                 }
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics
                         if (weight == 0)
                             weight = 9;
 
-                        var code11 = this.cancelCache[data[i]];
+                        var code11 = this.symbols[data[i]];
                         if (code11 != null)
                             symbolAsciiCode += code11.CheckSumValue * weight;
                     }

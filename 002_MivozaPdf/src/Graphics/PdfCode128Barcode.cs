@@ -61,13 +61,13 @@ namespace Mivoza.Pdf.Graphics
                 // before the start symbol is looked up.
                 string data = this.GetDataToEncode(this.data);
 
-                BarcodeSymbol code128 = this.cancelCache[this.startSymbol];
+                BarcodeSymbol code128 = this.symbols[this.startSymbol];
 
                 int checkValue = code128.CheckSumValue;
 
                 for (int i = 0; i < data.Length; i++)
                 {
-                    code128 = this.cancelCache[data[i]];
+                    code128 = this.symbols[data[i]];
                     if (code128 != null)
                         checkValue += code128.CheckSumValue * (i + 1);
                 }
@@ -111,60 +111,60 @@ namespace Mivoza.Pdf.Graphics
             PdfCode128CBarcode codeC = new PdfCode128CBarcode();
 
             // The table is cleared on every call, so it always reflects only the latest data.
-            this.cancelCache.Clear();
+            this.symbols.Clear();
 
             // case 1: lets return empty value
             if (string.IsNullOrEmpty(originalData))
             {
-                this.startSymbol = code128A.versionInstance;
-                this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
+                this.startSymbol = code128A.StartSymbol;
+                this.symbols[code128A.StartSymbol] = code128A.Symbols[code128A.StartSymbol];
 
-                this.stopSymbol = code128A.colorSet;
-                this.cancelCache[code128A.colorSet] = code128A.Symbols[code128A.colorSet];
+                this.stopSymbol = code128A.StopSymbol;
+                this.symbols[code128A.StopSymbol] = code128A.Symbols[code128A.StopSymbol];
 
                 // The '\0' entry is copied from set A.
-                this.cancelCache['\0'] = code128A.Symbols['\0'];
+                this.symbols['\0'] = code128A.Symbols['\0'];
                 return "";
             }
 
             // case 2: one symbol, code A if possible, otherwise code B
             if (originalData.Length == 1)
             {
-                if (code128A.ToggleTreeNode.IndexOf(originalData[0]) != -1)
+                if (code128A.AllowedSymbols.IndexOf(originalData[0]) != -1)
                 {
                     // The start value of the set is the starting point for the check sum: A is
                     // 103, B is 104 and C is 105.
                     checksum = 103;
 
-                    this.startSymbol = code128A.versionInstance;
-                    this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
+                    this.startSymbol = code128A.StartSymbol;
+                    this.symbols[code128A.StartSymbol] = code128A.Symbols[code128A.StartSymbol];
 
-                    this.stopSymbol = code128A.colorSet;
-                    this.cancelCache[code128A.colorSet] = code128A.Symbols[code128A.colorSet];
+                    this.stopSymbol = code128A.StopSymbol;
+                    this.symbols[code128A.StopSymbol] = code128A.Symbols[code128A.StopSymbol];
 
-                    this.cancelCache[originalData[0]] = code128A.Symbols[originalData[0]];
+                    this.symbols[originalData[0]] = code128A.Symbols[originalData[0]];
                     symbol = code128A.Symbols[originalData[0]];
                     // The check value is taken mod 103 straight away here; the check symbol is
                     // added under its own set's key rather than through LoadStub.
                     checksum = (checksum + symbol.CheckSumValue) % 103;
                     char checksumSymbol = code128A.GetSymbolByValue(checksum);
-                    this.cancelCache[checksumSymbol] = code128A.Symbols[checksumSymbol];
+                    this.symbols[checksumSymbol] = code128A.Symbols[checksumSymbol];
                     return originalData;
                 }
                 else
                 {
                     checksum = 104;
-                    this.startSymbol = code128B.versionInstance;
-                    this.cancelCache[code128B.versionInstance] = code128B.Symbols[code128B.versionInstance];
+                    this.startSymbol = code128B.StartSymbol;
+                    this.symbols[code128B.StartSymbol] = code128B.Symbols[code128B.StartSymbol];
 
-                    this.stopSymbol = code128B.colorSet;
-                    this.cancelCache[code128B.colorSet] = code128B.Symbols[code128B.colorSet];
+                    this.stopSymbol = code128B.StopSymbol;
+                    this.symbols[code128B.StopSymbol] = code128B.Symbols[code128B.StopSymbol];
 
-                    this.cancelCache[originalData[0]] = code128B.Symbols[originalData[0]];
+                    this.symbols[originalData[0]] = code128B.Symbols[originalData[0]];
                     symbol = code128B.Symbols[originalData[0]];
                     checksum = (checksum + symbol.CheckSumValue) % 103;
                     char checksumSymbol = code128B.GetSymbolByValue(checksum);
-                    this.cancelCache[checksumSymbol] = code128B.Symbols[checksumSymbol];
+                    this.symbols[checksumSymbol] = code128B.Symbols[checksumSymbol];
                     return originalData;
                 }
             }
@@ -179,14 +179,14 @@ namespace Mivoza.Pdf.Graphics
             {
                 allowedMixedSets = "C";
                 checksum = 105; // C
-                this.startSymbol = codeC.versionInstance;
-                this.cancelCache[codeC.versionInstance] = codeC.Symbols[codeC.versionInstance];
+                this.startSymbol = codeC.StartSymbol;
+                this.symbols[codeC.StartSymbol] = codeC.Symbols[codeC.StartSymbol];
 
                 // Example: "47" becomes the character with code 47, which is the set C table key
                 // for that pair.
                 char digitCode = (char)((originalData[0] - '0') * 10 + (originalData[1] - '0'));
                 char encodedSymbol = this.LoadStub(digitCode);
-                this.cancelCache[encodedSymbol] = codeC.Symbols[digitCode];
+                this.symbols[encodedSymbol] = codeC.Symbols[digitCode];
                 dataToEncode.Append(encodedSymbol);
                 positionInText += 2;
                 symbol = codeC.Symbols[digitCode];
@@ -195,19 +195,19 @@ namespace Mivoza.Pdf.Graphics
             }
             else
                 // special case two chars to start with
-                if (code128B.ToggleTreeNode.IndexOf(originalData[0]) != -1 && code128B.ToggleTreeNode.IndexOf(originalData[1]) != -1)
+                if (code128B.AllowedSymbols.IndexOf(originalData[0]) != -1 && code128B.AllowedSymbols.IndexOf(originalData[1]) != -1)
                 {
                     allowedMixedSets = "B";
                     checksum = 104; // B
-                    this.startSymbol = code128B.versionInstance;
-                    this.cancelCache[code128B.versionInstance] = code128B.Symbols[code128B.versionInstance];
+                    this.startSymbol = code128B.StartSymbol;
+                    this.symbols[code128B.StartSymbol] = code128B.Symbols[code128B.StartSymbol];
 
                     char encodedSymbol = this.LoadStub(originalData[0]);
-                    this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[0]];
+                    this.symbols[encodedSymbol] = code128B.Symbols[originalData[0]];
                     dataToEncode.Append(encodedSymbol);
 
                     encodedSymbol = this.LoadStub(originalData[1]);
-                    this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[1]];
+                    this.symbols[encodedSymbol] = code128B.Symbols[originalData[1]];
                     dataToEncode.Append(encodedSymbol);
 
                     positionInText += 2;
@@ -220,19 +220,19 @@ namespace Mivoza.Pdf.Graphics
                 }
                 else
                     // special case two chars to start with
-                    if (code128A.ToggleTreeNode.IndexOf(originalData[0]) != -1 && code128A.ToggleTreeNode.IndexOf(originalData[1]) != -1)
+                    if (code128A.AllowedSymbols.IndexOf(originalData[0]) != -1 && code128A.AllowedSymbols.IndexOf(originalData[1]) != -1)
                     {
                         allowedMixedSets = "A";
                         checksum = 103; // A
-                        this.startSymbol = code128A.versionInstance;
-                        this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
+                        this.startSymbol = code128A.StartSymbol;
+                        this.symbols[code128A.StartSymbol] = code128A.Symbols[code128A.StartSymbol];
 
                         char encodedSymbol = this.LoadStub(originalData[0]);
-                        this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[0]];
+                        this.symbols[encodedSymbol] = code128A.Symbols[originalData[0]];
                         dataToEncode.Append(encodedSymbol);
 
                         encodedSymbol = this.LoadStub(originalData[1]);
-                        this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[1]];
+                        this.symbols[encodedSymbol] = code128A.Symbols[originalData[1]];
                         dataToEncode.Append(encodedSymbol);
 
                         positionInText += 2;
@@ -245,15 +245,15 @@ namespace Mivoza.Pdf.Graphics
                     }
                     else
                         // special case one char to start with
-                        if (code128B.ToggleTreeNode.IndexOf(originalData[0]) != -1)
+                        if (code128B.AllowedSymbols.IndexOf(originalData[0]) != -1)
                         {
                             allowedMixedSets = "B";
                             checksum = 104; // B
-                            this.startSymbol = code128B.versionInstance;
-                            this.cancelCache[code128B.versionInstance] = code128B.Symbols[code128B.versionInstance];
+                            this.startSymbol = code128B.StartSymbol;
+                            this.symbols[code128B.StartSymbol] = code128B.Symbols[code128B.StartSymbol];
 
                             char encodedSymbol = this.LoadStub(originalData[0]);
-                            this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[0]];
+                            this.symbols[encodedSymbol] = code128B.Symbols[originalData[0]];
                             dataToEncode.Append(encodedSymbol);
 
                             positionInText++;
@@ -265,11 +265,11 @@ namespace Mivoza.Pdf.Graphics
                         {
                             allowedMixedSets = "A";
                             checksum = 103; // A
-                            this.startSymbol = code128A.versionInstance;
-                            this.cancelCache[code128A.versionInstance] = code128A.Symbols[code128A.versionInstance];
+                            this.startSymbol = code128A.StartSymbol;
+                            this.symbols[code128A.StartSymbol] = code128A.Symbols[code128A.StartSymbol];
 
                             char encodedSymbol = this.LoadStub(originalData[0]);
-                            this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[0]];
+                            this.symbols[encodedSymbol] = code128A.Symbols[originalData[0]];
                             dataToEncode.Append(encodedSymbol);
 
                             positionInText++;
@@ -296,32 +296,32 @@ namespace Mivoza.Pdf.Graphics
                     {
                         allowedMixedSets = "C";
                         dataToEncode.Append('ü');
-                        this.cancelCache['ü'] = code128A.Symbols['ü'];
+                        this.symbols['ü'] = code128A.Symbols['ü'];
                         symbol = code128A.Symbols['ü'];
                         checksum += symbol.CheckSumValue * weight;
                         weight++;
                     }
-                    else if (code128A.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
+                    else if (code128A.AllowedSymbols.IndexOf(originalData[positionInText]) != -1)
                     {
                         char encodedSymbol = this.LoadStub(originalData[positionInText]);
                         dataToEncode.Append(encodedSymbol);
-                        this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
+                        this.symbols[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
                         symbol = code128A.Symbols[originalData[positionInText]];
                         checksum += symbol.CheckSumValue * weight;
                         weight++;
                         positionInText++;
                     }
                     else
-                        if (code128B.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
+                        if (code128B.AllowedSymbols.IndexOf(originalData[positionInText]) != -1)
                         {
                             // Two or more set-B characters in a row cause a full switch to B; a
                             // single one is encoded with the shift symbol 'ô', which affects only
                             // the next character.
-                            if (positionInText + 1 < originalData.Length && code128B.ToggleTreeNode.IndexOf(originalData[positionInText + 1]) != -1)
+                            if (positionInText + 1 < originalData.Length && code128B.AllowedSymbols.IndexOf(originalData[positionInText + 1]) != -1)
                             {
                                 allowedMixedSets = "B";
                                 dataToEncode.Append('û');
-                                this.cancelCache['û'] = code128A.Symbols['û'];
+                                this.symbols['û'] = code128A.Symbols['û'];
                                 symbol = code128A.Symbols['û'];
                                 checksum += symbol.CheckSumValue * weight;
                                 weight++;
@@ -331,10 +331,10 @@ namespace Mivoza.Pdf.Graphics
                                 // The shift symbol and the character after it each take their own
                                 // position weight in the check sum.
                                 dataToEncode.Append('ô');
-                                this.cancelCache['ô'] = code128A.Symbols['ô'];
+                                this.symbols['ô'] = code128A.Symbols['ô'];
                                 char encodedSymbol = this.LoadStub(originalData[positionInText]);
                                 dataToEncode.Append(encodedSymbol);
-                                this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
+                                this.symbols[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
                                 symbol = code128A.Symbols['ô'];
                                 checksum += symbol.CheckSumValue * weight;
                                 weight++;
@@ -358,29 +358,29 @@ namespace Mivoza.Pdf.Graphics
                     {
                         allowedMixedSets = "C";
                         dataToEncode.Append('ü');
-                        this.cancelCache['ü'] = code128B.Symbols['ü'];
+                        this.symbols['ü'] = code128B.Symbols['ü'];
                         symbol = code128B.Symbols['ü'];
                         checksum += symbol.CheckSumValue * weight;
                         weight++;
                     }
-                    else if (code128B.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
+                    else if (code128B.AllowedSymbols.IndexOf(originalData[positionInText]) != -1)
                     {
                         char encodedSymbol = this.LoadStub(originalData[positionInText]);
                         dataToEncode.Append(encodedSymbol);
-                        this.cancelCache[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
+                        this.symbols[encodedSymbol] = code128B.Symbols[originalData[positionInText]];
                         symbol = code128B.Symbols[originalData[positionInText]];
                         checksum += symbol.CheckSumValue * weight;
                         weight++;
                         positionInText++;
                     }
                     else
-                        if (code128A.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
+                        if (code128A.AllowedSymbols.IndexOf(originalData[positionInText]) != -1)
                         {
-                            if (positionInText + 1 < originalData.Length && code128A.ToggleTreeNode.IndexOf(originalData[positionInText + 1]) != -1)
+                            if (positionInText + 1 < originalData.Length && code128A.AllowedSymbols.IndexOf(originalData[positionInText + 1]) != -1)
                             {
                                 allowedMixedSets = "A";
                                 dataToEncode.Append('ú');
-                                this.cancelCache['ú'] = code128B.Symbols['ú'];
+                                this.symbols['ú'] = code128B.Symbols['ú'];
                                 symbol = code128B.Symbols['ú'];
                                 checksum += symbol.CheckSumValue * weight;
                                 weight++;
@@ -388,10 +388,10 @@ namespace Mivoza.Pdf.Graphics
                             else
                             {
                                 dataToEncode.Append('ô');
-                                this.cancelCache['ô'] = code128B.Symbols['ô'];
+                                this.symbols['ô'] = code128B.Symbols['ô'];
                                 char encodedSymbol = this.LoadStub(originalData[positionInText]);
                                 dataToEncode.Append(encodedSymbol);
-                                this.cancelCache[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
+                                this.symbols[encodedSymbol] = code128A.Symbols[originalData[positionInText]];
                                 symbol = code128B.Symbols['ô'];
                                 checksum += symbol.CheckSumValue * weight;
                                 weight++;
@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.Graphics
                     {
                         char digitCode = (char)((originalData[positionInText] - '0') * 10 + (originalData[positionInText + 1] - '0'));
                         char digitCodeSymbol = this.LoadStub(digitCode);
-                        this.cancelCache[digitCodeSymbol] = codeC.Symbols[digitCode];
+                        this.symbols[digitCodeSymbol] = codeC.Symbols[digitCode];
                         dataToEncode.Append(digitCodeSymbol);
                         positionInText += 2;
                         symbol = codeC.Symbols[digitCode];
@@ -419,33 +419,33 @@ namespace Mivoza.Pdf.Graphics
                         weight++;
                     }
                     else
-                        if (positionInText + 1 < originalData.Length && code128B.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1 &&
-                            code128B.ToggleTreeNode.IndexOf(originalData[positionInText + 1]) != -1)
+                        if (positionInText + 1 < originalData.Length && code128B.AllowedSymbols.IndexOf(originalData[positionInText]) != -1 &&
+                            code128B.AllowedSymbols.IndexOf(originalData[positionInText + 1]) != -1)
                         {
                             allowedMixedSets = "B";
                             dataToEncode.Append('û');
-                            this.cancelCache['û'] = codeC.Symbols['û'];
+                            this.symbols['û'] = codeC.Symbols['û'];
                             symbol = codeC.Symbols['û'];
                             checksum += symbol.CheckSumValue * weight;
                             weight++;
                         }
                         else
-                            if (positionInText + 1 < originalData.Length && code128A.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1 &&
-                                code128A.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
+                            if (positionInText + 1 < originalData.Length && code128A.AllowedSymbols.IndexOf(originalData[positionInText]) != -1 &&
+                                code128A.AllowedSymbols.IndexOf(originalData[positionInText]) != -1)
                             {
                                 allowedMixedSets = "A";
                                 dataToEncode.Append('ú');
-                                this.cancelCache['ú'] = codeC.Symbols['ú'];
+                                this.symbols['ú'] = codeC.Symbols['ú'];
                                 symbol = codeC.Symbols['ú'];
                                 checksum += symbol.CheckSumValue * weight;
                                 weight++;
                             }
                             else
-                                if (code128B.ToggleTreeNode.IndexOf(originalData[positionInText]) != -1)
+                                if (code128B.AllowedSymbols.IndexOf(originalData[positionInText]) != -1)
                                 {
                                     allowedMixedSets = "B";
                                     dataToEncode.Append('û');
-                                    this.cancelCache['û'] = codeC.Symbols['û'];
+                                    this.symbols['û'] = codeC.Symbols['û'];
                                     symbol = codeC.Symbols['û'];
                                     checksum += symbol.CheckSumValue * weight;
                                     weight++;
@@ -454,7 +454,7 @@ namespace Mivoza.Pdf.Graphics
                                 {
                                     allowedMixedSets = "A";
                                     dataToEncode.Append('ú');
-                                    this.cancelCache['ú'] = codeC.Symbols['ú'];
+                                    this.symbols['ú'] = codeC.Symbols['ú'];
                                     symbol = codeC.Symbols['ú'];
                                     checksum += symbol.CheckSumValue * weight;
                                     weight++;
@@ -469,11 +469,11 @@ namespace Mivoza.Pdf.Graphics
             // Example: if the check value is 5 and key 5 is already taken once, the key becomes
             // 261 and addressMap becomes 256.
             this.addressMap = checksumCharWithOffset - checksum;
-            this.cancelCache[checksumCharWithOffset] = code128A.Symbols[checksumChar];
+            this.symbols[checksumCharWithOffset] = code128A.Symbols[checksumChar];
 
             // Every path here ends with the stop symbol of set A.
-            this.stopSymbol = code128A.colorSet;
-            this.cancelCache[code128A.colorSet] = code128A.Symbols[code128A.colorSet];
+            this.stopSymbol = code128A.StopSymbol;
+            this.symbols[code128A.StopSymbol] = code128A.Symbols[code128A.StopSymbol];
 
             return dataToEncode.ToString();
         }
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         private char LoadStub(char codeSymbol)
         {
-            while (this.cancelCache.ContainsKey(codeSymbol) && this.cancelCache[codeSymbol] != null)
+            while (this.symbols.ContainsKey(codeSymbol) && this.symbols[codeSymbol] != null)
                 codeSymbol += (char)256;
 
             return codeSymbol;

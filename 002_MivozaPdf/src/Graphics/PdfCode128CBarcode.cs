@@ -51,114 +51,114 @@ namespace Mivoza.Pdf.Graphics
 
       // Keys 0 to 99 stand for two-digit pairs: GetDataToEncode turns "07" into char 7, which
       // looks up this table with value 7.
-      cancelCache['\x00'] = new BarcodeSymbol('\x00', 0, new byte[] { 2, 1, 2, 2, 2, 2 });
-      cancelCache['\x0001'] = new BarcodeSymbol('\x0001', 1, new byte[] { 2, 2, 2, 1, 2, 2 });
-      cancelCache['\x0002'] = new BarcodeSymbol('\x0002', 2, new byte[] { 2, 2, 2, 2, 2, 1 });
-      cancelCache['\x0003'] = new BarcodeSymbol('\x0003', 3, new byte[] { 1, 2, 1, 2, 2, 3 });
-      cancelCache['\x0004'] = new BarcodeSymbol('\x0004', 4, new byte[] { 1, 2, 1, 3, 2, 2 });
-      cancelCache['\x0005'] = new BarcodeSymbol('\x0005', 5, new byte[] { 1, 3, 1, 2, 2, 2 });
-      cancelCache['\x0006'] = new BarcodeSymbol('\x0006', 6, new byte[] { 1, 2, 2, 2, 1, 3 });
-      cancelCache['\x0007'] = new BarcodeSymbol('\x0007', 7, new byte[] { 1, 2, 2, 3, 1, 2 });
-      cancelCache['\x0008'] = new BarcodeSymbol('\x0008', 8, new byte[] { 1, 3, 2, 2, 1, 2 });
-      cancelCache['\x0009'] = new BarcodeSymbol('\x0009', 9, new byte[] { 2, 2, 1, 2, 1, 3 });
-      cancelCache['\x000a'] = new BarcodeSymbol('\x000a', 10, new byte[] { 2, 2, 1, 3, 1, 2 });
-      cancelCache['\x000b'] = new BarcodeSymbol('\x000b', 11, new byte[] { 2, 3, 1, 2, 1, 2 });
-      cancelCache['\x000c'] = new BarcodeSymbol('\x000c', 12, new byte[] { 1, 1, 2, 2, 3, 2 });
-      cancelCache['\x000d'] = new BarcodeSymbol('\x000d', 13, new byte[] { 1, 2, 2, 1, 3, 2 });
-      cancelCache['\x000e'] = new BarcodeSymbol('\x000e', 14, new byte[] { 1, 2, 2, 2, 3, 1 });
-      cancelCache['\x000f'] = new BarcodeSymbol('\x000f', 15, new byte[] { 1, 1, 3, 2, 2, 2 });
-      cancelCache['\x0010'] = new BarcodeSymbol('\x0010', 16, new byte[] { 1, 2, 3, 1, 2, 2 });
-      cancelCache['\x0011'] = new BarcodeSymbol('\x0011', 17, new byte[] { 1, 2, 3, 2, 2, 1 });
-      cancelCache['\x0012'] = new BarcodeSymbol('\x0012', 18, new byte[] { 2, 2, 3, 2, 1, 1 });
-      cancelCache['\x0013'] = new BarcodeSymbol('\x0013', 19, new byte[] { 2, 2, 1, 1, 3, 2 });
-      cancelCache['\x0014'] = new BarcodeSymbol('\x0014', 20, new byte[] { 2, 2, 1, 2, 3, 1 });
-      cancelCache['\x0015'] = new BarcodeSymbol('\x0015', 21, new byte[] { 2, 1, 3, 2, 1, 2 });
-      cancelCache['\x0016'] = new BarcodeSymbol('\x0016', 22, new byte[] { 2, 2, 3, 1, 1, 2 });
-      cancelCache['\x0017'] = new BarcodeSymbol('\x0017', 23, new byte[] { 3, 1, 2, 1, 3, 1 });
-      cancelCache['\x0018'] = new BarcodeSymbol('\x0018', 24, new byte[] { 3, 1, 1, 2, 2, 2 });
-      cancelCache['\x0019'] = new BarcodeSymbol('\x0019', 25, new byte[] { 3, 2, 1, 1, 2, 2 });
-      cancelCache['\x001a'] = new BarcodeSymbol('\x001a', 26, new byte[] { 3, 2, 1, 2, 2, 1 });
-      cancelCache['\x001b'] = new BarcodeSymbol('\x001b', 27, new byte[] { 3, 1, 2, 2, 1, 2 });
-      cancelCache['\x001c'] = new BarcodeSymbol('\x001c', 28, new byte[] { 3, 2, 2, 1, 1, 2 });
-      cancelCache['\x001d'] = new BarcodeSymbol('\x001d', 29, new byte[] { 3, 2, 2, 2, 1, 1 });
-      cancelCache['\x001e'] = new BarcodeSymbol('\x001e', 30, new byte[] { 2, 1, 2, 1, 2, 3 });
-      cancelCache['\x001f'] = new BarcodeSymbol('\x001f', 31, new byte[] { 2, 1, 2, 3, 2, 1 });
-      cancelCache[' '] = new BarcodeSymbol(' ', 32, new byte[] { 2, 3, 2, 1, 2, 1 });
-      cancelCache['!'] = new BarcodeSymbol('!', 33, new byte[] { 1, 1, 1, 3, 2, 3 });
-      cancelCache['"'] = new BarcodeSymbol('"', 34, new byte[] { 1, 3, 1, 1, 2, 3 });
-      cancelCache['#'] = new BarcodeSymbol('#', 35, new byte[] { 1, 3, 1, 3, 2, 1 });
-      cancelCache['$'] = new BarcodeSymbol('$', 36, new byte[] { 1, 1, 2, 3, 1, 3 });
-      cancelCache['%'] = new BarcodeSymbol('%', 37, new byte[] { 1, 3, 2, 1, 1, 3 });
-      cancelCache['&'] = new BarcodeSymbol('&', 38, new byte[] { 1, 3, 2, 3, 1, 1 });
-      cancelCache['\''] = new BarcodeSymbol('\'', 39, new byte[] { 2, 1, 1, 3, 1, 3 });
-      cancelCache['('] = new BarcodeSymbol('(', 40, new byte[] { 2, 3, 1, 1, 1, 3 });
-      cancelCache[')'] = new BarcodeSymbol(')', 41, new byte[] { 2, 3, 1, 3, 1, 1 });
-      cancelCache['*'] = new BarcodeSymbol('*', 42, new byte[] { 1, 1, 2, 1, 3, 3 });
-      cancelCache['+'] = new BarcodeSymbol('+', 43, new byte[] { 1, 1, 2, 3, 3, 1 });
-      cancelCache[','] = new BarcodeSymbol(',', 44, new byte[] { 1, 3, 2, 1, 3, 1 });
-      cancelCache['-'] = new BarcodeSymbol('-', 45, new byte[] { 1, 1, 3, 1, 2, 3 });
-      cancelCache['.'] = new BarcodeSymbol('.', 46, new byte[] { 1, 1, 3, 3, 2, 1 });
-      cancelCache['/'] = new BarcodeSymbol('/', 47, new byte[] { 1, 3, 3, 1, 2, 1 });
-      cancelCache['0'] = new BarcodeSymbol('0', 48, new byte[] { 3, 1, 3, 1, 2, 1 });
-      cancelCache['1'] = new BarcodeSymbol('1', 49, new byte[] { 2, 1, 1, 3, 3, 1 });
-      cancelCache['2'] = new BarcodeSymbol('2', 50, new byte[] { 2, 3, 1, 1, 3, 1 });
-      cancelCache['3'] = new BarcodeSymbol('3', 51, new byte[] { 2, 1, 3, 1, 1, 3 });
-      cancelCache['4'] = new BarcodeSymbol('4', 52, new byte[] { 2, 1, 3, 3, 1, 1 });
-      cancelCache['5'] = new BarcodeSymbol('5', 53, new byte[] { 2, 1, 3, 1, 3, 1 });
-      cancelCache['6'] = new BarcodeSymbol('6', 54, new byte[] { 3, 1, 1, 1, 2, 3 });
-      cancelCache['7'] = new BarcodeSymbol('7', 55, new byte[] { 3, 1, 1, 3, 2, 1 });
-      cancelCache['8'] = new BarcodeSymbol('8', 56, new byte[] { 3, 3, 1, 1, 2, 1 });
-      cancelCache['9'] = new BarcodeSymbol('9', 57, new byte[] { 3, 1, 2, 1, 1, 3 });
-      cancelCache[':'] = new BarcodeSymbol(':', 58, new byte[] { 3, 1, 2, 3, 1, 1 });
-      cancelCache[';'] = new BarcodeSymbol(';', 59, new byte[] { 3, 3, 2, 1, 1, 1 });
-      cancelCache['<'] = new BarcodeSymbol('<', 60, new byte[] { 3, 1, 4, 1, 1, 1 });
-      cancelCache['='] = new BarcodeSymbol('=', 61, new byte[] { 2, 2, 1, 4, 1, 1 });
-      cancelCache['>'] = new BarcodeSymbol('>', 62, new byte[] { 4, 3, 1, 1, 1, 1 });
-      cancelCache['?'] = new BarcodeSymbol('?', 63, new byte[] { 1, 1, 1, 2, 2, 4 });
-      cancelCache['@'] = new BarcodeSymbol('@', 64, new byte[] { 1, 1, 1, 4, 2, 2 });
-      cancelCache['A'] = new BarcodeSymbol('A', 65, new byte[] { 1, 2, 1, 1, 2, 4 });
-      cancelCache['B'] = new BarcodeSymbol('B', 66, new byte[] { 1, 2, 1, 4, 2, 1 });
-      cancelCache['C'] = new BarcodeSymbol('C', 67, new byte[] { 1, 4, 1, 1, 2, 2 });
-      cancelCache['D'] = new BarcodeSymbol('D', 68, new byte[] { 1, 4, 1, 2, 2, 1 });
-      cancelCache['E'] = new BarcodeSymbol('E', 69, new byte[] { 1, 1, 2, 2, 1, 4 });
-      cancelCache['F'] = new BarcodeSymbol('F', 70, new byte[] { 1, 1, 2, 4, 1, 2 });
-      cancelCache['G'] = new BarcodeSymbol('G', 71, new byte[] { 1, 2, 2, 1, 1, 4 });
-      cancelCache['H'] = new BarcodeSymbol('H', 72, new byte[] { 1, 2, 2, 4, 1, 1 });
-      cancelCache['I'] = new BarcodeSymbol('I', 73, new byte[] { 1, 4, 2, 1, 1, 2 });
-      cancelCache['J'] = new BarcodeSymbol('J', 74, new byte[] { 1, 4, 2, 2, 1, 1 });
-      cancelCache['K'] = new BarcodeSymbol('K', 75, new byte[] { 2, 4, 1, 2, 1, 1 });
-      cancelCache['L'] = new BarcodeSymbol('L', 76, new byte[] { 2, 2, 1, 1, 1, 4 });
-      cancelCache['M'] = new BarcodeSymbol('M', 77, new byte[] { 4, 1, 3, 1, 1, 1 });
-      cancelCache['N'] = new BarcodeSymbol('N', 78, new byte[] { 2, 4, 1, 1, 1, 2 });
-      cancelCache['O'] = new BarcodeSymbol('O', 79, new byte[] { 1, 3, 4, 1, 1, 1 });
-      cancelCache['P'] = new BarcodeSymbol('P', 80, new byte[] { 1, 1, 1, 2, 4, 2 });
-      cancelCache['Q'] = new BarcodeSymbol('Q', 81, new byte[] { 1, 2, 1, 1, 4, 2 });
-      cancelCache['R'] = new BarcodeSymbol('R', 82, new byte[] { 1, 2, 1, 2, 4, 1 });
-      cancelCache['S'] = new BarcodeSymbol('S', 83, new byte[] { 1, 1, 4, 2, 1, 2 });
-      cancelCache['T'] = new BarcodeSymbol('T', 84, new byte[] { 1, 2, 4, 1, 1, 2 });
-      cancelCache['U'] = new BarcodeSymbol('U', 85, new byte[] { 1, 2, 4, 2, 1, 1 });
-      cancelCache['V'] = new BarcodeSymbol('V', 86, new byte[] { 4, 1, 1, 2, 1, 2 });
-      cancelCache['W'] = new BarcodeSymbol('W', 87, new byte[] { 4, 2, 1, 1, 1, 2 });
-      cancelCache['X'] = new BarcodeSymbol('X', 88, new byte[] { 4, 2, 1, 2, 1, 1 });
-      cancelCache['Y'] = new BarcodeSymbol('Y', 89, new byte[] { 2, 1, 2, 1, 4, 1 });
-      cancelCache['Z'] = new BarcodeSymbol('Z', 90, new byte[] { 2, 1, 4, 1, 2, 1 });
-      cancelCache['['] = new BarcodeSymbol('[', 91, new byte[] { 4, 1, 2, 1, 2, 1 });
-      cancelCache['\\'] = new BarcodeSymbol('\\', 92, new byte[] { 1, 1, 1, 1, 4, 3 });
-      cancelCache[']'] = new BarcodeSymbol(']', 93, new byte[] { 1, 1, 1, 3, 4, 1 });
-      cancelCache['^'] = new BarcodeSymbol('^', 94, new byte[] { 1, 3, 1, 1, 4, 1 });
-      cancelCache['_'] = new BarcodeSymbol('_', 95, new byte[] { 1, 1, 4, 1, 1, 3 });
-      cancelCache['`'] = new BarcodeSymbol('`', 96, new byte[] { 1, 1, 4, 3, 1, 1 });
-      cancelCache['a'] = new BarcodeSymbol('a', 97, new byte[] { 4, 1, 1, 1, 1, 3 });
-      cancelCache['b'] = new BarcodeSymbol('b', 98, new byte[] { 4, 1, 1, 3, 1, 1 });
-      cancelCache['c'] = new BarcodeSymbol('c', 99, new byte[] { 1, 1, 3, 1, 4, 1 });
+      symbols['\x00'] = new BarcodeSymbol('\x00', 0, new byte[] { 2, 1, 2, 2, 2, 2 });
+      symbols['\x0001'] = new BarcodeSymbol('\x0001', 1, new byte[] { 2, 2, 2, 1, 2, 2 });
+      symbols['\x0002'] = new BarcodeSymbol('\x0002', 2, new byte[] { 2, 2, 2, 2, 2, 1 });
+      symbols['\x0003'] = new BarcodeSymbol('\x0003', 3, new byte[] { 1, 2, 1, 2, 2, 3 });
+      symbols['\x0004'] = new BarcodeSymbol('\x0004', 4, new byte[] { 1, 2, 1, 3, 2, 2 });
+      symbols['\x0005'] = new BarcodeSymbol('\x0005', 5, new byte[] { 1, 3, 1, 2, 2, 2 });
+      symbols['\x0006'] = new BarcodeSymbol('\x0006', 6, new byte[] { 1, 2, 2, 2, 1, 3 });
+      symbols['\x0007'] = new BarcodeSymbol('\x0007', 7, new byte[] { 1, 2, 2, 3, 1, 2 });
+      symbols['\x0008'] = new BarcodeSymbol('\x0008', 8, new byte[] { 1, 3, 2, 2, 1, 2 });
+      symbols['\x0009'] = new BarcodeSymbol('\x0009', 9, new byte[] { 2, 2, 1, 2, 1, 3 });
+      symbols['\x000a'] = new BarcodeSymbol('\x000a', 10, new byte[] { 2, 2, 1, 3, 1, 2 });
+      symbols['\x000b'] = new BarcodeSymbol('\x000b', 11, new byte[] { 2, 3, 1, 2, 1, 2 });
+      symbols['\x000c'] = new BarcodeSymbol('\x000c', 12, new byte[] { 1, 1, 2, 2, 3, 2 });
+      symbols['\x000d'] = new BarcodeSymbol('\x000d', 13, new byte[] { 1, 2, 2, 1, 3, 2 });
+      symbols['\x000e'] = new BarcodeSymbol('\x000e', 14, new byte[] { 1, 2, 2, 2, 3, 1 });
+      symbols['\x000f'] = new BarcodeSymbol('\x000f', 15, new byte[] { 1, 1, 3, 2, 2, 2 });
+      symbols['\x0010'] = new BarcodeSymbol('\x0010', 16, new byte[] { 1, 2, 3, 1, 2, 2 });
+      symbols['\x0011'] = new BarcodeSymbol('\x0011', 17, new byte[] { 1, 2, 3, 2, 2, 1 });
+      symbols['\x0012'] = new BarcodeSymbol('\x0012', 18, new byte[] { 2, 2, 3, 2, 1, 1 });
+      symbols['\x0013'] = new BarcodeSymbol('\x0013', 19, new byte[] { 2, 2, 1, 1, 3, 2 });
+      symbols['\x0014'] = new BarcodeSymbol('\x0014', 20, new byte[] { 2, 2, 1, 2, 3, 1 });
+      symbols['\x0015'] = new BarcodeSymbol('\x0015', 21, new byte[] { 2, 1, 3, 2, 1, 2 });
+      symbols['\x0016'] = new BarcodeSymbol('\x0016', 22, new byte[] { 2, 2, 3, 1, 1, 2 });
+      symbols['\x0017'] = new BarcodeSymbol('\x0017', 23, new byte[] { 3, 1, 2, 1, 3, 1 });
+      symbols['\x0018'] = new BarcodeSymbol('\x0018', 24, new byte[] { 3, 1, 1, 2, 2, 2 });
+      symbols['\x0019'] = new BarcodeSymbol('\x0019', 25, new byte[] { 3, 2, 1, 1, 2, 2 });
+      symbols['\x001a'] = new BarcodeSymbol('\x001a', 26, new byte[] { 3, 2, 1, 2, 2, 1 });
+      symbols['\x001b'] = new BarcodeSymbol('\x001b', 27, new byte[] { 3, 1, 2, 2, 1, 2 });
+      symbols['\x001c'] = new BarcodeSymbol('\x001c', 28, new byte[] { 3, 2, 2, 1, 1, 2 });
+      symbols['\x001d'] = new BarcodeSymbol('\x001d', 29, new byte[] { 3, 2, 2, 2, 1, 1 });
+      symbols['\x001e'] = new BarcodeSymbol('\x001e', 30, new byte[] { 2, 1, 2, 1, 2, 3 });
+      symbols['\x001f'] = new BarcodeSymbol('\x001f', 31, new byte[] { 2, 1, 2, 3, 2, 1 });
+      symbols[' '] = new BarcodeSymbol(' ', 32, new byte[] { 2, 3, 2, 1, 2, 1 });
+      symbols['!'] = new BarcodeSymbol('!', 33, new byte[] { 1, 1, 1, 3, 2, 3 });
+      symbols['"'] = new BarcodeSymbol('"', 34, new byte[] { 1, 3, 1, 1, 2, 3 });
+      symbols['#'] = new BarcodeSymbol('#', 35, new byte[] { 1, 3, 1, 3, 2, 1 });
+      symbols['$'] = new BarcodeSymbol('$', 36, new byte[] { 1, 1, 2, 3, 1, 3 });
+      symbols['%'] = new BarcodeSymbol('%', 37, new byte[] { 1, 3, 2, 1, 1, 3 });
+      symbols['&'] = new BarcodeSymbol('&', 38, new byte[] { 1, 3, 2, 3, 1, 1 });
+      symbols['\''] = new BarcodeSymbol('\'', 39, new byte[] { 2, 1, 1, 3, 1, 3 });
+      symbols['('] = new BarcodeSymbol('(', 40, new byte[] { 2, 3, 1, 1, 1, 3 });
+      symbols[')'] = new BarcodeSymbol(')', 41, new byte[] { 2, 3, 1, 3, 1, 1 });
+      symbols['*'] = new BarcodeSymbol('*', 42, new byte[] { 1, 1, 2, 1, 3, 3 });
+      symbols['+'] = new BarcodeSymbol('+', 43, new byte[] { 1, 1, 2, 3, 3, 1 });
+      symbols[','] = new BarcodeSymbol(',', 44, new byte[] { 1, 3, 2, 1, 3, 1 });
+      symbols['-'] = new BarcodeSymbol('-', 45, new byte[] { 1, 1, 3, 1, 2, 3 });
+      symbols['.'] = new BarcodeSymbol('.', 46, new byte[] { 1, 1, 3, 3, 2, 1 });
+      symbols['/'] = new BarcodeSymbol('/', 47, new byte[] { 1, 3, 3, 1, 2, 1 });
+      symbols['0'] = new BarcodeSymbol('0', 48, new byte[] { 3, 1, 3, 1, 2, 1 });
+      symbols['1'] = new BarcodeSymbol('1', 49, new byte[] { 2, 1, 1, 3, 3, 1 });
+      symbols['2'] = new BarcodeSymbol('2', 50, new byte[] { 2, 3, 1, 1, 3, 1 });
+      symbols['3'] = new BarcodeSymbol('3', 51, new byte[] { 2, 1, 3, 1, 1, 3 });
+      symbols['4'] = new BarcodeSymbol('4', 52, new byte[] { 2, 1, 3, 3, 1, 1 });
+      symbols['5'] = new BarcodeSymbol('5', 53, new byte[] { 2, 1, 3, 1, 3, 1 });
+      symbols['6'] = new BarcodeSymbol('6', 54, new byte[] { 3, 1, 1, 1, 2, 3 });
+      symbols['7'] = new BarcodeSymbol('7', 55, new byte[] { 3, 1, 1, 3, 2, 1 });
+      symbols['8'] = new BarcodeSymbol('8', 56, new byte[] { 3, 3, 1, 1, 2, 1 });
+      symbols['9'] = new BarcodeSymbol('9', 57, new byte[] { 3, 1, 2, 1, 1, 3 });
+      symbols[':'] = new BarcodeSymbol(':', 58, new byte[] { 3, 1, 2, 3, 1, 1 });
+      symbols[';'] = new BarcodeSymbol(';', 59, new byte[] { 3, 3, 2, 1, 1, 1 });
+      symbols['<'] = new BarcodeSymbol('<', 60, new byte[] { 3, 1, 4, 1, 1, 1 });
+      symbols['='] = new BarcodeSymbol('=', 61, new byte[] { 2, 2, 1, 4, 1, 1 });
+      symbols['>'] = new BarcodeSymbol('>', 62, new byte[] { 4, 3, 1, 1, 1, 1 });
+      symbols['?'] = new BarcodeSymbol('?', 63, new byte[] { 1, 1, 1, 2, 2, 4 });
+      symbols['@'] = new BarcodeSymbol('@', 64, new byte[] { 1, 1, 1, 4, 2, 2 });
+      symbols['A'] = new BarcodeSymbol('A', 65, new byte[] { 1, 2, 1, 1, 2, 4 });
+      symbols['B'] = new BarcodeSymbol('B', 66, new byte[] { 1, 2, 1, 4, 2, 1 });
+      symbols['C'] = new BarcodeSymbol('C', 67, new byte[] { 1, 4, 1, 1, 2, 2 });
+      symbols['D'] = new BarcodeSymbol('D', 68, new byte[] { 1, 4, 1, 2, 2, 1 });
+      symbols['E'] = new BarcodeSymbol('E', 69, new byte[] { 1, 1, 2, 2, 1, 4 });
+      symbols['F'] = new BarcodeSymbol('F', 70, new byte[] { 1, 1, 2, 4, 1, 2 });
+      symbols['G'] = new BarcodeSymbol('G', 71, new byte[] { 1, 2, 2, 1, 1, 4 });
+      symbols['H'] = new BarcodeSymbol('H', 72, new byte[] { 1, 2, 2, 4, 1, 1 });
+      symbols['I'] = new BarcodeSymbol('I', 73, new byte[] { 1, 4, 2, 1, 1, 2 });
+      symbols['J'] = new BarcodeSymbol('J', 74, new byte[] { 1, 4, 2, 2, 1, 1 });
+      symbols['K'] = new BarcodeSymbol('K', 75, new byte[] { 2, 4, 1, 2, 1, 1 });
+      symbols['L'] = new BarcodeSymbol('L', 76, new byte[] { 2, 2, 1, 1, 1, 4 });
+      symbols['M'] = new BarcodeSymbol('M', 77, new byte[] { 4, 1, 3, 1, 1, 1 });
+      symbols['N'] = new BarcodeSymbol('N', 78, new byte[] { 2, 4, 1, 1, 1, 2 });
+      symbols['O'] = new BarcodeSymbol('O', 79, new byte[] { 1, 3, 4, 1, 1, 1 });
+      symbols['P'] = new BarcodeSymbol('P', 80, new byte[] { 1, 1, 1, 2, 4, 2 });
+      symbols['Q'] = new BarcodeSymbol('Q', 81, new byte[] { 1, 2, 1, 1, 4, 2 });
+      symbols['R'] = new BarcodeSymbol('R', 82, new byte[] { 1, 2, 1, 2, 4, 1 });
+      symbols['S'] = new BarcodeSymbol('S', 83, new byte[] { 1, 1, 4, 2, 1, 2 });
+      symbols['T'] = new BarcodeSymbol('T', 84, new byte[] { 1, 2, 4, 1, 1, 2 });
+      symbols['U'] = new BarcodeSymbol('U', 85, new byte[] { 1, 2, 4, 2, 1, 1 });
+      symbols['V'] = new BarcodeSymbol('V', 86, new byte[] { 4, 1, 1, 2, 1, 2 });
+      symbols['W'] = new BarcodeSymbol('W', 87, new byte[] { 4, 2, 1, 1, 1, 2 });
+      symbols['X'] = new BarcodeSymbol('X', 88, new byte[] { 4, 2, 1, 2, 1, 1 });
+      symbols['Y'] = new BarcodeSymbol('Y', 89, new byte[] { 2, 1, 2, 1, 4, 1 });
+      symbols['Z'] = new BarcodeSymbol('Z', 90, new byte[] { 2, 1, 4, 1, 2, 1 });
+      symbols['['] = new BarcodeSymbol('[', 91, new byte[] { 4, 1, 2, 1, 2, 1 });
+      symbols['\\'] = new BarcodeSymbol('\\', 92, new byte[] { 1, 1, 1, 1, 4, 3 });
+      symbols[']'] = new BarcodeSymbol(']', 93, new byte[] { 1, 1, 1, 3, 4, 1 });
+      symbols['^'] = new BarcodeSymbol('^', 94, new byte[] { 1, 3, 1, 1, 4, 1 });
+      symbols['_'] = new BarcodeSymbol('_', 95, new byte[] { 1, 1, 4, 1, 1, 3 });
+      symbols['`'] = new BarcodeSymbol('`', 96, new byte[] { 1, 1, 4, 3, 1, 1 });
+      symbols['a'] = new BarcodeSymbol('a', 97, new byte[] { 4, 1, 1, 1, 1, 3 });
+      symbols['b'] = new BarcodeSymbol('b', 98, new byte[] { 4, 1, 1, 3, 1, 1 });
+      symbols['c'] = new BarcodeSymbol('c', 99, new byte[] { 1, 1, 3, 1, 4, 1 });
       // The marker symbols sit above 99 so they can never clash with a digit pair key.
-      cancelCache['\x00f0'] = new BarcodeSymbol('\x00f0', 102, new byte[] { 4, 1, 1, 1, 3, 1 });
-      cancelCache['\x00fa'] = new BarcodeSymbol('\x00fa', 101, new byte[] { 3, 1, 1, 1, 4, 1 });
-      cancelCache['\x00fb'] = new BarcodeSymbol('\x00fb', 100, new byte[] { 1, 1, 4, 1, 3, 1 });
-      cancelCache['\x00fe'] = new BarcodeSymbol('\x00fe', 105, new byte[] { 2, 1, 1, 2, 3, 2 });
+      symbols['\x00f0'] = new BarcodeSymbol('\x00f0', 102, new byte[] { 4, 1, 1, 1, 3, 1 });
+      symbols['\x00fa'] = new BarcodeSymbol('\x00fa', 101, new byte[] { 3, 1, 1, 1, 4, 1 });
+      symbols['\x00fb'] = new BarcodeSymbol('\x00fb', 100, new byte[] { 1, 1, 4, 1, 3, 1 });
+      symbols['\x00fe'] = new BarcodeSymbol('\x00fe', 105, new byte[] { 2, 1, 1, 2, 3, 2 });
       // The stop pattern has seven elements instead of six, and its value of -1 keeps it out of
       // any checksum arithmetic.
-      cancelCache['\x00ff'] = new BarcodeSymbol('\x00ff', -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
+      symbols['\x00ff'] = new BarcodeSymbol('\x00ff', -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Graphics
     {
       if (enableCheckSum)
       {
-        BarcodeSymbol em = cancelCache[startSymbol];
+        BarcodeSymbol em = symbols[startSymbol];
         int res = em.CheckSumValue;
 
         string data = GetDataForChecksum();
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Graphics
           // Takes two digits at a time; the FNC1 marker takes a single position of its own.
           if (data[i] == '\x00f0')
           {
-            em = cancelCache['\x00f0'];
+            em = symbols['\x00f0'];
             i--;
           }
           else
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Graphics
             string str = data.Substring(i, 2);
             int val = int.Parse(str);
 
-            em = cancelCache[(char)val];
+            em = symbols[(char)val];
           }
 
           // Weights are 1-based pair positions. Example: "1234" gives 105 + 12*1 + 34*2 = 185, and

@@ -50,19 +50,19 @@ namespace Mivoza.Pdf.Graphics
 
       // Each digit has nine elements alternating bar and space, starting with a bar; 3 means wide
       // and 1 means narrow.
-      cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
-      cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
-      cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
-      cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
-      cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
-      cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
-      cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
-      cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
-      cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
-      cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
+      symbols['0'] = new BarcodeSymbol('0', 0, new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
+      symbols['1'] = new BarcodeSymbol('1', 1, new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
+      symbols['2'] = new BarcodeSymbol('2', 2, new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
+      symbols['3'] = new BarcodeSymbol('3', 3, new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
+      symbols['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
+      symbols['5'] = new BarcodeSymbol('5', 5, new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
+      symbols['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
+      symbols['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
+      symbols['8'] = new BarcodeSymbol('8', 8, new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
+      symbols['9'] = new BarcodeSymbol('9', 9, new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
 
-      cancelCache['\x00fe'] = new BarcodeSymbol('\x00fe', 0, new byte[] { 3, 1, 3, 1, 1 });
-      cancelCache['\x00ff'] = new BarcodeSymbol('\x00ff', 0, new byte[] { 3, 1, 1, 1, 3 });
+      symbols['\x00fe'] = new BarcodeSymbol('\x00fe', 0, new byte[] { 3, 1, 3, 1, 1 });
+      symbols['\x00ff'] = new BarcodeSymbol('\x00ff', 0, new byte[] { 3, 1, 1, 1, 3 });
     }
 
     /// <summary>
@@ -107,9 +107,9 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Symbols missing from the table measure as zero width rather than throwing.
     /// </summary>
-    internal override double SplitQueue(char symbol)
+    internal override double GetSymbolWidth(char symbol)
     {
-      BarcodeSymbol editor = cancelCache[symbol];
+      BarcodeSymbol editor = symbols[symbol];
 
       return editor == null ? 0 : editor.GetWidth(wideToNarrowRatio);
     }
@@ -117,10 +117,10 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Draws the symbol starting at x offset by left, and returns the advance excluding left.
     /// </summary>
-    internal override double OrderRegistry(char symbol, double x, double y,
+    internal override double DrawSymbol(char symbol, double x, double y,
       double height, double narrowWidth)
     {
-      BarcodeSymbol editor = cancelCache[symbol];
+      BarcodeSymbol editor = symbols[symbol];
 
       double startX = x;
 

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics
             // these must stay non-zero for the start and stop patterns to be emitted.
             startSymbol = '\xfe';
             stopSymbol = '\xff';
-            // Only the decimal digits are accepted as input. The non-digit keys in cancelCache are
+            // Only the decimal digits are accepted as input. The non-digit keys in symbols are
             // packed pair codes and are never entered directly as data.
             allowedSymbols = "0123456789";
             // Pair symbols are drawn back to back with no extra space between them. Any spacing
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics
             // pattern has ten widths (1 = narrow, 2 = wide), which is one five-element width set
             // per digit of the pair. A pair code with no entry here cannot be drawn, so the table
             // must cover all 100 values.
-            cancelCache['\u0000'] = new BarcodeSymbol('\0', 0, new byte[]
+            symbols['\u0000'] = new BarcodeSymbol('\0', 0, new byte[]
             {
                 1,
                 1,
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u0001'] = new BarcodeSymbol('\u0001', 1, new byte[]
+            symbols['\u0001'] = new BarcodeSymbol('\u0001', 1, new byte[]
             {
                 1,
                 2,
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\u0002'] = new BarcodeSymbol('\u0002', 2, new byte[]
+            symbols['\u0002'] = new BarcodeSymbol('\u0002', 2, new byte[]
             {
                 1,
                 1,
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\u0003'] = new BarcodeSymbol('\u0003', 3, new byte[]
+            symbols['\u0003'] = new BarcodeSymbol('\u0003', 3, new byte[]
             {
                 1,
                 2,
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u0004'] = new BarcodeSymbol('\u0004', 4, new byte[]
+            symbols['\u0004'] = new BarcodeSymbol('\u0004', 4, new byte[]
             {
                 1,
                 1,
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\u0005'] = new BarcodeSymbol('\u0005', 5, new byte[]
+            symbols['\u0005'] = new BarcodeSymbol('\u0005', 5, new byte[]
             {
                 1,
                 2,
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u0006'] = new BarcodeSymbol('\u0006', 6, new byte[]
+            symbols['\u0006'] = new BarcodeSymbol('\u0006', 6, new byte[]
             {
                 1,
                 1,
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\a'] = new BarcodeSymbol('\a', 7, new byte[]
+            symbols['\a'] = new BarcodeSymbol('\a', 7, new byte[]
             {
                 1,
                 1,
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\b'] = new BarcodeSymbol('\b', 8, new byte[]
+            symbols['\b'] = new BarcodeSymbol('\b', 8, new byte[]
             {
                 1,
                 2,
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\t'] = new BarcodeSymbol('\t', 9, new byte[]
+            symbols['\t'] = new BarcodeSymbol('\t', 9, new byte[]
             {
                 1,
                 1,
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\n'] = new BarcodeSymbol('\n', 10, new byte[]
+            symbols['\n'] = new BarcodeSymbol('\n', 10, new byte[]
             {
                 2,
                 1,
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\v'] = new BarcodeSymbol('\v', 11, new byte[]
+            symbols['\v'] = new BarcodeSymbol('\v', 11, new byte[]
             {
                 2,
                 2,
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\f'] = new BarcodeSymbol('\f', 12, new byte[]
+            symbols['\f'] = new BarcodeSymbol('\f', 12, new byte[]
             {
                 2,
                 1,
@@ -217,7 +217,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\r'] = new BarcodeSymbol('\r', 13, new byte[]
+            symbols['\r'] = new BarcodeSymbol('\r', 13, new byte[]
             {
                 2,
                 2,
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u000e'] = new BarcodeSymbol('\u000e', 14, new byte[]
+            symbols['\u000e'] = new BarcodeSymbol('\u000e', 14, new byte[]
             {
                 2,
                 1,
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u000f'] = new BarcodeSymbol('\u000f', 15, new byte[]
+            symbols['\u000f'] = new BarcodeSymbol('\u000f', 15, new byte[]
             {
                 2,
                 2,
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0010'] = new BarcodeSymbol('\u0010', 16, new byte[]
+            symbols['\u0010'] = new BarcodeSymbol('\u0010', 16, new byte[]
             {
                 2,
                 1,
@@ -269,7 +269,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0011'] = new BarcodeSymbol('\u0011', 17, new byte[]
+            symbols['\u0011'] = new BarcodeSymbol('\u0011', 17, new byte[]
             {
                 2,
                 1,
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0012'] = new BarcodeSymbol('\u0012', 18, new byte[]
+            symbols['\u0012'] = new BarcodeSymbol('\u0012', 18, new byte[]
             {
                 2,
                 2,
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0013'] = new BarcodeSymbol('\u0013', 19, new byte[]
+            symbols['\u0013'] = new BarcodeSymbol('\u0013', 19, new byte[]
             {
                 2,
                 1,
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0014'] = new BarcodeSymbol('\u0014', 20, new byte[]
+            symbols['\u0014'] = new BarcodeSymbol('\u0014', 20, new byte[]
             {
                 1,
                 1,
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0015'] = new BarcodeSymbol('\u0015', 21, new byte[]
+            symbols['\u0015'] = new BarcodeSymbol('\u0015', 21, new byte[]
             {
                 1,
                 2,
@@ -334,7 +334,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0016'] = new BarcodeSymbol('\u0016', 22, new byte[]
+            symbols['\u0016'] = new BarcodeSymbol('\u0016', 22, new byte[]
             {
                 1,
                 1,
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0017'] = new BarcodeSymbol('\u0017', 23, new byte[]
+            symbols['\u0017'] = new BarcodeSymbol('\u0017', 23, new byte[]
             {
                 1,
                 2,
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u0018'] = new BarcodeSymbol('\u0018', 24, new byte[]
+            symbols['\u0018'] = new BarcodeSymbol('\u0018', 24, new byte[]
             {
                 1,
                 1,
@@ -373,7 +373,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u0019'] = new BarcodeSymbol('\u0019', 25, new byte[]
+            symbols['\u0019'] = new BarcodeSymbol('\u0019', 25, new byte[]
             {
                 1,
                 2,
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001a'] = new BarcodeSymbol('\u001a', 26, new byte[]
+            symbols['\u001a'] = new BarcodeSymbol('\u001a', 26, new byte[]
             {
                 1,
                 1,
@@ -399,7 +399,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001b'] = new BarcodeSymbol('\u001b', 27, new byte[]
+            symbols['\u001b'] = new BarcodeSymbol('\u001b', 27, new byte[]
             {
                 1,
                 1,
@@ -412,7 +412,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['\u001c'] = new BarcodeSymbol('\u001c', 28, new byte[]
+            symbols['\u001c'] = new BarcodeSymbol('\u001c', 28, new byte[]
             {
                 1,
                 2,
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001d'] = new BarcodeSymbol('\u001d', 29, new byte[]
+            symbols['\u001d'] = new BarcodeSymbol('\u001d', 29, new byte[]
             {
                 1,
                 1,
@@ -438,7 +438,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['\u001e'] = new BarcodeSymbol('\u001e', 30, new byte[]
+            symbols['\u001e'] = new BarcodeSymbol('\u001e', 30, new byte[]
             {
                 2,
                 1,
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\u001f'] = new BarcodeSymbol('\u001f', 31, new byte[]
+            symbols['\u001f'] = new BarcodeSymbol('\u001f', 31, new byte[]
             {
                 2,
                 2,
@@ -464,7 +464,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache[' '] = new BarcodeSymbol(' ', 32, new byte[]
+            symbols[' '] = new BarcodeSymbol(' ', 32, new byte[]
             {
                 2,
                 1,
@@ -477,7 +477,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['!'] = new BarcodeSymbol('!', 33, new byte[]
+            symbols['!'] = new BarcodeSymbol('!', 33, new byte[]
             {
                 2,
                 2,
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['"'] = new BarcodeSymbol('"', 34, new byte[]
+            symbols['"'] = new BarcodeSymbol('"', 34, new byte[]
             {
                 2,
                 1,
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['#'] = new BarcodeSymbol('#', 35, new byte[]
+            symbols['#'] = new BarcodeSymbol('#', 35, new byte[]
             {
                 2,
                 2,
@@ -516,7 +516,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['$'] = new BarcodeSymbol('$', 36, new byte[]
+            symbols['$'] = new BarcodeSymbol('$', 36, new byte[]
             {
                 2,
                 1,
@@ -529,7 +529,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['%'] = new BarcodeSymbol('%', 37, new byte[]
+            symbols['%'] = new BarcodeSymbol('%', 37, new byte[]
             {
                 2,
                 1,
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['&'] = new BarcodeSymbol('&', 38, new byte[]
+            symbols['&'] = new BarcodeSymbol('&', 38, new byte[]
             {
                 2,
                 2,
@@ -555,7 +555,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['\''] = new BarcodeSymbol('\'', 39, new byte[]
+            symbols['\''] = new BarcodeSymbol('\'', 39, new byte[]
             {
                 2,
                 1,
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['('] = new BarcodeSymbol('(', 40, new byte[]
+            symbols['('] = new BarcodeSymbol('(', 40, new byte[]
             {
                 1,
                 1,
@@ -581,7 +581,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache[')'] = new BarcodeSymbol(')', 41, new byte[]
+            symbols[')'] = new BarcodeSymbol(')', 41, new byte[]
             {
                 1,
                 2,
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['*'] = new BarcodeSymbol('*', 42, new byte[]
+            symbols['*'] = new BarcodeSymbol('*', 42, new byte[]
             {
                 1,
                 1,
@@ -607,7 +607,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['+'] = new BarcodeSymbol('+', 43, new byte[]
+            symbols['+'] = new BarcodeSymbol('+', 43, new byte[]
             {
                 1,
                 2,
@@ -620,7 +620,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache[','] = new BarcodeSymbol(',', 44, new byte[]
+            symbols[','] = new BarcodeSymbol(',', 44, new byte[]
             {
                 1,
                 1,
@@ -633,7 +633,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['-'] = new BarcodeSymbol('-', 45, new byte[]
+            symbols['-'] = new BarcodeSymbol('-', 45, new byte[]
             {
                 1,
                 2,
@@ -646,7 +646,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['.'] = new BarcodeSymbol('.', 46, new byte[]
+            symbols['.'] = new BarcodeSymbol('.', 46, new byte[]
             {
                 1,
                 1,
@@ -659,7 +659,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['/'] = new BarcodeSymbol('/', 47, new byte[]
+            symbols['/'] = new BarcodeSymbol('/', 47, new byte[]
             {
                 1,
                 1,
@@ -672,7 +672,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['0'] = new BarcodeSymbol('0', 48, new byte[]
+            symbols['0'] = new BarcodeSymbol('0', 48, new byte[]
             {
                 1,
                 2,
@@ -685,7 +685,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['1'] = new BarcodeSymbol('1', 49, new byte[]
+            symbols['1'] = new BarcodeSymbol('1', 49, new byte[]
             {
                 1,
                 1,
@@ -698,7 +698,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['2'] = new BarcodeSymbol('2', 50, new byte[]
+            symbols['2'] = new BarcodeSymbol('2', 50, new byte[]
             {
                 2,
                 1,
@@ -711,7 +711,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['3'] = new BarcodeSymbol('3', 51, new byte[]
+            symbols['3'] = new BarcodeSymbol('3', 51, new byte[]
             {
                 2,
                 2,
@@ -724,7 +724,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['4'] = new BarcodeSymbol('4', 52, new byte[]
+            symbols['4'] = new BarcodeSymbol('4', 52, new byte[]
             {
                 2,
                 1,
@@ -737,7 +737,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['5'] = new BarcodeSymbol('5', 53, new byte[]
+            symbols['5'] = new BarcodeSymbol('5', 53, new byte[]
             {
                 2,
                 2,
@@ -750,7 +750,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['6'] = new BarcodeSymbol('6', 54, new byte[]
+            symbols['6'] = new BarcodeSymbol('6', 54, new byte[]
             {
                 2,
                 1,
@@ -763,7 +763,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['7'] = new BarcodeSymbol('7', 55, new byte[]
+            symbols['7'] = new BarcodeSymbol('7', 55, new byte[]
             {
                 2,
                 2,
@@ -776,7 +776,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['8'] = new BarcodeSymbol('8', 56, new byte[]
+            symbols['8'] = new BarcodeSymbol('8', 56, new byte[]
             {
                 2,
                 1,
@@ -789,7 +789,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['9'] = new BarcodeSymbol('9', 57, new byte[]
+            symbols['9'] = new BarcodeSymbol('9', 57, new byte[]
             {
                 2,
                 1,
@@ -802,7 +802,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache[':'] = new BarcodeSymbol(':', 58, new byte[]
+            symbols[':'] = new BarcodeSymbol(':', 58, new byte[]
             {
                 2,
                 2,
@@ -815,7 +815,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache[';'] = new BarcodeSymbol(';', 59, new byte[]
+            symbols[';'] = new BarcodeSymbol(';', 59, new byte[]
             {
                 2,
                 1,
@@ -828,7 +828,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['<'] = new BarcodeSymbol('<', 60, new byte[]
+            symbols['<'] = new BarcodeSymbol('<', 60, new byte[]
             {
                 1,
                 1,
@@ -841,7 +841,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['='] = new BarcodeSymbol('=', 61, new byte[]
+            symbols['='] = new BarcodeSymbol('=', 61, new byte[]
             {
                 1,
                 2,
@@ -854,7 +854,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['>'] = new BarcodeSymbol('>', 62, new byte[]
+            symbols['>'] = new BarcodeSymbol('>', 62, new byte[]
             {
                 1,
                 1,
@@ -867,7 +867,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['?'] = new BarcodeSymbol('?', 63, new byte[]
+            symbols['?'] = new BarcodeSymbol('?', 63, new byte[]
             {
                 1,
                 2,
@@ -880,7 +880,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['@'] = new BarcodeSymbol('@', 64, new byte[]
+            symbols['@'] = new BarcodeSymbol('@', 64, new byte[]
             {
                 1,
                 1,
@@ -893,7 +893,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['A'] = new BarcodeSymbol('A', 65, new byte[]
+            symbols['A'] = new BarcodeSymbol('A', 65, new byte[]
             {
                 1,
                 2,
@@ -906,7 +906,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['B'] = new BarcodeSymbol('B', 66, new byte[]
+            symbols['B'] = new BarcodeSymbol('B', 66, new byte[]
             {
                 1,
                 1,
@@ -919,7 +919,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['C'] = new BarcodeSymbol('C', 67, new byte[]
+            symbols['C'] = new BarcodeSymbol('C', 67, new byte[]
             {
                 1,
                 1,
@@ -932,7 +932,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['D'] = new BarcodeSymbol('D', 68, new byte[]
+            symbols['D'] = new BarcodeSymbol('D', 68, new byte[]
             {
                 1,
                 2,
@@ -945,7 +945,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['E'] = new BarcodeSymbol('E', 69, new byte[]
+            symbols['E'] = new BarcodeSymbol('E', 69, new byte[]
             {
                 1,
                 1,
@@ -958,7 +958,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['F'] = new BarcodeSymbol('F', 70, new byte[]
+            symbols['F'] = new BarcodeSymbol('F', 70, new byte[]
             {
                 1,
                 1,
@@ -971,7 +971,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['G'] = new BarcodeSymbol('G', 71, new byte[]
+            symbols['G'] = new BarcodeSymbol('G', 71, new byte[]
             {
                 1,
                 2,
@@ -984,7 +984,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['H'] = new BarcodeSymbol('H', 72, new byte[]
+            symbols['H'] = new BarcodeSymbol('H', 72, new byte[]
             {
                 1,
                 1,
@@ -997,7 +997,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['I'] = new BarcodeSymbol('I', 73, new byte[]
+            symbols['I'] = new BarcodeSymbol('I', 73, new byte[]
             {
                 1,
                 2,
@@ -1010,7 +1010,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['J'] = new BarcodeSymbol('J', 74, new byte[]
+            symbols['J'] = new BarcodeSymbol('J', 74, new byte[]
             {
                 1,
                 1,
@@ -1023,7 +1023,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['K'] = new BarcodeSymbol('K', 75, new byte[]
+            symbols['K'] = new BarcodeSymbol('K', 75, new byte[]
             {
                 1,
                 2,
@@ -1036,7 +1036,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['L'] = new BarcodeSymbol('L', 76, new byte[]
+            symbols['L'] = new BarcodeSymbol('L', 76, new byte[]
             {
                 1,
                 1,
@@ -1049,7 +1049,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['M'] = new BarcodeSymbol('M', 77, new byte[]
+            symbols['M'] = new BarcodeSymbol('M', 77, new byte[]
             {
                 1,
                 1,
@@ -1062,7 +1062,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['N'] = new BarcodeSymbol('N', 78, new byte[]
+            symbols['N'] = new BarcodeSymbol('N', 78, new byte[]
             {
                 1,
                 2,
@@ -1075,7 +1075,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['O'] = new BarcodeSymbol('O', 79, new byte[]
+            symbols['O'] = new BarcodeSymbol('O', 79, new byte[]
             {
                 1,
                 1,
@@ -1088,7 +1088,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['P'] = new BarcodeSymbol('P', 80, new byte[]
+            symbols['P'] = new BarcodeSymbol('P', 80, new byte[]
             {
                 2,
                 1,
@@ -1101,7 +1101,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['Q'] = new BarcodeSymbol('Q', 81, new byte[]
+            symbols['Q'] = new BarcodeSymbol('Q', 81, new byte[]
             {
                 2,
                 2,
@@ -1114,7 +1114,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['R'] = new BarcodeSymbol('R', 82, new byte[]
+            symbols['R'] = new BarcodeSymbol('R', 82, new byte[]
             {
                 2,
                 1,
@@ -1127,7 +1127,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['S'] = new BarcodeSymbol('S', 83, new byte[]
+            symbols['S'] = new BarcodeSymbol('S', 83, new byte[]
             {
                 2,
                 2,
@@ -1140,7 +1140,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['T'] = new BarcodeSymbol('T', 84, new byte[]
+            symbols['T'] = new BarcodeSymbol('T', 84, new byte[]
             {
                 2,
                 1,
@@ -1153,7 +1153,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['U'] = new BarcodeSymbol('U', 85, new byte[]
+            symbols['U'] = new BarcodeSymbol('U', 85, new byte[]
             {
                 2,
                 2,
@@ -1166,7 +1166,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['V'] = new BarcodeSymbol('V', 86, new byte[]
+            symbols['V'] = new BarcodeSymbol('V', 86, new byte[]
             {
                 2,
                 1,
@@ -1179,7 +1179,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['W'] = new BarcodeSymbol('W', 87, new byte[]
+            symbols['W'] = new BarcodeSymbol('W', 87, new byte[]
             {
                 2,
                 1,
@@ -1192,7 +1192,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['X'] = new BarcodeSymbol('X', 88, new byte[]
+            symbols['X'] = new BarcodeSymbol('X', 88, new byte[]
             {
                 2,
                 2,
@@ -1205,7 +1205,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['Y'] = new BarcodeSymbol('Y', 89, new byte[]
+            symbols['Y'] = new BarcodeSymbol('Y', 89, new byte[]
             {
                 2,
                 1,
@@ -1218,7 +1218,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['Z'] = new BarcodeSymbol('Z', 90, new byte[]
+            symbols['Z'] = new BarcodeSymbol('Z', 90, new byte[]
             {
                 1,
                 1,
@@ -1231,7 +1231,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['['] = new BarcodeSymbol('[', 91, new byte[]
+            symbols['['] = new BarcodeSymbol('[', 91, new byte[]
             {
                 1,
                 2,
@@ -1244,7 +1244,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['\\'] = new BarcodeSymbol('\\', 92, new byte[]
+            symbols['\\'] = new BarcodeSymbol('\\', 92, new byte[]
             {
                 1,
                 1,
@@ -1257,7 +1257,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache[']'] = new BarcodeSymbol(']', 93, new byte[]
+            symbols[']'] = new BarcodeSymbol(']', 93, new byte[]
             {
                 1,
                 2,
@@ -1270,7 +1270,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['^'] = new BarcodeSymbol('^', 94, new byte[]
+            symbols['^'] = new BarcodeSymbol('^', 94, new byte[]
             {
                 1,
                 1,
@@ -1283,7 +1283,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['_'] = new BarcodeSymbol('_', 95, new byte[]
+            symbols['_'] = new BarcodeSymbol('_', 95, new byte[]
             {
                 1,
                 2,
@@ -1296,7 +1296,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['`'] = new BarcodeSymbol('`', 96, new byte[]
+            symbols['`'] = new BarcodeSymbol('`', 96, new byte[]
             {
                 1,
                 1,
@@ -1309,7 +1309,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['a'] = new BarcodeSymbol('a', 97, new byte[]
+            symbols['a'] = new BarcodeSymbol('a', 97, new byte[]
             {
                 1,
                 1,
@@ -1322,7 +1322,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['b'] = new BarcodeSymbol('b', 98, new byte[]
+            symbols['b'] = new BarcodeSymbol('b', 98, new byte[]
             {
                 1,
                 2,
@@ -1335,7 +1335,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['c'] = new BarcodeSymbol('c', 99, new byte[]
+            symbols['c'] = new BarcodeSymbol('c', 99, new byte[]
             {
                 1,
                 1,
@@ -1352,11 +1352,11 @@ namespace Mivoza.Pdf.Graphics
             // The start pattern is keyed by '\xfe', the same value assigned to startSymbol in
             // Initialize. It sits outside the range 0 to 99 so it can never collide with a packed
             // digit pair. Its four widths are all narrow.
-            cancelCache['\xfe'] = new BarcodeSymbol('\xfe', 0, new byte[] { 1, 1, 1, 1 });
+            symbols['\xfe'] = new BarcodeSymbol('\xfe', 0, new byte[] { 1, 1, 1, 1 });
             // The stop pattern is keyed by '\xff' to match stopSymbol, which likewise cannot
             // collide with a pair code. Its widths are one wide element followed by two narrow
             // ones.
-            cancelCache['\xff'] = new BarcodeSymbol('\xff', 0, new byte[] { 2, 1, 1 });
+            symbols['\xff'] = new BarcodeSymbol('\xff', 0, new byte[] { 2, 1, 1 });
         }
 
         /// <summary>
@@ -1423,7 +1423,7 @@ namespace Mivoza.Pdf.Graphics
                 string intString = data.Substring(i, 2);
                 // Each digit pair becomes one char whose code is the pair's numeric value, so "07"
                 // becomes '\a' (code 7) and "42" becomes '*' (code 42). That char is the key used
-                // to look up the pattern in cancelCache, which is why the table is keyed by codes
+                // to look up the pattern in symbols, which is why the table is keyed by codes
                 // 0 to 99 rather than by printable digits. int.Parse throws FormatException if a
                 // pair contains a non-digit character.
                 char c = (char)int.Parse(intString);

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Graphics
     {
         /// <summary>
         /// Each character's index here is its base-32 digit value, and it must match the value
-        /// given to the same character in cancelCache. Every character must also have a cancelCache
+        /// given to the same character in symbols. Every character must also have a symbols
         /// entry, or encoding it fails.
         /// </summary>
         private string activeCaption = "0123456789BCDFGHJKLMNPQRSTUVWXYZ";
@@ -47,39 +47,39 @@ namespace Mivoza.Pdf.Graphics
             
             // Every character that GetDataToEncode can emit needs an entry here, and so do the
             // start and stop symbols.
-            cancelCache		    ['0'] = new BarcodeSymbol('0', 0,  new byte[]{ 1,1,1,3,3,1,3,1,1 });
-            cancelCache		    ['1'] = new BarcodeSymbol('1', 1,  new byte[]{ 3,1,1,3,1,1,1,1,3 });
-            cancelCache		    ['2'] = new BarcodeSymbol('2', 2,  new byte[]{ 1,1,3,3,1,1,1,1,3 });
-            cancelCache		    ['3'] = new BarcodeSymbol('3', 3,  new byte[]{ 3,1,3,3,1,1,1,1,1 });
-            cancelCache		    ['4'] = new BarcodeSymbol('4', 4,  new byte[]{ 1,1,1,3,3,1,1,1,3 });
-            cancelCache		    ['5'] = new BarcodeSymbol('5', 5,  new byte[]{ 3,1,1,3,3,1,1,1,1 });
-            cancelCache		    ['6'] = new BarcodeSymbol('6', 6,  new byte[]{ 1,1,3,3,3,1,1,1,1 });
-            cancelCache		    ['7'] = new BarcodeSymbol('7', 7,  new byte[]{ 1,1,1,3,1,1,3,1,3 });
-            cancelCache		    ['8'] = new BarcodeSymbol('8', 8,  new byte[]{ 3,1,1,3,1,1,3,1,1 });
-            cancelCache		    ['9'] = new BarcodeSymbol('9', 9,  new byte[]{ 1,1,3,3,1,1,3,1,1 });
-            cancelCache		    ['B'] = new BarcodeSymbol('B', 10, new byte[]{ 1,1,3,1,1,3,1,1,3 });
-            cancelCache		    ['C'] = new BarcodeSymbol('C', 11, new byte[]{ 3,1,3,1,1,3,1,1,1 });
-            cancelCache		    ['D'] = new BarcodeSymbol('D', 12, new byte[]{ 1,1,1,1,3,3,1,1,3 });
-            cancelCache		    ['F'] = new BarcodeSymbol('F', 13, new byte[]{ 1,1,3,1,3,3,1,1,1 });
-            cancelCache		    ['G'] = new BarcodeSymbol('G', 14, new byte[]{ 1,1,1,1,1,3,3,1,3 });
-            cancelCache		    ['H'] = new BarcodeSymbol('H', 15, new byte[]{ 3,1,1,1,1,3,3,1,1 });
-            cancelCache		    ['J'] = new BarcodeSymbol('J', 16, new byte[]{ 1,1,1,1,3,3,3,1,1 });
-            cancelCache		    ['K'] = new BarcodeSymbol('K', 17, new byte[]{ 3,1,1,1,1,1,1,3,3 });
-            cancelCache		    ['L'] = new BarcodeSymbol('L', 18, new byte[]{ 1,1,3,1,1,1,1,3,3 });
-            cancelCache		    ['M'] = new BarcodeSymbol('M', 19, new byte[]{ 3,1,3,1,1,1,1,3,1 });
-            cancelCache		    ['N'] = new BarcodeSymbol('N', 20, new byte[]{ 1,1,1,1,3,1,1,3,3 });
-            cancelCache		    ['P'] = new BarcodeSymbol('P', 21, new byte[]{ 1,1,3,1,3,1,1,3,1 });
-            cancelCache		    ['Q'] = new BarcodeSymbol('Q', 22, new byte[]{ 1,1,1,1,1,1,3,3,3 });
-            cancelCache		    ['R'] = new BarcodeSymbol('R', 23, new byte[]{ 3,1,1,1,1,1,3,3,1 });
-            cancelCache		    ['S'] = new BarcodeSymbol('S', 24, new byte[]{ 1,1,3,1,1,1,3,3,1 });
-            cancelCache		    ['T'] = new BarcodeSymbol('T', 25, new byte[]{ 1,1,1,1,3,1,3,3,1 });
-            cancelCache		    ['U'] = new BarcodeSymbol('U', 26, new byte[]{ 3,3,1,1,1,1,1,1,3 });
-            cancelCache		    ['V'] = new BarcodeSymbol('V', 27, new byte[]{ 1,3,3,1,1,1,1,1,3 });
-            cancelCache		    ['W'] = new BarcodeSymbol('W', 28, new byte[]{ 3,3,3,1,1,1,1,1,1 });
-            cancelCache		    ['X'] = new BarcodeSymbol('X', 29, new byte[]{ 1,3,1,1,3,1,1,1,3 });
-            cancelCache		    ['Y'] = new BarcodeSymbol('Y', 30, new byte[]{ 3,3,1,1,3,1,1,1,1 });
-            cancelCache		    ['Z'] = new BarcodeSymbol('Z', 31, new byte[]{ 1,3,3,1,3,1,1,1,1 });
-            cancelCache		    ['*'] = new BarcodeSymbol('*', 0,  new byte[]{ 1,3,1,1,3,1,3,1,1 });
+            symbols		    ['0'] = new BarcodeSymbol('0', 0,  new byte[]{ 1,1,1,3,3,1,3,1,1 });
+            symbols		    ['1'] = new BarcodeSymbol('1', 1,  new byte[]{ 3,1,1,3,1,1,1,1,3 });
+            symbols		    ['2'] = new BarcodeSymbol('2', 2,  new byte[]{ 1,1,3,3,1,1,1,1,3 });
+            symbols		    ['3'] = new BarcodeSymbol('3', 3,  new byte[]{ 3,1,3,3,1,1,1,1,1 });
+            symbols		    ['4'] = new BarcodeSymbol('4', 4,  new byte[]{ 1,1,1,3,3,1,1,1,3 });
+            symbols		    ['5'] = new BarcodeSymbol('5', 5,  new byte[]{ 3,1,1,3,3,1,1,1,1 });
+            symbols		    ['6'] = new BarcodeSymbol('6', 6,  new byte[]{ 1,1,3,3,3,1,1,1,1 });
+            symbols		    ['7'] = new BarcodeSymbol('7', 7,  new byte[]{ 1,1,1,3,1,1,3,1,3 });
+            symbols		    ['8'] = new BarcodeSymbol('8', 8,  new byte[]{ 3,1,1,3,1,1,3,1,1 });
+            symbols		    ['9'] = new BarcodeSymbol('9', 9,  new byte[]{ 1,1,3,3,1,1,3,1,1 });
+            symbols		    ['B'] = new BarcodeSymbol('B', 10, new byte[]{ 1,1,3,1,1,3,1,1,3 });
+            symbols		    ['C'] = new BarcodeSymbol('C', 11, new byte[]{ 3,1,3,1,1,3,1,1,1 });
+            symbols		    ['D'] = new BarcodeSymbol('D', 12, new byte[]{ 1,1,1,1,3,3,1,1,3 });
+            symbols		    ['F'] = new BarcodeSymbol('F', 13, new byte[]{ 1,1,3,1,3,3,1,1,1 });
+            symbols		    ['G'] = new BarcodeSymbol('G', 14, new byte[]{ 1,1,1,1,1,3,3,1,3 });
+            symbols		    ['H'] = new BarcodeSymbol('H', 15, new byte[]{ 3,1,1,1,1,3,3,1,1 });
+            symbols		    ['J'] = new BarcodeSymbol('J', 16, new byte[]{ 1,1,1,1,3,3,3,1,1 });
+            symbols		    ['K'] = new BarcodeSymbol('K', 17, new byte[]{ 3,1,1,1,1,1,1,3,3 });
+            symbols		    ['L'] = new BarcodeSymbol('L', 18, new byte[]{ 1,1,3,1,1,1,1,3,3 });
+            symbols		    ['M'] = new BarcodeSymbol('M', 19, new byte[]{ 3,1,3,1,1,1,1,3,1 });
+            symbols		    ['N'] = new BarcodeSymbol('N', 20, new byte[]{ 1,1,1,1,3,1,1,3,3 });
+            symbols		    ['P'] = new BarcodeSymbol('P', 21, new byte[]{ 1,1,3,1,3,1,1,3,1 });
+            symbols		    ['Q'] = new BarcodeSymbol('Q', 22, new byte[]{ 1,1,1,1,1,1,3,3,3 });
+            symbols		    ['R'] = new BarcodeSymbol('R', 23, new byte[]{ 3,1,1,1,1,1,3,3,1 });
+            symbols		    ['S'] = new BarcodeSymbol('S', 24, new byte[]{ 1,1,3,1,1,1,3,3,1 });
+            symbols		    ['T'] = new BarcodeSymbol('T', 25, new byte[]{ 1,1,1,1,3,1,3,3,1 });
+            symbols		    ['U'] = new BarcodeSymbol('U', 26, new byte[]{ 3,3,1,1,1,1,1,1,3 });
+            symbols		    ['V'] = new BarcodeSymbol('V', 27, new byte[]{ 1,3,3,1,1,1,1,1,3 });
+            symbols		    ['W'] = new BarcodeSymbol('W', 28, new byte[]{ 3,3,3,1,1,1,1,1,1 });
+            symbols		    ['X'] = new BarcodeSymbol('X', 29, new byte[]{ 1,3,1,1,3,1,1,1,3 });
+            symbols		    ['Y'] = new BarcodeSymbol('Y', 30, new byte[]{ 3,3,1,1,3,1,1,1,1 });
+            symbols		    ['Z'] = new BarcodeSymbol('Z', 31, new byte[]{ 1,3,3,1,3,1,1,1,1 });
+            symbols		    ['*'] = new BarcodeSymbol('*', 0,  new byte[]{ 1,3,1,1,3,1,3,1,1 });
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Each digit pattern has five elements, exactly two of them wide; the value passed
             // after the character is the digit's own value.
-            cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[]
+            symbols['0'] = new BarcodeSymbol('0', 0, new byte[]
             {
                 2,
                 2,
@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[]
+            symbols['1'] = new BarcodeSymbol('1', 1, new byte[]
             {
                 1,
                 1,
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 2
             });
-            cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[]
+            symbols['2'] = new BarcodeSymbol('2', 2, new byte[]
             {
                 1,
                 1,
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[]
+            symbols['3'] = new BarcodeSymbol('3', 3, new byte[]
             {
                 1,
                 1,
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[]
+            symbols['4'] = new BarcodeSymbol('4', 4, new byte[]
             {
                 1,
                 2,
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[]
+            symbols['5'] = new BarcodeSymbol('5', 5, new byte[]
             {
                 1,
                 2,
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[]
+            symbols['6'] = new BarcodeSymbol('6', 6, new byte[]
             {
                 1,
                 2,
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 1
             });
-            cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[]
+            symbols['7'] = new BarcodeSymbol('7', 7, new byte[]
             {
                 2,
                 1,
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Graphics
                 1,
                 2
             });
-            cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[]
+            symbols['8'] = new BarcodeSymbol('8', 8, new byte[]
             {
                 2,
                 1,
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
                 2,
                 1
             });
-            cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[]
+            symbols['9'] = new BarcodeSymbol('9', 9, new byte[]
             {
                 2,
                 1,
@@ -113,13 +113,13 @@ namespace Mivoza.Pdf.Graphics
                 1
             });
             // The start and stop patterns have only three elements and pass 0 as their value.
-            cancelCache['þ'] = new BarcodeSymbol('þ', 0, new byte[]
+            symbols['þ'] = new BarcodeSymbol('þ', 0, new byte[]
             {
                 2,
                 1,
                 2
             });
-            cancelCache['ÿ'] = new BarcodeSymbol('ÿ', 0, new byte[]
+            symbols['ÿ'] = new BarcodeSymbol('ÿ', 0, new byte[]
             {
                 1,
                 2,

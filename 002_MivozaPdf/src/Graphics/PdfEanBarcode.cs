@@ -209,44 +209,44 @@ namespace Mivoza.Pdf.Graphics
 			this.m_Supplement5Parities[9] = new byte[] { 0, 0, 0x10, 0, 0x10 };
 			// Codes 0-9 and 0x10-0x19 are the two left-half pattern sets chosen by parity offsets;
 			// the leading 0 makes each pattern begin with a space.
-			this.cancelCache['\x0000'] = new BarcodeSymbol('\x0000', 0, new byte[] { 0, 3, 2, 1, 1 });
-			this.cancelCache['\x0001'] = new BarcodeSymbol('\x0001', 1, new byte[] { 0, 2, 2, 2, 1 });
-			this.cancelCache['\x0002'] = new BarcodeSymbol('\x0002', 2, new byte[] { 0, 2, 1, 2, 2 });
-			this.cancelCache['\x0003'] = new BarcodeSymbol('\x0003', 3, new byte[] { 0, 1, 4, 1, 1 });
-			this.cancelCache['\x0004'] = new BarcodeSymbol('\x0004', 4, new byte[] { 0, 1, 1, 3, 2 });
-			this.cancelCache['\x0005'] = new BarcodeSymbol('\x0005', 5, new byte[] { 0, 1, 2, 3, 1 });
-			this.cancelCache['\x0006'] = new BarcodeSymbol('\x0006', 6, new byte[] { 0, 1, 1, 1, 4 });
-			this.cancelCache['\a'] = new BarcodeSymbol('\a', 7, new byte[] { 0, 1, 3, 1, 2 });
-			this.cancelCache['\b'] = new BarcodeSymbol('\b', 8, new byte[] { 0, 1, 2, 1, 3 });
-			this.cancelCache['\t'] = new BarcodeSymbol('\t', 9, new byte[] { 0, 3, 1, 1, 2 });
-			this.cancelCache['\x0010'] = new BarcodeSymbol('\x0010', 0, new byte[] { 0, 1, 1, 2, 3 });
-			this.cancelCache['\x0011'] = new BarcodeSymbol('\x0011', 1, new byte[] { 0, 1, 2, 2, 2 });
-			this.cancelCache['\x0012'] = new BarcodeSymbol('\x0012', 2, new byte[] { 0, 2, 2, 1, 2 });
-			this.cancelCache['\x0013'] = new BarcodeSymbol('\x0013', 3, new byte[] { 0, 1, 1, 4, 1 });
-			this.cancelCache['\x0014'] = new BarcodeSymbol('\x0014', 4, new byte[] { 0, 2, 3, 1, 1 });
-			this.cancelCache['\x0015'] = new BarcodeSymbol('\x0015', 5, new byte[] { 0, 1, 3, 2, 1 });
-			this.cancelCache['\x0016'] = new BarcodeSymbol('\x0016', 6, new byte[] { 0, 4, 1, 1, 1 });
-			this.cancelCache['\x0017'] = new BarcodeSymbol('\x0017', 7, new byte[] { 0, 2, 1, 3, 1 });
-			this.cancelCache['\x0018'] = new BarcodeSymbol('\x0018', 8, new byte[] { 0, 3, 1, 2, 1 });
-			this.cancelCache['\x0019'] = new BarcodeSymbol('\x0019', 9, new byte[] { 0, 2, 1, 1, 3 });
+			this.symbols['\x0000'] = new BarcodeSymbol('\x0000', 0, new byte[] { 0, 3, 2, 1, 1 });
+			this.symbols['\x0001'] = new BarcodeSymbol('\x0001', 1, new byte[] { 0, 2, 2, 2, 1 });
+			this.symbols['\x0002'] = new BarcodeSymbol('\x0002', 2, new byte[] { 0, 2, 1, 2, 2 });
+			this.symbols['\x0003'] = new BarcodeSymbol('\x0003', 3, new byte[] { 0, 1, 4, 1, 1 });
+			this.symbols['\x0004'] = new BarcodeSymbol('\x0004', 4, new byte[] { 0, 1, 1, 3, 2 });
+			this.symbols['\x0005'] = new BarcodeSymbol('\x0005', 5, new byte[] { 0, 1, 2, 3, 1 });
+			this.symbols['\x0006'] = new BarcodeSymbol('\x0006', 6, new byte[] { 0, 1, 1, 1, 4 });
+			this.symbols['\a'] = new BarcodeSymbol('\a', 7, new byte[] { 0, 1, 3, 1, 2 });
+			this.symbols['\b'] = new BarcodeSymbol('\b', 8, new byte[] { 0, 1, 2, 1, 3 });
+			this.symbols['\t'] = new BarcodeSymbol('\t', 9, new byte[] { 0, 3, 1, 1, 2 });
+			this.symbols['\x0010'] = new BarcodeSymbol('\x0010', 0, new byte[] { 0, 1, 1, 2, 3 });
+			this.symbols['\x0011'] = new BarcodeSymbol('\x0011', 1, new byte[] { 0, 1, 2, 2, 2 });
+			this.symbols['\x0012'] = new BarcodeSymbol('\x0012', 2, new byte[] { 0, 2, 2, 1, 2 });
+			this.symbols['\x0013'] = new BarcodeSymbol('\x0013', 3, new byte[] { 0, 1, 1, 4, 1 });
+			this.symbols['\x0014'] = new BarcodeSymbol('\x0014', 4, new byte[] { 0, 2, 3, 1, 1 });
+			this.symbols['\x0015'] = new BarcodeSymbol('\x0015', 5, new byte[] { 0, 1, 3, 2, 1 });
+			this.symbols['\x0016'] = new BarcodeSymbol('\x0016', 6, new byte[] { 0, 4, 1, 1, 1 });
+			this.symbols['\x0017'] = new BarcodeSymbol('\x0017', 7, new byte[] { 0, 2, 1, 3, 1 });
+			this.symbols['\x0018'] = new BarcodeSymbol('\x0018', 8, new byte[] { 0, 3, 1, 2, 1 });
+			this.symbols['\x0019'] = new BarcodeSymbol('\x0019', 9, new byte[] { 0, 2, 1, 1, 3 });
 			// The characters '0'-'9' are right-half digits, which begin with a bar, so no leading
 			// 0 is needed.
-			this.cancelCache['\x0030'] = new BarcodeSymbol('\x0030', 0, new byte[] { 3, 2, 1, 1 });
-			this.cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 2, 2, 2, 1 });
-			this.cancelCache['2'] = new BarcodeSymbol('2', 2, new byte[] { 2, 1, 2, 2 });
-			this.cancelCache['3'] = new BarcodeSymbol('3', 3, new byte[] { 1, 4, 1, 1 });
-			this.cancelCache['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 3, 2 });
-			this.cancelCache['5'] = new BarcodeSymbol('5', 5, new byte[] { 1, 2, 3, 1 });
-			this.cancelCache['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 1, 1, 4 });
-			this.cancelCache['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 3, 1, 2 });
-			this.cancelCache['8'] = new BarcodeSymbol('8', 8, new byte[] { 1, 2, 1, 3 });
-			this.cancelCache['9'] = new BarcodeSymbol('9', 9, new byte[] { 3, 1, 1, 2 });
+			this.symbols['\x0030'] = new BarcodeSymbol('\x0030', 0, new byte[] { 3, 2, 1, 1 });
+			this.symbols['1'] = new BarcodeSymbol('1', 1, new byte[] { 2, 2, 2, 1 });
+			this.symbols['2'] = new BarcodeSymbol('2', 2, new byte[] { 2, 1, 2, 2 });
+			this.symbols['3'] = new BarcodeSymbol('3', 3, new byte[] { 1, 4, 1, 1 });
+			this.symbols['4'] = new BarcodeSymbol('4', 4, new byte[] { 1, 1, 3, 2 });
+			this.symbols['5'] = new BarcodeSymbol('5', 5, new byte[] { 1, 2, 3, 1 });
+			this.symbols['6'] = new BarcodeSymbol('6', 6, new byte[] { 1, 1, 1, 4 });
+			this.symbols['7'] = new BarcodeSymbol('7', 7, new byte[] { 1, 3, 1, 2 });
+			this.symbols['8'] = new BarcodeSymbol('8', 8, new byte[] { 1, 2, 1, 3 });
+			this.symbols['9'] = new BarcodeSymbol('9', 9, new byte[] { 3, 1, 1, 2 });
 			// 0xf0 begins the supplement and 0xf1 separates its digits.
-			this.cancelCache['\x00f0'] = new BarcodeSymbol('\x00f0', 0, new byte[] { 1, 1, 2 });
-			this.cancelCache['\x00f1'] = new BarcodeSymbol('\x00f1', 1, new byte[] { 0, 1, 1 });
-			this.cancelCache['\x00fe'] = new BarcodeSymbol('\x00fe', 0, new byte[] { 0, 1, 1, 1, 1, 1 });
-			this.cancelCache['\x00fd'] = new BarcodeSymbol('\x00fd', 0, new byte[] { 1, 1, 1 });
-			this.cancelCache['\x00ff'] = new BarcodeSymbol('\x00ff', 0, new byte[] { 1, 1, 1 });
+			this.symbols['\x00f0'] = new BarcodeSymbol('\x00f0', 0, new byte[] { 1, 1, 2 });
+			this.symbols['\x00f1'] = new BarcodeSymbol('\x00f1', 1, new byte[] { 0, 1, 1 });
+			this.symbols['\x00fe'] = new BarcodeSymbol('\x00fe', 0, new byte[] { 0, 1, 1, 1, 1, 1 });
+			this.symbols['\x00fd'] = new BarcodeSymbol('\x00fd', 0, new byte[] { 1, 1, 1 });
+			this.symbols['\x00ff'] = new BarcodeSymbol('\x00ff', 0, new byte[] { 1, 1, 1 });
 		}
 
 		/// <summary>
@@ -495,7 +495,7 @@ namespace Mivoza.Pdf.Graphics
 
 				for (int i = 0; i < addinString.Length; i++)
 				{
-					BarcodeSymbol ce = (BarcodeSymbol)this.cancelCache[addinString[i]];
+					BarcodeSymbol ce = (BarcodeSymbol)this.symbols[addinString[i]];
 					addinWidth += ce.GetWidth(1) * this.xDimension;
 				}
 
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Graphics
 					heightoffset = addBarReduce + fonHeight / 2;
 				}						
 
-				codeoffset = OrderRegistry(symbols[i], textshift, barTop + heightoffset, yDim - addBarReduce, xDim);
+				codeoffset = DrawSymbol(symbols[i], textshift, barTop + heightoffset, yDim - addBarReduce, xDim);
 				textshift += codeoffset;
 			}
 
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <param name="height">Barcode height in pixels</param>
 		/// <param name="xdim">X dimension in pixels</param>
 		/// <returns>The width of the symbol in pixels </returns>
-		internal override double OrderRegistry(char symbol, double left, double top, double height, double xdim)
+		internal override double DrawSymbol(char symbol, double left, double top, double height, double xdim)
 		{
 			// The offset widens a bar by the same amount it narrows the next space, so the symbol
 			// width does not change.
@@ -723,7 +723,7 @@ namespace Mivoza.Pdf.Graphics
 					break;
 			}
 
-			BarcodeSymbol se = this.cancelCache[symbol];
+			BarcodeSymbol se = this.symbols[symbol];
 			double x = left;
 			left += this.left;
 
@@ -785,7 +785,7 @@ namespace Mivoza.Pdf.Graphics
 				string addString = GenerateAddinString();
 				for (int i = 0; i < addString.Length; i++)
 				{
-					codeoffset = this.OrderRegistry(addString[i], startingX, rind_height, suppBarHeight, xDim);
+					codeoffset = this.DrawSymbol(addString[i], startingX, rind_height, suppBarHeight, xDim);
 					startingX += codeoffset;
 				}
 

@@ -64,8 +64,8 @@ namespace Mivoza.Pdf.Graphics
 
 			// Only '0' and '1' have patterns because GetDataToEncode emits just those two
 			// characters.
-			cancelCache['0'] = new BarcodeSymbol('0', 0, new byte[] { 3 });
-			cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] { 1 });
+			symbols['0'] = new BarcodeSymbol('0', 0, new byte[] { 3 });
+			symbols['1'] = new BarcodeSymbol('1', 1, new byte[] { 1 });
 		}
 
 		/// <summary>
@@ -77,9 +77,9 @@ namespace Mivoza.Pdf.Graphics
 		/// <param name="height">Height of the bar.</param>
 		/// <param name="barWidth">Width of a narrow bar.</param>
 		/// <returns>Width by which the bar position advanced.</returns>
-		internal override double OrderRegistry(char symbol, double currentPosition, double top, double height, double barWidth)
+		internal override double DrawSymbol(char symbol, double currentPosition, double top, double height, double barWidth)
 		{
-			BarcodeSymbol symbolPattern = cancelCache[symbol];
+			BarcodeSymbol symbolPattern = symbols[symbol];
 
 			double previousPosition = currentPosition;
 

@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Graphics
             double left = this.QuietZoneLeft * this.xDimension;
             for (int i = 0; i < symbols.Length; i++)
             {
-                double charWidth = this.OrderRegistry(symbols[i], left, barTop, height, this.xDimension);
+                double charWidth = this.DrawSymbol(symbols[i], left, barTop, height, this.xDimension);
 
                 left = left + charWidth + this.intercharacterGapSize * this.xDimension;
             }
@@ -98,9 +98,9 @@ namespace Mivoza.Pdf.Graphics
 		/// <param name="height">Barcode height in pixels</param>
 		/// <param name="xdim">X dimension in pixels</param>
 		/// <returns>The width of the symbol in pixels </returns>
-		internal override double OrderRegistry(char symbol, double left, double top, double height, double xdim)
+		internal override double DrawSymbol(char symbol, double left, double top, double height, double xdim)
 		{
-			PostalBarcodeSymbol ce = (PostalBarcodeSymbol)this.cancelCache[symbol];
+			PostalBarcodeSymbol ce = (PostalBarcodeSymbol)this.symbols[symbol];
 			double x = left;
 			left += this.left;
 			if (ce != null)

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
             string toEncode = GetDataToEncode(data);
             for (int i = 0; i < toEncode.Length; i++)
             {
-                BarcodeSymbol element = cancelCache[toEncode[i]];
+                BarcodeSymbol element = symbols[toEncode[i]];
                 checkSum += element.CheckSumValue*multiplier;
                 multiplier++;
             }

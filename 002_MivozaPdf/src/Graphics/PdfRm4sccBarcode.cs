@@ -56,60 +56,60 @@ namespace Mivoza.Pdf.Graphics
 
 			// The value packs two numbers as row*256 + column; '0' = 257 means row 1, column 1.
 			// The check sum reads them back with >> 8 and & 0xFF.
-			cancelCache['0'] = new PostalBarcodeSymbol('0', 257, new byte[] { 0, 0, 2, 2 });
-			cancelCache['1'] = new PostalBarcodeSymbol('1', 258, new byte[] { 0, 6, 3, 2 });
-			cancelCache['2'] = new PostalBarcodeSymbol('2', 259, new byte[] { 0, 6, 2, 3 });
+			symbols['0'] = new PostalBarcodeSymbol('0', 257, new byte[] { 0, 0, 2, 2 });
+			symbols['1'] = new PostalBarcodeSymbol('1', 258, new byte[] { 0, 6, 3, 2 });
+			symbols['2'] = new PostalBarcodeSymbol('2', 259, new byte[] { 0, 6, 2, 3 });
 
 			// Column values run 1..5 then 0 within each group of three rows, which keeps them
 			// consistent with checkSumTable after the modulo 6 step.
-			cancelCache['3'] = new PostalBarcodeSymbol('3', 260, new byte[] { 6, 0, 3, 2 });
-			cancelCache['4'] = new PostalBarcodeSymbol('4', 261, new byte[] { 6, 0, 2, 3 });
-			cancelCache['5'] = new PostalBarcodeSymbol('5', 256, new byte[] { 6, 6, 3, 3 });
+			symbols['3'] = new PostalBarcodeSymbol('3', 260, new byte[] { 6, 0, 3, 2 });
+			symbols['4'] = new PostalBarcodeSymbol('4', 261, new byte[] { 6, 0, 2, 3 });
+			symbols['5'] = new PostalBarcodeSymbol('5', 256, new byte[] { 6, 6, 3, 3 });
 
-			cancelCache['6'] = new PostalBarcodeSymbol('6', 513, new byte[] { 0, 3, 6, 2 });
-			cancelCache['7'] = new PostalBarcodeSymbol('7', 514, new byte[] { 0, 2, 0, 2 });
-			cancelCache['8'] = new PostalBarcodeSymbol('8', 515, new byte[] { 0, 2, 6, 3 });
+			symbols['6'] = new PostalBarcodeSymbol('6', 513, new byte[] { 0, 3, 6, 2 });
+			symbols['7'] = new PostalBarcodeSymbol('7', 514, new byte[] { 0, 2, 0, 2 });
+			symbols['8'] = new PostalBarcodeSymbol('8', 515, new byte[] { 0, 2, 6, 3 });
 
-			cancelCache['9'] = new PostalBarcodeSymbol('9', 516, new byte[] { 6, 3, 0, 2 });
-			cancelCache['A'] = new PostalBarcodeSymbol('A', 517, new byte[] { 6, 3, 6, 3 });
-			cancelCache['B'] = new PostalBarcodeSymbol('B', 512, new byte[] { 6, 2, 0, 3 });
+			symbols['9'] = new PostalBarcodeSymbol('9', 516, new byte[] { 6, 3, 0, 2 });
+			symbols['A'] = new PostalBarcodeSymbol('A', 517, new byte[] { 6, 3, 6, 3 });
+			symbols['B'] = new PostalBarcodeSymbol('B', 512, new byte[] { 6, 2, 0, 3 });
 
-			cancelCache['C'] = new PostalBarcodeSymbol('C', 769, new byte[] { 0, 3, 2, 6 });
-			cancelCache['D'] = new PostalBarcodeSymbol('D', 770, new byte[] { 0, 2, 3, 6 });
-			cancelCache['E'] = new PostalBarcodeSymbol('E', 771, new byte[] { 0, 2, 2, 0 });
+			symbols['C'] = new PostalBarcodeSymbol('C', 769, new byte[] { 0, 3, 2, 6 });
+			symbols['D'] = new PostalBarcodeSymbol('D', 770, new byte[] { 0, 2, 3, 6 });
+			symbols['E'] = new PostalBarcodeSymbol('E', 771, new byte[] { 0, 2, 2, 0 });
 
-			cancelCache['F'] = new PostalBarcodeSymbol('F', 772, new byte[] { 6, 3, 3, 6 });
-			cancelCache['G'] = new PostalBarcodeSymbol('G', 773, new byte[] { 6, 3, 2, 0 });
-			cancelCache['H'] = new PostalBarcodeSymbol('H', 768, new byte[] { 6, 2, 3, 0 });
+			symbols['F'] = new PostalBarcodeSymbol('F', 772, new byte[] { 6, 3, 3, 6 });
+			symbols['G'] = new PostalBarcodeSymbol('G', 773, new byte[] { 6, 3, 2, 0 });
+			symbols['H'] = new PostalBarcodeSymbol('H', 768, new byte[] { 6, 2, 3, 0 });
 
-			cancelCache['I'] = new PostalBarcodeSymbol('I', 1025, new byte[] { 3, 0, 6, 2 });
-			cancelCache['J'] = new PostalBarcodeSymbol('J', 1026, new byte[] { 3, 6, 0, 2 });
-			cancelCache['K'] = new PostalBarcodeSymbol('K', 1027, new byte[] { 3, 6, 6, 3 });
+			symbols['I'] = new PostalBarcodeSymbol('I', 1025, new byte[] { 3, 0, 6, 2 });
+			symbols['J'] = new PostalBarcodeSymbol('J', 1026, new byte[] { 3, 6, 0, 2 });
+			symbols['K'] = new PostalBarcodeSymbol('K', 1027, new byte[] { 3, 6, 6, 3 });
 
-			cancelCache['L'] = new PostalBarcodeSymbol('L', 1028, new byte[] { 2, 0, 0, 2 });
-			cancelCache['M'] = new PostalBarcodeSymbol('M', 1029, new byte[] { 2, 0, 6, 3 });
-			cancelCache['N'] = new PostalBarcodeSymbol('N', 1024, new byte[] { 2, 6, 0, 3 });
+			symbols['L'] = new PostalBarcodeSymbol('L', 1028, new byte[] { 2, 0, 0, 2 });
+			symbols['M'] = new PostalBarcodeSymbol('M', 1029, new byte[] { 2, 0, 6, 3 });
+			symbols['N'] = new PostalBarcodeSymbol('N', 1024, new byte[] { 2, 6, 0, 3 });
 
-			cancelCache['O'] = new PostalBarcodeSymbol('O', 1281, new byte[] { 3, 0, 2, 6 });
-			cancelCache['P'] = new PostalBarcodeSymbol('P', 1282, new byte[] { 3, 6, 3, 6 });
-			cancelCache['Q'] = new PostalBarcodeSymbol('Q', 1283, new byte[] { 3, 6, 2, 0 });
+			symbols['O'] = new PostalBarcodeSymbol('O', 1281, new byte[] { 3, 0, 2, 6 });
+			symbols['P'] = new PostalBarcodeSymbol('P', 1282, new byte[] { 3, 6, 3, 6 });
+			symbols['Q'] = new PostalBarcodeSymbol('Q', 1283, new byte[] { 3, 6, 2, 0 });
 
-			cancelCache['R'] = new PostalBarcodeSymbol('R', 1284, new byte[] { 2, 0, 3, 6 });
-			cancelCache['S'] = new PostalBarcodeSymbol('S', 1285, new byte[] { 2, 0, 2, 0 });
-			cancelCache['T'] = new PostalBarcodeSymbol('T', 1280, new byte[] { 2, 6, 3, 0 });
+			symbols['R'] = new PostalBarcodeSymbol('R', 1284, new byte[] { 2, 0, 3, 6 });
+			symbols['S'] = new PostalBarcodeSymbol('S', 1285, new byte[] { 2, 0, 2, 0 });
+			symbols['T'] = new PostalBarcodeSymbol('T', 1280, new byte[] { 2, 6, 3, 0 });
 
 			// Letters U to Z pack row 0, since their values are below 256.
-			cancelCache['U'] = new PostalBarcodeSymbol('U', 1, new byte[] { 3, 3, 6, 6 });
-			cancelCache['V'] = new PostalBarcodeSymbol('V', 2, new byte[] { 3, 2, 0, 6 });
-			cancelCache['W'] = new PostalBarcodeSymbol('W', 3, new byte[] { 3, 2, 6, 0 });
+			symbols['U'] = new PostalBarcodeSymbol('U', 1, new byte[] { 3, 3, 6, 6 });
+			symbols['V'] = new PostalBarcodeSymbol('V', 2, new byte[] { 3, 2, 0, 6 });
+			symbols['W'] = new PostalBarcodeSymbol('W', 3, new byte[] { 3, 2, 6, 0 });
 
-			cancelCache['X'] = new PostalBarcodeSymbol('X', 4, new byte[] { 2, 3, 0, 6 });
-			cancelCache['Y'] = new PostalBarcodeSymbol('Y', 5, new byte[] { 2, 3, 6, 0 });
-			cancelCache['Z'] = new PostalBarcodeSymbol('Z', 0, new byte[] { 2, 2, 0, 0 });
+			symbols['X'] = new PostalBarcodeSymbol('X', 4, new byte[] { 2, 3, 0, 6 });
+			symbols['Y'] = new PostalBarcodeSymbol('Y', 5, new byte[] { 2, 3, 6, 0 });
+			symbols['Z'] = new PostalBarcodeSymbol('Z', 0, new byte[] { 2, 2, 0, 0 });
 
 			// Start and stop use value 0 so they never affect the check sum.
-			cancelCache['('] = new PostalBarcodeSymbol('(', 0, new byte[] { 3 });
-			cancelCache[')'] = new PostalBarcodeSymbol(')', 0, new byte[] { 2 });
+			symbols['('] = new PostalBarcodeSymbol('(', 0, new byte[] { 3 });
+			symbols[')'] = new PostalBarcodeSymbol(')', 0, new byte[] { 2 });
 		}
 
 		/// <summary>
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					// The cast assumes every data character was validated against allowedSymbols;
 					// an unknown symbol has no entry and the lookup fails.
-					PostalBarcodeSymbol item = (PostalBarcodeSymbol)cancelCache[data[i]];
+					PostalBarcodeSymbol item = (PostalBarcodeSymbol)symbols[data[i]];
 					// For data "01" the row sum is 1+2 = 3 and the column sum 1+1 = 2, which
 					// selects checkSumTable[3][2] = 'D'.
 					checkSum1 = checkSum1 + (item.CheckSumValue >> 8);

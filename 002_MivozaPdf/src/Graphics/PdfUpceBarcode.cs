@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
             parityPatterns[19] = new byte[] {0, 16, 16, 0, 16, 0};
 
             // 'ÿ' is an extra pattern symbol with value 0, used only by this barcode.
-            cancelCache['ÿ'] = new BarcodeSymbol('ÿ', 0, new byte[] { 0, 1, 1, 1, 1, 1, 1 });
+            symbols['ÿ'] = new BarcodeSymbol('ÿ', 0, new byte[] { 0, 1, 1, 1, 1, 1, 1 });
         }
 
         protected override string GetBarcodeText()

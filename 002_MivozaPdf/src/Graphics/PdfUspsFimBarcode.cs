@@ -34,10 +34,10 @@ namespace Mivoza.Pdf.Graphics
             intercharacterGapSize = 0;
             barcodeTextPosition = PdfBarcodeTextPosition.None;
 
-            cancelCache['A'] = new BarcodeSymbol('A', 0, new byte[] {1, 1, 1, 5, 1, 5, 1, 1, 1});
-            cancelCache['B'] = new BarcodeSymbol('B', 1, new byte[] {1, 3, 1, 1, 1, 3, 1, 1, 1, 3, 1});
-            cancelCache['C'] = new BarcodeSymbol('C', 2, new byte[] {1, 1, 1, 3, 1, 3, 1, 3, 1, 1, 1});
-            cancelCache['D'] = new BarcodeSymbol('D', 3, new byte[] {1, 1, 1, 1, 1, 3, 1, 3, 1, 1, 1, 1, 1});
+            symbols['A'] = new BarcodeSymbol('A', 0, new byte[] {1, 1, 1, 5, 1, 5, 1, 1, 1});
+            symbols['B'] = new BarcodeSymbol('B', 1, new byte[] {1, 3, 1, 1, 1, 3, 1, 1, 1, 3, 1});
+            symbols['C'] = new BarcodeSymbol('C', 2, new byte[] {1, 1, 1, 3, 1, 3, 1, 3, 1, 1, 1});
+            symbols['D'] = new BarcodeSymbol('D', 3, new byte[] {1, 1, 1, 1, 1, 3, 1, 3, 1, 1, 1, 1, 1});
         }
     }
 }

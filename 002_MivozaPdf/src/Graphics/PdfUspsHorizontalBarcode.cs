@@ -34,9 +34,9 @@ namespace Mivoza.Pdf.Graphics
 
             // Each '1' is a bar followed by a space of equal width, which gives a pitch of 2 ×
             // xDimension.
-            cancelCache['1'] = new BarcodeSymbol('1', 1, new byte[] {1, 1});
+            symbols['1'] = new BarcodeSymbol('1', 1, new byte[] {1, 1});
 
-            cancelCache['E'] = new BarcodeSymbol('E', 1, new byte[] {1});
+            symbols['E'] = new BarcodeSymbol('E', 1, new byte[] {1});
         }
 
         /// <summary>
