@@ -646,7 +646,7 @@ namespace Mivoza.Pdf.Annotations
             currentTextLayout.Width = annotationWidth - Math.Max(borderOffsets[0] * 2, 2) - borderOffsets[2];
 
             // Lines are wrapped to the width between the text's left inset and the right border.
-            lines         = TextLayoutUtility.UncheckDirectory(contents, fontWithNewSize, currentTextLayout);
+            lines         = TextLayoutUtility.SplitLines(contents, fontWithNewSize, currentTextLayout);
             // The first baseline sits one line height plus 2 below the top. For example, height 50
             // and font size 12 give 50 - 2 - 14.4 = 35.6.
             verticalStep  = annotationHeight - 2 - fontWithNewSize.Size * lineSpacingFactor;

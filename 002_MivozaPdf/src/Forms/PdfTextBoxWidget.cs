@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Forms
                 layoutOptions.Width = width - 4;
                 layoutOptions.ForceLongWordsWrap = true;
 
-                linesToShow = Pcl.TextLayoutUtility.UncheckDirectory(value, fontToUse, layoutOptions);
+                linesToShow = Pcl.TextLayoutUtility.SplitLines(value, fontToUse, layoutOptions);
 
                 // Without XFA the first baseline sits one line height (1.2 x size) below a 2-point
                 // top margin; with XFA it sits the font's Top below a 1-point margin.

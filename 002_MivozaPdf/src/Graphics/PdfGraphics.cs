@@ -1234,13 +1234,13 @@ namespace Mivoza.Pdf.Graphics
             // Automatic rendering mode is resolved from which of pen and brush is present, so a
             // font left on Automatic follows the colours passed in.
             if (renderMode == (int)PdfTextRenderingMode.Default)
-                renderMode = TextLayoutUtility.DisconnectWindow(pen, brush);
+                renderMode = TextLayoutUtility.GetTextRenderingMode(pen, brush);
 
             byte[] fontGlyphs = font.EncodeTextOperand(text);
 
             // x and y are passed by reference and shifted for alignment. Every later position,
             // including decorations, is measured from the aligned point.
-            TextLayoutUtility.RebuildBookmark(text, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
+            TextLayoutUtility.AlignText(text, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
 
             PdfContentStreamUtility.SplitQueue(this.pdfStream.InternalStream, fontGlyphs, fontResourceName, font.Size, renderMode, x, y, rotation);
 
@@ -1350,15 +1350,15 @@ namespace Mivoza.Pdf.Graphics
             int renderMode = (int)appearanceOptions.Font.TextRenderingMode;
 
             if (renderMode == (int)PdfTextRenderingMode.Default)
-                renderMode = TextLayoutUtility.DisconnectWindow(appearanceOptions.Pen, appearanceOptions.Brush);
+                renderMode = TextLayoutUtility.GetTextRenderingMode(appearanceOptions.Pen, appearanceOptions.Brush);
 
             // The text is split into lines for the layout width, then trimmed to what fits.
             // textHeight comes back from the second call and places the first baseline.
-            List<string> strLines = TextLayoutUtility.UncheckDirectory(text, appearanceOptions.Font, layoutOptions);
+            List<string> strLines = TextLayoutUtility.SplitLines(text, appearanceOptions.Font, layoutOptions);
 
             double textHeight = 0.0;
 
-            strLines = TextLayoutUtility.CopyMemory(strLines, appearanceOptions, layoutOptions, out textHeight);
+            strLines = TextLayoutUtility.FitLines(strLines, appearanceOptions, layoutOptions, out textHeight);
 
             if (strLines.Count > 0)
             {
@@ -1372,7 +1372,7 @@ namespace Mivoza.Pdf.Graphics
 
                 // The block start is moved down by textHeight and turned by the rotation. The text
                 // object starts on the first line's baseline, not on the top of the block.
-                TextLayoutUtility.InsertMethod(ref calcBlockStartX, ref calcBlockStartY, 0.0, textHeight, layoutOptions.Rotation);
+                TextLayoutUtility.TranslateAnchor(ref calcBlockStartX, ref calcBlockStartY, 0.0, textHeight, layoutOptions.Rotation);
 
                 double lineHeight = 0.0;
 
@@ -1793,7 +1793,7 @@ namespace Mivoza.Pdf.Graphics
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
 
                     if (renderingMode == (int)PdfTextRenderingMode.Default)
-                        renderingMode = TextLayoutUtility.DisconnectWindow(null, textBlock.TextColor);
+                        renderingMode = TextLayoutUtility.GetTextRenderingMode(null, textBlock.TextColor);
 
                     // The rendering mode is set per block, because blocks in one line can differ
                     // in font and colour.
@@ -1971,7 +1971,7 @@ namespace Mivoza.Pdf.Graphics
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
 
                     if (renderingMode == (int)PdfTextRenderingMode.Default)
-                        renderingMode = TextLayoutUtility.DisconnectWindow(null, textBlock.TextColor);
+                        renderingMode = TextLayoutUtility.GetTextRenderingMode(null, textBlock.TextColor);
 
                     PdfContentStreamUtility.GenerateMenu(this.pdfStream.InternalStream, renderingMode);
 

@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Pcl
             // mapping from standard fonts to TrueType fonts for Japanese/Korean/etc. languages
             if (!string.IsNullOrEmpty(designSettings))
             {
-                int buildLayoutModel = TextLayoutUtility.RebuildQueue(designSettings);
+                int buildLayoutModel = TextLayoutUtility.GetScriptClass(designSettings);
 
                 switch (buildLayoutModel)
                 {

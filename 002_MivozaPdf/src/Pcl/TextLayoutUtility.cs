@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Pcl
 		/// at once), 3 for CJK ideographs, 4 for kana (stops at once). A later match overrides an
 		/// earlier one.
 		/// </summary>
-		internal static int RebuildQueue(string text)
+		internal static int GetScriptClass(string text)
 		{
 			int result = 0;
 
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Pcl
 		/// <summary>
 		/// 2 means stroke and fill, 1 stroke only, 0 fill only, 3 neither.
 		/// </summary>
-		internal static int DisconnectWindow(PdfPen pen, PdfBrush brush)
+		internal static int GetTextRenderingMode(PdfPen pen, PdfBrush brush)
 		{
 			int result = 3;
 
@@ -68,11 +68,11 @@ namespace Mivoza.Pdf.Pcl
 			return result;
 		}
 
-		internal static void RebuildBookmark(string text, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
+		internal static void AlignText(string text, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
 		{
 			var lengthInUnits = font.GetTextWidth(text);
 
-			RebuildBookmark(lengthInUnits, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
+			AlignAnchor(lengthInUnits, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
 		}
 
 		/// <summary>
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Pcl
 		/// CapHeight height, Middle by half of it; Center and Right move left by half or all of
 		/// the width.
 		/// </summary>
-		internal static void RebuildBookmark(double textWidth, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
+		internal static void AlignAnchor(double textWidth, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
 		{
 			double xtranslate = 0;
 			double ytranslate = 0;
@@ -115,10 +115,10 @@ namespace Mivoza.Pdf.Pcl
 				xtranslate = textWidth;
 			}
 
-			InsertMethod(ref x, ref y, xtranslate, ytranslate, rotation);
+			TranslateAnchor(ref x, ref y, xtranslate, ytranslate, rotation);
 		}
 
-		internal static void InsertMethod(ref double x, ref double y, double xTranslate, double yTranslate, double rotation)
+		internal static void TranslateAnchor(ref double x, ref double y, double xTranslate, double yTranslate, double rotation)
 		{
 			var xshear = x - xTranslate;
 			var yshear = y + yTranslate;
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Pcl
 		/// small tolerance lets a line of exactly the layout width still fit. A negative fitted
 		/// length is taken as its absolute value; zero stops the loop.
 		/// </summary>
-		internal static List<string> UncheckDirectory(string value, PdfFont font, PdfStringLayoutOptions layout)
+		internal static List<string> SplitLines(string value, PdfFont font, PdfStringLayoutOptions layout)
 		{
 			var result = new List<string>();
 
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Pcl
 		/// line sits. A height of zero or less means no limit. The added line spacing applies only
 		/// from the third line on, so the first gap uses the plain leading.
 		/// </summary>
-		internal static List<string> CopyMemory(List<string> lines, PdfStringAppearanceOptions appearance, PdfStringLayoutOptions layout, out double firstLineOffset)
+		internal static List<string> FitLines(List<string> lines, PdfStringAppearanceOptions appearance, PdfStringLayoutOptions layout, out double firstLineOffset)
 		{
 			firstLineOffset = double.NaN;
 
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Pcl
 			return result;
 		}
 
-		internal static int ProcessAspect(string text, char character)
+		internal static int CountCharacter(string text, char character)
 		{
 			int result = 0;
 			if (text != null)

@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Graphics.Text
 			PdfStringLayoutOptions options = new PdfStringLayoutOptions();
 			options.Width = width;
 			options.ForceLongWordsWrap = forceLongWordsWrap;
-			List<string> linesCollection = TextLayoutUtility.UncheckDirectory(s, font, options);
+			List<string> linesCollection = TextLayoutUtility.SplitLines(s, font, options);
 			for (int i = 0; i < linesCollection.Count; i++)
 			{
 				string ss = linesCollection[i];
@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Graphics.Text
 			PdfStringLayoutOptions options = new PdfStringLayoutOptions();
 			options.Width = width;
 			options.ForceLongWordsWrap = forceLongWordsWrap;
-			List<string> lines = TextLayoutUtility.UncheckDirectory(s, font, options);
+			List<string> lines = TextLayoutUtility.SplitLines(s, font, options);
 			int max = Math.Min((int)(height / font.LineHeight), lines.Count);
 
 			StringBuilder buf = new StringBuilder();
