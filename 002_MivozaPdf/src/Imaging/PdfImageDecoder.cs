@@ -440,7 +440,7 @@ namespace Mivoza.Pdf.Imaging
 					for (int i = 0; i < colorComponents; i++)
 					{
 						value = stream.Peek();
-						value = valuesMin[i] + PdfMathUtility.RebuildQueue(value, valuesDif[i]);
+						value = valuesMin[i] + PdfMathUtility.MultiplyBytes(value, valuesDif[i]);
 						if (value > 255)
 							value = 255;
 

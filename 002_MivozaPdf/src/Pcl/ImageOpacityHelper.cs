@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Builds or rewrites the image's soft mask so every pixel gets the given opacity. Opacity
 		/// maps to a byte by rounding: 0.5 gives 128, 1.0 gives 255.
 		/// </summary>
-		internal static void RebuildQueue(PdfCosStream image, double opacity)
+		internal static void SetOpacity(PdfCosStream image, double opacity)
 		{
 			int width = image.GetInt("/Width", 0);
 			int height = image.GetInt("/Height", 0);

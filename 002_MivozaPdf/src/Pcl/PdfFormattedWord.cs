@@ -15,12 +15,12 @@ namespace Mivoza.Pdf.Pcl
             _textBlocks = new List<PdfFormattedTextBlock>();
         }
 
-        internal List<PdfFormattedTextBlock> EnableClient => _textBlocks;
+        internal List<PdfFormattedTextBlock> TextBlocks => _textBlocks;
 
         /// <summary>
         /// Concatenated text of all runs in order; empty when the group holds no runs.
         /// </summary>
-        internal string ClearXmlFile
+        internal string Text
         {
             get
             {
@@ -59,6 +59,6 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        public virtual string QuoteOptions() => ClearXmlFile;
+        public virtual string GetText() => Text;
     }
 }

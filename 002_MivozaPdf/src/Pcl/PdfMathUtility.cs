@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Multiplies two 0-255 values and divides by 255 with rounding, using shifts: 255 * 255
 		/// gives 255, 128 * 255 gives 128.
 		/// </summary>
-		internal static int RebuildQueue(int value, int factor)
+		internal static int MultiplyBytes(int value, int factor)
 		{
 			int result = value * factor + 128;
 			result += result >> 8;
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Linear interpolation of x between (x0, y0) and (x1, y1); a zero-width span returns y0
 		/// instead of dividing by zero.
 		/// </summary>
-		internal static double DisconnectWindow(double x, double x0, double x1, double y0, double y1)
+		internal static double Interpolate(double x, double x0, double x1, double y0, double y1)
 		{
 			if (x0 == x1)
 			{

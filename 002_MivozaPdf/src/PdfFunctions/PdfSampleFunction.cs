@@ -203,7 +203,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			while(i < inputCount)
 			{
 				value = (input[i] > domain[2 * i + 1] ? domain[2 * i + 1] : (input[i] < domain[2 * i] ? domain[2 * i] : input[i]));
-				value = PdfMathUtility.DisconnectWindow(value, domain[2 * i], domain[2 * i + 1], encode[2 * i], encode[2 * i + 1]);
+				value = PdfMathUtility.Interpolate(value, domain[2 * i], domain[2 * i + 1], encode[2 * i], encode[2 * i + 1]);
 
 				value = (value > size[i] - 1 ? size[i] - 1 : (value < 0 ? 0 : value));
 
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 					double interpolated = sample0 + (sample1 - sample0) * fractions[0];
 
-					output[i] = PdfMathUtility.DisconnectWindow(interpolated, 0, 1, decode[2 * i], decode[2 * i + 1]);
+					output[i] = PdfMathUtility.Interpolate(interpolated, 0, 1, decode[2 * i], decode[2 * i + 1]);
 					output[i] = (output[i] > range[2 * i + 1] ? range[2 * i + 1] : (output[i] < range[2 * i] ? range[2 * i] : output[i]));
 				}
 				else if(inputCount == 2)
@@ -250,13 +250,13 @@ namespace Mivoza.Pdf.PdfFunctions
 
 					double interpolated = sampleY0 + (sampleY1 - sampleY0) * fractions[1];
 
-					output[i] = PdfMathUtility.DisconnectWindow(interpolated, 0, 1, decode[2 * i], decode[2 * i + 1]);
+					output[i] = PdfMathUtility.Interpolate(interpolated, 0, 1, decode[2 * i], decode[2 * i + 1]);
 					output[i] = (output[i] > range[2 * i + 1] ? range[2 * i + 1] : (output[i] < range[2 * i] ? range[2 * i] : output[i]));
 				}
 				else
 				{
 					value = this.Interpolate(this.sampleValues, strides, lowIndex, highIndex, fractions, inputCount - 1, i);
-					output[i] = PdfMathUtility.DisconnectWindow(value, 0, 1, decode[2 * i], decode[2 * i + 1]);
+					output[i] = PdfMathUtility.Interpolate(value, 0, 1, decode[2 * i], decode[2 * i + 1]);
 					output[i] = (output[i] > range[2 * i + 1] ? range[2 * i + 1] : (output[i] < range[2 * i] ? range[2 * i] : output[i]));
 				}
 

@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				domain1 = bounds[i];
 			}
 
-			input[0] = PdfMathUtility.DisconnectWindow(input[0], domain0, domain1, encode[2 * i], encode[2 * i + 1]);
+			input[0] = PdfMathUtility.Interpolate(input[0], domain0, domain1, encode[2 * i], encode[2 * i + 1]);
 
 			return functions[i].Calculate(input);
         }

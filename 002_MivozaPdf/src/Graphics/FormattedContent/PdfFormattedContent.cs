@@ -360,8 +360,8 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                         m_wrapped[m_wrapped.Count - 1].AvailableWidth = remW;
                     }
 
-                    PdfFormattedTextBlock firstTextBlock = line.EnableClient[0];
-                    PdfFormattedTextBlock lastTextBlock = line.EnableClient[line.EnableClient.Count - 1];
+                    PdfFormattedTextBlock firstTextBlock = line.TextBlocks[0];
+                    PdfFormattedTextBlock lastTextBlock = line.TextBlocks[line.TextBlocks.Count - 1];
                     newLine = lastTextBlock.Text.EndsWith("\n");
                     // Only the paragraph's final piece has trailing breaks and spaces removed, and
                     // only its first piece has leading ones removed.
@@ -372,9 +372,9 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                     WrappedLine wp = m_wrapped[m_wrapped.Count - 1];
                     wp.Paragraph = m_paragraphs[p];
-                    for (int j = 0; j < line.EnableClient.Count; j++)
+                    for (int j = 0; j < line.TextBlocks.Count; j++)
                     {
-                        wp.Blocks.Add(line.EnableClient[j]);
+                        wp.Blocks.Add(line.TextBlocks[j]);
                     }
                     wp.EndsWithLineBreak = newLine;
                 }

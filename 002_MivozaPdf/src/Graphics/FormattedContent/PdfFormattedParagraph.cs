@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                                 {
                                     var diskCollection = new PdfFormattedWord();
                                     list.Add(diskCollection);
-                                    diskCollection.EnableClient.Add(list1[num]);
+                                    diskCollection.TextBlocks.Add(list1[num]);
                                     num++;
                                 }
                             }
@@ -286,7 +286,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                                 // Looks at the last run of the last group to decide whether the
                                 // word boundary was already closed.
                                 string text =
-                                    list[list.Count - 1].EnableClient[list[list.Count - 1].EnableClient.Count - 1].Text;
+                                    list[list.Count - 1].TextBlocks[list[list.Count - 1].TextBlocks.Count - 1].Text;
                                 // Trailing space or newline ends the previous word; "\r" is only
                                 // tested at the start of the next text, not at the end of this
                                 // one.
@@ -301,7 +301,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                                     {
                                         var diskCollection = new PdfFormattedWord();
                                         list.Add(diskCollection);
-                                        diskCollection.EnableClient.Add(list1[num]);
+                                        diskCollection.TextBlocks.Add(list1[num]);
                                         num++;
                                     }
                                 }
@@ -309,13 +309,13 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                                 {
                                     // Only the first run of this block continues the previous
                                     // word; the rest of the block's runs each open a new group.
-                                    list[list.Count - 1].EnableClient.Add(list1[0]);
+                                    list[list.Count - 1].TextBlocks.Add(list1[0]);
                                     num++;
                                     for (; num < list1.Count;)
                                     {
                                         var diskCollection = new PdfFormattedWord();
                                         list.Add(diskCollection);
-                                        diskCollection.EnableClient.Add(list1[num]);
+                                        diskCollection.TextBlocks.Add(list1[num]);
                                         num++;
                                     }
                                 }
