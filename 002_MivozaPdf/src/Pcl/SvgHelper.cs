@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
         /// Finds the definition referenced by the given attribute.
         /// </summary>
         /// <returns>The referenced node or null.</returns>
-        internal static XmlNode RebuildQueue(XmlNode source, XmlName name)
+        internal static XmlNode FindDefinition(XmlNode source, XmlName name)
         {
             // Returns the first child of a "defs" element whose id equals the referenced id. The
             // search starts at the source's parent and moves outward, so the nearest enclosing
@@ -93,9 +93,9 @@ namespace Mivoza.Pdf.Pcl
         /// Finds the clip path referenced by the given attribute.
         /// </summary>
         /// <returns>The clip path node or null.</returns>
-        internal static XmlNode DisconnectWindow(XmlNode source, XmlName name)
+        internal static XmlNode FindClipPath(XmlNode source, XmlName name)
         {
-            // Same id lookup as RebuildQueue, but only "clipPath" elements count. It accepts both
+            // Same id lookup as FindDefinition, but only "clipPath" elements count. It accepts both
             // clipPath elements placed directly under an ancestor and clipPath elements inside
             // that ancestor's defs.
             XmlNode queue = null;
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 if (queueId.StartsWith("url("))
                 {
-                    // Same "url(#id)" unwrapping as RebuildQueue. A value like "url(#c)" becomes
+                    // Same "url(#id)" unwrapping as FindDefinition. A value like "url(#c)" becomes
                     // "c" after both steps.
                     queueId = queueId.Substring(4, queueId.Length - 5);
                 }
@@ -170,12 +170,12 @@ namespace Mivoza.Pdf.Pcl
         /// Finds the gradient referenced by the given attribute, following linked gradients.
         /// </summary>
         /// <returns>The gradient node or null.</returns>
-        internal static XmlNode RebuildBookmark(XmlNode source, XmlName name)
+        internal static XmlNode FindGradient(XmlNode source, XmlName name)
         {
             // A fresh visited list per top-level call bounds the link chain. Each gradient node is
             // followed at most once, so a cycle of xlink:href references ends instead of recursing
             // forever.
-            return RebuildBookmark(source, name, new List<XmlNode>());
+            return FollowGradientLinks(source, name, new List<XmlNode>());
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Pcl
         /// that have not been visited yet.
         /// </summary>
         /// <returns>The gradient node or null.</returns>
-        private static XmlNode RebuildBookmark(XmlNode source, XmlName name, List<XmlNode> visited)
+        private static XmlNode FollowGradientLinks(XmlNode source, XmlName name, List<XmlNode> visited)
         {
             // Finds a "linearGradient" or "radialGradient" by id among each ancestor's direct
             // children and its defs children, with the nearest ancestor first. It then follows
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Pcl
 
             // The first lookup resolves the property like any style value, so inline style, CSS
             // and inherited values are found. Linked lookups read the node's own attribute.
-            bookmarkId = visited.Count == 0 ? BuildOutline(source, name) : null;
+            bookmarkId = visited.Count == 0 ? GetStyleValue(source, name) : null;
             if ((bookmarkId != null && bookmarkId.Length > 0) || source.Attributes.TryGetValue(name, out bookmarkId))
             {
                 if (bookmarkId.StartsWith("url("))
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // The recursion looks up the xlink:href value from this gradient's own
                     // position in the tree, and it shares the visited list.
-                    XmlNode linkedBookmark = RebuildBookmark(bookmark, linkAttrName, visited);
+                    XmlNode linkedBookmark = FollowGradientLinks(bookmark, linkAttrName, visited);
 
                     if (linkedBookmark != null)
                     {
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Pcl
                         // linked node, so they override the linked node's values. For a chain A ->
                         // B -> C, B's attributes are copied onto C first, then A's, so A has the
                         // final say. This changes the linked node in place.
-                        InsertMethod(bookmark, linkedBookmark, "gradientUnits", "x1", "y1", "x2", "y2", "cx", "cy", "r", "fx", "fy");
+                        CopyAttributes(bookmark, linkedBookmark, "gradientUnits", "x1", "y1", "x2", "y2", "cx", "cy", "r", "fx", "fy");
                     }
 
                     // If the link cannot be resolved, this sets the result to null, even though
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Copies the named attributes from the source node to the destination node.
         /// </summary>
-        private static void InsertMethod(XmlNode source, XmlNode destination, params string[] names)
+        private static void CopyAttributes(XmlNode source, XmlNode destination, params string[] names)
         {
             // Only attributes present on the source are copied. Attributes missing on the source
             // keep the destination's value, and an existing destination value is overwritten.
@@ -306,12 +306,12 @@ namespace Mivoza.Pdf.Pcl
         /// Builds the gradient color referenced by the given attribute.
         /// </summary>
         /// <returns>The gradient color or the default color.</returns>
-        internal static PdfColor UncheckDirectory(XmlNode source, XmlName name, PdfVisualRectangle bounds, PdfColor defaultColor)
+        internal static PdfColor GetGradientColor(XmlNode source, XmlName name, PdfVisualRectangle bounds, PdfColor defaultColor)
         {
             // The default is returned when no gradient is found or the node is neither gradient
             // kind. An unresolved reference is not an error.
             PdfColor result = defaultColor;
-            XmlNode queue = RebuildBookmark(source, name);
+            XmlNode queue = FindGradient(source, name);
 
             if (queue != null)
             {
@@ -319,12 +319,12 @@ namespace Mivoza.Pdf.Pcl
                 // one builder is used.
                 if (queue.Name.Value == "linearGradient")
                 {
-                    result = CopyMemory(queue, bounds);
+                    result = CreateLinearGradientColor(queue, bounds);
                 }
 
                 if (queue.Name.Value == "radialGradient")
                 {
-                    result = ProcessAspect(queue, bounds);
+                    result = CreateRadialGradientColor(queue, bounds);
                 }
             }
 
@@ -334,15 +334,15 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Builds a linear gradient color.
         /// </summary>
-        private static PdfColor CopyMemory(XmlNode source, PdfVisualRectangle destination)
+        private static PdfColor CreateLinearGradientColor(XmlNode source, PdfVisualRectangle destination)
         {
             // Defaults 0,0 to 1,1 give a diagonal gradient across the box when no coordinates are
             // set. Percent values like "50%" come back as 50 here, because the percent flag is not
             // consulted.
-            double x1 = FindTreeNode(source, new XmlName("x1"), 0);
-            double y1 = FindTreeNode(source, new XmlName("y1"), 0);
-            double x2 = FindTreeNode(source, new XmlName("x2"), 1);
-            double y2 = FindTreeNode(source, new XmlName("y2"), 1);
+            double x1 = GetLength(source, new XmlName("x1"), 0);
+            double y1 = GetLength(source, new XmlName("y1"), 0);
+            double x2 = GetLength(source, new XmlName("x2"), 1);
+            double y2 = GetLength(source, new XmlName("y2"), 1);
 
             string gradientUnits;
             // Without a gradientUnits attribute, coordinates are treated as fractions of the
@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Pcl
                 y2 = destination.Top + destination.Height * y2;
             }
 
-            Mivoza.Pdf.PdfFunctions.PdfFunction function = ListDirectory(source);
+            Mivoza.Pdf.PdfFunctions.PdfFunction function = CreateGradientFunction(source);
 
             PdfAxialShading shading = new PdfAxialShading();
             // Both ends are extended, so areas outside the start and end points take the first and
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.Pcl
             shading.EndPoint = new PdfPoint(x2, y2);
 
             // The shading is wrapped as pattern -> pattern color space -> pattern color. This
-            // yields a PdfColor whose color space type is Pattern, which TestToolbox checks to
+            // yields a PdfColor whose color space type is Pattern, which GetPenAndBrush checks to
             // choose pattern pens and brushes.
             PdfShadingPattern pattern = new PdfShadingPattern(shading);
             PdfPatternColorSpace patternColorSpace = new PdfPatternColorSpace(pattern);
@@ -388,15 +388,15 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Builds a radial gradient color.
         /// </summary>
-        private static PdfColor ProcessAspect(XmlNode source, PdfVisualRectangle destination)
+        private static PdfColor CreateRadialGradientColor(XmlNode source, PdfVisualRectangle destination)
         {
-            double cx = FindTreeNode(source, new XmlName("cx"), 0.5);
-            double cy = FindTreeNode(source, new XmlName("cy"), 0.5);
+            double cx = GetLength(source, new XmlName("cx"), 0.5);
+            double cy = GetLength(source, new XmlName("cy"), 0.5);
             // In the box case, the radius is scaled by the box width, and the focus goes through
             // the same left-plus-width-times-fraction mapping as the coordinates.
-            double r = FindTreeNode(source, new XmlName("r"), 0.5);
-            double fx = FindTreeNode(source, new XmlName("fx"), cx);
-            double fy = FindTreeNode(source, new XmlName("fy"), cy);
+            double r = GetLength(source, new XmlName("r"), 0.5);
+            double fx = GetLength(source, new XmlName("fx"), cx);
+            double fy = GetLength(source, new XmlName("fy"), cy);
 
             string gradientUnits;
             if (!source.Attributes.TryGetValue(new XmlName("gradientUnits"), out gradientUnits))
@@ -413,7 +413,7 @@ namespace Mivoza.Pdf.Pcl
                 fy = destination.Top + destination.Height * fy;
             }
 
-            Mivoza.Pdf.PdfFunctions.PdfFunction function = ListDirectory(source);
+            Mivoza.Pdf.PdfFunctions.PdfFunction function = CreateGradientFunction(source);
 
             PdfRadialShading shading = new PdfRadialShading();
             shading.ExtendStart = true;
@@ -438,7 +438,7 @@ namespace Mivoza.Pdf.Pcl
         /// Builds the color function from the gradient stops.
         /// </summary>
         /// <returns>The gradient function.</returns>
-        private static Mivoza.Pdf.PdfFunctions.PdfFunction ListDirectory(XmlNode source)
+        private static Mivoza.Pdf.PdfFunctions.PdfFunction CreateGradientFunction(XmlNode source)
         {
             // Builds the color function from the gradient's child nodes, treating each child as a
             // stop. The function maps 0..1 to an RGB color: either one linear interpolation or a
@@ -455,7 +455,7 @@ namespace Mivoza.Pdf.Pcl
 
                 // The offset is read as a length. "40%" yields 40 with the percent flag set, and a
                 // plain "0.4" yields 0.4.
-                double bound = FindTreeNode(stop, new XmlName("offset"), 0, out isPercentage);
+                double bound = GetLengthOrPercentage(stop, new XmlName("offset"), 0, out isPercentage);
                 if (isPercentage)
                 {
                     // A percent offset is scaled to the 0..1 range, so "40%" becomes 0.4.
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.Pcl
                 bounds.Add(bound);
 
                 // A stop without stop-color becomes black. The value "none" yields null here.
-                PdfColor color = SelectWindow(BuildOutline(stop, new XmlName("stop-color")), PdfRgbColor.Black);
+                PdfColor color = ParseColor(GetStyleValue(stop, new XmlName("stop-color")), PdfRgbColor.Black);
                 colors.Add(color);
             }
 
@@ -539,56 +539,56 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Builds the pen and the brush from the node's stroke and fill properties.
         /// </summary>
-        internal static void TestToolbox(XmlNode source, XmlName name, XmlName brushName, PdfVisualRectangle bounds, out PdfPen pen, out PdfBrush brush)
+        internal static void GetPenAndBrush(XmlNode source, XmlName name, XmlName brushName, PdfVisualRectangle bounds, out PdfPen pen, out PdfBrush brush)
         {
             // The color for the "name" property becomes the pen, and the color for brushName
-            // becomes the brush. Every property goes through BuildOutline, so inherited values and
+            // becomes the brush. Every property goes through GetStyleValue, so inherited values and
             // CSS apply.
             PdfColor fillColor = null;
-            string fillValue = BuildOutline(source, name);
+            string fillValue = GetStyleValue(source, name);
 
             // A value starting with "url" is resolved as a gradient reference. It falls back to
             // null, meaning no pen, when the reference is not found.
             if (fillValue.StartsWith("url"))
             {
-                fillColor = UncheckDirectory(source, name, bounds, null);
+                fillColor = GetGradientColor(source, name, bounds, null);
             }
             else
             {
                 // A plain color string is parsed here. "none", an empty value or an unknown name
                 // yields null, so no pen is created.
-                fillColor = SelectWindow(fillValue, null);
+                fillColor = ParseColor(fillValue, null);
             }
 
-            string strokeWidthValue = BuildOutline(source, new XmlName("stroke-width"));
+            string strokeWidthValue = GetStyleValue(source, new XmlName("stroke-width"));
             // The width stays at 1 when the property is absent. Units are converted to points, so
             // "1mm" gives about 2.83.
             double strokeWidth = 1;
 
             if (strokeWidthValue.Length > 0)
             {
-                strokeWidth = ReduceConfig(strokeWidthValue, strokeWidth);
+                strokeWidth = ParseLength(strokeWidthValue, strokeWidth);
             }
 
-            string strokeCapValue = BuildOutline(source, new XmlName("stroke-linecap"));
+            string strokeCapValue = GetStyleValue(source, new XmlName("stroke-linecap"));
             // With no value, the cap stays Flat and the join stays Miter. An unknown keyword keeps
             // these defaults too.
             PdfLineCap lineCap = PdfLineCap.Flat;
 
             if (strokeCapValue.Length > 0)
             {
-                lineCap = ShowFunction(strokeCapValue, lineCap);
+                lineCap = ParseLineCap(strokeCapValue, lineCap);
             }
 
-            string strokeJoinValue = BuildOutline(source, new XmlName("stroke-linejoin"));
+            string strokeJoinValue = GetStyleValue(source, new XmlName("stroke-linejoin"));
             PdfLineJoin lineJoin = PdfLineJoin.Miter;
 
             if (strokeJoinValue.Length > 0)
             {
-                lineJoin = ShowWindow(strokeJoinValue, lineJoin);
+                lineJoin = ParseLineJoin(strokeJoinValue, lineJoin);
             }
 
-            string strokeOffsetValue = BuildOutline(source, new XmlName("stroke-dashoffset"));
+            string strokeOffsetValue = GetStyleValue(source, new XmlName("stroke-dashoffset"));
             double dashOffset = 0;
 
             if (strokeOffsetValue.Length > 0)
@@ -598,7 +598,7 @@ namespace Mivoza.Pdf.Pcl
                 double.TryParse(strokeOffsetValue, NumberStyles.Float, CultureInfo.InvariantCulture, out dashOffset);
             }
 
-            string strokeDashValue = BuildOutline(source, new XmlName("stroke-dasharray"));
+            string strokeDashValue = GetStyleValue(source, new XmlName("stroke-dasharray"));
             double[] dashPattern = null;
 
             if (strokeDashValue.Length > 0)
@@ -624,18 +624,18 @@ namespace Mivoza.Pdf.Pcl
             // Unlike the pen color, this one falls back to black for an empty or unknown value.
             // Only "none" gives null here.
             PdfColor strokeColor = Mivoza.Pdf.Graphics.PdfRgbColor.Black;
-            string strokeValue = BuildOutline(source, brushName);
+            string strokeValue = GetStyleValue(source, brushName);
 
             if (strokeValue.StartsWith("url"))
             {
-                strokeColor = UncheckDirectory(source, brushName, bounds, null);
+                strokeColor = GetGradientColor(source, brushName, bounds, null);
             }
             else
             {
-                strokeColor = SelectWindow(strokeValue, Mivoza.Pdf.Graphics.PdfRgbColor.Black);
+                strokeColor = ParseColor(strokeValue, Mivoza.Pdf.Graphics.PdfRgbColor.Black);
             }
 
-            string fillOpacityValue = BuildOutline(source, new XmlName("fill-opacity"));
+            string fillOpacityValue = GetStyleValue(source, new XmlName("fill-opacity"));
             double fillOpacity = 1;
 
             if (fillOpacityValue.Length > 0)
@@ -674,7 +674,7 @@ namespace Mivoza.Pdf.Pcl
         /// Parses a line cap value.
         /// </summary>
         /// <returns>PdfLineCap.</returns>
-        internal static PdfLineCap ShowFunction(string source, PdfLineCap destination)
+        internal static PdfLineCap ParseLineCap(string source, PdfLineCap destination)
         {
             // Unknown values and "butt" return the default passed in, so the caller controls the
             // fallback.
@@ -698,7 +698,7 @@ namespace Mivoza.Pdf.Pcl
         /// Parses a line join value.
         /// </summary>
         /// <returns>PdfLineJoin.</returns>
-        internal static PdfLineJoin ShowWindow(string source, PdfLineJoin destination)
+        internal static PdfLineJoin ParseLineJoin(string source, PdfLineJoin destination)
         {
             // Unknown values and "miter" return the default passed in.
             switch (source)
@@ -721,18 +721,18 @@ namespace Mivoza.Pdf.Pcl
         /// Parses a length value.
         /// </summary>
         /// <returns>Double.</returns>
-        internal static double ReduceConfig(string source, double destination)
+        internal static double ParseLength(string source, double destination)
         {
             bool isPercentage;
             // This overload discards the percent flag. A value like "50%" simply yields 50.
-            return ReduceConfig(source, 0, out isPercentage);
+            return ParseLengthOrPercentage(source, 0, out isPercentage);
         }
 
         /// <summary>
         /// Parses a length value.
         /// </summary>
         /// <returns>Double.</returns>
-        internal static double ReduceConfig(string source, double destination, out bool isPercentage)
+        internal static double ParseLengthOrPercentage(string source, double destination, out bool isPercentage)
         {
             // Parses a length and converts it to points. A trailing "%" is removed first and only
             // reported through the flag. The unit suffix removed next is cm, mm, in, pt, px or em.
@@ -783,17 +783,17 @@ namespace Mivoza.Pdf.Pcl
         /// Reads a length attribute.
         /// </summary>
         /// <returns>Double.</returns>
-        internal static double FindTreeNode(XmlNode source, XmlName name, double destination)
+        internal static double GetLength(XmlNode source, XmlName name, double destination)
         {
             bool isPercentage = false;
-            return FindTreeNode(source, name, destination, out isPercentage);
+            return GetLengthOrPercentage(source, name, destination, out isPercentage);
         }
 
         /// <summary>
         /// Reads a length attribute.
         /// </summary>
         /// <returns>Double.</returns>
-        internal static double FindTreeNode(XmlNode source, XmlName name, double destination, out bool isPercentage)
+        internal static double GetLengthOrPercentage(XmlNode source, XmlName name, double destination, out bool isPercentage)
         {
             // The default is returned only when the attribute is absent. A present but unparsable
             // value gives 0.
@@ -803,7 +803,7 @@ namespace Mivoza.Pdf.Pcl
             string value = null;
             if (source.Attributes.TryGetValue(name, out value))
             {
-                result = ReduceConfig(value, destination, out isPercentage);
+                result = ParseLengthOrPercentage(value, destination, out isPercentage);
             }
 
             return result;
@@ -813,16 +813,16 @@ namespace Mivoza.Pdf.Pcl
         /// Reads a color attribute.
         /// </summary>
         /// <returns>PdfColor.</returns>
-        internal static PdfColor ClearVector(XmlNode source, XmlName name, PdfColor destination)
+        internal static PdfColor GetColor(XmlNode source, XmlName name, PdfColor destination)
         {
             // Returns the default when the attribute is missing. A present attribute goes through
-            // SelectWindow, so "none" can still turn the result into null.
+            // ParseColor, so "none" can still turn the result into null.
             PdfColor result = destination;
 
             string value = null;
             if (source.Attributes.TryGetValue(name, out value))
             {
-                result = SelectWindow(value, destination);
+                result = ParseColor(value, destination);
             }
 
             return result;
@@ -832,7 +832,7 @@ namespace Mivoza.Pdf.Pcl
         /// Parses a color value.
         /// </summary>
         /// <returns>The parsed color, null for none, or the default color.</returns>
-        internal static PdfColor SelectWindow(string source, PdfColor destination)
+        internal static PdfColor ParseColor(string source, PdfColor destination)
         {
             // Parses #RRGGBB, #RGB, rgb(r,g,b) or a lowercase color keyword. "none" returns null.
             // Empty or unrecognized text returns the supplied default. Matching is case-sensitive
@@ -1495,7 +1495,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Parses a style declaration list into name/value pairs.
         /// </summary>
-        internal static Dictionary<string, string> ProcessToolbar(string source)
+        internal static Dictionary<string, string> ParseStyle(string source)
         {
             // Turns "fill:red; stroke:blue" into {fill: red, stroke: blue}. A key repeated later
             // overwrites the earlier value. Entries that are empty or have a blank key, such as
@@ -1521,7 +1521,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Parses a transform attribute into a matrix.
         /// </summary>
-        internal static Mivoza.Pdf.Graphics.PdfMatrix ConnectConnection(XmlNode source, XmlName name)
+        internal static Mivoza.Pdf.Graphics.PdfMatrix GetTransform(XmlNode source, XmlName name)
         {
             // Returns null when the attribute is absent and a matrix otherwise. Operations are
             // applied to that matrix in the order they appear.
@@ -1622,7 +1622,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets the style property value, inherited from the parent nodes when not set.
         /// </summary>
-        internal static string BuildOutline(XmlNode source, XmlName name)
+        internal static string GetStyleValue(XmlNode source, XmlName name)
         {
             //inherited value
             string value = "";
@@ -1711,7 +1711,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Converts an endpoint arc into radii, center, start angle and sweep angle.
         /// </summary>
-        internal static double[] QuoteOptions(Mivoza.Pdf.Graphics.PdfPoint startPoint, Mivoza.Pdf.Graphics.PdfPoint endPoint, double radiusX, double radiusY, double angle, bool largeArcFlag, bool sweepFlag)
+        internal static double[] ConvertArcToCenter(Mivoza.Pdf.Graphics.PdfPoint startPoint, Mivoza.Pdf.Graphics.PdfPoint endPoint, double radiusX, double radiusY, double angle, bool largeArcFlag, bool sweepFlag)
         {
             // Converts the endpoint form of an elliptical arc (two points, radii, x-axis rotation,
             // two flags) into center form. The result is [radiusX, radiusY, centerX, centerY,

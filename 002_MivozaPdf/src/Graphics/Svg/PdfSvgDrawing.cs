@@ -145,8 +145,8 @@ namespace Mivoza.Pdf.Graphics.Svg
 			double viewBoxMinY = 0;
 			bool widthIsPercent = false;
 			bool heightIsPercent = false;
-			double width = SvgHelper.FindTreeNode(root, this.nameCache.GetName("width"), 0, out widthIsPercent);
-			double height = SvgHelper.FindTreeNode(root, this.nameCache.GetName("height"), 0, out heightIsPercent);
+			double width = SvgHelper.GetLengthOrPercentage(root, this.nameCache.GetName("width"), 0, out widthIsPercent);
+			double height = SvgHelper.GetLengthOrPercentage(root, this.nameCache.GetName("height"), 0, out heightIsPercent);
 			string viewBox = "";
 			// TryGetValue leaves viewBox null when the attribute is absent, so the "" initializer
 			// is never what gets tested.
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			// own children are rendered, and a null result skips the element entirely.
 			if (node.Name.Value == "use")
 			{
-				node = SvgHelper.RebuildQueue(node, this.nameCache.GetName("xlink:href"));
+				node = SvgHelper.FindDefinition(node, this.nameCache.GetName("xlink:href"));
 			}
 			if (node != null)
 			{
@@ -395,14 +395,14 @@ namespace Mivoza.Pdf.Graphics.Svg
 		private void BeginGroup(PdfGraphics graphics, XmlNode node)
 		{
 			graphics.SaveGraphicsState();
-			PdfMatrix transform = SvgHelper.ConnectConnection(node, this.nameCache.GetName("transform"));
+			PdfMatrix transform = SvgHelper.GetTransform(node, this.nameCache.GetName("transform"));
 			if (transform != null)
 			{
 				graphics.MultiplyTransform(transform.M11, transform.M12, transform.M21, transform.M22, transform.TX, transform.TY);
 			}
 			// The transform is applied before the clip, so clip-path coordinates are interpreted
 			// in the group's transformed space.
-			XmlNode clipPathNode = SvgHelper.DisconnectWindow(node, this.nameCache.GetName("clip-path"));
+			XmlNode clipPathNode = SvgHelper.FindClipPath(node, this.nameCache.GetName("clip-path"));
 			if (clipPathNode != null)
 			{
 				this.ApplyClipPath(graphics, node, clipPathNode);
@@ -417,7 +417,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 		private void BeginSvg(PdfGraphics graphics, XmlNode node)
 		{
 			graphics.SaveGraphicsState();
-			XmlNode clipPathNode = SvgHelper.DisconnectWindow(node, this.nameCache.GetName("clip-path"));
+			XmlNode clipPathNode = SvgHelper.FindClipPath(node, this.nameCache.GetName("clip-path"));
 			if (clipPathNode != null)
 			{
 				this.ApplyClipPath(graphics, node, clipPathNode);
@@ -432,10 +432,10 @@ namespace Mivoza.Pdf.Graphics.Svg
 		{
 			// A missing width or height gives a zero-size clip rectangle. A zero height also makes
 			// viewportRatio infinite or NaN below.
-			double width = SvgHelper.FindTreeNode(node, this.nameCache.GetName("width"), 0);
-			double height = SvgHelper.FindTreeNode(node, this.nameCache.GetName("height"), 0);
-			double x = SvgHelper.FindTreeNode(node, this.nameCache.GetName("x"), 0);
-			double y = SvgHelper.FindTreeNode(node, this.nameCache.GetName("y"), 0);
+			double width = SvgHelper.GetLength(node, this.nameCache.GetName("width"), 0);
+			double height = SvgHelper.GetLength(node, this.nameCache.GetName("height"), 0);
+			double x = SvgHelper.GetLength(node, this.nameCache.GetName("x"), 0);
+			double y = SvgHelper.GetLength(node, this.nameCache.GetName("y"), 0);
 			graphics.TranslateTransform(x, y);
 			PdfPath clipPath = new PdfPath();
 			clipPath.AddRectangle(0, 0, width, height);
@@ -611,15 +611,15 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderRectangle(PdfGraphics graphics, XmlNode node)
 		{
-			double x = SvgHelper.FindTreeNode(node, this.nameCache.GetName("x"), 0);
-			double y = SvgHelper.FindTreeNode(node, this.nameCache.GetName("y"), 0);
-			double width = SvgHelper.FindTreeNode(node, this.nameCache.GetName("width"), 0);
-			double height = SvgHelper.FindTreeNode(node, this.nameCache.GetName("height"), 0);
-			double rx = SvgHelper.FindTreeNode(node, this.nameCache.GetName("rx"), 0);
-			double ry = SvgHelper.FindTreeNode(node, this.nameCache.GetName("ry"), 0);
+			double x = SvgHelper.GetLength(node, this.nameCache.GetName("x"), 0);
+			double y = SvgHelper.GetLength(node, this.nameCache.GetName("y"), 0);
+			double width = SvgHelper.GetLength(node, this.nameCache.GetName("width"), 0);
+			double height = SvgHelper.GetLength(node, this.nameCache.GetName("height"), 0);
+			double rx = SvgHelper.GetLength(node, this.nameCache.GetName("rx"), 0);
+			double ry = SvgHelper.GetLength(node, this.nameCache.GetName("ry"), 0);
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x, y, width, height), out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x, y, width, height), out pen, out brush);
 			// Pen and brush are resolved before the size check, so a zero-size rect still
 			// evaluates its paint attributes but draws nothing.
 			if (width <= 0 || height <= 0)
@@ -665,12 +665,12 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderCircle(PdfGraphics graphics, XmlNode node)
 		{
-			double x = SvgHelper.FindTreeNode(node, this.nameCache.GetName("cx"), 0);
-			double y = SvgHelper.FindTreeNode(node, this.nameCache.GetName("cy"), 0);
-			double radius = SvgHelper.FindTreeNode(node, this.nameCache.GetName("r"), 0);
+			double x = SvgHelper.GetLength(node, this.nameCache.GetName("cx"), 0);
+			double y = SvgHelper.GetLength(node, this.nameCache.GetName("cy"), 0);
+			double radius = SvgHelper.GetLength(node, this.nameCache.GetName("r"), 0);
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x - radius, y - radius, 2 * radius, 2 * radius), out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x - radius, y - radius, 2 * radius, 2 * radius), out pen, out brush);
 			if (radius > 0)
 			{
 				graphics.DrawEllipse(pen, brush, x - radius, y - radius, 2 * radius, 2 * radius);
@@ -689,13 +689,13 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderEllipse(PdfGraphics graphics, XmlNode node)
 		{
-			double x = SvgHelper.FindTreeNode(node, this.nameCache.GetName("cx"), 0);
-			double y = SvgHelper.FindTreeNode(node, this.nameCache.GetName("cy"), 0);
-			double rx = SvgHelper.FindTreeNode(node, this.nameCache.GetName("rx"), 0);
-			double ry = SvgHelper.FindTreeNode(node, this.nameCache.GetName("ry"), 0);
+			double x = SvgHelper.GetLength(node, this.nameCache.GetName("cx"), 0);
+			double y = SvgHelper.GetLength(node, this.nameCache.GetName("cy"), 0);
+			double rx = SvgHelper.GetLength(node, this.nameCache.GetName("rx"), 0);
+			double ry = SvgHelper.GetLength(node, this.nameCache.GetName("ry"), 0);
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x - rx, y - ry, 2 * rx, 2 * ry), out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x - rx, y - ry, 2 * rx, 2 * ry), out pen, out brush);
 			// Only rx is checked, so an ellipse with rx > 0 and ry <= 0 is still passed to
 			// DrawEllipse.
 			if (rx > 0)
@@ -716,10 +716,10 @@ namespace Mivoza.Pdf.Graphics.Svg
 
 		private void RenderLine(PdfGraphics graphics, XmlNode node)
 		{
-			double x1 = SvgHelper.FindTreeNode(node, this.nameCache.GetName("x1"), 0);
-			double y1 = SvgHelper.FindTreeNode(node, this.nameCache.GetName("y1"), 0);
-			double x2 = SvgHelper.FindTreeNode(node, this.nameCache.GetName("x2"), 0);
-			double y2 = SvgHelper.FindTreeNode(node, this.nameCache.GetName("y2"), 0);
+			double x1 = SvgHelper.GetLength(node, this.nameCache.GetName("x1"), 0);
+			double y1 = SvgHelper.GetLength(node, this.nameCache.GetName("y1"), 0);
+			double x2 = SvgHelper.GetLength(node, this.nameCache.GetName("x2"), 0);
+			double y2 = SvgHelper.GetLength(node, this.nameCache.GetName("y2"), 0);
 			// The bounds rectangle is normalized so paint resolution gets a non-negative size
 			// whatever the direction of the line.
 			double left = Math.Min(x1, x2);
@@ -728,7 +728,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			double bottom = Math.Max(y1, y2);
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(left, top, right - left, bottom - top), out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(left, top, right - left, bottom - top), out pen, out brush);
 			// Lines are stroked only; the brush is resolved but not used.
 			graphics.DrawLine(pen, x1, y1, x2, y2);
 		}
@@ -789,7 +789,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			}
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.ShowWindow, out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.ShowWindow, out pen, out brush);
 			graphics.DrawPath(pen, brush, path);
 		}
 
@@ -819,7 +819,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			this.ParsePathData(path, data);
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.ShowWindow, out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.ShowWindow, out pen, out brush);
 			graphics.DrawPath(pen, brush, path);
 		}
 
@@ -1146,7 +1146,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 							endPoint.X = path.ShowFunction.X + endPoint.X;
 							endPoint.Y = path.ShowFunction.Y + endPoint.Y;
 						}
-						double[] arc = SvgHelper.QuoteOptions(path.ShowFunction, endPoint, rx, ry, angle, largeArc, sweep);
+						double[] arc = SvgHelper.ConvertArcToCenter(path.ShowFunction, endPoint, rx, ry, angle, largeArc, sweep);
 						double offsetX = arc[2] - arc[0];
 						double offsetY = arc[3] - arc[1];
 						double width = arc[0] * 2;
@@ -1195,13 +1195,13 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private void RenderText(PdfGraphics graphics, XmlNode node)
 		{
-			double x = SvgHelper.FindTreeNode(node, this.nameCache.GetName("x"), 0);
-			double y = SvgHelper.FindTreeNode(node, this.nameCache.GetName("y"), 0);
+			double x = SvgHelper.GetLength(node, this.nameCache.GetName("x"), 0);
+			double y = SvgHelper.GetLength(node, this.nameCache.GetName("y"), 0);
 			PdfSize offset = new PdfSize(0, 0);
 			for (int i = 0; i < node.ChildNodes.Count; i++)
 			{
-				double spanX = SvgHelper.FindTreeNode(node.ChildNodes[i], this.nameCache.GetName("x"), x);
-				double spanY = SvgHelper.FindTreeNode(node.ChildNodes[i], this.nameCache.GetName("y"), y);
+				double spanX = SvgHelper.GetLength(node.ChildNodes[i], this.nameCache.GetName("x"), x);
+				double spanY = SvgHelper.GetLength(node.ChildNodes[i], this.nameCache.GetName("y"), y);
 				offset = this.RenderTextSpan(graphics, node.ChildNodes[i], x, y);
 				x = spanX + offset.Width;
 				y = spanY + offset.Height;
@@ -1219,30 +1219,30 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private PdfSize RenderTextSpan(PdfGraphics graphics, XmlNode node, double x, double y)
 		{
-			PdfMatrix transform = SvgHelper.ConnectConnection(node, this.nameCache.GetName("transform"));
+			PdfMatrix transform = SvgHelper.GetTransform(node, this.nameCache.GetName("transform"));
 			if (transform != null)
 			{
 				graphics.SaveGraphicsState();
 				graphics.MultiplyTransform(transform.M11, transform.M12, transform.M21, transform.M22, transform.TX, transform.TY);
 			}
 			PdfSize result = new PdfSize(0, 0);
-			x = SvgHelper.FindTreeNode(node, this.nameCache.GetName("x"), x);
-			y = SvgHelper.FindTreeNode(node, this.nameCache.GetName("y"), y);
-			double dx = SvgHelper.FindTreeNode(node, this.nameCache.GetName("dx"), 0);
-			double dy = SvgHelper.FindTreeNode(node, this.nameCache.GetName("dy"), 0);
+			x = SvgHelper.GetLength(node, this.nameCache.GetName("x"), x);
+			y = SvgHelper.GetLength(node, this.nameCache.GetName("y"), y);
+			double dx = SvgHelper.GetLength(node, this.nameCache.GetName("dx"), 0);
+			double dy = SvgHelper.GetLength(node, this.nameCache.GetName("dy"), 0);
 			x += dx;
 			y += dy;
-			string fontSizeText = SvgHelper.BuildOutline(node, this.nameCache.GetName("font-size"));
+			string fontSizeText = SvgHelper.GetStyleValue(node, this.nameCache.GetName("font-size"));
 			double fontSize = 0;
 			if (fontSizeText.Length > 0)
 			{
-				fontSize = SvgHelper.ReduceConfig(fontSizeText, fontSize);
+				fontSize = SvgHelper.ParseLength(fontSizeText, fontSize);
 			}
 			if (fontSize > 0)
 			{
 				PdfStringHorizontalAlign align = PdfStringHorizontalAlign.Left;
 				PdfStringVerticalAlign verticalAlign = PdfStringVerticalAlign.Bottom;
-				string anchor = SvgHelper.BuildOutline(node, this.nameCache.GetName("text-anchor"));
+				string anchor = SvgHelper.GetStyleValue(node, this.nameCache.GetName("text-anchor"));
 				switch (anchor)
 				{
 				case "start":
@@ -1258,9 +1258,9 @@ namespace Mivoza.Pdf.Graphics.Svg
 				// The chosen default font object is shared across spans. Its size and decoration
 				// are changed for this span and then reset, so they do not leak into later spans.
 				PdfFont font = this.regularFont;
-				string fontStyle = SvgHelper.BuildOutline(node, this.nameCache.GetName("font-style"));
+				string fontStyle = SvgHelper.GetStyleValue(node, this.nameCache.GetName("font-style"));
 				bool italic = fontStyle == "italic" || fontStyle == "oblique";
-				string fontWeight = SvgHelper.BuildOutline(node, this.nameCache.GetName("font-weight"));
+				string fontWeight = SvgHelper.GetStyleValue(node, this.nameCache.GetName("font-weight"));
 				bool bold = fontWeight == "bold" || fontWeight == "bolder" || fontWeight == "600" || fontWeight == "700" || fontWeight == "800" || fontWeight == "900";
 				if (bold && italic)
 				{
@@ -1276,7 +1276,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 				}
 				double previousSize = font.Size;
 				font.Size = fontSize;
-				string decoration = SvgHelper.BuildOutline(node, this.nameCache.GetName("text-decoration"));
+				string decoration = SvgHelper.GetStyleValue(node, this.nameCache.GetName("text-decoration"));
 				switch (decoration)
 				{
 				case "underline":
@@ -1288,7 +1288,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 				}
 				PdfPen pen = null;
 				PdfBrush brush = null;
-				SvgHelper.TestToolbox(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x, y, font.GetTextWidth(node.Content), fontSize), out pen, out brush);
+				SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), new PdfVisualRectangle(x, y, font.GetTextWidth(node.Content), fontSize), out pen, out brush);
 				PdfStringLayoutOptions layout = new PdfStringLayoutOptions
 				{
 					X = x,
@@ -1330,8 +1330,8 @@ namespace Mivoza.Pdf.Graphics.Svg
 		/// </summary>
 		private void BeginElement(PdfGraphics graphics, XmlNode node)
 		{
-			PdfMatrix transform = SvgHelper.ConnectConnection(node, this.nameCache.GetName("transform"));
-			XmlNode clipPathNode = SvgHelper.DisconnectWindow(node, this.nameCache.GetName("clip-path"));
+			PdfMatrix transform = SvgHelper.GetTransform(node, this.nameCache.GetName("transform"));
+			XmlNode clipPathNode = SvgHelper.FindClipPath(node, this.nameCache.GetName("clip-path"));
 			if (transform != null || clipPathNode != null)
 			{
 				graphics.SaveGraphicsState();
@@ -1382,12 +1382,12 @@ namespace Mivoza.Pdf.Graphics.Svg
 				}
 				if (child.Name.Value == "rect")
 				{
-					double x = SvgHelper.FindTreeNode(child, this.nameCache.GetName("x"), 0);
-					double y = SvgHelper.FindTreeNode(child, this.nameCache.GetName("y"), 0);
-					double width = SvgHelper.FindTreeNode(child, this.nameCache.GetName("width"), 0);
-					double height = SvgHelper.FindTreeNode(child, this.nameCache.GetName("height"), 0);
-					double rx = SvgHelper.FindTreeNode(child, this.nameCache.GetName("rx"), 0);
-					double ry = SvgHelper.FindTreeNode(child, this.nameCache.GetName("ry"), 0);
+					double x = SvgHelper.GetLength(child, this.nameCache.GetName("x"), 0);
+					double y = SvgHelper.GetLength(child, this.nameCache.GetName("y"), 0);
+					double width = SvgHelper.GetLength(child, this.nameCache.GetName("width"), 0);
+					double height = SvgHelper.GetLength(child, this.nameCache.GetName("height"), 0);
+					double rx = SvgHelper.GetLength(child, this.nameCache.GetName("rx"), 0);
+					double ry = SvgHelper.GetLength(child, this.nameCache.GetName("ry"), 0);
 					if (width > 0 && height > 0)
 					{
 						if (rx > 0 || ry > 0)
@@ -1423,7 +1423,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			// from the clipped element, and anything other than "evenodd" gives the nonzero rule.
 			if (clipRule == null)
 			{
-				clipRule = SvgHelper.BuildOutline(node, this.nameCache.GetName("clip-rule"));
+				clipRule = SvgHelper.GetStyleValue(node, this.nameCache.GetName("clip-rule"));
 			}
 			graphics.SetClip(path, (clipRule == "evenodd") ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding);
 		}
