@@ -317,7 +317,7 @@ namespace Mivoza.Pdf.Graphics
 
                 // The path's own content is copied into the stream as is. Its coordinates are not
                 // adjusted here.
-                path.TestToolbox.WriteTo(pdfStream.InternalStream);
+                path.PathStream.WriteTo(pdfStream.InternalStream);
 
                 // Fill mode matters only when filling. With a pen alone, the stroke operator is
                 // the same for both modes.
@@ -2364,7 +2364,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The path is written first, then the clip operator chosen by fill mode. The clip
             // takes effect for later drawing, until the graphics state that holds it is restored.
-            path.TestToolbox.WriteTo(this.pdfStream.InternalStream);
+            path.PathStream.WriteTo(this.pdfStream.InternalStream);
 
             // Non-zero winding and even-odd clip differently on self-crossing paths. Every other
             // mode value takes the even-odd branch.

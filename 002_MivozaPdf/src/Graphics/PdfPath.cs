@@ -31,12 +31,12 @@ namespace Mivoza.Pdf.Graphics
             this.reflectedControlPoint = null;
 
             // Minimums start at MaxValue and maximums at MinValue so the first point sets both;
-            // until a point arrives ShowWindow has a negative width and height.
+            // until a point arrives Bounds has a negative width and height.
             this.minX = this.minY = double.MaxValue;
             this.maxX = this.maxY = double.MinValue;
         }
 
-        internal PdfBlockStream TestToolbox
+        internal PdfBlockStream PathStream
         {
             get
             {
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal PdfPoint ShowFunction
+        internal PdfPoint CurrentPoint
         {
             get
             {
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics
         /// The bounds include Bézier control points, so the rectangle may be larger than the drawn
         /// curve itself.
         /// </summary>
-        internal PdfVisualRectangle ShowWindow
+        internal PdfVisualRectangle Bounds
         {
             get
             {
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics
         /// Relative version of StartSubpath; the new subpath starts at the current point plus the
         /// offset.
         /// </summary>
-        internal void FindTreeNode(double dx, double dy)
+        internal void StartSubpathRelative(double dx, double dy)
         {
             this.currentPoint.X += dx;
             this.currentPoint.Y += dy;
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Relative version of AddLineTo; the offset is added to the current point.
         /// </summary>
-        internal void ClearVector(double dx, double dy)
+        internal void AddLineToRelative(double dx, double dy)
         {
             this.currentPoint.X += dx;
             this.currentPoint.Y += dy;
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Graphics
         /// Relative cubic curve; every offset is measured from the current point before the curve
         /// is added.
         /// </summary>
-        internal void SelectWindow(
+        internal void AddBezierToRelative(
             double dx1,
             double dy1,
             double dx2,
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Graphics
         /// Smooth cubic curve; the first control point is the reflection left by the previous
         /// curve, or the current point when there is none.
         /// </summary>
-        internal void ProcessToolbar(
+        internal void AddSmoothBezierTo(
             double x2,
             double y2,
             double x3,
@@ -319,13 +319,13 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Relative smooth curve; both points are offsets from the current point.
         /// </summary>
-        internal void ConnectConnection(
+        internal void AddSmoothBezierToRelative(
             double dx2,
             double dy2,
             double dx3,
             double dy3)
         {
-            this.ProcessToolbar(
+            this.AddSmoothBezierTo(
                 this.currentPoint.X + dx2,
                 this.currentPoint.Y + dy2,
                 this.currentPoint.X + dx3,
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Graphics
         /// from an end point toward (x1,y1). From (0,0) through (3,3) to (6,0) this gives (2,2) and
         /// (4,2).
         /// </summary>
-        internal void BuildOutline(
+        internal void AddQuadraticBezierTo(
            double x1,
            double y1,
            double x,
@@ -360,13 +360,13 @@ namespace Mivoza.Pdf.Graphics
 
         }
 
-        internal void QuoteOptions(
+        internal void AddQuadraticBezierToRelative(
             double dx1,
             double dy1,
             double dx,
             double dy)
         {
-            this.BuildOutline(
+            this.AddQuadraticBezierTo(
                 this.currentPoint.X + dx1,
                 this.currentPoint.Y + dy1,
                 this.currentPoint.X + dx,
@@ -377,11 +377,11 @@ namespace Mivoza.Pdf.Graphics
         /// Smooth quadratic; the control point is reflected from the previous curve, or falls back
         /// to the current point, which gives a straight segment.
         /// </summary>
-        internal void ConnectResource(double x, double y)
+        internal void AddSmoothQuadraticBezierTo(double x, double y)
         {
             if (this.reflectedControlPoint != null)
             {
-                this.BuildOutline(
+                this.AddQuadraticBezierTo(
                    this.reflectedControlPoint.X,
                    this.reflectedControlPoint.Y,
                    x,
@@ -389,7 +389,7 @@ namespace Mivoza.Pdf.Graphics
             }
             else
             {
-                this.BuildOutline(
+                this.AddQuadraticBezierTo(
                    this.currentPoint.X,
                    this.currentPoint.Y,
                    x,
@@ -400,9 +400,9 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Relative smooth quadratic; the end point is an offset from the current point.
         /// </summary>
-        internal void LoadDrive(double dx, double dy)
+        internal void AddSmoothQuadraticBezierToRelative(double dx, double dy)
         {
-            this.ConnectResource(
+            this.AddSmoothQuadraticBezierTo(
                 this.currentPoint.X + dx,
                 this.currentPoint.Y + dy);
         }

@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfCosArray boundingBoxArray = new PdfCosArray(boundingBox);
 			this.contentStreamContainer[Mivoza.Pdf.Core.PdfNames.BBox] = boundingBoxArray;
 			this.Graphics.ContentStream.InternalStream = new PdfBlockStream();
-			// The freshly replaced internal stream is handed to ClearVector with the full form
+			// The freshly replaced internal stream is handed to AddLineToRelative with the full form
 			// rectangle before any drawing.
 			PdfContentStreamUtility.ClearVector(this.Graphics.ContentStream.InternalStream, 0, 0, width, height, 0);
 			PdfGraphics graphics = this.Graphics;
@@ -789,7 +789,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			}
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.ShowWindow, out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.Bounds, out pen, out brush);
 			graphics.DrawPath(pen, brush, path);
 		}
 
@@ -819,7 +819,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			this.ParsePathData(path, data);
 			PdfPen pen = null;
 			PdfBrush brush = null;
-			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.ShowWindow, out pen, out brush);
+			SvgHelper.GetPenAndBrush(node, this.nameCache.GetName("stroke"), this.nameCache.GetName("fill"), path.Bounds, out pen, out brush);
 			graphics.DrawPath(pen, brush, path);
 		}
 
@@ -1026,11 +1026,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 			case 'm':
 				if (count > 1)
 				{
-					path.FindTreeNode(values[0], values[1]);
+					path.StartSubpathRelative(values[0], values[1]);
 				}
 				for (int i = 2; i < count - 1; i += 2)
 				{
-					path.ClearVector(values[i], values[i + 1]);
+					path.AddLineToRelative(values[i], values[i + 1]);
 				}
 				break;
 			case 'L':
@@ -1042,31 +1042,31 @@ namespace Mivoza.Pdf.Graphics.Svg
 			case 'l':
 				for (int i = 0; i < count - 1; i += 2)
 				{
-					path.ClearVector(values[i], values[i + 1]);
+					path.AddLineToRelative(values[i], values[i + 1]);
 				}
 				break;
 			case 'H':
 				for (int i = 0; i < count; i++)
 				{
-					path.AddLineTo(values[i], path.ShowFunction.Y);
+					path.AddLineTo(values[i], path.CurrentPoint.Y);
 				}
 				break;
 			case 'h':
 				for (int i = 0; i < count; i++)
 				{
-					path.ClearVector(values[i], 0);
+					path.AddLineToRelative(values[i], 0);
 				}
 				break;
 			case 'V':
 				for (int i = 0; i < count; i++)
 				{
-					path.AddLineTo(path.ShowFunction.X, values[i]);
+					path.AddLineTo(path.CurrentPoint.X, values[i]);
 				}
 				break;
 			case 'v':
 				for (int i = 0; i < count; i++)
 				{
-					path.ClearVector(0, values[i]);
+					path.AddLineToRelative(0, values[i]);
 				}
 				break;
 			case 'C':
@@ -1078,43 +1078,43 @@ namespace Mivoza.Pdf.Graphics.Svg
 			case 'c':
 				for (int i = 0; i < count - 5; i += 6)
 				{
-					path.SelectWindow(values[i], values[i + 1], values[i + 2], values[i + 3], values[i + 4], values[i + 5]);
+					path.AddBezierToRelative(values[i], values[i + 1], values[i + 2], values[i + 3], values[i + 4], values[i + 5]);
 				}
 				break;
 			case 'S':
 				for (int i = 0; i < count - 3; i += 4)
 				{
-					path.ProcessToolbar(values[i], values[i + 1], values[i + 2], values[i + 3]);
+					path.AddSmoothBezierTo(values[i], values[i + 1], values[i + 2], values[i + 3]);
 				}
 				break;
 			case 's':
 				for (int i = 0; i < count - 3; i += 4)
 				{
-					path.ConnectConnection(values[i], values[i + 1], values[i + 2], values[i + 3]);
+					path.AddSmoothBezierToRelative(values[i], values[i + 1], values[i + 2], values[i + 3]);
 				}
 				break;
 			case 'Q':
 				for (int i = 0; i < count - 3; i += 4)
 				{
-					path.BuildOutline(values[i], values[i + 1], values[i + 2], values[i + 3]);
+					path.AddQuadraticBezierTo(values[i], values[i + 1], values[i + 2], values[i + 3]);
 				}
 				break;
 			case 'q':
 				for (int i = 0; i < count - 3; i += 4)
 				{
-					path.QuoteOptions(values[i], values[i + 1], values[i + 2], values[i + 3]);
+					path.AddQuadraticBezierToRelative(values[i], values[i + 1], values[i + 2], values[i + 3]);
 				}
 				break;
 			case 'T':
 				for (int i = 0; i < count - 1; i += 2)
 				{
-					path.ConnectResource(values[i], values[i + 1]);
+					path.AddSmoothQuadraticBezierTo(values[i], values[i + 1]);
 				}
 				break;
 			case 't':
 				for (int i = 0; i < count - 1; i += 2)
 				{
-					path.LoadDrive(values[i], values[i + 1]);
+					path.AddSmoothQuadraticBezierToRelative(values[i], values[i + 1]);
 				}
 				break;
 			case 'A':
@@ -1143,10 +1143,10 @@ namespace Mivoza.Pdf.Graphics.Svg
 						PdfPoint endPoint = new PdfPoint(x, y);
 						if (command == 'a')
 						{
-							endPoint.X = path.ShowFunction.X + endPoint.X;
-							endPoint.Y = path.ShowFunction.Y + endPoint.Y;
+							endPoint.X = path.CurrentPoint.X + endPoint.X;
+							endPoint.Y = path.CurrentPoint.Y + endPoint.Y;
 						}
-						double[] arc = SvgHelper.ConvertArcToCenter(path.ShowFunction, endPoint, rx, ry, angle, largeArc, sweep);
+						double[] arc = SvgHelper.ConvertArcToCenter(path.CurrentPoint, endPoint, rx, ry, angle, largeArc, sweep);
 						double offsetX = arc[2] - arc[0];
 						double offsetY = arc[3] - arc[1];
 						double width = arc[0] * 2;
