@@ -251,13 +251,13 @@ namespace Mivoza.Pdf
                 PdfCosIndirectReference ocgIndirectReference = array[i] as PdfCosIndirectReference;
                 if (ocgIndirectReference != null)
                 {
-                    for (int j = 0; j < this.optionalContentProperties.ListDirectory.Count; j++)
+                    for (int j = 0; j < this.optionalContentProperties.GroupList.Count; j++)
                     {
                         // A reference is matched against this document's groups by their original
                         // object number. References with no match add no node.
-                        if ((this.optionalContentProperties.ListDirectory[j].UncheckDirectory as PdfCosDictionaryContainer).OriginalObjectNumber == ocgIndirectReference.ObjectNumber)
+                        if ((this.optionalContentProperties.GroupList[j].CosDictionary as PdfCosDictionaryContainer).OriginalObjectNumber == ocgIndirectReference.ObjectNumber)
                         {
-                            current = new PdfOptionalContentDisplayTreeNode(this.optionalContentProperties.ListDirectory[j]);
+                            current = new PdfOptionalContentDisplayTreeNode(this.optionalContentProperties.GroupList[j]);
                             node.Nodes.Add(current);
                         }
                     }
@@ -702,7 +702,7 @@ namespace Mivoza.Pdf
 
                 if (this.optionalContentProperties != null)
                 {
-                    this.pdfFile.Catalog[PdfNames.OCProperties] = this.optionalContentProperties.ProcessAspect;
+                    this.pdfFile.Catalog[PdfNames.OCProperties] = this.optionalContentProperties.CosDictionary;
                 }
                 else
                 {
@@ -1199,26 +1199,26 @@ namespace Mivoza.Pdf
         {
             bool originalIndirectStatus = this.pdfFile.Catalog.IsModified;
 
-            if (this.optionalContentProperties != null && this.optionalContentProperties.ListDirectory.Count > 0)
+            if (this.optionalContentProperties != null && this.optionalContentProperties.GroupList.Count > 0)
             {
                 // rearange optional content groups, put hidden ocgs first
-                for (int i = 0; i < this.optionalContentProperties.ListDirectory.Count; i++)
+                for (int i = 0; i < this.optionalContentProperties.GroupList.Count; i++)
                 {
                     // A DefaultState of 0 marks a group as hidden at open. Those go to the first
                     // list and the rest to the second; locked groups are also collected.
-                    if (this.optionalContentProperties.ListDirectory[i].DefaultState == 0)
+                    if (this.optionalContentProperties.GroupList[i].DefaultState == 0)
                     {
                         // initialy invisible ocgs must be written first
-                        this.optionalContentProperties.TestToolbox.Add(this.optionalContentProperties.ListDirectory[i]);
+                        this.optionalContentProperties.EnabledGroupList.Add(this.optionalContentProperties.GroupList[i]);
                     }
                     else
                     {
-                        this.optionalContentProperties.ShowFunction.Add(this.optionalContentProperties.ListDirectory[i]);
+                        this.optionalContentProperties.DisabledGroupList.Add(this.optionalContentProperties.GroupList[i]);
                     }
 
-                    if (this.optionalContentProperties.ListDirectory[i].Locked)
+                    if (this.optionalContentProperties.GroupList[i].Locked)
                     {
-                        this.optionalContentProperties.ShowWindow.Add(this.optionalContentProperties.ListDirectory[i]);
+                        this.optionalContentProperties.LockedGroupList.Add(this.optionalContentProperties.GroupList[i]);
                     }
                 }
 
@@ -1230,27 +1230,27 @@ namespace Mivoza.Pdf
 
                 // A group is listed for an event when its state for that event is nonzero. An
                 // event with no such groups gets no /AS entry.
-                for (int i = 0; i < this.optionalContentProperties.ListDirectory.Count; i++)
+                for (int i = 0; i < this.optionalContentProperties.GroupList.Count; i++)
                 {
-                    if (this.optionalContentProperties.ListDirectory[i].VisibilityState != 0)
+                    if (this.optionalContentProperties.GroupList[i].VisibilityState != 0)
                     {
-                        viewIndirectReferences.Add(this.optionalContentProperties.ListDirectory[i].UncheckDirectory);
+                        viewIndirectReferences.Add(this.optionalContentProperties.GroupList[i].CosDictionary);
                     }
 
-                    if (this.optionalContentProperties.ListDirectory[i].PrintState != 0)
+                    if (this.optionalContentProperties.GroupList[i].PrintState != 0)
                     {
-                        printIndirectReferences.Add(this.optionalContentProperties.ListDirectory[i].UncheckDirectory);
+                        printIndirectReferences.Add(this.optionalContentProperties.GroupList[i].CosDictionary);
                     }
 
-                    if (this.optionalContentProperties.ListDirectory[i].ExportState != 0)
+                    if (this.optionalContentProperties.GroupList[i].ExportState != 0)
                     {
-                        exportIndirectReferences.Add(this.optionalContentProperties.ListDirectory[i].UncheckDirectory);
+                        exportIndirectReferences.Add(this.optionalContentProperties.GroupList[i].CosDictionary);
                     }
                 }
 
-                PdfCosDictionary defaultConfiguration = this.optionalContentProperties.ProcessAspect[PdfNames.D] as PdfCosDictionary;
+                PdfCosDictionary defaultConfiguration = this.optionalContentProperties.CosDictionary[PdfNames.D] as PdfCosDictionary;
                 // now rebuid order array
-                defaultConfiguration[PdfNames.Order] = this.optionalContentProperties.DisplayTree.Nodes.RebuildQueue();
+                defaultConfiguration[PdfNames.Order] = this.optionalContentProperties.DisplayTree.Nodes.ToCosArray();
 
                 PdfCosArray uiArray = null;
                 // /AS is created only when at least one event has groups. Each nonempty event adds
@@ -1847,7 +1847,7 @@ namespace Mivoza.Pdf
                         {
                             // Held true while groups found in the file are added, so they are not
                             // treated as new edits, then set back at 1741.
-                            this.pages[i].OptionalContentGroups.DisconnectWindow = true;
+                            this.pages[i].OptionalContentGroups.AllowAddRemoveItem = true;
                             // add all optional content groups
                             string[] propertyKeys = pageResourcesProperties.Keys;
                             foreach (string propertyName in propertyKeys)
@@ -1864,7 +1864,7 @@ namespace Mivoza.Pdf
                                         // Returns null when the page points at a group that is not
                                         // in the document's list. Such a group is not attached to
                                         // the page.
-                                        PdfOptionalContentGroup optionalContentGroup = this.optionalContentProperties.ListDirectory.GetOptionalContentGroupForCosObject(pageResourcesProperty);
+                                        PdfOptionalContentGroup optionalContentGroup = this.optionalContentProperties.GroupList.GetOptionalContentGroupForCosObject(pageResourcesProperty);
                                         if (optionalContentGroup != null)
                                         {
                                             this.pages[i].OptionalContentGroups.Add(optionalContentGroup);
@@ -1873,7 +1873,7 @@ namespace Mivoza.Pdf
                                 }
                             }
 
-                            this.pages[i].OptionalContentGroups.DisconnectWindow = false;
+                            this.pages[i].OptionalContentGroups.AllowAddRemoveItem = false;
                         }
                     }
                 }

@@ -222,9 +222,9 @@ namespace Mivoza.Pdf
 
                 if (ocgDictionary != null)
                 {
-                    // DisconnectWindow is held true while groups are added in bulk and reset to
+                    // AllowAddRemoveItem is held true while groups are added in bulk and reset to
                     // false at the end; an exception in between leaves it true.
-                    this.optionalContentGroups.DisconnectWindow = true;
+                    this.optionalContentGroups.AllowAddRemoveItem = true;
 
                     string[] ocgKeys = ocgDictionary.Keys;
 
@@ -289,7 +289,7 @@ namespace Mivoza.Pdf
                         }
                     }
 
-                    this.optionalContentGroups.DisconnectWindow = false;
+                    this.optionalContentGroups.AllowAddRemoveItem = false;
                 }
             }
         }

@@ -131,24 +131,24 @@ namespace Mivoza.Pdf
                     for (int i = 0; i < newItem.OptionalContentGroups.Count; i++)
                     {
                         // check if the optional content group's resource already exists.
-                        PdfOptionalContentGroup existingGroup = document.OptionalContentProperties.ListDirectory.GetOptionalContentGroupForCosObject(newItem.OptionalContentGroups[i].UncheckDirectory);
+                        PdfOptionalContentGroup existingGroup = document.OptionalContentProperties.GroupList.GetOptionalContentGroupForCosObject(newItem.OptionalContentGroups[i].CosDictionary);
 
                         // Groups are matched by their underlying COS object, so the same group
                         // arriving from two pages is registered only once.
                         if (existingGroup == null)
                         {
                             // add it to the optional content groups.
-                            document.OptionalContentProperties.ListDirectory.Add(newItem.OptionalContentGroups[i]);
+                            document.OptionalContentProperties.GroupList.Add(newItem.OptionalContentGroups[i]);
                         }
                         else
                         {
                             // if group already exist, set it to the old existing group.
-                            newItem.OptionalContentGroups.DisconnectWindow = true;
-                            // DisconnectWindow is raised only around this replacement and lowered
+                            newItem.OptionalContentGroups.AllowAddRemoveItem = true;
+                            // AllowAddRemoveItem is raised only around this replacement and lowered
                             // straight after it, so the swap to the existing group is done with
                             // that flag set.
                             newItem.OptionalContentGroups[i] = existingGroup;
-                            newItem.OptionalContentGroups.DisconnectWindow = false;
+                            newItem.OptionalContentGroups.AllowAddRemoveItem = false;
                         }
                     }
                 }

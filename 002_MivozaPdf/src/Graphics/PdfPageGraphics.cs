@@ -161,22 +161,22 @@ namespace Mivoza.Pdf.Graphics
 
             // The group is stored in /Resources /Properties under its resource name so that the
             // marked-content operator written below can refer to it.
-            propertiesDictionary[ocg.CopyMemory] = ocg.UncheckDirectory;
+            propertiesDictionary[ocg.ResourceKey] = ocg.CosDictionary;
 
             // add optional content groups to document
 
-            page.Document.OptionalContentProperties.ListDirectory.Add(ocg);
+            page.Document.OptionalContentProperties.GroupList.Add(ocg);
 
-            // The DisconnectWindow flag is raised around the Add and lowered afterwards, and the
+            // The AllowAddRemoveItem flag is raised around the Add and lowered afterwards, and the
             // IndexOf check prevents a page from listing the same group twice.
             if (page.OptionalContentGroups.IndexOf(ocg) == -1)
             {
-                page.OptionalContentGroups.DisconnectWindow = true;
+                page.OptionalContentGroups.AllowAddRemoveItem = true;
                 page.OptionalContentGroups.Add(ocg);
-                page.OptionalContentGroups.DisconnectWindow = false;
+                page.OptionalContentGroups.AllowAddRemoveItem = false;
             }
 
-            PdfContentStreamUtility.RegisterServer(ContentStream.InternalStream, ocg.CopyMemory);
+            PdfContentStreamUtility.RegisterServer(ContentStream.InternalStream, ocg.ResourceKey);
         }
 
 

@@ -75,8 +75,8 @@ public class PdfOptionalContentDisplayTree
     /// <summary>
     /// The root nodes are flattened into a single array, with no wrapper around them.
     /// </summary>
-    internal PdfCosArray DisconnectWindow()
+    internal PdfCosArray ToCosArray()
     {
-        return nodes.RebuildQueue();
+        return nodes.ToCosArray();
     }
 }

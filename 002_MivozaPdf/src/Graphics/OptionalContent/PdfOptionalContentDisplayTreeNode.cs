@@ -65,20 +65,20 @@ public class PdfOptionalContentDisplayTreeNode
     /// <summary>
     /// Returns the items this node contributes, which the collection splices into its parent array.
     /// </summary>
-    internal PdfCosArray InsertMethod()
+    internal PdfCosArray ToCosItems()
     {
         PdfCosArray result = new PdfCosArray();
 
         if (group != null)
         {
             // If group set use it.
-            result.Add(group.UncheckDirectory);
+            result.Add(group.CosDictionary);
 
             // Children follow the group as a separate array, for example [group, [child1,
             // child2]].
             if (nodes.Count > 0)
             {
-                result.Add(nodes.RebuildQueue());
+                result.Add(nodes.ToCosArray());
             }
         }
         else if (nodes.Count > 0)
@@ -88,7 +88,7 @@ public class PdfOptionalContentDisplayTreeNode
             node.Add(new PdfCosString(label));
 
             // Add child nodes.
-            var children = nodes.RebuildQueue();
+            var children = nodes.ToCosArray();
             for (int a = 0; a < children.Length; a++)
             {
                 node.Add(children[a]);

@@ -84,12 +84,12 @@ public class PdfOptionalContentDisplayTreeNodeCollection : Collection<PdfOptiona
     /// Each node may contribute one or two items, for example a group plus its children array, and
     /// they are appended flat.
     /// </summary>
-    internal PdfCosArray RebuildQueue()
+    internal PdfCosArray ToCosArray()
     {
         PdfCosArray result = new PdfCosArray();
         for (int i = 0; i < Count; i++)
         {
-            PdfCosArray arr = this[i].InsertMethod();
+            PdfCosArray arr = this[i].ToCosItems();
             for (int j = 0; j < arr.Length; j++)
             {
                 result.Add(arr[j]);

@@ -32,12 +32,12 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             this.cosOCGDictionary = cosOCGDictionary;
             this._optionalContentGroupDefaultState = PdfOptionalContentGroupDefaultState.None;
         }
-        internal PdfCosDictionary UncheckDirectory
+        internal PdfCosDictionary CosDictionary
         {
             get { return cosOCGDictionary; }
             set { cosOCGDictionary = value; }
         }
-        internal String CopyMemory
+        internal String ResourceKey
         {
             get { return _resourceKey; }
             set { _resourceKey = value; }
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     }
     /// <summary>
     /// Public view of groups that callers cannot change: inserting or replacing throws unless the
-    /// internal DisconnectWindow flag is set, and removing or clearing always throws.
+    /// internal AllowAddRemoveItem flag is set, and removing or clearing always throws.
     /// </summary>
     public class PdfOptionalContentGroupCollection : System.Collections.ObjectModel.Collection<PdfOptionalContentGroup>
     {
@@ -276,7 +276,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         {
             _allowAddRemoveItem = false;
         }
-        internal Boolean DisconnectWindow
+        internal Boolean AllowAddRemoveItem
         {
             get { return _allowAddRemoveItem; }
             set { _allowAddRemoveItem = value; }
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         }
 
         /// <summary>
-        /// Throws even when DisconnectWindow is true; only inserting and replacing depend on the
+        /// Throws even when AllowAddRemoveItem is true; only inserting and replacing depend on the
         /// flag.
         /// </summary>
         protected override void ClearItems()
@@ -361,24 +361,24 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             {
                 base.InsertItem(index, newItem);
             }
-            if (cosOCGArray.IndexOf(newItem.UncheckDirectory) == -1)
+            if (cosOCGArray.IndexOf(newItem.CosDictionary) == -1)
             {
                 // An index beyond the array length falls back to appending, since the two can
                 // differ in length.
                 if (index > cosOCGArray.Length)
                 {
-                    cosOCGArray.Add(newItem.UncheckDirectory);
+                    cosOCGArray.Add(newItem.CosDictionary);
                 }
                 else
                 {
-                    cosOCGArray.Insert(index, newItem.UncheckDirectory);
+                    cosOCGArray.Insert(index, newItem.CosDictionary);
                 }
             }
         }
         protected override void SetItem(int index, PdfOptionalContentGroup newItem)
         {
             base.SetItem(index, newItem);
-            cosOCGArray[index] = newItem.UncheckDirectory;
+            cosOCGArray[index] = newItem.CosDictionary;
         }
         protected override void RemoveItem(int index)
         {
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             {
                 // The checks are independent; a group listed in both ON and OFF gets Off, because
                 // the OFF check runs last.
-                if (cosONGroupArray.IndexOf(optionalContentGroupList[i].UncheckDirectory) != -1 || arrayNotFound)
+                if (cosONGroupArray.IndexOf(optionalContentGroupList[i].CosDictionary) != -1 || arrayNotFound)
                 {
                     optionalContentGroupList[i].DefaultState = PdfOptionalContentGroupDefaultState.On;
                     // Add skips groups whose dictionary is already in the array, so existing
@@ -491,12 +491,12 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     // appended.
                     this.enabledOptionalContentGroupList.Add(optionalContentGroupList[i]);
                 }
-                if (cosOFFGroupArray.IndexOf(optionalContentGroupList[i].UncheckDirectory) != -1)
+                if (cosOFFGroupArray.IndexOf(optionalContentGroupList[i].CosDictionary) != -1)
                 {
                     optionalContentGroupList[i].DefaultState = PdfOptionalContentGroupDefaultState.Off;
                     this.disabledOptionalContentGroupList.Add(optionalContentGroupList[i]);
                 }
-                if (cosLockedGroupArray.IndexOf(optionalContentGroupList[i].UncheckDirectory) != -1)
+                if (cosLockedGroupArray.IndexOf(optionalContentGroupList[i].CosDictionary) != -1)
                 {
                     optionalContentGroupList[i].Locked = true;
                     this.lockedOptionalContentGroupList.Add(optionalContentGroupList[i]);
@@ -513,24 +513,24 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
 
             _optionalContentDisplayTree = new PdfOptionalContentDisplayTree(cosOrderGroupArray, optionalContentGroupList);
         }
-        internal PdfCosDictionary ProcessAspect
+        internal PdfCosDictionary CosDictionary
         {
             get { return cosOCPropertiesDictionary; }
             set { cosOCPropertiesDictionary = value; }
         }
-        internal PdfOptionalContentGroupList ListDirectory
+        internal PdfOptionalContentGroupList GroupList
         {
             get { return this.optionalContentGroupList; }
         }
-        internal PdfOptionalContentGroupList TestToolbox
+        internal PdfOptionalContentGroupList EnabledGroupList
         {
             get { return this.enabledOptionalContentGroupList; }
         }
-        internal PdfOptionalContentGroupList ShowFunction
+        internal PdfOptionalContentGroupList DisabledGroupList
         {
             get { return this.disabledOptionalContentGroupList; }
         }
-        internal PdfOptionalContentGroupList ShowWindow
+        internal PdfOptionalContentGroupList LockedGroupList
         {
             get { return this.lockedOptionalContentGroupList; }
         }
