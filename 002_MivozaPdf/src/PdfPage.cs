@@ -666,7 +666,7 @@ namespace Mivoza.Pdf
                 if (this.mediaBox != value)
                 {
                     this.mediaBox = value;
-                    this.ContentStreamContainer[PdfNames.MediaBox] = this.mediaBox.DisconnectWindow;
+                    this.ContentStreamContainer[PdfNames.MediaBox] = this.mediaBox.CosArray;
                 }
 
                 // Layers follow the media box only while no crop box is set, because the crop box
@@ -704,7 +704,7 @@ namespace Mivoza.Pdf
                 else if (this.cropBox != value)
                 {
                     this.cropBox = value;
-                    this.ContentStreamContainer[PdfNames.CropBox] = cropBox.DisconnectWindow;
+                    this.ContentStreamContainer[PdfNames.CropBox] = cropBox.CosArray;
                 }
 
                 if (this.backgroundGraphics != null)
@@ -735,7 +735,7 @@ namespace Mivoza.Pdf
                 else if (this.artBox != value)
                 {
                     this.artBox = value;
-                    this.ContentStreamContainer[PdfNames.ArtBox] = this.artBox.DisconnectWindow;
+                    this.ContentStreamContainer[PdfNames.ArtBox] = this.artBox.CosArray;
                 }
             }
         }
@@ -756,7 +756,7 @@ namespace Mivoza.Pdf
                 else if (this.trimBox != value)
                 {
                     this.trimBox = value;
-                    this.ContentStreamContainer[PdfNames.TrimBox] = this.trimBox.DisconnectWindow;
+                    this.ContentStreamContainer[PdfNames.TrimBox] = this.trimBox.CosArray;
                 }
             }
         }
@@ -777,7 +777,7 @@ namespace Mivoza.Pdf
                 else if (this.bleedBox != value)
                 {
                     this.bleedBox = value;
-                    this.ContentStreamContainer[PdfNames.BleedBox] = this.bleedBox.DisconnectWindow;
+                    this.ContentStreamContainer[PdfNames.BleedBox] = this.bleedBox.CosArray;
                 }
             }
         }

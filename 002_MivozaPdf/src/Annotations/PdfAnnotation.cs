@@ -570,7 +570,7 @@ namespace Mivoza.Pdf.Annotations
                     value.URY = temp;
                 }
 
-                annotationDictionary[PdfNames.Rect] = value.DisconnectWindow;
+                annotationDictionary[PdfNames.Rect] = value.CosArray;
             }
         }
 

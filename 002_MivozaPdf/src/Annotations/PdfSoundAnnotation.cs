@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Annotations
                             {
                                 PdfStandardRectangle rect = PdfPageUtility.InsertMethod(visualRectangle, page);
 
-                                ProcessActivity[PdfNames.Rect] = rect.DisconnectWindow;
+                                ProcessActivity[PdfNames.Rect] = rect.CosArray;
                             }
                         }
                     }

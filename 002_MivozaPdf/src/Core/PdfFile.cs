@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Core
 				// The clip rectangle is mapped from visual coordinates, which take Rotate into
 				// account, into page space, and it replaces the CropBox on the loaded page
 				// dictionary.
-				dictionary[PdfNames.CropBox] = clipBox.DisconnectWindow;
+				dictionary[PdfNames.CropBox] = clipBox.CosArray;
 			}
 			return new PdfPageContent(dictionary);
 		}

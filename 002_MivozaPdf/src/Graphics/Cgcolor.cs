@@ -5,7 +5,7 @@ using Mivoza.Pdf.Core.Cos;
 namespace Mivoza.Pdf.Graphics
 {
     /// <summary>
-    /// Base of all image masks. A null mask object from RebuildBookmark means the image gets no
+    /// Base of all image masks. A null mask object from CreateMaskObject means the image gets no
     /// mask entry.
     /// </summary>
     public abstract class PdfImageMask
@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal virtual PdfCosObject RebuildBookmark()
+        internal virtual PdfCosObject CreateMaskObject()
         {
             return null;
         }
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics
         /// Builds the mask range array as min,max pairs per component; returns null when either
         /// color is null.
         /// </summary>
-        internal override PdfCosObject RebuildBookmark()
+        internal override PdfCosObject CreateMaskObject()
         {
             var maskArray = (PdfCosArray)null;
 
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Graphics
             maskObject = sourceImage.ImageStream;
         }
 
-        internal override PdfCosObject RebuildBookmark()
+        internal override PdfCosObject CreateMaskObject()
         {
             return maskObject;
         }

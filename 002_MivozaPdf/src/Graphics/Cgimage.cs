@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Graphics
 
             ImageStream[PdfNames.Decode] = decodeArray;
 
-            ShowWindow = (ImageOrientation)jpegImage.Orientation;
+            Orientation = (ImageOrientation)jpegImage.Orientation;
 
             // These setters throw if the header parse produced zero or negative dimensions.
             Width = jpegImage.Width;
@@ -269,7 +269,7 @@ namespace Mivoza.Pdf.Graphics
             }
 
             ImageStream[PdfNames.Decode] = decodeArray;
-            ShowWindow = (ImageOrientation)jpegImage.Orientation;
+            Orientation = (ImageOrientation)jpegImage.Orientation;
 
 
             Width = jpegImage.Width;

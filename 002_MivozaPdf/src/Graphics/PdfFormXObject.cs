@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Graphics
 
 			if( groupDictionary != null )
 			{
-				transducer = Mivoza.Pdf.Graphics.PdfGroupXObject.RebuildBookmark( groupDictionary );
+				transducer = Mivoza.Pdf.Graphics.PdfGroupXObject.CreateGroup( groupDictionary );
 			}
 		}
 
@@ -79,9 +79,9 @@ namespace Mivoza.Pdf.Graphics
 			contentStreamContainer[ PdfNames.Type ] = PdfNames.XObject;
 			contentStreamContainer[ PdfNames.Subtype ] = PdfNames.Form;
 
-			// The image's ReduceConfig and FindTreeNode give the form's width and height.
-			double width = image.ReduceConfig;
-			double height = image.FindTreeNode;
+			// The image's OrientedWidth and OrientedHeight give the form's width and height.
+			double width = image.OrientedWidth;
+			double height = image.OrientedHeight;
 
 			PdfCosArray bbox = new Mivoza.Pdf.Core.Cos.PdfCosArray( new double[] { 0.0, 0.0, width, height } );
 
@@ -105,8 +105,8 @@ namespace Mivoza.Pdf.Graphics
 
 			// The orientation is reset to the default while drawing so that DrawImage does not
 			// apply it a second time, and it is restored afterwards.
-			ImageOrientation orientation = image.ShowWindow;
-			image.ShowWindow = ImageOrientation.syncObjectAvailable;
+			ImageOrientation orientation = image.Orientation;
+			image.Orientation = ImageOrientation.syncObjectAvailable;
 			switch( orientation )
 			{
 				case ImageOrientation.syncObjectAvailable:
@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Graphics
 					break;
 			}
 			// The caller's image is left with its original orientation.
-			image.ShowWindow = orientation;
+			image.Orientation = orientation;
 		}
 		
 		/// <summary>
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Graphics
 
 				if( transducer != null )
 				{
-					contentStreamContainer[ PdfNames.Group ] = transducer.DisconnectWindow;
+					contentStreamContainer[ PdfNames.Group ] = transducer.CosDictionary;
 				}
 				else
 				{

@@ -842,7 +842,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Image aspect ratio, width over height, taken from the two image values. For example
             // 200 and 100 give 2.0, so a width of 50 gives a height of 25.
-            double widthScale = ((double)image.ReduceConfig / (double)image.FindTreeNode);
+            double widthScale = ((double)image.OrientedWidth / (double)image.OrientedHeight);
 
             //negative width and height provided.
             if (width < 0.0 && height < 0.0)
@@ -888,7 +888,7 @@ namespace Mivoza.Pdf.Graphics
             // Images of this kind are placed directly as XObjects. Any other kind is wrapped in a
             // form XObject and drawn through DrawFormXObject, which applies its own zero-size
             // checks.
-            if (image.ShowWindow == ImageOrientation.syncObjectAvailable)
+            if (image.Orientation == ImageOrientation.syncObjectAvailable)
             {
                 string xobjectResourceName = graphicsContainer.NavigateEmulator(image.ImageStream);
 
@@ -967,7 +967,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The mask is registered as an XObject resource before its size is read, because the
             // name is needed for drawing.
-            PdfCosStream maskStream = stencilMask.RebuildBookmark() as PdfCosStream;
+            PdfCosStream maskStream = stencilMask.CreateMaskObject() as PdfCosStream;
 
             string stencilMaskXobjectName = graphicsContainer.NavigateEmulator(maskStream);
 

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
             this.cosGroup = cosDictionary;
         }
 
-        internal PdfCosDictionary DisconnectWindow
+        internal PdfCosDictionary CosDictionary
         {
             get
             {
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
         /// Chooses the wrapper type by the /S entry; a missing /S yields the empty default and so a
         /// plain group.
         /// </summary>
-        internal static PdfGroupXObject RebuildBookmark(PdfCosDictionary cosDictionary)
+        internal static PdfGroupXObject CreateGroup(PdfCosDictionary cosDictionary)
         {
             PdfGroupXObject group = null;
 

@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Properties
 
-        internal PdfCosArray DisconnectWindow
+        internal PdfCosArray CosArray
         {
             get
             {

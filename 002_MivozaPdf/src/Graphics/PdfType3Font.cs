@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
                 if (value == null)
                     throw new ArgumentNullException("FontBBox");
 
-                FontDictionary[PdfNames.FontBBox] = value.DisconnectWindow;
+                FontDictionary[PdfNames.FontBBox] = value.CosArray;
             } // set
         } // FontBBox
 

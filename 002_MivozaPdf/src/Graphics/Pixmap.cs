@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Graphics
             Image = image;
         }
 
-        internal PdfCosDictionary RebuildBookmark => _dictionary;
+        internal PdfCosDictionary CosDictionary => _dictionary;
 
         #region Properties
 
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics
             _array = new PdfCosArray();
         }
 
-        internal PdfCosArray DisconnectWindow => _array;
+        internal PdfCosArray CosArray => _array;
 
         #region Overrides
 
@@ -80,10 +80,10 @@ namespace Mivoza.Pdf.Graphics
         {
             // An alternate whose dictionary is already present is silently ignored, so the array
             // never holds duplicates.
-            if (_array.IndexOf(alternateImage.RebuildBookmark) == -1)
+            if (_array.IndexOf(alternateImage.CosDictionary) == -1)
             {
                 base.InsertItem(index, alternateImage);
-                _array.Insert(index, alternateImage.RebuildBookmark);
+                _array.Insert(index, alternateImage.CosDictionary);
             }
         }
 
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Graphics
         {
             base.SetItem(index, alternateImage);
             // Replaces by index without the duplicate check used on insert.
-            _array[index] = alternateImage.RebuildBookmark;
+            _array[index] = alternateImage.CosDictionary;
         }
 
         protected override void RemoveItem(int index)
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Graphics
             base.RemoveItem(index);
             // Removes by identity from the array, so it relies on the two lists holding the same
             // entries in the same order.
-            _array.Remove(alternateImage.RebuildBookmark);
+            _array.Remove(alternateImage.CosDictionary);
         }
 
         protected override void ClearItems()
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal Pcl.ImageOrientation ShowWindow
+        internal Pcl.ImageOrientation Orientation
         {
             get
             {
@@ -159,10 +159,10 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// For the four listed orientation values this returns Width, otherwise Height;
-        /// FindTreeNode below is its opposite, so the two swap width and height for the remaining
+        /// OrientedHeight below is its opposite, so the two swap width and height for the remaining
         /// orientations.
         /// </summary>
-        internal int ReduceConfig
+        internal int OrientedWidth
         {
             get
             {
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal int FindTreeNode
+        internal int OrientedHeight
         {
             get
             {
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Graphics
 
                 if (_mask != null)
                 {
-                    var maskObject = _mask.RebuildBookmark();
+                    var maskObject = _mask.CreateMaskObject();
                     if (maskObject != null)
                     {
                         var softMask = _mask as PdfSoftMask;
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Links the collection's live array, so later additions to the collection
                     // appear in the stream without reassigning.
-                    _stream[PdfNames.Alternates] = _alternateImages.DisconnectWindow;
+                    _stream[PdfNames.Alternates] = _alternateImages.CosArray;
                 }
             }
         }

@@ -332,7 +332,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 						PdfCosDictionary group = xObject[PdfNames.Group] as PdfCosDictionary;
 						if (group != null) {
-							formXObjectVisual.TransparencyGroup = PdfGroupXObject.RebuildBookmark(group);
+							formXObjectVisual.TransparencyGroup = PdfGroupXObject.CreateGroup(group);
 						}
 
 						this.visualObjects.Add(formXObjectVisual);

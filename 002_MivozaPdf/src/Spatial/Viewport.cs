@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Spatial
             if (cosArray != null)
             {
                 bounds = new PdfStandardRectangle();
-                bounds.DisconnectWindow = cosArray;
+                bounds.CosArray = cosArray;
             }
 
             PdfCosDictionary cosMeasure = cosViewport[PdfNames.Measure] as PdfCosDictionary;
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Spatial
                 bounds = value;
                 // The rectangle's CosArray is shared with the dictionary, so later changes to the
                 // rectangle reach the BBox entry.
-                cosViewport[PdfNames.BBox] = bounds.DisconnectWindow;
+                cosViewport[PdfNames.BBox] = bounds.CosArray;
             }
         }
 
