@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
             if (pen != null)
             {
                 // The pen is written before the path, so the stroke uses its colour and width.
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 PdfContentStreamUtility.DetachAction(pdfStream.InternalStream, x1, y1, x2, y2);
                 PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
             }
@@ -134,10 +134,10 @@ namespace Mivoza.Pdf.Graphics
             // With neither pen nor brush, nothing is written, not even the path.
             if (pen != null || brush != null)
             {
-                // Both are passed to DetachAction even when one is null. The pen and brush cases
+                // Both are passed to ApplyPen even when one is null. The pen and brush cases
                 // both go through it before the shape is built.
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.SplitStub(pdfStream.InternalStream, x, y, width, height, rotation);
 
@@ -245,8 +245,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.LoadTreeNode(pdfStream.InternalStream, x, y, width, height, ellipseWidth, ellipseHeight, rotation);
 
@@ -312,8 +312,8 @@ namespace Mivoza.Pdf.Graphics
 
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 // The path's own content is copied into the stream as is. Its coordinates are not
                 // adjusted here.
@@ -421,8 +421,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.HideOptions(pdfStream.InternalStream, x, y, width, height, rotation);
 
@@ -525,8 +525,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 // The last argument selects the closing form. DrawArc passes 0, DrawPie 1 and
                 // DrawChord 2, and otherwise the three share this call.
@@ -631,8 +631,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 1);
 
@@ -738,8 +738,8 @@ namespace Mivoza.Pdf.Graphics
         {
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
                 PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 2);
 
@@ -782,7 +782,7 @@ namespace Mivoza.Pdf.Graphics
             // call a no-op.
             if (pen != null)
             {
-                CurrentState.DetachAction((Stream)pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 PdfContentStreamUtility.IncreaseProject(pdfStream.InternalStream, x1, y1, x2, y2, x3, y3, x4, y4);
                 PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
             }
@@ -1026,7 +1026,7 @@ namespace Mivoza.Pdf.Graphics
             int flipH = (flipDirection & PdfFlipDirection.HorizontalFlip) == PdfFlipDirection.HorizontalFlip ? -1 : 1;
 
             //add brush before drawing image.
-            CurrentState.DetachAction((Stream)pdfStream.InternalStream, brush, graphicsContainer);
+            CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
             // As with images, the final size is passed as the scale, because the mask fills a unit
             // square.
@@ -1209,8 +1209,8 @@ namespace Mivoza.Pdf.Graphics
             // text uses whatever fill and stroke are current.
             if (pen != null || brush != null)
             {
-                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)this.pdfStream.InternalStream, pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, brush, graphicsContainer);
             }
 
             string fontResourceName = graphicsContainer.ProcessNetwork(font);
@@ -1329,8 +1329,8 @@ namespace Mivoza.Pdf.Graphics
             // pen or brush leaves the current colours in place.
             if ((appearanceOptions.Pen != null && appearanceOptions.Pen.Color != null) || (appearanceOptions.Brush != null && appearanceOptions.Brush.Color != null))
             {
-                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, appearanceOptions.Pen, graphicsContainer);
-                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, appearanceOptions.Brush, graphicsContainer);
+                CurrentState.ApplyPen((Stream)this.pdfStream.InternalStream, appearanceOptions.Pen, graphicsContainer);
+                CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, appearanceOptions.Brush, graphicsContainer);
             }
 
             string fontResourceName = graphicsContainer.ProcessNetwork(appearanceOptions.Font);
@@ -1597,7 +1597,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (lines[i].Paragraph.BackgroundColor != null && lines[i].Paragraph.BackgroundColor.Color != null)
                     {
-                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, lines[i].Paragraph.BackgroundColor, this.graphicsContainer);
+                        CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, lines[i].Paragraph.BackgroundColor, this.graphicsContainer);
 
                         PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, 0.0, blockBackgroundStartY - lines[i].Paragraph.BackgroundBaselineOffset, width, -(blockBackgroundStartY - currentY + blockTopSpacing), 0.0);
                         PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
@@ -1669,7 +1669,7 @@ namespace Mivoza.Pdf.Graphics
                     //textblock background color.
                     if (textBlock.BackgroundColor != null && textBlock.BackgroundColor.Color != null)
                     {
-                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.BackgroundColor, this.graphicsContainer);
+                        CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, textBlock.BackgroundColor, this.graphicsContainer);
 
                         PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, xOffset, yOffset - textBlock.BackgroundBaselineOffset, textWidth, -lines[i].Height, 0.0);
                         PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
@@ -1705,7 +1705,7 @@ namespace Mivoza.Pdf.Graphics
                             //scriptTextBlock background color.
                             if (scriptTextBlock.BackgroundColor != null && scriptTextBlock.BackgroundColor.Color != null)
                             {
-                                CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, scriptTextBlock.BackgroundColor, this.graphicsContainer);
+                                CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, scriptTextBlock.BackgroundColor, this.graphicsContainer);
 
                                 // Script backgrounds are shifted from the baseline by the block's
                                 // superscript or subscript offset and use the script's own height.
@@ -1787,7 +1787,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (textBlock.TextColor != null && textBlock.TextColor.Color != null)
                     {
-                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
+                        CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
                     }
 
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
@@ -1965,7 +1965,7 @@ namespace Mivoza.Pdf.Graphics
 
                     if (textBlock.TextColor != null && textBlock.TextColor.Color != null)
                     {
-                        CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
+                        CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, textBlock.TextColor, this.graphicsContainer);
                     }
 
                     renderingMode = (int)textBlock.Font.TextRenderingMode;
@@ -2058,7 +2058,7 @@ namespace Mivoza.Pdf.Graphics
 
                             // The pen is written before the segments. Underline and strike-through
                             // for one block share a single stroke operation.
-                            CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
+                            CurrentState.ApplyPen((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
 
                             if (textBlock.Font.Underline)
                             {
@@ -2120,7 +2120,7 @@ namespace Mivoza.Pdf.Graphics
                                     double strokeWidth = xHeight == mWidth ? xHeight / 10.0 : xHeight / 3.0;
                                     PdfPen strPen = new PdfPen(scriptTextBlock.TextColor.Color, strokeWidth * 0.75);
 
-                                    CurrentState.DetachAction((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
+                                    CurrentState.ApplyPen((Stream)this.pdfStream.InternalStream, strPen, this.graphicsContainer);
 
                                     if (scriptTextBlock.Font.Underline)
                                     {

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics
 			this.pathVisualObject = source.pathVisualObject;
 		} 
 
-		internal PdfPathVisualObject AddDatabase
+		internal PdfPathVisualObject PathVisualObject
 		{ 
 			set
 			{
@@ -487,7 +487,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Writes the stroke colour, width, cap, join and dash of the pen, but only where they
 		/// differ from this state, and records the new values. A null pen writes nothing.
 		/// </summary>
-		internal void DetachAction(Stream stream, PdfPen pen, PdfContentStreamContainer container)
+		internal void ApplyPen(Stream stream, PdfPen pen, PdfContentStreamContainer container)
 		{
 			if(pen == null)
 			{
@@ -609,7 +609,7 @@ namespace Mivoza.Pdf.Graphics
 		/// The fill version of the pen method, with the same pattern handling and the same rule of
 		/// writing only changes. A null brush or a brush with no colour writes nothing.
 		/// </summary>
-		internal void DetachAction(Stream stream, PdfBrush brush, PdfContentStreamContainer container)
+		internal void ApplyBrush(Stream stream, PdfBrush brush, PdfContentStreamContainer container)
 		{
 			if(brush == null || brush.Color == null)
 			{
@@ -684,7 +684,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Returns the /BaseFont name of the current font, or an empty string when no font
 		/// dictionary is set.
 		/// </summary>
-		internal string SplitStub()
+		internal string GetFontName()
 		{
 			string fontName = "";
 			if(fontDictionary != null)

@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Pcl
 					{
 						FontSize = state.FontSize,
 						TransformedFontSize = state.FontSize * pdfPoint.Y,
-						PostScriptFontName = state.SplitStub(),
+						PostScriptFontName = state.GetFontName(),
 						FontDictionary = state.FontDictionary,
 						Glyphs = new PdfTextGlyphCollection(glyphs)
 					};
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Pcl
 				{
 					FontSize = state.FontSize,
 					TransformedFontSize = state.FontSize * pdfPoint.Y,
-					PostScriptFontName = state.SplitStub(),
+					PostScriptFontName = state.GetFontName(),
 					FontDictionary = state.FontDictionary,
 					Glyphs = new PdfTextGlyphCollection(glyphs)
 				};

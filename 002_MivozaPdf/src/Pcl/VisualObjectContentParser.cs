@@ -227,7 +227,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					PdfImageVisualObject imageVisual = new PdfImageVisualObject(image);
 					imageVisual.CTM = new PdfMatrix(graphicsState.CTM);
 					imageVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-					imageVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
+					imageVisual.GraphicsState.ClippingPath = graphicsState.PathVisualObject;
 					imageVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 					imageVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
 					imageVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
@@ -324,7 +324,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 						formXObjectVisual.GraphicsState = new PdfVisualObjectGraphicsState();
 						formXObjectVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 						formXObjectVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-						formXObjectVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
+						formXObjectVisual.GraphicsState.ClippingPath = graphicsState.PathVisualObject;
 						formXObjectVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
 						formXObjectVisual.FormXObjectCorners = xObjectCorners;
 						formXObjectVisual.Width = maxX - minX;
@@ -390,7 +390,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 			PdfVisualObject imageVisual = new PdfImageVisualObject(image);
 			imageVisual.CTM = new PdfMatrix(graphicsState.CTM);
 			imageVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-			imageVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
+			imageVisual.GraphicsState.ClippingPath = graphicsState.PathVisualObject;
 			imageVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 			imageVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
 			imageVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
@@ -467,7 +467,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 					shadingVisual.ShadingID = shadingName.Value;
 					shadingVisual.CTM = new PdfMatrix(graphicsState.CTM);
 					shadingVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-					shadingVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
+					shadingVisual.GraphicsState.ClippingPath = graphicsState.PathVisualObject;
 					shadingVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 					shadingVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
 					shadingVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
@@ -530,7 +530,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 				textVisual.CTM = new PdfMatrix(graphicsState.CTM);
 				textVisual.TextMatrix = new PdfMatrix(graphicsState.Tm);
 				textVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-				textVisual.GraphicsState.ClippingPath = graphicsState.AddDatabase;
+				textVisual.GraphicsState.ClippingPath = graphicsState.PathVisualObject;
 				textVisual.GraphicsState.FillAlpha = graphicsState.FillAlpha;
 				textVisual.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
 				textVisual.GraphicsState.ExtGStateName = graphicsState.JoinAddin;
@@ -616,7 +616,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 		pathVisual.CTM = new PdfMatrix(state.CTM);
 		pathVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
+		pathVisual.GraphicsState.ClippingPath = state.PathVisualObject;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
 		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
@@ -640,7 +640,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 		pathVisual.CTM = new PdfMatrix(state.CTM);
 		pathVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
+		pathVisual.GraphicsState.ClippingPath = state.PathVisualObject;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
 		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
@@ -666,7 +666,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 
 		pathVisual.CTM = new PdfMatrix(state.CTM);
 		pathVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
+		pathVisual.GraphicsState.ClippingPath = state.PathVisualObject;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
 		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
@@ -684,7 +684,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.IsClippingPath = true;
 		pathVisual.CTM = new PdfMatrix(state.CTM);
 		pathVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
+		pathVisual.GraphicsState.ClippingPath = state.PathVisualObject;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
 		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
@@ -693,7 +693,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		// The clip becomes part of the current graphics state, so later objects record it as their
 		// ClippingPath. The current path is deliberately not cleared here: in the content stream
 		// W/W* is followed by a painting operator or n, and that operator consumes the path.
-		state.AddDatabase = pathVisual;
+		state.PathVisualObject = pathVisual;
 	}
 
 	/// <summary>
@@ -723,7 +723,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 		pathVisual.PathItems = new PdfPathItemCollection(path);
 		pathVisual.CTM = new PdfMatrix(state.CTM);
 		pathVisual.GraphicsState = new PdfVisualObjectGraphicsState();
-		pathVisual.GraphicsState.ClippingPath = state.AddDatabase;
+		pathVisual.GraphicsState.ClippingPath = state.PathVisualObject;
 		pathVisual.GraphicsState.FillAlpha = state.FillAlpha;
 		pathVisual.GraphicsState.StrokeAlpha = state.StrokeAlpha;
 		pathVisual.GraphicsState.ExtGStateName = state.JoinAddin;
