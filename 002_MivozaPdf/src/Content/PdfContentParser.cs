@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Content
 						operatorStartIndex = operatorEndIndex;
 						operatorEndIndex = stream.Position;
 
-						PdfContentStreamOperatorType operatorType = PdfContentStreamOperator.CopyTemplate(workBuffer, tokenLength);
+						PdfContentStreamOperatorType operatorType = PdfContentStreamOperator.GetOperatorTypeFromBytes(workBuffer, tokenLength);
 
 						// The handler receives the parser's own operand array and list. Both are
 						// cleared as soon as it returns, so a handler that keeps operands must

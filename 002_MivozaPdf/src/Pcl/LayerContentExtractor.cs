@@ -716,7 +716,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                 }
 
-                string operatorName = PdfContentStreamOperator.UpdateDatabase(op);
+                string operatorName = PdfContentStreamOperator.GetOpCode(op);
 
                 PdfTokenWriter.WriteText(this.outputStream, operatorName + "\n");
             }

@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user.
         /// </summary>
-        internal static PdfContentStreamOperatorType HideReference(string opCode)
+        internal static PdfContentStreamOperatorType GetOperatorType(string opCode)
         {
             int result = 0;
             int multiplier = 1;
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user.
         /// </summary>
-        internal static string UpdateDatabase(PdfContentStreamOperatorType type)
+        internal static string GetOpCode(PdfContentStreamOperatorType type)
         {
             return s_opCodes[type];
         }
@@ -180,9 +180,9 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// <summary>
         /// Used internally by library and not intended to be called by user.
         /// </summary>
-        internal static PdfContentStreamOperatorType CopyTemplate(byte[] data, int length)
+        internal static PdfContentStreamOperatorType GetOperatorTypeFromBytes(byte[] data, int length)
         {
-            // Same packing as HideReference but over raw bytes, so a token read from a stream and
+            // Same packing as GetOperatorType but over raw bytes, so a token read from a stream and
             // the same token as a string map to the same value.
             int result = 0;
             int multiplier = 1;

@@ -43,12 +43,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Writes the spacing operand before the base call, which appends the keyword, so the
 			// emitted text reads as the value followed by Tc.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, keywordsPosition);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, keywordsPosition);
+			base.Write(stream);
 		}
 	}
 }

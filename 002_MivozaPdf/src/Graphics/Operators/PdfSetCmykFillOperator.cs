@@ -9,10 +9,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetCmykFillOperator : PdfContentStreamOperator
 	{
-		private double cancelToken;
-		private double filterID;
-		private double rootFilter;
-		private double outputToken;
+		private double cyan;
+		private double magenta;
+		private double yellow;
+		private double black;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetCmykFillOperator" /> class.
@@ -47,10 +47,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The cyan component value.</value>
 		public double C
 		{
-			get { return cancelToken; }
+			get { return cyan; }
 			// Clamps into 0..1, for example -0.2 becomes 0 and 1.5 becomes 1. The constructor goes
 			// through these setters so it clamps as well.
-			set { cancelToken = value < 0 ? 0 : value > 1 ? 1 : value; }
+			set { cyan = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 		/// <summary>
@@ -59,8 +59,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The magenta component value.</value>
 		public double M
 		{
-			get { return filterID; }
-			set { filterID = value < 0 ? 0 : value > 1 ? 1 : value; }
+			get { return magenta; }
+			set { magenta = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 		/// <summary>
@@ -69,8 +69,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The yellow component value.</value>
 		public double Y
 		{
-			get { return rootFilter; }
-			set { rootFilter = value < 0 ? 0 : value > 1 ? 1 : value; }
+			get { return yellow; }
+			set { yellow = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 		/// <summary>
@@ -79,17 +79,17 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The black component value.</value>
 		public double K
 		{
-			get { return outputToken; }
-			set { outputToken = value < 0 ? 0 : value > 1 ? 1 : value; }
+			get { return black; }
+			set { black = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Operands are written in C, M, Y, K order ahead of the keyword; swapping the
 			// arguments would swap the channels in the output.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, cancelToken, filterID, rootFilter, outputToken);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, cyan, magenta, yellow, black);
+			base.Write(stream);
 		}
 	}
 }

@@ -9,8 +9,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetFillColorNOperator : PdfContentStreamOperator
 	{
-		private double[] filterPosition;
-		private PdfCosName urlHeader;
+		private double[] colorComponents;
+		private PdfCosName patternID;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetFillColorNOperator" /> class.
@@ -29,8 +29,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetFillColorNOperator(double[] colorComponents, PdfCosName patternID)
 			: base(PdfContentStreamOperatorType.SetFillColorN)
 		{
-			filterPosition = colorComponents;
-			this.urlHeader = patternID;
+			this.colorComponents = colorComponents;
+			this.patternID = patternID;
 		}
 
 		/// <summary>
@@ -39,10 +39,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The color components.</value>
 		public double[] ColorComponents
 		{
-			get { return filterPosition; }
+			get { return colorComponents; }
 			// Unlike the sc operator, null is accepted here, which lets the operator carry only a
 			// pattern name.
-			set { filterPosition = value; }
+			set { colorComponents = value; }
 		}
 
 		/// <summary>
@@ -51,8 +51,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The pattern resource ID.</value>
 		public PdfCosName PatternID
 		{
-			get { return urlHeader; }
-			set { urlHeader = value; }
+			get { return patternID; }
+			set { patternID = value; }
 		}
 
 
@@ -60,21 +60,21 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// Both parts are optional. The components come first, then the pattern name, then the
 		/// keyword; with both null only the keyword is written.
 		/// </summary>
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
-			if (filterPosition != null)
+			if (colorComponents != null)
 			{
-				PdfTokenWriter.WriteNumber(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.WriteNumber(stream, colorComponents);
 			}
 
-			if (urlHeader != null)
+			if (patternID != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, urlHeader.Value);
+				PdfTokenWriter.WriteText(stream, patternID.Value);
 				// A space separates the name from the keyword that the base call writes next.
-				syncObjectAvailable.WriteByte(0x20);
+				stream.WriteByte(0x20);
 			}
 
-			base.Write(syncObjectAvailable);
+			base.Write(stream);
 		}
 	}
 }

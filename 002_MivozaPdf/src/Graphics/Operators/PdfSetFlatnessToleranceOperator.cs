@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetFlatnessToleranceOperator : PdfContentStreamOperator
 	{
-		private double cancelCache;
+		private double flatness;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetFlatnessToleranceOperator" /> class.
@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetFlatnessToleranceOperator(double i)
 			: base(PdfContentStreamOperatorType.SetFlatnessTolerance)
 		{
-			cancelCache = i;
+			flatness = i;
 		}
 
 		/// <summary>
@@ -36,16 +36,16 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The flatness tolerance.</value>
 		public double I
 		{
-			get { return cancelCache; }
+			get { return flatness; }
 			// The setter clamps into 0..100, for example 150 becomes 100; the constructor stores
 			// its argument without clamping.
-			set { cancelCache = value < 0 ? 0 : value > 100 ? 100 : value; }
+			set { flatness = value < 0 ? 0 : value > 100 ? 100 : value; }
 		}
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, cancelCache);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, flatness);
+			base.Write(stream);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetGraphicsStateOperator : PdfContentStreamOperator
 	{
-		private PdfCosName addressMap;
+		private PdfCosName graphicsStateID;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetGraphicsStateOperator" /> class.
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The constructor skips the null check in the setter, which is why the write path
 			// tests for null.
-			addressMap = graphicsStateID;
+			this.graphicsStateID = graphicsStateID;
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The graphics state resource ID.</value>
 		public PdfCosName GraphicsStateID
 		{
-			get { return addressMap; }
+			get { return graphicsStateID; }
 			set
 			{
 				if (value == null)
@@ -47,20 +47,20 @@ namespace Mivoza.Pdf.Graphics.Operators
 					throw new ArgumentNullException("GraphicsStateID");
 				}
 
-				addressMap = value;
+				graphicsStateID = value;
 			}
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// When the ID is null the operator writes nothing at all, not even its keyword, so the
 			// stream stays free of a bare gs.
-			if (addressMap != null)
+			if (graphicsStateID != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, addressMap.Value);
-				syncObjectAvailable.WriteByte(0x20);
-				base.Write(syncObjectAvailable);
+				PdfTokenWriter.WriteText(stream, graphicsStateID.Value);
+				stream.WriteByte(0x20);
+				base.Write(stream);
 			}
 		}
 	}

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetGrayStrokeOperator : PdfContentStreamOperator
 	{
-		private double activeCaption;
+		private double gray;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetGrayStrokeOperator" /> class.
@@ -36,19 +36,19 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The gray level.</value>
 		public double G
 		{
-			get { return activeCaption; }
+			get { return gray; }
 			// Clamps into 0..1, for example -0.5 becomes 0; the constructor goes through this
 			// setter, so its argument is clamped too.
-			set { activeCaption = value < 0 ? 0 : value > 1 ? 1 : value; }
+			set { gray = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// The gray level is written as the operand ahead of the G keyword appended by the base
 			// call.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, activeCaption);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, gray);
+			base.Write(stream);
 		}
 	}
 }

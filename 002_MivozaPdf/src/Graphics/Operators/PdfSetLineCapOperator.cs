@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetLineCapOperator : PdfContentStreamOperator
 	{
-		private PdfLineCap userDataAvailable;
+		private PdfLineCap lineCap;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetLineCapOperator" /> class.
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetLineCapOperator(PdfLineCap lineCap)
 			: base(PdfContentStreamOperatorType.SetLineCap)
 		{
-			userDataAvailable = lineCap;
+			this.lineCap = lineCap;
 		}
 
 		/// <summary>
@@ -36,21 +36,21 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			get
 			{
-				return userDataAvailable;
+				return lineCap;
 			}
 			set
 			{
-				userDataAvailable = value;
+				lineCap = value;
 			}
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Writes the enum's numeric value as an integer operand, so the enum's underlying
 			// values must equal the codes expected in the output.
-			PdfTokenWriter.WriteInteger(syncObjectAvailable, (long)userDataAvailable);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteInteger(stream, (long)lineCap);
+			base.Write(stream);
 		}
 	}
 }

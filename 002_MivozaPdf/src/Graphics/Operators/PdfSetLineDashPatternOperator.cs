@@ -9,8 +9,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetLineDashPatternOperator : PdfContentStreamOperator
 	{
-		private double[] userDataList;
-		private double addressToken;
+		private double[] dashArray;
+		private double dashPhase;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetLineDashPatternOperator" /> class.
@@ -29,8 +29,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetLineDashPatternOperator(double[] dashArray, double dashPhase)
 			: base(PdfContentStreamOperatorType.SetLineDashPattern)
 		{
-			userDataList = dashArray;
-			addressToken = dashPhase;
+			this.dashArray = dashArray;
+			this.dashPhase = dashPhase;
 		}
 
 		/// <summary>
@@ -39,8 +39,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The dash array.</value>
 		public double[] DashArray
 		{
-			get { return userDataList; }
-			set { userDataList = value; }
+			get { return dashArray; }
+			set { dashArray = value; }
 		}
 
 		/// <summary>
@@ -49,26 +49,26 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The dash phase.</value>
 		public double DashPhase
 		{
-			get { return addressToken; }
-			set { addressToken = value; }
+			get { return dashPhase; }
+			set { dashPhase = value; }
 		}
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Brackets are always written, so a null dash array produces an empty array "[]", for
 			// example "[] 0 d".
-			syncObjectAvailable.WriteByte(0x5B);
-			if (userDataList != null)
+			stream.WriteByte(0x5B);
+			if (dashArray != null)
 			{
-				PdfTokenWriter.WriteNumber(syncObjectAvailable, userDataList);
+				PdfTokenWriter.WriteNumber(stream, dashArray);
 			}
 
-			syncObjectAvailable.WriteByte(0x5D);
-			syncObjectAvailable.WriteByte(0x20);
+			stream.WriteByte(0x5D);
+			stream.WriteByte(0x20);
 			// The phase follows the closing bracket and a space, ahead of the keyword written by
 			// the base call.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, addressToken);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, dashPhase);
+			base.Write(stream);
 		}
 	}
 }

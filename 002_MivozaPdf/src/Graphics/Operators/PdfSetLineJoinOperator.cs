@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetLineJoinOperator : PdfContentStreamOperator
 	{
-		private PdfLineJoin pathEnabled;
+		private PdfLineJoin lineJoin;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetLineJoinOperator" /> class.
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetLineJoinOperator(PdfLineJoin lineJoin)
 			: base(PdfContentStreamOperatorType.SetLineJoin)
 		{
-			pathEnabled = lineJoin;
+			this.lineJoin = lineJoin;
 		}
 
 		/// <summary>
@@ -36,21 +36,21 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			get
 			{
-				return pathEnabled;
+				return lineJoin;
 			}
 			set
 			{
-				pathEnabled = value;
+				lineJoin = value;
 			}
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Writes the enum's numeric value as an integer operand, so the enum's underlying
 			// values must equal the codes expected in the output.
-			PdfTokenWriter.WriteInteger(syncObjectAvailable, (long)pathEnabled);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteInteger(stream, (long)lineJoin);
+			base.Write(stream);
 		}
 	}
 }

@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// The width is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, lineLength);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, lineLength);
+			base.Write(stream);
 		}
 	}
 }

@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// The limit is written unvalidated; neither the constructor nor the setter restricts
 			// its range.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, filterID);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, filterID);
+			base.Write(stream);
 		}
 	}
 }

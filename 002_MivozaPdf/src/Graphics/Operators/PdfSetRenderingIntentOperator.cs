@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetRenderingIntentOperator : PdfContentStreamOperator
 	{
-		private PdfCosName rootTimer;
+		private PdfCosName renderingIntent;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetRenderingIntentOperator" /> class.
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetRenderingIntentOperator(PdfCosName renderingIntent)
 			: base(PdfContentStreamOperatorType.SetRenderingIntent)
 		{
-			rootTimer = renderingIntent;
+			this.renderingIntent = renderingIntent;
 		}
 
 		
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The color rendering intent.</value>
 		public PdfCosName RenderingIntent
 		{
-			get { return rootTimer; }
+			get { return renderingIntent; }
 			set
 			{
 				if (value == null)
@@ -47,22 +47,22 @@ namespace Mivoza.Pdf.Graphics.Operators
 					throw new ArgumentNullException("RenderingIntent");
 				}
 
-				rootTimer = value;
+				renderingIntent = value;
 			}
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// When the intent is null nothing is emitted, keyword included. Null can only come
 			// from the constructor, since the setter rejects it.
-			if (rootTimer != null)
+			if (renderingIntent != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, rootTimer.Value);
+				PdfTokenWriter.WriteText(stream, renderingIntent.Value);
 				// A space separates the intent name from the keyword that the base call writes
 				// next.
-				syncObjectAvailable.WriteByte(0x20);
-				base.Write(syncObjectAvailable);
+				stream.WriteByte(0x20);
+				base.Write(stream);
 			}
 		}
 	}

@@ -9,9 +9,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetRgbFillOperator : PdfContentStreamOperator
 	{
-		private double activeNames;
-		private double activeCaption;
-		private double childPath;
+		private double red;
+		private double green;
+		private double blue;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetRgbFillOperator" /> class.
@@ -43,10 +43,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The red component.</value>
 		public double R
 		{
-			get { return activeNames; }
+			get { return red; }
 			// Clamps into 0..1, for example 2 becomes 1; the constructor goes through this setter,
 			// so its arguments are clamped too.
-			set { activeNames = value < 0 ? 0 : value > 1 ? 1 : value; }
+			set { red = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 		/// <summary>
@@ -55,8 +55,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The green component.</value>
 		public double G
 		{
-			get { return activeCaption; }
-			set { activeCaption = value < 0 ? 0 : value > 1 ? 1 : value; }
+			get { return green; }
+			set { green = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
 		/// <summary>
@@ -65,15 +65,15 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The blue component.</value>
 		public double B
 		{
-			get { return childPath; }
-			set { childPath = value < 0 ? 0 : value > 1 ? 1 : value; }
+			get { return blue; }
+			set { blue = value < 0 ? 0 : value > 1 ? 1 : value; }
 		}
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Writes the operands in R, G, B order ahead of the rg keyword.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, activeNames, activeCaption, childPath);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, red, green, blue);
+			base.Write(stream);
 		}
 	}
 }

@@ -10,9 +10,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetShadingOperator : PdfContentStreamOperator
 	{
-		private PdfCosDictionaryContainer parentValues;
-		private PdfCosName activeManager;
-		private PdfShading fontEnabled;
+		private PdfCosDictionaryContainer shadingDictionary;
+		private PdfCosName shadingID;
+		private PdfShading shading;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetShadingOperator" /> class.
@@ -40,10 +40,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal PdfSetShadingOperator(PdfCosName shadingID, PdfCosDictionaryContainer shading)
 			: base(PdfContentStreamOperatorType.SetShading)
 		{
-			activeManager = shadingID;
+			this.shadingID = shadingID;
 			// The dictionary is kept only for reading the Shading property; writing never
 			// registers it in the resources.
-			parentValues = shading;
+			shadingDictionary = shading;
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The shading ID.</value>
 		public PdfCosName ShadingID
 		{
-			get { return activeManager; }
+			get { return shadingID; }
 			set
 			{
 				if (value == null)
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 					throw new ArgumentNullException("ShadingID");
 				}
 
-				activeManager = value;
+				shadingID = value;
 			}
 		}
 
@@ -74,25 +74,25 @@ namespace Mivoza.Pdf.Graphics.Operators
 			{
 				// Built lazily from the dictionary on first read and then cached. The result stays
 				// null when no dictionary was supplied.
-				if ((fontEnabled == null) && (parentValues != null))
+				if ((shading == null) && (shadingDictionary != null))
 				{
-					fontEnabled = PdfShading.CreateShading(parentValues);
+					shading = PdfShading.CreateShading(shadingDictionary);
 				}
 
-				return fontEnabled;
+				return shading;
 			}
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// When the ID is null nothing is emitted. Otherwise the output is the name, a space,
 			// then sh.
-			if (activeManager != null)
+			if (shadingID != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, activeManager.Value);
-				syncObjectAvailable.WriteByte(0x20);
-				base.Write(syncObjectAvailable);
+				PdfTokenWriter.WriteText(stream, shadingID.Value);
+				stream.WriteByte(0x20);
+				base.Write(stream);
 			}
 		}
 	}

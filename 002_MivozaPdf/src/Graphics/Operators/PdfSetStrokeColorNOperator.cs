@@ -9,8 +9,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetStrokeColorNOperator : PdfContentStreamOperator
 	{
-		private double[] filterPosition;
-		private PdfCosName urlHeader;
+		private double[] colorComponents;
+		private PdfCosName patternID;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetStrokeColorNOperator" /> class.
@@ -29,8 +29,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetStrokeColorNOperator(double[] colorComponents, PdfCosName patternID)
 			: base(PdfContentStreamOperatorType.SetStrokeColorN)
 		{
-			filterPosition = colorComponents;
-			this.urlHeader = patternID;
+			this.colorComponents = colorComponents;
+			this.patternID = patternID;
 		}
 
 		/// <summary>
@@ -39,9 +39,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The color components.</value>
 		public double[] ColorComponents
 		{
-			get { return filterPosition; }
+			get { return colorComponents; }
 			// Null is accepted here, unlike SC, so that a pattern name can be written alone.
-			set { filterPosition = value; }
+			set { colorComponents = value; }
 		}
 
 		/// <summary>
@@ -50,28 +50,28 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The pattern resource ID.</value>
 		public PdfCosName PatternID
 		{
-			get { return urlHeader; }
-			set { urlHeader = value; }
+			get { return patternID; }
+			set { patternID = value; }
 		}
 
 		/// <summary>
 		/// Both parts are optional. The components come first, then the pattern name, then the
 		/// keyword; with both null only the keyword is written.
 		/// </summary>
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
-			if (filterPosition != null)
+			if (colorComponents != null)
 			{
-				PdfTokenWriter.WriteNumber(syncObjectAvailable, filterPosition);
+				PdfTokenWriter.WriteNumber(stream, colorComponents);
 			}
 
-			if (urlHeader != null)
+			if (patternID != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, urlHeader.Value);
-				syncObjectAvailable.WriteByte(0x20);
+				PdfTokenWriter.WriteText(stream, patternID.Value);
+				stream.WriteByte(0x20);
 			}
 
-			base.Write(syncObjectAvailable);
+			base.Write(stream);
 		}
 	}
 }

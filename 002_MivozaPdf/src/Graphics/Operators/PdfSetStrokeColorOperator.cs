@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetStrokeColorOperator : PdfContentStreamOperator
 	{
-		private double[] filterPosition;
+		private double[] colorComponents;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetStrokeColorOperator" /> class.
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The constructor bypasses the null check in the setter, so a null array can still
 			// reach the write path this way.
-			filterPosition = colorComponents;
+			this.colorComponents = colorComponents;
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The color components.</value>
 		public double[] ColorComponents
 		{
-			get { return filterPosition; }
+			get { return colorComponents; }
 			set
 			{
 				if (value == null)
@@ -49,15 +49,15 @@ namespace Mivoza.Pdf.Graphics.Operators
 					throw new ArgumentNullException("ColorComponents");
 				}
 
-				filterPosition = value;
+				colorComponents = value;
 			}
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, filterPosition);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, colorComponents);
+			base.Write(stream);
 		}
 	}
 }

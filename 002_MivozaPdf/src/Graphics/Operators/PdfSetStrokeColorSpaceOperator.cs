@@ -11,9 +11,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetStrokeColorSpaceOperator : PdfContentStreamOperator
 	{
-		private PdfCosName pathLength;
-		private bool captionDisposed;
-		private PdfColorSpace nextUserData;
+		private PdfCosName colorSpaceID;
+		private bool registerColorSpace;
+		private PdfColorSpace colorSpace;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetStrokeColorSpaceOperator" /> class.
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetStrokeColorSpaceOperator(PdfCosName colorSpaceID)
 			: base(PdfContentStreamOperatorType.SetStrokeColorSpace)
 		{
-			pathLength = colorSpaceID;
+			this.colorSpaceID = colorSpaceID;
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// Assigning the field directly leaves the registration flag false, so a color space
 			// given here is never written into the resources.
-			nextUserData = colorSpace;
+			this.colorSpace = colorSpace;
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The color space resource ID.</value>
 		public PdfCosName ColorSpaceID
 		{
-			get { return pathLength; }
+			get { return colorSpaceID; }
 			set
 			{
 				if (value == null)
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 					throw new ArgumentNullException("ColorSpaceID");
 				}
 
-				pathLength = value;
+				colorSpaceID = value;
 			}
 		}
 
@@ -70,13 +70,13 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The color space.</value>
 		public PdfColorSpace ColorSpace
 		{
-			get { return nextUserData; }
+			get { return colorSpace; }
 			set
 			{
 				// Registration is flagged only when a different instance is assigned; assigning
 				// the same instance again leaves the previous flag as it was.
-				captionDisposed |= (value != nextUserData);
-				nextUserData = value;
+				registerColorSpace |= (value != colorSpace);
+				colorSpace = value;
 			}
 		}
 
@@ -85,17 +85,17 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// Nothing is written when there is no ID. Otherwise the name and keyword are emitted, then
 		/// the color space is stored under that ID in the resources.
 		/// </summary>
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
-			if (pathLength != null)
+			if (colorSpaceID != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, pathLength.Value);
-				syncObjectAvailable.WriteByte(0x20);
+				PdfTokenWriter.WriteText(stream, colorSpaceID.Value);
+				stream.WriteByte(0x20);
 
-				base.Write(syncObjectAvailable);
+				base.Write(stream);
 				// A missing Context means there is no container to register into, so in that case
 				// only the operator text is written.
-				if (captionDisposed && (nextUserData != null) && (Context != null))
+				if (registerColorSpace && (colorSpace != null) && (Context != null))
 				{
 					// Creates the Resources dictionary and its ColorSpace subdictionary when
 					// missing. An entry already stored under the same ID is overwritten.
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						resourcesDictionary[PdfNames.ColorSpace] = colorSpaceResourcesDictionary;
 					}
 
-					colorSpaceResourcesDictionary[pathLength] = nextUserData.CosColorSpace;
+					colorSpaceResourcesDictionary[colorSpaceID] = colorSpace.CosColorSpace;
 				}
 			}
 		}

@@ -11,10 +11,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 	/// </summary>
 	public class PdfSetTextFontAndSizeOperator : PdfContentStreamOperator
 	{
-		private PdfCosName queryPosition;
-		private double activeQuery;
-		private bool managerCache;
-		private PdfFont valuesID;
+		private PdfCosName fontID;
+		private double fontSize;
+		private bool registerFont;
+		private PdfFont font;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PdfSetTextFontAndSizeOperator" /> class.
@@ -32,8 +32,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		public PdfSetTextFontAndSizeOperator(PdfCosName fontID, double fontSize)
 			: base(PdfContentStreamOperatorType.SetTextFontAndSize)
 		{
-			queryPosition = fontID;
-			activeQuery = fontSize;
+			this.fontID = fontID;
+			this.fontSize = fontSize;
 		}
 
 		/// <summary>
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// Assigning the field directly bypasses the Font setter, so the registration flag
 			// stays false.
-			valuesID = font;
+			this.font = font;
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The font resource ID.</value>
 		public PdfCosName FontID
 		{
-			get { return queryPosition; }
+			get { return fontID; }
 			set
 			{
 				if (value == null)
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 					throw new ArgumentNullException("FontID");
 				}
 
-				queryPosition = value;
+				fontID = value;
 			}
 		}
 
@@ -74,8 +74,8 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The size of the font.</value>
 		public double FontSize
 		{
-			get { return activeQuery; }
-			set { activeQuery = value; }
+			get { return fontSize; }
+			set { fontSize = value; }
 		}
 
 		/// <summary>
@@ -84,32 +84,32 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <value>The font.</value>
 		public PdfFont Font
 		{
-			get { return valuesID; }
+			get { return font; }
 			set
 			{
 				// Registration is flagged only when a different font instance is assigned. A font
 				// passed to the internal constructor sets the field directly, so it is not
 				// registered.
-				managerCache = (value != valuesID);
-				valuesID = value;
+				registerFont = (value != font);
+				font = value;
 			}
 		}
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// Nothing is written when there is no ID. Otherwise the output is the name, a space,
 			// the size, then Tf, for example "/F1 12 Tf".
-			if (queryPosition != null)
+			if (fontID != null)
 			{
-				PdfTokenWriter.WriteText(syncObjectAvailable, queryPosition.Value);
-				syncObjectAvailable.WriteByte(0x20);
-				PdfTokenWriter.WriteNumber(syncObjectAvailable, activeQuery);
-				base.Write(syncObjectAvailable);
+				PdfTokenWriter.WriteText(stream, fontID.Value);
+				stream.WriteByte(0x20);
+				PdfTokenWriter.WriteNumber(stream, fontSize);
+				base.Write(stream);
 				
 				// Writes the font into Resources/Font under the same ID used in the operator,
 				// creating either dictionary when it is missing. An existing entry under that ID
 				// is replaced.
-				if (managerCache && (valuesID != null) && (Context != null))
+				if (registerFont && (font != null) && (Context != null))
 				{
 					PdfCosDictionary resourcesDictionary = Context.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
 					if (resourcesDictionary == null)
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						resourcesDictionary[PdfNames.Font] = fontResourcesDictionary;
 					}
 
-					fontResourcesDictionary[queryPosition] = valuesID.FontDictionary;
+					fontResourcesDictionary[fontID] = font.FontDictionary;
 				}
 			}
 		}

@@ -40,11 +40,11 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 
-		internal override void Write(Stream syncObjectAvailable)
+		internal override void Write(Stream stream)
 		{
 			// The scaling value is written as given, unclamped, ahead of the Tz keyword.
-			PdfTokenWriter.WriteNumber(syncObjectAvailable, versionCollection);
-			base.Write(syncObjectAvailable);
+			PdfTokenWriter.WriteNumber(stream, versionCollection);
+			base.Write(stream);
 		}
 	}
 }
