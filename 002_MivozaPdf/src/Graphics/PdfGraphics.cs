@@ -1709,7 +1709,7 @@ namespace Mivoza.Pdf.Graphics
 
                                 // Script backgrounds are shifted from the baseline by the block's
                                 // superscript or subscript offset and use the script's own height.
-                                PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, scriptsXOffet, yOffset - offset, scriptsTextblockWidth, -scriptTextBlock.ReduceConfig, 0.0);
+                                PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, scriptsXOffet, yOffset - offset, scriptsTextblockWidth, -scriptTextBlock.CapHeight, 0.0);
                                 PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
                             }
 
@@ -2290,7 +2290,7 @@ namespace Mivoza.Pdf.Graphics
                                     linkAnnotation.HighlightStyle = PdfLinkAnnotationHighlightStyle.None;
                                     // Script links use the script's own height and are shifted by
                                     // its offset, matching the script backgrounds.
-                                    linkAnnotation.VisualRectangle = new PdfVisualRectangle(x + scriptsXOffet, -offset + y + yOffset - scriptTextBlock.ReduceConfig, scriptsTextblockWidth, scriptTextBlock.ReduceConfig);
+                                    linkAnnotation.VisualRectangle = new PdfVisualRectangle(x + scriptsXOffet, -offset + y + yOffset - scriptTextBlock.CapHeight, scriptsTextblockWidth, scriptTextBlock.CapHeight);
                                 }
                             }
 

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Pcl
             set { _leaderCharacter = value; }
         }
 
-        internal override PdfFormattedTextBlock BuildOutline(int textStartIndex, int textLength)
+        internal override PdfFormattedTextBlock CreateSubBlock(int textStartIndex, int textLength)
         {
             // Copy first so the piece keeps this block's marker and settings; only its text
             // changes.

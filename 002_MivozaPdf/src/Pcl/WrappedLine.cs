@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Pcl
                 double height = 0;
                 for (int i = 0; i < blocks.Count; i++)
                 {
-                    height = Math.Max(height, blocks[i].ShowWindow);
+                    height = Math.Max(height, blocks[i].LineHeight);
                 }
                 return height;
             }
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Pcl
                 double fontSize = 0;
                 for (int i = 0; i < blocks.Count; i++)
                 {
-                    fontSize = Math.Max(fontSize, blocks[i].ReduceConfig);
+                    fontSize = Math.Max(fontSize, blocks[i].CapHeight);
                 }
                 return fontSize;
             }
@@ -162,9 +162,9 @@ namespace Mivoza.Pdf.Pcl
             {
                 if (j >= blocks.Count) break;
 
-                if (blocks[i].ProcessToolbar(blocks[j]))
+                if (blocks[i].CanMergeWith(blocks[j]))
                 {
-                    blocks[i].ConnectConnection(blocks[j]);
+                    blocks[i].Append(blocks[j]);
                     blocks.RemoveAt(j);
                 }
                 else

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         {
         } // ctor
 
-        internal virtual double ShowWindow
+        internal virtual double LineHeight
         {
             get
             {
@@ -14,11 +14,11 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             } // get
         } // CanEncode
 
-        internal virtual double ReduceConfig
+        internal virtual double CapHeight
         {
             get
             {
-                return ShowWindow;
+                return LineHeight;
             } // get
         } // FromName
 
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             } // set
         } // DrawWidth
 
-        internal virtual bool SelectWindow
+        internal virtual bool HasSpace
         {
             get
             {
@@ -49,12 +49,12 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             } // get
         } // RequiresUnicode
 
-        internal virtual bool ProcessToolbar(PdfFormattedBlock block)
+        internal virtual bool CanMergeWith(PdfFormattedBlock block)
         {
             return false;
         } // Instance
 
-        internal virtual void ConnectConnection(PdfFormattedBlock block)
+        internal virtual void Append(PdfFormattedBlock block)
         {
         } // IsOneByteCode
     } // PdfFormattedBlock

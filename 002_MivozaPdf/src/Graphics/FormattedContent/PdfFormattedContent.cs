@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 m_wrapped[m_wrapped.Count - 1].AvailableWidth = remW;
                 firstBlock = true;
                 slo.HorizontalAlign = m_paragraphs[p].HorizontalAlign;
-                List<PdfFormattedWord> lines = m_paragraphs[p].FindTreeNode;
+                List<PdfFormattedWord> lines = m_paragraphs[p].Words;
 
                 // An empty paragraph still produces one line holding a single space, so it keeps a
                 // line height.
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 }
                 for (int j = idx; j < drawQueue.Count; j++)
                 {
-                    justify[j] = drawQueue[j].SelectWindow;
+                    justify[j] = drawQueue[j].HasSpace;
                     if (!justify[j])
                     {
                         remW -= drawQueue[j].Width;

@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// Groups text runs into words for layout. A run joins the previous word only when neither
         /// side has whitespace at the boundary; every other run starts its own group.
         /// </summary>
-        internal List<PdfFormattedWord> FindTreeNode
+        internal List<PdfFormattedWord> Words
         {
             get
             {

@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
         #region Properties
 
-        internal override double ShowWindow
+        internal override double LineHeight
         {
             get
             {
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             }
         }
 
-        internal override double ReduceConfig
+        internal override double CapHeight
         {
             get
             {
@@ -121,11 +121,11 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 double fontSize = 0;
                 for (int i = 0; i < m_superscripts.Count; i++)
                 {
-                    fontSize = Math.Max(m_superscripts[i].ReduceConfig, fontSize);
+                    fontSize = Math.Max(m_superscripts[i].CapHeight, fontSize);
                 }
                 // Raises the superscript to 0.65 of the largest superscript font size, measured
                 // from this block's size.
-                return ReduceConfig - 0.65*fontSize;
+                return CapHeight - 0.65*fontSize;
             }
         }
 
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 double fontSize = 0;
                 for (int i = 0; i < m_subscripts.Count; i++)
                 {
-                    fontSize = Math.Max(m_subscripts[i].ReduceConfig, fontSize);
+                    fontSize = Math.Max(m_subscripts[i].CapHeight, fontSize);
                 }
                 // Lowers the subscript by 0.3 of the largest subscript font size.
                 return -0.3*fontSize;
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// True when the text has a space. Only such blocks take a share of the width when a line
         /// is justified.
         /// </summary>
-        internal override bool SelectWindow
+        internal override bool HasSpace
         {
             get
             {
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// Substring throws if the range falls outside the text. The copy drops its superscripts
         /// and subscripts.
         /// </summary>
-        internal virtual PdfFormattedTextBlock BuildOutline(int startIndex, int length)
+        internal virtual PdfFormattedTextBlock CreateSubBlock(int startIndex, int length)
         {
             PdfFormattedTextBlock result = new PdfFormattedTextBlock(this);
             result.Text = Text.Substring(startIndex, length);
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             int wordEnd = -1;
             string text = this.text.Replace("\r", "");
             text = text.Replace("\t", "    ");
-            PdfFormattedTextBlock tb = BuildOutline(0, Text.Length);
+            PdfFormattedTextBlock tb = CreateSubBlock(0, Text.Length);
             tb.Text = text;
 
             // The loop ends when a piece runs to the end of the text, which sets wordEnd equal to
@@ -276,14 +276,14 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                 wordEnd = text.IndexOfAny(new[] {' ', '\n'}, i);
                 if (wordEnd == -1)
                 {
-                    textBlock = tb.BuildOutline(i, text.Length - i);
+                    textBlock = tb.CreateSubBlock(i, text.Length - i);
                     wordEnd = i;
                 }
                 else
                 {
                     while (wordEnd < text.Length && text[wordEnd] == ' ') wordEnd++;
                     if (wordEnd >= text.Length || text[wordEnd] != '\n') wordEnd--;
-                    textBlock = tb.BuildOutline(i, wordEnd - i + 1);
+                    textBlock = tb.CreateSubBlock(i, wordEnd - i + 1);
                     i = wordEnd + 1;
                 }
                 textBlocks.Add(textBlock);
@@ -302,7 +302,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// Blocks merge only when they share font, colours and action, and have no superscripts or
         /// subscripts.
         /// </summary>
-        internal override bool ProcessToolbar(PdfFormattedBlock next)
+        internal override bool CanMergeWith(PdfFormattedBlock next)
         {
             bool equal = false;
             PdfFormattedTextBlock ftb = next as PdfFormattedTextBlock;
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Adds the given block's text after this block's own text.
         /// </summary>
-        internal override void ConnectConnection(PdfFormattedBlock previous)
+        internal override void Append(PdfFormattedBlock previous)
         {
             PdfFormattedTextBlock ftb = previous as PdfFormattedTextBlock;
             if (ftb != null)
