@@ -239,7 +239,7 @@ namespace Mivoza.Pdf
 
 			foreach( KeyValuePair<Mivoza.Pdf.Core.Cos.PdfCosName, Mivoza.Pdf.Core.Cos.PdfCosObject> item in extendedGraphicsStates.Items )
 			{
-				if( item.Value == graphicState.DisconnectWindow )
+				if( item.Value == graphicState.DictionaryContainer )
 				{
 					resourceName = item.Key.Value;
 					break;
@@ -257,7 +257,7 @@ namespace Mivoza.Pdf
 					resourceName = string.Format( "/GS{0}", index );
 				}
 
-				extendedGraphicsStates[ resourceName ] = graphicState.DisconnectWindow;
+				extendedGraphicsStates[ resourceName ] = graphicState.DictionaryContainer;
 			}
 
 			return resourceName;

@@ -219,7 +219,7 @@ namespace Mivoza.Pdf
 				{
 					// Element 1 of an ICCBased colour space array is the profile stream; only that
 					// stream is stored, not the array.
-					m_dictionary[PdfNames.DestOutputProfile] = m_iccProfile.CleanIcon[1];
+					m_dictionary[PdfNames.DestOutputProfile] = m_iccProfile.CosArray[1];
 				}
 			}
 		}

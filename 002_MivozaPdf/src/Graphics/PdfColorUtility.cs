@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Graphics
         /// Converts RGB in 0..1 to CMYK; the parameter names cyan, magenta and yellow hold the RGB
         /// inputs.
         /// </summary>
-        internal static void RebuildQueue(double cyan, double magenta, double yellow, out double c, out double m, out double y, out double k)
+        internal static void RgbToCmyk(double cyan, double magenta, double yellow, out double c, out double m, out double y, out double k)
         {
             // Pure black is handled here because 1 - k would be 0 below and divide by zero.
             if (cyan == 0 && magenta == 0 && yellow == 0)

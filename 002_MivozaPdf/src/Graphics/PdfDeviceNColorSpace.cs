@@ -18,25 +18,25 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         internal PdfDeviceNColorSpace(PdfCosArray instance) : base(instance)
         {
-            var names = this.JoinTreeNode[1] as PdfCosArray;
+            var names = this.CosArray[1] as PdfCosArray;
             this.colorantNames = new PdfDeviceNColorantNameCollection(names);
 
             // The alternate entry is read through GetElement rather than the indexer, so it is
             // handled differently from the other entries here.
-            var value = this.JoinTreeNode.GetElement(2);
+            var value = this.CosArray.GetElement(2);
             this.alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(value);
 
             // A tint transform that is not a dictionary, such as a stream function, leaves
             // tintTransform null, and ConvertToRgb and NormalizeComponents then dereference it.
-            var function = this.JoinTreeNode[3] as PdfCosDictionary;
+            var function = this.CosArray[3] as PdfCosDictionary;
             if (function != null)
             {
                 this.tintTransform = PdfFunction.CreateFromCosFunction(function);
             }
 
-            if (this.JoinTreeNode.Length > 4)
+            if (this.CosArray.Length > 4)
             {
-                var attributes = this.JoinTreeNode[4] as PdfCosDictionary;
+                var attributes = this.CosArray[4] as PdfCosDictionary;
                 if (attributes != null)
                 {
                     this.attributes = new PdfDeviceNAttributes(attributes);
@@ -59,16 +59,16 @@ namespace Mivoza.Pdf.Graphics
         {
             // The entries are added in array order, so index 1 is the names, 2 the alternate and 3
             // the function, which the setters below write by index.
-            this.JoinTreeNode.Add(new PdfCosName(@"/DeviceN"));
+            this.CosArray.Add(new PdfCosName(@"/DeviceN"));
 
             var names = new PdfCosArray();
-            this.JoinTreeNode.Add(names);
+            this.CosArray.Add(names);
             this.colorantNames = new PdfDeviceNColorantNameCollection(names);
 
             // The default alternate is CMYK, so the tint transform must produce four outputs,
             // which matches the four pairs in Range.
             this.alternateColorSpace = new PdfCmykColorSpace();
-            this.JoinTreeNode.Add(this.alternateColorSpace.CosColorSpace);
+            this.CosArray.Add(this.alternateColorSpace.CosColorSpace);
 
             this.tintTransform = new PdfPostScriptFunction();
             this.tintTransform.Domain = new double[] { 0, 1 };
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Graphics
             (this.tintTransform as PdfPostScriptFunction).PostScript = new byte[] { 0x7B, 0x64, 0x75, 0x70, 0x20, 0x64, 0x75, 0x70, 0x20, 0x64, 0x75, 0x70, 0x7D };
             // The function goes into the array as CosDictionary, so later changes to tintTransform
             // itself may not reach the array.
-            this.JoinTreeNode.Add(this.tintTransform.CosDictionary);
+            this.CosArray.Add(this.tintTransform.CosDictionary);
 
             this.type = PdfColorSpaceType.DeviceN;
             this.strokeOperator = "SCN";
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Graphics
             this.outputMap = new Dictionary<double, byte[]>();
         }
 
-        internal PdfCosArray JoinTreeNode
+        internal PdfCosArray CosArray
         {
             get
             {
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Graphics
                 this.tintTransform = value;
                 // The setter replaces index 3 in place, so the array must already hold at least
                 // four entries.
-                this.JoinTreeNode[3] = this.tintTransform.CosDictionary;
+                this.CosArray[3] = this.tintTransform.CosDictionary;
             }
         }
 
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new ArgumentNullException("AlternateColorSpace", "AlternateColorSpace cannot be null");
                 }
                 this.alternateColorSpace = value;
-                this.JoinTreeNode[2] = alternateColorSpace.CosColorSpace;
+                this.CosArray[2] = alternateColorSpace.CosColorSpace;
             }
         }
 
@@ -160,16 +160,16 @@ namespace Mivoza.Pdf.Graphics
             {
                 // Index 4 is dropped only when the array has exactly five entries. Setting null on
                 // a shorter array just clears the field.
-                if (value == null && this.JoinTreeNode.Length == 5)
+                if (value == null && this.CosArray.Length == 5)
                 {
-                    this.JoinTreeNode.RemoveAt(4);
+                    this.CosArray.RemoveAt(4);
                 }
                 this.attributes = value;
                 if (this.attributes != null)
                 {
                     // Index 4 is assigned by index, so the array needs a fourth entry before an
                     // attributes object can be set.
-                    this.JoinTreeNode[4] = this.attributes.Dictionary;
+                    this.CosArray[4] = this.attributes.Dictionary;
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		private PdfCosDictionaryContainer dictionary;
-		internal PdfCosDictionaryContainer DisconnectWindow { get { return dictionary; } set { dictionary = value; } }
+		internal PdfCosDictionaryContainer DictionaryContainer { get { return dictionary; } set { dictionary = value; } }
 
 		public PdfCosDictionary CosDictionary { get { return dictionary; } }
 

@@ -523,7 +523,7 @@ namespace Mivoza.Pdf.Graphics
 						// Slot 1 of the pattern colour space is set to the paint colour's space,
 						// so that the pattern space is built from the colour space that was just
 						// referenced.
-						patternColorSpace.TestSymbol[1] = new PdfCosName(paintColorSpaceID);
+						patternColorSpace.CosArray[1] = new PdfCosName(paintColorSpaceID);
 					}
 					else
 					{
@@ -638,7 +638,7 @@ namespace Mivoza.Pdf.Graphics
                     colorSpaceID = container.BuildReference(brush.Color.ColorSpace);
 
                     PdfPatternColorSpace patternColorSpace = brush.Color.ColorSpace as PdfPatternColorSpace;
-                    patternColorSpace.TestSymbol[1] = new PdfCosName(paintColorSpaceID);
+                    patternColorSpace.CosArray[1] = new PdfCosName(paintColorSpaceID);
                 }
                 else
                 {

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Graphics
         internal PdfIccColorSpace(PdfCosArray instance) : base(instance)
         {
             // Entry 1 must be the ICC profile stream. Its /Alternate entry takes priority over /N.
-            var iccProfile = this.CleanIcon[1] as PdfCosStream;
+            var iccProfile = this.CosArray[1] as PdfCosStream;
             var alternate = iccProfile[PdfNames.Alternate];
             if (alternate != null)
             {
@@ -48,10 +48,10 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         public PdfIccColorSpace() : base(new PdfCosArray())
         {
-            this.CleanIcon.Add(new PdfCosName(@"/ICCBased"));
+            this.CosArray.Add(new PdfCosName(@"/ICCBased"));
 
             var iccProfile = new PdfCosStream();
-            this.CleanIcon.Add(iccProfile);
+            this.CosArray.Add(iccProfile);
             // Set through the property so the /Alternate entry is written into the profile stream
             // too.
             this.AlternateColorSpace = new PdfRgbColorSpace();
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Graphics
             this.fillOperator = "scn";
         }
 
-        internal PdfCosArray CleanIcon
+        internal PdfCosArray CosArray
         {
             get
             {
@@ -77,12 +77,12 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
                 return icc.Stream;
             }
             set
             {
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
                 icc.Stream = value;
             }
         }
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Graphics
             }
             set
             {
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
                 if (value == null)
                 {
                     // Setting null removes /Alternate from the stream rather than leaving an old
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
                 // Returns 0 when the stream has no /N.
                 return icc.GetInt("/N", 0);
             }
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
 
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
                 icc[PdfNames.N] = new PdfCosNumber(value);
             }
         }
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 double[] result = null;
 
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
                 var range = icc[PdfNames.Range] as PdfCosArray;
                 if (range != null)
                 {
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Graphics
             }
             set
             {
-                var icc = this.CleanIcon[1] as PdfCosStream;
+                var icc = this.CosArray[1] as PdfCosStream;
 
                 if (value != null)
                 {

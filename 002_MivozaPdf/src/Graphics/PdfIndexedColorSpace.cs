@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Graphics
         internal PdfIndexedColorSpace(PdfCosArray instance) : base(instance)
         {
             // Array layout is name, base space, highest index (hival) and the lookup table.
-            var cosBaseColorSpace = this.HideAssembly.GetElement(1);
+            var cosBaseColorSpace = this.CosArray.GetElement(1);
             this.baseColorSpace = PdfColorSpace.CreateFromCosColorSpace(cosBaseColorSpace);
 
             // An ICC base is replaced by the device space of its alternate so that table bytes can
@@ -43,19 +43,19 @@ namespace Mivoza.Pdf.Graphics
         /// </summary>
         public PdfIndexedColorSpace() : base(new PdfCosArray())
         {
-            this.HideAssembly.Add(PdfNames.Indexed);
+            this.CosArray.Add(PdfNames.Indexed);
             this.baseColorSpace = new PdfRgbColorSpace();
-            this.HideAssembly.Add(this.baseColorSpace.CosColorSpace);
+            this.CosArray.Add(this.baseColorSpace.CosColorSpace);
             // A hival of 0 means a single colour. The 3-byte table holds that one RGB entry.
-            this.HideAssembly.Add(new PdfCosNumber(0));
+            this.CosArray.Add(new PdfCosNumber(0));
             var colorTable = new PdfCosStream();
             colorTable.Stream = new byte[3];
-            this.HideAssembly.Add(colorTable);
+            this.CosArray.Add(colorTable);
 
             this.type = PdfColorSpaceType.Indexed;
         }
 
-        internal PdfCosArray HideAssembly
+        internal PdfCosArray CosArray
         {
             get
             {
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 this.baseColorSpace = value;
-                this.HideAssembly[1] = this.baseColorSpace.CosColorSpace;
+                this.CosArray[1] = this.baseColorSpace.CosColorSpace;
             }
         }
 
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 // The array stores the highest valid index, so hival 255 means 256 colours.
-                return this.HideAssembly.GetElementAsInt(2) + 1;
+                return this.CosArray.GetElementAsInt(2) + 1;
             }
             set
             {
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new ArgumentOutOfRangeException("ColorCount", "ColorCount cannot be less than or equal to zero.");
                 }
                 // Stored as count minus one, the hival form, e.g. 256 is written as 255.
-                this.HideAssembly[2] = new PdfCosNumber(value - 1);
+                this.CosArray[2] = new PdfCosNumber(value - 1);
             }
         }
 
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 byte[] result = null;
 
-                var colorTableStream = this.HideAssembly[3] as PdfCosStream;
+                var colorTableStream = this.CosArray[3] as PdfCosStream;
                 if (colorTableStream != null)
                 {
                     // The stream is decoded through its filters before use.
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Graphics
                 }
                 else
                 {
-                    var colorTableString = this.HideAssembly.GetElement(3) as PdfCosString;
+                    var colorTableString = this.CosArray.GetElement(3) as PdfCosString;
                     if (colorTableString != null)
                     {
                         result = colorTableString.BinaryValue;
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new ArgumentNullException("ColorTable", "ColorTable cannot be null");
                 }
 
-                var colorTableStream = this.HideAssembly[3] as PdfCosStream;
+                var colorTableStream = this.CosArray[3] as PdfCosStream;
                 if (colorTableStream != null)
                 {
                     // The filter is removed because the new bytes are stored raw, and an old
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Graphics
                 }
                 else
                 {
-                    var colorTableString = this.HideAssembly[3] as PdfCosString;
+                    var colorTableString = this.CosArray[3] as PdfCosString;
                     if (colorTableString != null)
                     {
                         colorTableString.BinaryValue = value;

@@ -21,8 +21,8 @@ namespace Mivoza.Pdf.Graphics
         {
             this.pattern = pattern;
             type = PdfColorSpaceType.Pattern;
-            TestSymbol.Add(PdfNames.Pattern);
-            TestSymbol.Add(PdfNames.DeviceRGB);
+            CosArray.Add(PdfNames.Pattern);
+            CosArray.Add(PdfNames.DeviceRGB);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
             get { return pattern; }
         }
 
-        internal PdfCosArray TestSymbol
+        internal PdfCosArray CosArray
         {
             get { return CosColorSpace as PdfCosArray; }
         }

@@ -26,10 +26,10 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// The Separation array has the form [name, colorant, alternate space, tint transform].
 			// Element 2 is the alternate space and element 3 is the function.
-			PdfCosObject cosAltColorSpace = AddForm.GetElement(2);
+			PdfCosObject cosAltColorSpace = CosArray.GetElement(2);
 			alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(cosAltColorSpace);
 
-			PdfCosDictionary cosTintTransform = AddForm[3] as PdfCosDictionary;
+			PdfCosDictionary cosTintTransform = CosArray[3] as PdfCosDictionary;
 
 			// When element 3 is not a dictionary, tintTransform stays null until the TintTransform
 			// setter assigns it.
@@ -53,11 +53,11 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// The order of these Add calls fixes the indices 0..3 that the Colorant,
 			// AlternateColorSpace and TintTransform setters overwrite.
-			AddForm.Add(PdfNames.Separation);
-			AddForm.Add(PdfNames.All);
+			CosArray.Add(PdfNames.Separation);
+			CosArray.Add(PdfNames.All);
 
 			alternateColorSpace = new PdfCmykColorSpace();
-			AddForm.Add(alternateColorSpace.CosColorSpace);
+			CosArray.Add(alternateColorSpace.CosColorSpace);
 
 			PdfPostScriptFunction pdfPostScriptFunction = new PdfPostScriptFunction();
 
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Graphics
 			pdfPostScriptFunction.Range = new Double[] { 0, 1, 0, 1, 0, 1, 0, 1 };
 			(pdfPostScriptFunction as PdfPostScriptFunction).PostScript = Mivoza.Pdf.Pcl.PdfWinAnsiEncoding.Instance.Encode("{dup dup dup}"); //Конвертация в CMYK
 
-			AddForm.Add(pdfPostScriptFunction.CosDictionary);
+			CosArray.Add(pdfPostScriptFunction.CosDictionary);
 
 			tintTransform = pdfPostScriptFunction;
 			type = PdfColorSpaceType.Separation;
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics
 			cache = new Dictionary<double, byte[]>();
 		}
 
-		internal PdfCosArray AddForm
+		internal PdfCosArray CosArray
 		{
 			get
 			{
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new ArgumentNullException("TintTransform", "TintTransform cannot be null");
 				}
 				tintTransform = value;
-				AddForm[3] = tintTransform.CosDictionary;
+				CosArray[3] = tintTransform.CosDictionary;
 				// Cached RGB values were computed with the old function, so they must be dropped.
 				cache.Clear();
 			}
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
 			get 
 			{
 				// Substring(1) removes the leading slash of the stored name before it is returned.
-				string colorant = AddForm.GetElementAsString(1).Substring(1);
+				string colorant = CosArray.GetElementAsString(1).Substring(1);
 				return PdfByteUtility.UnescapeName(colorant);
 			}
 			set 
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new ArgumentNullException("Colorant", "Colorant cannot be null or empty.");
 				}
 				// The slash is added back so element 1 is stored as a name object.
-				AddForm[1] = new PdfCosName("/" + PdfByteUtility.EscapeName(value));
+				CosArray[1] = new PdfCosName("/" + PdfByteUtility.EscapeName(value));
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 
 				alternateColorSpace = value;
-				AddForm[2] = alternateColorSpace.CosColorSpace;
+				CosArray[2] = alternateColorSpace.CosColorSpace;
 				// Cached RGB values depend on the alternate space, so they are dropped whenever it
 				// changes.
 				cache.Clear();

@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Graphics
             PdfContentStreamUtility.ClearVector(_g.ContentStream.InternalStream, 0, 0, size.Width, size.Height, 0);
         } // ctor
 
-        internal byte ChangeAssembly
+        internal byte Code
         {
             get
             {

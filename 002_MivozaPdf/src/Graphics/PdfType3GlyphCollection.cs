@@ -18,14 +18,14 @@ namespace Mivoza.Pdf.Graphics
         protected override void InsertItem(int index, PdfType3Glyph newItem)
         {
             base.InsertItem(index, newItem);
-            string cn = String.Format("/{0:x02}", newItem.ChangeAssembly);
+            string cn = String.Format("/{0:x02}", newItem.Code);
             _charProcs[cn] = newItem.ContentStreamContainer;
         } // InsertItem
 
         protected override void SetItem(int index, PdfType3Glyph newItem)
         {
             base.SetItem(index, newItem);
-            string cn = String.Format("/{0:x02}", newItem.ChangeAssembly);
+            string cn = String.Format("/{0:x02}", newItem.Code);
             _charProcs[cn] = newItem.ContentStreamContainer;
         } // SetItem
 
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
         {
             PdfType3Glyph item = this[index];
             base.RemoveItem(index);
-            string cn = String.Format("/{0:x02}", item.ChangeAssembly);
+            string cn = String.Format("/{0:x02}", item.Code);
             _charProcs.RemoveKey(cn);
         } // RemoveItem
 

@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Transforms
                 strokeColorSpaces[strokeColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
                 if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                 {
-                    PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
+                    PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                 }
                 else if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                 {
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Transforms
                 fillColorSpaces[fillColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
                 if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                 {
-                    PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
+                    PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                 }
                 else if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                 {
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Transforms
                     strokeColorSpaces[strokeColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
                     if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                     {
-                        PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
+                        PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                     }
                     else if (strokeColorSpaces[strokeColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                     {
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.Transforms
                     fillColorSpaces[fillColorSpaces.Count - 1].NormalizeComponents(namedColor1.ColorComponents, 0, componentBuffer, 0);
                     if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Rgb)
                     {
-                        PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
+                        PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out left[0], out left[1], out left[2], out left[3]);
                     }
                     else if (fillColorSpaces[fillColorSpaces.Count - 1].BaseType == PdfColorSpaceType.Cmyk)
                     {
@@ -305,8 +305,8 @@ namespace Mivoza.Pdf.Transforms
 
                 double[] right = new double[4];
                 // Three RGB components are turned into four CMYK values by
-                // PdfColorUtility.RebuildQueue.
-                PdfColorUtility.RebuildQueue(left[0], left[1], left[2], out right[0], out right[1], out right[2], out right[3]);
+                // PdfColorUtility.RgbToCmyk.
+                PdfColorUtility.RgbToCmyk(left[0], left[1], left[2], out right[0], out right[1], out right[2], out right[3]);
                 input = new PdfSetCmykStrokeOperator(right[0], right[1], right[2], right[3]);
             }
             else if (input.Type == PdfContentStreamOperatorType.SetRgbFill)
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Transforms
                 left[2] = namedColor1.B;
 
                 double[] right = new double[4];
-                PdfColorUtility.RebuildQueue(left[0], left[1], left[2], out right[0], out right[1], out right[2], out right[3]);
+                PdfColorUtility.RgbToCmyk(left[0], left[1], left[2], out right[0], out right[1], out right[2], out right[3]);
                 input = new PdfSetCmykFillOperator(right[0], right[1], right[2], right[3]);
             }
             else if (input.Type == PdfContentStreamOperatorType.BeginImageData)
@@ -401,7 +401,7 @@ namespace Mivoza.Pdf.Transforms
                     byte[] cart = new byte[index * 4];
                     for (int i = 0; i < index; i++)
                     {
-                        PdfColorUtility.RebuildQueue(ctToken[3 * i], ctToken[3 * i + 1], ctToken[3 * i + 2], out temp[0], out temp[1], out temp[2], out temp[3]);
+                        PdfColorUtility.RgbToCmyk(ctToken[3 * i], ctToken[3 * i + 1], ctToken[3 * i + 2], out temp[0], out temp[1], out temp[2], out temp[3]);
                         // Each component in the 0 to 1 range is scaled and rounded to a byte. For
                         // example, 0.5 * 255 + 0.5 = 128.
                         cart[4 * i] = (byte)((temp[0] * 255) + 0.5);
@@ -463,7 +463,7 @@ namespace Mivoza.Pdf.Transforms
 
                     if (image.ColorSpace.BaseType == PdfColorSpaceType.Rgb)
                     {
-                        PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out result[0], out result[1], out result[2], out result[3]);
+                        PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out result[0], out result[1], out result[2], out result[3]);
                     }
                     else if (image.ColorSpace.BaseType == PdfColorSpaceType.Cmyk)
                     {
@@ -525,7 +525,7 @@ namespace Mivoza.Pdf.Transforms
 
             if (colorSpace.BaseType == PdfColorSpaceType.Rgb)
             {
-                PdfColorUtility.RebuildQueue(componentBuffer[0], componentBuffer[1], componentBuffer[2], out directoryContent[0], out directoryContent[1], out directoryContent[2], out directoryContent[3]);
+                PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out directoryContent[0], out directoryContent[1], out directoryContent[2], out directoryContent[3]);
             }
             else if (colorSpace.BaseType == PdfColorSpaceType.Cmyk)
             {
