@@ -97,9 +97,9 @@ namespace Mivoza.Pdf
             PdfCosArray contentsArray = new PdfCosArray();
             base.ContentStreamContainer[PdfNames.Contents] = contentsArray;
 
-            contentsArray.Add(this.foregroundGraphics.BuildOutline);
+            contentsArray.Add(this.foregroundGraphics.ClipStream);
             contentsArray.Add(this.foregroundGraphics.ContentStream);
-            contentsArray.Add(this.foregroundGraphics.QuoteOptions);
+            contentsArray.Add(this.foregroundGraphics.RestoreStream);
 
             //Set default page media box.
             this.MediaBox = new PdfStandardRectangle(0, 0, 612, 792);
@@ -366,13 +366,13 @@ namespace Mivoza.Pdf
             // Indices 0, 1 and 2 place the three background streams ahead of the q stream inserted
             // above; changing the insertion order would put background drawing inside the saved
             // state.
-            contentsArray.Insert(0, this.backgroundGraphics.BuildOutline);
+            contentsArray.Insert(0, this.backgroundGraphics.ClipStream);
             contentsArray.Insert(1, this.backgroundGraphics.ContentStream);
-            contentsArray.Insert(2, this.backgroundGraphics.QuoteOptions);
+            contentsArray.Insert(2, this.backgroundGraphics.RestoreStream);
 
-            contentsArray.Add(this.foregroundGraphics.BuildOutline);
+            contentsArray.Add(this.foregroundGraphics.ClipStream);
             contentsArray.Add(this.foregroundGraphics.ContentStream);
-            contentsArray.Add(this.foregroundGraphics.QuoteOptions);
+            contentsArray.Add(this.foregroundGraphics.RestoreStream);
 
             // Both layers are bound to the crop box when present, otherwise to the media box;
             // every box or rotation change below rebinds them the same way.

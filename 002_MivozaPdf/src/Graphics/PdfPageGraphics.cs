@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Properties
 
-        internal PdfCosStream BuildOutline
+        internal PdfCosStream ClipStream
         {
             get
             {
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal PdfCosStream QuoteOptions
+        internal PdfCosStream RestoreStream
         {
             get
             {
