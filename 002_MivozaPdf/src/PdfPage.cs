@@ -105,7 +105,7 @@ namespace Mivoza.Pdf
             this.MediaBox = new PdfStandardRectangle(0, 0, 612, 792);
 
             //Setup graphics.
-            this.foregroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
+            this.foregroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
             this.graphics = this.foregroundGraphics;
 
             this.annotations = new PdfAnnotationCollection(this);
@@ -376,8 +376,8 @@ namespace Mivoza.Pdf
 
             // Both layers are bound to the crop box when present, otherwise to the media box;
             // every box or rotation change below rebinds them the same way.
-            this.backgroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
-            this.foregroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
+            this.backgroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
+            this.foregroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
 
             this.graphics = this.foregroundGraphics;
         }
@@ -675,12 +675,12 @@ namespace Mivoza.Pdf
                 {
                     if (this.backgroundGraphics != null)
                     {
-                        this.backgroundGraphics.ConnectResource(this.mediaBox);
+                        this.backgroundGraphics.SetPageClip(this.mediaBox);
                     }
 
                     if (this.foregroundGraphics != null)
                     {
-                        this.foregroundGraphics.ConnectResource(this.mediaBox);
+                        this.foregroundGraphics.SetPageClip(this.mediaBox);
                     }
                 }
             }
@@ -709,12 +709,12 @@ namespace Mivoza.Pdf
 
                 if (this.backgroundGraphics != null)
                 {
-                    this.backgroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
+                    this.backgroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
                 }
 
                 if (this.foregroundGraphics != null)
                 {
-                    this.foregroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
+                    this.foregroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
                 }
             }
         }
@@ -948,12 +948,12 @@ namespace Mivoza.Pdf
 
                                 if (this.backgroundGraphics != null)
                                 {
-                                    this.backgroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
+                                    this.backgroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
                                 }
 
                                 if (this.foregroundGraphics != null)
                                 {
-                                    this.foregroundGraphics.ConnectResource(this.cropBox != null ? this.cropBox : this.mediaBox);
+                                    this.foregroundGraphics.SetPageClip(this.cropBox != null ? this.cropBox : this.mediaBox);
                                 }
                             }
                             break;

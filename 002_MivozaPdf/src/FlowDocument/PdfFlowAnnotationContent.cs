@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.FlowDocument
 			if (Background != null)
 				graphics.DrawRectangle(Background, contentBounds[1].Left, contentBounds[1].Top, contentBounds[1].Width, contentBounds[1].Height);
 
-			var page = graphics.CopyMemory as PdfPage;
+			var page = graphics.GraphicsContainer as PdfPage;
 
 			if (page != null)
 			{

@@ -2631,7 +2631,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Gets graphics paretn container. Page content.
         /// </summary>
-        internal PdfContentStreamContainer CopyMemory { get { return this.graphicsContainer; } }
+        internal PdfContentStreamContainer GraphicsContainer { get { return this.graphicsContainer; } }
         /// <summary>
         /// Gets or sets page content stream element.
         /// </summary>

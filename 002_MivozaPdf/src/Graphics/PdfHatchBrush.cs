@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Graphics
 			double height = this.Height;
 			PdfGraphics graphics = ((color.ColorSpace as PdfPatternColorSpace).Pattern as PdfColoredTilingPattern).Graphics;
 			graphics.ResetContent();
-			graphics.CopyMemory.UncheckConfig();
+			graphics.GraphicsContainer.UncheckConfig();
 
 			if(this.backgroundBrush != null)
 			{

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Graphics
 
         /// <summary>
         /// Both streams use IsGeneratedContent, and the Q stream is filled with " Q\n" once at
-        /// construction. The GS stream is rewritten by ConnectResource.
+        /// construction. The GS stream is rewritten by SetPageClip.
         /// </summary>
         private PdfCosStream m_ContentGSStream;
         private PdfCosStream m_ContentQStream;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
             m_ContentQStream.IsGeneratedContent = true;
 
             // Writing " Q\n" here once pairs this stream with the " q\n" written into the GS
-            // stream in ConnectResource.
+            // stream in SetPageClip.
             PdfTokenWriter.WriteText(m_ContentQStream.InternalStream, " Q\n");
         }
 
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Methods
 
-        internal void ConnectResource(PdfStandardRectangle clipRectangle)
+        internal void SetPageClip(PdfStandardRectangle clipRectangle)
         {
             // Rewinding and truncating the stream replaces any earlier clip, so calling this
             // repeatedly never piles up q operators.
