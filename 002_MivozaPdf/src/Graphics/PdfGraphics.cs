@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
             // With neither pen nor brush, nothing is written, not even the path.
             if (pen != null || brush != null)
             {
-                // Both are passed to ApplyPen even when one is null. The pen and brush cases
+                // Both are passed to ApplyPen and ApplyBrush even when one is null. The pen and brush cases
                 // both go through it before the shape is built.
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);

@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfCosArray boundingBoxArray = new PdfCosArray(boundingBox);
 			this.contentStreamContainer[Mivoza.Pdf.Core.PdfNames.BBox] = boundingBoxArray;
 			this.Graphics.ContentStream.InternalStream = new PdfBlockStream();
-			// The freshly replaced internal stream is handed to AddLineToRelative with the full form
+			// The freshly replaced internal stream is handed to ClearVector with the full form
 			// rectangle before any drawing.
 			PdfContentStreamUtility.ClearVector(this.Graphics.ContentStream.InternalStream, 0, 0, width, height, 0);
 			PdfGraphics graphics = this.Graphics;
