@@ -546,17 +546,17 @@ namespace Mivoza.Pdf
 
         internal override void LoadRegistry()
         {
-            PdfContentStreamUtility.JoinTreeNode(graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.RestoreGraphicsState(graphics.ContentStream.InternalStream);
         }
 
         internal override void UncheckConfig()
         {
-            PdfContentStreamUtility.CloneVector(graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.SaveGraphicsState(graphics.ContentStream.InternalStream);
 
             // The clip and transform use the crop box when present, otherwise the media box,
             // together with the page rotation.
             PdfStandardRectangle box = this.cropBox != null ? this.cropBox : this.mediaBox;
-            PdfContentStreamUtility.ClearVector(graphics.ContentStream.InternalStream, box.LLX, box.LLY, box.URX, box.URY, this.Rotation);
+            PdfContentStreamUtility.WriteRotation(graphics.ContentStream.InternalStream, box.LLX, box.LLY, box.URX, box.URY, this.Rotation);
         }
 
         /// <summary>

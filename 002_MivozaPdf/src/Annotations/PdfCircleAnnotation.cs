@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Annotations
 			ap_n[PdfNames.BBox] = new PdfCosArray(bboxArr);
 			
 			// apply appearance matrix /Matrix to match annotation rotation
-			double[] matrix = PdfContentStreamUtility.RebuildBookmark(bboxArr, rotation);
+			double[] matrix = PdfContentStreamUtility.GetRotationMatrix(bboxArr, rotation);
 			ap_n[PdfNames.Matrix] = new PdfCosArray(matrix);
 			
 			// write content stream

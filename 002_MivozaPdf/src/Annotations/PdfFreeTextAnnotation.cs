@@ -565,8 +565,8 @@ namespace Mivoza.Pdf.Annotations
             double[] borderOffsets = DrawBorder(this.appearance, false);
             // The area inside the border is the box minus both offsets. For example, width 100
             // with a border of 1 gives 1, 1, 98 and a height reduced by 2.
-            PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ContentStream.InternalStream, borderOffsets[0], borderOffsets[1], annotationWidth- borderOffsets[0] - borderOffsets[2], annotationHeight - borderOffsets[1] - borderOffsets[3], 0);
-            PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.DrawRectangle(this.appearance.Graphics.ContentStream.InternalStream, borderOffsets[0], borderOffsets[1], annotationWidth- borderOffsets[0] - borderOffsets[2], annotationHeight - borderOffsets[1] - borderOffsets[3], 0);
+            PdfContentStreamUtility.ClipNonZero(this.appearance.Graphics.ContentStream.InternalStream);
 
             // The interior color is read from the /C entry. When it is null, no background is
             // painted.
@@ -711,19 +711,19 @@ namespace Mivoza.Pdf.Annotations
 
                 // The path is inset by half the width, so the stroke stays fully inside the box.
                 // For example, width 2 gives corners at 1 and at W-1.
-                PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, borderWidth / 2);
-                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, annotationrWidth - borderWidth / 2, borderWidth / 2);
-                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, annotationrWidth - borderWidth / 2, annotationrHeight - borderWidth / 2);
-                PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
-                PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ContentStream.InternalStream);
+                PdfContentStreamUtility.MoveTo(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, borderWidth / 2);
+                PdfContentStreamUtility.LineTo(annotationAppearance.Graphics.ContentStream.InternalStream, annotationrWidth - borderWidth / 2, borderWidth / 2);
+                PdfContentStreamUtility.LineTo(annotationAppearance.Graphics.ContentStream.InternalStream, annotationrWidth - borderWidth / 2, annotationrHeight - borderWidth / 2);
+                PdfContentStreamUtility.LineTo(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth / 2, annotationrHeight - borderWidth / 2);
+                PdfContentStreamUtility.ClosePath(annotationAppearance.Graphics.ContentStream.InternalStream);
 
-                PdfContentStreamUtility.EnableClient(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
+                PdfContentStreamUtility.SetStrokeColorSpace(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
 
                 int colorOffset = borderColor.GetComponents(doubleBuffer, 0);
-                PdfContentStreamUtility.TestSymbol(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
+                PdfContentStreamUtility.SetStrokeColor(annotationAppearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, colorOffset);
 
-                PdfContentStreamUtility.SelectWindow(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth);
-                PdfContentStreamUtility.SearchNode(annotationAppearance.Graphics.ContentStream.InternalStream);
+                PdfContentStreamUtility.SetLineWidth(annotationAppearance.Graphics.ContentStream.InternalStream, borderWidth);
+                PdfContentStreamUtility.StrokePath(annotationAppearance.Graphics.ContentStream.InternalStream);
 
                 // The full width, not half of it, is returned, so that the text area clears the
                 // whole stroke.
@@ -740,17 +740,17 @@ namespace Mivoza.Pdf.Annotations
             double backgroundWidth  = annotationAppearance.Width;
             double backgroundHeight = annotationAppearance.Height;
 
-            PdfContentStreamUtility.UnregisterQueue(annotationAppearance.Graphics.ContentStream.InternalStream, 0, 0);
-            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundWidth, 0);
-            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundWidth, backgroundHeight);
-            PdfContentStreamUtility.SortPlugin(annotationAppearance.Graphics.ContentStream.InternalStream, 0, backgroundHeight);
-            PdfContentStreamUtility.SearchNetwork(annotationAppearance.Graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.MoveTo(annotationAppearance.Graphics.ContentStream.InternalStream, 0, 0);
+            PdfContentStreamUtility.LineTo(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundWidth, 0);
+            PdfContentStreamUtility.LineTo(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundWidth, backgroundHeight);
+            PdfContentStreamUtility.LineTo(annotationAppearance.Graphics.ContentStream.InternalStream, 0, backgroundHeight);
+            PdfContentStreamUtility.ClosePath(annotationAppearance.Graphics.ContentStream.InternalStream);
 
-            PdfContentStreamUtility.ClearXmlFile(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
+            PdfContentStreamUtility.SetFillColorSpace(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
 
             int colorOffset = backgroundColor.GetComponents(doubleBuffer, 0);
-            PdfContentStreamUtility.LoadRegistry(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
-            PdfContentStreamUtility.ProcessComponent(annotationAppearance.Graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.SetFillColor(annotationAppearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, colorOffset);
+            PdfContentStreamUtility.FillPath(annotationAppearance.Graphics.ContentStream.InternalStream);
         }
 
         #endregion

@@ -346,7 +346,7 @@ namespace Mivoza.Pdf.Annotations
             double[] bbox = new double[] { 0, 0, appWidth, appHeight };
             appearanceStream[PdfNames.BBox] = new PdfCosArray(bbox);
 
-            double[] matrix = PdfContentStreamUtility.RebuildBookmark(bbox, rotation);
+            double[] matrix = PdfContentStreamUtility.GetRotationMatrix(bbox, rotation);
             appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 
             // draw annot

@@ -538,7 +538,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 
             appearanceStream[PdfNames.BBox] = new PdfCosArray(new double[] { 0, 0, calculatedWidth, calculatedHeight });
-			appearanceStream[PdfNames.Matrix] = new PdfCosArray(PdfContentStreamUtility.RebuildBookmark(new double[] { 0, 0, calculatedWidth, calculatedHeight }, rotation));
+			appearanceStream[PdfNames.Matrix] = new PdfCosArray(PdfContentStreamUtility.GetRotationMatrix(new double[] { 0, 0, calculatedWidth, calculatedHeight }, rotation));
 
 			double lineWidth = this.LineWidth;
 			// The index counts paint modes: a stroked line color adds 2 and an interior color adds

@@ -286,7 +286,7 @@ namespace Mivoza.Pdf.Annotations
 
 			appearanceStream[PdfNames.BBox] = new PdfCosArray(box);
 
-			double[] matrix = PdfContentStreamUtility.RebuildBookmark(box, rotation);
+			double[] matrix = PdfContentStreamUtility.GetRotationMatrix(box, rotation);
 
 			appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 
@@ -381,7 +381,7 @@ namespace Mivoza.Pdf.Annotations
 
 			appearanceStream[PdfNames.BBox] = new PdfCosArray(box);
 
-			double[] matrix = PdfContentStreamUtility.RebuildBookmark(box, rotation);
+			double[] matrix = PdfContentStreamUtility.GetRotationMatrix(box, rotation);
 
 			appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 

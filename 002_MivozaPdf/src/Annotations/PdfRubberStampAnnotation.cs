@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Annotations
 
 			form[PdfNames.BBox] = new PdfCosArray(boxArray);
 
-			double[] matrixArray = PdfContentStreamUtility.RebuildBookmark(boxArray, this.Rotation);
+			double[] matrixArray = PdfContentStreamUtility.GetRotationMatrix(boxArray, this.Rotation);
 			form[PdfNames.Matrix] = new PdfCosArray(matrixArray);
 
 			// draw stamp frame and text, then compress content
@@ -132,22 +132,22 @@ namespace Mivoza.Pdf.Annotations
 			{
 				int colorValueCount = this.Color.GetComponents(this.doubleBuffer, 0);
 
-				PdfContentStreamUtility.EnableClient(form.InternalStream, this.Color.ColorSpace.ResourceName);
-				PdfContentStreamUtility.TestSymbol(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
-				PdfContentStreamUtility.ClearXmlFile(form.InternalStream, this.Color.ColorSpace.ResourceName);
+				PdfContentStreamUtility.SetStrokeColorSpace(form.InternalStream, this.Color.ColorSpace.ResourceName);
+				PdfContentStreamUtility.SetStrokeColor(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
+				PdfContentStreamUtility.SetFillColorSpace(form.InternalStream, this.Color.ColorSpace.ResourceName);
 
-				PdfContentStreamUtility.LoadRegistry(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
-				PdfContentStreamUtility.SelectWindow(form.InternalStream, 1);
+				PdfContentStreamUtility.SetFillColor(form.InternalStream, this.Color.ColorSpace, this.doubleBuffer, 0, colorValueCount);
+				PdfContentStreamUtility.SetLineWidth(form.InternalStream, 1);
 
 				// The frame is inset 1 unit from each edge, with corner radius 5, so the stroke
 				// stays inside the BBox.
 				PdfContentStreamUtility.CopyEmulator(form.InternalStream, 1, 1, boxArray[2] - 2, boxArray[3] - 2, 5, 5, 0);
-				PdfContentStreamUtility.SearchNode(form.InternalStream);
+				PdfContentStreamUtility.StrokePath(form.InternalStream);
 
-				PdfContentStreamUtility.ConnectResource(form.InternalStream, 1, 0, 0, -1, 0, 10);
+				PdfContentStreamUtility.ConcatMatrix(form.InternalStream, 1, 0, 0, -1, 0, 10);
 				// The text form is scaled so its width fills the box less 8 units and its height
 				// fills the full box height.
-				PdfContentStreamUtility.OrderRegistry(form.InternalStream, "/StampText", 4, 0, formXObject.Width, formXObject.Height, 0, ((boxArray[2] - 8) / formXObject.Width), boxArray[3] / formXObject.Height, 1, 1);
+				PdfContentStreamUtility.DrawSymbol(form.InternalStream, "/StampText", 4, 0, formXObject.Width, formXObject.Height, 0, ((boxArray[2] - 8) / formXObject.Width), boxArray[3] / formXObject.Height, 1, 1);
 
 
 				// The filter entry is set only together with the compressed stream, so the two

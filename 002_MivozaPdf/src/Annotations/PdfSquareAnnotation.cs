@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The Matrix maps the unrotated BBox onto the page rotation so the drawing stays
             // upright on screen.
-            double[] rotationMatrix = PdfContentStreamUtility.RebuildBookmark(pageBox, pageRotation);
+            double[] rotationMatrix = PdfContentStreamUtility.GetRotationMatrix(pageBox, pageRotation);
             styleObject[PdfNames.Matrix] = new PdfCosArray(rotationMatrix);
 
             styleObject.InternalStream = new PdfBlockStream(); // set an empty block stream to the object

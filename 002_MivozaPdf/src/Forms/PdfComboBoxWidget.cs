@@ -83,9 +83,9 @@ namespace Mivoza.Pdf.Forms
 
             // The inner area is the box minus the borders on each side, e.g. width 100 with left
             // and right borders of 1 gives 98.
-            PdfContentStreamUtility.SplitStub(appearance.Graphics.ContentStream.InternalStream, borders[0], borders[1],
+            PdfContentStreamUtility.DrawRectangle(appearance.Graphics.ContentStream.InternalStream, borders[0], borders[1],
                                       width - borders[0] - borders[2], height - borders[1] - borders[3], 0);
-            PdfContentStreamUtility.CleanIcon(appearance.Graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.ClipNonZero(appearance.Graphics.ContentStream.InternalStream);
 
             // With no font or no selection, only the frame is drawn.
             if (Font == null || BuildTreeNode.SelectedIndex == -1)

@@ -739,15 +739,15 @@ namespace Mivoza.Pdf.Forms
 				double height = appearance.Height;
 				// Fills the full appearance rectangle from (0,0) to (width,height) with the
 				// background colour.
-				PdfContentStreamUtility.UnregisterQueue(appearance.Graphics.ContentStream.InternalStream, 0, 0);
-				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, width, 0);
-				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, width, height);
-				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, 0, height);
-				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ContentStream.InternalStream);
-				PdfContentStreamUtility.ClearXmlFile(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
+				PdfContentStreamUtility.MoveTo(appearance.Graphics.ContentStream.InternalStream, 0, 0);
+				PdfContentStreamUtility.LineTo(appearance.Graphics.ContentStream.InternalStream, width, 0);
+				PdfContentStreamUtility.LineTo(appearance.Graphics.ContentStream.InternalStream, width, height);
+				PdfContentStreamUtility.LineTo(appearance.Graphics.ContentStream.InternalStream, 0, height);
+				PdfContentStreamUtility.ClosePath(appearance.Graphics.ContentStream.InternalStream);
+				PdfContentStreamUtility.SetFillColorSpace(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace.ResourceName);
 				int size = backgroundColor.GetComponents(doubleBuffer, 0);
-				PdfContentStreamUtility.LoadRegistry(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, size);
-				PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ContentStream.InternalStream);
+				PdfContentStreamUtility.SetFillColor(appearance.Graphics.ContentStream.InternalStream, backgroundColor.ColorSpace, doubleBuffer, 0, size);
+				PdfContentStreamUtility.FillPath(appearance.Graphics.ContentStream.InternalStream);
 			}
 		}
 
@@ -766,16 +766,16 @@ namespace Mivoza.Pdf.Forms
 				double height = appearance.Height;
 				// The path is inset by half the border width so the stroke stays inside the box;
 				// for width 2 on a 100x20 box the corners are (1,1) and (99,19).
-				PdfContentStreamUtility.UnregisterQueue(appearance.Graphics.ContentStream.InternalStream, borderWidth / 2, borderWidth / 2);
-				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, width - borderWidth / 2, borderWidth / 2);
-				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, width - borderWidth / 2, height - borderWidth / 2);
-				PdfContentStreamUtility.SortPlugin(appearance.Graphics.ContentStream.InternalStream, borderWidth / 2, height - borderWidth / 2);
-				PdfContentStreamUtility.SearchNetwork(appearance.Graphics.ContentStream.InternalStream);
-				PdfContentStreamUtility.EnableClient(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
+				PdfContentStreamUtility.MoveTo(appearance.Graphics.ContentStream.InternalStream, borderWidth / 2, borderWidth / 2);
+				PdfContentStreamUtility.LineTo(appearance.Graphics.ContentStream.InternalStream, width - borderWidth / 2, borderWidth / 2);
+				PdfContentStreamUtility.LineTo(appearance.Graphics.ContentStream.InternalStream, width - borderWidth / 2, height - borderWidth / 2);
+				PdfContentStreamUtility.LineTo(appearance.Graphics.ContentStream.InternalStream, borderWidth / 2, height - borderWidth / 2);
+				PdfContentStreamUtility.ClosePath(appearance.Graphics.ContentStream.InternalStream);
+				PdfContentStreamUtility.SetStrokeColorSpace(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace.ResourceName);
 				int size = borderColor.GetComponents(doubleBuffer, 0);
-				PdfContentStreamUtility.TestSymbol(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, size);
-				PdfContentStreamUtility.SelectWindow(appearance.Graphics.ContentStream.InternalStream, borderWidth);
-				PdfContentStreamUtility.SearchNode(appearance.Graphics.ContentStream.InternalStream);
+				PdfContentStreamUtility.SetStrokeColor(appearance.Graphics.ContentStream.InternalStream, borderColor.ColorSpace, doubleBuffer, 0, size);
+				PdfContentStreamUtility.SetLineWidth(appearance.Graphics.ContentStream.InternalStream, borderWidth);
+				PdfContentStreamUtility.StrokePath(appearance.Graphics.ContentStream.InternalStream);
 				// Returns the space the border takes on each side, in order left, top, right,
 				// bottom; all zero when nothing is drawn.
 				left = right = top = bottom = borderWidth;

@@ -75,13 +75,13 @@ namespace Mivoza.Pdf.Forms
             double[] padding = UpdateEventHandler(appearance, false);
 
             // This clips the drawing to the box inside the padding.
-            Pcl.PdfContentStreamUtility.SplitStub(appearance.Graphics.ContentStream.InternalStream,
+            Pcl.PdfContentStreamUtility.DrawRectangle(appearance.Graphics.ContentStream.InternalStream,
                 padding[0],
                 padding[1],
                 width - padding[0] - padding[2],
                 height - padding[1] - padding[3], 0);
 
-            Pcl.PdfContentStreamUtility.CleanIcon(appearance.Graphics.ContentStream.InternalStream);
+            Pcl.PdfContentStreamUtility.ClipNonZero(appearance.Graphics.ContentStream.InternalStream);
 
             // With no font, the appearance has only its frame and no text; the stream is also
             // never compressed here.

@@ -462,8 +462,8 @@ namespace Mivoza.Pdf.Forms
             LoadDirectory(appearance);
 
             double[] margin = UpdateEventHandler(appearance, apState == PdfNames.D.Value);
-            PdfContentStreamUtility.SplitStub(appearance.Graphics.ContentStream.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0d);
-            PdfContentStreamUtility.ProcessComponent(appearance.Graphics.ContentStream.InternalStream);
+            PdfContentStreamUtility.DrawRectangle(appearance.Graphics.ContentStream.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0d);
+            PdfContentStreamUtility.FillPath(appearance.Graphics.ContentStream.InternalStream);
 
             var text = Caption;
 

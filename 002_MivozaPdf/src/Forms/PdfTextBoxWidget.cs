@@ -105,8 +105,8 @@ namespace Mivoza.Pdf.Forms
 
             // The inset rectangle is passed down before any text is written, so its content comes
             // ahead of the text block.
-            Pcl.PdfContentStreamUtility.SplitStub(this.appearance.Graphics.ContentStream.InternalStream, insets[0], insets[1], width - insets[0] - insets[2], heigth - insets[1] - insets[3], 0);
-            Pcl.PdfContentStreamUtility.CleanIcon(this.appearance.Graphics.ContentStream.InternalStream);
+            Pcl.PdfContentStreamUtility.DrawRectangle(this.appearance.Graphics.ContentStream.InternalStream, insets[0], insets[1], width - insets[0] - insets[2], heigth - insets[1] - insets[3], 0);
+            Pcl.PdfContentStreamUtility.ClipNonZero(this.appearance.Graphics.ContentStream.InternalStream);
 
             double charSpace = 0;
 

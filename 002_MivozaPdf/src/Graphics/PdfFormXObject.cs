@@ -47,8 +47,8 @@ namespace Mivoza.Pdf.Graphics
 			drawFlow = new PdfGraphics( this );
 			drawFlow.ContentStream = contentStreamContainer as Mivoza.Pdf.Core.Cos.PdfCosStream;
 			drawFlow.ContentStream.InternalStream = new PdfBlockStream();
-			// The new stream starts with the bounding box rectangle passed to ClearVector.
-			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ContentStream.InternalStream, 0.0, 0.0, width, height, 0 );
+			// The new stream starts with the bounding box rectangle passed to WriteRotation.
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.WriteRotation( drawFlow.ContentStream.InternalStream, 0.0, 0.0, width, height, 0 );
 		}
 
 		[EditorBrowsable( EditorBrowsableState.Never )]
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
 			drawFlow = new PdfGraphics( this );
 			drawFlow.ContentStream = contentStreamContainer as Mivoza.Pdf.Core.Cos.PdfCosStream;
 			drawFlow.ContentStream.InternalStream = new PdfBlockStream();
-			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ContentStream.InternalStream, 0.0, 0.0, width, height, 0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.WriteRotation( drawFlow.ContentStream.InternalStream, 0.0, 0.0, width, height, 0 );
 
 			// The orientation is reset to the default while drawing so that DrawImage does not
 			// apply it a second time, and it is restored afterwards.
@@ -153,8 +153,8 @@ namespace Mivoza.Pdf.Graphics
 		/// </summary>
 		internal override void LoadRegistry()
 		{
-			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConnectResource( drawFlow.ContentStream.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, Height );
-			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConnectResource( drawFlow.ContentStream.InternalStream, 1.0, 0.0, 0.0, -1.0, 0.0, 0.0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConcatMatrix( drawFlow.ContentStream.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, Height );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConcatMatrix( drawFlow.ContentStream.InternalStream, 1.0, 0.0, 0.0, -1.0, 0.0, 0.0 );
 		}
 
 		internal override void UncheckConfig()
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Graphics
 
 			// The stored bounding box is written again, using its actual corners rather than the
 			// origin.
-			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ClearVector( drawFlow.ContentStream.InternalStream, left, bottom, right, top, 0 );
+			Mivoza.Pdf.Pcl.PdfContentStreamUtility.WriteRotation( drawFlow.ContentStream.InternalStream, left, bottom, right, top, 0 );
 		}
 
 		/// <summary>

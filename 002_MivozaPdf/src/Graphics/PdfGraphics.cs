@@ -42,8 +42,8 @@ namespace Mivoza.Pdf.Graphics
             {
                 // The pen is written before the path, so the stroke uses its colour and width.
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                PdfContentStreamUtility.DetachAction(pdfStream.InternalStream, x1, y1, x2, y2);
-                PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                PdfContentStreamUtility.DrawLine(pdfStream.InternalStream, x1, y1, x2, y2);
+                PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
             }
         }
         /// <summary>
@@ -139,17 +139,17 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
-                PdfContentStreamUtility.SplitStub(pdfStream.InternalStream, x, y, width, height, rotation);
+                PdfContentStreamUtility.DrawRectangle(pdfStream.InternalStream, x, y, width, height, rotation);
 
                 // One combined operator is used when both pen and brush are given, so the path is
                 // filled and stroked from a single construction. Only stroke or only fill follows
                 // otherwise.
                 if (pen != null && brush != null)
-                    PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                 else if (pen != null)
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 else if (brush != null)
-                    PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
             }
         }
         /// <summary>
@@ -248,14 +248,14 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
-                PdfContentStreamUtility.LoadTreeNode(pdfStream.InternalStream, x, y, width, height, ellipseWidth, ellipseHeight, rotation);
+                PdfContentStreamUtility.DrawRoundedRectangle(pdfStream.InternalStream, x, y, width, height, ellipseWidth, ellipseHeight, rotation);
 
                 if (pen != null && brush != null)
-                    PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                 else if (pen != null)
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 else if (brush != null)
-                    PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
             }
         }
         /// <summary>
@@ -326,20 +326,20 @@ namespace Mivoza.Pdf.Graphics
                     // Non-zero winding gets the standard fill and stroke operator. Every other
                     // mode uses the even-odd variant.
                     if (fillMode == PdfFillMode.NonZeroWinding)
-                        PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                        PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                     else
-                        PdfContentStreamUtility.ProcessNetwork(pdfStream.InternalStream);
+                        PdfContentStreamUtility.FillStrokePathEvenOdd(pdfStream.InternalStream);
                 }
                 else if (pen != null)
                 {
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 }
                 else
                 {
                     if (fillMode == PdfFillMode.NonZeroWinding)
-                        PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                        PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
                     else
-                        PdfContentStreamUtility.NavigateEmulator(pdfStream.InternalStream);
+                        PdfContentStreamUtility.FillPathEvenOdd(pdfStream.InternalStream);
                 }
             }
         }
@@ -424,14 +424,14 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
-                PdfContentStreamUtility.HideOptions(pdfStream.InternalStream, x, y, width, height, rotation);
+                PdfContentStreamUtility.DrawEllipse(pdfStream.InternalStream, x, y, width, height, rotation);
 
                 if (pen != null && brush != null)
-                    PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                 else if (pen != null)
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 else if (brush != null)
-                    PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
             }
         }
         /// <summary>
@@ -530,14 +530,14 @@ namespace Mivoza.Pdf.Graphics
 
                 // The last argument selects the closing form. DrawArc passes 0, DrawPie 1 and
                 // DrawChord 2, and otherwise the three share this call.
-                PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 0);
+                PdfContentStreamUtility.DrawArc(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 0);
 
                 if (pen != null && brush != null)
-                    PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                 else if (pen != null)
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 else if (brush != null)
-                    PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
             }
         }
         /// <summary>
@@ -634,14 +634,14 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
-                PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 1);
+                PdfContentStreamUtility.DrawArc(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 1);
 
                 if (pen != null && brush != null)
-                    PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                 else if (pen != null)
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 else if (brush != null)
-                    PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
             }
         }
         /// <summary>
@@ -741,14 +741,14 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
                 CurrentState.ApplyBrush((Stream)pdfStream.InternalStream, brush, graphicsContainer);
 
-                PdfContentStreamUtility.CheckView(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 2);
+                PdfContentStreamUtility.DrawArc(pdfStream.InternalStream, x, y, width, height, startAngle, sweepAngle, rotation, 2);
 
                 if (pen != null && brush != null)
-                    PdfContentStreamUtility.BuildReference(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillStrokePath(pdfStream.InternalStream);
                 else if (pen != null)
-                    PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                    PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
                 else if (brush != null)
-                    PdfContentStreamUtility.ProcessComponent(pdfStream.InternalStream);
+                    PdfContentStreamUtility.FillPath(pdfStream.InternalStream);
             }
         }
 
@@ -783,8 +783,8 @@ namespace Mivoza.Pdf.Graphics
             if (pen != null)
             {
                 CurrentState.ApplyPen((Stream)pdfStream.InternalStream, pen, graphicsContainer);
-                PdfContentStreamUtility.IncreaseProject(pdfStream.InternalStream, x1, y1, x2, y2, x3, y3, x4, y4);
-                PdfContentStreamUtility.SearchNode(pdfStream.InternalStream);
+                PdfContentStreamUtility.DrawBezier(pdfStream.InternalStream, x1, y1, x2, y2, x3, y3, x4, y4);
+                PdfContentStreamUtility.StrokePath(pdfStream.InternalStream);
             }
         }
 
@@ -899,7 +899,7 @@ namespace Mivoza.Pdf.Graphics
 
                 // For a direct image, width and height are passed again as the scale, because the
                 // image XObject occupies a unit square.
-                PdfContentStreamUtility.OrderRegistry(pdfStream.InternalStream, xobjectResourceName, x, y, width, height, rotation, width, height, flipV, flipH);
+                PdfContentStreamUtility.DrawSymbol(pdfStream.InternalStream, xobjectResourceName, x, y, width, height, rotation, width, height, flipV, flipH);
             }
             else
             {
@@ -1030,7 +1030,7 @@ namespace Mivoza.Pdf.Graphics
 
             // As with images, the final size is passed as the scale, because the mask fills a unit
             // square.
-            PdfContentStreamUtility.OrderRegistry(this.pdfStream.InternalStream, stencilMaskXobjectName, x, y, width, height, rotation, width, height, flipV, flipH);
+            PdfContentStreamUtility.DrawSymbol(this.pdfStream.InternalStream, stencilMaskXobjectName, x, y, width, height, rotation, width, height, flipV, flipH);
 
             return imageBbox;
         }
@@ -1242,7 +1242,7 @@ namespace Mivoza.Pdf.Graphics
             // including decorations, is measured from the aligned point.
             TextLayoutUtility.AlignText(text, font, horizontalAlign, verticalAlign, ref x, ref y, rotation);
 
-            PdfContentStreamUtility.SplitQueue(this.pdfStream.InternalStream, fontGlyphs, fontResourceName, font.Size, renderMode, x, y, rotation);
+            PdfContentStreamUtility.DrawText(this.pdfStream.InternalStream, fontGlyphs, fontResourceName, font.Size, renderMode, x, y, rotation);
 
             if (font.Underline || font.Strikethrough)
             {
@@ -1266,8 +1266,8 @@ namespace Mivoza.Pdf.Graphics
 
                     // The end points are first laid out for unrotated text, then moved through the
                     // same origin and angle as the text, so the line follows rotated text.
-                    PdfContentStreamUtility.RebuildQueue(x, y, startX, startY, rotation, out startX, out startY);
-                    PdfContentStreamUtility.RebuildQueue(x, y, endX, endY, rotation, out endX, out endY);
+                    PdfContentStreamUtility.RotatePoint(x, y, startX, startY, rotation, out startX, out startY);
+                    PdfContentStreamUtility.RotatePoint(x, y, endX, endY, rotation, out endX, out endY);
 
                     // Decorations are drawn through DrawLine, so each one writes its own pen to
                     // the stream after the text.
@@ -1293,8 +1293,8 @@ namespace Mivoza.Pdf.Graphics
                         endY = endY - font.StrikethroughOffset;
                     }
 
-                    PdfContentStreamUtility.RebuildQueue(x, y, startX, startY, rotation, out startX, out startY);
-                    PdfContentStreamUtility.RebuildQueue(x, y, endX, endY, rotation, out endX, out endY);
+                    PdfContentStreamUtility.RotatePoint(x, y, startX, startY, rotation, out startX, out startY);
+                    PdfContentStreamUtility.RotatePoint(x, y, endX, endY, rotation, out endX, out endY);
 
                     this.DrawLine(strPen, startX, startY, endX, endY);
                 }
@@ -1383,9 +1383,9 @@ namespace Mivoza.Pdf.Graphics
                 double lastLineStartLocationX = 0.0;
 
                 //set initial state.
-                PdfContentStreamUtility.ListStream(this.pdfStream.InternalStream, renderMode, calcBlockStartX, calcBlockStartY, layoutOptions.Rotation);
+                PdfContentStreamUtility.BeginText(this.pdfStream.InternalStream, renderMode, calcBlockStartX, calcBlockStartY, layoutOptions.Rotation);
 
-                PdfContentStreamUtility.InsertDomain(this.pdfStream.InternalStream, fontResourceName, appearanceOptions.Font.Size);
+                PdfContentStreamUtility.SetFont(this.pdfStream.InternalStream, fontResourceName, appearanceOptions.Font.Size);
 
                 for (int i = 0; i < strLines.Count; i++)
                 {
@@ -1415,7 +1415,7 @@ namespace Mivoza.Pdf.Graphics
                     // Each line move is relative to the previous line's start, so the previous
                     // justify offset is subtracted. For example starts at 40 and then 10 move by
                     // -30. The first line moves by 0 vertically because lineHeight starts at 0.
-                    PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, justifierLength - lastLineStartLocationX, lineHeight);
+                    PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, justifierLength - lastLineStartLocationX, lineHeight);
 
                     byte[] lineGlyphs = null;
 
@@ -1426,7 +1426,7 @@ namespace Mivoza.Pdf.Graphics
                     else
                         lineGlyphs = appearanceOptions.Font.EncodeTextOperand(strTemp);
 
-                    PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, lineGlyphs);
+                    PdfContentStreamUtility.ShowTextArray(this.pdfStream.InternalStream, lineGlyphs);
 
                     // lineInfo holds three values per line: start x, baseline y and natural width.
                     // The decoration loop steps by 3 and relies on this order.
@@ -1448,7 +1448,7 @@ namespace Mivoza.Pdf.Graphics
 
                 // The text object is closed before decorations are drawn, because DrawLine writes
                 // path operators, which must not appear inside it.
-                PdfContentStreamUtility.OrderPartition(this.pdfStream.InternalStream);
+                PdfContentStreamUtility.EndText(this.pdfStream.InternalStream);
 
                 if (appearanceOptions.Font.Underline || appearanceOptions.Font.Strikethrough)
                 {
@@ -1470,8 +1470,8 @@ namespace Mivoza.Pdf.Graphics
 
                             // Decorations are turned about the layout origin (layoutOptions.X,
                             // layoutOptions.Y), the same point the block start was turned about.
-                            PdfContentStreamUtility.RebuildQueue(layoutOptions.X, layoutOptions.Y, startX, startY, layoutOptions.Rotation, out startX, out startY);
-                            PdfContentStreamUtility.RebuildQueue(layoutOptions.X, layoutOptions.Y, endX, endY, layoutOptions.Rotation, out endX, out endY);
+                            PdfContentStreamUtility.RotatePoint(layoutOptions.X, layoutOptions.Y, startX, startY, layoutOptions.Rotation, out startX, out startY);
+                            PdfContentStreamUtility.RotatePoint(layoutOptions.X, layoutOptions.Y, endX, endY, layoutOptions.Rotation, out endX, out endY);
 
                             this.DrawLine(strPen, startX, startY, endX, endY);
                         }
@@ -1482,8 +1482,8 @@ namespace Mivoza.Pdf.Graphics
                             double endX = startX + lineInfo[i + 2];
                             double endY = lineInfo[i + 1] - appearanceOptions.Font.CapHeight / 2;
 
-                            PdfContentStreamUtility.RebuildQueue(layoutOptions.X, layoutOptions.Y, startX, startY, layoutOptions.Rotation, out startX, out startY);
-                            PdfContentStreamUtility.RebuildQueue(layoutOptions.X, layoutOptions.Y, endX, endY, layoutOptions.Rotation, out endX, out endY);
+                            PdfContentStreamUtility.RotatePoint(layoutOptions.X, layoutOptions.Y, startX, startY, layoutOptions.Rotation, out startX, out startY);
+                            PdfContentStreamUtility.RotatePoint(layoutOptions.X, layoutOptions.Y, endX, endY, layoutOptions.Rotation, out endX, out endY);
 
                             this.DrawLine(strPen, startX, startY, endX, endY);
                         }
@@ -1522,14 +1522,14 @@ namespace Mivoza.Pdf.Graphics
             }
 
             // Formatted content draws inside its own saved state. The push here is matched by the
-            // pop after JoinTreeNode below, so the content's transforms and colours do not leak
+            // pop after RestoreGraphicsState below, so the content's transforms and colours do not leak
             // into later drawing.
             PdfGraphicsState gState = new PdfGraphicsState(this.CurrentState);
             this.graphicsStates.Push(gState);
 
             // Stream save for the state pushed above. It must come before the two matrices, so
-            // that JoinTreeNode undoes them.
-            PdfContentStreamUtility.CloneVector(this.pdfStream.InternalStream);
+            // that RestoreGraphicsState undoes them.
+            PdfContentStreamUtility.SaveGraphicsState(this.pdfStream.InternalStream);
 
             // Identity plus translation to (x, y), then rotated. Rotation is applied about the
             // content origin, not the page origin.
@@ -1537,10 +1537,10 @@ namespace Mivoza.Pdf.Graphics
 
             matrix.Rotate(rotation);
 
-            PdfContentStreamUtility.ConnectResource(this.pdfStream.InternalStream, matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.TX, matrix.TY);
+            PdfContentStreamUtility.ConcatMatrix(this.pdfStream.InternalStream, matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.TX, matrix.TY);
 
             //set starting point to first TPL's first line upper bound.
-            PdfContentStreamUtility.ConnectResource(this.pdfStream.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, firstLineRequiredPlaceBefore);
+            PdfContentStreamUtility.ConcatMatrix(this.pdfStream.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, firstLineRequiredPlaceBefore);
 
             // The int returned for this height is passed on as the line count to every pass below.
             // Lines past it are laid out but never drawn, decorated or linked.
@@ -1560,7 +1560,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Closes the state opened by EncodeJustifiedText above. It must run before the stack pop and
             // before links are added, because link rectangles are not part of the content stream.
-            PdfContentStreamUtility.JoinTreeNode(this.pdfStream.InternalStream);
+            PdfContentStreamUtility.RestoreGraphicsState(this.pdfStream.InternalStream);
 
             this.graphicsStates.Pop();
 
@@ -1599,8 +1599,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, lines[i].Paragraph.BackgroundColor, this.graphicsContainer);
 
-                        PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, 0.0, blockBackgroundStartY - lines[i].Paragraph.BackgroundBaselineOffset, width, -(blockBackgroundStartY - currentY + blockTopSpacing), 0.0);
-                        PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
+                        PdfContentStreamUtility.DrawRectangle(this.pdfStream.InternalStream, 0.0, blockBackgroundStartY - lines[i].Paragraph.BackgroundBaselineOffset, width, -(blockBackgroundStartY - currentY + blockTopSpacing), 0.0);
+                        PdfContentStreamUtility.FillPath(this.pdfStream.InternalStream);
                     }
 
                     // The next paragraph's band starts where this one ended.
@@ -1671,8 +1671,8 @@ namespace Mivoza.Pdf.Graphics
                     {
                         CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, textBlock.BackgroundColor, this.graphicsContainer);
 
-                        PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, xOffset, yOffset - textBlock.BackgroundBaselineOffset, textWidth, -lines[i].Height, 0.0);
-                        PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
+                        PdfContentStreamUtility.DrawRectangle(this.pdfStream.InternalStream, xOffset, yOffset - textBlock.BackgroundBaselineOffset, textWidth, -lines[i].Height, 0.0);
+                        PdfContentStreamUtility.FillPath(this.pdfStream.InternalStream);
                     }
 
                     xOffset += textWidth;
@@ -1709,8 +1709,8 @@ namespace Mivoza.Pdf.Graphics
 
                                 // Script backgrounds are shifted from the baseline by the block's
                                 // superscript or subscript offset and use the script's own height.
-                                PdfContentStreamUtility.SplitStub(this.pdfStream.InternalStream, scriptsXOffet, yOffset - offset, scriptsTextblockWidth, -scriptTextBlock.CapHeight, 0.0);
-                                PdfContentStreamUtility.ProcessComponent(this.pdfStream.InternalStream);
+                                PdfContentStreamUtility.DrawRectangle(this.pdfStream.InternalStream, scriptsXOffet, yOffset - offset, scriptsTextblockWidth, -scriptTextBlock.CapHeight, 0.0);
+                                PdfContentStreamUtility.FillPath(this.pdfStream.InternalStream);
                             }
 
                             scriptsXOffet += scriptsTextblockWidth;
@@ -1759,18 +1759,18 @@ namespace Mivoza.Pdf.Graphics
             int criteriaModesCount = 2;
 
             //reset to start position.
-            PdfContentStreamUtility.ListStream(this.pdfStream.InternalStream, criteriaModesCount, 0.0, 0.0, 0.0);
+            PdfContentStreamUtility.BeginText(this.pdfStream.InternalStream, criteriaModesCount, 0.0, 0.0, 0.0);
 
             for (int i = 0; i < lineCount; i++)
             {
                 if (lines[i].IsFirstLine)
-                    PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, 0.0, -lines[i].Paragraph.SpacingBefore);//if first line, add spacing.
+                    PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, 0.0, -lines[i].Paragraph.SpacingBefore);//if first line, add spacing.
 
                 textLine = lines[i].Blocks;
                 indent = lines[i].OffsetX;
 
                 if (indent != 0.0)
-                    PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, indent, 0.0);//forward x, parent indent.
+                    PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, indent, 0.0);//forward x, parent indent.
 
                 //iterate textBlocks in line.
                 //that's where text actually draws
@@ -1797,7 +1797,7 @@ namespace Mivoza.Pdf.Graphics
 
                     // The rendering mode is set per block, because blocks in one line can differ
                     // in font and colour.
-                    PdfContentStreamUtility.GenerateMenu(this.pdfStream.InternalStream, renderingMode);
+                    PdfContentStreamUtility.SetTextRenderMode(this.pdfStream.InternalStream, renderingMode);
 
                     string fontResourceName = this.graphicsContainer.ProcessNetwork(textBlock.Font);
 
@@ -1813,7 +1813,7 @@ namespace Mivoza.Pdf.Graphics
                         trueTypeFont.AddCharsToSubset(txt);
                     }
 
-                    PdfContentStreamUtility.InsertDomain(this.pdfStream.InternalStream, fontResourceName, textBlock.Font.Size);
+                    PdfContentStreamUtility.SetFont(this.pdfStream.InternalStream, fontResourceName, textBlock.Font.Size);
 
                     byte[] glyphs = null;
                     double width = 0.0;
@@ -1856,12 +1856,12 @@ namespace Mivoza.Pdf.Graphics
 
                             if (count > 0)
                             {
-                                PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, sectionWidth - count * leaderWidth, 0.0);
+                                PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, sectionWidth - count * leaderWidth, 0.0);
 
                                 string leader = "".PadLeft(count, ((PdfFormattedTabBlock)textBlock).LeaderCharacter);
                                 byte[] tabGlyphs = ((PdfFormattedTabBlock)textBlock).Font.EncodeTextOperand(leader);
 
-                                PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, tabGlyphs);
+                                PdfContentStreamUtility.ShowTextArray(this.pdfStream.InternalStream, tabGlyphs);
 
                                 // After leaders, the move that follows covers only the leader run,
                                 // since the shift has already been made.
@@ -1869,7 +1869,7 @@ namespace Mivoza.Pdf.Graphics
                             }
                         }
 
-                        PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, sectionWidth, 0.0);
+                        PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, sectionWidth, 0.0);
                         // After a tab, the cursor x is reset so that adding this block's width
                         // below lands it at the content's right edge.
                         indent = contentWidth - width;
@@ -1877,15 +1877,15 @@ namespace Mivoza.Pdf.Graphics
 
                     // The glyphs are shown at the current point. The explicit move after them is
                     // what advances the cursor for the next block.
-                    PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, glyphs);
+                    PdfContentStreamUtility.ShowTextArray(this.pdfStream.InternalStream, glyphs);
 
-                    PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, width, 0.0);
+                    PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, width, 0.0);
 
                     // Scripts are drawn at the end of the body text and before the trailing space,
                     // and must return the cursor to where they started.
                     DrawScriptTexts(textBlock);
 
-                    PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, rightSpace, 0.0);
+                    PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, rightSpace, 0.0);
 
                     // Kept equal to the sum of moves made on this line, so the next line's -indent
                     // returns to x = 0.
@@ -1900,8 +1900,8 @@ namespace Mivoza.Pdf.Graphics
                     // the loop top.
                     if (lines[i].IsLastLine)//if last line, add spacing after.
                     {
-                        PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, 0, -lines[i].Paragraph.SpacingAfter);
-                        PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height);
+                        PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, 0, -lines[i].Paragraph.SpacingAfter);
+                        PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height);
 
                         continue;
                     }
@@ -1911,20 +1911,20 @@ namespace Mivoza.Pdf.Graphics
                     switch (lines[i + 1].Paragraph.LineSpacingMode)
                     {
                         case PdfFormattedParagraphLineSpacing.Single:
-                            PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height);
+                            PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height);
                             break;
                         case PdfFormattedParagraphLineSpacing.Multiple:
-                            PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height * lines[i + 1].Paragraph.LineSpacing);
+                            PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, -indent, -lines[i + 1].Height * lines[i + 1].Paragraph.LineSpacing);
                             break;
                         case PdfFormattedParagraphLineSpacing.Exact:
-                            PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, -indent, -lines[i + 1].Paragraph.LineSpacing);
+                            PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, -indent, -lines[i + 1].Paragraph.LineSpacing);
                             break;
                     }
                 }
             }
 
             //clear text mode and reset to it's initial state.
-            PdfContentStreamUtility.OrderPartition(this.pdfStream.InternalStream);
+            PdfContentStreamUtility.EndText(this.pdfStream.InternalStream);
         }
         /// <summary>
         /// Superscripts and subscripts are drawn with moves that cancel out. The cursor ends
@@ -1957,7 +1957,7 @@ namespace Mivoza.Pdf.Graphics
 
                 // Move to the script baseline by the block's offset. The move at the end of the
                 // loop subtracts the same amount.
-                PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, xOffset, yOffset);
+                PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, xOffset, yOffset);
 
                 for (int k = 0; k < scripts.Count; k++)
                 {
@@ -1973,7 +1973,7 @@ namespace Mivoza.Pdf.Graphics
                     if (renderingMode == (int)PdfTextRenderingMode.Default)
                         renderingMode = TextLayoutUtility.GetTextRenderingMode(null, textBlock.TextColor);
 
-                    PdfContentStreamUtility.GenerateMenu(this.pdfStream.InternalStream, renderingMode);
+                    PdfContentStreamUtility.SetTextRenderMode(this.pdfStream.InternalStream, renderingMode);
 
                     string fontResourceName = this.graphicsContainer.ProcessNetwork(textBlock.Font);
 
@@ -1989,7 +1989,7 @@ namespace Mivoza.Pdf.Graphics
                         trueTypeFont.AddCharsToSubset(textBlock.Text);
                     }
 
-                    PdfContentStreamUtility.InsertDomain(this.pdfStream.InternalStream, fontResourceName, textBlock.Font.Size);
+                    PdfContentStreamUtility.SetFont(this.pdfStream.InternalStream, fontResourceName, textBlock.Font.Size);
 
                     byte[] glyphs = null;
                     double width = 0.0;
@@ -2001,16 +2001,16 @@ namespace Mivoza.Pdf.Graphics
 
                     width -= rightSpace;
 
-                    PdfContentStreamUtility.SortIcon(this.pdfStream.InternalStream, glyphs);
+                    PdfContentStreamUtility.ShowTextArray(this.pdfStream.InternalStream, glyphs);
 
-                    PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, width, 0.0);
+                    PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, width, 0.0);
 
                     xOffset += width + rightSpace;
                 }
 
                 // Undo both the horizontal run of scripts and the vertical offset, returning to
                 // the parent block's end point.
-                PdfContentStreamUtility.Disable(this.pdfStream.InternalStream, -xOffset, -yOffset);
+                PdfContentStreamUtility.MoveTextPosition(this.pdfStream.InternalStream, -xOffset, -yOffset);
             }
         }
         /// <summary>
@@ -2064,8 +2064,8 @@ namespace Mivoza.Pdf.Graphics
                             {
                                 // Underline sits one and a half stroke widths below the baseline,
                                 // a bit lower than in DrawString.
-                                PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, indent, currentYOffset + strokeWidth * 1.5);
-                                PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, indent + textWidth, currentYOffset + strokeWidth * 1.5);
+                                PdfContentStreamUtility.MoveTo(this.pdfStream.InternalStream, indent, currentYOffset + strokeWidth * 1.5);
+                                PdfContentStreamUtility.LineTo(this.pdfStream.InternalStream, indent + textWidth, currentYOffset + strokeWidth * 1.5);
                             }
                             if (textBlock.Font.Strikethrough)
                             {
@@ -2073,11 +2073,11 @@ namespace Mivoza.Pdf.Graphics
                                 // and half the CapHeight value is used instead.
                                 double lineOffset = textBlock.Font.StrikethroughOffset == 0.0 ? textBlock.Font.CapHeight / 2 : textBlock.Font.StrikethroughOffset;
 
-                                PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, indent, currentYOffset - lineOffset);
-                                PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, indent + textWidth, currentYOffset - lineOffset);
+                                PdfContentStreamUtility.MoveTo(this.pdfStream.InternalStream, indent, currentYOffset - lineOffset);
+                                PdfContentStreamUtility.LineTo(this.pdfStream.InternalStream, indent + textWidth, currentYOffset - lineOffset);
                             }
 
-                            PdfContentStreamUtility.SearchNode(this.pdfStream.InternalStream);
+                            PdfContentStreamUtility.StrokePath(this.pdfStream.InternalStream);
                         }
                     }
 
@@ -2127,16 +2127,16 @@ namespace Mivoza.Pdf.Graphics
                                         // Script lines are shifted by the negated script offset,
                                         // the reverse sign of the text move in DrawScriptTexts,
                                         // because this space has y growing downward.
-                                        PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, scriptsXOffet, -offset + currentYOffset + strokeWidth * 1.5);
-                                        PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, scriptsXOffet + scriptsTextblockWidth, -offset + currentYOffset + strokeWidth * 1.5);
+                                        PdfContentStreamUtility.MoveTo(this.pdfStream.InternalStream, scriptsXOffet, -offset + currentYOffset + strokeWidth * 1.5);
+                                        PdfContentStreamUtility.LineTo(this.pdfStream.InternalStream, scriptsXOffet + scriptsTextblockWidth, -offset + currentYOffset + strokeWidth * 1.5);
                                     }
                                     if (scriptTextBlock.Font.Strikethrough)
                                     {
-                                        PdfContentStreamUtility.UnregisterQueue(this.pdfStream.InternalStream, scriptsXOffet, -offset + currentYOffset - scriptTextBlock.Font.CapHeight / 2);
-                                        PdfContentStreamUtility.SortPlugin(this.pdfStream.InternalStream, scriptsXOffet + scriptsTextblockWidth, -offset + currentYOffset - scriptTextBlock.Font.CapHeight / 2);
+                                        PdfContentStreamUtility.MoveTo(this.pdfStream.InternalStream, scriptsXOffet, -offset + currentYOffset - scriptTextBlock.Font.CapHeight / 2);
+                                        PdfContentStreamUtility.LineTo(this.pdfStream.InternalStream, scriptsXOffet + scriptsTextblockWidth, -offset + currentYOffset - scriptTextBlock.Font.CapHeight / 2);
                                     }
 
-                                    PdfContentStreamUtility.SearchNode(this.pdfStream.InternalStream);
+                                    PdfContentStreamUtility.StrokePath(this.pdfStream.InternalStream);
                                 }
                             }
 
@@ -2341,7 +2341,7 @@ namespace Mivoza.Pdf.Graphics
             // clip allows.
             string shadingResourceName = this.graphicsContainer.SearchNetwork(shading);
 
-            PdfContentStreamUtility.FormatDisk(this.pdfStream.InternalStream, shadingResourceName);
+            PdfContentStreamUtility.PaintShading(this.pdfStream.InternalStream, shadingResourceName);
         }
 
         /// <summary>
@@ -2369,9 +2369,9 @@ namespace Mivoza.Pdf.Graphics
             // Non-zero winding and even-odd clip differently on self-crossing paths. Every other
             // mode value takes the even-odd branch.
             if (fillMode == PdfFillMode.NonZeroWinding)
-                PdfContentStreamUtility.CleanIcon(pdfStream.InternalStream);
+                PdfContentStreamUtility.ClipNonZero(pdfStream.InternalStream);
             else
-                PdfContentStreamUtility.HideAssembly(this.pdfStream.InternalStream);
+                PdfContentStreamUtility.ClipEvenOdd(this.pdfStream.InternalStream);
         }
 
         /// <summary>
@@ -2385,7 +2385,7 @@ namespace Mivoza.Pdf.Graphics
             this.graphicsStates.Push(state);
             // The push on the stack is matched by this save in the stream. Every SaveGraphicsState
             // needs one RestoreGraphicsState to keep both levels paired.
-            PdfContentStreamUtility.CloneVector(this.pdfStream.InternalStream);
+            PdfContentStreamUtility.SaveGraphicsState(this.pdfStream.InternalStream);
         }
         /// <summary>
         /// Restores last saved graphics state.
@@ -2400,7 +2400,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The stream restore and the stack pop go together, so the stack depth stays equal to
             // the save depth in the content stream.
-            PdfContentStreamUtility.JoinTreeNode(this.pdfStream.InternalStream);
+            PdfContentStreamUtility.RestoreGraphicsState(this.pdfStream.InternalStream);
             this.graphicsStates.Pop();
         }
 
@@ -2427,7 +2427,7 @@ namespace Mivoza.Pdf.Graphics
             // only that name is written into the stream.
             string egsResourceName = this.graphicsContainer.PrintCondition(extendedGraphicState);
 
-            PdfContentStreamUtility.LoadDrive(this.pdfStream.InternalStream, egsResourceName);
+            PdfContentStreamUtility.SetGraphicsState(this.pdfStream.InternalStream, egsResourceName);
         }
 
         /// <summary>
@@ -2443,7 +2443,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // The matrix goes straight to the stream and is not recorded in the state stack. Only
             // a graphics state restore in the stream undoes it.
-            PdfContentStreamUtility.ConnectResource(this.pdfStream.InternalStream, m11, m12, m21, m22, tx, ty);
+            PdfContentStreamUtility.ConcatMatrix(this.pdfStream.InternalStream, m11, m12, m21, m22, tx, ty);
         }
         /// <summary>
         /// Adds a translation to the current transformation matrix.
@@ -2573,7 +2573,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The scale is the requested size over the form's own size. For example a 100 by 50
             // form drawn at 200 by 50 gets scale 2 by 1.
-            PdfContentStreamUtility.OrderRegistry(this.pdfStream.InternalStream, xobjectResourceName, x, y, width, height, rotation, width / formXObject.Width, height / formXObject.Height, flipV, flipH);
+            PdfContentStreamUtility.DrawSymbol(this.pdfStream.InternalStream, xobjectResourceName, x, y, width, height, rotation, width / formXObject.Width, height / formXObject.Height, flipV, flipH);
         }
 
         /// <summary>
@@ -2582,7 +2582,7 @@ namespace Mivoza.Pdf.Graphics
         /// <param name="tag">The content tag.</param>
         public void BeginMarkedContent(string tag)
         {
-            PdfContentStreamUtility.LoadDirectory((Stream)this.pdfStream.InternalStream, tag);
+            PdfContentStreamUtility.BeginMarkedContent((Stream)this.pdfStream.InternalStream, tag);
         }
         /// <summary>
         /// Marks beginning of marked conetnt. Marked contet information is provided with dictionary.
@@ -2591,14 +2591,14 @@ namespace Mivoza.Pdf.Graphics
         /// <param name="inlineDictionary">The property dictionary.</param>
         public void BeginMarkedContent(string tag, Mivoza.Pdf.Core.Cos.PdfCosDictionary inlineDictionary)
         {
-            PdfContentStreamUtility.LoadDirectory((Stream)this.pdfStream.InternalStream, tag, inlineDictionary);
+            PdfContentStreamUtility.BeginMarkedContentWithProperties((Stream)this.pdfStream.InternalStream, tag, inlineDictionary);
         }
         /// <summary>
         /// Marks end of marked conetnt.
         /// </summary>
         public void EndMarkedContent()
         {
-            PdfContentStreamUtility.ProcessActivity(this.pdfStream.InternalStream);
+            PdfContentStreamUtility.EndMarkedContent(this.pdfStream.InternalStream);
         }
 
         /// <summary>

@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Graphics
 					if(pen.Color.ColorSpace.Equals(this.strokeColorSpace) == false)
 					{
 						//set color space
-						PdfContentStreamUtility.EnableClient(stream, colorSpaceID);
+						PdfContentStreamUtility.SetStrokeColorSpace(stream, colorSpaceID);
 					}
 					this.strokeColor = pen.Color.Components;
 					this.strokeColorSpace = pen.Color.ColorSpace;
@@ -558,17 +558,17 @@ namespace Mivoza.Pdf.Graphics
                     // uncoloured pattern.
                     if (patternID == null)
 					{
-                        PdfContentStreamUtility.TestSymbol(stream, this.strokeColorSpace, this.strokeColor, 0, this.strokeColor.Length);
+                        PdfContentStreamUtility.SetStrokeColor(stream, this.strokeColorSpace, this.strokeColor, 0, this.strokeColor.Length);
 					}
 					else
                     {
                         if (patternPaintColor == null)
                         {
-                            PdfContentStreamUtility.AddForm(stream, this.strokeColorSpace, patternID, null, 0, 0);
+                            PdfContentStreamUtility.SetStrokeColorN(stream, this.strokeColorSpace, patternID, null, 0, 0);
                         }
                         else
                         {
-                            PdfContentStreamUtility.AddForm(stream, this.strokeColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
+                            PdfContentStreamUtility.SetStrokeColorN(stream, this.strokeColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
                         }
                     }
 				}
@@ -578,21 +578,21 @@ namespace Mivoza.Pdf.Graphics
 			if(pen.Width != this.lineWidth)
 			{
 				this.lineWidth = pen.Width;
-				PdfContentStreamUtility.SelectWindow(stream, this.lineWidth);
+				PdfContentStreamUtility.SetLineWidth(stream, this.lineWidth);
 			}
 
 			//emit line cap
 			if(pen.LineCap != this.lineCap)
 			{
 				this.lineCap = pen.LineCap;
-				PdfContentStreamUtility.ConnectConnection(stream, (int)this.lineCap);
+				PdfContentStreamUtility.SetLineCap(stream, (int)this.lineCap);
 			}
 
 			//emit line join
 			if(pen.LineJoin != this.lineJoin)
 			{
 				this.lineJoin = pen.LineJoin;
-				PdfContentStreamUtility.BuildOutline(stream, (int)this.lineJoin);
+				PdfContentStreamUtility.SetLineJoin(stream, (int)this.lineJoin);
 			}
 
 			//emit dash pattern
@@ -601,7 +601,7 @@ namespace Mivoza.Pdf.Graphics
 				this.dashPhase = pen.DashOffset;
 				// A private copy keeps later edits to the pen's array out of this state.
 				this.dashPattern = pen.DashPattern != null ? (double[])pen.DashPattern.Clone() : null;
-				PdfContentStreamUtility.QuoteOptions(stream, this.dashPattern, this.dashPhase);
+				PdfContentStreamUtility.SetDashPattern(stream, this.dashPattern, this.dashPhase);
 			}
 		}
 
@@ -658,23 +658,23 @@ namespace Mivoza.Pdf.Graphics
 				if(brush.Color.ColorSpace.Equals(this.fillColorSpace) == false)
 				{
 					//set color space
-                    PdfContentStreamUtility.ClearXmlFile(stream, colorSpaceID);
+                    PdfContentStreamUtility.SetFillColorSpace(stream, colorSpaceID);
 				}
 				this.fillColor = brush.Color.Components;
 				this.fillColorSpace = brush.Color.ColorSpace;
                 if (patternID == null)
 				{
-					PdfContentStreamUtility.LoadRegistry(stream, this.fillColorSpace, this.fillColor, 0, this.fillColor.Length);
+					PdfContentStreamUtility.SetFillColor(stream, this.fillColorSpace, this.fillColor, 0, this.fillColor.Length);
 				}
 				else
                 {
                     if (patternPaintColor == null)
                     {
-                        PdfContentStreamUtility.UncheckConfig(stream, this.fillColorSpace, patternID, null, 0, 0);
+                        PdfContentStreamUtility.SetFillColorN(stream, this.fillColorSpace, patternID, null, 0, 0);
                     }
                     else
                     {
-                        PdfContentStreamUtility.UncheckConfig(stream, this.fillColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
+                        PdfContentStreamUtility.SetFillColorN(stream, this.fillColorSpace, patternID, patternPaintColor, 0, patternPaintColor.Length);
                     }
                 }
 			}

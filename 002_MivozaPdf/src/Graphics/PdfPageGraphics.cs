@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Graphics
             int rotation = ((PdfPage)graphicsContainer).Rotation;
             // The page rotation is passed along so the clip rectangle is applied in the rotated
             // page space.
-            PdfContentStreamUtility.ClearVector(m_ContentGSStream.InternalStream, clipRectangle.LLX, clipRectangle.LLY, clipRectangle.URX, clipRectangle.URY, rotation);
+            PdfContentStreamUtility.WriteRotation(m_ContentGSStream.InternalStream, clipRectangle.LLX, clipRectangle.LLY, clipRectangle.URX, clipRectangle.URY, rotation);
         }
 
 
@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Graphics
                 page.OptionalContentGroups.AllowAddRemoveItem = false;
             }
 
-            PdfContentStreamUtility.RegisterServer(ContentStream.InternalStream, ocg.ResourceKey);
+            PdfContentStreamUtility.BeginOptionalContent(ContentStream.InternalStream, ocg.ResourceKey);
         }
 
 
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Every BeginOptionalContentGroup call should be matched by exactly one call to this
             // method, or the marked-content sections stay unbalanced.
-            PdfContentStreamUtility.ProcessActivity(ContentStream.InternalStream);
+            PdfContentStreamUtility.EndMarkedContent(ContentStream.InternalStream);
         }
 
         #endregion

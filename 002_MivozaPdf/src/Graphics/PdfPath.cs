@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics
             subpathStart.X = x;
             subpathStart.Y = y;
 
-            PdfContentStreamUtility.UnregisterQueue(this.pathStream, x, y);
+            PdfContentStreamUtility.MoveTo(this.pathStream, x, y);
             this.reflectedControlPoint = null;
 
             this.UpdateBounds(x, y);
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Graphics
             subpathStart.X = this.currentPoint.X;
             subpathStart.Y = this.currentPoint.Y;
 
-            PdfContentStreamUtility.UnregisterQueue(this.pathStream, this.currentPoint.X, this.currentPoint.Y);
+            PdfContentStreamUtility.MoveTo(this.pathStream, this.currentPoint.X, this.currentPoint.Y);
             this.reflectedControlPoint = null;
 
             this.UpdateBounds(this.currentPoint.X, this.currentPoint.Y);
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Graphics
         {
             this.currentPoint.X = x;
             this.currentPoint.Y = y;
-            PdfContentStreamUtility.SortPlugin(this.pathStream, x, y);
+            PdfContentStreamUtility.LineTo(this.pathStream, x, y);
             this.reflectedControlPoint = null;
             this.UpdateBounds(this.currentPoint.X, this.currentPoint.Y);
         }
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics
         {
             this.currentPoint.X += dx;
             this.currentPoint.Y += dy;
-            PdfContentStreamUtility.SortPlugin(this.pathStream, this.currentPoint.X, this.currentPoint.Y);
+            PdfContentStreamUtility.LineTo(this.pathStream, this.currentPoint.X, this.currentPoint.Y);
             this.reflectedControlPoint = null;
             this.UpdateBounds(this.currentPoint.X, this.currentPoint.Y);
         }
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Graphics
 
             for (int i = 0; i < points.Length; i++)
             {
-                PdfContentStreamUtility.SortPlugin(this.pathStream, points[i].X, points[i].Y);
+                PdfContentStreamUtility.LineTo(this.pathStream, points[i].X, points[i].Y);
                 this.UpdateBounds(points[i].X, points[i].Y);
             }
             // An empty array passes the null check but fails here on index -1, after nothing has
@@ -176,15 +176,15 @@ namespace Mivoza.Pdf.Graphics
 
             // The first vertex starts a new subpath and is added to the bounds here; the loop adds
             // points 1 onward.
-            PdfContentStreamUtility.UnregisterQueue(this.pathStream, points[0].X, points[0].Y);
+            PdfContentStreamUtility.MoveTo(this.pathStream, points[0].X, points[0].Y);
             this.UpdateBounds(points[0].X, points[0].Y);
             for (int i = 1; i < points.Length; i++)
             {
-                PdfContentStreamUtility.SortPlugin(this.pathStream, points[i].X, points[i].Y);
+                PdfContentStreamUtility.LineTo(this.pathStream, points[i].X, points[i].Y);
                 this.UpdateBounds(points[i].X, points[i].Y);
             }
             // Closing the figure leaves the current point at the last vertex, not the first one.
-            PdfContentStreamUtility.SearchNetwork(this.pathStream);
+            PdfContentStreamUtility.ClosePath(this.pathStream);
             this.currentPoint.X = points[points.Length - 1].X;
             this.currentPoint.Y = points[points.Length - 1].Y;
 
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Rectangles, round rectangles and ellipses leave currentPoint and the reflected
             // control point as they were.
-            PdfContentStreamUtility.SplitStub(this.pathStream, left, top, width, height, 0);
+            PdfContentStreamUtility.DrawRectangle(this.pathStream, left, top, width, height, 0);
             this.UpdateBounds(left, top);
             // Both corners are added so the box covers the shape whatever the signs of width and
             // height.
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.Graphics
         /// <param name="y3">Y-coordinate of the end point.</param>
         public void AddBezierTo(double x1, double y1, double x2, double y2, double x3, double y3)
         {
-            PdfContentStreamUtility.ChangeAssembly(this.pathStream, x1, y1, x2, y2, x3, y3);
+            PdfContentStreamUtility.CurveTo(this.pathStream, x1, y1, x2, y2, x3, y3);
             this.currentPoint.X = x3;
             this.currentPoint.Y = y3;
             // Mirrors the second control point through the end point for a following smooth curve;
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Graphics
         {
             if (this.reflectedControlPoint != null)
             {
-                PdfContentStreamUtility.ChangeAssembly(
+                PdfContentStreamUtility.CurveTo(
                    this.pathStream,
                    this.reflectedControlPoint.X,
                    this.reflectedControlPoint.Y,
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Graphics
             }
             else
             {
-                PdfContentStreamUtility.ChangeAssembly(
+                PdfContentStreamUtility.CurveTo(
                     this.pathStream,
                     this.currentPoint.X,
                     this.currentPoint.Y,
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Graphics
             double cy1 = y1 * 2.0 / 3.0 + this.currentPoint.Y * 1.0 / 3.0;
             double cx2 = x1 * 2.0 / 3.0 + x * 1.0 / 3.0;
             double cy2 = y1 * 2.0 / 3.0 + y * 1.0 / 3.0;
-            PdfContentStreamUtility.ChangeAssembly(this.pathStream, cx1, cy1, cx2, cy2, x, y);
+            PdfContentStreamUtility.CurveTo(this.pathStream, cx1, cy1, cx2, cy2, x, y);
             this.currentPoint.X = x;
             this.currentPoint.Y = y;
             this.UpdateBounds(cx1, cy1);
@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.Graphics
         /// <param name="height">The height of the bounding rectangle of the ellipse.</param>
         public void AddEllipse(double left, double top, double width, double height)
         {
-            PdfContentStreamUtility.HideOptions(this.pathStream, left, top, width, height, 0);
+            PdfContentStreamUtility.DrawEllipse(this.pathStream, left, top, width, height, 0);
             this.UpdateBounds(left, top);
             this.UpdateBounds(left + width, top + height);
         }
@@ -457,7 +457,7 @@ namespace Mivoza.Pdf.Graphics
             // is left as it was.
             this.currentPoint.X = this.subpathStart.X;
             this.currentPoint.Y = this.subpathStart.Y;
-            PdfContentStreamUtility.SearchNetwork(this.pathStream);
+            PdfContentStreamUtility.ClosePath(this.pathStream);
         }
 	}
 }

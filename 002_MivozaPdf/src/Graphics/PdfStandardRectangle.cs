@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Graphics
             box[0] = new PdfPoint(LLX, LLY);
             box[1] = new PdfPoint(URX, URY);
 
-            return PdfContentStreamUtility.UncheckDirectory(box, points);
+            return PdfContentStreamUtility.ClipPolygon(box, points);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Graphics
 
             }
 
-            PdfContentStreamUtility.ClearVector(_g.ContentStream.InternalStream, 0, 0, size.Width, size.Height, 0);
+            PdfContentStreamUtility.WriteRotation(_g.ContentStream.InternalStream, 0, 0, size.Width, size.Height, 0);
         } // ctor
 
         internal byte Code

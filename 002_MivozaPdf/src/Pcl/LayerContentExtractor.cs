@@ -750,43 +750,43 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         private void WriteGraphicsState(Stream stream, PdfGraphicsState state)
         {
-            PdfContentStreamUtility.ConnectResource(stream, state.CTM.M11, state.CTM.M12, state.CTM.M21, state.CTM.M22, state.CTM.TX, state.CTM.TY);
+            PdfContentStreamUtility.ConcatMatrix(stream, state.CTM.M11, state.CTM.M12, state.CTM.M21, state.CTM.M22, state.CTM.TX, state.CTM.TY);
 
-            PdfContentStreamUtility.ConnectConnection(stream, (int)state.LineCap);
+            PdfContentStreamUtility.SetLineCap(stream, (int)state.LineCap);
 
-            PdfContentStreamUtility.BuildOutline(stream, (int)state.LineJoin);
+            PdfContentStreamUtility.SetLineJoin(stream, (int)state.LineJoin);
 
-            PdfContentStreamUtility.SelectWindow(stream, state.LineWidth);
+            PdfContentStreamUtility.SetLineWidth(stream, state.LineWidth);
 
-            PdfContentStreamUtility.ProcessToolbar(stream, state.MiterLimit);
+            PdfContentStreamUtility.SetMiterLimit(stream, state.MiterLimit);
 
-            PdfContentStreamUtility.EnableClient(stream, state.StrokeColorSpaceID);
+            PdfContentStreamUtility.SetStrokeColorSpace(stream, state.StrokeColorSpaceID);
 
             // Pattern colors are written with the pattern name. Other color spaces are written
             // with plain components.
             if (state.StrokeColorSpaceID == "/Pattern" ||
                 (state.StrokeColorSpace != null && state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                PdfContentStreamUtility.AddForm(stream, state.StrokeColorSpace, state.StrokePatternColorID, state.StrokeColor, 0, state.StrokeColor.Length);
+                PdfContentStreamUtility.SetStrokeColorN(stream, state.StrokeColorSpace, state.StrokePatternColorID, state.StrokeColor, 0, state.StrokeColor.Length);
             }
             else
             {
-                PdfContentStreamUtility.TestSymbol(stream, state.StrokeColorSpace, state.StrokeColor, 0, state.StrokeColor.Length);
+                PdfContentStreamUtility.SetStrokeColor(stream, state.StrokeColorSpace, state.StrokeColor, 0, state.StrokeColor.Length);
             }
 
-            PdfContentStreamUtility.ClearXmlFile(stream, state.FillColorSpaceID);
+            PdfContentStreamUtility.SetFillColorSpace(stream, state.FillColorSpaceID);
 
             if (state.FillColorSpaceID == "/Pattern" ||
                 (state.FillColorSpace != null && state.FillColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                PdfContentStreamUtility.UncheckConfig(stream, state.FillColorSpace, state.FillPatternColorID, state.FillColor, 0, state.FillColor.Length);
+                PdfContentStreamUtility.SetFillColorN(stream, state.FillColorSpace, state.FillPatternColorID, state.FillColor, 0, state.FillColor.Length);
             }
             else
             {
-                PdfContentStreamUtility.LoadRegistry(stream, state.FillColorSpace, state.FillColor, 0, state.FillColor.Length);
+                PdfContentStreamUtility.SetFillColor(stream, state.FillColorSpace, state.FillColor, 0, state.FillColor.Length);
             }
 
-            PdfContentStreamUtility.QuoteOptions(stream, state.DashPattern, state.DashPhase);
+            PdfContentStreamUtility.SetDashPattern(stream, state.DashPattern, state.DashPhase);
 
             PdfTokenWriter.WriteText(stream, "BT\n");
 

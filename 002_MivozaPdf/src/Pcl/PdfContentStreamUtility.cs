@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="angle">Rotation angle.</param>
         /// <param name="rx">resulting X coordinate of rotated point.</param>
         /// <param name="ry">resulting Y coordinate of rotated point.</param>
-        internal static void RebuildQueue(double ox, double oy, double x, double y, double angle, out double rx, out double ry)
+        internal static void RotatePoint(double ox, double oy, double x, double y, double angle, out double rx, out double ry)
         {
             // The angle is measured with y growing downwards, so positive angles turn the point
             // counter-clockwise on the page. For example, centre (0,0), point (1,0) and angle 90
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="pageBox"></param>
         /// <param name="angle"></param>
         /// <returns></returns>
-        internal static double[] RebuildBookmark(double[] pageBox, int angle)
+        internal static double[] GetRotationMatrix(double[] pageBox, int angle)
         {
             // Any angle other than 0, 90, 180 or 270 returns null, and callers must check for it.
             // pageBox is read as [llx, lly, urx, ury].
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="rectangle"></param>
         /// <param name="points"></param>
         /// <returns></returns>
-        internal static bool InsertMethod(PdfStandardRectangle rectangle, PdfPoint[] points)
+        internal static bool IntersectsPolygon(PdfStandardRectangle rectangle, PdfPoint[] points)
         {
             // True when clipping the polygon by the rectangle leaves at least one point, so a
             // polygon that only touches a rectangle edge may still count as intersecting.
@@ -132,16 +132,16 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="rectangle"></param>
         /// <param name="points"></param>
         /// <returns></returns>
-        internal static PdfPoint[] UncheckDirectory(PdfPoint[] rectangle, PdfPoint[] points)
+        internal static PdfPoint[] ClipPolygon(PdfPoint[] rectangle, PdfPoint[] points)
         {
             // Sutherland–Hodgman clipping, one edge at a time: top (rectangle[1].Y), right
             // (rectangle[1].X), bottom (rectangle[0].Y), left (rectangle[0].X). rectangle[0] must
             // be the minimum corner and rectangle[1] the maximum, or every point is dropped. An
             // empty input returns an empty array.
-            List<PdfPoint> d = CopyMemory(rectangle[1].Y, new List<PdfPoint>(points));
-            d = ProcessAspect(rectangle[1].X, d);
-            d = ListDirectory(rectangle[0].Y, d);
-            d = TestToolbox(rectangle[0].X, d);
+            List<PdfPoint> d = ClipTop(rectangle[1].Y, new List<PdfPoint>(points));
+            d = ClipRight(rectangle[1].X, d);
+            d = ClipBottom(rectangle[0].Y, d);
+            d = ClipLeft(rectangle[0].X, d);
             return d.ToArray();
         }
 
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Pcl
         /// crosses y; the last point pairs with the first so the polygon stays closed. A vertex
         /// lying exactly on y is kept once and adds no crossing.
         /// </summary>
-        private static List<PdfPoint> CopyMemory(double y, List<PdfPoint> points)
+        private static List<PdfPoint> ClipTop(double y, List<PdfPoint> points)
         {
             List<PdfPoint> result = new List<PdfPoint>();
 
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Pcl
                 // no duplicate point.
                 if (((start.Y < y) && (end.Y > y)) || ((start.Y > y) && (end.Y < y)))
                 {
-                    // A vertical edge would make the slope in ReduceConfig divide by zero, so its
+                    // A vertical edge would make the slope in GetLineCoefficients divide by zero, so its
                     // crossing is built directly.
                     if (start.X == end.X)
                     {
@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        PdfPoint c = ShowWindow(y, start, end);
+                        PdfPoint c = GetCrossingAtY(y, start, end);
                         result.Add(c); ;
                     }
                 }
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Pcl
             return result;
         }
 
-        private static List<PdfPoint> ProcessAspect(double x, List<PdfPoint> points)
+        private static List<PdfPoint> ClipRight(double x, List<PdfPoint> points)
         {
             List<PdfPoint> result = new List<PdfPoint>();
 
@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        PdfPoint c = ShowFunction(x, start, end);
+                        PdfPoint c = GetCrossingAtX(x, start, end);
                         result.Add(c); ;
                     }
                 }
@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.Pcl
             return result;
         }
 
-        private static List<PdfPoint> ListDirectory(double y, List<PdfPoint> points)
+        private static List<PdfPoint> ClipBottom(double y, List<PdfPoint> points)
         {
             List<PdfPoint> result = new List<PdfPoint>();
 
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as CopyMemory, but keeps the side with Y >= y, which removes what lies
+                // Same as ClipTop, but keeps the side with Y >= y, which removes what lies
                 // below the rectangle.
                 if (start.Y >= y)
                 {
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        PdfPoint c = ShowWindow(y, start, end);
+                        PdfPoint c = GetCrossingAtY(y, start, end);
                         result.Add(c); ;
                     }
                 }
@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.Pcl
             return result;
         }
 
-        private static List<PdfPoint> TestToolbox(double x, List<PdfPoint> points)
+        private static List<PdfPoint> ClipLeft(double x, List<PdfPoint> points)
         {
             List<PdfPoint> result = new List<PdfPoint>();
 
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfPoint start = points[i];
                 PdfPoint end = (i == (points.Count - 1)) ? points[0] : points[i + 1];
 
-                // Same as ProcessAspect, but keeps X >= x, which removes what lies left of the
+                // Same as ClipRight, but keeps X >= x, which removes what lies left of the
                 // rectangle.
                 if (start.X >= x)
                 {
@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.Pcl
                     }
                     else
                     {
-                        PdfPoint c = ShowFunction(x, start, end);
+                        PdfPoint c = GetCrossingAtX(x, start, end);
                         result.Add(c); ;
                     }
                 }
@@ -284,11 +284,11 @@ namespace Mivoza.Pdf.Pcl
             return result;
         }
 
-        private static PdfPoint ShowFunction(double x, PdfPoint start, PdfPoint end)
+        private static PdfPoint GetCrossingAtX(double x, PdfPoint start, PdfPoint end)
         {
             double a;
             double b;
-            ReduceConfig(start, end, out a, out b);
+            GetLineCoefficients(start, end, out a, out b);
 
             PdfPoint result = new PdfPoint();
             result.X = x;
@@ -296,11 +296,11 @@ namespace Mivoza.Pdf.Pcl
             return result;
         }
 
-        private static PdfPoint ShowWindow(double y, PdfPoint start, PdfPoint end)
+        private static PdfPoint GetCrossingAtY(double y, PdfPoint start, PdfPoint end)
         {
             double a;
             double b;
-            ReduceConfig(start, end, out a, out b);
+            GetLineCoefficients(start, end, out a, out b);
 
             PdfPoint result = new PdfPoint();
             // a cannot be zero here because only edges that strictly cross a horizontal line reach
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Pcl
         /// Line through both points as y = a*x + b; for (0,0)-(2,4), a = 2 and b = 0. Callers must
         /// ensure end.X != start.X.
         /// </summary>
-        private static void ReduceConfig(PdfPoint start, PdfPoint end, out double a, out double b)
+        private static void GetLineCoefficients(PdfPoint start, PdfPoint end, out double a, out double b)
         {
             a = (end.Y - start.Y) / (end.X - start.X);
             b = (start.Y * end.X - end.Y * start.X) / (end.X - start.X);
@@ -331,7 +331,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="startAngle"></param>
         /// <param name="sweepAngle"></param>
         /// <returns></returns>
-        internal static double[] FindTreeNode(double x, double y, double width, double height, double startAngle, double sweepAngle)
+        internal static double[] GetArcCurves(double x, double y, double width, double height, double startAngle, double sweepAngle)
         {
             // Number of curves for arc, to approximate if it is over 90°.
             int ncurves;
@@ -416,7 +416,7 @@ namespace Mivoza.Pdf.Pcl
 
         // Graphics state operators............................................................
 
-        internal static void ClearVector(Stream stream, double x, double y, double width, double height, int angle)
+        internal static void WriteRotation(Stream stream, double x, double y, double width, double height, int angle)
         {
             // Only 0, 90, 180 and 270 (or -90) write anything; any other angle writes no
             // transform. The translate uses different box corners at each angle so the rotated
@@ -459,31 +459,31 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal static void SelectWindow(Stream stream, double width)
+        internal static void SetLineWidth(Stream stream, double width)
         {
             PdfTokenWriter.WriteNumber(stream, width);
             PdfTokenWriter.WriteText(stream, "w\n");
         }
 
-        internal static void ProcessToolbar(Stream stream, double miterLimit)
+        internal static void SetMiterLimit(Stream stream, double miterLimit)
         {
             PdfTokenWriter.WriteNumber(stream, miterLimit);
             PdfTokenWriter.WriteText(stream, "M\n");
         }
 
-        internal static void ConnectConnection(Stream stream, int lineCap)
+        internal static void SetLineCap(Stream stream, int lineCap)
         {
             PdfTokenWriter.WriteNumber(stream, lineCap);
             PdfTokenWriter.WriteText(stream, "J\n");
         }
 
-        internal static void BuildOutline(Stream stream, int lineJoin)
+        internal static void SetLineJoin(Stream stream, int lineJoin)
         {
             PdfTokenWriter.WriteNumber(stream, lineJoin);
             PdfTokenWriter.WriteText(stream, "j\n");
         }
 
-        internal static void QuoteOptions(Stream stream, double[] dash, double phase)
+        internal static void SetDashPattern(Stream stream, double[] dash, double phase)
         {
             // A null dash gives a solid line. An empty array behaves differently, because it goes
             // through the array writer instead.
@@ -501,59 +501,59 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal static void ConnectResource(Stream stream, double scaleX, double shearY, double shearX, double scaleY, double transateX, double translateY)
+        internal static void ConcatMatrix(Stream stream, double scaleX, double shearY, double shearX, double scaleY, double transateX, double translateY)
         {
             PdfTokenWriter.WriteNumber(stream, scaleX, shearY, shearX, scaleY, transateX, translateY);
             PdfTokenWriter.WriteText(stream, "cm\n");
         }
 
-        internal static void LoadDrive(Stream stream, string parameterName)
+        internal static void SetGraphicsState(Stream stream, string parameterName)
         {
             PdfTokenWriter.WriteText(stream, parameterName);
             PdfTokenWriter.WriteText(stream, " gs\n");
         }
 
-        internal static void CloneVector(Stream stream)
+        internal static void SaveGraphicsState(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "q\n");
         }
 
-        internal static void JoinTreeNode(Stream stream)
+        internal static void RestoreGraphicsState(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "Q\n");
         }
 
-        internal static void CleanIcon(Stream stream)
+        internal static void ClipNonZero(Stream stream)
         {
             // The n after W ends the path without painting it, so the clip takes effect without
             // drawing an outline.
             PdfTokenWriter.WriteText(stream, "W\nn\n");
         }
 
-        internal static void HideAssembly(Stream stream)
+        internal static void ClipEvenOdd(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "W*\nn\n");
         }
 
-        internal static void EnableClient(Stream stream, string resourceKey)
+        internal static void SetStrokeColorSpace(Stream stream, string resourceKey)
         {
             PdfTokenWriter.WriteText(stream, resourceKey);
             PdfTokenWriter.WriteText(stream, " CS\n");
         }
 
-        internal static void ClearXmlFile(Stream stream, string resourceKey)
+        internal static void SetFillColorSpace(Stream stream, string resourceKey)
         {
             PdfTokenWriter.WriteText(stream, resourceKey);
             PdfTokenWriter.WriteText(stream, " cs\n");
         }
 
-        internal static void TestSymbol(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
+        internal static void SetStrokeColor(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
             PdfTokenWriter.WriteNumber(stream, colorComponents, operatorIndex, componentCount);
             PdfTokenWriter.WriteText(stream, colorSpace.StrokeOperator + "\n");
         }
 
-        internal static void AddForm(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
+        internal static void SetStrokeColorN(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
         {
             // colorComponents and patternCode are both optional. An uncoloured pattern needs both,
             // a coloured pattern only the name, and with neither present SCN is written bare.
@@ -570,13 +570,13 @@ namespace Mivoza.Pdf.Pcl
             PdfTokenWriter.WriteText(stream, "SCN\n");
         }
 
-        internal static void LoadRegistry(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
+        internal static void SetFillColor(Stream stream, PdfColorSpace colorSpace, double[] colorComponents, int operatorIndex, int componentCount)
         {
             PdfTokenWriter.WriteNumber(stream, colorComponents, operatorIndex, componentCount);
             PdfTokenWriter.WriteText(stream, colorSpace.FillOperator + "\n");
         }
 
-        internal static void UncheckConfig(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
+        internal static void SetFillColorN(Stream stream, PdfColorSpace colorSpace, string patternCode, double[] colorComponents, int operatorIndex, int componentCount)
         {
             if (colorComponents != null)
             {
@@ -593,99 +593,99 @@ namespace Mivoza.Pdf.Pcl
 
         // Graphics operators..................................................................
 
-        internal static void SearchNode(Stream stream)
+        internal static void StrokePath(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "S\n");
         }
 
-        internal static void ProcessComponent(Stream stream)
+        internal static void FillPath(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "f\n");
         }
 
-        internal static void NavigateEmulator(Stream stream)
+        internal static void FillPathEvenOdd(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "f*\n");
         }
 
-        internal static void BuildReference(Stream stream)
+        internal static void FillStrokePath(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "B\n");
         }
 
-        internal static void ProcessNetwork(Stream stream)
+        internal static void FillStrokePathEvenOdd(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "B*\n");
         }
 
-        internal static void PrintCondition(Stream stream)
+        internal static void EndPath(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "n\n");
         }
 
-        internal static void FormatDisk(Stream stream, string shadingName)
+        internal static void PaintShading(Stream stream, string shadingName)
         {
             PdfTokenWriter.WriteText(stream, shadingName);
             PdfTokenWriter.WriteText(stream, " sh\n");
         }
 
-        internal static void SearchNetwork(Stream stream)
+        internal static void ClosePath(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "h\n");
         }
 
-        internal static void UnregisterQueue(Stream stream, double x, double y)
+        internal static void MoveTo(Stream stream, double x, double y)
         {
             PdfTokenWriter.WriteNumber(stream, x, y);
             PdfTokenWriter.WriteText(stream, "m\n");
         }
 
-        internal static void SortPlugin(Stream stream, double x, double y)
+        internal static void LineTo(Stream stream, double x, double y)
         {
             PdfTokenWriter.WriteNumber(stream, x, y);
             PdfTokenWriter.WriteText(stream, "l\n");
         }
 
-        internal static void ChangeAssembly(Stream stream, double x2, double y2, double x3, double y3, double x4, double y4)
+        internal static void CurveTo(Stream stream, double x2, double y2, double x3, double y3, double x4, double y4)
         {
             PdfTokenWriter.WriteNumber(stream, x2, y2, x3, y3, x4, y4);
             PdfTokenWriter.WriteText(stream, "c\n");
         }
 
-        internal static void AddDatabase(Stream stream, double x3, double y3, double x4, double y4)
+        internal static void CurveToV(Stream stream, double x3, double y3, double x4, double y4)
         {
             PdfTokenWriter.WriteNumber(stream, x3, y3, x4, y4);
             PdfTokenWriter.WriteText(stream, "v\n");
         }
 
-        internal static void JoinAddin(Stream stream, double x2, double y2, double x3, double y3)
+        internal static void CurveToY(Stream stream, double x2, double y2, double x3, double y3)
         {
             PdfTokenWriter.WriteNumber(stream, x2, y2, x3, y3);
             PdfTokenWriter.WriteText(stream, "y\n");
         }
 
-        internal static void DetachAction(Stream stream, double x, double y, double x2, double y2)
+        internal static void DrawLine(Stream stream, double x, double y, double x2, double y2)
         {
-            UnregisterQueue(stream, x, y);
-            SortPlugin(stream, x2, y2);
+            MoveTo(stream, x, y);
+            LineTo(stream, x2, y2);
         }
 
-        internal static void SplitStub(Stream stream, double x, double y, double w, double h, double r)
+        internal static void DrawRectangle(Stream stream, double x, double y, double w, double h, double r)
         {
             // Calculate points of polygon.
             double x1, y1, x2, y2, x3, y3, x4, y4, x5, y5;
 
             // Only three corners are rotated; (x, y) is the pivot and stays where it is.
-            RebuildQueue(x, y, x + w, y, r, out x1, out y1);
-            RebuildQueue(x, y, x + w, y + h, r, out x2, out y2);
-            RebuildQueue(x, y, x, y + h, r, out x3, out y3);
+            RotatePoint(x, y, x + w, y, r, out x1, out y1);
+            RotatePoint(x, y, x + w, y + h, r, out x2, out y2);
+            RotatePoint(x, y, x, y + h, r, out x3, out y3);
 
             // Draw polygon.
-            UnregisterQueue(stream, x, y);
-            SortPlugin(stream, x1, y1);
-            SortPlugin(stream, x2, y2);
-            SortPlugin(stream, x3, y3);
-            SearchNetwork(stream);
+            MoveTo(stream, x, y);
+            LineTo(stream, x1, y1);
+            LineTo(stream, x2, y2);
+            LineTo(stream, x3, y3);
+            ClosePath(stream);
         }
 
         internal static void CopyEmulator(Stream stream, double x, double y, double w, double h, double r, double ky, double kx)
@@ -730,36 +730,36 @@ namespace Mivoza.Pdf.Pcl
             double ppy3 = y1 + ky / 2;
 
             // Transform coordinates by rotation.
-            RebuildQueue(x, y, x2, y2, kx, out x2, out y2);
-            RebuildQueue(x, y, x3, y3, kx, out x3, out y3);
-            RebuildQueue(x, y, x4, y4, kx, out x4, out y4);
-            RebuildQueue(x, y, px1, py1, kx, out px1, out py1);
-            RebuildQueue(x, y, px2, py2, kx, out px2, out py2);
-            RebuildQueue(x, y, cx1, cy1, kx, out cx1, out cy1);
-            RebuildQueue(x, y, px3, py3, kx, out px3, out py3);
-            RebuildQueue(x, y, ppx1, ppy1, kx, out ppx1, out ppy1);
-            RebuildQueue(x, y, cx2, cy2, kx, out cx2, out cy2);
-            RebuildQueue(x, y, px4, py4, kx, out px4, out py4);
-            RebuildQueue(x, y, ppx2, ppy2, kx, out ppx2, out ppy2);
-            RebuildQueue(x, y, cx3, cy3, kx, out cx3, out cy3);
-            RebuildQueue(x, y, px5, py5, kx, out px5, out py5);
-            RebuildQueue(x, y, ppx3, ppy3, kx, out ppx3, out ppy3);
+            RotatePoint(x, y, x2, y2, kx, out x2, out y2);
+            RotatePoint(x, y, x3, y3, kx, out x3, out y3);
+            RotatePoint(x, y, x4, y4, kx, out x4, out y4);
+            RotatePoint(x, y, px1, py1, kx, out px1, out py1);
+            RotatePoint(x, y, px2, py2, kx, out px2, out py2);
+            RotatePoint(x, y, cx1, cy1, kx, out cx1, out cy1);
+            RotatePoint(x, y, px3, py3, kx, out px3, out py3);
+            RotatePoint(x, y, ppx1, ppy1, kx, out ppx1, out ppy1);
+            RotatePoint(x, y, cx2, cy2, kx, out cx2, out cy2);
+            RotatePoint(x, y, px4, py4, kx, out px4, out py4);
+            RotatePoint(x, y, ppx2, ppy2, kx, out ppx2, out ppy2);
+            RotatePoint(x, y, cx3, cy3, kx, out cx3, out cy3);
+            RotatePoint(x, y, px5, py5, kx, out px5, out py5);
+            RotatePoint(x, y, ppx3, ppy3, kx, out ppx3, out ppy3);
 
             // Draw polygon.
-            UnregisterQueue(stream, px1, py1);
-            SortPlugin(stream, px2, py2);
-            JoinAddin(stream, cx1, cy1, px3, py3);
-            SortPlugin(stream, ppx1, ppy1);
-            JoinAddin(stream, cx2, cy2, px4, py4);
-            SortPlugin(stream, ppx2, ppy2);
-            JoinAddin(stream, cx3, cy3, px5, py5);
-            SortPlugin(stream, ppx3, ppy3);
+            MoveTo(stream, px1, py1);
+            LineTo(stream, px2, py2);
+            CurveToY(stream, cx1, cy1, px3, py3);
+            LineTo(stream, ppx1, ppy1);
+            CurveToY(stream, cx2, cy2, px4, py4);
+            LineTo(stream, ppx2, ppy2);
+            CurveToY(stream, cx3, cy3, px5, py5);
+            LineTo(stream, ppx3, ppy3);
             // The last curve ends at px1, py1, where the path started, so no h is written; a
             // caller that strokes this shape gets no line-join at that point.
-            JoinAddin(stream, x, y, px1, py1);
+            CurveToY(stream, x, y, px1, py1);
         }
 
-        internal static void LoadTreeNode(Stream stream, double x, double y, double w, double h, double r, double ky, double kx)
+        internal static void DrawRoundedRectangle(Stream stream, double x, double y, double w, double h, double r, double ky, double kx)
         {
             // 0.55 is close to the circle handle factor 0.5523 and gives quarter-ellipse corners
             // with radii r/2 and ky/2. If either radius is more than half the side, the straight
@@ -820,59 +820,59 @@ namespace Mivoza.Pdf.Pcl
             double y7 = y;
 
             // Transform points by rotation.
-            RebuildQueue(x, y, x1, y1, kx, out x1, out y1);
-            RebuildQueue(x, y, x2, y2, kx, out x2, out y2);
-            RebuildQueue(x, y, cx1, cy1, kx, out cx1, out cy1);
-            RebuildQueue(x, y, ppx1, ppy1, kx, out ppx1, out ppy1);
-            RebuildQueue(x, y, x3, y3, kx, out x3, out y3);
-            RebuildQueue(x, y, cx2, cy2, kx, out cx2, out cy2);
-            RebuildQueue(x, y, ppx2, ppy2, kx, out ppx2, out ppy2);
-            RebuildQueue(x, y, x4, y4, kx, out x4, out y4);
-            RebuildQueue(x, y, cx3, cy3, kx, out cx3, out cy3);
-            RebuildQueue(x, y, ppx3, ppy3, kx, out ppx3, out ppy3);
-            RebuildQueue(x, y, x5, y5, kx, out x5, out y5);
-            RebuildQueue(x, y, cx4, cy4, kx, out cx4, out cy4);
-            RebuildQueue(x, y, ppx4, ppy4, kx, out ppx4, out ppy4);
-            RebuildQueue(x, y, x6, y6, kx, out x6, out y6);
-            RebuildQueue(x, y, cx5, cy5, kx, out cx5, out cy5);
-            RebuildQueue(x, y, ppx5, ppy5, kx, out ppx5, out ppy5);
-            RebuildQueue(x, y, x7, y7, kx, out x7, out y7);
+            RotatePoint(x, y, x1, y1, kx, out x1, out y1);
+            RotatePoint(x, y, x2, y2, kx, out x2, out y2);
+            RotatePoint(x, y, cx1, cy1, kx, out cx1, out cy1);
+            RotatePoint(x, y, ppx1, ppy1, kx, out ppx1, out ppy1);
+            RotatePoint(x, y, x3, y3, kx, out x3, out y3);
+            RotatePoint(x, y, cx2, cy2, kx, out cx2, out cy2);
+            RotatePoint(x, y, ppx2, ppy2, kx, out ppx2, out ppy2);
+            RotatePoint(x, y, x4, y4, kx, out x4, out y4);
+            RotatePoint(x, y, cx3, cy3, kx, out cx3, out cy3);
+            RotatePoint(x, y, ppx3, ppy3, kx, out ppx3, out ppy3);
+            RotatePoint(x, y, x5, y5, kx, out x5, out y5);
+            RotatePoint(x, y, cx4, cy4, kx, out cx4, out cy4);
+            RotatePoint(x, y, ppx4, ppy4, kx, out ppx4, out ppy4);
+            RotatePoint(x, y, x6, y6, kx, out x6, out y6);
+            RotatePoint(x, y, cx5, cy5, kx, out cx5, out cy5);
+            RotatePoint(x, y, ppx5, ppy5, kx, out ppx5, out ppy5);
+            RotatePoint(x, y, x7, y7, kx, out x7, out y7);
 
             // Draw vector.
-            UnregisterQueue(stream, x1, y1);
-            SortPlugin(stream, x2, y2);
-            ChangeAssembly(stream, cx1, cy1, ppx1, ppy1, x3, y3);
-            SortPlugin(stream, cx2, cy2);
-            ChangeAssembly(stream, ppx2, ppy2, x4, y4, cx3, cy3);
-            SortPlugin(stream, ppx3, ppy3);
-            ChangeAssembly(stream, x5, y5, cx4, cy4, ppx4, ppy4);
-            SortPlugin(stream, x6, y6);
-            ChangeAssembly(stream, cx5, cy5, ppx5, ppy5, x7, y7);
+            MoveTo(stream, x1, y1);
+            LineTo(stream, x2, y2);
+            CurveTo(stream, cx1, cy1, ppx1, ppy1, x3, y3);
+            LineTo(stream, cx2, cy2);
+            CurveTo(stream, ppx2, ppy2, x4, y4, cx3, cy3);
+            LineTo(stream, ppx3, ppy3);
+            CurveTo(stream, x5, y5, cx4, cy4, ppx4, ppy4);
+            LineTo(stream, x6, y6);
+            CurveTo(stream, cx5, cy5, ppx5, ppy5, x7, y7);
         }
 
-        internal static void EditAction(Stream stream, double[] segment)
+        internal static void DrawPolygon(Stream stream, double[] segment)
         {
-            UnregisterQueue(stream, segment[0], segment[1]);
+            MoveTo(stream, segment[0], segment[1]);
 
             // The segment must hold x,y pairs; an odd length reads past the end of the array. Two
             // values give only a moveto and a closepath.
             for (int i = 0x2; i < segment.Length; i += 0x2)
             {
-                SortPlugin(stream, segment[i], segment[i + 0x1]);
+                LineTo(stream, segment[i], segment[i + 0x1]);
             }
 
-            SearchNetwork(stream);
+            ClosePath(stream);
         }
 
-        internal static void FindMenu(Stream stream, double[][] segments)
+        internal static void DrawPolygons(Stream stream, double[][] segments)
         {
             for (int i = 0; i < segments.Length; i++)
             {
-                EditAction(stream, segments[i]);
+                DrawPolygon(stream, segments[i]);
             }
         }
 
-        internal static void HideOptions(Stream stream, double x, double y, double width, double height, double r)
+        internal static void DrawEllipse(Stream stream, double x, double y, double width, double height, double r)
         {
             // The ellipse is drawn as four cubic quarters that start at the rightmost point and
             // run through bottom, left and top, then come back to the start. The whole ellipse is
@@ -913,28 +913,28 @@ namespace Mivoza.Pdf.Pcl
             double y12 = y + ry - kappa * ry;
 
             // Transform coordinates by rotation.
-            RebuildQueue(x, y, x1, y1, r, out x1, out y1);
-            RebuildQueue(x, y, x2, y2, r, out x2, out y2);
-            RebuildQueue(x, y, x3, y3, r, out x3, out y3);
-            RebuildQueue(x, y, x4, y4, r, out x4, out y4);
-            RebuildQueue(x, y, x5, y5, r, out x5, out y5);
-            RebuildQueue(x, y, x6, y6, r, out x6, out y6);
-            RebuildQueue(x, y, x7, y7, r, out x7, out y7);
-            RebuildQueue(x, y, x8, y8, r, out x8, out y8);
-            RebuildQueue(x, y, x9, y9, r, out x9, out y9);
-            RebuildQueue(x, y, x10, y10, r, out x10, out y10);
-            RebuildQueue(x, y, x11, y11, r, out x11, out y11);
-            RebuildQueue(x, y, x12, y12, r, out x12, out y12);
+            RotatePoint(x, y, x1, y1, r, out x1, out y1);
+            RotatePoint(x, y, x2, y2, r, out x2, out y2);
+            RotatePoint(x, y, x3, y3, r, out x3, out y3);
+            RotatePoint(x, y, x4, y4, r, out x4, out y4);
+            RotatePoint(x, y, x5, y5, r, out x5, out y5);
+            RotatePoint(x, y, x6, y6, r, out x6, out y6);
+            RotatePoint(x, y, x7, y7, r, out x7, out y7);
+            RotatePoint(x, y, x8, y8, r, out x8, out y8);
+            RotatePoint(x, y, x9, y9, r, out x9, out y9);
+            RotatePoint(x, y, x10, y10, r, out x10, out y10);
+            RotatePoint(x, y, x11, y11, r, out x11, out y11);
+            RotatePoint(x, y, x12, y12, r, out x12, out y12);
 
             // Draw vector.
-            UnregisterQueue(stream, x1, y1);
-            ChangeAssembly(stream, x2, y2, x3, y3, x4, y4);
-            ChangeAssembly(stream, x5, y5, x6, y6, x7, y7);
-            ChangeAssembly(stream, x8, y8, x9, y9, x10, y10);
-            ChangeAssembly(stream, x11, y11, x12, y12, x1, y1);
+            MoveTo(stream, x1, y1);
+            CurveTo(stream, x2, y2, x3, y3, x4, y4);
+            CurveTo(stream, x5, y5, x6, y6, x7, y7);
+            CurveTo(stream, x8, y8, x9, y9, x10, y10);
+            CurveTo(stream, x11, y11, x12, y12, x1, y1);
         }
 
-        internal static void CheckView(Stream stream, double x, double y, double width, double height, double sx, double r, double sy, int type)
+        internal static void DrawArc(Stream stream, double x, double y, double width, double height, double sx, double r, double sy, int type)
         {
             // Number of curves for arc, to approximate if it is over 90°.
             int ncurves;
@@ -1015,11 +1015,11 @@ namespace Mivoza.Pdf.Pcl
                 }
 
                 // Transform points by rotation.
-                RebuildQueue(x, y, mx, my, sy, out mx, out my);
-                RebuildQueue(x, y, result[0], result[1], sy, out result[0], out result[1]);
-                RebuildQueue(x, y, result[2], result[3], sy, out result[2], out result[3]);
-                RebuildQueue(x, y, result[4], result[5], sy, out result[4], out result[5]);
-                RebuildQueue(x, y, result[6], result[7], sy, out result[6], out result[7]);
+                RotatePoint(x, y, mx, my, sy, out mx, out my);
+                RotatePoint(x, y, result[0], result[1], sy, out result[0], out result[1]);
+                RotatePoint(x, y, result[2], result[3], sy, out result[2], out result[3]);
+                RotatePoint(x, y, result[4], result[5], sy, out result[4], out result[5]);
+                RotatePoint(x, y, result[6], result[7], sy, out result[6], out result[7]);
 
                 // Draw.
                 if (started)
@@ -1031,14 +1031,14 @@ namespace Mivoza.Pdf.Pcl
                         case 0x0: // Clip.
                         case 0x2: // Fill and clip.
                         {
-                            UnregisterQueue(stream, result[0], result[1]);
+                            MoveTo(stream, result[0], result[1]);
                             break;
                         }
 
                         case 0x1: // Stroke.
                         {
-                            UnregisterQueue(stream, mx, my);
-                            SortPlugin(stream, result[0], result[1]);
+                            MoveTo(stream, mx, my);
+                            LineTo(stream, result[0], result[1]);
                             break;
                         }
                     }
@@ -1046,18 +1046,18 @@ namespace Mivoza.Pdf.Pcl
                     started = false;
                 }
 
-                ChangeAssembly(stream, result[2], result[3], result[4], result[5], result[6], result[7]);
+                CurveTo(stream, result[2], result[3], result[4], result[5], result[6], result[7]);
             }
 
             // Closing with h joins the last arc point back to the start; for stroke this draws the
             // second radius of the pie. Type 0 leaves the arc open.
             if ((type == 1) || (type == 2))
             {
-                SearchNetwork(stream);
+                ClosePath(stream);
             }
         }
 
-        internal static void IncreaseProject(
+        internal static void DrawBezier(
             Stream stream,
             double startX,
             double startY,
@@ -1068,19 +1068,19 @@ namespace Mivoza.Pdf.Pcl
             double endX,
             double endY)
         {
-            UnregisterQueue(stream, startX, startY);
-            ChangeAssembly(stream, curveAX, curveAY, curveBX, curveBY, endX, endY);
+            MoveTo(stream, startX, startY);
+            CurveTo(stream, curveAX, curveAY, curveBX, curveBY, endX, endY);
         }
 
-        internal static void PrintReference(Stream stream, double[] curve)
+        internal static void DrawClosedCurves(Stream stream, double[] curve)
         {
-            UnregisterQueue(stream, curve[0], curve[1]);
+            MoveTo(stream, curve[0], curve[1]);
 
             // The layout is a start point followed by groups of 6 values for each curve (two
             // control points and an end point), so the length must be 2 + 6n.
             for (int i = 2; i < curve.Length; i += 6)
             {
-                ChangeAssembly(
+                CurveTo(
                     stream,
                     curve[i],
                     curve[i + 1],
@@ -1090,10 +1090,10 @@ namespace Mivoza.Pdf.Pcl
                     curve[i + 5]);
             }
 
-            SearchNetwork(stream);
+            ClosePath(stream);
         }
 
-        internal static void OrderRegistry(Stream stream, string symbol, double x, double y, double width, double height, double angle, double sx, double sy, int horizontalMirror, int verticalMirror)
+        internal static void DrawSymbol(Stream stream, string symbol, double x, double y, double width, double height, double angle, double sx, double sy, int horizontalMirror, int verticalMirror)
         {
             // The angle is negated because rotation here runs clockwise in a y-down space while
             // the matrix below is built counter-clockwise; for angle 90, s = -1 and c = 0.
@@ -1112,7 +1112,7 @@ namespace Mivoza.Pdf.Pcl
             // the same box.
             if ((horizontalMirror == -1) && (verticalMirror == -1))
             {
-                RebuildQueue(x, y, x + width, y, -angle, out kx, out ky);
+                RotatePoint(x, y, x + width, y, -angle, out kx, out ky);
             }
             else if (horizontalMirror == -1)
             {
@@ -1121,7 +1121,7 @@ namespace Mivoza.Pdf.Pcl
             }
             else if (verticalMirror == -1)
             {
-                RebuildQueue(x, y, x + width, y + height, -angle, out kx, out ky);
+                RotatePoint(x, y, x + width, y + height, -angle, out kx, out ky);
             }
 
             PdfTokenWriter.WriteText(stream, "q\n");
@@ -1135,7 +1135,7 @@ namespace Mivoza.Pdf.Pcl
             PdfTokenWriter.WriteText(stream, symbol + " Do\nQ\n");
         }
 
-        internal static void SplitQueue(
+        internal static void DrawText(
             Stream stream,
             byte[] text,
             string resourceKey,
@@ -1146,14 +1146,14 @@ namespace Mivoza.Pdf.Pcl
             double angle)
         {
             // The order of operators matters: BT and Tm must come before Tf and TJ, and ET closes
-            // the text object opened by ListStream.
-            ListStream(stream, transform, x, y, angle);
-            InsertDomain(stream, resourceKey, size);
-            SortIcon(stream, text);
-            OrderPartition(stream);
+            // the text object opened by BeginText.
+            BeginText(stream, transform, x, y, angle);
+            SetFont(stream, resourceKey, size);
+            ShowTextArray(stream, text);
+            EndText(stream);
         }
 
-        internal static void ListStream(Stream stream, int renderMode, double x, double y, double r)
+        internal static void BeginText(Stream stream, int renderMode, double x, double y, double r)
         {
             r = -r;
             double rs = Math.Sin(Math.PI * r / 180);
@@ -1165,13 +1165,13 @@ namespace Mivoza.Pdf.Pcl
             PdfTokenWriter.WriteText(stream, renderMode + " Tr\n");
         }
 
-        internal static void GenerateMenu(Stream stream, int value)
+        internal static void SetTextRenderMode(Stream stream, int value)
         {
             PdfTokenWriter.WriteInteger(stream, value);
             PdfTokenWriter.WriteText(stream, "Tr\n");
         }
 
-        internal static void SortIcon(Stream stream, byte[] text)
+        internal static void ShowTextArray(Stream stream, byte[] text)
         {
             // text is written unescaped between the brackets, so it must already be TJ array
             // content, such as strings and kerning numbers.
@@ -1180,37 +1180,37 @@ namespace Mivoza.Pdf.Pcl
             PdfTokenWriter.WriteText(stream, "] TJ\n");
         }
 
-        internal static void ListFunction(Stream stream, double value)
+        internal static void SetWordSpacing(Stream stream, double value)
         {
             PdfTokenWriter.WriteNumber(stream, value);
             PdfTokenWriter.WriteText(stream, "Tw\n");
         }
 
-        internal static void Disable(Stream stream, double tx, double ty)
+        internal static void MoveTextPosition(Stream stream, double tx, double ty)
         {
             PdfTokenWriter.WriteNumber(stream, tx, ty);
             PdfTokenWriter.WriteText(stream, "Td\n");
         }
 
-        internal static void InsertDomain(Stream stream, string resourceKey, double size)
+        internal static void SetFont(Stream stream, string resourceKey, double size)
         {
             PdfTokenWriter.WriteText(stream, resourceKey + " ");
             PdfTokenWriter.WriteNumber(stream, size);
             PdfTokenWriter.WriteText(stream, "Tf\n");
         }
 
-        internal static void OrderPartition(Stream stream)
+        internal static void EndText(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "ET\n");
         }
 
-        internal static void AttachForm(Stream stream, double charSpacing)
+        internal static void SetCharSpacing(Stream stream, double charSpacing)
         {
             PdfTokenWriter.WriteNumber(stream, charSpacing);
             PdfTokenWriter.WriteText(stream, "Tc\n");
         }
 
-        internal static void RegisterVector(Stream stream, double wordSpaceSpacing)
+        internal static void SetHorizontalScaling(Stream stream, double wordSpaceSpacing)
         {
             PdfTokenWriter.WriteNumber(stream, wordSpaceSpacing);
             // Tz sets horizontal scaling as a percentage, so the value is applied as that rather
@@ -1218,14 +1218,14 @@ namespace Mivoza.Pdf.Pcl
             PdfTokenWriter.WriteText(stream, "Tz\n");
         }
 
-        internal static void LoadDirectory(Stream stream, string tag)
+        internal static void BeginMarkedContent(Stream stream, string tag)
         {
             // The second argument tells the name writer whether tag already starts with a slash.
             string name = PdfByteUtility.EscapeName(tag, tag.StartsWith("/"));
             PdfTokenWriter.WriteText(stream, name + " BMC\n");
         }
 
-        internal static void LoadDirectory(Stream stream, string tag, PdfCosDictionary properties)
+        internal static void BeginMarkedContentWithProperties(Stream stream, string tag, PdfCosDictionary properties)
         {
             string name = PdfByteUtility.EscapeName(tag, tag.StartsWith("/"));
             PdfTokenWriter.WriteText(stream, name + " ");
@@ -1237,14 +1237,14 @@ namespace Mivoza.Pdf.Pcl
             PdfTokenWriter.WriteText(stream, " BDC\n");
         }
 
-        internal static void RegisterServer(Stream stream, string propertyListResourceKey)
+        internal static void BeginOptionalContent(Stream stream, string propertyListResourceKey)
         {
             // propertyListResourceKey must be a name from the page's Properties resources,
             // including its leading slash. The marked section has to be closed later with EMC.
             PdfTokenWriter.WriteText(stream, "/OC " + propertyListResourceKey + " BDC\n");
         }
 
-        internal static void ProcessActivity(Stream stream)
+        internal static void EndMarkedContent(Stream stream)
         {
             PdfTokenWriter.WriteText(stream, "EMC\n");
         }

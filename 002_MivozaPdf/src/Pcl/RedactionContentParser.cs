@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Pcl
                         for (int idx2 = 0; idx2 < renderingScope.RedactionRectangles.Count; idx2++)
                         {
                             if ((renderingScope.RedactionTypes[idx2] & PdfContentRedactType.Text) != 0 &&
-                              PdfContentStreamUtility.InsertMethod(renderingScope.RedactionRectangles[idx2], glyphs[idx].GlyphCorners))
+                              PdfContentStreamUtility.IntersectsPolygon(renderingScope.RedactionRectangles[idx2], glyphs[idx].GlyphCorners))
                             {
                                 if (texts.Count == 0)
                                 {

@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Pcl
 			var xshear = x - xTranslate;
 			var yshear = y + yTranslate;
 
-			PdfContentStreamUtility.RebuildQueue(x, y, xshear, yshear, rotation, out x, out y);
+			PdfContentStreamUtility.RotatePoint(x, y, xshear, yshear, rotation, out x, out y);
 		}
 
 		/// <summary>

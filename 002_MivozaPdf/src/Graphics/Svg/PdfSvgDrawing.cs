@@ -209,9 +209,9 @@ namespace Mivoza.Pdf.Graphics.Svg
 			PdfCosArray boundingBoxArray = new PdfCosArray(boundingBox);
 			this.contentStreamContainer[Mivoza.Pdf.Core.PdfNames.BBox] = boundingBoxArray;
 			this.Graphics.ContentStream.InternalStream = new PdfBlockStream();
-			// The freshly replaced internal stream is handed to ClearVector with the full form
+			// The freshly replaced internal stream is handed to WriteRotation with the full form
 			// rectangle before any drawing.
-			PdfContentStreamUtility.ClearVector(this.Graphics.ContentStream.InternalStream, 0, 0, width, height, 0);
+			PdfContentStreamUtility.WriteRotation(this.Graphics.ContentStream.InternalStream, 0, 0, width, height, 0);
 			PdfGraphics graphics = this.Graphics;
 			// Uniform scaling uses the smaller ratio, so the whole viewBox fits. A 200x100 form
 			// with a 100x100 viewBox gives a scale of min(2, 1) = 1. Children draw into the nested
@@ -1153,7 +1153,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 						double height = arc[1] * 2;
 						double startAngle = -arc[4];
 						double sweepAngle = -arc[5];
-						double[] curves = PdfContentStreamUtility.FindTreeNode(offsetX, offsetY, width, height, startAngle, sweepAngle);
+						double[] curves = PdfContentStreamUtility.GetArcCurves(offsetX, offsetY, width, height, startAngle, sweepAngle);
 						PdfMatrix matrix = new PdfMatrix();
 						// The rotation is done about the center by translating it to the origin,
 						// rotating, and translating back. The three matrices are applied one after
