@@ -1040,10 +1040,10 @@ namespace Mivoza.Pdf
         {
             if (this.Form != null)
             {
-                PdfCosDictionary drMerge = this.Form.TestToolbox[PdfNames.DR] as PdfCosDictionary;
+                PdfCosDictionary drMerge = this.Form.AcroForm[PdfNames.DR] as PdfCosDictionary;
                 if (this.Form != null)
                 {
-                    PdfCosArray fields = this.Form.TestToolbox[PdfNames.Fields] as PdfCosArray;
+                    PdfCosArray fields = this.Form.AcroForm[PdfNames.Fields] as PdfCosArray;
                     if (fields != null)
                     {
                         for (int i = 0; i < fields.Length; i++)
@@ -1068,7 +1068,7 @@ namespace Mivoza.Pdf
                         }
                     }
 
-                    this.Form.TestToolbox[PdfNames.DR] = drMerge;
+                    this.Form.AcroForm[PdfNames.DR] = drMerge;
                 }
             }
         }
@@ -1716,7 +1716,7 @@ namespace Mivoza.Pdf
             this.form = new PdfForm(this, documentCatalog);
             // Must run after the page collection exists, because field widgets are matched to
             // pages.
-            this.form.FindTreeNode(); // this should be called after page initialization
+            this.form.BuildFieldTree(); // this should be called after page initialization
         }
 
         private void LoadActions()

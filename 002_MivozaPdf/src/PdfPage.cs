@@ -67,7 +67,7 @@ namespace Mivoza.Pdf
                 // The field collection is created only under the viewport flag; LoadAnnotations,
                 // LoadFields and FlattenFields dereference fields and need this flag set.
                 this.fields = new PdfFieldCollection(null);
-                this.fields.UncheckDirectory = this;
+                this.fields.Page = this;
             }
 
             PdfCosArray viewportsArray = cosDictonary[PdfNames.VP] as PdfCosArray;
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf
             this.annotations = new PdfAnnotationCollection(this);
 
             this.fields = new PdfFieldCollection(null);
-            this.fields.UncheckDirectory = this;
+            this.fields.Page = this;
             this.optionalContentGroups = new PdfOptionalContentGroupCollection();
         }
 
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf
                     {
                         // Widgets are first resolved through the page's fields; only if that
                         // yields nothing is a generic annotation made from the dictionary.
-                        annotation = this.fields.ShowFunction(annotDictionary);
+                        annotation = this.fields.FindWidget(annotDictionary);
                     }
 
                     if (annotation == null)

@@ -102,18 +102,18 @@ namespace Mivoza.Pdf
                 // handle the form fields
                 for (int i = 0; i < newItem.Fields.Count; i++)
                 {
-                    // The lookup runs before CopyMemory, so existingField is the field that was in
+                    // The lookup runs before AddDocumentField, so existingField is the field that was in
                     // the form before this page was added. When it is non-null, the page field
                     // gets reconciled with it.
                     PdfField existingField = document.Form.Fields[newItem.Fields[i].Name];
-                    document.Form.Fields.CopyMemory(newItem.Fields[i]);
+                    document.Form.Fields.AddDocumentField(newItem.Fields[i]);
 
                     if (existingField != null)
                     {
                         // copy the information from the existing field to the new page field
-                        newItem.Fields.ProcessAspect(newItem.Fields[i]);
+                        newItem.Fields.RemoveInternal(newItem.Fields[i]);
                         // copy the contents of the old field to the new field
-                        newItem.Fields.TestToolbox(i, existingField);
+                        newItem.Fields.InsertInternal(i, existingField);
                     }
                 }
 

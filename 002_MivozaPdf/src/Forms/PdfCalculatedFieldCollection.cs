@@ -17,11 +17,11 @@ namespace Mivoza.Pdf.Forms
             if (form != null)
             {
                 // Creates /CO when it is missing, so later edits find an array.
-                PdfCosArray calcOrderArray = form.TestToolbox[Core.PdfNames.CO] as PdfCosArray;
+                PdfCosArray calcOrderArray = form.AcroForm[Core.PdfNames.CO] as PdfCosArray;
                 if (calcOrderArray == null)
                 {
                     calcOrderArray = new PdfCosArray();
-                    form.TestToolbox[Core.PdfNames.CO] = calcOrderArray;
+                    form.AcroForm[Core.PdfNames.CO] = calcOrderArray;
                 }
             }
         }
@@ -32,11 +32,11 @@ namespace Mivoza.Pdf.Forms
             // indices of the two lists matched.
             if (IndexOf(newItem) == -1)
             {
-                PdfCosArray calcOrderArray = m_form.TestToolbox[Core.PdfNames.CO] as PdfCosArray;
+                PdfCosArray calcOrderArray = m_form.AcroForm[Core.PdfNames.CO] as PdfCosArray;
                 if (calcOrderArray == null)
                 {
                     calcOrderArray = new PdfCosArray();
-                    m_form.TestToolbox[Core.PdfNames.CO] = calcOrderArray;
+                    m_form.AcroForm[Core.PdfNames.CO] = calcOrderArray;
                 }
                 base.InsertItem(index, newItem);
                 calcOrderArray.Insert(index, newItem.FieldDictionary);
@@ -46,11 +46,11 @@ namespace Mivoza.Pdf.Forms
         protected override void SetItem(int index, PdfField newItem)
         {
             base.SetItem(index, newItem);
-            PdfCosArray calcOrderArray = m_form.TestToolbox[Core.PdfNames.CO] as PdfCosArray;
+            PdfCosArray calcOrderArray = m_form.AcroForm[Core.PdfNames.CO] as PdfCosArray;
             if (calcOrderArray == null)
             {
                 calcOrderArray = new PdfCosArray();
-                m_form.TestToolbox[Core.PdfNames.CO] = calcOrderArray;
+                m_form.AcroForm[Core.PdfNames.CO] = calcOrderArray;
             }
             calcOrderArray[index] = newItem.FieldDictionary;
         }
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Forms
         protected override void RemoveItem(int index)
         {
             base.RemoveItem(index);
-            PdfCosArray calcOrderArray = m_form.TestToolbox[Core.PdfNames.CO] as PdfCosArray;
+            PdfCosArray calcOrderArray = m_form.AcroForm[Core.PdfNames.CO] as PdfCosArray;
             // Assumes /CO exists. ClearItems sets it to null, but InsertItem recreates it before
             // any item can be removed again.
             calcOrderArray.RemoveAt(index);
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Forms
         protected override void ClearItems()
         {
             // /CO is set to null rather than emptied. The next insert creates a new array.
-            m_form.TestToolbox[Core.PdfNames.CO] = null;
+            m_form.AcroForm[Core.PdfNames.CO] = null;
             base.ClearItems();
         }
     }

@@ -254,16 +254,16 @@ namespace Mivoza.Pdf.Forms
 					{
 						// The form collection and every page's field collection are updated before
 						// /T changes, which keeps all of them in step with the new name.
-						Form.Fields.ProcessAspect(this);
+						Form.Fields.RemoveInternal(this);
 
 						// rename field in page annotations as well.
-						for (int i = 0; i < Form.ShowFunction.Pages.Count; i++)
+						for (int i = 0; i < Form.Document.Pages.Count; i++)
 						{
-							Form.ShowFunction.Pages[i].Fields.ProcessAspect(this);
+							Form.Document.Pages[i].Fields.RemoveInternal(this);
 						}
 					}
 
-					Form.ReduceConfig(this);
+					Form.RemoveFieldFromTree(this);
 				}
 
 				// /T holds only the given string, but the public name is set to the full value,
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Forms
 
 				if (Form != null)
 				{
-					Form.ShowWindow(this, value);
+					Form.AddFieldToTree(this, value);
 				}
 
 				// The cached name is assigned last, so the code above still sees the old name
@@ -819,7 +819,7 @@ namespace Mivoza.Pdf.Forms
 		}
 
 		/// <summary>
-		/// long.MaxValue marks a member as unset. ReduceConfig takes precedence and ends the
+		/// long.MaxValue marks a member as unset. RemoveFieldFromTree takes precedence and ends the
 		/// method. Otherwise FindTreeNode is applied, and then ClearVector with inverted bits, so
 		/// ClearVector wins when both are set.
 		/// </summary>

@@ -43,12 +43,12 @@ namespace Mivoza.Pdf.Forms
             {
                 // Makes sure the form dictionary has a /Fields array before any field is
                 // registered.
-                var fields = form.TestToolbox[PdfNames.Fields] as PdfCosArray;
+                var fields = form.AcroForm[PdfNames.Fields] as PdfCosArray;
 
                 if (fields == null)
                 {
                     fields = new PdfCosArray();
-                    form.TestToolbox[PdfNames.Fields] = fields;
+                    form.AcroForm[PdfNames.Fields] = fields;
                 }
             }
         }
@@ -60,12 +60,12 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Gets or sets a value indicating whether the field collection is generated from a document.
         /// </summary>
-        internal bool InsertMethod { get { return isLoading; } set { isLoading = value; } }
+        internal bool IsLoading { get { return isLoading; } set { isLoading = value; } }
 
         /// <summary>
         /// Gets or sets a parent page of the annotation.
         /// </summary>
-        internal PdfPage UncheckDirectory { get { return page; } set { page = value; } }
+        internal PdfPage Page { get { return page; } set { page = value; } }
 
         #endregion
 
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Forms
         /// Copies a field into Document.Form.Fields collection.
         /// </summary>
         /// <param name="field">Field</param>
-        internal void CopyMemory(PdfField field)
+        internal void AddDocumentField(PdfField field)
         {
             // Only the document-level collection, which has no page, may take fields this way.
             if (page != null)
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             field.Form = form;
-            form.ShowWindow(field, field.Name);
+            form.AddFieldToTree(field, field.Name);
 
             // A name that is already present is not added twice, but the form still registers the
             // field.
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Forms
                 }
                 else
                 {
-                    page.Document.Form.Fields.CopyMemory(newItem);
+                    page.Document.Form.Fields.AddDocumentField(newItem);
                 }
             }
 
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.Forms
                     field.Widgets[j].Page.Annotations.Remove(field.Widgets[j]);
                 }
 
-                form.ReduceConfig(field);
+                form.RemoveFieldFromTree(field);
             }
 
             base.RemoveItem(index);
@@ -236,11 +236,11 @@ namespace Mivoza.Pdf.Forms
             {
                 // Clearing each page collection also removes those fields from the document
                 // through RemoveItem.
-                for (int i = 0; i < form.ShowFunction.Pages.Count; i++)
+                for (int i = 0; i < form.Document.Pages.Count; i++)
                 {
-                    if (form.ShowFunction.Pages[i].Fields != null)
+                    if (form.Document.Pages[i].Fields != null)
                     {
-                        form.ShowFunction.Pages[i].Fields.Clear();
+                        form.Document.Pages[i].Fields.Clear();
                     }
                 }
             }
@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.Forms
         /// Removes specified field from this collection. Used internally while processing annotations.
         /// </summary>
         /// <param name="field">Field</param>
-        internal void ProcessAspect(PdfField field)
+        internal void RemoveInternal(PdfField field)
         {
             var index = IndexOf(field);
 
@@ -268,7 +268,7 @@ namespace Mivoza.Pdf.Forms
         /// Adds new field to this collection. Used internally while loading document.
         /// </summary>
         /// <param name="field">Field</param>
-        internal void ListDirectory(PdfField field)
+        internal void AddInternal(PdfField field)
         {
             var idx = IndexOf(field);
 
@@ -284,13 +284,13 @@ namespace Mivoza.Pdf.Forms
         /// Adds new field to this collection in the specified location. Used internally while loading document.
         /// </summary>
         /// <param name="field">Field</param>
-        internal void TestToolbox(int index, PdfField field)
+        internal void InsertInternal(int index, PdfField field)
         {
             var idx = IndexOf(field);
 
             if (idx == -1)
             {
-                // Same as ListDirectory, but inserts at the given position.
+                // Same as AddInternal, but inserts at the given position.
                 base.InsertItem(index, field);
             }
         }
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Forms
         /// Finds the widget whose dictionary is this exact object, or returns null if there is
         /// none.
         /// </summary>
-        internal PdfFieldWidget ShowFunction(PdfCosDictionary dictionary)
+        internal PdfFieldWidget FindWidget(PdfCosDictionary dictionary)
         {
             for (int i = 0; i < Count; i++)
             {

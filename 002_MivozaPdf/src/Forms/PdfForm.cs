@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Forms
 			}
 		}
 
-		internal Dictionary<string, object> ListDirectory
+		internal Dictionary<string, object> ValueCache
 		{
 			get
 			{
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Forms
 			}
 		}
 
-		internal PdfCosDictionary TestToolbox
+		internal PdfCosDictionary AcroForm
 		{
 			get
 			{
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Forms
 			}
 		}
 
-		internal PdfFixedDocument ShowFunction
+		internal PdfFixedDocument Document
 		{
 			get
 			{
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Adds field to internal form tree structure.
         /// </summary>
-        internal void ShowWindow(PdfField field, string fullFieldName)
+        internal void AddFieldToTree(PdfField field, string fullFieldName)
         {
             // field with this name already exists
             if (this.formFields[fullFieldName] != null)
@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Forms
                         }
                         else
                         {
-                            // At top level /Parent is cleared; FindTreeNode later points
+                            // At top level /Parent is cleared; BuildFieldTree later points
                             // parentless top-level entries at the AcroForm dictionary.
                             fieldDictionaries[i][PdfNames.Parent] = null;
                         }
@@ -308,13 +308,13 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Removes field from internal form tree structure.
         /// </summary>
-        internal void ReduceConfig(PdfField field)
+        internal void RemoveFieldFromTree(PdfField field)
         {
             // start from the deepest possible kid.
             PdfCosDictionary kid = field.FieldDictionary;
             // Walks upward, removing the node from its parent's /Kids and then removing every
             // ancestor left with no kids. A parent without /Kids ends the walk with the current
-            // node still pending removal from /Fields. The AcroForm dictionary, which FindTreeNode
+            // node still pending removal from /Fields. The AcroForm dictionary, which BuildFieldTree
             // sets as parent of top-level entries, is such a parent. Example: removing "a.b" where
             // "a" has only "b" detaches b, finds a empty, then removes a from /Fields.
             PdfCosDictionary parentField = kid[PdfNames.Parent] as PdfCosDictionary;
@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Forms
             if (kid != null)
             {
                 // Also reached directly when the field has no /Parent at all.
-                PdfCosArray topKidsArray = this.TestToolbox[PdfNames.Fields] as PdfCosArray;
+                PdfCosArray topKidsArray = this.AcroForm[PdfNames.Fields] as PdfCosArray;
                 topKidsArray.Remove(kid);
             }
         }
@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Builds tree structure of form fields.
         /// </summary>
-        internal void FindTreeNode()
+        internal void BuildFieldTree()
         {
             if (this.acroForm == null)
             {
@@ -418,7 +418,7 @@ namespace Mivoza.Pdf.Forms
                     // add widgets to field
                     if (pageIndex >= 0)
                     {
-                        this.document.Pages[pageIndex].Fields.ListDirectory(field);
+                        this.document.Pages[pageIndex].Fields.AddInternal(field);
                         field.Widgets[j].Page = this.document.Pages[pageIndex];
                     }
                 }
@@ -432,14 +432,14 @@ namespace Mivoza.Pdf.Forms
 
             if (fieldKids != null)
             {
-                this.SelectWindow(fieldKids, false, visitedKids);
+                this.MarkFieldTree(fieldKids, false, visitedKids);
             }
         }
 
         /// <summary>
         /// Clears form, removes all AcroForm fields.
         /// </summary>
-        internal void ClearVector()
+        internal void ClearFields()
         {
             // remove all.
             this.formFields.Clear();
@@ -454,7 +454,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Walks the tree structure of a PdfCosArray that contains fields.
         /// </summary>
-        internal void SelectWindow(PdfCosArray fields, bool hidden, Dictionary<PdfCosDictionary, bool> visitedKids)
+        internal void MarkFieldTree(PdfCosArray fields, bool hidden, Dictionary<PdfCosDictionary, bool> visitedKids)
         {
             // Depth-first over /Kids; recursion depth equals the depth of the field tree. Entries
             // that are not dictionaries are skipped.
@@ -471,7 +471,7 @@ namespace Mivoza.Pdf.Forms
                     PdfCosArray kids = field[PdfNames.Kids] as PdfCosArray;
                     if (kids != null)
                     {
-                        this.SelectWindow(kids, hidden, visitedKids);
+                        this.MarkFieldTree(kids, hidden, visitedKids);
                     }
 
                     // visit appearances
@@ -508,13 +508,13 @@ namespace Mivoza.Pdf.Forms
             if (dataFormat == PdfFormDataFormat.FDF)
             {
                 FdfFile fdfFile = FdfFile.ProcessAspect(stream);
-                this.ProcessToolbar(fdfFile);
+                this.ImportFdf(fdfFile);
             }
 
             if (dataFormat == PdfFormDataFormat.XFDF)
             {
                 XfdfFile xfdfFile = XfdfFile.ListDirectory(stream);
-                this.ProcessToolbar(xfdfFile);
+                this.ImportXfdf(xfdfFile);
             }
 
             if (dataFormat == PdfFormDataFormat.XML)
@@ -527,7 +527,7 @@ namespace Mivoza.Pdf.Forms
         /// Imports data from FDF file.
         /// </summary>
         /// <param name="fdfFile">FDF file.</param>
-        internal void ProcessToolbar(FdfFile fdfFile)
+        internal void ImportFdf(FdfFile fdfFile)
         {
             // Entries whose full name matches no field are skipped, and a value rejected by one
             // field does not stop the rest of the import.
@@ -554,7 +554,7 @@ namespace Mivoza.Pdf.Forms
         /// Imports data from XFDF file.
         /// </summary>
         /// <param name="xfdfFile">XFDF file.</param>
-        internal void ProcessToolbar(XfdfFile xfdfFile)
+        internal void ImportXfdf(XfdfFile xfdfFile)
         {
             // A file without field data imports nothing.
             XfdfFieldCollection fields = xfdfFile.ProcessAspect;
@@ -807,7 +807,7 @@ namespace Mivoza.Pdf.Forms
             // fields
             writer.WriteStartElement("fields");
 
-            PdfCosArray kids = this.TestToolbox[PdfNames.Fields] as PdfCosArray;
+            PdfCosArray kids = this.AcroForm[PdfNames.Fields] as PdfCosArray;
             if (kids != null)
             {
                 for (int i = 0; i < kids.Length; i++)
@@ -882,7 +882,7 @@ namespace Mivoza.Pdf.Forms
             // fields
             writer.WriteStartElement("fields");
 
-            PdfCosArray kids = this.TestToolbox[PdfNames.Fields] as PdfCosArray;
+            PdfCosArray kids = this.AcroForm[PdfNames.Fields] as PdfCosArray;
             if (kids != null)
             {
                 for (int i = 0; i < kids.Length; i++)
@@ -957,12 +957,12 @@ namespace Mivoza.Pdf.Forms
         {
             for (int i = 0; i < this.document.Pages.Count; i++)
             {
-                // Every page is processed before ClearVector replaces the AcroForm with an empty
+                // Every page is processed before ClearFields replaces the AcroForm with an empty
                 // one.
                 this.document.Pages[i].FlattenFields();
             }
 
-            this.ClearVector();
+            this.ClearFields();
         }
 
         /// <summary>

@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.Forms
             Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, drFontAndSize);
             Pcl.PdfTokenWriter.WriteText(this.appearance.Graphics.ContentStream.InternalStream, "\n");
 
-            bool xfa = this.Field.Form != null ? !(this.Field.Form.TestToolbox[PdfNames.XFA] == null) : false;
+            bool xfa = this.Field.Form != null ? !(this.Field.Form.AcroForm[PdfNames.XFA] == null) : false;
 
             List<string> linesToShow = null;
 

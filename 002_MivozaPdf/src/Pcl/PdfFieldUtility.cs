@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.Pcl
                         // Create the field from this single dictionary
                         PdfField template = ListDirectory(part, false);
 
-                        rightPattern.ListDirectory(template);
+                        rightPattern.AddInternal(template);
                     }
                 }
             }
