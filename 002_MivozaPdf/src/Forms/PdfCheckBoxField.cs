@@ -211,12 +211,12 @@ namespace Mivoza.Pdf.Forms
 			ReadOnly = false;
 
 			// set field value.
-			if (flags.ShowWindow.Length > 0)
+			if (flags.Value.Length > 0)
 			{
 				// A leading "/" is stripped, so "/Yes" and "Yes" select the same export value.
-				int offset = (flags.ShowWindow.StartsWith("/")) ? 1 : 0;
+				int offset = (flags.Value.StartsWith("/")) ? 1 : 0;
 
-				Value = flags.ShowWindow.Substring(offset); // name object is value here.
+				Value = flags.Value.Substring(offset); // name object is value here.
 			}
 
 			ReadOnly = updateInProgress;
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Forms
 
 			ReadOnly = false;
 
-			Value = flattenSettings.UncheckDirectory;
+			Value = flattenSettings.Value;
 
 			ReadOnly = tempReadOnly;
 		}

@@ -162,35 +162,35 @@ namespace Mivoza.Pdf.Forms
             // restored.
             bool ro = ReadOnly;
             ReadOnly = false;
-            TestSymbol = flags.ShowWindow;
+            TestSymbol = flags.Value;
             ReadOnly = ro;
 
             base.SetFlags(flags);
 
             // long.MaxValue marks an absent entry. The first present entry sets the flags, and the
             // return skips the rest.
-            if (flags.ReduceConfig != long.MaxValue)
+            if (flags.FieldFlags != long.MaxValue)
             {
-                Editable = (flags.ReduceConfig & (1 << 18)) == (1 << 18);
-                Sort = (flags.ReduceConfig & (1 << 19)) == (1 << 19);
-                EnableSpellCheck = !((flags.ReduceConfig & (1 << 22)) == (1 << 22));
-                CommitOnSelectionChange = (flags.ReduceConfig & (1 << 26)) == (1 << 26);
+                Editable = (flags.FieldFlags & (1 << 18)) == (1 << 18);
+                Sort = (flags.FieldFlags & (1 << 19)) == (1 << 19);
+                EnableSpellCheck = !((flags.FieldFlags & (1 << 22)) == (1 << 22));
+                CommitOnSelectionChange = (flags.FieldFlags & (1 << 26)) == (1 << 26);
                 return;
             }
-            else if (flags.FindTreeNode != long.MaxValue)
+            else if (flags.SetFieldFlags != long.MaxValue)
             {
-                Editable = (flags.FindTreeNode & (1 << 18)) == (1 << 18);
-                Sort = (flags.FindTreeNode & (1 << 19)) == (1 << 19);
-                EnableSpellCheck = !((flags.FindTreeNode & (1 << 22)) == (1 << 22));
-                CommitOnSelectionChange = (flags.FindTreeNode & (1 << 26)) == (1 << 26);
+                Editable = (flags.SetFieldFlags & (1 << 18)) == (1 << 18);
+                Sort = (flags.SetFieldFlags & (1 << 19)) == (1 << 19);
+                EnableSpellCheck = !((flags.SetFieldFlags & (1 << 22)) == (1 << 22));
+                CommitOnSelectionChange = (flags.SetFieldFlags & (1 << 26)) == (1 << 26);
             }
 
-            if (flags.ClearVector != long.MaxValue)
+            if (flags.ClearFieldFlags != long.MaxValue)
             {
-                Editable = !((flags.ClearVector & (1 << 18)) == (1 << 18));
-                Sort = !((flags.ClearVector & (1 << 19)) == (1 << 19));
-                EnableSpellCheck = (flags.ClearVector & (1 << 22)) == (1 << 22);
-                CommitOnSelectionChange = !((flags.ClearVector & (1 << 26)) == (1 << 26));
+                Editable = !((flags.ClearFieldFlags & (1 << 18)) == (1 << 18));
+                Sort = !((flags.ClearFieldFlags & (1 << 19)) == (1 << 19));
+                EnableSpellCheck = (flags.ClearFieldFlags & (1 << 22)) == (1 << 22);
+                CommitOnSelectionChange = !((flags.ClearFieldFlags & (1 << 26)) == (1 << 26));
             }
         }
 

@@ -820,40 +820,40 @@ namespace Mivoza.Pdf.Forms
 
 		/// <summary>
 		/// long.MaxValue marks a member as unset. RemoveFieldFromTree takes precedence and ends the
-		/// method. Otherwise FindTreeNode is applied, and then ClearVector with inverted bits, so
-		/// ClearVector wins when both are set.
+		/// method. Otherwise SetFieldFlags is applied, and then ClearFieldFlags with inverted bits, so
+		/// ClearFieldFlags wins when both are set.
 		/// </summary>
 		internal virtual void SetFlags(FdfField flags)
 		{
-			if (flags.ReduceConfig != long.MaxValue)
+			if (flags.FieldFlags != long.MaxValue)
 			{
-				ReadOnly = ((flags.ReduceConfig & 0x01) == 0x01);
-				Required = ((flags.ReduceConfig & 0x02) == 0x02);
+				ReadOnly = ((flags.FieldFlags & 0x01) == 0x01);
+				Required = ((flags.FieldFlags & 0x02) == 0x02);
 				// The 0x04 bit maps straight to Export here, even though /Ff stores the export bit
 				// inverted.
-				Export = ((flags.ReduceConfig & 0x04) == 0x04);
+				Export = ((flags.FieldFlags & 0x04) == 0x04);
 
 				return;
 			}
 
-			if (flags.FindTreeNode != long.MaxValue)
+			if (flags.SetFieldFlags != long.MaxValue)
 			{
-				ReadOnly = ((flags.FindTreeNode & 0x01) == 0x01);
-				Required = ((flags.FindTreeNode & 0x02) == 0x02);
-				Export = ((flags.FindTreeNode & 0x04) == 0x04);
+				ReadOnly = ((flags.SetFieldFlags & 0x01) == 0x01);
+				Required = ((flags.SetFieldFlags & 0x02) == 0x02);
+				Export = ((flags.SetFieldFlags & 0x04) == 0x04);
 			}
 
-			if (flags.ClearVector != long.MaxValue)
+			if (flags.ClearFieldFlags != long.MaxValue)
 			{
-				ReadOnly = !((flags.ClearVector & 0x01) == 0x01);
-				Required = !((flags.ClearVector & 0x02) == 0x02);
-				Export = !((flags.ClearVector & 0x04) == 0x04);
+				ReadOnly = !((flags.ClearFieldFlags & 0x01) == 0x01);
+				Required = !((flags.ClearFieldFlags & 0x02) == 0x02);
+				Export = !((flags.ClearFieldFlags & 0x04) == 0x04);
 			}
 		}
 
 		internal virtual void SetNonEmptyFlags(XfdfField flattenSettings)
 		{
-			Value = flattenSettings.UncheckDirectory;
+			Value = flattenSettings.Value;
 		}
 
 		internal virtual void UpdateValue(string value)

@@ -507,13 +507,13 @@ namespace Mivoza.Pdf.Forms
             // leaves the form unchanged.
             if (dataFormat == PdfFormDataFormat.FDF)
             {
-                FdfFile fdfFile = FdfFile.ProcessAspect(stream);
+                FdfFile fdfFile = FdfFile.Load(stream);
                 this.ImportFdf(fdfFile);
             }
 
             if (dataFormat == PdfFormDataFormat.XFDF)
             {
-                XfdfFile xfdfFile = XfdfFile.ListDirectory(stream);
+                XfdfFile xfdfFile = XfdfFile.Load(stream);
                 this.ImportXfdf(xfdfFile);
             }
 
@@ -531,10 +531,10 @@ namespace Mivoza.Pdf.Forms
         {
             // Entries whose full name matches no field are skipped, and a value rejected by one
             // field does not stop the rest of the import.
-            for (int i = 0; i < fdfFile.UncheckDirectory.Count; i++)
+            for (int i = 0; i < fdfFile.Fields.Count; i++)
             {
-                FdfField fdfField = fdfFile.UncheckDirectory[i];
-                PdfField field = this.formFields[fdfField.ShowFunction];
+                FdfField fdfField = fdfFile.Fields[i];
+                PdfField field = this.formFields[fdfField.Name];
 
                 if (field != null)
                 {
@@ -557,12 +557,12 @@ namespace Mivoza.Pdf.Forms
         internal void ImportXfdf(XfdfFile xfdfFile)
         {
             // A file without field data imports nothing.
-            XfdfFieldCollection fields = xfdfFile.ProcessAspect;
+            XfdfFieldCollection fields = xfdfFile.Fields;
             if (fields != null)
             {
                 for (int i = 0; i < fields.Count; i++)
                 {
-                    PdfField field = this.formFields[fields[i].InsertMethod];
+                    PdfField field = this.formFields[fields[i].Name];
 
                     if (field != null)
                     {

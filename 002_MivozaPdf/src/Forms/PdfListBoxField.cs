@@ -80,34 +80,34 @@ namespace Mivoza.Pdf.Forms
             bool hiddenSetting = this.ReadOnly;
             this.ReadOnly = false;
 
-            this.TestSymbol = fdfField.ShowWindow; // update internal flags
+            this.TestSymbol = fdfField.Value; // update internal flags
 
             this.ReadOnly = hiddenSetting;
 
             base.SetFlags(fdfField);
 
             // long.MaxValue is treated as no value. 524288 is 1 << 19 and 67108864 is 1 << 26,
-            // read as Sort and CommitOnSelectionChange. A value in ReduceConfig wins and ends the
+            // read as Sort and CommitOnSelectionChange. A value in FieldFlags wins and ends the
             // method.
-            if (fdfField.ReduceConfig != long.MaxValue)
+            if (fdfField.FieldFlags != long.MaxValue)
             {
-                this.Sort = (fdfField.ReduceConfig & 524288) == 524288;
-                this.CommitOnSelectionChange = (fdfField.ReduceConfig & 67108864) == 67108864;
+                this.Sort = (fdfField.FieldFlags & 524288) == 524288;
+                this.CommitOnSelectionChange = (fdfField.FieldFlags & 67108864) == 67108864;
                 return;
             }
-            else if (fdfField.FindTreeNode != long.MaxValue)
+            else if (fdfField.SetFieldFlags != long.MaxValue)
             {
-                 this.Sort = (fdfField.FindTreeNode & 524288) == 524288;
-                 this.CommitOnSelectionChange = (fdfField.FindTreeNode & 67108864) == 67108864;
+                 this.Sort = (fdfField.SetFieldFlags & 524288) == 524288;
+                 this.CommitOnSelectionChange = (fdfField.SetFieldFlags & 67108864) == 67108864;
             }
 
-            // Applied after the FindTreeNode branch and so overrides it, with the opposite test: a
-            // set bit gives false. With ClearVector = 524288, Sort becomes false and
+            // Applied after the SetFieldFlags branch and so overrides it, with the opposite test: a
+            // set bit gives false. With ClearFieldFlags = 524288, Sort becomes false and
             // CommitOnSelectionChange becomes true.
-            if (fdfField.ClearVector != long.MaxValue)
+            if (fdfField.ClearFieldFlags != long.MaxValue)
             {
-                this.Sort = (fdfField.ClearVector & 524288) != 524288;
-                this.CommitOnSelectionChange = (fdfField.ClearVector & 67108864) != 67108864;
+                this.Sort = (fdfField.ClearFieldFlags & 524288) != 524288;
+                this.CommitOnSelectionChange = (fdfField.ClearFieldFlags & 67108864) != 67108864;
             }
         }      
     }

@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.Forms
             // read-only fields.
             bool ro = ReadOnly;
             ReadOnly = false;
-            TestSymbol = flags.UncheckDirectory;
+            TestSymbol = flags.Value;
             ReadOnly = ro;
         }
 

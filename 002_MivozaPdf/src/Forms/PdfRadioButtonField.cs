@@ -324,13 +324,13 @@ namespace Mivoza.Pdf.Forms
             // read-only fields can still be loaded.
             this.ReadOnly = false;
 
-            if (reader.ShowWindow.Length > 0)
+            if (reader.Value.Length > 0)
             {
                 // A leading slash, as in a PDF name, is removed before the export value is
                 // matched.
-                int sourcePos = reader.ShowWindow.StartsWith("/") ? 1 : 0;
+                int sourcePos = reader.Value.StartsWith("/") ? 1 : 0;
 
-                SelectedValue = reader.ShowWindow.Substring(sourcePos);
+                SelectedValue = reader.Value.Substring(sourcePos);
             }
 
             this.ReadOnly = readOnly;
@@ -339,20 +339,20 @@ namespace Mivoza.Pdf.Forms
 
             // long.MaxValue means not provided. Full flags win over set and clear masks; when both
             // masks are given, the clear mask is applied last and wins.
-            if (reader.ReduceConfig != long.MaxValue)
+            if (reader.FieldFlags != long.MaxValue)
             {
-                this.NoToggleToOff = ((reader.ReduceConfig & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
+                this.NoToggleToOff = ((reader.FieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
             }
             else
             {
-                if (reader.FindTreeNode != long.MaxValue)
+                if (reader.SetFieldFlags != long.MaxValue)
                 {
-                    this.NoToggleToOff = ((reader.FindTreeNode & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
+                    this.NoToggleToOff = ((reader.SetFieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
                 }
 
-                if (reader.ClearVector != long.MaxValue)
+                if (reader.ClearFieldFlags != long.MaxValue)
                 {
-                    this.NoToggleToOff = ((reader.ClearVector & (long)PdfRadioButtonFlags.NoToggleToOff) != (long)PdfRadioButtonFlags.NoToggleToOff);
+                    this.NoToggleToOff = ((reader.ClearFieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) != (long)PdfRadioButtonFlags.NoToggleToOff);
                 }
             }
         }
@@ -362,7 +362,7 @@ namespace Mivoza.Pdf.Forms
             bool readOnly = this.ReadOnly;
             this.ReadOnly = false;
 
-            this.SelectedValue = writer.UncheckDirectory;
+            this.SelectedValue = writer.Value;
             
             this.ReadOnly = readOnly;
         }

@@ -304,43 +304,43 @@ namespace Mivoza.Pdf.Forms
             // written. It is then restored.
             var readonlyFlag = ReadOnly;
             ReadOnly = false;
-            Value = fdfField.ShowWindow;
-            Text = fdfField.ShowWindow;
+            Value = fdfField.Value;
+            Text = fdfField.Value;
             ReadOnly = readonlyFlag;
 
             base.SetFlags(fdfField);
 
             // Flags replaces the five options outright and skips ClearFlags. Int64.MaxValue means
             // the entry is absent.
-            if (fdfField.ReduceConfig != Int64.MaxValue)
+            if (fdfField.FieldFlags != Int64.MaxValue)
             {
-                Multiline = (fdfField.ReduceConfig & (int)PdfFieldOptions.Multiline) == (long)PdfFieldOptions.Multiline;
-                Password = (fdfField.ReduceConfig & (int)PdfFieldOptions.Password) == (long)PdfFieldOptions.Password;
-                SpellCheck = (fdfField.ReduceConfig & (int)PdfFieldOptions.DoNotSpellCheck) != (long)PdfFieldOptions.DoNotSpellCheck;
-                Scroll = (fdfField.ReduceConfig & (int)PdfFieldOptions.DoNotScroll) != (long)PdfFieldOptions.DoNotScroll;
-                Comb = (fdfField.ReduceConfig & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
+                Multiline = (fdfField.FieldFlags & (int)PdfFieldOptions.Multiline) == (long)PdfFieldOptions.Multiline;
+                Password = (fdfField.FieldFlags & (int)PdfFieldOptions.Password) == (long)PdfFieldOptions.Password;
+                SpellCheck = (fdfField.FieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) != (long)PdfFieldOptions.DoNotSpellCheck;
+                Scroll = (fdfField.FieldFlags & (int)PdfFieldOptions.DoNotScroll) != (long)PdfFieldOptions.DoNotScroll;
+                Comb = (fdfField.FieldFlags & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
                 return;
             }
-            else if (fdfField.FindTreeNode != Int64.MaxValue)
+            else if (fdfField.SetFieldFlags != Int64.MaxValue)
             {
                 // SetFlags is applied only when Flags is absent. ClearFlags can then still
                 // override it below.
-                Multiline = (fdfField.FindTreeNode & (int)PdfFieldOptions.Multiline) == (long)PdfFieldOptions.Multiline;
-                Password = (fdfField.FindTreeNode & (int)PdfFieldOptions.Password) == (long)PdfFieldOptions.Password;
-                SpellCheck = (fdfField.FindTreeNode & (int)PdfFieldOptions.DoNotSpellCheck) != (long)PdfFieldOptions.DoNotSpellCheck;
-                Scroll = (fdfField.FindTreeNode & (int)PdfFieldOptions.DoNotScroll) != (long)PdfFieldOptions.DoNotScroll;
-                Comb = (fdfField.FindTreeNode & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
+                Multiline = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Multiline) == (long)PdfFieldOptions.Multiline;
+                Password = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Password) == (long)PdfFieldOptions.Password;
+                SpellCheck = (fdfField.SetFieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) != (long)PdfFieldOptions.DoNotSpellCheck;
+                Scroll = (fdfField.SetFieldFlags & (int)PdfFieldOptions.DoNotScroll) != (long)PdfFieldOptions.DoNotScroll;
+                Comb = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
             }
 
             // A set ClearFlags bit turns the option off, and any option whose bit is not set is
             // turned on, including Multiline, Password and Comb.
-            if (fdfField.ClearVector != Int64.MaxValue)
+            if (fdfField.ClearFieldFlags != Int64.MaxValue)
             {
-                Multiline = (fdfField.ClearVector & (int)PdfFieldOptions.Multiline) != (long)PdfFieldOptions.Multiline;
-                Password = (fdfField.ClearVector & (int)PdfFieldOptions.Password) != (long)PdfFieldOptions.Password;
-                SpellCheck = (fdfField.ClearVector & (int)PdfFieldOptions.DoNotSpellCheck) == (long)PdfFieldOptions.DoNotSpellCheck;
-                Scroll = (fdfField.ClearVector & (int)PdfFieldOptions.DoNotScroll) == (long)PdfFieldOptions.DoNotScroll;
-                Comb = (fdfField.ClearVector & (int)PdfFieldOptions.Combine) != (long)PdfFieldOptions.Combine;
+                Multiline = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Multiline) != (long)PdfFieldOptions.Multiline;
+                Password = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Password) != (long)PdfFieldOptions.Password;
+                SpellCheck = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) == (long)PdfFieldOptions.DoNotSpellCheck;
+                Scroll = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.DoNotScroll) == (long)PdfFieldOptions.DoNotScroll;
+                Comb = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Combine) != (long)PdfFieldOptions.Combine;
             }
         }
 
@@ -349,8 +349,8 @@ namespace Mivoza.Pdf.Forms
             // XFDF import sets only the value. Field flags are left unchanged.
             var readonlyFlag = ReadOnly;
             ReadOnly = false;
-            Value = xfdfField.UncheckDirectory;
-            Text = xfdfField.UncheckDirectory;
+            Value = xfdfField.Value;
+            Text = xfdfField.Value;
             ReadOnly = readonlyFlag;
         }
     }

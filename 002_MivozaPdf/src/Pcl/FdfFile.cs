@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Field name.
         /// </summary>
-        public string ShowFunction
+        public string Name
         {
             get { return fieldName; }
             internal set { fieldName = value; }
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Field value.
         /// </summary>
-        public string ShowWindow
+        public string Value
         {
             get { return fieldValue; }
             internal set { fieldValue = value; }
@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Ff flags value
         /// </summary>
-        internal long ReduceConfig
+        internal long FieldFlags
         {
             get { return fieldFlags; }
             set { fieldFlags = value; }
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// SetFf flags value
         /// </summary>
-        internal long FindTreeNode
+        internal long SetFieldFlags
         {
             get { return setFieldFlags; }
             set { setFieldFlags = value; }
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// ClrFf flags value
         /// </summary>
-        internal long ClearVector
+        internal long ClearFieldFlags
         {
             get { return clearFieldFlags; }
             set { clearFieldFlags = value; }
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// F flags value
         /// </summary>
-        internal long SelectWindow
+        internal long AnnotationFlags
         {
             get { return annotationFlags; }
             set { annotationFlags = value; }
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// SetF flags value
         /// </summary>
-        internal long ProcessToolbar
+        internal long SetAnnotationFlags
         {
             get { return setAnnotationFlags; }
             set { setAnnotationFlags = value; }
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// ClrF flags value
         /// </summary>
-        internal long ConnectConnection
+        internal long ClearAnnotationFlags
         {
             get { return clearAnnotationFlags; }
             set { clearAnnotationFlags = value; }
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Field widgets list.
         /// </summary>
-        internal PdfCosArray BuildOutline
+        internal PdfCosArray Widgets
         {
             get { return widgets; }
             set { widgets = value; }
@@ -135,38 +135,38 @@ namespace Mivoza.Pdf.Pcl
             fields = new FdfFieldCollection();
         }
 
-        internal string InsertMethod
+        internal string DocumentFile
         {
             get { return documentFile; }
             set { documentFile = value; }
         }
 
-        public FdfFieldCollection UncheckDirectory
+        public FdfFieldCollection Fields
         {
             get
             {
                 return fields;
             }
         }
-        internal string CopyMemory { get { return fileSpec; } }
+        internal string FileSpec { get { return fileSpec; } }
 
-        internal static FdfFile ProcessAspect(Stream handle)
+        internal static FdfFile Load(Stream handle)
         {
-            return FdfFile.ProcessAspect("", handle);
+            return FdfFile.LoadFromFile("", handle);
         }
 
         /// <summary>
         /// A null documentFile skips ListDirectory. It also makes the later `documentFile != ""`
         /// check true, so the stream is disposed.
         /// </summary>
-        internal static FdfFile ProcessAspect(string documentFile, Stream handle)
+        internal static FdfFile LoadFromFile(string documentFile, Stream handle)
         {
             FdfFile result = new FdfFile();
-            result.InsertMethod = documentFile;
+            result.DocumentFile = documentFile;
 
             try
             {
-                result.TestToolbox(handle);
+                result.Parse(handle);
             }
             catch
             {
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Pcl
         /// Parses FDF data and fills the fields list with read values.
         /// </summary>
         /// <param name="handle">Stream holding the FDF data.</param>
-        private void TestToolbox(Stream handle)
+        private void Parse(Stream handle)
         {
             // The current position is taken as the start of the FDF data, so the data can sit at
             // an offset within a larger stream.
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Pcl
                 PdfCosArray fieldsArray = rootDict[PdfNames.Fields] as PdfCosArray;
                 if (fieldsArray != null)
                 {
-                    ShowFunction(fieldsArray, "", fields);
+                    CollectFields(fieldsArray, "", fields);
                 }
             }
             // The /F file spec is read even when there is no /Fields array, and defaults to an
@@ -233,7 +233,7 @@ namespace Mivoza.Pdf.Pcl
         /// <param name="fieldsArray"></param>
         /// <param name="parentFieldName"></param>
         /// <param name="fieldsList"></param>
-        internal void ShowFunction(PdfCosArray fieldsArray, string parentFieldName, FdfFieldCollection fieldsList)
+        internal void CollectFields(PdfCosArray fieldsArray, string parentFieldName, FdfFieldCollection fieldsList)
         {
             // Walks the tree depth first. Only leaves become entries, and their full names are
             // parent names joined with '.', for example "a.b.c".
@@ -254,23 +254,23 @@ namespace Mivoza.Pdf.Pcl
 
                 if (isParent)
                 {
-                    ShowFunction(kidsArray, fieldName, fieldsList);
+                    CollectFields(kidsArray, fieldName, fieldsList);
                 }
                 else
                 {
                     FdfField set = new FdfField();
-                    set.ShowFunction = fieldName;
-                    set.ShowWindow = fieldDict.GetString("/V", "");
+                    set.Name = fieldName;
+                    set.Value = fieldDict.GetString("/V", "");
 
                     // process flags
-                    set.ReduceConfig = (long)fieldDict.GetNumber("/Ff", long.MaxValue);
+                    set.FieldFlags = (long)fieldDict.GetNumber("/Ff", long.MaxValue);
                     // Each absent key keeps the long.MaxValue sentinel. The cast assumes numbers
                     // read here fit in a long.
-                    set.FindTreeNode = (long)fieldDict.GetNumber("/SetFf", long.MaxValue);
-                    set.ClearVector = (long)fieldDict.GetNumber("/ClrFf", long.MaxValue);
-                    set.SelectWindow = (long)fieldDict.GetNumber("/F", long.MaxValue);
-                    set.ProcessToolbar = (long)fieldDict.GetNumber("/SetF", long.MaxValue);
-                    set.ConnectConnection = (long)fieldDict.GetNumber("/ClrF", long.MaxValue);
+                    set.SetFieldFlags = (long)fieldDict.GetNumber("/SetFf", long.MaxValue);
+                    set.ClearFieldFlags = (long)fieldDict.GetNumber("/ClrFf", long.MaxValue);
+                    set.AnnotationFlags = (long)fieldDict.GetNumber("/F", long.MaxValue);
+                    set.SetAnnotationFlags = (long)fieldDict.GetNumber("/SetF", long.MaxValue);
+                    set.ClearAnnotationFlags = (long)fieldDict.GetNumber("/ClrF", long.MaxValue);
 
                     fieldsList.Add(set);
                 }

@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
             this.defaultValue = value;
         }
 
-        public string InsertMethod
+        public string Name
         {
             get
             {
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        public string UncheckDirectory
+        public string Value
         {
             get
             {
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal XfdfFieldCollection ProcessAspect
+        internal XfdfFieldCollection Fields
         {
             get
             {
@@ -122,12 +122,12 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal static XfdfFile ListDirectory(Stream stream)
+        internal static XfdfFile Load(Stream stream)
         {
-            return ListDirectory("", stream);
+            return LoadFromFile("", stream);
         }
 
-        internal static XfdfFile ListDirectory(string path, Stream stream)
+        internal static XfdfFile LoadFromFile(string path, Stream stream)
         {
             XfdfFile factory = new XfdfFile();
 
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Pcl
             }
             finally
             {
-                // Callers of ListDirectory always pass a non-null path, so the stream is always
+                // Callers of Load always pass a non-null path, so the stream is always
                 // disposed, even when parsing throws.
                 if (path != null)
                 {
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Pcl
 
                         if (nextSubElement != null)
                         {
-                            nextField.UncheckDirectory = nextSubElement.Content;
+                            nextField.Value = nextSubElement.Content;
                         }
                     }
                 }
@@ -302,7 +302,7 @@ namespace Mivoza.Pdf.Pcl
 
             for (int i = 0; i < fields.Count; i++)
             {
-                PopulateElement(list, fields[i].InsertMethod, fields[i]);
+                PopulateElement(list, fields[i].Name, fields[i]);
             }
 
             return list;
@@ -315,12 +315,12 @@ namespace Mivoza.Pdf.Pcl
             {
                 for (int i = 0; i < value.Fields.Count; i++)
                 {
-                    PopulateElement(list, key + "." + value.Fields[i].InsertMethod, value.Fields[i]);
+                    PopulateElement(list, key + "." + value.Fields[i].Name, value.Fields[i]);
                 }
             }
             else
             {
-                XfdfField pair = new XfdfField(key, value.UncheckDirectory);
+                XfdfField pair = new XfdfField(key, value.Value);
                 list.Add(pair);
             }
         }
