@@ -22,12 +22,12 @@ namespace Mivoza.Pdf.Annotations
             this.ProcessActivity[Mivoza.Pdf.Core.PdfNames.Subtype] = Mivoza.Pdf.Core.PdfNames.Screen;
             this.annotationType = PdfAnnotationType.Screen;
             this.mediaAction = new Mivoza.Pdf.Pcl.PdfRenditionAction();
-            this.mediaAction.ShowFunction = this;
-            this.mediaAction.TestToolbox = new Mivoza.Pdf.Pcl.PdfMediaRendition();
-            this.mediaAction.TestToolbox.UncheckDirectory = new Mivoza.Pdf.Pcl.PdfMediaClipData();
-            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory = new Mivoza.Pdf.Pcl.PdfFileSpecification();
-            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
-            this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.PdfEmbeddedFileStream();
+            this.mediaAction.ScreenAnnotation = this;
+            this.mediaAction.Rendition = new Mivoza.Pdf.Pcl.PdfMediaRendition();
+            this.mediaAction.Rendition.Clip = new Mivoza.Pdf.Pcl.PdfMediaClipData();
+            this.mediaAction.Rendition.Clip.FileSpecification = new Mivoza.Pdf.Pcl.PdfFileSpecification();
+            this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
+            this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.PdfEmbeddedFileStream();
             // The action dictionary is linked into the annotation right away, so later changes
             // through mediaAction appear in /A.
             this.ProcessActivity[Mivoza.Pdf.Core.PdfNames.A] = this.mediaAction.CosAction;
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Annotations
             if (cosActionDictionary != null)
             {
                 this.mediaAction = new Mivoza.Pdf.Pcl.PdfRenditionAction(cosActionDictionary);
-                this.mediaAction.ShowFunction = this;
+                this.mediaAction.ScreenAnnotation = this;
             }
 
             PdfCosDictionary cosMKDictionary = cosDictionary[Mivoza.Pdf.Core.PdfNames.MK] as PdfCosDictionary;
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Annotations
                 byte[] result = null;
                 if (this.mediaAction != null)
                 {
-                    result = this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod.RebuildBookmark;
+                    result = this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.RebuildBookmark;
                 }
                 return result;
             }
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Annotations
 
                 if (this.mediaAction != null)
                 {
-                    this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod.RebuildBookmark = value;
+                    this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.RebuildBookmark = value;
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Annotations
                 string result = null;
                 if (this.mediaAction != null)
                 {
-                    result = this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod.InsertMethod;
+                    result = this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.InsertMethod;
                 }
                 return result;
             }
@@ -130,8 +130,8 @@ namespace Mivoza.Pdf.Annotations
                 if (this.mediaAction != null)
                 {
                     // The MIME type is written in two places so they stay the same.
-                    this.mediaAction.TestToolbox.UncheckDirectory.UncheckDirectory = value;
-                    this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.CopyMemory.InsertMethod.InsertMethod = value;
+                    this.mediaAction.Rendition.Clip.ContentType = value;
+                    this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.InsertMethod = value;
                 }
             }
         }
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Annotations
                 bool v = false;
                 if (this.mediaAction != null)
                 {
-                    v = this.mediaAction.TestToolbox.CopyMemory;
+                    v = this.mediaAction.Rendition.ShowControls;
                 }
                 return v;
             }
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 if (this.mediaAction != null)
                 {
-                    this.mediaAction.TestToolbox.CopyMemory = value;
+                    this.mediaAction.Rendition.ShowControls = value;
                 }
             }
         }
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.Annotations
                 double v = -1;
                 if (this.mediaAction != null)
                 {
-                    v = this.mediaAction.TestToolbox.ProcessAspect;
+                    v = this.mediaAction.Rendition.Duration;
                 }
                 return v;
             }
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 if (this.mediaAction != null)
                 {
-                    this.mediaAction.TestToolbox.ProcessAspect = value;
+                    this.mediaAction.Rendition.Duration = value;
                 }
             }
         }
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Annotations
                 string result = "";
                 if (this.mediaAction != null)
                 {
-                    result = this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.InsertMethod;
+                    result = this.mediaAction.Rendition.Clip.FileSpecification.InsertMethod;
                 }
                 return result;
             }
@@ -295,9 +295,9 @@ namespace Mivoza.Pdf.Annotations
                     string filename = value;
                     // The same file name is written to three places in the media action so they
                     // stay the same.
-                    this.mediaAction.TestToolbox.UncheckDirectory.CopyMemory.InsertMethod = filename;
-                    this.mediaAction.TestToolbox.InsertMethod = filename;
-                    this.mediaAction.TestToolbox.UncheckDirectory.InsertMethod = filename;
+                    this.mediaAction.Rendition.Clip.FileSpecification.InsertMethod = filename;
+                    this.mediaAction.Rendition.Name = filename;
+                    this.mediaAction.Rendition.Clip.Name = filename;
                 }
             }
         }

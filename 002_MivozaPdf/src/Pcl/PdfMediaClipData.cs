@@ -4,19 +4,19 @@ using Mivoza.Pdf.Core.Cos;
 namespace Mivoza.Pdf.Pcl
 {
 	/// <summary>
-	/// Wraps a media clip dictionary whose subtype is MCD, exposed through RebuildBookmark.
+	/// Wraps a media clip dictionary whose subtype is MCD, exposed through CosDictionary.
 	/// </summary>
 	internal class PdfMediaClipData
 	{
         internal PdfMediaClipData()
         {
-            syncObjectAvailable = new PdfCosDictionaryContainer();
-            syncObjectAvailable[PdfNames.S] = PdfNames.MCD;
+            dictionary = new PdfCosDictionaryContainer();
+            dictionary[PdfNames.S] = PdfNames.MCD;
             // Seeds the clip's P dictionary with a TF string so a new clip carries that entry from
             // the start.
             PdfCosDictionary p = new PdfCosDictionary();
             p[PdfNames.TF] = new PdfCosString("TEMPACCESS");
-            syncObjectAvailable[PdfNames.P] = p;
+            dictionary[PdfNames.P] = p;
         }
         
         /// <summary>
@@ -24,51 +24,51 @@ namespace Mivoza.Pdf.Pcl
         /// </summary>
         internal PdfMediaClipData(PdfCosDictionaryContainer clip)
         {
-            syncObjectAvailable = clip;
+            dictionary = clip;
             PdfCosDictionary fileSpecification = clip[PdfNames.D] as PdfCosDictionary;
             if (fileSpecification != null)
             {
-                outputLength = new PdfFileSpecification(fileSpecification);
+                this.fileSpecification = new PdfFileSpecification(fileSpecification);
             }
         }
 
-        internal PdfCosDictionaryContainer RebuildBookmark
+        internal PdfCosDictionaryContainer CosDictionary
         {
-			get{return(syncObjectAvailable);}
-			set{syncObjectAvailable = value;}
+			get{return(dictionary);}
+			set{dictionary = value;}
 		}
-		private PdfCosDictionaryContainer syncObjectAvailable;
+		private PdfCosDictionaryContainer dictionary;
 
-		internal string InsertMethod
+		internal string Name
 		{
 			// Reads as an empty string when N is absent, so callers cannot tell missing from
 			// empty.
-			get{return(syncObjectAvailable.GetString("/N", ""));}
-			set{syncObjectAvailable[PdfNames.N] = new PdfCosString(value);}
+			get{return(dictionary.GetString("/N", ""));}
+			set{dictionary[PdfNames.N] = new PdfCosString(value);}
 		}
 		
-		public string UncheckDirectory
+		public string ContentType
         {
-			get{return(syncObjectAvailable.GetString("/CT", ""));}
-			set{syncObjectAvailable[PdfNames.CT] = new PdfCosString(value);}
+			get{return(dictionary.GetString("/CT", ""));}
+			set{dictionary[PdfNames.CT] = new PdfCosString(value);}
 		}
 		
 		/// <summary>
 		/// Keeps the wrapper and its dictionary under D in step; setting null also writes null to
 		/// D.
 		/// </summary>
-		internal PdfFileSpecification CopyMemory
+		internal PdfFileSpecification FileSpecification
         {
-			get{return(outputLength);}
+			get{return(fileSpecification);}
 			set
             {
-				outputLength = value;
-				if(outputLength != null)
-					syncObjectAvailable[PdfNames.D] = outputLength.RebuildBookmark;
+				fileSpecification = value;
+				if(fileSpecification != null)
+					dictionary[PdfNames.D] = fileSpecification.RebuildBookmark;
 				else
-					syncObjectAvailable[PdfNames.D] = null;
+					dictionary[PdfNames.D] = null;
 			}
 		}
-		private PdfFileSpecification outputLength;
+		private PdfFileSpecification fileSpecification;
     }
 }

@@ -12,72 +12,72 @@ namespace Mivoza.Pdf.Pcl
 	{
         internal PdfMediaRendition():this(new PdfCosDictionaryContainer())
         {
-            syncObjectAvailable[PdfNames.Type] = PdfNames.Rendition;
-            syncObjectAvailable[PdfNames.S] = PdfNames.MR;
+            dictionary[PdfNames.Type] = PdfNames.Rendition;
+            dictionary[PdfNames.S] = PdfNames.MR;
             
             // Goes through the setter so the clip's dictionary is also linked under C.
-            UncheckDirectory = new PdfMediaClipData();
+            Clip = new PdfMediaClipData();
             // Has no effect on a fresh dictionary, since the getter already reads false and the
             // setter only writes on change.
-            CopyMemory = false;
+            ShowControls = false;
         }
 
-        internal PdfMediaRendition(PdfCosDictionaryContainer syncObjectAvailable)
+        internal PdfMediaRendition(PdfCosDictionaryContainer dictionary)
         {
-			this.syncObjectAvailable = syncObjectAvailable;
+			this.dictionary = dictionary;
 
 			// A loaded rendition wraps its media clip (C), as a new one does through the setter.
-			PdfCosDictionaryContainer clip = syncObjectAvailable[PdfNames.C] as PdfCosDictionaryContainer;
+			PdfCosDictionaryContainer clip = dictionary[PdfNames.C] as PdfCosDictionaryContainer;
 			if (clip != null)
 			{
-				outputLength = new PdfMediaClipData(clip);
+				this.clip = new PdfMediaClipData(clip);
 			}
         }
 
-        internal PdfCosDictionaryContainer RebuildBookmark
+        internal PdfCosDictionaryContainer CosDictionary
         {
-			get{return(syncObjectAvailable);}
+			get{return(dictionary);}
 		}
 
 
-        internal string InsertMethod
+        internal string Name
         {
-			get{return(syncObjectAvailable.GetString("/N", ""));}
+			get{return(dictionary.GetString("/N", ""));}
 			set
             {
 				// A null name writes null to N rather than an empty string.
 				if(value != null)
-					syncObjectAvailable[PdfNames.N] = new PdfCosString(value);
+					dictionary[PdfNames.N] = new PdfCosString(value);
 				else
-					syncObjectAvailable[PdfNames.N] = null;
+					dictionary[PdfNames.N] = null;
 			}
 		}
 		
-		internal PdfMediaClipData UncheckDirectory
+		internal PdfMediaClipData Clip
         {
-			get{return(outputLength);}
+			get{return(clip);}
 			set
             {
-				outputLength = value;
-				if(outputLength != null)
-					syncObjectAvailable[PdfNames.C] = outputLength.RebuildBookmark;
+				clip = value;
+				if(clip != null)
+					dictionary[PdfNames.C] = clip.CosDictionary;
 				else
-					syncObjectAvailable[PdfNames.C] = null;
+					dictionary[PdfNames.C] = null;
 			}
 		}
-		private PdfMediaClipData outputLength;
-		private PdfCosDictionaryContainer syncObjectAvailable;
+		private PdfMediaClipData clip;
+		private PdfCosDictionaryContainer dictionary;
 
 		/// <summary>
 		/// Stored at P/BE/C; the missing dictionaries are created only when the value actually
 		/// changes.
 		/// </summary>
-		internal bool CopyMemory
+		internal bool ShowControls
         {
 			get
             {
 				bool ret = false;
-				PdfCosDictionary p = syncObjectAvailable[PdfNames.P] as PdfCosDictionary;
+				PdfCosDictionary p = dictionary[PdfNames.P] as PdfCosDictionary;
 				if(p != null)
                 {
 					PdfCosDictionary be = p[PdfNames.BE] as PdfCosDictionary;
@@ -89,13 +89,13 @@ namespace Mivoza.Pdf.Pcl
 			
 			set
             {
-				if(value != CopyMemory)
+				if(value != ShowControls)
                 {
-					PdfCosDictionary p = syncObjectAvailable[PdfNames.P] as PdfCosDictionary;
+					PdfCosDictionary p = dictionary[PdfNames.P] as PdfCosDictionary;
 					if(p == null)
                     {
 						p = new PdfCosDictionary();
-						syncObjectAvailable[PdfNames.P] = p;
+						dictionary[PdfNames.P] = p;
 					}
 					
 					PdfCosDictionary be = p[PdfNames.BE] as PdfCosDictionary;
@@ -114,12 +114,12 @@ namespace Mivoza.Pdf.Pcl
         /// Returns -1 when no duration is set, 0 when D's subtype is F, else T/V, e.g. 5.5 seconds
         /// stored as V 5.5.
         /// </summary>
-        internal double ProcessAspect
+        internal double Duration
         {
 			get
             {
 				double ret = -1;
-				PdfCosDictionary p = syncObjectAvailable[PdfNames.P] as PdfCosDictionary;
+				PdfCosDictionary p = dictionary[PdfNames.P] as PdfCosDictionary;
 				if(p != null)
                 {
 					PdfCosDictionary be = p[PdfNames.BE] as PdfCosDictionary;
@@ -149,13 +149,13 @@ namespace Mivoza.Pdf.Pcl
 				if(value < 0 && value != -1)
 					throw new ArgumentOutOfRangeException("Duration", "Duration cannot be less than 0.");
 				
-				if(value != ProcessAspect)
+				if(value != Duration)
                 {
-					PdfCosDictionary p = syncObjectAvailable[PdfNames.P] as PdfCosDictionary;
+					PdfCosDictionary p = dictionary[PdfNames.P] as PdfCosDictionary;
 					if(p == null)
                     {
 						p = new PdfCosDictionary();
-						syncObjectAvailable[PdfNames.P] = p;
+						dictionary[PdfNames.P] = p;
 					}
 					
 					PdfCosDictionary be = p[PdfNames.BE] as PdfCosDictionary;

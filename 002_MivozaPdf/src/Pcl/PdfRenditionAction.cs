@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Pcl
             this.CosAction[PdfNames.Type] = PdfNames.Action;
             this.CosAction[PdfNames.S] = PdfNames.Rendition;
 
-            this.TestToolbox = new PdfMediaRendition();
+            this.Rendition = new PdfMediaRendition();
             // Sets /OP to 0 explicitly rather than relying on the getter's default.
             this.Operation = 0;
             this.CosAction[PdfNames.Next] = null;
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfMediaRendition TestToolbox
+        internal PdfMediaRendition Rendition
         {
             get
             {
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Pcl
                 {
                     // The dictionary from m_rendition is stored under /R, so later changes to it
                     // are reflected in the action.
-                    this.CosAction[PdfNames.R] = m_rendition.RebuildBookmark;
+                    this.CosAction[PdfNames.R] = m_rendition.CosDictionary;
                 }
                 else
                 {
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfScreenAnnotation ShowFunction
+        internal PdfScreenAnnotation ScreenAnnotation
         {
             set
             {
