@@ -22,9 +22,9 @@ namespace Mivoza.Pdf
             // so the property setters below always find it.
             PdfEmbeddedFileStream paCos = new PdfEmbeddedFileStream();
             PdfEmbeddedFileDictionary fileSpecCos = new PdfEmbeddedFileDictionary();
-            fileSpecCos.InsertMethod = paCos;
+            fileSpecCos.FileStream = paCos;
             this.fileWrapper = new PdfFileSpecification();
-            this.fileWrapper.CopyMemory = fileSpecCos;
+            this.fileWrapper.EmbeddedFile = fileSpecCos;
             // The relationship is written explicitly as Unspecified.
             this.RelationshipToOwner = PdfFileAttachmentRelationship.Unspecified;
             this.descCos = new PdfCosString();
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf
                 PdfFileAttachmentRelationship relationshipToOwner = PdfFileAttachmentRelationship.Unspecified;
                 // A missing entry is read as Unspecified, and unknown values map to Unspecified as
                 // well.
-                string relationshipToOwnerString = this.fileWrapper.RebuildBookmark.GetString("/AFRelationship", "/Unspecified");
+                string relationshipToOwnerString = this.fileWrapper.CosDictionary.GetString("/AFRelationship", "/Unspecified");
 
                 if (relationshipToOwnerString == "/Source")
                 {
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf
             {
                 // The enum member name becomes the PDF name, so the enum names must match the
                 // names the spec allows.
-                this.fileWrapper.RebuildBookmark["/AFRelationship"] = new PdfCosName("/" + value.ToString());
+                this.fileWrapper.CosDictionary["/AFRelationship"] = new PdfCosName("/" + value.ToString());
             }
         }
 
@@ -139,9 +139,9 @@ namespace Mivoza.Pdf
 
                 // Each getter walks the chain with null checks and returns null, or MinValue for
                 // dates, when any link is missing.
-                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                if (this.fileWrapper != null && this.fileWrapper.EmbeddedFile != null && this.fileWrapper.EmbeddedFile.FileStream != null)
                 {
-                    payload = this.fileWrapper.CopyMemory.InsertMethod.RebuildBookmark;
+                    payload = this.fileWrapper.EmbeddedFile.FileStream.Data;
                 }
 
                 return payload;
@@ -160,20 +160,20 @@ namespace Mivoza.Pdf
                     this.fileWrapper = new PdfFileSpecification();
                 }
 
-                if (this.fileWrapper.CopyMemory == null)
+                if (this.fileWrapper.EmbeddedFile == null)
                 {
-                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
+                    this.fileWrapper.EmbeddedFile = new PdfEmbeddedFileDictionary();
                 }
 
-                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                if (this.fileWrapper.EmbeddedFile.FileStream == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                    this.fileWrapper.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
                 }
 
                 // A new payload resets both the creation and the modification dates.
-                this.fileWrapper.CopyMemory.InsertMethod.RebuildBookmark = value;
-                this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory = DateTime.Now;
-                this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+                this.fileWrapper.EmbeddedFile.FileStream.Data = value;
+                this.fileWrapper.EmbeddedFile.FileStream.CreationDate = DateTime.Now;
+                this.fileWrapper.EmbeddedFile.FileStream.ModifyDate = DateTime.Now;
             }
         }
 
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return this.fileWrapper.InsertMethod;
+                return this.fileWrapper.FileName;
             }
             set
             {
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf
                 // changes.
                 if (value != this.FileName)
                 {
-                    this.fileWrapper.InsertMethod = value;
+                    this.fileWrapper.FileName = value;
                     this.descCos.Value = value;
                 }
             }
@@ -204,9 +204,9 @@ namespace Mivoza.Pdf
             {
                 string mimeType = null;
 
-                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                if (this.fileWrapper != null && this.fileWrapper.EmbeddedFile != null && this.fileWrapper.EmbeddedFile.FileStream != null)
                 {
-                    mimeType = this.fileWrapper.CopyMemory.InsertMethod.InsertMethod;
+                    mimeType = this.fileWrapper.EmbeddedFile.FileStream.MimeType;
                 }
 
                 return mimeType;
@@ -218,18 +218,18 @@ namespace Mivoza.Pdf
                     this.fileWrapper = new PdfFileSpecification();
                 }
 
-                if (this.fileWrapper.CopyMemory == null)
+                if (this.fileWrapper.EmbeddedFile == null)
                 {
-                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
+                    this.fileWrapper.EmbeddedFile = new PdfEmbeddedFileDictionary();
                 }
 
-                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                if (this.fileWrapper.EmbeddedFile.FileStream == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                    this.fileWrapper.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
                 }
 
-                this.fileWrapper.CopyMemory.InsertMethod.InsertMethod = value;
-                this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+                this.fileWrapper.EmbeddedFile.FileStream.MimeType = value;
+                this.fileWrapper.EmbeddedFile.FileStream.ModifyDate = DateTime.Now;
             }
         }
 
@@ -240,11 +240,11 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return this.fileWrapper.UncheckDirectory;
+                return this.fileWrapper.Description;
             }
             set
             {
-                this.fileWrapper.UncheckDirectory = value;
+                this.fileWrapper.Description = value;
                 // Changing the description also updates the modification date.
                 this.ModifyDate = DateTime.Now;
             }
@@ -259,9 +259,9 @@ namespace Mivoza.Pdf
             {
                 DateTime d = DateTime.MinValue;
 
-                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                if (this.fileWrapper != null && this.fileWrapper.EmbeddedFile != null && this.fileWrapper.EmbeddedFile.FileStream != null)
                 {
-                    d = this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory;
+                    d = this.fileWrapper.EmbeddedFile.FileStream.CreationDate;
                 }
 
                 return d;
@@ -273,17 +273,17 @@ namespace Mivoza.Pdf
                     this.fileWrapper = new PdfFileSpecification();
                 }
 
-                if (this.fileWrapper.CopyMemory == null)
+                if (this.fileWrapper.EmbeddedFile == null)
                 {
-                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
+                    this.fileWrapper.EmbeddedFile = new PdfEmbeddedFileDictionary();
                 }
 
-                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                if (this.fileWrapper.EmbeddedFile.FileStream == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                    this.fileWrapper.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
                 }
 
-                this.fileWrapper.CopyMemory.InsertMethod.UncheckDirectory = value;
+                this.fileWrapper.EmbeddedFile.FileStream.CreationDate = value;
             }
         }
 
@@ -296,9 +296,9 @@ namespace Mivoza.Pdf
             {
                 DateTime d = DateTime.MinValue;
 
-                if (this.fileWrapper != null && this.fileWrapper.CopyMemory != null && this.fileWrapper.CopyMemory.InsertMethod != null)
+                if (this.fileWrapper != null && this.fileWrapper.EmbeddedFile != null && this.fileWrapper.EmbeddedFile.FileStream != null)
                 {
-                    d = this.fileWrapper.CopyMemory.InsertMethod.CopyMemory;
+                    d = this.fileWrapper.EmbeddedFile.FileStream.ModifyDate;
                 }
 
                 return d;
@@ -310,17 +310,17 @@ namespace Mivoza.Pdf
                     this.fileWrapper = new PdfFileSpecification();
                 }
 
-                if (this.fileWrapper.CopyMemory == null)
+                if (this.fileWrapper.EmbeddedFile == null)
                 {
-                    this.fileWrapper.CopyMemory = new PdfEmbeddedFileDictionary();
+                    this.fileWrapper.EmbeddedFile = new PdfEmbeddedFileDictionary();
                 }
 
-                if (this.fileWrapper.CopyMemory.InsertMethod == null)
+                if (this.fileWrapper.EmbeddedFile.FileStream == null)
                 {
-                    this.fileWrapper.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                    this.fileWrapper.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
                 }
 
-                this.fileWrapper.CopyMemory.InsertMethod.CopyMemory = value;
+                this.fileWrapper.EmbeddedFile.FileStream.ModifyDate = value;
             }
         }
     }

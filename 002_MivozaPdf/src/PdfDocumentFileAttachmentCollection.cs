@@ -142,11 +142,11 @@ namespace Mivoza.Pdf
                 // The name goes in before the file specification so the pair order in m_names is
                 // kept.
                 m_names.Insert(index * 2, newItem.Name);
-                m_names.Insert((index * 2) + 1, newItem.FileSpec.RebuildBookmark);
+                m_names.Insert((index * 2) + 1, newItem.FileSpec.CosDictionary);
 
-                if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.RebuildBookmark) == -1))
+                if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.CosDictionary) == -1))
                 {
-                    m_filespecs.Add(newItem.FileSpec.RebuildBookmark);
+                    m_filespecs.Add(newItem.FileSpec.CosDictionary);
                 }
             }
         }
@@ -157,11 +157,11 @@ namespace Mivoza.Pdf
             // Replaces both halves of the pair at 2 * index so the array stays in step with the
             // list.
             m_names[index * 2] = newItem.Name;
-            m_names[(index * 2) + 1] = newItem.FileSpec.RebuildBookmark;
+            m_names[(index * 2) + 1] = newItem.FileSpec.CosDictionary;
 
-            if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.RebuildBookmark) == -1))
+            if ((m_filespecs != null) && (m_filespecs.IndexOf(newItem.FileSpec.CosDictionary) == -1))
             {
-                m_filespecs.Add(newItem.FileSpec.RebuildBookmark);
+                m_filespecs.Add(newItem.FileSpec.CosDictionary);
             }
         }
 
@@ -177,9 +177,9 @@ namespace Mivoza.Pdf
             m_names.RemoveAt((index * 2) + 1);
             m_names.RemoveAt(index * 2);
 
-            if ((m_filespecs != null) && (m_filespecs.IndexOf(filespec.FileSpec.RebuildBookmark) != -1))
+            if ((m_filespecs != null) && (m_filespecs.IndexOf(filespec.FileSpec.CosDictionary) != -1))
             {
-                m_filespecs.Remove(filespec.FileSpec.RebuildBookmark);
+                m_filespecs.Remove(filespec.FileSpec.CosDictionary);
             }
         }
 

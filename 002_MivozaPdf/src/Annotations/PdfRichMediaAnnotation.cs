@@ -99,9 +99,9 @@ namespace Mivoza.Pdf.Annotations
 			{
 				byte[] flash = null;
 
-				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].CoreObject.CopyMemory != null)
+				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].CoreObject.EmbeddedFile != null)
 				{
-					flash = content.Assets[0].CoreObject.CopyMemory.InsertMethod.RebuildBookmark;
+					flash = content.Assets[0].CoreObject.EmbeddedFile.FileStream.Data;
 				}
 
 				return flash;
@@ -292,9 +292,9 @@ namespace Mivoza.Pdf.Annotations
 
 				// Returns an empty string, not null, when there is no first asset with data.
 				if (content != null && content.Assets != null && content.Assets.Count > 0 && content.Assets[0].CoreObject != null 
-					&& content.Assets[0].CoreObject.CopyMemory != null)
+					&& content.Assets[0].CoreObject.EmbeddedFile != null)
 				{
-					file = content.Assets[0].CoreObject.InsertMethod;
+					file = content.Assets[0].CoreObject.FileName;
 				}
 
 				return file;
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Annotations
 
 				// Writes both the file name and the asset name of the first asset, so a payload
 				// must be set first.
-				content.Assets[0].CoreObject.InsertMethod = value;
+				content.Assets[0].CoreObject.FileName = value;
 				content.Assets[0].AssetName = value;
 			}
 		}

@@ -21,8 +21,8 @@ namespace Mivoza.Pdf.Annotations
 			// The wrapper chain is built up front so AssetData and MimeType can dereference
 			// EmbeddedFile.EmbeddedStream without null checks.
 			_coreObject = new PdfFileSpecification();
-			_coreObject.CopyMemory = new PdfEmbeddedFileDictionary();
-			_coreObject.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+			_coreObject.EmbeddedFile = new PdfEmbeddedFileDictionary();
+			_coreObject.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
 		}
 
 		/// <summary>
@@ -76,13 +76,13 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public byte[] AssetData
 		{
-			get { return _coreObject.CopyMemory.InsertMethod.RebuildBookmark; }
+			get { return _coreObject.EmbeddedFile.FileStream.Data; }
 			set 
 			{
 				if (value == null) { throw new ArgumentNullException(); }
 				// The byte array is handed to the stream as given; callers should not reuse it
 				// after assigning.
-				_coreObject.CopyMemory.InsertMethod.RebuildBookmark = value; 
+				_coreObject.EmbeddedFile.FileStream.Data = value; 
 			}
 		}
 
@@ -91,11 +91,11 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public string MimeType
 		{
-			get { return _coreObject.CopyMemory.InsertMethod.InsertMethod; }
+			get { return _coreObject.EmbeddedFile.FileStream.MimeType; }
 			set 
 			{
 				if (string.IsNullOrEmpty(value)) { throw new ArgumentNullException("MimeType", "MimeType cannot be null or empty."); }
-				_coreObject.CopyMemory.InsertMethod.InsertMethod = value;
+				_coreObject.EmbeddedFile.FileStream.MimeType = value;
 			}
 		}
 	}

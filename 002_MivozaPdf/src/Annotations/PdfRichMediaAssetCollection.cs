@@ -65,10 +65,10 @@ namespace Mivoza.Pdf.Annotations
 
 			// An asset whose dictionary is already in the array is silently ignored, so each
 			// dictionary appears at most once.
-			if (namesArray.IndexOf(newItem.CoreObject.RebuildBookmark) == -1)
+			if (namesArray.IndexOf(newItem.CoreObject.CosDictionary) == -1)
 			{
 				namesArray.Insert(2 * index, new PdfCosString(newItem.AssetName));
-				namesArray.Insert(2 * index + 1, newItem.CoreObject.RebuildBookmark);
+				namesArray.Insert(2 * index + 1, newItem.CoreObject.CosDictionary);
 				base.InsertItem(index, newItem);	
 			}
 		}
@@ -77,10 +77,10 @@ namespace Mivoza.Pdf.Annotations
 		{
 			PdfCosArray namesArray = _innerDictionary[PdfNames.Names] as PdfCosArray;
 
-			if (namesArray.IndexOf(newItem.CoreObject.RebuildBookmark) == -1)
+			if (namesArray.IndexOf(newItem.CoreObject.CosDictionary) == -1)
 			{
 				namesArray[2 * index] = new PdfCosString(newItem.AssetName);
-				namesArray[2 * index + 1] = newItem.CoreObject.RebuildBookmark;
+				namesArray[2 * index + 1] = newItem.CoreObject.CosDictionary;
 				base.SetItem(index, newItem);	
 			}
 		}

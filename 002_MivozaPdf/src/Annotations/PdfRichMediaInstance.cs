@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Annotations
 			// last one wins.
 			for (int i = 0; i < assets.Count; i++)
 			{
-				if (assets[i].CoreObject.RebuildBookmark == assetDictionary)
+				if (assets[i].CoreObject.CosDictionary == assetDictionary)
 				{
 					_asset = assets[i];
 				}
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Annotations
                 
                 // Assigning null removes the Asset entry from the instance dictionary.
                 if (_asset != null)
-                    _innerDictionary[PdfNames.Asset] = _asset.CoreObject.RebuildBookmark;
+                    _innerDictionary[PdfNames.Asset] = _asset.CoreObject.CosDictionary;
 				else
 					_innerDictionary[PdfNames.Asset] = null;
 			}

@@ -26,8 +26,8 @@ namespace Mivoza.Pdf.Annotations
             this.mediaAction.Rendition = new Mivoza.Pdf.Pcl.PdfMediaRendition();
             this.mediaAction.Rendition.Clip = new Mivoza.Pdf.Pcl.PdfMediaClipData();
             this.mediaAction.Rendition.Clip.FileSpecification = new Mivoza.Pdf.Pcl.PdfFileSpecification();
-            this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
-            this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod = new Mivoza.Pdf.Pcl.PdfEmbeddedFileStream();
+            this.mediaAction.Rendition.Clip.FileSpecification.EmbeddedFile = new Mivoza.Pdf.Pcl.PdfEmbeddedFileDictionary();
+            this.mediaAction.Rendition.Clip.FileSpecification.EmbeddedFile.FileStream = new Mivoza.Pdf.Pcl.PdfEmbeddedFileStream();
             // The action dictionary is linked into the annotation right away, so later changes
             // through mediaAction appear in /A.
             this.ProcessActivity[Mivoza.Pdf.Core.PdfNames.A] = this.mediaAction.CosAction;
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Annotations
                 byte[] result = null;
                 if (this.mediaAction != null)
                 {
-                    result = this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.RebuildBookmark;
+                    result = this.mediaAction.Rendition.Clip.FileSpecification.EmbeddedFile.FileStream.Data;
                 }
                 return result;
             }
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Annotations
 
                 if (this.mediaAction != null)
                 {
-                    this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.RebuildBookmark = value;
+                    this.mediaAction.Rendition.Clip.FileSpecification.EmbeddedFile.FileStream.Data = value;
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Annotations
                 string result = null;
                 if (this.mediaAction != null)
                 {
-                    result = this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.InsertMethod;
+                    result = this.mediaAction.Rendition.Clip.FileSpecification.EmbeddedFile.FileStream.MimeType;
                 }
                 return result;
             }
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // The MIME type is written in two places so they stay the same.
                     this.mediaAction.Rendition.Clip.ContentType = value;
-                    this.mediaAction.Rendition.Clip.FileSpecification.CopyMemory.InsertMethod.InsertMethod = value;
+                    this.mediaAction.Rendition.Clip.FileSpecification.EmbeddedFile.FileStream.MimeType = value;
                 }
             }
         }
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Annotations
                 string result = "";
                 if (this.mediaAction != null)
                 {
-                    result = this.mediaAction.Rendition.Clip.FileSpecification.InsertMethod;
+                    result = this.mediaAction.Rendition.Clip.FileSpecification.FileName;
                 }
                 return result;
             }
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Annotations
                     string filename = value;
                     // The same file name is written to three places in the media action so they
                     // stay the same.
-                    this.mediaAction.Rendition.Clip.FileSpecification.InsertMethod = filename;
+                    this.mediaAction.Rendition.Clip.FileSpecification.FileName = filename;
                     this.mediaAction.Rendition.Name = filename;
                     this.mediaAction.Rendition.Clip.Name = filename;
                 }

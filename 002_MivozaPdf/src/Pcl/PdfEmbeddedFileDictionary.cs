@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Pcl
             }
         }
 
-        internal PdfEmbeddedFileStream InsertMethod
+        internal PdfEmbeddedFileStream FileStream
         {
             get
             {

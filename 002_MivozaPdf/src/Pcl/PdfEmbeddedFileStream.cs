@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the stream of the file.
         /// </summary>
-        internal byte[] RebuildBookmark
+        internal byte[] Data
         {
             get
             {
@@ -81,14 +81,14 @@ namespace Mivoza.Pdf.Pcl
 
                 paramsDictionary[PdfNames.Size] = new PdfCosNumber(value.Length);
                 // Writing data always stamps the current time as the modification date.
-                CopyMemory = DateTime.Now;
+                ModifyDate = DateTime.Now;
             }
         }
 
         /// <summary>
         /// Gets or sets the subtype of the file.
         /// </summary>
-        internal string InsertMethod
+        internal string MimeType
         {
             get
             {
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets file creation date.
         /// </summary>
-        internal DateTime UncheckDirectory
+        internal DateTime CreationDate
         {
             get
             {
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets file modification date.
         /// </summary>
-        public DateTime CopyMemory
+        public DateTime ModifyDate
         {
             get
             {

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Pcl
 
         #region properties
 
-        internal PdfCosDictionary RebuildBookmark
+        internal PdfCosDictionary CosDictionary
         {
             get
             {
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the name of the file.
         /// </summary>
-        internal string InsertMethod
+        internal string FileName
         {
             get
             {
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the description of the file.
         /// </summary>
-        internal string UncheckDirectory
+        internal string Description
         {
             get
             {
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Pcl
         /// <summary>
         /// Gets or sets the additional information of the file.
         /// </summary>
-        internal PdfEmbeddedFileDictionary CopyMemory
+        internal PdfEmbeddedFileDictionary EmbeddedFile
         {
             get
             {

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Pcl
             {
 				fileSpecification = value;
 				if(fileSpecification != null)
-					dictionary[PdfNames.D] = fileSpecification.RebuildBookmark;
+					dictionary[PdfNames.D] = fileSpecification.CosDictionary;
 				else
 					dictionary[PdfNames.D] = null;
 			}

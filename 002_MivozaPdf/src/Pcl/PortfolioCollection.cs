@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Pcl
 
             // Assigning through the setter also stores the folder's dictionary under the Folders
             // key.
-            this.ShowWindow = new PdfPortfolioFolder();
+            this.RootFolder = new PdfPortfolioFolder();
         }
         internal PortfolioCollectionDictionary(PdfCosDictionary dictionary)
         {
@@ -46,13 +46,13 @@ namespace Mivoza.Pdf.Pcl
             if (folderDictionary != null)
                 this.rootFolder = new PdfPortfolioFolder(folderDictionary);
             else
-                this.ShowWindow = new PdfPortfolioFolder();
+                this.RootFolder = new PdfPortfolioFolder();
         }
-        internal PdfCosDictionary CopyMemory
+        internal PdfCosDictionary CosDictionary
         {
             get { return this.dictionary; }
         }
-        internal PdfPortfolioDisplayMode ProcessAspect
+        internal PdfPortfolioDisplayMode DisplayMode
         {
             get
             {
@@ -84,12 +84,12 @@ namespace Mivoza.Pdf.Pcl
                 this.dictionary[PdfNames.View] = PdfNames.GetMatchingName(displayType);
             }
         }
-        internal PdfPortfolioItem ListDirectory
+        internal PdfPortfolioItem InitialItem
         {
             get { return this.initialItem; }
             set { this.initialItem = value; }
         }
-        internal PdfPortfolioSortInformation TestToolbox
+        internal PdfPortfolioSortInformation SortInformation
         {
             get { return this.sortInformation; }
             set
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
         }
-        internal PdfPortfolioAttributeDefinitions ShowFunction
+        internal PdfPortfolioAttributeDefinitions AttributeDefinitions
         {
             get { return this.attributeDefinitions; }
             set
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Pcl
                 }
             }
         }
-        internal PdfPortfolioFolder ShowWindow
+        internal PdfPortfolioFolder RootFolder
         {
             get { return this.rootFolder; }
             set

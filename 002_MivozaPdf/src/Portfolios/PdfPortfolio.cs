@@ -190,11 +190,11 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return collection.ProcessAspect;
+                return collection.DisplayMode;
             }
             set
             {
-                collection.ProcessAspect = value;
+                collection.DisplayMode = value;
             }
         }
 
@@ -202,11 +202,11 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return collection.ListDirectory;
+                return collection.InitialItem;
             }
             set
             {
-                collection.ListDirectory = value;
+                collection.InitialItem = value;
             }
         }
 
@@ -214,11 +214,11 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return collection.TestToolbox;
+                return collection.SortInformation;
             }
             set
             {
-                collection.TestToolbox = value;
+                collection.SortInformation = value;
             }
         }
 
@@ -226,11 +226,11 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return collection.ShowFunction;
+                return collection.AttributeDefinitions;
             }
             set
             {
-                collection.ShowFunction = value;
+                collection.AttributeDefinitions = value;
             }
         }
 
@@ -238,7 +238,7 @@ namespace Mivoza.Pdf.Portfolios
         {
             get
             {
-                return collection.ShowWindow != null ? collection.ShowWindow.Folders : null;
+                return collection.RootFolder != null ? collection.RootFolder.Folders : null;
             }
         }
         #endregion
@@ -250,10 +250,10 @@ namespace Mivoza.Pdf.Portfolios
         /// </summary>
         protected override void UpdateFileAttachments()
         {
-            if (collection.ShowWindow != null)
+            if (collection.RootFolder != null)
             {
                 int folderId = 0;
-                collection.ShowWindow.AssignIds(ref folderId);
+                collection.RootFolder.AssignIds(ref folderId);
             }
 
             if (items != null && items.Count > 0)
@@ -290,9 +290,9 @@ namespace Mivoza.Pdf.Portfolios
                     items.DisconnectWindow[i] = fileName;
                     // If the renamed pair is the startup document, the collection's /D entry is
                     // updated to the new name so it still resolves.
-                    if (collection != null && collection.ListDirectory != null && items.DisconnectWindow[i + 1] == collection.ListDirectory.FileSpecification.RebuildBookmark)
+                    if (collection != null && collection.InitialItem != null && items.DisconnectWindow[i + 1] == collection.InitialItem.FileSpecification.CosDictionary)
                     {
-                        collection.CopyMemory[PdfNames.D] = fileName;
+                        collection.CosDictionary[PdfNames.D] = fileName;
                     }
                 }
 
@@ -390,7 +390,7 @@ namespace Mivoza.Pdf.Portfolios
                 collection = new PortfolioCollectionDictionary(collectionDictionary);
 
                 // search for the current item
-                string startupName = collection.CopyMemory.GetString("/D", "");
+                string startupName = collection.CosDictionary.GetString("/D", "");
                 // Every matching name is checked, so if the same name appears twice the last item
                 // wins.
                 if (startupName != "")
@@ -400,13 +400,13 @@ namespace Mivoza.Pdf.Portfolios
                         PdfCosString name = items.DisconnectWindow[i] as PdfCosString;
                         if (name != null && name.Value == startupName)
                         {
-                            collection.ListDirectory = items[i / 2];
+                            collection.InitialItem = items[i / 2];
                         }
                     }
                 }
 
                 // determine to which folder each file item belongs to
-                if (collection.ShowWindow != null)
+                if (collection.RootFolder != null)
                 {
                     for (int i = 0; i < items.DisconnectWindow.Length; i += 2)
                     {
@@ -427,7 +427,7 @@ namespace Mivoza.Pdf.Portfolios
                                 // folder.
                                 if (int.TryParse(folderIdText, NumberStyles.AllowLeadingSign | NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite, CultureInfo.InvariantCulture, out folderId))
                                 {
-                                    items[i / 2].Folder = collection.ShowWindow.FindById(folderId);
+                                    items[i / 2].Folder = collection.RootFolder.FindById(folderId);
                                 }
                             }
                         }
@@ -440,10 +440,10 @@ namespace Mivoza.Pdf.Portfolios
                 collection = new PortfolioCollectionDictionary();
 
                 // set the view mode
-                this.collection.ProcessAspect = PdfPortfolioDisplayMode.Details;
+                this.collection.DisplayMode = PdfPortfolioDisplayMode.Details;
 
                 // add the colleciton dictionary to the file
-                pdfFile.Catalog[PdfNames.Collection] = collection.CopyMemory;
+                pdfFile.Catalog[PdfNames.Collection] = collection.CosDictionary;
             }
         }
         #endregion

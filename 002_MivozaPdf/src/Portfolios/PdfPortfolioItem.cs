@@ -18,10 +18,10 @@ namespace Mivoza.Pdf.Portfolios
         {
             PdfEmbeddedFileStream descriptor = new PdfEmbeddedFileStream();
             PdfEmbeddedFileDictionary data = new PdfEmbeddedFileDictionary();
-            data.InsertMethod = descriptor;
+            data.FileStream = descriptor;
 
             this.fileSpecification = new PdfFileSpecification();
-            this.fileSpecification.CopyMemory = data;
+            this.fileSpecification.EmbeddedFile = data;
 
             this.nameKey = new PdfCosString();
 
@@ -73,8 +73,8 @@ namespace Mivoza.Pdf.Portfolios
             {
                 byte[] data = null;
                 // Each level of the chain may be missing, in which case the payload reads as null.
-                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
-                    data = this.fileSpecification.CopyMemory.InsertMethod.RebuildBookmark;
+                if (this.fileSpecification != null && this.fileSpecification.EmbeddedFile != null && this.fileSpecification.EmbeddedFile.FileStream != null)
+                    data = this.fileSpecification.EmbeddedFile.FileStream.Data;
 
                 return data;
             }
@@ -88,29 +88,29 @@ namespace Mivoza.Pdf.Portfolios
                 if (this.fileSpecification == null)
                     this.fileSpecification = new PdfFileSpecification();
 
-                if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
+                if (this.fileSpecification.EmbeddedFile == null)
+                    this.fileSpecification.EmbeddedFile = new PdfEmbeddedFileDictionary();
 
-                if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                if (this.fileSpecification.EmbeddedFile.FileStream == null)
+                    this.fileSpecification.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
 
-                this.fileSpecification.CopyMemory.InsertMethod.RebuildBookmark = value;
+                this.fileSpecification.EmbeddedFile.FileStream.Data = value;
 
                 // Update all dates that are changed by setting FileData.
                 // If these dates need to set up it is up users responsibility
                 // to set proper values.
-                this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory = DateTime.Now;
-                this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+                this.fileSpecification.EmbeddedFile.FileStream.CreationDate = DateTime.Now;
+                this.fileSpecification.EmbeddedFile.FileStream.ModifyDate = DateTime.Now;
             }
         }
         public string FileName
         {
-            get { return this.fileSpecification.InsertMethod; }
+            get { return this.fileSpecification.FileName; }
             set
             {
                 if (value != this.FileName)
                 {
-                    this.fileSpecification.InsertMethod = value;
+                    this.fileSpecification.FileName = value;
                     // NameKey is kept equal to the file name. Both are changed only when the value
                     // actually differs.
                     this.nameKey.Value = value;
@@ -122,8 +122,8 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 string mimeType = null;
-                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
-                    mimeType = this.fileSpecification.CopyMemory.InsertMethod.InsertMethod;
+                if (this.fileSpecification != null && this.fileSpecification.EmbeddedFile != null && this.fileSpecification.EmbeddedFile.FileStream != null)
+                    mimeType = this.fileSpecification.EmbeddedFile.FileStream.MimeType;
 
                 return mimeType;
             }
@@ -132,22 +132,22 @@ namespace Mivoza.Pdf.Portfolios
                 if (this.fileSpecification == null)
                     this.fileSpecification = new PdfFileSpecification();
 
-                if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
+                if (this.fileSpecification.EmbeddedFile == null)
+                    this.fileSpecification.EmbeddedFile = new PdfEmbeddedFileDictionary();
 
-                if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                if (this.fileSpecification.EmbeddedFile.FileStream == null)
+                    this.fileSpecification.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
 
-                this.fileSpecification.CopyMemory.InsertMethod.InsertMethod = value;
-                this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = DateTime.Now;
+                this.fileSpecification.EmbeddedFile.FileStream.MimeType = value;
+                this.fileSpecification.EmbeddedFile.FileStream.ModifyDate = DateTime.Now;
             }
         }
         public string Description
         {
-            get { return this.fileSpecification.UncheckDirectory; }
+            get { return this.fileSpecification.Description; }
             set
             {
-                this.fileSpecification.UncheckDirectory = value;
+                this.fileSpecification.Description = value;
                 // Only the item's own modification date is refreshed; the creation date is left
                 // unchanged.
                 this.ModifyDate = DateTime.Now;
@@ -158,8 +158,8 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 DateTime date = DateTime.MinValue;
-                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
-                    date = this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory;
+                if (this.fileSpecification != null && this.fileSpecification.EmbeddedFile != null && this.fileSpecification.EmbeddedFile.FileStream != null)
+                    date = this.fileSpecification.EmbeddedFile.FileStream.CreationDate;
 
                 return date;
             }
@@ -168,13 +168,13 @@ namespace Mivoza.Pdf.Portfolios
                 if (this.fileSpecification == null)
                     this.fileSpecification = new PdfFileSpecification();
 
-                if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
+                if (this.fileSpecification.EmbeddedFile == null)
+                    this.fileSpecification.EmbeddedFile = new PdfEmbeddedFileDictionary();
 
-                if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                if (this.fileSpecification.EmbeddedFile.FileStream == null)
+                    this.fileSpecification.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
 
-                this.fileSpecification.CopyMemory.InsertMethod.UncheckDirectory = value;
+                this.fileSpecification.EmbeddedFile.FileStream.CreationDate = value;
             }
         }
         public DateTime ModifyDate
@@ -182,8 +182,8 @@ namespace Mivoza.Pdf.Portfolios
             get
             {
                 DateTime date = DateTime.MinValue;
-                if (this.fileSpecification != null && this.fileSpecification.CopyMemory != null && this.fileSpecification.CopyMemory.InsertMethod != null)
-                    date = this.fileSpecification.CopyMemory.InsertMethod.CopyMemory;
+                if (this.fileSpecification != null && this.fileSpecification.EmbeddedFile != null && this.fileSpecification.EmbeddedFile.FileStream != null)
+                    date = this.fileSpecification.EmbeddedFile.FileStream.ModifyDate;
 
                 return date;
             }
@@ -192,13 +192,13 @@ namespace Mivoza.Pdf.Portfolios
                 if (this.fileSpecification == null)
                     this.fileSpecification = new PdfFileSpecification();
 
-                if (this.fileSpecification.CopyMemory == null)
-                    this.fileSpecification.CopyMemory = new PdfEmbeddedFileDictionary();
+                if (this.fileSpecification.EmbeddedFile == null)
+                    this.fileSpecification.EmbeddedFile = new PdfEmbeddedFileDictionary();
 
-                if (this.fileSpecification.CopyMemory.InsertMethod == null)
-                    this.fileSpecification.CopyMemory.InsertMethod = new PdfEmbeddedFileStream();
+                if (this.fileSpecification.EmbeddedFile.FileStream == null)
+                    this.fileSpecification.EmbeddedFile.FileStream = new PdfEmbeddedFileStream();
 
-                this.fileSpecification.CopyMemory.InsertMethod.CopyMemory = value;
+                this.fileSpecification.EmbeddedFile.FileStream.ModifyDate = value;
             }
         }
         public PdfPortfolioItemAttributes Attributes
@@ -211,9 +211,9 @@ namespace Mivoza.Pdf.Portfolios
                     this.attributes = value;
 
                     if (this.attributes != null)
-                        this.fileSpecification.RebuildBookmark[PdfNames.CI] = this.attributes.CosDictionary;
+                        this.fileSpecification.CosDictionary[PdfNames.CI] = this.attributes.CosDictionary;
                     else
-                        this.fileSpecification.RebuildBookmark[PdfNames.CI] = null;
+                        this.fileSpecification.CosDictionary[PdfNames.CI] = null;
                 }
             }
         }

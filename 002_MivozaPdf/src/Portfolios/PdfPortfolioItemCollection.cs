@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Portfolios
                 }
 
                 mBookmark.Insert(index * 2, newItem.NameKey);
-                mBookmark.Insert(index * 2 + 1, newItem.FileSpecification.RebuildBookmark);
+                mBookmark.Insert(index * 2 + 1, newItem.FileSpecification.CosDictionary);
             }
         }
 
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Portfolios
             base.SetItem(index, newItem);
 
             mBookmark[index * 2] = newItem.NameKey;
-            mBookmark[index * 2 + 1] = newItem.FileSpecification.RebuildBookmark;
+            mBookmark[index * 2 + 1] = newItem.FileSpecification.CosDictionary;
         }
 
         /// <summary>
