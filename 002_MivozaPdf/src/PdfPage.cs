@@ -135,7 +135,7 @@ namespace Mivoza.Pdf
         /// </summary>
         void ReadPageBoxes(PdfCosDictionaryContainer cosDictionaryFromParser)
         {
-            PdfCosArray mediaBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.MediaBox) as PdfCosArray;
+            PdfCosArray mediaBoxArray = PdfPageUtility.GetInheritedAttribute(cosDictionaryFromParser, PdfNames.MediaBox) as PdfCosArray;
 
             if (mediaBoxArray != null)
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf
                 this.MediaBox = new PdfStandardRectangle(0, 0, 612, 792);
             }
 
-            PdfCosArray cropBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.CropBox) as PdfCosArray;
+            PdfCosArray cropBoxArray = PdfPageUtility.GetInheritedAttribute(cosDictionaryFromParser, PdfNames.CropBox) as PdfCosArray;
 
             if (cropBoxArray != null)
             {
@@ -169,21 +169,21 @@ namespace Mivoza.Pdf
                 }
             }
 
-            PdfCosArray artBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.ArtBox) as PdfCosArray;
+            PdfCosArray artBoxArray = PdfPageUtility.GetInheritedAttribute(cosDictionaryFromParser, PdfNames.ArtBox) as PdfCosArray;
 
             if ((artBoxArray != null) && (artBoxArray.Length == 4))
             {
                 this.artBox = new PdfStandardRectangle(artBoxArray);
             }
 
-            PdfCosArray trimBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.TrimBox) as PdfCosArray;
+            PdfCosArray trimBoxArray = PdfPageUtility.GetInheritedAttribute(cosDictionaryFromParser, PdfNames.TrimBox) as PdfCosArray;
 
             if ((trimBoxArray != null) && (trimBoxArray.Length == 4))
             {
                 this.trimBox = new PdfStandardRectangle(trimBoxArray);
             }
 
-            PdfCosArray bleedBoxArray = PdfPageUtility.ProcessAspect(cosDictionaryFromParser, PdfNames.BleedBox) as PdfCosArray;
+            PdfCosArray bleedBoxArray = PdfPageUtility.GetInheritedAttribute(cosDictionaryFromParser, PdfNames.BleedBox) as PdfCosArray;
 
             if ((bleedBoxArray != null) && (bleedBoxArray.Length == 4))
             {
@@ -436,11 +436,11 @@ namespace Mivoza.Pdf
 
                 if (subtype == "/Widget")
                 {
-                    PdfCosDictionary fieldDictionary = PdfFieldUtility.UncheckDirectory(this.annotations[i].ProcessActivity);
+                    PdfCosDictionary fieldDictionary = PdfFieldUtility.GetFullField(this.annotations[i].ProcessActivity);
 
                     if (fieldDictionary != null)
                     {
-                        PdfField field = PdfFieldUtility.ListDirectory(fieldDictionary, true);
+                        PdfField field = PdfFieldUtility.CreateField(fieldDictionary, true);
 
                         this.annotations[i] = field.Widgets[0];
                         this.fields.Add(field);
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf
 
             if (resourcesDictionary != null)
             {
-                PdfPageUtility.UncheckDirectory(resourcesDictionary);
+                PdfPageUtility.FinishFontSubsets(resourcesDictionary);
             }
 
             if (this.annotations != null)
@@ -1233,7 +1233,7 @@ namespace Mivoza.Pdf
         /// <returns>The corresponding standard point (PdfPoint) start or end.</returns>
         public PdfPoint ConvertVisualPointToStandardPoint(PdfPoint point)
         {
-            return PdfPageUtility.DisconnectWindow(point, this);
+            return PdfPageUtility.ToStandardPoint(point, this);
         }
 
         /// <summary>
@@ -1244,7 +1244,7 @@ namespace Mivoza.Pdf
         /// <returns>The starting or ending visual coordinates point.</returns>
         public PdfPoint ConvertStandardPointToVisualPoint(PdfPoint point)
         {
-            return PdfPageUtility.RebuildQueue(point, this);
+            return PdfPageUtility.ToVisualPoint(point, this);
         }
 
         /// <summary>

@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         // Page coordinates depend on the page, so the stored visual rectangle is
                         // converted into Rect once a page is attached.
-                        this.Rectangle = PdfPageUtility.InsertMethod(this.visualRectangle, value);
+                        this.Rectangle = PdfPageUtility.ToStandardRectangle(this.visualRectangle, value);
                     }
 
                     // A new annotation inherits the page rotation only if it has none of its own
@@ -589,7 +589,7 @@ namespace Mivoza.Pdf.Annotations
                 }
                 else
                 {
-                    return PdfPageUtility.RebuildBookmark(this.Rectangle, this.Page);
+                    return PdfPageUtility.ToVisualRectangle(this.Rectangle, this.Page);
                 }
 
             }
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Annotations
                 this.visualRectangle = value;
                 if (this.page != null)
                 {
-                        this.Rectangle = PdfPageUtility.InsertMethod(value, this.page);
+                        this.Rectangle = PdfPageUtility.ToStandardRectangle(value, this.page);
                 }
             }
         }
@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf.Annotations
         }
 
         /// <summary>
-        /// Visits every appearance entry, including /N, /R and /D, and calls UncheckDirectory on
+        /// Visits every appearance entry, including /N, /R and /D, and calls FinishFontSubsets on
         /// each form's resources.
         /// </summary>
         internal void CheckPciture()
@@ -1096,7 +1096,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfCosDictionary swResources = dictionary[PdfNames.Resources] as PdfCosDictionary;
                 if (swResources != null)
                 {
-                    PdfPageUtility.UncheckDirectory(swResources);
+                    PdfPageUtility.FinishFontSubsets(swResources);
                 }
             }
             else
@@ -1111,7 +1111,7 @@ namespace Mivoza.Pdf.Annotations
                         PdfCosDictionary swResources = wrnDictionary[PdfNames.Resources] as PdfCosDictionary;
                         if (swResources != null)
                         {
-                            PdfPageUtility.UncheckDirectory(swResources);
+                            PdfPageUtility.FinishFontSubsets(swResources);
                         }
                     }
                 }

@@ -233,7 +233,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfColor color = null;
                 // When DA is missing or empty, TextColor is null.
-                string def     = PdfFieldUtility.RebuildBookmark(this.ProcessActivity);
+                string def     = PdfFieldUtility.GetDefaultAppearance(this.ProcessActivity);
 
                 if (def != "")
                 {
@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Annotations
             string fontName = "";
             double fontSize = 0;
 
-            string def      = PdfFieldUtility.RebuildBookmark(this.ProcessActivity);
+            string def      = PdfFieldUtility.GetDefaultAppearance(this.ProcessActivity);
 
             if(def != "")
             {
@@ -412,7 +412,7 @@ namespace Mivoza.Pdf.Annotations
 
             if(fontName != "")
             {
-                PdfCosDictionary resourceSubDictionary = PdfFieldUtility.InsertMethod(this.ProcessActivity, fontName);
+                PdfCosDictionary resourceSubDictionary = PdfFieldUtility.FindFont(this.ProcessActivity, fontName);
                 if(resourceSubDictionary != null)
                 {
                     this.fontcheck = PdfFont.FromDictionary(resourceSubDictionary);
@@ -604,9 +604,9 @@ namespace Mivoza.Pdf.Annotations
 
 
             string contents = this.Contents;
-            // ShowFunction may return a different font object for this text. Only in that case is
+            // GetScriptFont may return a different font object for this text. Only in that case is
             // AddCharsToSubset called with the contents on that font.
-            PdfFont fontWithNewSize = PdfFieldUtility.ShowFunction(this.Font, contents, null);
+            PdfFont fontWithNewSize = PdfFieldUtility.GetScriptFont(this.Font, contents, null);
             // The casts to object force a reference comparison, so any overloaded == on PdfFont is
             // not used.
             if ((object)fontWithNewSize != (object)this.Font)

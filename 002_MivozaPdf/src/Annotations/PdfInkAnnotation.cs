@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Annotations
                                     // Stored coordinates are converted back through the page. When
                                     // the annotation has no page, the raw stored values are
                                     // returned.
-                                    retval[i][p] = PdfPageUtility.RebuildQueue(new PdfPoint(x, y), Page);
+                                    retval[i][p] = PdfPageUtility.ToVisualPoint(new PdfPoint(x, y), Page);
                                 }
                                 else
                                 {
@@ -120,8 +120,8 @@ namespace Mivoza.Pdf.Annotations
 								// Each point is converted with the page before storing, and
 								// min/max are taken from the converted values, so Rect is in the
 								// same space as InkList. The getter reverses this with
-								// RebuildQueue.
-								PdfPoint point = PdfPageUtility.DisconnectWindow(value[i][p], Page);
+								// ToVisualPoint.
+								PdfPoint point = PdfPageUtility.ToStandardPoint(value[i][p], Page);
 
                                 points.Add(new PdfCosNumber(point.X));
 								points.Add(new PdfCosNumber(point.Y));

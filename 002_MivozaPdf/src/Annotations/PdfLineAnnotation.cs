@@ -361,7 +361,7 @@ namespace Mivoza.Pdf.Annotations
                     point.Y = coordinates.GetElementAsNumber(1);
                     if (this.Page != null)
                     {
-                        point = PdfPageUtility.RebuildQueue(point, this.Page);
+                        point = PdfPageUtility.ToVisualPoint(point, this.Page);
                     }
                 }
 
@@ -395,8 +395,8 @@ namespace Mivoza.Pdf.Annotations
                 }
 
                 // Page coordinates are converted to the stored form before writing; the getters
-                // convert them back with RebuildQueue.
-                value = PdfPageUtility.DisconnectWindow(value, this.Page);
+                // convert them back with ToVisualPoint.
+                value = PdfPageUtility.ToStandardPoint(value, this.Page);
 
                 coordinates[0] = new PdfCosNumber(value.X);
                 coordinates[1] = new PdfCosNumber(value.Y);
@@ -430,7 +430,7 @@ namespace Mivoza.Pdf.Annotations
 
                     if (this.Page != null)
                     {
-                        point = PdfPageUtility.RebuildQueue(point, this.Page);
+                        point = PdfPageUtility.ToVisualPoint(point, this.Page);
                     }
                 }
 
@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Annotations
                     this.ProcessActivity[PdfNames.L] = coordinates;
                 }
 
-                value = PdfPageUtility.DisconnectWindow(value, this.Page);
+                value = PdfPageUtility.ToStandardPoint(value, this.Page);
 
                 coordinates[2] = new PdfCosNumber(value.X);
                 coordinates[3] = new PdfCosNumber(value.Y);

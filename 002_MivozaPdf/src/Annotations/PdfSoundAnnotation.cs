@@ -272,7 +272,7 @@ namespace Mivoza.Pdf.Annotations
 
                             if (page != null)
                             {
-                                PdfStandardRectangle rect = PdfPageUtility.InsertMethod(visualRectangle, page);
+                                PdfStandardRectangle rect = PdfPageUtility.ToStandardRectangle(visualRectangle, page);
 
                                 ProcessActivity[PdfNames.Rect] = rect.CosArray;
                             }

@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Content
 					PdfImageVisualObject imageObject = visualObjects[index] as PdfImageVisualObject;
 					for (int i = 0; i < imageObject.Image.ImageCorners.Length; i++)
 					{
-						imageObject.Image.ImageCorners[i] = PdfPageUtility.RebuildQueue(imageObject.Image.ImageCorners[i], _parentPage);
+						imageObject.Image.ImageCorners[i] = PdfPageUtility.ToVisualPoint(imageObject.Image.ImageCorners[i], _parentPage);
 					}
 				}
 				else if (visualObjects[index].Type == PdfVisualObjectType.FormXObject)
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Content
 					PdfFormXObjectVisualObject formObj = visualObjects[index] as PdfFormXObjectVisualObject;
 					for (int i = 0; i < formObj.FormXObjectCorners.Length; i++)
 					{
-						formObj.FormXObjectCorners[i] = PdfPageUtility.RebuildQueue(formObj.FormXObjectCorners[i], _parentPage);
+						formObj.FormXObjectCorners[i] = PdfPageUtility.ToVisualPoint(formObj.FormXObjectCorners[i], _parentPage);
 					}
 					// convert form object coords
 					TransformVisualObjectCoordinates(formObj.VisualObjects);
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Content
 						PdfTextGlyph glyph = fragment.Glyphs[g];
 						for (int i = 0; i < glyph.GlyphCorners.Length; ++i)
 						{
-							glyph.GlyphCorners[i] = PdfPageUtility.RebuildQueue(glyph.GlyphCorners[i], _parentPage);
+							glyph.GlyphCorners[i] = PdfPageUtility.ToVisualPoint(glyph.GlyphCorners[i], _parentPage);
 						}
 					}
 					if (fragment.Glyphs.Count > 0)
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Content
 						{
 							for (int i = 0; i < pathObject.PathItems[u].Points.Length; i++)
 							{
-								pathObject.PathItems[u].Points[i] = PdfPageUtility.RebuildQueue(pathObject.PathItems[u].Points[i], _parentPage);
+								pathObject.PathItems[u].Points[i] = PdfPageUtility.ToVisualPoint(pathObject.PathItems[u].Points[i], _parentPage);
 							}
 						}
 						// Rectangle items keep two points; after conversion a rotated page can
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Content
 				{
 					for (int a = 0; a < content.Images[i].ImageCorners.Length; ++a)
 					{
-						content.Images[i].ImageCorners[a] = PdfPageUtility.RebuildQueue(content.Images[i].ImageCorners[a], _parentPage);
+						content.Images[i].ImageCorners[a] = PdfPageUtility.ToVisualPoint(content.Images[i].ImageCorners[a], _parentPage);
 					}
 				}
 
@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Content
 				if (context.TextContext.Options != null && context.TextContext.Options.VisualExtractionBounds != null)
 				{
 					context.TextContext.Options.StandardExtractionBounds =
-						PdfPageUtility.InsertMethod(context.TextContext.Options.VisualExtractionBounds,
+						PdfPageUtility.ToStandardRectangle(context.TextContext.Options.VisualExtractionBounds,
 							_parentPage);
 				}
 				T content = new T();
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Content
 						PdfTextGlyph glyph = fragment.Glyphs[g];
 						for (int h = 0; h < glyph.GlyphCorners.Length; ++h)
 						{
-							PdfPageUtility.RebuildQueue(glyph.GlyphCorners[h],
+							PdfPageUtility.ToVisualPointInBox(glyph.GlyphCorners[h],
 								llx, lly, urx, ury, pageRotation);
 						}
 					}

@@ -22,37 +22,37 @@ namespace Mivoza.Pdf.Core
 
 		internal PdfPageInfo(PdfCosDictionary page)
 		{
-			PdfCosArray array = (PdfPageUtility.ProcessAspect(page, PdfNames.MediaBox) as PdfCosArray);
+			PdfCosArray array = (PdfPageUtility.GetInheritedAttribute(page, PdfNames.MediaBox) as PdfCosArray);
 			if (array != null)
 			{
 				mediaBox = new PdfStandardRectangle(array);
 			}
 
-			array = (PdfPageUtility.ProcessAspect(page, PdfNames.CropBox) as PdfCosArray);
+			array = (PdfPageUtility.GetInheritedAttribute(page, PdfNames.CropBox) as PdfCosArray);
 			if (array != null)
 			{
 				cropBox = new PdfStandardRectangle(array);
 			}
 
-			array = (PdfPageUtility.ProcessAspect(page, PdfNames.ArtBox) as PdfCosArray);
+			array = (PdfPageUtility.GetInheritedAttribute(page, PdfNames.ArtBox) as PdfCosArray);
 			if (array != null)
 			{
 				artBox = new PdfStandardRectangle(array);
 			}
 
-			array = (PdfPageUtility.ProcessAspect(page, PdfNames.TrimBox) as PdfCosArray);
+			array = (PdfPageUtility.GetInheritedAttribute(page, PdfNames.TrimBox) as PdfCosArray);
 			if (array != null)
 			{
 				trimBox = new PdfStandardRectangle(array);
 			}
 
-			array = (PdfPageUtility.ProcessAspect(page, PdfNames.BleedBox) as PdfCosArray);
+			array = (PdfPageUtility.GetInheritedAttribute(page, PdfNames.BleedBox) as PdfCosArray);
 			if (array != null)
 			{
 				bleedBox = new PdfStandardRectangle(array);
 			}
 
-			PdfCosNumber rotate = (PdfPageUtility.ProcessAspect(page, PdfNames.Rotate) as PdfCosNumber);
+			PdfCosNumber rotate = (PdfPageUtility.GetInheritedAttribute(page, PdfNames.Rotate) as PdfCosNumber);
 			if (rotate != null)
 			{
 				// The constructor stores the raw value without wrapping, so a negative or

@@ -237,8 +237,8 @@ namespace Mivoza.Pdf.Core
 				double cropBoxRight = pageBox.GetElementAsNumber(2);
 				double cropBoxBottom = pageBox.GetElementAsNumber(3);
 				int rotate = dictionary.GetKeyValueAsInt(PdfNames.Rotate, 0);
-				PdfPoint topLeft = PdfPageUtility.DisconnectWindow(new PdfPoint(clipRectangle.Left, clipRectangle.Top), cropBoxLeft, cropBoxTop, cropBoxRight, cropBoxBottom, rotate);
-				PdfPoint bottomRight = PdfPageUtility.DisconnectWindow(new PdfPoint(clipRectangle.Left + clipRectangle.Width, clipRectangle.Top + clipRectangle.Height), cropBoxLeft, cropBoxTop, cropBoxRight, cropBoxBottom, rotate);
+				PdfPoint topLeft = PdfPageUtility.ToStandardPointInBox(new PdfPoint(clipRectangle.Left, clipRectangle.Top), cropBoxLeft, cropBoxTop, cropBoxRight, cropBoxBottom, rotate);
+				PdfPoint bottomRight = PdfPageUtility.ToStandardPointInBox(new PdfPoint(clipRectangle.Left + clipRectangle.Width, clipRectangle.Top + clipRectangle.Height), cropBoxLeft, cropBoxTop, cropBoxRight, cropBoxBottom, rotate);
 				PdfStandardRectangle clipBox = new PdfStandardRectangle(topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y);
 				// The clip rectangle is mapped from visual coordinates, which take Rotate into
 				// account, into page space, and it replaces the CropBox on the loaded page

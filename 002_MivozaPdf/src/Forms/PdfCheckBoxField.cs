@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Forms
 
 			FieldDictionary[PdfNames.AP] = apDict;
 
-			ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+			ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
 
 			// LoadField needs Type and /Subtype=/Widget already set, so that Widgets[0] exists and
 			// is a check box widget for the casts below.
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Forms
 				// built from /T.
 				this.name = name;
 
-				ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+				ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
 			}
 
 			LoadField();

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Forms
 
             FieldDictionary[PdfNames.BS] = border;
 
-            ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+            ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
 
             LoadField();
 
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Forms
             if (namesEnabled)
             {
                 this.name = name;
-                ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+                ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
             }
 
             LoadField();

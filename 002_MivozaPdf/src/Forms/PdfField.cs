@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Forms
 				// which may contain dots.
 				fieldDictionary[PdfNames.T] = new PdfCosString(value);
 
-				parentFieldDictionary = PdfFieldUtility.ProcessAspect(fieldDictionary);
+				parentFieldDictionary = PdfFieldUtility.SplitFullName(fieldDictionary);
 
 				if (Form != null)
 				{
@@ -603,7 +603,7 @@ namespace Mivoza.Pdf.Forms
 					i = widgets[0].Page.Annotations.IndexOf(widgets[0]);
 				}
 
-				PdfCosDictionary widgetDictionary = PdfFieldUtility.RebuildQueue(fieldDictionary);
+				PdfCosDictionary widgetDictionary = PdfFieldUtility.SplitWidget(fieldDictionary);
 
 				if (widgetDictionary != null)
 				{

@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Forms
 			get
 			{
 				PdfColor temp = null;
-				string da = PdfFieldUtility.RebuildBookmark(ProcessActivity);
+				string da = PdfFieldUtility.GetDefaultAppearance(ProcessActivity);
 				if (da != "")
 				{
 					string[] operators = da.Split(new char[] { '\x0020', '\x000A', '\x000D' }, StringSplitOptions.RemoveEmptyEntries);
@@ -629,7 +629,7 @@ namespace Mivoza.Pdf.Forms
 			base.LoadAppearance();
 			string fontName = "";
 			double fontSize = 0;
-			string da = PdfFieldUtility.RebuildBookmark(ProcessActivity);
+			string da = PdfFieldUtility.GetDefaultAppearance(ProcessActivity);
 			if (da != "")
 			{
 				// Splits on spaces and line breaks, like the text colour parser, and keeps the last "Tf"
@@ -650,7 +650,7 @@ namespace Mivoza.Pdf.Forms
 			}
 			if (fontName != "")
 			{
-				PdfCosDictionary d = PdfFieldUtility.InsertMethod(ProcessActivity, fontName);
+				PdfCosDictionary d = PdfFieldUtility.FindFont(ProcessActivity, fontName);
 				if (d != null)
 				{
 					font = PdfFont.FromDictionary(d);

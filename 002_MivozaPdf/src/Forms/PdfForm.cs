@@ -266,8 +266,8 @@ namespace Mivoza.Pdf.Forms
                             // Reached only when every level matched, including the last. The
                             // incoming dictionary itself is not linked; only its kids move, each
                             // re-parented to the existing node.
-                            PdfFieldUtility.RebuildQueue(fieldDictionary);
-                            PdfFieldUtility.RebuildQueue(fieldDictionaries[i]);
+                            PdfFieldUtility.SplitWidget(fieldDictionary);
+                            PdfFieldUtility.SplitWidget(fieldDictionaries[i]);
 
                             // copy already existing kids
                             PdfCosArray existingFieldKids = fieldDictionary[PdfNames.Kids] as PdfCosArray;
@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Forms
             // build field collection.
             if (fieldKids != null)
             {
-                PdfFieldUtility.CopyMemory(fieldKids, this.formFields);
+                PdfFieldUtility.AddFields(fieldKids, this.formFields);
             }
 
             // populate widgets with correct annotation dictionaries.

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Forms
             borderStyle[PdfNames.W] = new PdfCosNumber(1);
             this.FieldDictionary[PdfNames.BS] = borderStyle;
 
-            this.ParentFieldDictionary = PdfFieldUtility.ProcessAspect(this.FieldDictionary);
+            this.ParentFieldDictionary = PdfFieldUtility.SplitFullName(this.FieldDictionary);
             this.LoadField();
 
             // Default font and black text for the first widget; these lines rely on Widgets[0]
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Forms
             if (createId)
             {
                 this.name = fieldName;
-                this.ParentFieldDictionary = PdfFieldUtility.ProcessAspect(this.FieldDictionary);
+                this.ParentFieldDictionary = PdfFieldUtility.SplitFullName(this.FieldDictionary);
             }
             
             this.LoadField();

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Forms
 
             // The field and its widget share this one dictionary, so the widget keys above live in
             // the field.
-            ParentFieldDictionary = Pcl.PdfFieldUtility.ProcessAspect(FieldDictionary);
+            ParentFieldDictionary = Pcl.PdfFieldUtility.SplitFullName(FieldDictionary);
 
             // Widgets[0] is used right after this, so the tree must be joined first.
             LoadField();
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Forms
             {
                 this.name = name;
 
-                ParentFieldDictionary = Pcl.PdfFieldUtility.ProcessAspect(FieldDictionary);
+                ParentFieldDictionary = Pcl.PdfFieldUtility.SplitFullName(FieldDictionary);
             }
 
             LoadField();

@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Forms
             FieldDictionary[PdfNames.Kids] = new PdfCosArray();
             FieldDictionary[PdfNames.Ff] = new PdfCosNumber((double)PdfRadioButtonFlags.Radio);
            
-            ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+            ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
         }
 
         internal PdfRadioButtonField(string name, PdfCosDictionary dictionary, bool nameProvided)
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Forms
             {
                 this.name = name;
 
-                ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+                ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
             }
 
             LoadField();

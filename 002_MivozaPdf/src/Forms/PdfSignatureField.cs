@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Forms
 
             // The name info is read only after /T has been written above, because it is taken from
             // this dictionary.
-            ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+            ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
             LoadField();
         }
 
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Forms
                 lockFieldAction = new PdfSignatureLockFieldAction(lockCosDictionary);
 
             if (namesEnabled)
-                ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+                ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
 
             var vCosDictionary = FieldDictionary[PdfNames.V] as PdfCosDictionary;
 

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Forms
 
             Scroll = true;
             ReadOnly = false;
-            ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+            ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
             LoadField();
 
             Widgets[0].Font = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10);
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Forms
             if (namesEnabled)
             {
                 this.name = name;
-                ParentFieldDictionary = PdfFieldUtility.ProcessAspect(FieldDictionary);
+                ParentFieldDictionary = PdfFieldUtility.SplitFullName(FieldDictionary);
             }
 
             LoadField();

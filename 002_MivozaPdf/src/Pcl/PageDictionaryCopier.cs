@@ -14,17 +14,17 @@ namespace Mivoza.Pdf.Pcl
         {
         }
 
-        internal static PdfCosDictionary RebuildQueue(PdfCosDictionary contentStreamContainer)
+        internal static PdfCosDictionary CopyPage(PdfCosDictionary contentStreamContainer)
         {
             // The copy replaces the reference, so the Annots and Contents changes below touch the
             // copy, not the caller's dictionary.
-            contentStreamContainer = DisconnectWindow(contentStreamContainer);
-            RebuildBookmark(contentStreamContainer);
-            InsertMethod(contentStreamContainer);
+            contentStreamContainer = CopyDictionary(contentStreamContainer);
+            CopyAnnotations(contentStreamContainer);
+            CopyContents(contentStreamContainer);
             return contentStreamContainer;
         }
 
-        internal static PdfCosDictionary DisconnectWindow(PdfCosDictionary entity)
+        internal static PdfCosDictionary CopyDictionary(PdfCosDictionary entity)
         {
             // Keeps the container subtype so the copy behaves like the source. Values are copied
             // by reference, one level deep.
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Pcl
             return d;
         }
 
-        internal static void RebuildBookmark(PdfCosDictionary containerEntity)
+        internal static void CopyAnnotations(PdfCosDictionary containerEntity)
         {
             PdfCosArray arrayEntity = containerEntity[PdfNames.Annots] as PdfCosArray;
 
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Pcl
                     {
                         // Inline annotation dictionaries are copied; referenced ones keep sharing
                         // the same target.
-                        entity = DisconnectWindow(entity);
+                        entity = CopyDictionary(entity);
                         array.Add(entity);
                     }
                     else
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Pcl
         /// Only the array is new. Its streams are the same objects, so rewriting a stream's data
         /// still affects every holder.
         /// </summary>
-        internal static void InsertMethod(PdfCosDictionary containerEntity)
+        internal static void CopyContents(PdfCosDictionary containerEntity)
         {
             PdfCosArray arrayEntity = containerEntity[PdfNames.Contents] as PdfCosArray;
 

@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Pcl
         /// widget kid that receives the annotation keys, and returns the widget. A dictionary with
         /// no /Kids, subtype /Widget and no /FT is taken as already split and returned as it is.
         /// </summary>
-        internal static PdfCosDictionary RebuildQueue(PdfCosDictionary lineArray)
+        internal static PdfCosDictionary SplitWidget(PdfCosDictionary lineArray)
         {
             // Widget annotation dictionary cannot contain field dictionary keys (some annotations may contain the same keys - e.g. FT key for signature field - need to move them first)
             string startLine = lineArray.GetString("/Subtype", "");
@@ -55,16 +55,16 @@ namespace Mivoza.Pdf.Pcl
                 kidsArray.Add(widgetAnnot);
 
                 // /Type and /Subtype move as well, so the field dictionary is left without them.
-                DisconnectWindow("/Type", lineArray, widgetAnnot);
-                DisconnectWindow("/Subtype", lineArray, widgetAnnot);
-                DisconnectWindow("/Rect", lineArray, widgetAnnot);
-                DisconnectWindow("/AP", lineArray, widgetAnnot);
-                DisconnectWindow("/AA", lineArray, widgetAnnot);
-                DisconnectWindow("/AS", lineArray, widgetAnnot);
-                DisconnectWindow("/F", lineArray, widgetAnnot);
-                DisconnectWindow("/MK", lineArray, widgetAnnot);
-                DisconnectWindow("/BS", lineArray, widgetAnnot);
-                DisconnectWindow("/P", lineArray, widgetAnnot);
+                MoveKey("/Type", lineArray, widgetAnnot);
+                MoveKey("/Subtype", lineArray, widgetAnnot);
+                MoveKey("/Rect", lineArray, widgetAnnot);
+                MoveKey("/AP", lineArray, widgetAnnot);
+                MoveKey("/AA", lineArray, widgetAnnot);
+                MoveKey("/AS", lineArray, widgetAnnot);
+                MoveKey("/F", lineArray, widgetAnnot);
+                MoveKey("/MK", lineArray, widgetAnnot);
+                MoveKey("/BS", lineArray, widgetAnnot);
+                MoveKey("/P", lineArray, widgetAnnot);
             }
 
             return widgetAnnot;
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Pcl
         /// Moves one key from the first dictionary to the second. An absent key leaves both
         /// unchanged; setting null removes the key from the source.
         /// </summary>
-        private static void DisconnectWindow(string valueModel, PdfCosDictionary part, PdfCosDictionary recreateTabPage)
+        private static void MoveKey(string valueModel, PdfCosDictionary part, PdfCosDictionary recreateTabPage)
         {
             PdfCosObject shortKeyWindow = part[valueModel];
             if (shortKeyWindow != null)
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Pcl
         /// Inherited default appearance: the first non-empty /DA on the dictionary or its
         /// ancestors. Returns an empty string if none has one.
         /// </summary>
-        internal static string RebuildBookmark(PdfCosDictionary lineArray)
+        internal static string GetDefaultAppearance(PdfCosDictionary lineArray)
         {
             PdfCosDictionary parent = lineArray[PdfNames.Parent] as PdfCosDictionary;
             string revertClipboard = lineArray.GetString("/DA", "");
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Pcl
         /// name, then /Helv, then /Helvetica, and finally a new built-in Type1 font. Returns null
         /// when every step fails and the name is none of the built-in cases below.
         /// </summary>
-        internal static PdfCosDictionary InsertMethod(PdfCosDictionary lineArray, string containersAssembly)
+        internal static PdfCosDictionary FindFont(PdfCosDictionary lineArray, string containersAssembly)
         {
             PdfCosDictionary newBackgroundWindow = null;
 
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Pcl
         /// by the full dotted name, or null when neither the field nor any named ancestor has a
         /// field type (/FT).
         /// </summary>
-        internal static PdfCosDictionary UncheckDirectory(PdfCosDictionary lineArray)
+        internal static PdfCosDictionary GetFullField(PdfCosDictionary lineArray)
         {
             if (lineArray == null)
             {
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.Pcl
         /// no /T is a merged field whose kids are only its widgets, so it is added as a single
         /// field instead of being descended into.
         /// </summary>
-        internal static void CopyMemory(PdfCosArray leftPattern, PdfFieldCollection rightPattern)
+        internal static void AddFields(PdfCosArray leftPattern, PdfFieldCollection rightPattern)
         {
             for (int i = 0; i < leftPattern.Length; i++)
             {
@@ -350,12 +350,12 @@ namespace Mivoza.Pdf.Pcl
                     // Children are fields - process them recursively
                     if (containsChildByte)
                     {
-                        CopyMemory(cc, rightPattern);
+                        AddFields(cc, rightPattern);
                     }
                     else
                     {
                         // Create the field from this single dictionary
-                        PdfField template = ListDirectory(part, false);
+                        PdfField template = CreateField(part, false);
 
                         rightPattern.AddInternal(template);
                     }
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Pcl
         /// one. For "a.b.c" the given dictionary keeps /T "c" and gets parent "b", whose parent is
         /// the returned "a". A name with no dot returns the same dictionary with no parents added.
         /// </summary>
-        internal static PdfCosDictionary ProcessAspect(PdfCosDictionary lineArray)
+        internal static PdfCosDictionary SplitFullName(PdfCosDictionary lineArray)
         {
             string positionInBytes = lineArray.GetString("/T", "");
 
@@ -405,11 +405,11 @@ namespace Mivoza.Pdf.Pcl
         /// Builds the typed field object from /FT and /Ff. An unknown type gets a plain field that
         /// holds only the name, not the dictionary.
         /// </summary>
-        internal static PdfField ListDirectory(PdfCosDictionary lineArray, bool isBody)
+        internal static PdfField CreateField(PdfCosDictionary lineArray, bool isBody)
         {
             string cosFunction = lineArray.GetString("/FT", "");
             int fillingInBytes = lineArray.GetInt("/Ff", 0);
-            PdfFieldType fieldType = TestToolbox(cosFunction, fillingInBytes);
+            PdfFieldType fieldType = GetFieldType(cosFunction, fillingInBytes);
 
             string positionInBytes = lineArray.GetString("/T", "");
             PdfField field = null;
@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Pcl
         /// Radio, so a /Btn with both bits set is a push button. Missing /Ff counts as 0, giving a
         /// check box for /Btn and a list box for /Ch.
         /// </summary>
-        private static PdfFieldType TestToolbox(string cosFunction, int fillingInBytes)
+        private static PdfFieldType GetFieldType(string cosFunction, int fillingInBytes)
         {
             PdfFieldType fieldType = PdfFieldType.Unknown;
 
@@ -508,7 +508,7 @@ namespace Mivoza.Pdf.Pcl
         /// applies. Replacements are kept in the shared dictionary under "Font:" keys, so each one
         /// is created only once per dictionary and later fields reuse it.
         /// </summary>
-        internal static PdfFont ShowFunction(PdfFont radialPattern, string designSettings, Dictionary<string, object> ariaText)
+        internal static PdfFont GetScriptFont(PdfFont radialPattern, string designSettings, Dictionary<string, object> ariaText)
         {
             PdfFont font = radialPattern;
 

@@ -856,7 +856,7 @@ namespace Mivoza.Pdf.Pcl
             {
                 long origNum = ((PdfCosDictionaryContainer)page).OriginalObjectNumber;
 
-                page = PageDictionaryCopier.RebuildQueue(page);
+                page = PageDictionaryCopier.CopyPage(page);
 
                 ((PdfCosDictionaryContainer)page).OriginalObjectNumber = origNum;
 

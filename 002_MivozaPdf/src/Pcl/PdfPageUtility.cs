@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Maps a page-space point to top-left visual coordinates using the crop box, or the media
 		/// box when no crop box is set.
 		/// </summary>
-		internal static PdfPoint RebuildQueue(PdfPoint point, PdfPage page)
+		internal static PdfPoint ToVisualPoint(PdfPoint point, PdfPage page)
 		{
 			PdfStandardRectangle cropBox = page.CropBox;
 
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Pcl
 
 			PdfPoint result = new PdfPoint(point.X, point.Y);
 
-			RebuildQueue(result, cropBox.LLX, cropBox.LLY, cropBox.URX, cropBox.URY, page.Rotation);
+			ToVisualPointInBox(result, cropBox.LLX, cropBox.LLY, cropBox.URX, cropBox.URY, page.Rotation);
 
 			return result;
 		}
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Pcl
 		/// coordinates 0. At rotation 0 with box (0,0)-(612,792), the point (10,700) becomes
 		/// (10,92).
 		/// </summary>
-		internal static void RebuildQueue(PdfPoint point, double llx, double lly, double urx, double ury, int rotation)
+		internal static void ToVisualPointInBox(PdfPoint point, double llx, double lly, double urx, double ury, int rotation)
 		{
 			double resultX = 0;
 			double resultY = 0;
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Pcl
 			point.Y = resultY;
 		}
 
-		internal static PdfPoint DisconnectWindow(PdfPoint point, PdfPage page)
+		internal static PdfPoint ToStandardPoint(PdfPoint point, PdfPage page)
 		{
 			var cropBox = page.CropBox ?? page.MediaBox;
 
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Pcl
 
 			var pageRotation = page.Rotation;
 
-			var result = DisconnectWindow(point, pageLLX, pageLLY, pageURX, pageURY, pageRotation);
+			var result = ToStandardPointInBox(point, pageLLX, pageLLY, pageURX, pageURY, pageRotation);
 
 			return result;
 		}
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Inverse of the visual mapping above and returns a new point. At rotation 0 the visual
 		/// point (10,92) in box (0,0)-(612,792) gives back (10,700).
 		/// </summary>
-		internal static PdfPoint DisconnectWindow(PdfPoint point, double llx, double lly, double urx, double ury, int rotation)
+		internal static PdfPoint ToStandardPointInBox(PdfPoint point, double llx, double lly, double urx, double ury, int rotation)
 		{
 			double resultX = 0;
 			double resultY = 0;
@@ -122,10 +122,10 @@ namespace Mivoza.Pdf.Pcl
 		/// Rotation can swap or flip the corners, so the top-left corner and the size are taken
 		/// from the minimum and the absolute difference of both mapped corners.
 		/// </summary>
-		internal static PdfVisualRectangle RebuildBookmark(PdfStandardRectangle rectangle, PdfPage page)
+		internal static PdfVisualRectangle ToVisualRectangle(PdfStandardRectangle rectangle, PdfPage page)
 		{
-			var standardLL = RebuildQueue(rectangle.LL, page);
-			var standardUR = RebuildQueue(rectangle.UR, page);
+			var standardLL = ToVisualPoint(rectangle.LL, page);
+			var standardUR = ToVisualPoint(rectangle.UR, page);
 
 			var bboxLeft = Math.Min(standardLL.X, standardUR.X);
 			var bboxTop = Math.Min(standardLL.Y, standardUR.Y);
@@ -138,10 +138,10 @@ namespace Mivoza.Pdf.Pcl
 			return bbox;
 		}
 
-		internal static PdfStandardRectangle InsertMethod(PdfVisualRectangle rectangle, PdfPage page)
+		internal static PdfStandardRectangle ToStandardRectangle(PdfVisualRectangle rectangle, PdfPage page)
 		{
-			var standardLL = DisconnectWindow(new PdfPoint(rectangle.Left, rectangle.Top), page);
-			var standardUR = DisconnectWindow(new PdfPoint(rectangle.Left + rectangle.Width, rectangle.Top + rectangle.Height), page);
+			var standardLL = ToStandardPoint(new PdfPoint(rectangle.Left, rectangle.Top), page);
+			var standardUR = ToStandardPoint(new PdfPoint(rectangle.Left + rectangle.Width, rectangle.Top + rectangle.Height), page);
 
 			var standard = new PdfStandardRectangle(standardLL.X, standardLL.Y, standardUR.X, standardUR.Y);
 
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Finishes embedded font subsets in these resources and in nested form resources. The
 		/// /SubsetInProgress marker stops the recursion when resources refer back to themselves.
 		/// </summary>
-		internal static void UncheckDirectory(PdfCosDictionary resources)
+		internal static void FinishFontSubsets(PdfCosDictionary resources)
 		{
 			var subsetInProgress = resources["/SubsetInProgress"];
 			if (subsetInProgress != null)
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Pcl
 
 							if (formResourcesDictionary != null)
 							{
-								UncheckDirectory(formResourcesDictionary);
+								FinishFontSubsets(formResourcesDictionary);
 							}
 						}
 					}
@@ -294,25 +294,25 @@ namespace Mivoza.Pdf.Pcl
 		/// Merges the resource categories; entries from the second dictionary overwrite same-named
 		/// entries from the first.
 		/// </summary>
-		internal static PdfCosDictionary CopyMemory(PdfCosDictionary firstResources, PdfCosDictionary secondResources)
+		internal static PdfCosDictionary MergeResources(PdfCosDictionary firstResources, PdfCosDictionary secondResources)
 		{
 			var result = new PdfCosDictionary();
 
-			CopyMemory("/Font", result, firstResources);
-			CopyMemory("/XObject", result, firstResources);
-			CopyMemory("/ExtGState", result, firstResources);
-			CopyMemory("/Shading", result, firstResources);
-			CopyMemory("/Pattern", result, firstResources);
-			CopyMemory("/Properties", result, firstResources);
-			CopyMemory("/ColorSpace", result, firstResources);
+			MergeCategory("/Font", result, firstResources);
+			MergeCategory("/XObject", result, firstResources);
+			MergeCategory("/ExtGState", result, firstResources);
+			MergeCategory("/Shading", result, firstResources);
+			MergeCategory("/Pattern", result, firstResources);
+			MergeCategory("/Properties", result, firstResources);
+			MergeCategory("/ColorSpace", result, firstResources);
 
-			CopyMemory("/Font", result, secondResources);
-			CopyMemory("/XObject", result, secondResources);
-			CopyMemory("/ExtGState", result, secondResources);
-			CopyMemory("/Shading", result, secondResources);
-			CopyMemory("/Pattern", result, secondResources);
-			CopyMemory("/Properties", result, secondResources);
-			CopyMemory("/ColorSpace", result, secondResources);
+			MergeCategory("/Font", result, secondResources);
+			MergeCategory("/XObject", result, secondResources);
+			MergeCategory("/ExtGState", result, secondResources);
+			MergeCategory("/Shading", result, secondResources);
+			MergeCategory("/Pattern", result, secondResources);
+			MergeCategory("/Properties", result, secondResources);
+			MergeCategory("/ColorSpace", result, secondResources);
 
 			var procSetArray = new PdfCosArray();
 			procSetArray.Add(new PdfCosName("/Pdf"));
@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.Pcl
 			return result;
 		}
 
-		private static void CopyMemory(string key, PdfCosDictionary destination, PdfCosDictionary source)
+		private static void MergeCategory(string key, PdfCosDictionary destination, PdfCosDictionary source)
 		{
 			if (source == null || source[key] == null)
 			{
@@ -359,7 +359,7 @@ namespace Mivoza.Pdf.Pcl
 		/// Looks up an inherited attribute by walking up the /Parent chain. It stops when a node is
 		/// its own parent; a longer cycle would loop forever.
 		/// </summary>
-		internal static PdfCosObject ProcessAspect(PdfCosDictionary dictionary, PdfCosName key)
+		internal static PdfCosObject GetInheritedAttribute(PdfCosDictionary dictionary, PdfCosName key)
 		{
 			PdfCosDictionary parent = null;
 			var result = dictionary[key];

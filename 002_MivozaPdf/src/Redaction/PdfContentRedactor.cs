@@ -98,8 +98,8 @@ namespace Mivoza.Pdf.Redaction
                 redactionTypes.Clear();
             }
             // Converts the visible-page rectangle to the page's standard coordinates;
-            // ApplyRedactionAreas converts back with RebuildBookmark only for painting.
-            PdfStandardRectangle redactionRectangle = PdfPageUtility.InsertMethod(redactionArea, page);
+            // ApplyRedactionAreas converts back with ToVisualRectangle only for painting.
+            PdfStandardRectangle redactionRectangle = PdfPageUtility.ToStandardRectangle(redactionArea, page);
             // The three lists grow together, one entry per area, so their indexes stay aligned.
             redactionRectangles.Add(redactionRectangle);
             redactionColors.Add(redactionColor);
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.Redaction
             {
                 if (colors[i] != null)
                 {
-                    PdfVisualRectangle redactionArea = PdfPageUtility.RebuildBookmark(rectangles[i], page);
+                    PdfVisualRectangle redactionArea = PdfPageUtility.ToVisualRectangle(rectangles[i], page);
                     brush.Color = colors[i];
                     page.Graphics.DrawRectangle(brush, redactionArea.Left, redactionArea.Top, redactionArea.Width, redactionArea.Height);
                 }
