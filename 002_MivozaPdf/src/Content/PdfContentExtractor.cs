@@ -565,7 +565,7 @@ namespace Mivoza.Pdf.Content
 			PdfExtractOperatorsTransform operatorsStream = new PdfExtractOperatorsTransform();
 			PdfPageTransformer transformer = new PdfPageTransformer(_parentPage);
 			transformer.ApplyTransform(operatorsStream);
-			return operatorsStream.CloneVector;
+			return operatorsStream.Operators;
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ using Mivoza.Pdf.Transforms;
 namespace Mivoza.Pdf.Pcl
 {
     /// <summary>
-    /// Records every operator on the page into CloneVector, and passes through only form XObject
+    /// Records every operator on the page into Operators, and passes through only form XObject
     /// display operators.
     /// </summary>
     class PdfExtractOperatorsTransform : PdfPageTransform
@@ -22,12 +22,12 @@ namespace Mivoza.Pdf.Pcl
 			this.operators = new PdfContentStreamOperatorCollection();
         }
 
-		internal PdfContentStreamOperatorCollection CloneVector
+		internal PdfContentStreamOperatorCollection Operators
 		{
 			get { return this.operators; }
 		}
 
-		internal override void TestToolbox()
+		internal override void Apply()
         {
             // Stack and output list are reset on every run, so the same instance can process
             // another page.

@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.Pcl
 			}
 			if (op != null)
 			{
-				transform.ShowFunction(op);
+				transform.ProcessOperator(op);
 			}
 		}
 	}

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Transforms
 			context = nested;
 			try
 			{
-				TestToolbox();
+				Apply();
 			}
 			finally
 			{
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Transforms
 		}
 		}
 
-		internal virtual void TestToolbox()
+		internal virtual void Apply()
 		{
 			
 			transformedStreams.Push(new PdfBlockStream());
@@ -118,10 +118,10 @@ namespace Mivoza.Pdf.Transforms
 			CleanUp();
 		}
 
-		internal void ShowFunction(PdfContentStreamOperator syncObjectAvailable)
+		internal void ProcessOperator(PdfContentStreamOperator contentOperator)
 		{
-			syncObjectAvailable.Context = context;
-			TransformOperator(syncObjectAvailable ,outputOperators);
+			contentOperator.Context = context;
+			TransformOperator(contentOperator ,outputOperators);
 			PdfBlockStream stream = transformedStreams.Peek();
 			int num = 0;
 			for (num = 0; num < outputOperators.Count; num++)
@@ -129,13 +129,13 @@ namespace Mivoza.Pdf.Transforms
 				outputOperators[num].Write(stream);
 				stream.WriteByte((byte)10);
 			}
-			var form = syncObjectAvailable as PdfDisplayFormXObjectOperator;
+			var form = contentOperator as PdfDisplayFormXObjectOperator;
 			if ((form != null) && (outputOperators.Count > 0))
 			{
 				outputOperators.Clear();
 				TransformNested(form.FormXObject);
 			}
-			var sscn = syncObjectAvailable as PdfSetStrokeColorNOperator;
+			var sscn = contentOperator as PdfSetStrokeColorNOperator;
 			if ((sscn != null) && (outputOperators.IndexOf(sscn) != -1) && (sscn.PatternID != null))
 			{
 				var resource = context.GetPatternResource(sscn.PatternID);
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Transforms
 					TransformNested(tiling.PatternContainer);
 				}
 			}
-			var sfcn = syncObjectAvailable as PdfSetFillColorNOperator;
+			var sfcn = contentOperator as PdfSetFillColorNOperator;
 			if ((sfcn != null) && (outputOperators.IndexOf(sfcn) != -1) && (sfcn.PatternID != null))
 			{
 				var resource = context.GetPatternResource(sfcn.PatternID);

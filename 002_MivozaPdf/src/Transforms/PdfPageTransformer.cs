@@ -22,10 +22,10 @@ namespace Mivoza.Pdf.Transforms
         }
         public void ApplyTransform(PdfPageTransform pageTransform)
         {
-            // Context must be set before TestToolbox, because the transform reads the page's
+            // Context must be set before Apply, because the transform reads the page's
             // resources and contents through it.
             pageTransform.Context = this._page;
-            pageTransform.TestToolbox();
+            pageTransform.Apply();
         }
         #endregion
     }
