@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             get
             {
-                return this.dictionaryWrapper.RegisterVector;
+                return this.dictionaryWrapper.ContentsStart;
             }
         }
 
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             get
             {
-                return this.dictionaryWrapper.LoadDirectory;
+                return this.dictionaryWrapper.ContentsEnd;
             }
         }
 
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.DigitalSignatures
         {
             get
             {
-                return this.dictionaryWrapper.RegisterServer;
+                return this.dictionaryWrapper.ByteRangeStart;
             }
         }
 

@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Pcl {
         /// <summary>
         /// Stream position where the Contents value begins, recorded during WriteTo.
         /// </summary>
-        internal long RegisterVector
+        internal long ContentsStart
         {
             get
             {
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Pcl {
         /// <summary>
         /// Stream position just after the Contents value.
         /// </summary>
-        internal long LoadDirectory
+        internal long ContentsEnd
         {
             get
             {
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Pcl {
         /// <summary>
         /// Stream position where the ByteRange value begins.
         /// </summary>
-        internal long RegisterServer
+        internal long ByteRangeStart
         {
             get
             {
