@@ -70,7 +70,7 @@ namespace Mivoza.Pdf
 
         #region properties
 
-        internal PdfCosArray RebuildBookmark
+        internal PdfCosArray CosArray
         {
             get
             {

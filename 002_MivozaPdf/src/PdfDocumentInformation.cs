@@ -41,7 +41,7 @@ namespace Mivoza.Pdf
 
         #region properties
 
-        internal PdfCosDictionaryContainer DisconnectWindow
+        internal PdfCosDictionaryContainer InformationDictionary
         {
             get
             {

@@ -576,12 +576,12 @@ namespace Mivoza.Pdf
                         PdfCosDictionary extensionsAdobeExtension1 = extensions[this.versionExtension.ExtensionDeveloperID] as PdfCosDictionary;
                         if (extensionsAdobeExtension1 == null)
                         {
-                            extensions[this.versionExtension.ExtensionDeveloperID] = this.versionExtension.RebuildBookmark;
+                            extensions[this.versionExtension.ExtensionDeveloperID] = this.versionExtension.CosDictionary;
                         }
                         else
                         {
-                            extensionsAdobeExtension1[PdfNames.ExtensionLevel] = this.versionExtension.RebuildBookmark[PdfNames.ExtensionLevel];
-                            extensionsAdobeExtension1[PdfNames.BaseVersion] = this.versionExtension.RebuildBookmark[PdfNames.BaseVersion];
+                            extensionsAdobeExtension1[PdfNames.ExtensionLevel] = this.versionExtension.CosDictionary[PdfNames.ExtensionLevel];
+                            extensionsAdobeExtension1[PdfNames.BaseVersion] = this.versionExtension.CosDictionary[PdfNames.BaseVersion];
                         }
                     }
                     else
@@ -669,7 +669,7 @@ namespace Mivoza.Pdf
                 {
                     // The catalog refers to the collection's array, so later edits to the
                     // collection show up in the written file.
-                    this.pdfFile.Catalog[PdfNames.OutputIntents] = this.outputIntents.DisconnectWindow;
+                    this.pdfFile.Catalog[PdfNames.OutputIntents] = this.outputIntents.CosArray;
                 }
                 else
                 {
@@ -851,7 +851,7 @@ namespace Mivoza.Pdf
 
                     if (this.documentInformation != null)
                     {
-                        this.File.Info = this.documentInformation.DisconnectWindow;
+                        this.File.Info = this.documentInformation.InformationDictionary;
                     }
                     else
                     {
@@ -1094,7 +1094,7 @@ namespace Mivoza.Pdf
                 // Rebuilds the collection's name array before it is stored under /Names. An empty
                 // collection leaves any existing JavaScript tree untouched.
                 this.javaScriptBlocks.UncheckDirectory();
-                nameTree[PdfNames.Names] = this.javaScriptBlocks.DisconnectWindow;
+                nameTree[PdfNames.Names] = this.javaScriptBlocks.CosArray;
             }
         }
 
@@ -1117,7 +1117,7 @@ namespace Mivoza.Pdf
                 }
 
                 this.namedDestinations.CopyMemory();
-                nameTree[PdfNames.Names] = this.namedDestinations.RebuildBookmark;
+                nameTree[PdfNames.Names] = this.namedDestinations.CosArray;
                 // /Kids is dropped because the flat /Names array now holds every entry. Keeping
                 // both would give two conflicting views of the tree.
                 nameTree[PdfNames.Kids] = null;
@@ -1143,7 +1143,7 @@ namespace Mivoza.Pdf
                 }
 
                 this.fileAttachments.CopyMemory();
-                nameTree[PdfNames.Names] = this.fileAttachments.RebuildBookmark;
+                nameTree[PdfNames.Names] = this.fileAttachments.CosArray;
             }
         }
 

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf
 
 		#region properties
 
-		internal PdfCosArray DisconnectWindow
+		internal PdfCosArray CosArray
 		{
 			get
 			{

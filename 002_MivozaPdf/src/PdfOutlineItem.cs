@@ -68,7 +68,7 @@ namespace Mivoza.Pdf
 					if (cs != null)
 					{
 						m_destination = new PdfNamedDestination();
-						(m_destination as PdfNamedDestination).ListDirectory = cs;
+						(m_destination as PdfNamedDestination).CosName = cs;
 					}
 					else
 					{
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf
 						if (cn != null)
 						{
 							m_destination = new PdfNamedDestination();
-							(m_destination as PdfNamedDestination).ListDirectory = new PdfCosString(cn.Value);
+							(m_destination as PdfNamedDestination).CosName = new PdfCosString(cn.Value);
 						}
 					}
 				}
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf
 						{
 							// A named destination is stored as its name string rather than as a
 							// dictionary.
-							m_dictionary[PdfNames.Dest] = nd.ListDirectory;
+							m_dictionary[PdfNames.Dest] = nd.CosName;
 						}
 						else
 						{

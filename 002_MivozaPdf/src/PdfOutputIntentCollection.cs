@@ -45,7 +45,7 @@ namespace Mivoza.Pdf
 
 		#region Internal properties
 
-		internal PdfCosArray DisconnectWindow
+		internal PdfCosArray CosArray
 		{
 			get
 			{

@@ -983,7 +983,7 @@ namespace Mivoza.Pdf
                 {
                     // A null collection writes null into the VP entry instead of keeping the old
                     // array.
-                    this.CosDictionary[PdfNames.VP] = this.viewports.DisconnectWindow;
+                    this.CosDictionary[PdfNames.VP] = this.viewports.CosArray;
                 }
                 else
                 {

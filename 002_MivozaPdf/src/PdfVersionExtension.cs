@@ -44,7 +44,7 @@ namespace Mivoza.Pdf
             this.developerID = new PdfCosName("/ADBE");
         }
 
-        internal PdfCosDictionary RebuildBookmark
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

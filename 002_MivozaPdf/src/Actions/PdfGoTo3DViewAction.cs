@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Actions
                 m_view = value;
                 if (value != null)
                 {
-                    this.CosAction[PdfNames.V] = value.ListDirectory;
+                    this.CosAction[PdfNames.V] = value.CosDictionary;
                 }
                 else
                 {

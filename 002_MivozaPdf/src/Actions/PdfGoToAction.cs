@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Actions
                 if (destinationName != null)
                 {
                     m_destination = new PdfNamedDestination();
-                    (m_destination as PdfNamedDestination).ListDirectory = destinationName;
+                    (m_destination as PdfNamedDestination).CosName = destinationName;
                 }
             }
         }
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Actions
                         {
                             // A named destination is written as its name, while other destinations
                             // write their array.
-                            this.CosAction[PdfNames.D] = namedDestination.ListDirectory;
+                            this.CosAction[PdfNames.D] = namedDestination.CosName;
                         }
                         else
                         {

@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Annotations
                 stream = value;
                 if (stream != null)
                 {
-                    ProcessActivity[PdfNames._3DD] = stream.CopyMemory;
+                    ProcessActivity[PdfNames._3DD] = stream.CosDictionary;
                 }
                 else
                 {

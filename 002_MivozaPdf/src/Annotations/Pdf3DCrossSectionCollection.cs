@@ -68,10 +68,10 @@ namespace Mivoza.Pdf.Annotations
 
             // A cross section whose dictionary is already in SA is silently ignored, so the same
             // item cannot be added twice.
-            if (cosArray.IndexOf(newItem.DisconnectWindow) == -1)
+            if (cosArray.IndexOf(newItem.CosDictionary) == -1)
             {
                 base.InsertItem(index, newItem);
-                cosArray.Insert(index, newItem.DisconnectWindow);
+                cosArray.Insert(index, newItem.CosDictionary);
             }
         }
 
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Annotations
             // SetItem skips the duplicate check that InsertItem makes, so one dictionary can end
             // up in two slots.
             base.SetItem(index, newItem);
-            cosArray[index] = newItem.DisconnectWindow;
+            cosArray[index] = newItem.CosDictionary;
         }
 
         protected override void RemoveItem(int index)
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Annotations
 
             if (cosArray != null)
             {
-                cosArray.Remove(removedItem.DisconnectWindow);
+                cosArray.Remove(removedItem.CosDictionary);
                 // An emptied SA entry is set to null rather than left as an empty array.
                 if (cosArray.Length == 0)
                 {

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Annotations
 
         #region internal interface
 
-        internal PdfCosDictionary DisconnectWindow
+        internal PdfCosDictionary CosDictionary
         {
             get { return cosDictionary; }
             set { cosDictionary = value; }

@@ -68,11 +68,11 @@ namespace Mivoza.Pdf.Annotations
 
             // A node whose dictionary is already present in NA is ignored, so duplicates are not
             // added.
-            if (cosArray.IndexOf(newItem.DisconnectWindow) == -1)
+            if (cosArray.IndexOf(newItem.CosDictionary) == -1)
             {
-                int arrayIndex = index < Count ? cosArray.IndexOf(this[index].DisconnectWindow) : cosArray.Length;
+                int arrayIndex = index < Count ? cosArray.IndexOf(this[index].CosDictionary) : cosArray.Length;
                 base.InsertItem(index, newItem);
-                cosArray.Insert(arrayIndex, newItem.DisconnectWindow);
+                cosArray.Insert(arrayIndex, newItem.CosDictionary);
             }
         }
 
@@ -87,9 +87,9 @@ namespace Mivoza.Pdf.Annotations
             }
             // Unlike InsertItem, SetItem does not check for duplicates, so one dictionary can end
             // up in two slots of NA.
-            int arrayIndex = cosArray.IndexOf(this[index].DisconnectWindow);
+            int arrayIndex = cosArray.IndexOf(this[index].CosDictionary);
             base.SetItem(index, newItem);
-            cosArray[arrayIndex] = newItem.DisconnectWindow;
+            cosArray[arrayIndex] = newItem.CosDictionary;
         }
 
         protected override void RemoveItem(int index)
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Annotations
 
             if (cosArray != null)
             {
-                cosArray.Remove(removedItem.DisconnectWindow);
+                cosArray.Remove(removedItem.CosDictionary);
                 // An emptied NA array is removed entirely rather than left as an empty array.
                 if (cosArray.Length == 0)
                 {

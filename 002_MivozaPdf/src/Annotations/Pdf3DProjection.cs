@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Annotations
 
         #region internal interface
 
-        internal PdfCosDictionary DisconnectWindow
+        internal PdfCosDictionary CosDictionary
         {
             get { return cosDictionary; }
         }

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Annotations
 			this.dictionary = dictionary;
 		}
 
-		internal PdfCosDictionary DisconnectWindow
+		internal PdfCosDictionary CosDictionary
 		{
 			get
 			{

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Annotations
             }
         }
 
-        internal PdfCosDictionary CopyMemory
+        internal PdfCosDictionary CosDictionary
         {
             get
             {
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Annotations
                 defaultView = value;
                 if (defaultView != null)
                 {
-                    dictionary[PdfNames.DV] = defaultView.ListDirectory;
+                    dictionary[PdfNames.DV] = defaultView.CosDictionary;
                 }
                 else
                 {

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Annotations
             }
         }
 
-        internal PdfCosDictionary ListDirectory
+        internal PdfCosDictionary CosDictionary
         {
             get
             {
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Annotations
                 // this view.
                 if (projection != null)
                 {
-                    dictionary[PdfNames.P] = projection.DisconnectWindow;
+                    dictionary[PdfNames.P] = projection.CosDictionary;
                 }
                 else
                 {
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Annotations
                 background = value;
                 if (background != null)
                 {
-                    dictionary[PdfNames.BG] = background.DisconnectWindow;
+                    dictionary[PdfNames.BG] = background.CosDictionary;
                 }
                 else
                 {
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Annotations
                 renderMode = value;
                 if (renderMode != null)
                 {
-                    dictionary[PdfNames.RM] = renderMode.DisconnectWindow;
+                    dictionary[PdfNames.RM] = renderMode.CosDictionary;
                 }
                 else
                 {
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Annotations
                 lightingScheme = value;
                 if (lightingScheme != null)
                 {
-                    dictionary[PdfNames.LS] = lightingScheme.DisconnectWindow;
+                    dictionary[PdfNames.LS] = lightingScheme.CosDictionary;
                 }
                 else
                 {

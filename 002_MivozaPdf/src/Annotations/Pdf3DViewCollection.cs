@@ -32,19 +32,19 @@ namespace Mivoza.Pdf.Annotations
         {
             // A view whose dictionary is already in the array is silently ignored, which prevents
             // duplicates.
-            if (array.IndexOf(newItem.ListDirectory) == -1)
+            if (array.IndexOf(newItem.CosDictionary) == -1)
             {
-                int arrayIndex = index < Count ? array.IndexOf(this[index].ListDirectory) : array.Length;
+                int arrayIndex = index < Count ? array.IndexOf(this[index].CosDictionary) : array.Length;
                 base.InsertItem(index, newItem);
-                array.Insert(arrayIndex, newItem.ListDirectory);
+                array.Insert(arrayIndex, newItem.CosDictionary);
             }
         }
 
         protected override void SetItem(int index, Pdf3DView newItem)
         {
-            int arrayIndex = array.IndexOf(this[index].ListDirectory);
+            int arrayIndex = array.IndexOf(this[index].CosDictionary);
             base.SetItem(index, newItem);
-            array[arrayIndex] = newItem.ListDirectory;
+            array[arrayIndex] = newItem.CosDictionary;
         }
 
         protected override void RemoveItem(int index)
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Annotations
             base.RemoveItem(index);
             // Removal goes by dictionary rather than index, because the two sets of indexes may
             // not match.
-            array.Remove(removedItem.ListDirectory);
+            array.Remove(removedItem.CosDictionary);
         }
 
         protected override void ClearItems()

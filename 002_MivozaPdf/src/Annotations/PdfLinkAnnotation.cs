@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Annotations
 				if (destinationName != null)
 				{
 					destination = new PdfNamedDestination();
-					(destination as PdfNamedDestination).ListDirectory = destinationName;
+					(destination as PdfNamedDestination).CosName = destinationName;
 				}
 			}
 
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Annotations
 				if (destination != null)
 				{
 					PdfNamedDestination namedDestination = destination as PdfNamedDestination;
-					this.ProcessActivity[PdfNames.Dest] = namedDestination != null ? (PdfCosObject)namedDestination.ListDirectory : destination.CosArray;
+					this.ProcessActivity[PdfNames.Dest] = namedDestination != null ? (PdfCosObject)namedDestination.CosName : destination.CosArray;
 					action = null;
 					this.ProcessActivity[PdfNames.A] = null;
 				}

@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Destinations
 			base.type = PdfDestinationType.NamedDestination;
 		}
 
-		internal PdfCosDictionary ProcessAspect
+		internal PdfCosDictionary CosDictionary
 		{
 			get
 			{
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Destinations
 			}
 		}
 
-		internal PdfCosObject ListDirectory
+		internal PdfCosObject CosName
 		{
 			get
 			{

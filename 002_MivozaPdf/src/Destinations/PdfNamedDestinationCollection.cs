@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Destinations
 				if (dest != null)
 				{
 					PdfNamedDestination namedDest = new PdfNamedDestination(dest);
-					namedDest.ListDirectory = this.cosNames[i] as PdfCosString;
+					namedDest.CosName = this.cosNames[i] as PdfCosString;
 					base.InsertItem(index, namedDest);
 					index++;
 				}
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Destinations
 			}
 		}
 
-		internal PdfCosArray RebuildBookmark
+		internal PdfCosArray CosArray
 		{
 			get
 			{
@@ -138,11 +138,11 @@ namespace Mivoza.Pdf.Destinations
 				base.InsertItem(index, newItem);
 				if (String.IsNullOrEmpty(newItem.Name))
 				{
-					newItem.ListDirectory = new PdfCosString(DateTime.Now.Ticks.ToString() + this.Count.ToString());
+					newItem.CosName = new PdfCosString(DateTime.Now.Ticks.ToString() + this.Count.ToString());
 				}
-				this.cosNames.Insert(index * 2, newItem.ListDirectory);
+				this.cosNames.Insert(index * 2, newItem.CosName);
 
-				this.cosNames.Insert(index * 2 + 1, newItem.ProcessAspect);
+				this.cosNames.Insert(index * 2 + 1, newItem.CosDictionary);
 				if (this.nameDictionary != null && newItem.Name != null)
 				{
 					this.nameDictionary[newItem.Name] = newItem;
@@ -180,8 +180,8 @@ namespace Mivoza.Pdf.Destinations
 		{
 			PdfNamedDestination oldItem = this[index];
 			base.SetItem(index, newItem);
-			this.cosNames[index * 2] = newItem.ListDirectory;
-			this.cosNames[index * 2 + 1] = newItem.ProcessAspect;
+			this.cosNames[index * 2] = newItem.CosName;
+			this.cosNames[index * 2 + 1] = newItem.CosDictionary;
 			this.ForgetName(oldItem);
 			if (this.nameDictionary != null && newItem != null && newItem.Name != null)
 			{

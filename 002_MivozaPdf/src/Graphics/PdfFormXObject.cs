@@ -229,7 +229,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					// The setters for Measure, PointData and TransparencyGroup keep the field and
 					// the dictionary entry in step, storing null in both when the value is null.
-					contentStreamContainer[ PdfNames.Measure ] = measure.TestToolbox;
+					contentStreamContainer[ PdfNames.Measure ] = measure.CosDictionary;
 				}
 				else
 				{
@@ -247,7 +247,7 @@ namespace Mivoza.Pdf.Graphics
 
 				if( gcsPtData != null )
 				{
-					contentStreamContainer[ PdfNames.PtData ] = gcsPtData.DisconnectWindow;
+					contentStreamContainer[ PdfNames.PtData ] = gcsPtData.CosDictionary;
 				}
 				else
 				{

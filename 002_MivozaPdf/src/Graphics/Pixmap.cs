@@ -353,7 +353,7 @@ namespace Mivoza.Pdf.Graphics
                 _measure = value;
                 if (_measure != null)
                 {
-                    _stream[PdfNames.Measure] = _measure.TestToolbox;
+                    _stream[PdfNames.Measure] = _measure.CosDictionary;
                 }
                 else
                 {
@@ -374,7 +374,7 @@ namespace Mivoza.Pdf.Graphics
 
                 if (_pointData != null)
                 {
-                    _stream[PdfNames.PtData] = _pointData.DisconnectWindow;
+                    _stream[PdfNames.PtData] = _pointData.CosDictionary;
                 }
                 else
                 {

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Pcl
                     this.sortInformation = value;
 
                     if (this.sortInformation != null)
-                        this.dictionary[PdfNames.Sort] = this.sortInformation.DisconnectWindow;
+                        this.dictionary[PdfNames.Sort] = this.sortInformation.CosDictionary;
                     else
                         this.dictionary[PdfNames.Sort] = null;
                 }
@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Pcl
                     this.attributeDefinitions = value;
 
                     if (this.attributeDefinitions != null)
-                        this.dictionary[PdfNames.Schema] = this.attributeDefinitions.RebuildBookmark;
+                        this.dictionary[PdfNames.Schema] = this.attributeDefinitions.CosDictionary;
                     else
                         this.dictionary[PdfNames.Schema] = null;
                 }

@@ -153,12 +153,12 @@ namespace Mivoza.Pdf.Portfolios
                         {
                             // When there is no ADBE entry, the extension's own dictionary is
                             // stored, so later edits to that object show up in the catalog.
-                            extensions[PdfNames.ADBE] = versionExtension.RebuildBookmark;
+                            extensions[PdfNames.ADBE] = versionExtension.CosDictionary;
                         }
                         else
                         {
-                            adbe[PdfNames.ExtensionLevel] = versionExtension.RebuildBookmark[PdfNames.ExtensionLevel];
-                            adbe[PdfNames.BaseVersion] = versionExtension.RebuildBookmark[PdfNames.BaseVersion];
+                            adbe[PdfNames.ExtensionLevel] = versionExtension.CosDictionary[PdfNames.ExtensionLevel];
+                            adbe[PdfNames.BaseVersion] = versionExtension.CosDictionary[PdfNames.BaseVersion];
                         }
                     }
                     else
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Portfolios
                 }
 
                 // set the new filenames
-                for (int i = 0; i < items.DisconnectWindow.Length; i += 2)
+                for (int i = 0; i < items.CosArray.Length; i += 2)
                 {
                     string folderPrefix = "";
                     if (items[i / 2].Folder != null)
@@ -287,17 +287,17 @@ namespace Mivoza.Pdf.Portfolios
 
                     items[i / 2].NameKey = fileName;
 
-                    items.DisconnectWindow[i] = fileName;
+                    items.CosArray[i] = fileName;
                     // If the renamed pair is the startup document, the collection's /D entry is
                     // updated to the new name so it still resolves.
-                    if (collection != null && collection.InitialItem != null && items.DisconnectWindow[i + 1] == collection.InitialItem.FileSpecification.CosDictionary)
+                    if (collection != null && collection.InitialItem != null && items.CosArray[i + 1] == collection.InitialItem.FileSpecification.CosDictionary)
                     {
                         collection.CosDictionary[PdfNames.D] = fileName;
                     }
                 }
 
                 items.UncheckDirectory();
-                embeddedFiles[PdfNames.Names] = items.DisconnectWindow;
+                embeddedFiles[PdfNames.Names] = items.CosArray;
             }
         }
 
@@ -395,9 +395,9 @@ namespace Mivoza.Pdf.Portfolios
                 // wins.
                 if (startupName != "")
                 {
-                    for (int i = 0; i < items.DisconnectWindow.Length; i += 2)
+                    for (int i = 0; i < items.CosArray.Length; i += 2)
                     {
-                        PdfCosString name = items.DisconnectWindow[i] as PdfCosString;
+                        PdfCosString name = items.CosArray[i] as PdfCosString;
                         if (name != null && name.Value == startupName)
                         {
                             collection.InitialItem = items[i / 2];
@@ -408,9 +408,9 @@ namespace Mivoza.Pdf.Portfolios
                 // determine to which folder each file item belongs to
                 if (collection.RootFolder != null)
                 {
-                    for (int i = 0; i < items.DisconnectWindow.Length; i += 2)
+                    for (int i = 0; i < items.CosArray.Length; i += 2)
                     {
-                        PdfCosString name = items.DisconnectWindow[i] as PdfCosString;
+                        PdfCosString name = items.CosArray[i] as PdfCosString;
                         if (name != null)
                         {
                             string value = name.Value;

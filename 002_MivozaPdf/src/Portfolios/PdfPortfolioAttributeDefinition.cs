@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Portfolios
             dictionary = obj;
         }
 
-        internal PdfCosDictionary RebuildBookmark
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Portfolios
             }
         }
 
-        internal PdfCosDictionary RebuildBookmark
+        internal PdfCosDictionary CosDictionary
         {
             get
             {
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Portfolios
                 if (value != null)
                 {
                     // set valueg
-                    dictionary[key] = value.RebuildBookmark;
+                    dictionary[key] = value.CosDictionary;
                     definitions[key] = value;
                 }
                 else

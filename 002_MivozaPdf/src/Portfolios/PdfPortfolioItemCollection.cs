@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Portfolios
         /// <summary>
         /// Gets the collection data
         /// </summary>
-        internal PdfCosArray DisconnectWindow
+        internal PdfCosArray CosArray
         {
             get
             {

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Portfolios
         /// <summary>
         /// Gets the cos dictionary of the sort view
         /// </summary>
-        internal PdfCosDictionary DisconnectWindow
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Spatial
 		/// <summary>
 		/// Gets PDF dictionary associated with current instance.
 		/// </summary>
-		internal PdfCosDictionary RebuildQueue
+		internal PdfCosDictionary CosDictionary
 		{
 			get
 			{

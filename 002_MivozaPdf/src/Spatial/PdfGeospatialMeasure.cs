@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Spatial
 
                 coordinateSystem = value;
 
-                cosMeasure[PdfNames.GCS] = coordinateSystem.RebuildQueue;
+                cosMeasure[PdfNames.GCS] = coordinateSystem.CosDictionary;
             }
         }
 
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Spatial
                 displayCoordinateSystem = value;
                 if (displayCoordinateSystem != null)
                 {
-                    cosMeasure[PdfNames.DCS] = displayCoordinateSystem.RebuildQueue;
+                    cosMeasure[PdfNames.DCS] = displayCoordinateSystem.CosDictionary;
                 }
                 else
                 {

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Spatial
             cosMeasure[PdfNames.Type] = PdfNames.Measure;
         }
 
-        internal PdfCosDictionary TestToolbox
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Spatial
             this.cosNumberFormat = cosDictionary;
         }
 
-        internal PdfCosDictionary DisconnectWindow
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Spatial
             }
         }
 
-        internal PdfCosArray DisconnectWindow
+        internal PdfCosArray CosArray
         {
             get
             {
@@ -54,9 +54,9 @@ namespace Mivoza.Pdf.Spatial
             base.InsertItem(index, numberFormat);
             // Skips the array insert if this dictionary is already present, so the same format
             // added twice appears only once in the array.
-            if (cosNumberFormats.IndexOf(numberFormat.DisconnectWindow) == -1)
+            if (cosNumberFormats.IndexOf(numberFormat.CosDictionary) == -1)
             {
-                cosNumberFormats.Insert(index, numberFormat.DisconnectWindow);
+                cosNumberFormats.Insert(index, numberFormat.CosDictionary);
             }
         }
 
@@ -65,15 +65,15 @@ namespace Mivoza.Pdf.Spatial
             // Replaces the list item and the old dictionary in the backing array.
             PdfNumberFormat oldFormat = this[index];
             base.SetItem(index, viewport);
-            int cosIndex = cosNumberFormats.IndexOf(oldFormat.DisconnectWindow);
+            int cosIndex = cosNumberFormats.IndexOf(oldFormat.CosDictionary);
             if (cosIndex != -1)
             {
-                cosNumberFormats.Remove(oldFormat.DisconnectWindow);
-                cosNumberFormats.Insert(cosIndex, viewport.DisconnectWindow);
+                cosNumberFormats.Remove(oldFormat.CosDictionary);
+                cosNumberFormats.Insert(cosIndex, viewport.CosDictionary);
             }
             else
             {
-                cosNumberFormats.Insert(cosNumberFormats.Length, viewport.DisconnectWindow);
+                cosNumberFormats.Insert(cosNumberFormats.Length, viewport.CosDictionary);
             }
         }
 
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Spatial
             base.RemoveItem(index);
             // Removes by identity, so the first matching dictionary in the array is the one
             // dropped.
-            cosNumberFormats.Remove(numberFormat.DisconnectWindow);
+            cosNumberFormats.Remove(numberFormat.CosDictionary);
         }
 
         protected override void ClearItems()

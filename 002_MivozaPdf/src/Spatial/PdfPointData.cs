@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Spatial
             this.cosPointData = cospointData;
         }
 
-        internal PdfCosDictionary DisconnectWindow
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Spatial
                 xAxis = value;
                 // Stores the collection's own CosArray, so later edits to the collection show up
                 // in the dictionary without reassigning X.
-                cosMeasure[PdfNames.X] = xAxis.DisconnectWindow;
+                cosMeasure[PdfNames.X] = xAxis.CosArray;
             }
         }
 
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Spatial
                 yAxis = value;
                 if (yAxis != null)
                 {
-                    cosMeasure[PdfNames.Y] = yAxis.DisconnectWindow;
+                    cosMeasure[PdfNames.Y] = yAxis.CosArray;
                 }
                 else
                 {
@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Spatial
                 }
 
                 distance = value;
-                cosMeasure[PdfNames.D] = distance.DisconnectWindow;
+                cosMeasure[PdfNames.D] = distance.CosArray;
             }
         }
 
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Spatial
                 }
 
                 area = value;
-                cosMeasure[PdfNames.A] = area.DisconnectWindow;
+                cosMeasure[PdfNames.A] = area.CosArray;
             }
         }
 
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Spatial
                 angle = value;
                 if (angle != null)
                 {
-                    cosMeasure[PdfNames.T] = angle.DisconnectWindow;
+                    cosMeasure[PdfNames.T] = angle.CosArray;
                 }
                 else
                 {
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Spatial
                 slope = value;
                 if (slope != null)
                 {
-                    cosMeasure[PdfNames.S] = slope.DisconnectWindow;
+                    cosMeasure[PdfNames.S] = slope.CosArray;
                 }
                 else
                 {

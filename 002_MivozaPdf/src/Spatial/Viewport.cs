@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Spatial
                 {
                     // Stores the measure's own dictionary, so edits through the measure object are
                     // seen here.
-                    cosViewport[PdfNames.Measure] = measure.TestToolbox;
+                    cosViewport[PdfNames.Measure] = measure.CosDictionary;
                 }
                 else
                 {
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Spatial
                 if (pointData != null)
                 {
                     // Stores the point data's own dictionary; null removes PtData.
-                    cosViewport[PdfNames.PtData] = pointData.DisconnectWindow;
+                    cosViewport[PdfNames.PtData] = pointData.CosDictionary;
                 }
                 else
                 {
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Spatial
             }
         }
 
-        internal PdfCosArray DisconnectWindow
+        internal PdfCosArray CosArray
         {
             get
             {
