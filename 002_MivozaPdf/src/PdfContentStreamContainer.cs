@@ -39,7 +39,7 @@ namespace Mivoza.Pdf
 		/// Does nothing in the base class; PdfFormXObject overrides it to write a coordinate
 		/// transform into its stream.
 		/// </summary>
-		internal virtual void LoadRegistry()
+		internal virtual void WriteCoordinateTransform()
 		{
 		}
 
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf
 		/// Does nothing in the base class; PdfFormXObject overrides it to re-emit its bounding box
 		/// into its stream.
 		/// </summary>
-		internal virtual void UncheckConfig()
+		internal virtual void WriteBoundingBox()
 		{
 		}
 
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf
 		/// Returns the resource name for xObject in this container's XObject resources, adding it
 		/// under a new name if it is not already there.
 		/// </summary>
-		internal string NavigateEmulator( Mivoza.Pdf.Core.Cos.PdfCosDictionary xObject )
+		internal string RegisterXObject( Mivoza.Pdf.Core.Cos.PdfCosDictionary xObject )
 		{
 			// Resources and its XObject subdictionary are created on first use, so a container
 			// with no resources gets both.
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf
 		/// Returns the name for a colour space. RGB, CMYK and gray return their own name directly
 		/// and add nothing to the resources.
 		/// </summary>
-		internal string BuildReference( Mivoza.Pdf.Graphics.PdfColorSpace colorSpace )
+		internal string RegisterColorSpace( Mivoza.Pdf.Graphics.PdfColorSpace colorSpace )
 		{
 			if( colorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Rgb || colorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Cmyk || colorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Gray )
 				return colorSpace.ResourceName;
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf
 		/// Registers a font under /F{n} with the same reuse and numbering rules. The font's
 		/// underlying object is the value that is compared and stored.
 		/// </summary>
-		internal string ProcessNetwork( Mivoza.Pdf.Graphics.PdfFont font )
+		internal string RegisterFont( Mivoza.Pdf.Graphics.PdfFont font )
 		{
 			Mivoza.Pdf.Core.Cos.PdfCosDictionary resources = contentStreamContainer[ Mivoza.Pdf.Core.PdfNames.Resources ] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 
@@ -217,7 +217,7 @@ namespace Mivoza.Pdf
 		/// Registers an extended graphics state under /GS{n} with the same reuse and numbering
 		/// rules.
 		/// </summary>
-		internal string PrintCondition( Mivoza.Pdf.Graphics.PdfExtendedGraphicState graphicState )
+		internal string RegisterGraphicState( Mivoza.Pdf.Graphics.PdfExtendedGraphicState graphicState )
 		{
 			Mivoza.Pdf.Core.Cos.PdfCosDictionary resources = contentStreamContainer[ Mivoza.Pdf.Core.PdfNames.Resources ] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf
 		/// <summary>
 		/// Registers a pattern under /PAT{n} with the same reuse and numbering rules.
 		/// </summary>
-		internal string FormatDisk( Mivoza.Pdf.Graphics.PdfPattern pattern )
+		internal string RegisterPattern( Mivoza.Pdf.Graphics.PdfPattern pattern )
 		{
 			Mivoza.Pdf.Core.Cos.PdfCosDictionary resources = contentStreamContainer[ Mivoza.Pdf.Core.PdfNames.Resources ] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 
@@ -315,7 +315,7 @@ namespace Mivoza.Pdf
 		/// <summary>
 		/// Registers a shading under /SH{n} with the same reuse and numbering rules.
 		/// </summary>
-		internal string SearchNetwork( Mivoza.Pdf.Graphics.PdfShading shading )
+		internal string RegisterShading( Mivoza.Pdf.Graphics.PdfShading shading )
 		{
 			Mivoza.Pdf.Core.Cos.PdfCosDictionary resources = contentStreamContainer[ Mivoza.Pdf.Core.PdfNames.Resources ] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 

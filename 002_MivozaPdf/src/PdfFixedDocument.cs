@@ -444,7 +444,7 @@ namespace Mivoza.Pdf
         #endregion IO methods
 
         #region Property Getters and Setters
-        internal PdfWriteContext HideOptions
+        internal PdfWriteContext WriteContext
         {
             get { return this.fileStreamDictionary; }
         }
@@ -1025,13 +1025,13 @@ namespace Mivoza.Pdf
         #endregion
 
         #region Save related methods
-        internal void IncreaseProject()
+        internal void FinishFontSubsets()
         {
             if (this.pages != null)
             {
                 for (int i = 0; i < this.Pages.Count; i++)
                 {
-                    this.Pages[i].DetachIcon();
+                    this.Pages[i].FinishFontSubsets();
                 }
             }
         }
@@ -1324,7 +1324,7 @@ namespace Mivoza.Pdf
 
             this.UpdateOptionalContentProperties();
             this.UpdateXmpMetadata();
-            this.IncreaseProject();
+            this.FinishFontSubsets();
             this.OnBeforeSave();
 
             // The document ID is handed to the handler before it is enabled, because encryption
@@ -1393,7 +1393,7 @@ namespace Mivoza.Pdf
 
             this.UpdateOptionalContentProperties();
             this.UpdateXmpMetadata();
-            this.IncreaseProject();
+            this.FinishFontSubsets();
             this.OnBeforeSave();
 
             // Completes the write begun in BeginSave, after the same preparation steps used by
@@ -1474,7 +1474,7 @@ namespace Mivoza.Pdf
 
             if (features.EnablePages && features.EnableDocumentFormFields)
             {
-                this.AttachForm(file.Catalog);
+                this.LoadForm(file.Catalog);
             }
 
             if (features.EnablePages && features.EnablePageAnnotations)
@@ -1711,7 +1711,7 @@ namespace Mivoza.Pdf
             items.CopyMemory = false;
         }
 
-        private void AttachForm(PdfCosDictionary documentCatalog)
+        private void LoadForm(PdfCosDictionary documentCatalog)
         {
             this.form = new PdfForm(this, documentCatalog);
             // Must run after the page collection exists, because field widgets are matched to

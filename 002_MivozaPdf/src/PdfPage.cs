@@ -526,7 +526,7 @@ namespace Mivoza.Pdf
             }
         }
 
-        internal void DetachIcon()
+        internal void FinishFontSubsets()
         {
             PdfCosDictionary resourcesDictionary = base.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
 
@@ -544,12 +544,12 @@ namespace Mivoza.Pdf
             }
         }
 
-        internal override void LoadRegistry()
+        internal override void WriteCoordinateTransform()
         {
             PdfContentStreamUtility.RestoreGraphicsState(graphics.ContentStream.InternalStream);
         }
 
-        internal override void UncheckConfig()
+        internal override void WriteBoundingBox()
         {
             PdfContentStreamUtility.SaveGraphicsState(graphics.ContentStream.InternalStream);
 
@@ -1036,7 +1036,7 @@ namespace Mivoza.Pdf
             if (this.document == null)
                 throw new System.InvalidOperationException("The page must be included in a document before it can be saved.");
 
-            if (this.document.HideOptions == null)
+            if (this.document.WriteContext == null)
                 throw new System.InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the page.");
 
             // Collects the objects reachable from the page dictionary; all of them get object
@@ -1044,16 +1044,16 @@ namespace Mivoza.Pdf
             // already assigned.
             Dictionary<IPdfNumberedObject, bool> holder = this.document.File.Catalog.SearchDirectory(this.contentStreamContainer);
 
-            long start = this.document.HideOptions.BaseObjectNumber;
+            long start = this.document.WriteContext.BaseObjectNumber;
 
             foreach (var source in holder)
             {
-                start = source.Key.AssignObjectNumber(this.document.HideOptions, start);
+                start = source.Key.AssignObjectNumber(this.document.WriteContext, start);
             }
 
             // The writer is told the highest number handed out, which is one less than the next
             // free number.
-            this.document.HideOptions.ResizeObjectOffsets(start - 1);
+            this.document.WriteContext.ResizeObjectOffsets(start - 1);
 
             PdfCosName subtypeObject = null;
             PdfCosDictionaryContainer entryDictionary;
@@ -1073,11 +1073,11 @@ namespace Mivoza.Pdf
                     }
                 }
 
-                source.Key.Write(this.document.HideOptions, source.Key.Number);
+                source.Key.Write(this.document.WriteContext, source.Key.Number);
             }
 
             // Stores the next free object number for the following save calls.
-            this.document.HideOptions.BaseObjectNumber = start;
+            this.document.WriteContext.BaseObjectNumber = start;
 
             //Clean up
             this.annotations = null;
@@ -1112,7 +1112,7 @@ namespace Mivoza.Pdf
             if (this.document == null)
                 throw new System.InvalidOperationException("The page must be included in a document before images can be saved.");
 
-            if (this.document.HideOptions == null)
+            if (this.document.WriteContext == null)
                 throw new System.InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the images.");
 
             // Gathers every object reachable from the page's XObjects, numbers them all, writes
@@ -1146,23 +1146,23 @@ namespace Mivoza.Pdf
                 }
             }
 
-            long objectNumber = this.document.HideOptions.BaseObjectNumber;
+            long objectNumber = this.document.WriteContext.BaseObjectNumber;
 
             int i;
 
             for (i = 0; i < cosObjectList.Count; i++)
             {
-                objectNumber = cosObjectList[i].AssignObjectNumber(this.document.HideOptions, objectNumber);
+                objectNumber = cosObjectList[i].AssignObjectNumber(this.document.WriteContext, objectNumber);
             }
 
-            this.document.HideOptions.ResizeObjectOffsets(objectNumber - 1);
+            this.document.WriteContext.ResizeObjectOffsets(objectNumber - 1);
 
             for (i = 0; i < cosObjectList.Count; i++)
             {
-                cosObjectList[i].Write(this.document.HideOptions, cosObjectList[i].Number);
+                cosObjectList[i].Write(this.document.WriteContext, cosObjectList[i].Number);
             }
 
-            this.document.HideOptions.BaseObjectNumber = objectNumber;
+            this.document.WriteContext.BaseObjectNumber = objectNumber;
 
             for (i = 0; i < cosObjectList.Count; i++)
             {
@@ -1186,10 +1186,10 @@ namespace Mivoza.Pdf
             if (this.document == null)
                 throw new System.InvalidOperationException("The page must be included in a document before images can be saved.");
 
-            if (this.document.HideOptions == null)
+            if (this.document.WriteContext == null)
                 throw new System.InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the images.");
 
-            long objectNumber = this.document.HideOptions.BaseObjectNumber;
+            long objectNumber = this.document.WriteContext.BaseObjectNumber;
 
             // Only content streams that have a Filter entry are numbered and written here, and
             // their data released; Contents must be an array.
@@ -1201,11 +1201,11 @@ namespace Mivoza.Pdf
 
                 if ((styleStream != null) && (styleStream[PdfNames.Filter] != null))
                 {
-                    objectNumber = styleStream.AssignNumber(this.document.HideOptions, objectNumber);
+                    objectNumber = styleStream.AssignNumber(this.document.WriteContext, objectNumber);
                 }
             }
 
-            this.document.HideOptions.ResizeObjectOffsets(objectNumber - 1);
+            this.document.WriteContext.ResizeObjectOffsets(objectNumber - 1);
 
             for (int i = 0; i < contentsArray.Length; i++)
             {
@@ -1213,12 +1213,12 @@ namespace Mivoza.Pdf
 
                 if ((contentsStream != null) && (contentsStream[PdfNames.Filter] != null))
                 {
-                    contentsStream.WriteTo(this.document.HideOptions, contentsStream.ObjectNumber);
+                    contentsStream.WriteTo(this.document.WriteContext, contentsStream.ObjectNumber);
                     contentsStream.InternalStream = null;
                 }
             }
 
-            this.document.HideOptions.BaseObjectNumber = objectNumber;
+            this.document.WriteContext.BaseObjectNumber = objectNumber;
         }
 
         #endregion // Public Methods

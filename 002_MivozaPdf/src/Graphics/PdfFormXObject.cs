@@ -151,13 +151,13 @@ namespace Mivoza.Pdf.Graphics
 		/// Writes two transforms in order: first a translation by Height, then a flip of the y
 		/// axis. Together they map y to Height - y; with Height 100, y = 0 lands at 100.
 		/// </summary>
-		internal override void LoadRegistry()
+		internal override void WriteCoordinateTransform()
 		{
 			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConcatMatrix( drawFlow.ContentStream.InternalStream, 1.0, 0.0, 0.0, 1.0, 0.0, Height );
 			Mivoza.Pdf.Pcl.PdfContentStreamUtility.ConcatMatrix( drawFlow.ContentStream.InternalStream, 1.0, 0.0, 0.0, -1.0, 0.0, 0.0 );
 		}
 
-		internal override void UncheckConfig()
+		internal override void WriteBoundingBox()
 		{
 			// BBox must be present as an array here and in Width and Height; otherwise bbox is
 			// null and these throw.

@@ -890,7 +890,7 @@ namespace Mivoza.Pdf.Graphics
             // checks.
             if (image.Orientation == ImageOrientation.syncObjectAvailable)
             {
-                string xobjectResourceName = graphicsContainer.NavigateEmulator(image.ImageStream);
+                string xobjectResourceName = graphicsContainer.RegisterXObject(image.ImageStream);
 
                 // Flip flags become -1 or 1 factors. When both flags are set, both axes are
                 // mirrored.
@@ -969,7 +969,7 @@ namespace Mivoza.Pdf.Graphics
             // name is needed for drawing.
             PdfCosStream maskStream = stencilMask.CreateMaskObject() as PdfCosStream;
 
-            string stencilMaskXobjectName = graphicsContainer.NavigateEmulator(maskStream);
+            string stencilMaskXobjectName = graphicsContainer.RegisterXObject(maskStream);
 
             // Mask width and height are read from its stream dictionary and default to 0 when
             // missing.
@@ -1213,7 +1213,7 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, brush, graphicsContainer);
             }
 
-            string fontResourceName = graphicsContainer.ProcessNetwork(font);
+            string fontResourceName = graphicsContainer.RegisterFont(font);
 
             PdfTrueTypeFont trueTypeFont = font as PdfTrueTypeFont;
 
@@ -1333,7 +1333,7 @@ namespace Mivoza.Pdf.Graphics
                 CurrentState.ApplyBrush((Stream)this.pdfStream.InternalStream, appearanceOptions.Brush, graphicsContainer);
             }
 
-            string fontResourceName = graphicsContainer.ProcessNetwork(appearanceOptions.Font);
+            string fontResourceName = graphicsContainer.RegisterFont(appearanceOptions.Font);
 
             PdfTrueTypeFont trueTypeFont = appearanceOptions.Font as PdfTrueTypeFont;
 
@@ -1799,7 +1799,7 @@ namespace Mivoza.Pdf.Graphics
                     // in font and colour.
                     PdfContentStreamUtility.SetTextRenderMode(this.pdfStream.InternalStream, renderingMode);
 
-                    string fontResourceName = this.graphicsContainer.ProcessNetwork(textBlock.Font);
+                    string fontResourceName = this.graphicsContainer.RegisterFont(textBlock.Font);
 
                     PdfTrueTypeFont trueTypeFont = textBlock.Font as PdfTrueTypeFont;
 
@@ -1975,7 +1975,7 @@ namespace Mivoza.Pdf.Graphics
 
                     PdfContentStreamUtility.SetTextRenderMode(this.pdfStream.InternalStream, renderingMode);
 
-                    string fontResourceName = this.graphicsContainer.ProcessNetwork(textBlock.Font);
+                    string fontResourceName = this.graphicsContainer.RegisterFont(textBlock.Font);
 
                     PdfTrueTypeFont trueTypeFont = textBlock.Font as PdfTrueTypeFont;
 
@@ -2339,7 +2339,7 @@ namespace Mivoza.Pdf.Graphics
 
             // Shading is referenced by its resource name. The painted area is whatever the current
             // clip allows.
-            string shadingResourceName = this.graphicsContainer.SearchNetwork(shading);
+            string shadingResourceName = this.graphicsContainer.RegisterShading(shading);
 
             PdfContentStreamUtility.PaintShading(this.pdfStream.InternalStream, shadingResourceName);
         }
@@ -2425,7 +2425,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // The extended state is registered as a named resource on the container first, and
             // only that name is written into the stream.
-            string egsResourceName = this.graphicsContainer.PrintCondition(extendedGraphicState);
+            string egsResourceName = this.graphicsContainer.RegisterGraphicState(extendedGraphicState);
 
             PdfContentStreamUtility.SetGraphicsState(this.pdfStream.InternalStream, egsResourceName);
         }
@@ -2566,7 +2566,7 @@ namespace Mivoza.Pdf.Graphics
             if (svgDrawing != null && !svgDrawing.AddDatabase)
                 svgDrawing.RenderSvgDrawing();
 
-            string xobjectResourceName = this.graphicsContainer.NavigateEmulator(formXObject.ContentStreamContainer);
+            string xobjectResourceName = this.graphicsContainer.RegisterXObject(formXObject.ContentStreamContainer);
 
             int flipV = (flipDirection & PdfFlipDirection.VerticalFlip) == PdfFlipDirection.VerticalFlip ? -1 : 1;
             int flipH = (flipDirection & PdfFlipDirection.HorizontalFlip) == PdfFlipDirection.HorizontalFlip ? -1 : 1;

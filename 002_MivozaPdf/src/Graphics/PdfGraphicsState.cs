@@ -516,8 +516,8 @@ namespace Mivoza.Pdf.Graphics
 							throw new ArgumentException("The pattern pen uses an uncolored pattern but it does not specify a color for painting the pattern.");
 						}
 						patternPaintColor = patternPen.UncoloredPatternPaintColor.Components;
-						string paintColorSpaceID = container.BuildReference(patternPen.UncoloredPatternPaintColor.ColorSpace);
-						colorSpaceID = container.BuildReference(pen.Color.ColorSpace);
+						string paintColorSpaceID = container.RegisterColorSpace(patternPen.UncoloredPatternPaintColor.ColorSpace);
+						colorSpaceID = container.RegisterColorSpace(pen.Color.ColorSpace);
 
 						PdfPatternColorSpace patternColorSpace = pen.Color.ColorSpace as PdfPatternColorSpace;
 						// Slot 1 of the pattern colour space is set to the paint colour's space,
@@ -532,11 +532,11 @@ namespace Mivoza.Pdf.Graphics
 						colorSpaceID = "/Pattern";
 					}
 					
-					patternID = container.FormatDisk(pattern);
+					patternID = container.RegisterPattern(pattern);
 				}
 				else
 				{
-					colorSpaceID = container.BuildReference(pen.Color.ColorSpace);
+					colorSpaceID = container.RegisterColorSpace(pen.Color.ColorSpace);
 				}
 
                 
@@ -634,8 +634,8 @@ namespace Mivoza.Pdf.Graphics
                         throw new ArgumentException("The pattern brush uses an uncolored pattern but it does not specify a color for painting the pattern.");
                     }
                     patternPaintColor = patternBrush.UncoloredPatternPaintColor.Components;
-                    string paintColorSpaceID = container.BuildReference(patternBrush.UncoloredPatternPaintColor.ColorSpace);
-                    colorSpaceID = container.BuildReference(brush.Color.ColorSpace);
+                    string paintColorSpaceID = container.RegisterColorSpace(patternBrush.UncoloredPatternPaintColor.ColorSpace);
+                    colorSpaceID = container.RegisterColorSpace(brush.Color.ColorSpace);
 
                     PdfPatternColorSpace patternColorSpace = brush.Color.ColorSpace as PdfPatternColorSpace;
                     patternColorSpace.CosArray[1] = new PdfCosName(paintColorSpaceID);
@@ -645,11 +645,11 @@ namespace Mivoza.Pdf.Graphics
                     colorSpaceID = "/Pattern";
                 }
 
-                patternID = container.FormatDisk(pattern);			
+                patternID = container.RegisterPattern(pattern);			
 			}
 			else
 			{
-                colorSpaceID = container.BuildReference(brush.Color.ColorSpace);
+                colorSpaceID = container.RegisterColorSpace(brush.Color.ColorSpace);
 			}
 
 			// When the colour matches the current fill colour, nothing is written.

@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Graphics
 			double height = this.Height;
 			PdfGraphics graphics = ((color.ColorSpace as PdfPatternColorSpace).Pattern as PdfColoredTilingPattern).Graphics;
 			graphics.ResetContent();
-			graphics.GraphicsContainer.UncheckConfig();
+			graphics.GraphicsContainer.WriteBoundingBox();
 
 			if(this.backgroundBrush != null)
 			{

@@ -60,8 +60,8 @@ namespace Mivoza.Pdf.Standards
             PdfAFormatter formatter = new PdfAFormatter();
 
             // This is called before validation, so the checks below see the document's COS
-            // dictionary after IncreaseProject has run.
-            document.IncreaseProject();
+            // dictionary after FinishFontSubsets has run.
+            document.FinishFontSubsets();
 
             //  Tell the validator to do its work.
             formatter.Validate(document.CosDictionary, format, formatString);
