@@ -1566,7 +1566,7 @@ namespace Mivoza.Pdf
                     {
                         PdfGoToAction action = link.Action as PdfGoToAction;
                         // Named destinations carry no page dictionary at index 0, so they are
-                        // excluded before MergeResources[0] is read.
+                        // excluded before CopyMemory[0] is read.
                         if (action != null && action.Destination != null && action.Destination.Type != PdfDestinationType.NamedDestination)
                         {
                             PdfCosDictionary cosPage = action.Destination.CosArray[0] as PdfCosDictionary;

@@ -819,7 +819,7 @@ namespace Mivoza.Pdf.Forms
 		}
 
 		/// <summary>
-		/// long.MaxValue marks a member as unset. RemoveFieldFromTree takes precedence and ends the
+		/// long.MaxValue marks a member as unset. FieldFlags takes precedence and ends the
 		/// method. Otherwise SetFieldFlags is applied, and then ClearFieldFlags with inverted bits, so
 		/// ClearFieldFlags wins when both are set.
 		/// </summary>

@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Pcl
             }
             finally
             {
-                // Callers of Load always pass a non-null path, so the stream is always
+                // Callers of LoadFromFile always pass a non-null path, so the stream is always
                 // disposed, even when parsing throws.
                 if (path != null)
                 {
