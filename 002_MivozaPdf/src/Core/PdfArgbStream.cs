@@ -149,9 +149,9 @@ namespace Mivoza.Pdf.Core
 					break;
 
 				case SeekOrigin.End:
-					// Offset is measured back from the end: a positive value moves toward the
-					// start.
-					_pointer = _buffer.Length * Y_BYTES_PER_PIXEL - offset;
+					// Offset is added to the end, as Stream.Seek counts it: a negative value
+					// moves toward the start.
+					_pointer = _buffer.Length * Y_BYTES_PER_PIXEL + offset;
 					break;
 			}
 

@@ -291,8 +291,8 @@ namespace Mivoza.Pdf.Core
 					break;
 
 				case SeekOrigin.End:
-					// Offset is counted back from Length.
-					_pointer = _length - offset;
+					// Offset is added to Length, as Stream.Seek counts it.
+					_pointer = _length + offset;
 					break;
 			}
 

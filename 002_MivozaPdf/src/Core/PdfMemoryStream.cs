@@ -120,8 +120,8 @@ namespace Mivoza.Pdf.Core
 			{
 				case SeekOrigin.Begin: this.position = offset; break;
 				case SeekOrigin.Current: this.position += offset; break;
-				// From the end, the offset counts backward: offset 3 on 10 bytes gives position 7.
-				case SeekOrigin.End: this.position = buffer.Length - offset; break;
+				// From the end, as Stream.Seek counts it: offset -3 on 10 bytes gives position 7.
+				case SeekOrigin.End: this.position = buffer.Length + offset; break;
 			}
 
 			if (this.position < 0) this.position = 0;
