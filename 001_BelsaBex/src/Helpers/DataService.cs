@@ -612,25 +612,8 @@ namespace BelsaBex.Helpers
                                 var current = AppSettings.GetSetting("ref_next_number");
                                 // When auto referencing is on, each certificate created here uses
                                 // up one reference number, so the stored next number moves forward
-                                // by one. The leading zeros are counted first because int.Parse
-                                // drops them. For example, "0042" gives zeros "00", parses to 42,
-                                // and is stored as "0043".
-                                var zeros = "";
-                                // This counts only the zeros before the first non-zero character.
-                                // It stops at the first other character, so zeros inside or at the
-                                // end of the number are not counted.
-                                for (int i = 0; i < current.Length; i++)
-                                {
-                                    if (current.Substring(i, 1) == "0")
-                                    {
-                                        zeros = zeros + "0";
-                                    }
-                                    else
-                                    {
-                                        break;
-                                    }
-                                }
-
+                                // by one and is padded back to its width, because int.Parse
+                                // drops the leading zeros. For example, "0042" is stored as "0043".
                                 // int.Parse throws if the setting holds anything other than an
                                 // integer. The whole download transaction is then rolled back.
                                 int nextnumber = int.Parse(current);

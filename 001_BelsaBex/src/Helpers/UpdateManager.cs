@@ -734,26 +734,10 @@ namespace BelsaBex.Helpers{
                         }
                         else
                         {
-                            // A newly created certificate takes one auto reference number. Leading
-                            // zeros are kept. For example, "007" gives the prefix "00" and 7+1=8,
-                            // so the result is "008". The result is padded back to the stored
-                            // width, so "099" becomes "100". An empty or non-numeric value makes
-                            // int.Parse throw.
-                            if (AppSettings.GetSetting("auto_ref") == "Yes")
-                            {
-                                string nextNum = AppSettings.GetSetting("ref_next_number");
-                                string retstr = "";
-                                for (int i = 0; i < nextNum.Length; i++)
-                                {
-                                    if (nextNum.Substring(i, 1) != "0")
-                                        break;
-                                    retstr += "0";
-                                }
-
-                                var num = int.Parse(nextNum);
-                                num++;
-                                AppSettings.SetSetting("ref_next_number", num.ToString().PadLeft(nextNum.Length, '0'));
-                            }
+                            // A newly created certificate takes one auto reference number, kept
+                            // at the stored width: "007" gives "008", "099" gives "100". An empty
+                            // or non-numeric value makes int.Parse throw.
+                            Utility.IncreaseAutoCertNumbersIfRequired();
                             cert.ExternalReference = certificate.ExternalReference;
                             // Create presumably inserts default child rows such as boards and
                             // schedules. LoadDetails then reads them back so they can be replaced
@@ -1474,21 +1458,7 @@ namespace BelsaBex.Helpers{
                 }
                 else
                 {
-                    if (AppSettings.GetSetting("auto_ref") == "Yes")
-                    {
-                        string nextNum = AppSettings.GetSetting("ref_next_number");
-                        string retstr = "";
-                        for (int i = 0; i < nextNum.Length; i++)
-                        {
-                            if (nextNum.Substring(i, 1) != "0")
-                                break;
-                            retstr += "0";
-                        }
-
-                        var num = int.Parse(nextNum);
-                        num++;
-                        AppSettings.SetSetting("ref_next_number", num.ToString().PadLeft(nextNum.Length, '0'));
-                    }
+                    Utility.IncreaseAutoCertNumbersIfRequired();
                     // For a placeholder, cert is the existing row, so Create is called on a row
                     // that already has an id. The effect depends on what Create does.
                     cert.ExternalReference = certificate.ExternalReference;

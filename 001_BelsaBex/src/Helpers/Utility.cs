@@ -105,8 +105,8 @@ namespace BelsaBex.Helpers
         }
 
         /// <summary>
-        /// Adds one to ref_next_number and keeps its leading zeros, for example "007" becomes
-        /// "008".
+        /// Adds one to ref_next_number and keeps its width, for example "007" becomes "008" and
+        /// "0099" becomes "0100".
         /// </summary>
         public static void IncreaseAutoCertNumbersIfRequired()
         {
@@ -114,18 +114,6 @@ namespace BelsaBex.Helpers
             if (AppSettings.GetSetting("auto_ref") == "Yes")
             {
                 string refNoString = AppSettings.GetSetting("ref_next_number");
-                var zeroes = "";
-
-                // Only the zeros before the first other digit are counted; the result is padded
-                // back to the stored width, so "0099" gives "0100".
-                for (int n = 0; n < refNoString.Length; n++)
-                {
-                    if (refNoString.Substring(n, 1) != "0")
-                        break;
-
-                    zeroes = zeroes + "0";
-
-                }
 
                 // Throws if the stored value is empty or not an integer.
                 var refNo = int.Parse(refNoString);
