@@ -152,6 +152,21 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void TableWithAHeaderAndNoRowsTakesOnePage()
+        {
+            var flow = new PdfFlowDocument();
+            int pages = 0;
+            flow.PageCreated += (sender, e) => Assert.True(++pages < 3, "the empty table keeps asking for new pages");
+            var table = new PdfFlowTableContent(2);
+            table.HeaderRows.Add(new PdfFlowTableRow("Circuit", "Zs"));
+            flow.AddContent(table);
+
+            PdfFixedDocument document = flow.GetFixedDocument();
+            Assert.Equal(1, document.Pages.Count);
+            Assert.Contains("Circuit", new PdfContentExtractor(document.Pages[0]).ExtractText());
+        }
+
+        [Fact]
         public void NumberedHeadingUnderAnUnnumberedOneStartsAtOnePointOne()
         {
             var flow = new PdfFlowDocument();

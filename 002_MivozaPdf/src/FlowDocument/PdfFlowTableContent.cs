@@ -564,7 +564,7 @@ namespace Mivoza.Pdf.FlowDocument {
 
 			// No row was placed at all. Nothing is recorded, so a later call can retry in a larger
 			// area.
-			if (rowIndex == 0)
+			if (rowIndex == this.firstRowIndex && rowIndex < this.virtualRows.Count)
 			{
 				this.pageNonFittableCount++;
 				return -1;
