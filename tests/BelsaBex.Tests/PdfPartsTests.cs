@@ -194,6 +194,21 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void BatesNumberAfterStreamsSharingAMarkedSequenceIsRemoved()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            PdfBatesNumber.WriteBatesNumber(document, new PdfBatesNumberProvider(), new PdfBatesNumberAppearance());
+            // Two streams ahead of the page's own open and close one marked-content sequence.
+            var contents = (Mivoza.Pdf.Core.Cos.PdfCosArray)page.CosDictionary["/Contents"];
+            contents.Insert(0, new Mivoza.Pdf.Core.Cos.PdfCosStream { Stream = System.Text.Encoding.ASCII.GetBytes("EMC") });
+            contents.Insert(0, new Mivoza.Pdf.Core.Cos.PdfCosStream { Stream = System.Text.Encoding.ASCII.GetBytes("/Span <</MCID 0>> BDC ") });
+
+            PdfBatesNumber.RemoveBatesNumber(page);
+            Assert.Equal("", PdfBatesNumber.ReadBatesNumber(page));
+        }
+
+        [Fact]
         public void RedactionRemovesOnlyTheTextInsideTheArea()
         {
             var document = new PdfFixedDocument();

@@ -192,7 +192,8 @@ namespace Mivoza.Pdf.Content
 							cs.InternalStream = StreamFilters.FlateEncode(stack.OutputStream);
 							
 							// The run is replaced by one Flate-encoded stream at the index of its
-							// first stream, so the array shrinks by streamCount-1.
+							// first stream, so the array shrinks by streamCount-1; the loop goes on
+							// with the self-contained stream that follows it.
 							for (; streamCount > 0; streamCount--)
 							{
 								array.RemoveAt(firstStreamIndexPosition);
@@ -200,6 +201,7 @@ namespace Mivoza.Pdf.Content
 
 							array.Insert(firstStreamIndexPosition, cs);
 
+							i = firstStreamIndexPosition;
 							firstStreamIndexPosition = -1;
 							changedContentsStm.SetLength(0);
 						}
