@@ -209,6 +209,19 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void BatesNumberRemovalKeepsTheOperatorsOfJoinedStreams()
+        {
+            PdfPage page = new PdfFixedDocument().Pages.Add();
+            var contents = (Mivoza.Pdf.Core.Cos.PdfCosArray)page.CosDictionary["/Contents"];
+            contents.Insert(0, new Mivoza.Pdf.Core.Cos.PdfCosStream { Stream = System.Text.Encoding.ASCII.GetBytes("100 100 l S EMC") });
+            contents.Insert(0, new Mivoza.Pdf.Core.Cos.PdfCosStream { Stream = System.Text.Encoding.ASCII.GetBytes("/Span <</MCID 0>> BDC 0 0 m") });
+            int operators = new PdfContentExtractor(page).ExtractContentStreamOperators().Count;
+
+            PdfBatesNumber.RemoveBatesNumber(page);
+            Assert.Equal(operators, new PdfContentExtractor(page).ExtractContentStreamOperators().Count);
+        }
+
+        [Fact]
         public void RedactionRemovesOnlyTheTextInsideTheArea()
         {
             var document = new PdfFixedDocument();

@@ -177,6 +177,9 @@ namespace Mivoza.Pdf.Content
 							}
 
 							cs.DecodedStream.WriteTo(changedContentsStm);
+							// A space between streams keeps the last token of one stream from running
+							// into the first token of the next.
+							changedContentsStm.WriteByte((byte)' ');
 							streamCount++;
 						}
 						else if (changedContentsStm.Position > 0)
