@@ -139,6 +139,19 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void NewThreeDBackgroundIsSavedAsWhite()
+        {
+            var document = new PdfFixedDocument();
+            var annotation = new Pdf3DAnnotation();
+            document.Pages.Add().Annotations.Add(annotation);
+            annotation.Stream = new Pdf3DStream { Content = new byte[] { 0 } };
+            annotation.Stream.Views.Add(new Pdf3DView { Background = new Pdf3DBackground() });
+
+            var loaded = Assert.IsType<Pdf3DAnnotation>(new PdfFixedDocument(Save(document)).Pages[0].Annotations[0]);
+            Assert.Equal(PdfRgbColor.White, loaded.Stream.Views[0].Background.Color);
+        }
+
+        [Fact]
         public void FlowTextThatDoesNotFitGoesOnToANewPage()
         {
             var flow = new PdfFlowDocument();

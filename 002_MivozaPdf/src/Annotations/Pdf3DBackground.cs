@@ -47,12 +47,9 @@ namespace Mivoza.Pdf.Annotations
             cosDictionary[PdfNames.Type] = PdfNames._3DBG;
             cosDictionary[PdfNames.CS] = PdfNames.DeviceRGB;
             cosDictionary[PdfNames.EA] = new PdfCosBoolean(false);
-            // The default C array holds four elements, with the colour space name followed by 1,
-            // 1, 1.
+            // The default C array holds the three components 1, 1, 1 of the CS colour space, the
+            // form the Color getter reads.
             PdfCosArray cosArray = new PdfCosArray(new double[] { 1d, 1d, 1d });
-            cosArray.Insert(0, PdfNames.DeviceRGB);
-            // The Color getter only accepts three elements, so it returns null for this default
-            // array until Color is assigned.
             cosDictionary[PdfNames.C] = cosArray;
         }
 
