@@ -21,8 +21,8 @@ namespace Mivoza.Pdf.FlowDocument
             if (source.Borders != null)
             {
                 this.Borders = new PdfFlowContentBorders(source.Borders);
-                this.PrintCondition = source.PrintCondition;
             }
+            this.PrintCondition = source.PrintCondition;
 
             this.HorizontalAlign = source.HorizontalAlign;
             this.ShowAlways = false;
