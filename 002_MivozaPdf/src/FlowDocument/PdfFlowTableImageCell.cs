@@ -43,8 +43,8 @@ namespace Mivoza.Pdf.FlowDocument
             if (source.Borders != null)
             {
                 Borders = new PdfFlowContentBorders(source.Borders);
-                PrintCondition = source.PrintCondition;
             }
+            PrintCondition = source.PrintCondition;
             HorizontalAlign = source.HorizontalAlign;
             // Copies start hidden and not forced visible; these flags are not carried over from
             // the source.
