@@ -63,10 +63,8 @@ namespace Mivoza.Pdf.FlowDocument
             if (source.Borders != null)
             {
                 this.Borders = new PdfFlowContentBorders(source.Borders);
-                // ObjectNumber is copied only when the source has borders; otherwise the copy
-                // keeps its own default.
-                this.PrintCondition = source.PrintCondition;
             }
+            this.PrintCondition = source.PrintCondition;
             this.HorizontalAlign = source.HorizontalAlign;
             this.ShowAlways = false;
             this.VerticalAlign = source.VerticalAlign;
