@@ -235,6 +235,19 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void BatesNumberRemovalKeepsAHexEncodedStreamReadable()
+        {
+            PdfPage page = new PdfFixedDocument().Pages.Add();
+            var stream = new Mivoza.Pdf.Core.Cos.PdfCosStream { Stream = System.Text.Encoding.ASCII.GetBytes(Convert.ToHexString(System.Text.Encoding.ASCII.GetBytes("0 0 m 100 100 l S")) + ">") };
+            stream["/Filter"] = new Mivoza.Pdf.Core.Cos.PdfCosName("/ASCIIHexDecode");
+            ((Mivoza.Pdf.Core.Cos.PdfCosArray)page.CosDictionary["/Contents"]).Insert(0, stream);
+            int operators = new PdfContentExtractor(page).ExtractContentStreamOperators().Count;
+
+            PdfBatesNumber.RemoveBatesNumber(page);
+            Assert.Equal(operators, new PdfContentExtractor(page).ExtractContentStreamOperators().Count);
+        }
+
+        [Fact]
         public void RedactionRemovesOnlyTheTextInsideTheArea()
         {
             var document = new PdfFixedDocument();

@@ -214,10 +214,12 @@ namespace Mivoza.Pdf.Content
 							stack.ParseContent(cs.DecodedStream, true, true);
 							stack.OutputStream.Position = 0;
 							// Any stream that had a filter is re-encoded with Flate, whatever its
-							// original filter was.
+							// original filter was, and its filter entries say so.
 							if (cs[PdfNames.Filter] != null)
 							{
 								cs.InternalStream = StreamFilters.FlateEncode(stack.OutputStream);
+								cs[PdfNames.Filter] = PdfNames.FlateDecode;
+								cs[PdfNames.DecodeParms] = null;
 							}
 							else
 							{
