@@ -331,6 +331,18 @@ namespace BelsaBex.Tests
             Assert.Equal("Sam Spark", ((PdfTextBoxField)fresh.Form.Fields["engineer"]).Text);
         }
 
+        [Fact]
+        public void EditableComboBoxKeepsATypedValueAfterAListedOne()
+        {
+            var field = new PdfComboBoxField("earthing") { Editable = true };
+            new PdfFixedDocument().Pages.Add().Fields.Add(field);
+            field.Items.Add(new PdfListItem("TN-S", "TN-S"));
+            field.Value = "TN-S";
+            field.Value = "TN-C-S (PME)";
+
+            Assert.Equal("TN-C-S (PME)", field.Value);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

@@ -260,6 +260,10 @@ namespace Mivoza.Pdf.Forms
 
                     if (!valueFound)
                     {
+                        // The index stays -1 whenever the field holds a value that is not in the
+                        // list. It is reset first, as the reset writes a null value.
+                        CurrentIndex = -1;
+
                         // If editing is off, an unknown value is dropped and the field ends up
                         // with no selection.
                         if (edit)
@@ -267,10 +271,6 @@ namespace Mivoza.Pdf.Forms
                             isUnlistedValue = true;
                             base.SetFieldValue(value);
                         }
-
-                        // The index stays -1 whenever the field holds a value that is not in the
-                        // list.
-                        CurrentIndex = -1;
                     }
                 }
             }
