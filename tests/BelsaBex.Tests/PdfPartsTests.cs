@@ -344,6 +344,29 @@ namespace BelsaBex.Tests
         }
 
         [Theory]
+        [InlineData("/Ff 0", false)]
+        public void FdfFieldFlagsChangeOnlyTheBitsTheyName(string flags, bool on)
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            var notes = new PdfTextBoxField("notes") { Multiline = on, ReadOnly = on };
+            var supply = new PdfComboBoxField("supply") { Editable = on };
+            var circuits = new PdfListBoxField("circuits") { Sort = on };
+            var result = new PdfRadioButtonField("result") { NoToggleToOff = on };
+            string fdf = "";
+            foreach (PdfField field in new PdfField[] { notes, supply, circuits, result })
+            {
+                page.Fields.Add(field);
+                fdf += "<</T(" + field.Name + ")" + flags + ">>";
+            }
+            fdf = "%FDF-1.2\n1 0 obj\n<</FDF<</Fields[" + fdf + "]>>>>\nendobj\ntrailer\n<</Root 1 0 R>>\n";
+            document.Form.ImportData(new MemoryStream(System.Text.Encoding.Latin1.GetBytes(fdf)), PdfFormDataFormat.FDF);
+
+            Assert.Equal(new[] { on, on, false, true, on, on, on },
+                new[] { notes.Multiline, notes.ReadOnly, notes.Comb, notes.Export, supply.Editable, circuits.Sort, result.NoToggleToOff });
+        }
+
+        [Theory]
         [InlineData(true)]
         [InlineData(false)]
         public void PdfANeedsAnOutputProfileOnlyForPagesPaintedInRgb(bool rgb)

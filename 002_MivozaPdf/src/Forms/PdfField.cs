@@ -829,9 +829,9 @@ namespace Mivoza.Pdf.Forms
 			{
 				ReadOnly = ((flags.FieldFlags & 0x01) == 0x01);
 				Required = ((flags.FieldFlags & 0x02) == 0x02);
-				// The 0x04 bit maps straight to Export here, even though /Ff stores the export bit
-				// inverted.
-				Export = ((flags.FieldFlags & 0x04) == 0x04);
+				// The 0x04 bit is stored inverted, as in the Export property: a set bit means the
+				// field is not exported.
+				Export = ((flags.FieldFlags & 0x04) != 0x04);
 
 				return;
 			}
@@ -840,14 +840,14 @@ namespace Mivoza.Pdf.Forms
 			{
 				ReadOnly = ((flags.SetFieldFlags & 0x01) == 0x01);
 				Required = ((flags.SetFieldFlags & 0x02) == 0x02);
-				Export = ((flags.SetFieldFlags & 0x04) == 0x04);
+				Export = ((flags.SetFieldFlags & 0x04) != 0x04);
 			}
 
 			if (flags.ClearFieldFlags != long.MaxValue)
 			{
 				ReadOnly = !((flags.ClearFieldFlags & 0x01) == 0x01);
 				Required = !((flags.ClearFieldFlags & 0x02) == 0x02);
-				Export = !((flags.ClearFieldFlags & 0x04) == 0x04);
+				Export = ((flags.ClearFieldFlags & 0x04) == 0x04);
 			}
 		}
 
