@@ -345,6 +345,7 @@ namespace BelsaBex.Tests
 
         [Theory]
         [InlineData("/Ff 0", false)]
+        [InlineData("/ClrFf 2", false)]
         public void FdfFieldFlagsChangeOnlyTheBitsTheyName(string flags, bool on)
         {
             var document = new PdfFixedDocument();

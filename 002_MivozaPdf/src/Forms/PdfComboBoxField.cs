@@ -187,10 +187,10 @@ namespace Mivoza.Pdf.Forms
 
             if (flags.ClearFieldFlags != long.MaxValue)
             {
-                Editable = !((flags.ClearFieldFlags & (1 << 18)) == (1 << 18));
-                Sort = !((flags.ClearFieldFlags & (1 << 19)) == (1 << 19));
-                EnableSpellCheck = (flags.ClearFieldFlags & (1 << 22)) == (1 << 22);
-                CommitOnSelectionChange = !((flags.ClearFieldFlags & (1 << 26)) == (1 << 26));
+                Editable = Editable && !((flags.ClearFieldFlags & (1 << 18)) == (1 << 18));
+                Sort = Sort && !((flags.ClearFieldFlags & (1 << 19)) == (1 << 19));
+                EnableSpellCheck = EnableSpellCheck || (flags.ClearFieldFlags & (1 << 22)) == (1 << 22);
+                CommitOnSelectionChange = CommitOnSelectionChange && !((flags.ClearFieldFlags & (1 << 26)) == (1 << 26));
             }
         }
 

@@ -820,8 +820,8 @@ namespace Mivoza.Pdf.Forms
 
 		/// <summary>
 		/// long.MaxValue marks a member as unset. FieldFlags takes precedence and ends the
-		/// method. Otherwise SetFieldFlags is applied, and then ClearFieldFlags with inverted bits, so
-		/// ClearFieldFlags wins when both are set.
+		/// method. Otherwise SetFieldFlags turns its bits on, and then ClearFieldFlags turns its bits
+		/// off, so ClearFieldFlags wins when both are set.
 		/// </summary>
 		internal virtual void SetFlags(FdfField flags)
 		{
@@ -845,9 +845,9 @@ namespace Mivoza.Pdf.Forms
 
 			if (flags.ClearFieldFlags != long.MaxValue)
 			{
-				ReadOnly = !((flags.ClearFieldFlags & 0x01) == 0x01);
-				Required = !((flags.ClearFieldFlags & 0x02) == 0x02);
-				Export = ((flags.ClearFieldFlags & 0x04) == 0x04);
+				ReadOnly = ReadOnly && !((flags.ClearFieldFlags & 0x01) == 0x01);
+				Required = Required && !((flags.ClearFieldFlags & 0x02) == 0x02);
+				Export = Export || ((flags.ClearFieldFlags & 0x04) == 0x04);
 			}
 		}
 

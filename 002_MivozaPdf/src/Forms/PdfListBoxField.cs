@@ -101,13 +101,13 @@ namespace Mivoza.Pdf.Forms
                  this.CommitOnSelectionChange = (fdfField.SetFieldFlags & 67108864) == 67108864;
             }
 
-            // Applied after the SetFieldFlags branch and so overrides it, with the opposite test: a
-            // set bit gives false. With ClearFieldFlags = 524288, Sort becomes false and
-            // CommitOnSelectionChange becomes true.
+            // Applied after the SetFieldFlags branch and so overrides it: a set bit gives false,
+            // and a clear one leaves the option as it is. With ClearFieldFlags = 524288, Sort
+            // becomes false and CommitOnSelectionChange is kept.
             if (fdfField.ClearFieldFlags != long.MaxValue)
             {
-                this.Sort = (fdfField.ClearFieldFlags & 524288) != 524288;
-                this.CommitOnSelectionChange = (fdfField.ClearFieldFlags & 67108864) != 67108864;
+                this.Sort = this.Sort && (fdfField.ClearFieldFlags & 524288) != 524288;
+                this.CommitOnSelectionChange = this.CommitOnSelectionChange && (fdfField.ClearFieldFlags & 67108864) != 67108864;
             }
         }      
     }

@@ -352,7 +352,7 @@ namespace Mivoza.Pdf.Forms
 
                 if (reader.ClearFieldFlags != long.MaxValue)
                 {
-                    this.NoToggleToOff = ((reader.ClearFieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) != (long)PdfRadioButtonFlags.NoToggleToOff);
+                    this.NoToggleToOff = this.NoToggleToOff && ((reader.ClearFieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) != (long)PdfRadioButtonFlags.NoToggleToOff);
                 }
             }
         }

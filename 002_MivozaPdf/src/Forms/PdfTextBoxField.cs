@@ -332,15 +332,15 @@ namespace Mivoza.Pdf.Forms
                 Comb = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
             }
 
-            // A set ClearFlags bit turns the option off, and any option whose bit is not set is
-            // turned on, including Multiline, Password and Comb.
+            // A set ClearFlags bit turns the option off; an option whose bit is not set is left
+            // as it is.
             if (fdfField.ClearFieldFlags != Int64.MaxValue)
             {
-                Multiline = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Multiline) != (long)PdfFieldOptions.Multiline;
-                Password = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Password) != (long)PdfFieldOptions.Password;
-                SpellCheck = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) == (long)PdfFieldOptions.DoNotSpellCheck;
-                Scroll = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.DoNotScroll) == (long)PdfFieldOptions.DoNotScroll;
-                Comb = (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Combine) != (long)PdfFieldOptions.Combine;
+                Multiline = Multiline && (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Multiline) != (long)PdfFieldOptions.Multiline;
+                Password = Password && (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Password) != (long)PdfFieldOptions.Password;
+                SpellCheck = SpellCheck || (fdfField.ClearFieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) == (long)PdfFieldOptions.DoNotSpellCheck;
+                Scroll = Scroll || (fdfField.ClearFieldFlags & (int)PdfFieldOptions.DoNotScroll) == (long)PdfFieldOptions.DoNotScroll;
+                Comb = Comb && (fdfField.ClearFieldFlags & (int)PdfFieldOptions.Combine) != (long)PdfFieldOptions.Combine;
             }
         }
 
