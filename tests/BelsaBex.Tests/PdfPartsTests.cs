@@ -346,6 +346,7 @@ namespace BelsaBex.Tests
         [Theory]
         [InlineData("/Ff 0", false)]
         [InlineData("/ClrFf 2", false)]
+        [InlineData("/SetFf 2", true)]
         public void FdfFieldFlagsChangeOnlyTheBitsTheyName(string flags, bool on)
         {
             var document = new PdfFixedDocument();

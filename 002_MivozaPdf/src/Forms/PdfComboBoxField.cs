@@ -179,10 +179,10 @@ namespace Mivoza.Pdf.Forms
             }
             else if (flags.SetFieldFlags != long.MaxValue)
             {
-                Editable = (flags.SetFieldFlags & (1 << 18)) == (1 << 18);
-                Sort = (flags.SetFieldFlags & (1 << 19)) == (1 << 19);
-                EnableSpellCheck = !((flags.SetFieldFlags & (1 << 22)) == (1 << 22));
-                CommitOnSelectionChange = (flags.SetFieldFlags & (1 << 26)) == (1 << 26);
+                Editable = Editable || (flags.SetFieldFlags & (1 << 18)) == (1 << 18);
+                Sort = Sort || (flags.SetFieldFlags & (1 << 19)) == (1 << 19);
+                EnableSpellCheck = EnableSpellCheck && !((flags.SetFieldFlags & (1 << 22)) == (1 << 22));
+                CommitOnSelectionChange = CommitOnSelectionChange || (flags.SetFieldFlags & (1 << 26)) == (1 << 26);
             }
 
             if (flags.ClearFieldFlags != long.MaxValue)

@@ -838,9 +838,9 @@ namespace Mivoza.Pdf.Forms
 
 			if (flags.SetFieldFlags != long.MaxValue)
 			{
-				ReadOnly = ((flags.SetFieldFlags & 0x01) == 0x01);
-				Required = ((flags.SetFieldFlags & 0x02) == 0x02);
-				Export = ((flags.SetFieldFlags & 0x04) != 0x04);
+				ReadOnly = ReadOnly || ((flags.SetFieldFlags & 0x01) == 0x01);
+				Required = Required || ((flags.SetFieldFlags & 0x02) == 0x02);
+				Export = Export && ((flags.SetFieldFlags & 0x04) != 0x04);
 			}
 
 			if (flags.ClearFieldFlags != long.MaxValue)

@@ -97,8 +97,8 @@ namespace Mivoza.Pdf.Forms
             }
             else if (fdfField.SetFieldFlags != long.MaxValue)
             {
-                 this.Sort = (fdfField.SetFieldFlags & 524288) == 524288;
-                 this.CommitOnSelectionChange = (fdfField.SetFieldFlags & 67108864) == 67108864;
+                 this.Sort = this.Sort || (fdfField.SetFieldFlags & 524288) == 524288;
+                 this.CommitOnSelectionChange = this.CommitOnSelectionChange || (fdfField.SetFieldFlags & 67108864) == 67108864;
             }
 
             // Applied after the SetFieldFlags branch and so overrides it: a set bit gives false,

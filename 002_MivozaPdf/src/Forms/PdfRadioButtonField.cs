@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Forms
             {
                 if (reader.SetFieldFlags != long.MaxValue)
                 {
-                    this.NoToggleToOff = ((reader.SetFieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
+                    this.NoToggleToOff = this.NoToggleToOff || ((reader.SetFieldFlags & (long)PdfRadioButtonFlags.NoToggleToOff) == (long)PdfRadioButtonFlags.NoToggleToOff);
                 }
 
                 if (reader.ClearFieldFlags != long.MaxValue)

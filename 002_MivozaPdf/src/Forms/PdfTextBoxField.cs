@@ -325,11 +325,11 @@ namespace Mivoza.Pdf.Forms
             {
                 // SetFlags is applied only when Flags is absent. ClearFlags can then still
                 // override it below.
-                Multiline = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Multiline) == (long)PdfFieldOptions.Multiline;
-                Password = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Password) == (long)PdfFieldOptions.Password;
-                SpellCheck = (fdfField.SetFieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) != (long)PdfFieldOptions.DoNotSpellCheck;
-                Scroll = (fdfField.SetFieldFlags & (int)PdfFieldOptions.DoNotScroll) != (long)PdfFieldOptions.DoNotScroll;
-                Comb = (fdfField.SetFieldFlags & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
+                Multiline = Multiline || (fdfField.SetFieldFlags & (int)PdfFieldOptions.Multiline) == (long)PdfFieldOptions.Multiline;
+                Password = Password || (fdfField.SetFieldFlags & (int)PdfFieldOptions.Password) == (long)PdfFieldOptions.Password;
+                SpellCheck = SpellCheck && (fdfField.SetFieldFlags & (int)PdfFieldOptions.DoNotSpellCheck) != (long)PdfFieldOptions.DoNotSpellCheck;
+                Scroll = Scroll && (fdfField.SetFieldFlags & (int)PdfFieldOptions.DoNotScroll) != (long)PdfFieldOptions.DoNotScroll;
+                Comb = Comb || (fdfField.SetFieldFlags & (int)PdfFieldOptions.Combine) == (long)PdfFieldOptions.Combine;
             }
 
             // A set ClearFlags bit turns the option off; an option whose bit is not set is left
