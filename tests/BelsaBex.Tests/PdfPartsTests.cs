@@ -368,6 +368,20 @@ namespace BelsaBex.Tests
                 new[] { notes.Multiline, notes.ReadOnly, notes.Comb, notes.Export, supply.Editable, circuits.Sort, result.NoToggleToOff });
         }
 
+        [Fact]
+        public void PushButtonWithoutACaptionDrawsItsIcon()
+        {
+            var button = new PdfPushButtonField("sign");
+            new PdfFixedDocument().Pages.Add().Fields.Add(button);
+            var widget = (PdfPushButtonWidget)button.Widgets[0];
+            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
+            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
+            widget.Icon = new PdfFormXObject(20, 20);
+
+            var resources = widget.NormalAppearance.ContentStreamContainer["/Resources"] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
+            Assert.NotNull(resources?["/XObject"]);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

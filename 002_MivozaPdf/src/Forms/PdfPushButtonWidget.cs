@@ -467,10 +467,16 @@ namespace Mivoza.Pdf.Forms
 
             var text = Caption;
 
-            // Without a font or a caption only the background is drawn, so an icon is never drawn
-            // in that case, and the stream is not compressed or closed by this method.
+            // Without a font or a caption no text is drawn: only the background and the icon,
+            // which then sits in the middle of the box.
             if (this.Font == null || String.IsNullOrEmpty(text))
             {
+                if (_icon != null && _iconSize != null && _iconSize.Width > 0 && _iconSize.Height > 0 && this.IconLayout != PdfPushButtonIconLayout.NoIcon)
+                {
+                    appearance.Graphics.DrawFormXObject(_icon, (appearance.Width - _iconSize.Width) / 2, (appearance.Height - _iconSize.Height) / 2, _iconSize.Width, _iconSize.Height);
+                }
+
+                appearance.Graphics.CompressAndClose();
                 return;
             }
 
