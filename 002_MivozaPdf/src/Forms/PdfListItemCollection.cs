@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Forms
         #region Internal Properties
 
         /// <summary>
-        /// If true, do not update Opt array of owningField on insert, set and remove items.
+        /// If true, do not update Opt array of owningField on insert, set, remove and clear items.
         /// </summary>
         internal bool RebuildBookmark
         {
@@ -97,10 +97,12 @@ namespace Mivoza.Pdf.Forms
 
         protected override void ClearItems()
         {
-            // Clearing ignores RebuildBookmark and always empties Opt as well.
-            var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
+            if (!this.skipOpt)
+            {
+                var optArray = owningField.FieldDictionary[Core.PdfNames.Opt] as Core.Cos.PdfCosArray;
 
-            optArray.Clear();
+                optArray.Clear();
+            }
 
             base.ClearItems();
         }
