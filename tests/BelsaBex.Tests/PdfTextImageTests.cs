@@ -119,6 +119,24 @@ namespace BelsaBex.Tests
             Assert.Equal(new[] { (char)72 }, barcode.CheckSymbols());
         }
 
+        [Fact]
+        public void Code128DataOfOneCharacterDrawsWithItsCheckSymbol()
+        {
+            // Start A (103) then 'A' (33): (103 + 33*1) % 103 = 33, the value of 'A' itself.
+            var barcode = new CheckedCode128Barcode("A");
+            new PdfFixedDocument().Pages.Add().Graphics.DrawBarcode(barcode, 50, 50);
+            Assert.Equal(new[] { 'A' }, barcode.CheckSymbols());
+        }
+
+        private class CheckedCode128Barcode : PdfCode128Barcode
+        {
+            public CheckedCode128Barcode(string data) : base(data)
+            {
+            }
+
+            public char[] CheckSymbols() => GetCheckSumSymbols();
+        }
+
         private class CheckedCode128CBarcode : PdfCode128CBarcode
         {
             public CheckedCode128CBarcode(string data) : base(data)

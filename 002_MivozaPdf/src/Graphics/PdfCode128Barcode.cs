@@ -145,10 +145,12 @@ namespace Mivoza.Pdf.Graphics
                     this.symbols[originalData[0]] = code128A.Symbols[originalData[0]];
                     symbol = code128A.Symbols[originalData[0]];
                     // The check value is taken mod 103 straight away here; the check symbol is
-                    // added under its own set's key rather than through LoadStub.
+                    // added under its own set's key rather than through LoadStub, and addressMap
+                    // records how far that key lies from the value.
                     checksum = (checksum + symbol.CheckSumValue) % 103;
                     char checksumSymbol = code128A.GetSymbolByValue(checksum);
                     this.symbols[checksumSymbol] = code128A.Symbols[checksumSymbol];
+                    this.addressMap = checksumSymbol - checksum;
                     return originalData;
                 }
                 else
@@ -165,6 +167,7 @@ namespace Mivoza.Pdf.Graphics
                     checksum = (checksum + symbol.CheckSumValue) % 103;
                     char checksumSymbol = code128B.GetSymbolByValue(checksum);
                     this.symbols[checksumSymbol] = code128B.Symbols[checksumSymbol];
+                    this.addressMap = checksumSymbol - checksum;
                     return originalData;
                 }
             }
