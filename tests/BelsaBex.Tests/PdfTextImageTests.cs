@@ -120,6 +120,26 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void DeviceNColourWithAttributesFillsAndSavesItsAttributes()
+        {
+            var colorSpace = new PdfDeviceNColorSpace();
+            colorSpace.ColorantNames.Add("/Cyan");
+            colorSpace.Attributes = new PdfDeviceNAttributes();
+            var document = new PdfFixedDocument();
+            var colour = new PdfDeviceNColor(colorSpace) { ColorComponents = new[] { 0.5 } };
+            document.Pages.Add().Graphics.DrawRectangle(new PdfBrush(colour), 20, 20, 100, 50);
+
+            var saved = new MemoryStream();
+            document.Save(saved);
+            saved.Position = 0;
+            var resources = (PdfCosDictionary)new PdfFixedDocument(saved).Pages[0].CosDictionary["/Resources"];
+            var colorSpaces = (PdfCosDictionary)resources["/ColorSpace"];
+            var deviceN = (PdfCosArray)colorSpaces[colorSpaces.Keys.Single()];
+            Assert.Equal(5, deviceN.Length);
+            Assert.IsAssignableFrom<PdfCosDictionary>(deviceN[4]);
+        }
+
+        [Fact]
         public void Code128DataOfOneCharacterDrawsWithItsCheckSymbol()
         {
             // Start A (103) then 'A' (33): (103 + 33*1) % 103 = 33, the value of 'A' itself.

@@ -165,11 +165,14 @@ namespace Mivoza.Pdf.Graphics
                     this.CosArray.RemoveAt(4);
                 }
                 this.attributes = value;
-                if (this.attributes != null)
+                if (this.attributes != null && this.CosArray.Length > 4)
                 {
-                    // Index 4 is assigned by index, so the array needs a fourth entry before an
-                    // attributes object can be set.
                     this.CosArray[4] = this.attributes.Dictionary;
+                }
+                else if (this.attributes != null)
+                {
+                    // An array of four entries has no index 4 yet, so the attributes are appended.
+                    this.CosArray.Add(this.attributes.Dictionary);
                 }
             }
         }
