@@ -272,9 +272,9 @@ namespace Mivoza.Pdf
 					pdfOutlineItem.Dictionary[PdfNames.Next] = Items[1].Dictionary;
 					Items[1].Dictionary[PdfNames.Prev] = pdfOutlineItem.Dictionary;
 
-					// The neighbour is marked unchanged after relinking; the new item's dictionary
-					// keeps its changed state.
-					Items[1].Dictionary.IsModified = false;
+					// While items are loaded the neighbour's link is the one in the file, so it is
+					// marked unchanged again; a caller's insert leaves it changed, to be saved.
+					Items[1].Dictionary.IsModified = !m_disableEvents;
 				}
 				else
 				{
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf
 					pdfOutlineItem.Dictionary[PdfNames.Prev] = Items[index - 1].Dictionary;
 					Items[index - 1].Dictionary[PdfNames.Next] = pdfOutlineItem.Dictionary;
 
-					Items[index - 1].Dictionary.IsModified = false;
+					Items[index - 1].Dictionary.IsModified = !m_disableEvents;
 				}
 				else
 				{
@@ -328,12 +328,12 @@ namespace Mivoza.Pdf
 				pdfOutlineItem.Dictionary[PdfNames.Prev] = Items[index - 1].Dictionary;
 				Items[index - 1].Dictionary[PdfNames.Next] = pdfOutlineItem.Dictionary;
 
-				Items[index - 1].Dictionary.IsModified = false;
+				Items[index - 1].Dictionary.IsModified = !m_disableEvents;
 
 				pdfOutlineItem.Dictionary[PdfNames.Next] = Items[index + 1].Dictionary;
 				Items[index + 1].Dictionary[PdfNames.Prev] = pdfOutlineItem.Dictionary;
 
-				Items[index + 1].Dictionary.IsModified = false;
+				Items[index + 1].Dictionary.IsModified = !m_disableEvents;
 			}
 		}
 

@@ -50,6 +50,26 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void OutlineItemAddedToALoadedFileStaysChainedAfterAnIncrementalSave()
+        {
+            var original = new PdfFixedDocument();
+            original.Pages.Add();
+            original.Outline.Add(new PdfOutlineItem { Title = "Supply" });
+            original.Outline.Add(new PdfOutlineItem { Title = "Circuits" });
+            var file = new MemoryStream();
+            original.Save(file);
+
+            file.Position = 0;
+            var document = new PdfFixedDocument(file, new PdfDocumentFeatures { EnableDocumentOutline = true });
+            document.Outline.Add(new PdfOutlineItem { Title = "Observations" });
+            document.Save(file);
+
+            file.Position = 0;
+            var titles = new PdfFixedDocument(file).Outline.Select(item => item.Title);
+            Assert.Equal(new[] { "Supply", "Circuits", "Observations" }, titles);
+        }
+
+        [Fact]
         public void CompressedXmpMetadataOfALoadedFileStaysReadableAfterSave()
         {
             var packed = new MemoryStream();
