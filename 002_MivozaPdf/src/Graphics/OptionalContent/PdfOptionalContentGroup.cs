@@ -314,7 +314,8 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     }
     /// <summary>
     /// A collection mirrored by a COS array of group dictionaries. Every change to the list is also
-    /// made to the array, so the two must keep the same order and length.
+    /// made to the array; a replaced or removed group is found in the array by its dictionary, since
+    /// a loaded ON, OFF or Locked array may order the groups differently from the list.
     /// </summary>
     class PdfOptionalContentGroupList : System.Collections.ObjectModel.Collection<PdfOptionalContentGroup>
     {
@@ -377,13 +378,15 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         }
         protected override void SetItem(int index, PdfOptionalContentGroup newItem)
         {
+            Int32 cosIndex = cosOCGArray.IndexOf(this[index].CosDictionary);
             base.SetItem(index, newItem);
-            cosOCGArray[index] = newItem.CosDictionary;
+            cosOCGArray[cosIndex] = newItem.CosDictionary;
         }
         protected override void RemoveItem(int index)
         {
+            PdfCosDictionary cosOCGDictionary = this[index].CosDictionary;
             base.RemoveItem(index);
-            cosOCGArray.RemoveAt(index);
+            cosOCGArray.Remove(cosOCGDictionary);
         }
         protected override void ClearItems()
         {
