@@ -119,6 +119,25 @@ namespace BelsaBex.Tests
             Assert.Equal(new[] { (char)72 }, barcode.CheckSymbols());
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DefaultShadingBlendsFromBlackToWhite(bool radial)
+        {
+            var document = new PdfFixedDocument();
+            document.Pages.Add().Graphics.DrawShading(radial ? new PdfRadialShading() : new PdfAxialShading());
+
+            var saved = new MemoryStream();
+            document.Save(saved);
+            saved.Position = 0;
+            var resources = (PdfCosDictionary)new PdfFixedDocument(saved).Pages[0].CosDictionary["/Resources"];
+            var shadings = (PdfCosDictionary)resources["/Shading"];
+            var function = (PdfCosDictionary)((PdfCosDictionary)shadings[shadings.Keys.Single()])["/Function"];
+            double[] Values(string key) => Enumerable.Range(0, 3).Select(i => ((PdfCosNumber)((PdfCosArray)function[key])[i]).Value).ToArray();
+            Assert.Equal(new double[] { 0, 0, 0 }, Values("/C0"));
+            Assert.Equal(new double[] { 1, 1, 1 }, Values("/C1"));
+        }
+
         [Fact]
         public void DeviceNColourWithAttributesFillsAndSavesItsAttributes()
         {

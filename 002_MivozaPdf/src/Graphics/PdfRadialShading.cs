@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Graphics
 			// 1 gives a linear blend.
 			Function = new PdfExponentialFunction() { Domain = new double[] { 0, 1 }, Exponent = 1 };
 			this.StartColor = new PdfRgbColor(0, 0, 0);
-			this.EndColor = new PdfRgbColor(1, 1, 1);
+			this.EndColor = new PdfRgbColor(255, 255, 255);
 			// Six zeros are stored so that the centre and radius setters can write by index
 			// without checking the array first.
 			ShadingDictionary[PdfNames.Coords] = new PdfCosArray(new double[6]);
