@@ -159,6 +159,28 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void EanSupplementWithEmbeddedTextKeepsItsPlaceBesideTheBarsWhateverTheQuietZones()
+        {
+            // Distance from the top of the start guard bar to the top of the last supplement bar.
+            double SupplementOffset(int quietZone)
+            {
+                var barcode = new PdfEan13Barcode("590123412345") { Supplement = "12", BarcodeTextPosition = PdfBarcodeTextPosition.BottomEmbedded };
+                barcode.QuietZones.Top = barcode.QuietZones.Bottom = quietZone;
+                var document = new PdfFixedDocument();
+                document.Pages.Add().Graphics.DrawBarcode(barcode, 50, 50);
+                var saved = new MemoryStream();
+                document.Save(saved);
+                saved.Position = 0;
+                var bars = new PdfContentExtractor(new PdfFixedDocument(saved).Pages[0]).ExtractVisualObjects(false)
+                    .OfType<PdfPathVisualObject>().Where(p => p.Brush.Color.ToRgbColor().R == 0)
+                    .Select(p => p.PathItems[0].Points[0].Y).ToList();
+                return bars[^1] - bars[0];
+            }
+
+            Assert.Equal(SupplementOffset(0), SupplementOffset(3), 6);
+        }
+
+        [Fact]
         public void Code128DataOfOneCharacterDrawsWithItsCheckSymbol()
         {
             // Start A (103) then 'A' (33): (103 + 33*1) % 103 = 33, the value of 'A' itself.

@@ -677,9 +677,9 @@ namespace Mivoza.Pdf.Graphics
                 this.renderer.DrawText(textSynd, this.font, this.left + this.QuietZoneLeft * xDim + firstDigitWidth + baseWidth, barTop + fonHeight / 2, syndromeWidth, height - fonHeight, syndromeWidth, PdfStringHorizontalAlign.Right, textSYAlign, this.textColor, null);
 			}
 
-			// Height already excludes the quiet zones; subtracting them again matches the value
-			// used on the non-embedded path.
-			this.RenderSupplement(height - (this.QuietZoneTop + this.QuietZoneBottom) * xDim, fonHeight);
+			// Height already excludes the quiet zones here, as the value passed on the
+			// non-embedded path does.
+			this.RenderSupplement(height, fonHeight);
 		}
 
 		/// <summary>
