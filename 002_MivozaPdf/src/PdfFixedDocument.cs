@@ -494,6 +494,9 @@ namespace Mivoza.Pdf
                     case "/1.7":
                         v = PdfVersion.Version17;
                         break;
+                    case "/2.0":
+                        v = PdfVersion.Version20;
+                        break;
                 }
 
                 return v;
@@ -535,6 +538,9 @@ namespace Mivoza.Pdf
                         break;
                     case PdfVersion.Version17:
                         value2 = "/1.7";
+                        break;
+                    case PdfVersion.Version20:
+                        value2 = "/2.0";
                         break;
                 }
 

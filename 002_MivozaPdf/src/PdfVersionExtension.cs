@@ -116,6 +116,8 @@ namespace Mivoza.Pdf
                         break;
                     case "/1.7": pdfVersion = Mivoza.Pdf.PdfVersion.Version17;
                         break;
+                    case "/2.0": pdfVersion = Mivoza.Pdf.PdfVersion.Version20;
+                        break;
                 }
 
                 return pdfVersion;
@@ -149,6 +151,8 @@ namespace Mivoza.Pdf
                     case Mivoza.Pdf.PdfVersion.Version16: ver = "/1.6";
                         break;
                     case Mivoza.Pdf.PdfVersion.Version17: ver = "/1.7";
+                        break;
+                    case Mivoza.Pdf.PdfVersion.Version20: ver = "/2.0";
                         break;
                 }
 

@@ -70,6 +70,22 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void Pdf20VersionOfTheDocumentAndItsExtensionIsSavedAndLoadedAgain()
+        {
+            var document = new PdfFixedDocument();
+            document.Pages.Add();
+            document.PdfVersion = PdfVersion.Version20;
+            document.VersionExtension = new PdfVersionExtension { PdfVersion = PdfVersion.Version20 };
+            var saved = new MemoryStream();
+            document.Save(saved);
+
+            saved.Position = 0;
+            var loaded = new PdfFixedDocument(saved);
+            Assert.Equal(PdfVersion.Version20, loaded.PdfVersion);
+            Assert.Equal(PdfVersion.Version20, loaded.VersionExtension.PdfVersion);
+        }
+
+        [Fact]
         public void CompressedXmpMetadataOfALoadedFileStaysReadableAfterSave()
         {
             var packed = new MemoryStream();

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Portfolios
                 PdfVersion version = PdfVersion.Unknown;
 
                 // The catalog /Version is compared as a name with its leading slash. Any value
-                // outside 1.0 to 1.7 reads as Unknown.
+                // other than 1.0 to 1.7 and 2.0 reads as Unknown.
                 string versionName = File.Catalog.GetString("/Version", "");
                 string name = versionName;
                 switch (name)
@@ -77,6 +77,9 @@ namespace Mivoza.Pdf.Portfolios
                         break;
                     case "/1.7":
                         version = PdfVersion.Version17;
+                        break;
+                    case "/2.0":
+                        version = PdfVersion.Version20;
                         break;
                 }
 
@@ -116,6 +119,9 @@ namespace Mivoza.Pdf.Portfolios
                         break;
                     case PdfVersion.Version17:
                         versionName = "/1.7";
+                        break;
+                    case PdfVersion.Version20:
+                        versionName = "/2.0";
                         break;
                 }
 
