@@ -245,7 +245,7 @@ internal class VisualObjectContentParser : PdfContentParser {
 						PdfMatrix formMatrix = new PdfMatrix((matrix).ToDoubleArray());
 						// The caller's state is copied before the form's Matrix is multiplied in.
 						// The outer CTM stays untouched for operators after the Do. Without a
-						// Matrix entry the child shares the caller's state object.
+						// Matrix entry the child parser copies the caller's state itself.
 						graphicsState = new PdfGraphicsState(graphicsState);
 						graphicsState.CTM.Multiply(formMatrix);
 					}
