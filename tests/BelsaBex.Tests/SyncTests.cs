@@ -322,6 +322,24 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task CompanySettingsThatCannotBeSavedFailTheSyncAndComeDownAgainAtTheNext()
+        {
+            var user = await Register(new Device("tablet A"));
+            void SetHeaderColour(string colour) => ChangePortal(state =>
+            {
+                var id = (int)state["Accounts"].AsArray().Single(e => (string)e["Username"] == user)["CompanyId"];
+                var company = state["Companies"].AsArray().Single(e => (int)e["Id"] == id);
+                company["Settings"]["TableHeaderColor"] = colour;
+                company["SettingsUpdated"] = DateTime.Now.ToString("s");
+            });
+            SetHeaderColour(null);
+            Assert.Equal(SynnStatus.Error, await Sync());
+            SetHeaderColour("blue");
+            Assert.Equal(SynnStatus.Success, await Sync());
+            Assert.Equal("BLUE", AppSettings.GetSetting("pdf_template"));
+        }
+
+        [Fact]
         public async Task WithSyncOnlyOverWifiNoSyncRunsOnMobileData()
         {
             await Register(new Device("tablet A"));

@@ -80,18 +80,16 @@ namespace BelsaBex.Helpers{
         }
 
         /// <summary>
-        /// Declared async void, so UpdateAdminData does not wait for it. Its settings writes run in
-        /// order only up to the first await. An exception thrown after that await does not reach
-        /// the caller's catch block and so does not roll back the transaction.
+        /// Runs to the end before UpdateAdminData commits, so its settings writes are part of the
+        /// transaction and an exception reaches the caller's catch block, which rolls it back.
         /// </summary>
-        private static async void UpdateSettings(AppSettingDto settings)
+        private static void UpdateSettings(AppSettingDto settings)
         {
            
             if (settings != null )
             {
                 LogManager.AddAction("has settings");
-               // Everything below this await can run after the caller has already committed.
-               await SyncProgress.SetText("Saving settings 1/1");
+               SyncProgress.SetText("Saving settings 1/1");
                 AppSettings.SetSetting("primary_color", settings.PrimaryColor);
                 // The value is stored in upper case, while the log line below shows the value as
                 // received.
