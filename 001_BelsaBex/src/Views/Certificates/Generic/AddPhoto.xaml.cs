@@ -25,8 +25,8 @@ namespace BelsaBex.Views.Certificates.Generic
             {
                 return;
             }
-            await Navigation.PopModalAsync();
             Clicked = true;
+            await Navigation.PopModalAsync();
         }
 
         private async void SaveAssociatedImage(object sender, EventArgs e)
