@@ -94,16 +94,17 @@ namespace BelsaBex.Views.Certificates.BoardTest
                 // none are saved.
                 if (existingCircuits.Count > 0)
                 {
-                    // **ADD ROWS FIRST** (To Prevent Null Reference Issue)
+                    // **ADD ROWS FIRST** (To Prevent Null Reference Issue): each added row holds
+                    // its own saved circuit, which already carries this job's reference.
                     for (int i = 1; i < existingCircuits.Count; i++)
                     {
-                        AddNewRow();
+                        CircuitSpreadsheet.AddRow(existingCircuits[i]);
                     }
 
-                    // **ASSIGN DATA SAFELY**
-                    for (int i = 0; i < existingCircuits.Count; i++)
+                    // **ASSIGN DATA SAFELY**: the page's own fields are the row already present,
+                    // so they show the first circuit only.
+                    foreach (var circuit in existingCircuits.Take(1))
                     {
-                        var circuit = existingCircuits[i];
                         foreach (var mapping in columnMappings)
                         {
                             // Only the value is used here. Every getter returns true for IsValid,
