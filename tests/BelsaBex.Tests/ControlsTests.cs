@@ -109,6 +109,16 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void AutoEntryTurnedSelectOnlyTakesTapsOverItsText()
+        {
+            // Auto entries take typed text; one set to select-only gets the tap layer that opens its list.
+            var entry = new IxsaNiaAutoEntry();
+            Assert.DoesNotContain(entry.Children.OfType<StackLayout>(), s => s.GestureRecognizers.Any());
+            entry.SelectOnly = true;
+            Assert.Contains(entry.Children.OfType<StackLayout>(), s => s.GestureRecognizers.Any());
+        }
+
+        [Fact]
         public void SupplyOfTheWrongPhaseIsRefused()
         {
             var supplyPicker = new IxsaNiaSupplyCircuit { BindingContext = new board { phase = "TP" } };

@@ -13,7 +13,7 @@ namespace BelsaBex.Controls;
 public class IxsaNiaAutoEntry : Grid
 {
     public static readonly BindableProperty SelectOnlyProperty =
-        BindableProperty.Create(nameof(SelectOnly), typeof(bool), typeof(IxsaNiaAutoEntry),true, BindingMode.TwoWay, propertyChanged: HandleSelectOnlyChanged);
+        BindableProperty.Create(nameof(SelectOnly), typeof(bool), typeof(IxsaNiaAutoEntry),false, BindingMode.TwoWay, propertyChanged: HandleSelectOnlyChanged);
 
     public static readonly BindableProperty EnabledProperty =
         BindableProperty.Create(nameof(Enabled), typeof(bool), typeof(IxsaNiaAutoEntry),true, BindingMode.TwoWay, propertyChanged: HandleEnabledChanged);
