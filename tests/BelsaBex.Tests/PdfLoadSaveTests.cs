@@ -76,11 +76,8 @@ namespace BelsaBex.Tests
             document.Pages.Add();
             document.PdfVersion = PdfVersion.Version20;
             document.VersionExtension = new PdfVersionExtension { PdfVersion = PdfVersion.Version20 };
-            var saved = new MemoryStream();
-            document.Save(saved);
 
-            saved.Position = 0;
-            var loaded = new PdfFixedDocument(saved);
+            var loaded = new PdfFixedDocument(PdfPartsTests.Save(document));
             Assert.Equal(PdfVersion.Version20, loaded.PdfVersion);
             Assert.Equal(PdfVersion.Version20, loaded.VersionExtension.PdfVersion);
         }

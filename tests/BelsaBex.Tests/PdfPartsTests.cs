@@ -20,7 +20,7 @@ namespace BelsaBex.Tests
     {
         private static readonly PdfStandardFont Helvetica = new PdfStandardFont(PdfStandardFontFace.Helvetica, 12);
 
-        private static MemoryStream Save(PdfDocument document, PdfSecurityHandler handler = null)
+        internal static MemoryStream Save(PdfDocument document, PdfSecurityHandler handler = null)
         {
             var stream = new MemoryStream();
             document.Save(stream, handler);

@@ -127,10 +127,7 @@ namespace BelsaBex.Tests
             var document = new PdfFixedDocument();
             document.Pages.Add().Graphics.DrawShading(radial ? new PdfRadialShading() : new PdfAxialShading());
 
-            var saved = new MemoryStream();
-            document.Save(saved);
-            saved.Position = 0;
-            var resources = (PdfCosDictionary)new PdfFixedDocument(saved).Pages[0].CosDictionary["/Resources"];
+            var resources = (PdfCosDictionary)new PdfFixedDocument(PdfPartsTests.Save(document)).Pages[0].CosDictionary["/Resources"];
             var shadings = (PdfCosDictionary)resources["/Shading"];
             var function = (PdfCosDictionary)((PdfCosDictionary)shadings[shadings.Keys.Single()])["/Function"];
             double[] Values(string key) => Enumerable.Range(0, 3).Select(i => ((PdfCosNumber)((PdfCosArray)function[key])[i]).Value).ToArray();
@@ -148,10 +145,7 @@ namespace BelsaBex.Tests
             var colour = new PdfDeviceNColor(colorSpace) { ColorComponents = new[] { 0.5 } };
             document.Pages.Add().Graphics.DrawRectangle(new PdfBrush(colour), 20, 20, 100, 50);
 
-            var saved = new MemoryStream();
-            document.Save(saved);
-            saved.Position = 0;
-            var resources = (PdfCosDictionary)new PdfFixedDocument(saved).Pages[0].CosDictionary["/Resources"];
+            var resources = (PdfCosDictionary)new PdfFixedDocument(PdfPartsTests.Save(document)).Pages[0].CosDictionary["/Resources"];
             var colorSpaces = (PdfCosDictionary)resources["/ColorSpace"];
             var deviceN = (PdfCosArray)colorSpaces[colorSpaces.Keys.Single()];
             Assert.Equal(5, deviceN.Length);
@@ -168,10 +162,7 @@ namespace BelsaBex.Tests
                 barcode.QuietZones.Top = barcode.QuietZones.Bottom = quietZone;
                 var document = new PdfFixedDocument();
                 document.Pages.Add().Graphics.DrawBarcode(barcode, 50, 50);
-                var saved = new MemoryStream();
-                document.Save(saved);
-                saved.Position = 0;
-                var bars = new PdfContentExtractor(new PdfFixedDocument(saved).Pages[0]).ExtractVisualObjects(false)
+                var bars = new PdfContentExtractor(new PdfFixedDocument(PdfPartsTests.Save(document)).Pages[0]).ExtractVisualObjects(false)
                     .OfType<PdfPathVisualObject>().Where(p => p.Brush.Color.ToRgbColor().R == 0)
                     .Select(p => p.PathItems[0].Points[0].Y).ToList();
                 return bars[^1] - bars[0];
