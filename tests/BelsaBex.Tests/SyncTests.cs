@@ -279,6 +279,32 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task CertificateWhoseUpdateFailsKeepsItsBoardsOnTheDevice()
+        {
+            Device a = new("tablet A"), b = new("tablet B");
+            var user = await Register(a);
+            var made = await NewCertificate("J-602");
+            Assert.Equal(SynnStatus.Success, await Sync());
+            b.Use();
+            Assert.True((await UserManager.LogUserIn(user, Password, b.Info, true)).success);
+            Assert.Equal(SynnStatus.Success, await Sync());
+
+            // The portal's next version has a board date the app cannot read.
+            var body = Path.Combine(portal.DataFolder, "certificates", made.ExternalReference + ".json");
+            var json = JsonNode.Parse(File.ReadAllText(body));
+            json["Boards"][0]["signed_date"] = "soon";
+            File.WriteAllText(body, json.ToJsonString());
+            ChangePortal(state =>
+            {
+                var stored = state["Certificates"].AsArray().Single(e => (string)e["Ref"] == made.ExternalReference);
+                stored["Revision"] = (long)stored["Revision"] + 1;
+                stored["Updated"] = DateTime.Now.ToString("s");
+            });
+            await DataService.SyncCertGetV2();
+            Assert.Contains(Assert.Single(Local(made.ExternalReference).boards).circuits, e => e.designation == "Sockets");
+        }
+
+        [Fact]
         public async Task CloudCopyChangedSinceThisDeviceHadItIsOverwrittenWhenTheUserChoosesTo()
         {
             Device a = new("tablet A");

@@ -1323,12 +1323,18 @@ namespace BelsaBex.Helpers{
                         if (d != null && d.Certificate != null)
                         {
                             // The certificate is added to the confirmations only if the update
-                            // succeeded. Failures are logged inside UpdateCertData and are retried
+                            // succeeded. Failures are logged inside UpdateCertData, rolled back to
+                            // the savepoint, so the certificate keeps its rows, and are retried
                             // because they stay unconfirmed.
+                            var savepoint = AppSettings.Database.SaveTransactionPoint();
                             var certDownloadSuccess = await UpdateCertData(d.Certificate, mapper, existingCert);
                             if (certDownloadSuccess)
                             {
                                 downloadedConfirmations.Add(cert.CertificateExternalReference ?? "");
+                            }
+                            else
+                            {
+                                AppSettings.Database.RollbackTo(savepoint);
                             }
                         }
                     }
