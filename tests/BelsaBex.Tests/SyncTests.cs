@@ -335,6 +335,20 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task BoardStoredWithoutAReferenceIsSentWithItsCircuitsOnIt()
+        {
+            await Register(new Device("tablet A"));
+            var made = await NewCertificate("J-401");
+            made.boards[0].ExternalReference = "";
+            made.boards[0].Save(true, true);
+            Assert.Equal(SynnStatus.Success, await Sync());
+
+            var board = JsonNode.Parse(File.ReadAllText(Path.Combine(portal.DataFolder, "certificates", made.ExternalReference + ".json")))["Boards"][0];
+            Assert.NotEmpty(board["Circuits"].AsArray());
+            Assert.All(board["Circuits"].AsArray(), c => Assert.Equal((string)board["ExternalReference"], (string)c["BoardExternalReference"]));
+        }
+
+        [Fact]
         public async Task CertificateThatCannotBeSentKeepsTheSyncErrorTheListShows()
         {
             await Register(new Device("tablet A"));

@@ -2110,7 +2110,7 @@ namespace BelsaBex.Helpers{
                                     brd.Circuits = new List<CircuitDto>();
                                     foreach (var c in item.circuits)
                                     {
-                                        brd.Circuits.Add(new CircuitDto(c, item.ExternalReference));
+                                        brd.Circuits.Add(new CircuitDto(c, brd.ExternalReference));
                                     }
                                 }
                                 step += " Circuits casted. ";
@@ -2401,7 +2401,7 @@ namespace BelsaBex.Helpers{
                                 brd.Circuits = new List<TransferModels.CircuitDto>();
                                 foreach (var c in item.circuits)
                                 {
-                                    brd.Circuits.Add(new TransferModels.CircuitDto(c, item.ExternalReference));
+                                    brd.Circuits.Add(new TransferModels.CircuitDto(c, brd.ExternalReference));
                                 }
                             }
                             step += " Circuits casted. ";
