@@ -1,10 +1,14 @@
+using System.Reflection;
+using Microsoft.Maui.Controls;
 using Plugin.InAppBilling;
 using Xunit;
 
 namespace BelsaBex.Tests
 {
-    // The store as Views/Account/Subscriptions reaches it (that page needs the whole app to build): its calls
-    // are made here the way the page makes them. The store stand-in answers unpaid.
+    // The store as Views/Account/Subscriptions reaches it: its calls are made here the way the page makes them,
+    // and the page itself is shown where it meets a failing store. The store stand-in answers unpaid. In the
+    // AppDatabase collection, as the page needs the app, so a test that swaps the store runs alone.
+    [Collection("AppDatabase")]
     public class BillingTests
     {
         // Subscriptions.xaml.cs productIds.
@@ -49,6 +53,29 @@ namespace BelsaBex.Tests
             {
                 await billing.DisconnectAsync();
             }
+        }
+
+        [Fact]
+        public async Task AStoreThatCannotBeReachedIsToldWhenThePageOpens()
+        {
+            TestUi.Start();
+            CrossInAppBilling.Current = DispatchProxy.Create<IInAppBilling, Offline>();
+            try
+            {
+                ((App)Application.Current).Page = new Views.Account.Subscriptions();
+                await TestUi.Answer("OK");
+            }
+            finally
+            {
+                CrossInAppBilling.Current = null;
+            }
+        }
+
+        /// <summary>A store with no network: connecting fails.</summary>
+        public class Offline : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                method.Name == nameof(IInAppBilling.ConnectAsync) ? Task.FromException<bool>(new HttpRequestException("No network")) : Task.CompletedTask;
         }
     }
 }

@@ -107,17 +107,17 @@ public partial class Subscriptions : ContentPage
 
        
 
-        // This connect sits outside the try, so a failed connect returns without reaching the
-        // finally that disconnects.
-        if (!await billing.ConnectAsync(true) )
-        {
-            await App.Instance.DisplayAlert("", "There has been a problem connecting to the app store. Please try again later", "OK");
-            return;
-        }
-
-        Console.WriteLine("Get products connected");
         try
         {
+            // This connect is inside the try, so a connect that throws is shown like any other
+            // store error, and the finally still disconnects when it fails and the method returns early.
+            if (!await billing.ConnectAsync(true) )
+            {
+                await App.Instance.DisplayAlert("", "There has been a problem connecting to the app store. Please try again later", "OK");
+                return;
+            }
+
+            Console.WriteLine("Get products connected");
             //try to find some products!
             if (DeviceInfo.Platform == DevicePlatform.WinUI)
             {
