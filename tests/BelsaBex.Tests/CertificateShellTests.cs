@@ -177,6 +177,23 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void AStoredPdfIsShownFromItsOwnPathOnAndroid()
+        {
+            var path = Path.Combine(FileManager.PDFFolder, "cert12.pdf");
+            var device = DeviceInfo.Current;
+            typeof(DeviceInfo).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { DispatchProxy.Create<IDeviceInfo, TestUi.OnAndroid>() });
+            try
+            {
+                var page = new ViewPDF(new document { uri = path }, null);
+                Assert.Equal(path, page.GetVisualTreeDescendants().OfType<Maui.PDFView.PdfView>().Single().Uri);
+            }
+            finally
+            {
+                typeof(DeviceInfo).GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { device });
+            }
+        }
+
+        [Fact]
         public async Task ValidateButtonNamesTheFirstBlankPage()
         {
             var shell = await CreateInShell("EICR (Amd 2 - 2022)");
@@ -366,6 +383,13 @@ namespace BelsaBex.Tests
         {
             protected override object Invoke(MethodInfo method, object[] args) =>
                 method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+
+        /// <summary>The defaults, on an Android device.</summary>
+        public class OnAndroid : Defaults
+        {
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                method.Name == "get_Platform" ? DevicePlatform.Android : base.Invoke(method, args);
         }
     }
 }

@@ -12,9 +12,9 @@ public partial class ViewPDF : ContentPage
     {
         Document = doc;
         InitializeComponent();
-        // Forward slashes become backslashes before the path reaches the PDF view; Document.uri
-        // must be non-null or the constructor throws.
-        pdfView.Uri = Document.uri.Replace("/", "\\");
+        // On Android and iOS the stored path reaches the PDF view as it is; elsewhere forward
+        // slashes become backslashes first. Document.uri must be non-null or the constructor throws.
+        pdfView.Uri = DeviceInfo.Platform == DevicePlatform.Android || DeviceInfo.Platform == DevicePlatform.iOS ? Document.uri : Document.uri.Replace("/", "\\");
      
         this.editor = editor;
     }
