@@ -147,6 +147,15 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task ASearchThatFindsNothingShowsTheEmptyMessage()
+        {
+            Assert.True(await new certificate { type = CertificateType.EICR, Version = "18.2", job_no = "EM-1" }.Create());
+            var (list, vm) = await OpenList();
+            vm.Search = "nothing-" + Guid.NewGuid().ToString("N");
+            Assert.True(Find<Label>(list, l => l.Text == "You currently have no certificates").Parent is Grid { IsVisible: true });
+        }
+
+        [Fact]
         public async Task CopyAndCopyAsEicOpenNewCertificatesOfTheirType()
         {
             var eicr = (await CreateInShell("EICR (Amd 2 - 2022)")).ViewModel.Certificate;

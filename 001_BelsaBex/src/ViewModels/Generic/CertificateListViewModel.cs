@@ -526,10 +526,12 @@ namespace BelsaBex.ViewModels.Generic
                 if (value != certificates)
                 {
                     certificates = value;
-                    // The paging labels are computed getters with no notifications of their own,
-                    // so they are refreshed here. Because UpdateList always assigns a new
-                    // collection, this runs after every reload.
+                    // The paging labels, ShowList and ShowEmpty are computed getters with no
+                    // notifications of their own, so they are refreshed here. Because UpdateList
+                    // always assigns a new collection, this runs after every reload.
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Certificates)));
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowList)));
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowEmpty)));
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CurrentPage)));
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowingStr)));
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TotalStr)));
