@@ -147,6 +147,23 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task SortByClientFollowsTheClientsNameWhenTheSearchMatchedTheReference()
+        {
+            var prefix = "SC" + Guid.NewGuid().ToString("N")[..6];
+            foreach (var (name, jobNo) in new[] { ("Zeta Ltd", prefix + "-1"), ("Alpha Ltd", prefix + "-2") })
+            {
+                var client = new client { name = name, address1 = "1 High St", town = "Leeds", postcode = "LS1 1AA" };
+                client.Save(true, true);
+                Assert.True(await new certificate { type = CertificateType.EICR, Version = "18.2", job_no = jobNo, client_id = client.id }.Create());
+            }
+
+            var (list, vm) = await OpenList();
+            vm.Search = prefix;
+            TestUi.Tap((Label)list.FindByName("ClientCol"));
+            Assert.Equal(new[] { prefix + "-2", prefix + "-1" }, vm.Certificates.Select(c => c.job_no));
+        }
+
+        [Fact]
         public async Task ASearchThatFindsNothingShowsTheEmptyMessage()
         {
             Assert.True(await new certificate { type = CertificateType.EICR, Version = "18.2", job_no = "EM-1" }.Create());

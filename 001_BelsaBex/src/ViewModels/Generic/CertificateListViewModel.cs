@@ -231,9 +231,9 @@ namespace BelsaBex.ViewModels.Generic
 
             if (!string.IsNullOrEmpty(_search))
             {
-                c_q = c_q.Where(e => e.name.ToLower().Contains(_search));
-                var clientIds = c_q.Select(e => e.id).ToArray();
-                i_q = i_q.Where(e => e.occupiers.ToLower().Contains(_search) ||
+                var c_found = c_q.Where(e => e.name.ToLower().Contains(_search));
+                var clientIds = c_found.Select(e => e.id).ToArray();
+                var i_found = i_q.Where(e => e.occupiers.ToLower().Contains(_search) ||
                     e.address1.ToLower().Contains(_search) ||
                     e.address2.ToLower().Contains(_search) ||
                     e.address3.ToLower().Contains(_search) ||
@@ -241,7 +241,7 @@ namespace BelsaBex.ViewModels.Generic
                     e.county.ToLower().Contains(_search) ||
                     e.postcode.ToLower().Contains(_search)
                     );
-                var installationIds = i_q.Select(e => e.id).ToArray();
+                var installationIds = i_found.Select(e => e.id).ToArray();
                 var searchNoSpace = new string(_search.Where(e => !char.IsWhiteSpace(e)).ToArray());
                 // The search is matched against enum names with its whitespace removed, so a
                 // search typed with spaces can still match a single-word status name.
@@ -310,8 +310,9 @@ namespace BelsaBex.ViewModels.Generic
                     // The position of each certificate's client id in the client list that
                     // UpdateList has already ordered is the sort key, so this case follows that
                     // list's order. A client id missing from the list gets -1 and sorts first.
-                    // That happens when a search has filtered out a certificate's client but the
-                    // certificate matched on another field.
+                    // That happens for a certificate with no client. The search filters only the
+                    // ids it matches on, not this list, so a certificate that matched on another
+                    // field still sorts by its client.
                     return certs.OrderBy(e => clients.Select(b => b.id).ToList().IndexOf(e.client_id));
                 case "Installation":
                     if (asc)
