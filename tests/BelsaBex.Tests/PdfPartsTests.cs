@@ -315,6 +315,7 @@ namespace BelsaBex.Tests
         [Theory]
         [InlineData(PdfFormDataFormat.FDF)]
         [InlineData(PdfFormDataFormat.XFDF)]
+        [InlineData(PdfFormDataFormat.XML)]
         public void ExportedFieldValueImportsIntoAFreshCopyOfTheForm(PdfFormDataFormat format)
         {
             var blank = new PdfFixedDocument();

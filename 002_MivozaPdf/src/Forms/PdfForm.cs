@@ -626,7 +626,7 @@ namespace Mivoza.Pdf.Forms
                     // An ancestor with a non-empty xfdf:original attribute contributes that value
                     // instead of its element name. This undoes the substitution ExportXmlField
                     // makes for names that start with a digit.
-                    if (parentNode.Attributes[originalFieldName] != null && parentNode.Attributes[originalFieldName] != "")
+                    if (parentNode.Attributes.ContainsKey(originalFieldName) && parentNode.Attributes[originalFieldName] != "")
                     {
                         fieldName = parentNode.Attributes[originalFieldName] + fieldName;
                     }
