@@ -332,6 +332,24 @@ namespace BelsaBex.Tests
             Assert.Equal("Sam Spark", ((PdfTextBoxField)fresh.Form.Fields["engineer"]).Text);
         }
 
+        [Theory]
+        [InlineData("engineer name")]
+        [InlineData("2nd engineer")]
+        public void XmlExportOfAFieldNameThatIsNoXmlNameImportsBack(string name)
+        {
+            var document = new PdfFixedDocument();
+            var field = new PdfTextBoxField(name);
+            document.Pages.Add().Fields.Add(field);
+            field.Text = "Sam Spark";
+            var data = new MemoryStream();
+            document.Form.ExportData(data, PdfFormDataFormat.XML, "eicr.pdf");
+            data.Position = 0;
+
+            field.Text = "";
+            document.Form.ImportData(data, PdfFormDataFormat.XML);
+            Assert.Equal("Sam Spark", field.Text);
+        }
+
         [Fact]
         public void EditableComboBoxKeepsATypedValueAfterAListedOne()
         {

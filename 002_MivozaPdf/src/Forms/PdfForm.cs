@@ -8,6 +8,7 @@ namespace Mivoza.Pdf.Forms
     using Mivoza.Pdf.Pcl;
     using Mivoza.Pdf.Core.Xml;
     using Mivoza.Pdf.Graphics;
+    using XmlConvert = System.Xml.XmlConvert;
     using XmlWriter = System.Xml.XmlWriter;
     using XmlWriterSettings = System.Xml.XmlWriterSettings;
 
@@ -624,15 +625,15 @@ namespace Mivoza.Pdf.Forms
                     }
 
                     // An ancestor with a non-empty xfdf:original attribute contributes that value
-                    // instead of its element name. This undoes the substitution ExportXmlField
-                    // makes for names that start with a digit.
+                    // instead of its element name, which is otherwise decoded. This undoes the
+                    // substitution and the encoding ExportXmlField makes.
                     if (parentNode.Attributes.ContainsKey(originalFieldName) && parentNode.Attributes[originalFieldName] != "")
                     {
                         fieldName = parentNode.Attributes[originalFieldName] + fieldName;
                     }
                     else
                     {
-                        fieldName = parentNode.Name.Value + fieldName;
+                        fieldName = XmlConvert.DecodeName(parentNode.Name.Value) + fieldName;
                     }
 
                     parentNode = parentNode.ParentNode;
@@ -911,15 +912,16 @@ namespace Mivoza.Pdf.Forms
             {
                 // XML element names cannot begin with a digit. Such names therefore go into a
                 // generic field element, with the real name in xfdf:original, which ImportXmlNodes
-                // reads back.
+                // reads back. Other names are encoded as XML names (a space becomes _x0020_), which
+                // ImportXmlNodes decodes.
                 if (Char.IsDigit(fieldName[0]))
                 {
                     writer.WriteStartElement("field");
-                    writer.WriteAttributeString("xfdf:original", fieldName);
+                    writer.WriteAttributeString("xfdf", "original", "http://ns.adobe.com/xfdf-transition/", fieldName);
                 }
                 else
                 {
-                    writer.WriteStartElement(fieldName);
+                    writer.WriteStartElement(XmlConvert.EncodeLocalName(fieldName));
                 }
 
                 if (kidKids != null)
