@@ -401,6 +401,23 @@ namespace BelsaBex.Tests
             Assert.NotNull(resources?["/XObject"]);
         }
 
+        [Fact]
+        public void IconOnlyPushButtonWithACaptionEndsEachTextObject()
+        {
+            var button = new PdfPushButtonField("sign");
+            new PdfFixedDocument().Pages.Add().Fields.Add(button);
+            var widget = (PdfPushButtonWidget)button.Widgets[0];
+            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
+            widget.Font = Helvetica;
+            widget.Caption = "Sign";
+            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
+            widget.Icon = new PdfFormXObject(20, 20);
+
+            var appearance = (Mivoza.Pdf.Core.Cos.PdfCosStream)widget.NormalAppearance.ContentStreamContainer;
+            string content = new StreamReader(appearance.DecodedStream).ReadToEnd();
+            Assert.Equal(System.Text.RegularExpressions.Regex.Matches(content, @"\bBT\b").Count, System.Text.RegularExpressions.Regex.Matches(content, @"\bET\b").Count);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

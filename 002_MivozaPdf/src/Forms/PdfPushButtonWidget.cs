@@ -533,6 +533,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, colorOperator + "\n");
+            PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "ET\n");
             
             // The caption is centred vertically. When the line is taller than the box it is pinned
             // one unit above the bottom instead of going negative; for example a height of 8 and a
@@ -646,10 +647,11 @@ namespace Mivoza.Pdf.Forms
                 }
             }
 
-            // Nothing is written for IconOnly. The BT that was written earlier has its ET inside
-            // this block only.
+            // Nothing is written for IconOnly. The caption is a text object of its own, so the icon
+            // above is drawn outside BT and ET.
             if (this.IconLayout != PdfPushButtonIconLayout.IconOnly)
             {
+                PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "BT\n");
                 PdfTokenWriter.WriteNumber(appearance.Graphics.ContentStream.InternalStream, new double[] { textOffsetX, textOffsetY });
                 PdfTokenWriter.WriteText(appearance.Graphics.ContentStream.InternalStream, "Td\n");
 
