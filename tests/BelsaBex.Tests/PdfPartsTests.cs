@@ -418,6 +418,24 @@ namespace BelsaBex.Tests
             Assert.Equal(System.Text.RegularExpressions.Regex.Matches(content, @"\bBT\b").Count, System.Text.RegularExpressions.Regex.Matches(content, @"\bET\b").Count);
         }
 
+        [Fact]
+        public void LoadedPushButtonKeepsItsIconWhenItsCaptionChanges()
+        {
+            var document = new PdfFixedDocument();
+            var button = new PdfPushButtonField("sign");
+            document.Pages.Add().Fields.Add(button);
+            var widget = (PdfPushButtonWidget)button.Widgets[0];
+            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
+            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
+            widget.Icon = new PdfFormXObject(20, 20);
+
+            var loaded = (PdfPushButtonWidget)new PdfFixedDocument(Save(document)).Form.Fields["sign"].Widgets[0];
+            loaded.Caption = "Sign";
+
+            var resources = loaded.NormalAppearance.ContentStreamContainer["/Resources"] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
+            Assert.NotNull(resources?["/XObject"]);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

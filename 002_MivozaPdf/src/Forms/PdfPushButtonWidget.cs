@@ -409,6 +409,7 @@ namespace Mivoza.Pdf.Forms
                 if (icon != null)
                 {
                     _icon = new PdfFormXObject(icon);
+                    _iconSize = new PdfSize(_icon.Width, _icon.Height);
                 }
             }
         }
