@@ -351,6 +351,19 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void LoadedFormListsTheCalculatedFieldsOfItsCalculationOrder()
+        {
+            var document = new PdfFixedDocument();
+            PdfPage page = document.Pages.Add();
+            page.Fields.Add(new PdfTextBoxField("r1"));
+            page.Fields.Add(new PdfTextBoxField("total"));
+            document.Form.CalculatedFields.Add(document.Form.Fields["total"]);
+
+            var loaded = new PdfFixedDocument(Save(document)).Form;
+            Assert.Same(loaded.Fields["total"], Assert.Single(loaded.CalculatedFields));
+        }
+
+        [Fact]
         public void EditableComboBoxKeepsATypedValueAfterAListedOne()
         {
             var field = new PdfComboBoxField("earthing") { Editable = true };

@@ -26,6 +26,26 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
+        /// <summary>
+        /// Fills the collection with the loaded field of each /CO entry, in the array's order, so
+        /// that the indices of the two lists match. The array itself is left as it is.
+        /// </summary>
+        internal void LoadFields(PdfFieldCollection fields)
+        {
+            PdfCosArray calcOrderArray = m_form.AcroForm[Core.PdfNames.CO] as PdfCosArray;
+            for (int i = 0; i < calcOrderArray.Length; i++)
+            {
+                for (int j = 0; j < fields.Count; j++)
+                {
+                    if (fields[j].FieldDictionary == calcOrderArray[i])
+                    {
+                        base.InsertItem(Count, fields[j]);
+                        break;
+                    }
+                }
+            }
+        }
+
         protected override void InsertItem(int index, PdfField newItem)
         {
             // Duplicates are silently ignored. A field appears at most once, which keeps the

@@ -389,6 +389,9 @@ namespace Mivoza.Pdf.Forms
                 PdfFieldUtility.AddFields(fieldKids, this.formFields);
             }
 
+            // The calculated fields are those of the loaded fields that /CO lists.
+            this.calculatedFields.LoadFields(this.formFields);
+
             // populate widgets with correct annotation dictionaries.
             for (int i = 0; i < this.formFields.Count; i++)
             {
