@@ -153,6 +153,22 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void DeviceNColourConvertsThroughTheAlternateSpaceSetLast()
+        {
+            var colorSpace = new PdfDeviceNColorSpace();
+            colorSpace.ColorantNames.Add("/Black");
+            var rgb = new byte[3];
+            colorSpace.ConvertToRgb(new[] { 0.5 }, 0, rgb, 0);
+
+            // The default tint transform {dup dup dup} gives 0.5 for each output; gray reads the first.
+            colorSpace.AlternateColorSpace = new PdfGrayColorSpace();
+            colorSpace.ConvertToRgb(new[] { 0.5 }, 0, rgb, 0);
+            var gray = new byte[3];
+            new PdfGrayColorSpace().ConvertToRgb(new[] { 0.5 }, 0, gray, 0);
+            Assert.Equal(gray, rgb);
+        }
+
+        [Fact]
         public void EanSupplementWithEmbeddedTextKeepsItsPlaceBesideTheBarsWhateverTheQuietZones()
         {
             // Distance from the top of the start guard bar to the top of the last supplement bar.

@@ -113,6 +113,8 @@ namespace Mivoza.Pdf.Graphics
                 // The setter replaces index 3 in place, so the array must already hold at least
                 // four entries.
                 this.CosArray[3] = this.tintTransform.CosDictionary;
+                // Cached RGB values were computed with the old function, so they are dropped.
+                this.outputMap.Clear();
             }
         }
 
@@ -144,6 +146,8 @@ namespace Mivoza.Pdf.Graphics
                 }
                 this.alternateColorSpace = value;
                 this.CosArray[2] = alternateColorSpace.CosColorSpace;
+                // Cached RGB values depend on the alternate space, so they are dropped too.
+                this.outputMap.Clear();
             }
         }
 
