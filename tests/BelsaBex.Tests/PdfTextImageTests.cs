@@ -4,6 +4,7 @@ using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Text;
+using Mivoza.Pdf.PdfFunctions;
 using Xunit;
 using ZXing.Common;
 using ZXing.QrCode.Internal;
@@ -133,6 +134,13 @@ namespace BelsaBex.Tests
             double[] Values(string key) => Enumerable.Range(0, 3).Select(i => ((PdfCosNumber)((PdfCosArray)function[key])[i]).Value).ToArray();
             Assert.Equal(new double[] { 0, 0, 0 }, Values("/C0"));
             Assert.Equal(new double[] { 1, 1, 1 }, Values("/C1"));
+        }
+
+        [Fact]
+        public void ExponentialFunctionMadeFromItsColoursBlendsBetweenThem()
+        {
+            var function = new PdfExponentialFunction(new double[] { 0, 0, 0 }, new double[] { 1, 1, 1 }, 1);
+            Assert.Equal(new[] { 0.25, 0.25, 0.25 }, function.Calculate(new[] { 0.25 }));
         }
 
         [Fact]

@@ -48,6 +48,8 @@ namespace Mivoza.Pdf.PdfFunctions
         /// </summary>
         public PdfExponentialFunction(double[] c0, double[] c1, int exponent)
         {
+            // Domain is required; one input over [0,1], as the shadings set it.
+            this.Domain = new double[] { 0, 1 };
             this.C0 = c0;
             this.C1 = c1;
             this.Exponent = exponent;
