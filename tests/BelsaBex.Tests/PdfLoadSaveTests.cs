@@ -1,5 +1,6 @@
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.OptionalContent;
 using Xunit;
 
 namespace BelsaBex.Tests
@@ -67,6 +68,27 @@ namespace BelsaBex.Tests
             file.Position = 0;
             var titles = new PdfFixedDocument(file).Outline.Select(item => item.Title);
             Assert.Equal(new[] { "Supply", "Circuits", "Observations" }, titles);
+        }
+
+        [Fact]
+        public void PageGroupsOfALoadedFileWhoseGroupArrayHoldsANullAreTheGroupsThePageNames()
+        {
+            var document = new PdfFixedDocument { OptionalContentProperties = new PdfOptionalContentProperties() };
+            PdfPage page = document.Pages.Add();
+            PdfPage spare = document.Pages.Add();
+            spare.Graphics.BeginOptionalContentGroup(new PdfOptionalContentGroup { Name = "Spare" });
+            spare.Graphics.EndOptionalContentGroup();
+            foreach (string name in new[] { "Lighting", "Power" })
+            {
+                page.Graphics.BeginOptionalContentGroup(new PdfOptionalContentGroup { Name = name });
+                page.Graphics.EndOptionalContentGroup();
+            }
+            string text = System.Text.Encoding.Latin1.GetString(PdfPartsTests.Save(document).ToArray());
+            // The first group's entry (Spare) becomes a null of the same length, so the offsets stay right.
+            text = System.Text.RegularExpressions.Regex.Replace(text, @"(/OCGs\s*\[\s*)\d+ 0 R", m => m.Groups[1].Value + "null".PadRight(m.Length - m.Groups[1].Length));
+
+            var loaded = new PdfFixedDocument(new MemoryStream(System.Text.Encoding.Latin1.GetBytes(text)));
+            Assert.Equal(new[] { "Lighting", "Power" }, loaded.Pages[0].OptionalContentGroups.Select(group => group.Name));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core;
 
@@ -394,7 +395,8 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             cosOCGArray.Clear();
         }
         /// <summary>
-        /// Assumes list and array indexes match: an array position is used to index the list.
+        /// The group is found in the list by its dictionary, since the array may order the groups
+        /// differently or hold entries that are not groups.
         /// </summary>
         internal PdfOptionalContentGroup GetOptionalContentGroupForCosObject(PdfCosObject cosOCG)
         {
@@ -402,7 +404,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             Int32 index = cosOCGArray.IndexOf(cosOCG);
             if (index != -1)
             {
-                ocg = this[index];
+                ocg = this.FirstOrDefault(group => group.CosDictionary == cosOCG);
             }
             return ocg;
         }
