@@ -144,7 +144,18 @@ namespace Mivoza.Pdf
 
 			base.SetItem(index, newItem);
 
+			// As on insert, a top-level item's /Parent is the /Outlines dictionary.
 			newItem.Parent = m_parent;
+
+			if (m_parent == null)
+			{
+				PdfCosDictionary dictionary = m_document.File.Catalog[PdfNames.Outlines] as PdfCosDictionary;
+
+				if (dictionary != null)
+				{
+					newItem.Dictionary[PdfNames.Parent] = dictionary;
+				}
+			}
 
 			EstablishOutlineItemLinks(index, newItem);
 		}

@@ -71,6 +71,18 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void OutlineItemReplacedAtTheTopLevelPointsToTheOutlinesAsAnAddedOneDoes()
+        {
+            var document = new PdfFixedDocument();
+            document.Outline.Add(new PdfOutlineItem { Title = "Supply" });
+            document.Outline.Add(new PdfOutlineItem { Title = "Circuits" });
+            var replacement = new PdfOutlineItem { Title = "Observations" };
+            document.Outline[1] = replacement;
+
+            Assert.Same(document.Outline[0].CosDictionary["/Parent"], replacement.CosDictionary["/Parent"]);
+        }
+
+        [Fact]
         public void PageGroupsOfALoadedFileWhoseGroupArrayHoldsANullAreTheGroupsThePageNames()
         {
             var document = new PdfFixedDocument { OptionalContentProperties = new PdfOptionalContentProperties() };
