@@ -254,14 +254,13 @@ namespace Mivoza.Pdf
 					}
 				}
 
-				// The stream is truncated before rewriting, so a new packet shorter than the old
-				// one leaves no stale bytes at the end.
-				xmpMetadataCosStream[PdfNames.Filter] = null;
-				xmpMetadataCosStream.InternalStream.SetLength(0);
+				// The packet is written apart first, so an error while writing it leaves the old
+				// content whole instead of an empty or partial packet.
+				var packet = new System.IO.MemoryStream();
 
 				// see XMP spec part 3: http://www.adobe.com/devnet/xmp/pdfs/XMPSpecificationPart3.pdf
 				// see xpacket format: http://www.adobe.com/devnet/xmp/sdump/pdfs/XMPSpecificationPart2.pdf
-				PdfTokenWriter.WriteText(xmpMetadataCosStream.InternalStream, "<?xpacket begin=\"\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>\r\n");
+				PdfTokenWriter.WriteText(packet, "<?xpacket begin=\"\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>\r\n");
 
 				var settings = new System.Xml.XmlWriterSettings();
 				settings.Encoding = Encoding.UTF8;
@@ -271,14 +270,20 @@ namespace Mivoza.Pdf
 				settings.CheckCharacters = false;
 				settings.OmitXmlDeclaration = true;
 
-				var xmlWriter = System.Xml.XmlWriter.Create(xmpMetadataCosStream.InternalStream, settings);
+				var xmlWriter = System.Xml.XmlWriter.Create(packet, settings);
 				xmpDocument.Root.Save(xmlWriter);
 
 				// Flushing before the trailer keeps the XML bytes ahead of the closing xpacket
 				// marker in the stream.
 				xmlWriter.Flush();
 
-				PdfTokenWriter.WriteText(xmpMetadataCosStream.InternalStream, "\r\n<?xpacket end=\"w\"?>");
+				PdfTokenWriter.WriteText(packet, "\r\n<?xpacket end=\"w\"?>");
+
+				// The stream is truncated before the packet goes in, so a new packet shorter than
+				// the old one leaves no stale bytes at the end.
+				xmpMetadataCosStream[PdfNames.Filter] = null;
+				xmpMetadataCosStream.InternalStream.SetLength(0);
+				packet.WriteTo(xmpMetadataCosStream.InternalStream);
 			}
 			catch { }
 		}

@@ -159,5 +159,17 @@ namespace BelsaBex.Tests
 
             Assert.Contains("EICR 1042", new PdfFixedDocument(saved).XmpMetadata.Metadata);
         }
+
+        [Fact]
+        public void XmpMetadataThatCannotBeRewrittenIsKeptWhole()
+        {
+            const string packet = "<x:xmpmeta xmlns:x=\"adobe:ns:meta/\"><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\"><Job xmlns=\"urn:job\">DB1 schedule</Job></rdf:RDF></x:xmpmeta>";
+            var document = new PdfFixedDocument();
+            document.Pages.Add();
+            document.XmpMetadata = new PdfXmpMetadata { Metadata = packet };
+            document.DocumentInformation = new PdfDocumentInformation { Title = "EICR 1042" };
+
+            Assert.Contains("DB1 schedule", new PdfFixedDocument(PdfPartsTests.Save(document)).XmpMetadata.Metadata);
+        }
     }
 }
