@@ -1,4 +1,6 @@
 using Mivoza.Pdf;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.FlowDocument;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.OptionalContent;
 using Xunit;
@@ -170,6 +172,29 @@ namespace BelsaBex.Tests
             document.DocumentInformation = new PdfDocumentInformation { Title = "EICR 1042" };
 
             Assert.Contains("DB1 schedule", new PdfFixedDocument(PdfPartsTests.Save(document)).XmpMetadata.Metadata);
+        }
+
+        [Fact]
+        public void TableSplitInsideACellRepeatsItsHeaderOnTheNextPage()
+        {
+            var inner = new PdfFlowTableContent(2);
+            inner.HeaderRows.Add(new PdfFlowTableRow("Circuit", "Zs"));
+            for (int i = 1; i <= 80; i++)
+            {
+                inner.Rows.Add(new PdfFlowTableRow("C" + i, "0.35"));
+            }
+            var cell = new PdfFlowTableCompositeCell();
+            cell.Content.Add(inner);
+            var outer = new PdfFlowTableContent(1);
+            var row = new PdfFlowTableRow();
+            row.Cells.Add(cell);
+            outer.Rows.Add(row);
+            var flow = new PdfFlowDocument();
+            flow.AddContent(outer);
+
+            PdfFixedDocument document = flow.GetFixedDocument();
+            Assert.True(document.Pages.Count > 1);
+            Assert.Contains("Circuit", new PdfContentExtractor(document.Pages[1]).ExtractText());
         }
     }
 }

@@ -397,6 +397,12 @@ namespace Mivoza.Pdf.FlowDocument {
 				{
 					tablePart2.Rows.Add(this.virtualRows[index].CloneRow());
 				}
+				// Both parts take copies of the header rows, which are laid out at the top of each.
+				for (int index = 0; index < this.HeaderRows.Count; ++index)
+				{
+					tablePart1.HeaderRows.Add(this.HeaderRows[index].CloneRow());
+					tablePart2.HeaderRows.Add(this.HeaderRows[index].CloneRow());
+				}
 
 				parts[0] = tablePart1;
 				parts[1] = tablePart2;
