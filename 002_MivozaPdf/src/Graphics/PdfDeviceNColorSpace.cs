@@ -26,8 +26,8 @@ namespace Mivoza.Pdf.Graphics
             var value = this.CosArray.GetElement(2);
             this.alternateColorSpace = PdfColorSpace.CreateFromCosColorSpace(value);
 
-            // A tint transform that is not a dictionary, such as a stream function, leaves
-            // tintTransform null, and ConvertToRgb and NormalizeComponents then dereference it.
+            // A stream function is a dictionary too, so every function form loads here; only a
+            // missing or malformed entry leaves tintTransform null.
             var function = this.CosArray[3] as PdfCosDictionary;
             if (function != null)
             {
