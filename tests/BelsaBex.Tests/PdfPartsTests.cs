@@ -403,12 +403,7 @@ namespace BelsaBex.Tests
         [Fact]
         public void PushButtonWithoutACaptionDrawsItsIcon()
         {
-            var button = new PdfPushButtonField("sign");
-            new PdfFixedDocument().Pages.Add().Fields.Add(button);
-            var widget = (PdfPushButtonWidget)button.Widgets[0];
-            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
-            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
-            widget.Icon = new PdfFormXObject(20, 20);
+            var widget = IconOnlyButton(new PdfFixedDocument());
 
             var resources = widget.NormalAppearance.ContentStreamContainer["/Resources"] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
             Assert.NotNull(resources?["/XObject"]);
@@ -417,14 +412,9 @@ namespace BelsaBex.Tests
         [Fact]
         public void IconOnlyPushButtonWithACaptionEndsEachTextObject()
         {
-            var button = new PdfPushButtonField("sign");
-            new PdfFixedDocument().Pages.Add().Fields.Add(button);
-            var widget = (PdfPushButtonWidget)button.Widgets[0];
-            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
+            var widget = IconOnlyButton(new PdfFixedDocument());
             widget.Font = Helvetica;
             widget.Caption = "Sign";
-            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
-            widget.Icon = new PdfFormXObject(20, 20);
 
             var appearance = (Mivoza.Pdf.Core.Cos.PdfCosStream)widget.NormalAppearance.ContentStreamContainer;
             string content = new StreamReader(appearance.DecodedStream).ReadToEnd();
@@ -435,18 +425,25 @@ namespace BelsaBex.Tests
         public void LoadedPushButtonKeepsItsIconWhenItsCaptionChanges()
         {
             var document = new PdfFixedDocument();
-            var button = new PdfPushButtonField("sign");
-            document.Pages.Add().Fields.Add(button);
-            var widget = (PdfPushButtonWidget)button.Widgets[0];
-            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
-            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
-            widget.Icon = new PdfFormXObject(20, 20);
+            IconOnlyButton(document);
 
             var loaded = (PdfPushButtonWidget)new PdfFixedDocument(Save(document)).Form.Fields["sign"].Widgets[0];
             loaded.Caption = "Sign";
 
             var resources = loaded.NormalAppearance.ContentStreamContainer["/Resources"] as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
             Assert.NotNull(resources?["/XObject"]);
+        }
+
+        /// <summary>A push button "sign" on a new page of the document, drawing a 20 by 20 icon only.</summary>
+        private static PdfPushButtonWidget IconOnlyButton(PdfFixedDocument document)
+        {
+            var button = new PdfPushButtonField("sign");
+            document.Pages.Add().Fields.Add(button);
+            var widget = (PdfPushButtonWidget)button.Widgets[0];
+            widget.VisualRectangle = new PdfVisualRectangle(50, 50, 40, 40);
+            widget.IconLayout = PdfPushButtonIconLayout.IconOnly;
+            widget.Icon = new PdfFormXObject(20, 20);
+            return widget;
         }
 
         [Theory]
