@@ -119,6 +119,14 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void AutoEntryTurnedSelectOnlyHoldsEachOfItsViewsOnce()
+        {
+            var entry = new IxsaNiaAutoEntry();
+            entry.SelectOnly = true;
+            Assert.Equal(entry.Children.Count, entry.Children.Distinct().Count());
+        }
+
+        [Fact]
         public void SupplyOfTheWrongPhaseIsRefused()
         {
             var supplyPicker = new IxsaNiaSupplyCircuit { BindingContext = new board { phase = "TP" } };

@@ -186,7 +186,7 @@ public class IxsaNiaAutoEntry : Grid
                 Tap.GestureRecognizers.Add(tapGestureRecognizer);
             }
             this.Add(Tap, 0, 0);
-            this.Add(GapView, 2, 0);
+            if (!this.Contains(GapView)) this.Add(GapView, 2, 0);
 
         }
         else
