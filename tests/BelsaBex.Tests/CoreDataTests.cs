@@ -157,6 +157,18 @@ namespace BelsaBex.Tests
             Assert.Equal(0, AppSettings.Database.Table<schedule_result>().Where(e => e.certificate_id == cert.id).Count());
         }
 
+        [Fact]
+        public void EngineerWhoseContractorIsClearedKeepsNoLinkToIt()
+        {
+            var e = new engineer { contractor = new contractor { id = 7, ExternalReference = "C-7" } };
+
+            e.contractor = null;
+
+            Assert.Null(e.contractor);
+            Assert.Equal(0, e.contractor_id);
+            Assert.Equal("", e.RelatedCompanyExternalReference);
+        }
+
         [Theory]
         [InlineData("88-2 Fuse HRC", "32", "gG", "0.4", "0.99")]
         [InlineData("1362 Fuse Domestic", "13", "N/A", "5", "3.64")]

@@ -86,9 +86,8 @@ namespace BelsaBex.Models
             }
             set
             {
-                // Only the first assignment may take null, which clears the stored link. Once a
-                // contractor is held, the id and external reference are rewritten only when the
-                // new contractor's id differs.
+                // Null clears the stored link. Once a contractor is held, the id and external
+                // reference are rewritten only when the new contractor's id differs.
                 if (this._contractor == null)
                 {
                     this._contractor = value;
@@ -105,7 +104,13 @@ namespace BelsaBex.Models
                 }
                 else
                 {
-                    if (value.id != this._contractor.id)
+                    if (value == null)
+                    {
+                        this._contractor = null;
+                        this.contractor_id = 0;
+                        this.RelatedCompanyExternalReference = "";
+                    }
+                    else if (value.id != this._contractor.id)
                     {
                         this._contractor = value;
                         this.contractor_id = this._contractor.id;
