@@ -99,6 +99,25 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task BoardPhaseRefusedForMixedCircuitPhasesKeepsTheBoardsOwnPhase()
+        {
+            TestUi.Start();
+            var brd = BoardWith(await NewEicr(), "Lights", "Cooker");
+            brd.phase = "L1";
+            brd.circuits[0].phase = "L1";
+            brd.circuits[1].phase = "L2";
+            var view = new DistributionBoard(brd);
+            ((App)Application.Current).Page = new ContentPage { Content = view };
+
+            TestUi.Tap(view.GetVisualTreeDescendants().OfType<IxsaNiaPhasePicker>().Single().Children.OfType<PickerArrowLabel>().Single());
+            await TestUi.Answer("L3");
+            await TestUi.Answer("OK");
+            await TestUi.WaitFor(() => brd.phase != "L3" ? brd : null);
+
+            Assert.Equal("L1", brd.phase);
+        }
+
+        [Fact]
         public async Task MovedCircuitStopsAtTheEndsAndEveryRowIsRenumbered()
         {
             var cert = await NewEicr();

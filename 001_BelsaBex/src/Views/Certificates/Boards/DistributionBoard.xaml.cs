@@ -21,6 +21,7 @@ public partial class DistributionBoard : ContentView, ISliderView
         Designation = distribution_board.designation;
 
         BindingContext = Board;
+        original_board_phase = Board.phase;
 
         InitializeComponent();
     }
