@@ -349,6 +349,23 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task MainSupplyStoredWithoutAReferenceKeepsTheReferenceItIsSentWith()
+        {
+            await Register(new Device("tablet A"));
+            var made = await NewCertificate("J-402");
+            made.main_supply.ExternalReference = "";
+            made.main_supply.Save(true, true);
+            var sent = (await UpdateManager.GetCertDataPost(DateTime.MinValue)).Certificates.Single().MainSupply.ExternalReference;
+            Assert.Equal(sent, Local(made.ExternalReference).main_supply.ExternalReference);
+
+            made.main_supply.ExternalReference = "";
+            made.main_supply.Save(true, true);
+            Assert.Equal(SynnStatus.Success, await Sync());
+            var stored = JsonNode.Parse(File.ReadAllText(Path.Combine(portal.DataFolder, "certificates", made.ExternalReference + ".json")))["MainSupply"];
+            Assert.Equal((string)stored["ExternalReference"], Local(made.ExternalReference).main_supply.ExternalReference);
+        }
+
+        [Fact]
         public async Task CertificateThatCannotBeSentKeepsTheSyncErrorTheListShows()
         {
             await Register(new Device("tablet A"));

@@ -2040,9 +2040,7 @@ namespace BelsaBex.Helpers{
                             if(string.IsNullOrEmpty( certificate.main_supply.ExternalReference))
                             {
                                 certificate.main_supply.ExternalReference = Guid.NewGuid().ToString();
-                                // This saves the certificate rather than the supply, so the new
-                                // supply reference is not stored by this call.
-                                certificate.Save(true, true);
+                                certificate.main_supply.Save(false, true);
                             }
                             var s = certificate.main_supply;
                             cd.MainSupply = new SupplyDto(s);
@@ -2332,7 +2330,7 @@ namespace BelsaBex.Helpers{
                         if (string.IsNullOrEmpty(certificate.main_supply.ExternalReference))
                         {
                             certificate.main_supply.ExternalReference = Guid.NewGuid().ToString();
-                            certificate.Save(true, true);
+                            certificate.main_supply.Save(false, true);
                         }
                         var s = certificate.main_supply;
                         cd.MainSupply = new SupplyDto(s);
