@@ -366,6 +366,19 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task CircuitStoredWithoutAReferenceIsSentAtTheFirstFullUploadWithTheReferenceItKeeps()
+        {
+            await Register(new Device("tablet A"));
+            var made = await NewCertificate("J-403");
+            var sockets = made.boards[0].circuits[1];
+            sockets.ExternalReference = "";
+            sockets.Save(true, true);
+            var sent = (await UpdateManager.GetCertDataPost(DateTime.MinValue)).Certificates.Single().Boards[0].Circuits.Single(c => c.designation == "Sockets").ExternalReference;
+            Assert.NotEmpty(sent);
+            Assert.Equal(sent, AppSettings.Database.Find<circuit>(sockets.id).ExternalReference);
+        }
+
+        [Fact]
         public async Task CertificateThatCannotBeSentKeepsTheSyncErrorTheListShows()
         {
             await Register(new Device("tablet A"));

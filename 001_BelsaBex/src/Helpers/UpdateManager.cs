@@ -1967,19 +1967,21 @@ namespace BelsaBex.Helpers{
                 var installations = AppSettings.Database.Table<installation>().ToList();
                 var circuits = AppSettings.Database.Table<circuit>().ToList();
                 var schedule_results = AppSettings.Database.Table<schedule_result>().ToList();
-                // For a first full upload, circuits and schedule results get external references
-                // in memory only. They are not saved here, so the GUIDs can differ on the next
-                // run.
+                // For a first full upload, circuits and schedule results without external
+                // references get them and are saved, so the circuits loaded with each
+                // certificate below carry them and the next run sends the same GUIDs.
                 if (SinceDate == DateTime.MinValue)
                 {
                     foreach (var cir in circuits.Where(x => string.IsNullOrEmpty(x.ExternalReference)))
                     {
                         cir.ExternalReference = Guid.NewGuid().ToString();
+                        cir.Save(false, true);
                     }
 
                     foreach (var sch in schedule_results.Where(x => string.IsNullOrEmpty(x.ExternalReference)))
                     {
                         sch.ExternalReference = Guid.NewGuid().ToString();
+                        sch.Save(false, true);
                     }
                 }
                 // The transaction covers the reference assignments and SyncError updates below,
