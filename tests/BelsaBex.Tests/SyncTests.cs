@@ -379,6 +379,19 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public async Task DefaultContractorIsSentFlaggedAsTheAccountsDefault()
+        {
+            await Register(new Device("tablet A"));
+            var sparks = new contractor { name = "Sparks Ltd" };
+            sparks.Save(true, true);
+            sparks.Default = "Yes";
+            Assert.Equal(SynnStatus.Success, await Sync());
+
+            var stored = JsonNode.Parse(File.ReadAllText(Path.Combine(portal.DataFolder, "portal.json")))["RelatedCompanies"].AsArray().Single(e => (string)e["Item"]["ExternalReference"] == sparks.ExternalReference);
+            Assert.True((bool)stored["Item"]["IsDefaultAccountContractor"]);
+        }
+
+        [Fact]
         public async Task CertificateThatCannotBeSentKeepsTheSyncErrorTheListShows()
         {
             await Register(new Device("tablet A"));

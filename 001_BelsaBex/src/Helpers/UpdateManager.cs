@@ -549,9 +549,9 @@ namespace BelsaBex.Helpers{
             {
                 // Convert.ToInt32 throws FormatException on a value that is not numeric.
                 int defconId = Convert.ToInt32( AppSettings.GetSetting("default_contractor_id"));
-                // Id is never set by the projection above, so this match depends on what
-                // RelatedCompanyDto.Id defaults to.
-                var defaultcontractor = companies.FirstOrDefault(c => c.Id == defconId);
+                // The setting holds the local contractor id, so the match goes through that
+                // contractor's external reference.
+                var defaultcontractor = companies.FirstOrDefault(c => c.ExternalReference == relatedCompanies.FirstOrDefault(r => r.id == defconId)?.ExternalReference);
                 if(defaultcontractor !=null)
                 {
                     defaultcontractor.IsDefaultAccountContractor = true;
