@@ -1230,7 +1230,8 @@ namespace BelsaBex.Helpers{
                         missingCert.LocalUserId = Globals.UserProfile.id;
                         missingCert.MissingData = true;
                         // DateTime.Parse uses the current culture here, unlike the ParseExact
-                        // calls elsewhere, so the result depends on the device locale.
+                        // calls elsewhere. App fixes it to en-GB, so the server's dd/MM/yyyy
+                        // dates read day first whatever the device locale.
                         missingCert.LastSyncDate = DateTime.Parse(cert.CertificateLastUpdate);
                         missingCert.modified = DateTime.Parse(cert.CertificateLastUpdate);
                         missingCert.ExternalReference = cert.CertificateExternalReference ?? "";
