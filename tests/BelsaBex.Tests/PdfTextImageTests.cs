@@ -177,6 +177,20 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void DeviceNColourStoredAtAnOffsetInALargerBufferConvertsTheTintFoundThere()
+        {
+            var colorSpace = new PdfDeviceNColorSpace();
+            colorSpace.ColorantNames.Add("/Black");
+            colorSpace.AlternateColorSpace = new PdfGrayColorSpace();
+            var rgb = new byte[3];
+            colorSpace.ConvertToRgb(new[] { 0.9, 0.2 }, 1, rgb, 0);
+
+            var gray = new byte[3];
+            new PdfGrayColorSpace().ConvertToRgb(new[] { 0.2 }, 0, gray, 0);
+            Assert.Equal(gray, rgb);
+        }
+
+        [Fact]
         public void EanSupplementWithEmbeddedTextKeepsItsPlaceBesideTheBarsWhateverTheQuietZones()
         {
             // Distance from the top of the start guard bar to the top of the last supplement bar.

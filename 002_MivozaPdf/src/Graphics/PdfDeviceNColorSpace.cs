@@ -205,8 +205,11 @@ namespace Mivoza.Pdf.Graphics
         [EditorBrowsableAttribute(EditorBrowsableState.Never)]
         public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
         {
-            // Several components skip the cache because the cache key is only color[0].
-            // colorOffset is ignored and the whole color array goes to the function.
+            // Several components skip the cache because the cache key is only the first tint.
+            // The tints start at colorOffset, so only this colour's components go to the function.
+            var tints = new double[this.ColorComponentCount];
+            Array.Copy(color, colorOffset, tints, 0, tints.Length);
+            color = tints;
             if (color.Length > 1)
             {
                 var names = this.tintTransform.Calculate(color);
