@@ -152,6 +152,20 @@ namespace BelsaBex.Tests
         }
 
         [Fact]
+        public void RichMediaFlashFileNamedAfterItsPayloadIsTheKeyOfItsAsset()
+        {
+            var document = new PdfFixedDocument();
+            var annotation = new PdfRichMediaAnnotation();
+            document.Pages.Add().Annotations.Add(annotation);
+            annotation.FlashPayload = new byte[] { 0x46, 0x57, 0x53 };
+            annotation.FlashFile = "board.swf";
+
+            var loaded = Assert.IsType<PdfRichMediaAnnotation>(new PdfFixedDocument(Save(document)).Pages[0].Annotations[0]);
+            Assert.Equal("board.swf", loaded.FlashFile);
+            Assert.Equal("board.swf", Assert.Single(loaded.RichMediaContent.Assets).AssetName);
+        }
+
+        [Fact]
         public void FlowTextThatDoesNotFitGoesOnToANewPage()
         {
             var flow = new PdfFlowDocument();

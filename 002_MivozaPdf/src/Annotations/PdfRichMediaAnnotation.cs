@@ -306,10 +306,11 @@ namespace Mivoza.Pdf.Annotations
 					throw new ArgumentNullException("FlashFile", "FlashFile cannot be null or empty.");
 				}
 
-				// Writes both the file name and the asset name of the first asset, so a payload
-				// must be set first.
+				// Writes the file name, the asset name of the first asset and its key in the Names
+				// array, so a payload must be set first.
 				content.Assets[0].CoreObject.FileName = value;
 				content.Assets[0].AssetName = value;
+				((PdfCosArray)content.Assets.CoreObject[PdfNames.Names])[0] = new PdfCosString(value);
 			}
 		}
 	}
