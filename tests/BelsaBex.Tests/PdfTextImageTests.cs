@@ -3,6 +3,7 @@ using Mivoza.Pdf;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Svg;
 using Mivoza.Pdf.Graphics.Text;
 using Mivoza.Pdf.PdfFunctions;
 using Xunit;
@@ -188,6 +189,39 @@ namespace BelsaBex.Tests
             var gray = new byte[3];
             new PdfGrayColorSpace().ConvertToRgb(new[] { 0.2 }, 0, gray, 0);
             Assert.Equal(gray, rgb);
+        }
+
+        [Fact]
+        public void SvgGradientsLinkedToOneTemplateKeepTheirOwnGeometryAndStops()
+        {
+            // a draws top to bottom on the left box, b left to right in its own green to white on the right box.
+            const string svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" xmlns:xlink=\"http://www.w3.org/1999/xlink\" width=\"300\" height=\"50\"><defs>" +
+                "<linearGradient id=\"t\"><stop offset=\"0\" stop-color=\"#ff0000\"/><stop offset=\"1\" stop-color=\"#0000ff\"/></linearGradient>" +
+                "<linearGradient id=\"a\" xlink:href=\"#t\" x2=\"0\"/>" +
+                "<linearGradient id=\"b\" xlink:href=\"#t\" y2=\"0\"><stop offset=\"0\" stop-color=\"#00ff00\"/><stop offset=\"1\" stop-color=\"#ffffff\"/></linearGradient>" +
+                "</defs><rect x=\"0\" y=\"0\" width=\"100\" height=\"50\" fill=\"url(#a)\"/><rect x=\"200\" y=\"0\" width=\"100\" height=\"50\" fill=\"url(#b)\"/></svg>";
+            var drawing = new PdfSvgDrawing(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(svg)));
+            var document = new PdfFixedDocument();
+            document.Pages.Add().Graphics.DrawFormXObject(drawing, 0, 0, 300, 50);
+
+            // Each axial shading in the page's resources and the forms under them, by its coordinates.
+            var shadings = new Dictionary<string, PdfCosDictionary>();
+            var seen = new HashSet<PdfCosDictionary>();
+            void Walk(PdfCosDictionary dictionary)
+            {
+                if (!seen.Add(dictionary))
+                    return;
+                if (dictionary["/Coords"] is PdfCosArray coords)
+                    shadings[string.Join(" ", Enumerable.Range(0, 4).Select(i => ((PdfCosNumber)coords[i]).Value))] = dictionary;
+                foreach (string key in dictionary.Keys)
+                    if (dictionary[key] is PdfCosDictionary inner)
+                        Walk(inner);
+            }
+            Walk((PdfCosDictionary)new PdfFixedDocument(PdfPartsTests.Save(document)).Pages[0].CosDictionary["/Resources"]);
+
+            Assert.Equal(new[] { "0 0 0 50", "200 0 300 0" }, shadings.Keys.Order());
+            var function = (PdfCosDictionary)shadings["200 0 300 0"]["/Function"];
+            Assert.Equal(new double[] { 0, 1, 0 }, Enumerable.Range(0, 3).Select(i => ((PdfCosNumber)((PdfCosArray)function["/C0"])[i]).Value));
         }
 
         [Fact]

@@ -259,8 +259,8 @@ namespace Mivoza.Pdf.Pcl
             {
                 visited.Add(bookmark);
                 XmlName linkAttrName = new XmlName("xlink:href");
-                // With a link present, the method returns the linked gradient, not this one. The
-                // stops used later are therefore those of the end of the chain.
+                // With a link present, the method returns a copy of the linked gradient, not this
+                // one. Its stops are those of the nearest gradient in the chain that has any.
                 if (bookmark.Attributes.ContainsKey(linkAttrName))
                 {
                     // The recursion looks up the xlink:href value from this gradient's own
@@ -269,11 +269,18 @@ namespace Mivoza.Pdf.Pcl
 
                     if (linkedBookmark != null)
                     {
-                        // Geometry attributes set on the referencing gradient are written onto the
-                        // linked node, so they override the linked node's values. For a chain A ->
-                        // B -> C, B's attributes are copied onto C first, then A's, so A has the
-                        // final say. This changes the linked node in place.
-                        CopyAttributes(bookmark, linkedBookmark, "gradientUnits", "x1", "y1", "x2", "y2", "cx", "cy", "r", "fx", "fy");
+                        // Geometry attributes set on the referencing gradient are written onto a
+                        // copy of the linked node, so they override the linked node's values. For a
+                        // chain A -> B -> C, B's attributes are copied onto a copy of C first, then
+                        // A's onto a copy of that, so A has the final say. The linked node itself is left as it is, and the
+                        // referencing gradient's own stops, if it has any, replace the linked ones.
+                        XmlNode merged = new XmlNode(linkedBookmark.Name);
+                        merged.Document = linkedBookmark.Document;
+                        merged.ParentNode = linkedBookmark.ParentNode;
+                        merged.Attributes = new Dictionary<XmlName, string>(linkedBookmark.Attributes);
+                        merged.ChildNodes = bookmark.ChildNodes.Count > 0 ? bookmark.ChildNodes : linkedBookmark.ChildNodes;
+                        CopyAttributes(bookmark, merged, "gradientUnits", "x1", "y1", "x2", "y2", "cx", "cy", "r", "fx", "fy");
+                        linkedBookmark = merged;
                     }
 
                     // If the link cannot be resolved, this sets the result to null, even though
