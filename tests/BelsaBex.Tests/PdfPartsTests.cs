@@ -2,6 +2,7 @@ using Mivoza.Pdf;
 using Mivoza.Pdf.Actions;
 using Mivoza.Pdf.Annotations;
 using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Exceptions;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.FlowDocument;
@@ -10,12 +11,14 @@ using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Portfolios;
 using Mivoza.Pdf.Redaction;
 using Mivoza.Pdf.Standards;
+using Mivoza.Pdf.Transforms;
 using Xunit;
 
 namespace BelsaBex.Tests
 {
     // One fault-prone rule of each part of Mivoza.Pdf beside the certificate path: encryption, forms,
-    // annotations and actions, flow layout, Bates numbers, redaction, portfolios, PDF/A and filters.
+    // annotations and actions, flow layout, Bates numbers, redaction, portfolios, PDF/A, filters and
+    // colour conversion.
     public class PdfPartsTests
     {
         private static readonly PdfStandardFont Helvetica = new PdfStandardFont(PdfStandardFontFace.Helvetica, 12);
@@ -500,6 +503,52 @@ namespace BelsaBex.Tests
 
             var error = Assert.Throws<PdfAAggregateException>(() => PdfAFormatter.Save(new PdfFixedDocument(pdf), new MemoryStream(), PdfAFormat.PdfA1b));
             Assert.Contains(error.InnerExceptions, e => e.ErrorCode == PdfAError.RgbCmykMixIsNotAllowed);
+        }
+
+        [Theory]
+        [InlineData("rgb", "/DeviceCMYK", "F000000F", "FF000000000000FF")]
+        [InlineData("cmyk", "/DeviceRGB", "F0000F", "FF00000000FF")]
+        public void FourBitImageConvertsToThePixelsOfItsEightBitTwin(string to, string colorSpace, string fourBit, string eightBit)
+        {
+            PdfPage page = ConvertedPage(to, "q 2 0 0 1 0 0 cm /Im1 Do Q", TwoPixelImage(colorSpace, 4, Convert.FromHexString(fourBit)));
+            PdfPage twin = ConvertedPage(to, "q 2 0 0 1 0 0 cm /Im1 Do Q", TwoPixelImage(colorSpace, 8, Convert.FromHexString(eightBit)));
+
+            Assert.Equal(Samples(twin), Samples(page));
+        }
+
+        private static PdfCosStream TwoPixelImage(string colorSpace, int bitsPerComponent, byte[] samples)
+        {
+            var image = new PdfCosStream { Stream = samples };
+            image["/Type"] = new PdfCosName("/XObject");
+            image["/Subtype"] = new PdfCosName("/Image");
+            image["/Width"] = new PdfCosNumber(2);
+            image["/Height"] = new PdfCosNumber(1);
+            image["/ColorSpace"] = new PdfCosName(colorSpace);
+            image["/BitsPerComponent"] = new PdfCosNumber(bitsPerComponent);
+            return image;
+        }
+
+        private static PdfPage ConvertedPage(string to, string content, PdfCosStream image)
+        {
+            PdfPage page = new PdfFixedDocument().Pages.Add();
+            var xObjects = new PdfCosDictionary();
+            xObjects["/Im1"] = image;
+            var resources = new PdfCosDictionary();
+            resources["/XObject"] = xObjects;
+            page.CosDictionary["/Resources"] = resources;
+            page.CosDictionary["/Contents"] = new PdfCosStream { Stream = System.Text.Encoding.Latin1.GetBytes(content) };
+            PdfPageTransform transform = to == "rgb" ? new PdfConvertToRgbTransform() : to == "cmyk" ? new PdfConvertToCmykTransform() : new PdfConvertToGrayTransform();
+            new PdfPageTransformer(page).ApplyTransform(transform);
+            return page;
+        }
+
+        private static byte[] Samples(PdfPage page)
+        {
+            PdfVisualImage image = Assert.Single(new PdfContentExtractor(page).ExtractImages(true));
+            var samples = new MemoryStream();
+            image.ImageStream.Position = 0;
+            image.ImageStream.CopyTo(samples);
+            return samples.ToArray();
         }
 
         [Fact]

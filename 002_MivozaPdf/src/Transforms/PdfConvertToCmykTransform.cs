@@ -434,6 +434,18 @@ namespace Mivoza.Pdf.Transforms
             return image;
         }
 
+        private static int ReadSample(byte[] line, int index, int bitsPerComponent)
+        {
+            if (bitsPerComponent == 16)
+            {
+                return (line[2 * index] << 8) | line[2 * index + 1];
+            }
+
+            int bitOffset = index * bitsPerComponent;
+            int shift = 8 - bitsPerComponent - (bitOffset & 7);
+            return (line[bitOffset >> 3] >> shift) & ((1 << bitsPerComponent) - 1);
+        }
+
         private PdfCosStream CreateCmykImage(PdfVisualImage image, bool compress)
         {
             // Each converted pixel overwrites the input bytes in the same buffer. This works
@@ -443,9 +455,9 @@ namespace Mivoza.Pdf.Transforms
 
             int unit = image.ColorSpace.ColorComponentCount;
 
-            // Only 8-bit images are converted here. Each pixel is read as `unit` bytes, scaled to
-            // the 0 to 1 range, and written as 4 CMYK bytes. For other bit depths, nothing is
-            // written and the resulting image has an empty stream.
+            // At 8 bits each pixel is read as `unit` bytes, scaled to the 0 to 1 range, and
+            // written as 4 CMYK bytes. Any other depth is read a row at a time, as rows start on a
+            // byte boundary, and each sample is scaled by its largest value.
             if (image.BitsPerComponent == 8)
             {
                 double[] data = new double[unit];
@@ -484,6 +496,55 @@ namespace Mivoza.Pdf.Transforms
                     buffer[3] = (byte)((result[3] * 255d) + 0.5);
 
                     stream.Write(buffer, 0, 4);
+                }
+            }
+            else
+            {
+                double[] data = new double[unit];
+                double[] result = new double[4];
+
+                int bpc = image.BitsPerComponent;
+                double maxValue = (1 << bpc) - 1;
+
+                byte[] line = new byte[(image.Width * unit * bpc + 7) / 8];
+
+                for (int y = 0; y < image.Height; y++)
+                {
+                    image.ImageStream.Read(line, 0, line.Length);
+
+                    for (int x = 0; x < image.Width; x++)
+                    {
+                        for (int i = 0; i < unit; i++)
+                        {
+                            data[i] = ReadSample(line, x * unit + i, bpc) / maxValue;
+                        }
+
+                        image.ColorSpace.NormalizeComponents(data, 0, componentBuffer, 0);
+
+                        if (image.ColorSpace.BaseType == PdfColorSpaceType.Rgb)
+                        {
+                            PdfColorUtility.RgbToCmyk(componentBuffer[0], componentBuffer[1], componentBuffer[2], out result[0], out result[1], out result[2], out result[3]);
+                        }
+                        else if (image.ColorSpace.BaseType == PdfColorSpaceType.Cmyk)
+                        {
+                            for (int j = 0; j < result.Length; j++)
+                            {
+                                result[j] = componentBuffer[j];
+                            }
+                        }
+                        else if (image.ColorSpace.BaseType == PdfColorSpaceType.Gray)
+                        {
+                            result[0] = result[1] = result[2] = 0;
+                            result[3] = 1 - componentBuffer[0];
+                        }
+
+                        buffer[0] = (byte)((result[0] * 255d) + 0.5);
+                        buffer[1] = (byte)((result[1] * 255d) + 0.5);
+                        buffer[2] = (byte)((result[2] * 255d) + 0.5);
+                        buffer[3] = (byte)((result[3] * 255d) + 0.5);
+
+                        stream.Write(buffer, 0, 4);
+                    }
                 }
             }
 

@@ -373,14 +373,25 @@ namespace Mivoza.Pdf.Transforms
             }
             return resource;
         }
+        static int ReadSample(byte[] line, int index, int bitsPerComponent)
+        {
+            if (bitsPerComponent == 16)
+            {
+                return (line[2 * index] << 8) | line[2 * index + 1];
+            }
+
+            int bitOffset = index * bitsPerComponent;
+            int shift = 8 - bitsPerComponent - (bitOffset & 7);
+            return (line[bitOffset >> 3] >> shift) & ((1 << bitsPerComponent) - 1);
+        }
         PdfCosStream CreateRgbImage(PdfVisualImage testImage, bool compress)
         {
             PdfBlockStream newImage = new PdfBlockStream();
 
             int numComponents = testImage.ColorSpace.ColorComponentCount;
 
-            // Only 8-bit samples are converted. At any other depth the new image has no pixel
-            // data, while its dictionary still gives the original width and height.
+            // 8-bit samples are read a pixel at a time. Any other depth is read a row at a time,
+            // as rows start on a byte boundary, and each sample is scaled by its largest value.
             if (testImage.BitsPerComponent == 8)
             {
                 double[] colorComponents = new double[numComponents];
@@ -395,6 +406,31 @@ namespace Mivoza.Pdf.Transforms
 
                     testImage.ColorSpace.ConvertToRgb(colorComponents, 0, this.workBuffer, 0);
                     newImage.Write(this.workBuffer, 0, 3);
+                }
+            }
+            else
+            {
+                double[] colorComponents = new double[numComponents];
+
+                int bpc = testImage.BitsPerComponent;
+                double maxValue = (1 << bpc) - 1;
+
+                byte[] line = new byte[(testImage.Width * numComponents * bpc + 7) / 8];
+
+                for (int y = 0; y < testImage.Height; y++)
+                {
+                    testImage.ImageStream.Read(line, 0, line.Length);
+
+                    for (int x = 0; x < testImage.Width; x++)
+                    {
+                        for (int i = 0; i < numComponents; i++)
+                        {
+                            colorComponents[i] = ReadSample(line, x * numComponents + i, bpc) / maxValue;
+                        }
+
+                        testImage.ColorSpace.ConvertToRgb(colorComponents, 0, this.workBuffer, 0);
+                        newImage.Write(this.workBuffer, 0, 3);
+                    }
                 }
             }
 
