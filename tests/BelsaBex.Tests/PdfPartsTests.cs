@@ -516,6 +516,19 @@ namespace BelsaBex.Tests
             Assert.Equal(Samples(twin), Samples(page));
         }
 
+        [Theory]
+        [InlineData("rgb", "/CMYK", "F000000F", "FF000000000000FF")]
+        [InlineData("cmyk", "/RGB", "F0000F", "FF00000000FF")]
+        public void InlineFourBitImageConvertsToThePixelsOfItsEightBitTwin(string to, string colorSpace, string fourBit, string eightBit)
+        {
+            string Inline(int bitsPerComponent, string samples) =>
+                $"q 2 0 0 1 0 0 cm BI /W 2 /H 1 /CS {colorSpace} /BPC {bitsPerComponent} ID {System.Text.Encoding.Latin1.GetString(Convert.FromHexString(samples))} EI Q";
+            PdfPage page = ConvertedPage(to, Inline(4, fourBit), null);
+            PdfPage twin = ConvertedPage(to, Inline(8, eightBit), null);
+
+            Assert.Equal(Samples(twin), Samples(page));
+        }
+
         private static PdfCosStream TwoPixelImage(string colorSpace, int bitsPerComponent, byte[] samples)
         {
             var image = new PdfCosStream { Stream = samples };

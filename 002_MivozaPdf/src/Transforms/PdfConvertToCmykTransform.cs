@@ -328,7 +328,8 @@ namespace Mivoza.Pdf.Transforms
                 // Inline images are rewritten only when their color space is recognised, is not
                 // gray, and the image carries data. The data is copied into a temporary stream so
                 // that ConvertImage can handle it like an XObject. Compression is off, and the
-                // converted bytes and color space are written back into the inline dictionary.
+                // converted bytes and their color space, depth and filter are written back into
+                // the inline dictionary.
                 if (namedColor2 != null && namedColor2.Type != PdfColorSpaceType.Gray && namedColor1.ImageData != null)
                 {
                     PdfCosStream check = new PdfCosStream(namedColor1.ImageDictionary.Items);
@@ -337,6 +338,8 @@ namespace Mivoza.Pdf.Transforms
                     PdfCosStream vals = ConvertImage(check, namedColor2, false);
                     namedColor1.ImageData = (vals.DecodedStream as PdfBlockStream).ToArray();
                     namedColor1.ImageDictionary[PdfNames.ColorSpace] = vals[PdfNames.ColorSpace];
+                    namedColor1.ImageDictionary[PdfNames.BitsPerComponent] = vals[PdfNames.BitsPerComponent];
+                    namedColor1.ImageDictionary[PdfNames.Filter] = vals[PdfNames.Filter];
                 }
             }
             else if (input.Type == PdfContentStreamOperatorType.DisplayXObject)

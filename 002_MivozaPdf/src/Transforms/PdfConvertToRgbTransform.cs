@@ -285,7 +285,8 @@ namespace Mivoza.Pdf.Transforms
                 PdfBeginImageDataOperator setImageData = input as PdfBeginImageDataOperator;
                 PdfColorSpace imageColorSpace = PdfColorSpace.CreateFromCosColorSpace(setImageData.ImageDictionary[PdfNames.ColorSpace]);
                 // Gray inline images are left as they are. The data is wrapped in a temporary
-                // stream so it can take the same conversion path as XObject images.
+                // stream so it can take the same conversion path as XObject images, and the
+                // dictionary takes the color space, depth and filter of the converted data.
                 if (imageColorSpace != null && imageColorSpace.Type != PdfColorSpaceType.Gray && setImageData.ImageData != null)
                 {
                     PdfCosStream imgStream = new PdfCosStream(setImageData.ImageDictionary.Items);
@@ -295,6 +296,8 @@ namespace Mivoza.Pdf.Transforms
                     PdfCosStream newImgStream = this.ConvertImageToRgb(imgStream, imageColorSpace, false);
                     setImageData.ImageData = (newImgStream.DecodedStream as PdfBlockStream).ToArray();
                     setImageData.ImageDictionary[PdfNames.ColorSpace] = newImgStream[PdfNames.ColorSpace];
+                    setImageData.ImageDictionary[PdfNames.BitsPerComponent] = newImgStream[PdfNames.BitsPerComponent];
+                    setImageData.ImageDictionary[PdfNames.Filter] = newImgStream[PdfNames.Filter];
                 }
             }
             else if (input.Type == PdfContentStreamOperatorType.DisplayXObject)
