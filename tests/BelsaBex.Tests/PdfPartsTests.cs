@@ -529,6 +529,17 @@ namespace BelsaBex.Tests
             Assert.Equal(Samples(twin), Samples(page));
         }
 
+        [Theory]
+        [InlineData("rgb", "/RGB", "F00F5A")]
+        [InlineData("cmyk", "/CMYK", "F05A0FA5")]
+        public void InlineImageAlreadyInTheTargetColourSpaceIsLeftAsItIs(string to, string colorSpace, string fourBit)
+        {
+            string samples = System.Text.Encoding.Latin1.GetString(Convert.FromHexString(fourBit));
+            PdfPage page = ConvertedPage(to, $"q 2 0 0 1 0 0 cm BI /W 2 /H 1 /CS {colorSpace} /BPC 4 ID {samples} EI Q", null);
+
+            Assert.Equal(Convert.FromHexString(fourBit), Samples(page));
+        }
+
         private static PdfCosStream TwoPixelImage(string colorSpace, int bitsPerComponent, byte[] samples)
         {
             var image = new PdfCosStream { Stream = samples };

@@ -325,12 +325,12 @@ namespace Mivoza.Pdf.Transforms
             {
                 PdfBeginImageDataOperator namedColor1 = input as PdfBeginImageDataOperator;
                 PdfColorSpace namedColor2 = PdfColorSpace.CreateFromCosColorSpace(namedColor1.ImageDictionary[PdfNames.ColorSpace]);
-                // Inline images are rewritten only when their color space is recognised, is not
-                // gray, and the image carries data. The data is copied into a temporary stream so
+                // Inline images are rewritten only when their color space is recognised, is
+                // neither gray nor CMYK, and the image carries data. The data is copied into a temporary stream so
                 // that ConvertImage can handle it like an XObject. Compression is off, and the
                 // converted bytes and their color space, depth and filter are written back into
                 // the inline dictionary.
-                if (namedColor2 != null && namedColor2.Type != PdfColorSpaceType.Gray && namedColor1.ImageData != null)
+                if (namedColor2 != null && namedColor2.Type != PdfColorSpaceType.Gray && namedColor2.Type != PdfColorSpaceType.Cmyk && namedColor1.ImageData != null)
                 {
                     PdfCosStream check = new PdfCosStream(namedColor1.ImageDictionary.Items);
                     check.InternalStream = new PdfBlockStream();

@@ -284,10 +284,10 @@ namespace Mivoza.Pdf.Transforms
             {
                 PdfBeginImageDataOperator setImageData = input as PdfBeginImageDataOperator;
                 PdfColorSpace imageColorSpace = PdfColorSpace.CreateFromCosColorSpace(setImageData.ImageDictionary[PdfNames.ColorSpace]);
-                // Gray inline images are left as they are. The data is wrapped in a temporary
-                // stream so it can take the same conversion path as XObject images, and the
-                // dictionary takes the color space, depth and filter of the converted data.
-                if (imageColorSpace != null && imageColorSpace.Type != PdfColorSpaceType.Gray && setImageData.ImageData != null)
+                // Gray and RGB inline images are left as they are. The data is wrapped in a
+                // temporary stream so it can take the same conversion path as XObject images, and
+                // the dictionary takes the color space, depth and filter of the converted data.
+                if (imageColorSpace != null && imageColorSpace.Type != PdfColorSpaceType.Gray && imageColorSpace.Type != PdfColorSpaceType.Rgb && setImageData.ImageData != null)
                 {
                     PdfCosStream imgStream = new PdfCosStream(setImageData.ImageDictionary.Items);
                     imgStream.InternalStream = new PdfBlockStream();
