@@ -540,6 +540,31 @@ namespace BelsaBex.Tests
             Assert.Equal(Convert.FromHexString(fourBit), Samples(page));
         }
 
+        [Theory]
+        [InlineData("rgb", "/DeviceCMYK", "/SMask")]
+        [InlineData("gray", "/DeviceCMYK", "/SMask")]
+        [InlineData("rgb", "/DeviceCMYK", "/Mask")]
+        [InlineData("gray", "/DeviceCMYK", "/Mask")]
+        [InlineData("cmyk", "/DeviceRGB", "/Mask")]
+        public void ImageConvertedToAnotherColourSpaceKeepsItsMask(string to, string colorSpace, string maskKey)
+        {
+            PdfCosStream image = TwoPixelImage(colorSpace, 8, new byte[colorSpace == "/DeviceRGB" ? 6 : 8]);
+            PdfCosStream mask = TwoPixelImage("/DeviceGray", 8, new byte[] { 0xFF, 0x00 });
+            if (maskKey == "/Mask")
+            {
+                mask["/ColorSpace"] = null;
+                mask["/BitsPerComponent"] = new PdfCosNumber(1);
+                mask["/ImageMask"] = new PdfCosBoolean(true);
+                mask.Stream = new byte[] { 0x80 };
+            }
+            image[maskKey] = mask;
+            PdfPage page = ConvertedPage(to, "q 2 0 0 1 0 0 cm /Im1 Do Q", image);
+
+            var converted = (PdfCosStream)((PdfCosDictionary)((PdfCosDictionary)page.CosDictionary["/Resources"])["/XObject"])["/Im1"];
+            Assert.NotSame(image, converted);
+            Assert.Same(mask, converted[maskKey]);
+        }
+
         private static PdfCosStream TwoPixelImage(string colorSpace, int bitsPerComponent, byte[] samples)
         {
             var image = new PdfCosStream { Stream = samples };

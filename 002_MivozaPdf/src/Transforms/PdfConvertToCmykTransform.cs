@@ -423,6 +423,9 @@ namespace Mivoza.Pdf.Transforms
                 PdfVisualImage pixelProcessor = PdfImageDecoder.DecodeImage(image, true);
                 image = CreateCmykImage(pixelProcessor, compress);
                 image[PdfNames.SMask] = display;
+                // A stencil mask stays with the new image too. A color key mask is given in the
+                // old color space, so it is not carried over.
+                image[PdfNames.Mask] = pixelProcessor.ImageXObject[PdfNames.Mask] as PdfCosStream;
             }
 
             if (display != null)

@@ -444,7 +444,7 @@ namespace Mivoza.Pdf.Transforms
         /// <summary>
         /// Indexed images keep their pixel indices and only have their palette changed, and the
         /// source stream is returned. All other images are decoded and rebuilt as new 8-bit
-        /// DeviceGray streams.
+        /// DeviceGray streams that keep the masks.
         /// </summary>
         private PdfCosStream ConvertImageToGray(PdfCosStream source, PdfColorSpace colorSpace, bool deleteOriginalImageStream)
         {
@@ -483,6 +483,10 @@ namespace Mivoza.Pdf.Transforms
                 var img = PdfImageDecoder.DecodeImage(source, true);
 
                 source = GrayCosStream(img, deleteOriginalImageStream);
+                // The soft mask and a stencil mask stay with the new image. A colour key mask is
+                // given in the old colour space, so it is not carried over.
+                source[PdfNames.SMask] = img.ImageXObject[PdfNames.SMask];
+                source[PdfNames.Mask] = img.ImageXObject[PdfNames.Mask] as PdfCosStream;
             }
 
             return source;

@@ -341,7 +341,7 @@ namespace Mivoza.Pdf.Transforms
         /// <summary>
         /// CalGray and CalRgb are only relabeled as their device equivalents with no change to the
         /// samples. Indexed images keep their indices, and only the palette is rebuilt in RGB.
-        /// Every other space is decoded and resampled.
+        /// Every other space is decoded and resampled into a new image that keeps the masks.
         /// </summary>
         PdfCosStream ConvertImageToRgb(PdfCosStream resource, PdfColorSpace colorSpace, bool compress)
         {
@@ -373,6 +373,10 @@ namespace Mivoza.Pdf.Transforms
             {
                 PdfVisualImage testImage = PdfImageDecoder.DecodeImage(resource, true);
                 resource = this.CreateRgbImage(testImage, compress);
+                // The soft mask and a stencil mask stay with the new image. A color key mask is
+                // given in the old color space, so it is not carried over.
+                resource[PdfNames.SMask] = testImage.ImageXObject[PdfNames.SMask];
+                resource[PdfNames.Mask] = testImage.ImageXObject[PdfNames.Mask] as PdfCosStream;
             }
             return resource;
         }
