@@ -272,8 +272,9 @@ namespace Mivoza.Pdf.Pcl
                         // Geometry attributes set on the referencing gradient are written onto a
                         // copy of the linked node, so they override the linked node's values. For a
                         // chain A -> B -> C, B's attributes are copied onto a copy of C first, then
-                        // A's onto a copy of that, so A has the final say. The linked node itself is left as it is, and the
-                        // referencing gradient's own stops, if it has any, replace the linked ones.
+                        // A's onto a copy of that, so A has the final say. The linked node itself
+                        // is left as it is, and the referencing gradient's own stops, if it has
+                        // any, replace the linked ones.
                         XmlNode merged = new XmlNode(linkedBookmark.Name);
                         merged.Document = linkedBookmark.Document;
                         merged.ParentNode = linkedBookmark.ParentNode;

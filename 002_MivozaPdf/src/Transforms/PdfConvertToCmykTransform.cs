@@ -326,10 +326,10 @@ namespace Mivoza.Pdf.Transforms
                 PdfBeginImageDataOperator namedColor1 = input as PdfBeginImageDataOperator;
                 PdfColorSpace namedColor2 = PdfColorSpace.CreateFromCosColorSpace(namedColor1.ImageDictionary[PdfNames.ColorSpace]);
                 // Inline images are rewritten only when their color space is recognised, is
-                // neither gray nor CMYK, and the image carries data. The data is copied into a temporary stream so
-                // that ConvertImage can handle it like an XObject. Compression is off, and the
-                // converted bytes and their color space, depth and filter are written back into
-                // the inline dictionary.
+                // neither gray nor CMYK, and the image carries data. The data is copied into a
+                // temporary stream so that ConvertImage can handle it like an XObject. Compression
+                // is off, and the converted bytes and their color space, depth and filter are
+                // written back into the inline dictionary.
                 if (namedColor2 != null && namedColor2.Type != PdfColorSpaceType.Gray && namedColor2.Type != PdfColorSpaceType.Cmyk && namedColor1.ImageData != null)
                 {
                     PdfCosStream check = new PdfCosStream(namedColor1.ImageDictionary.Items);
@@ -440,18 +440,6 @@ namespace Mivoza.Pdf.Transforms
             return image;
         }
 
-        private static int ReadSample(byte[] line, int index, int bitsPerComponent)
-        {
-            if (bitsPerComponent == 16)
-            {
-                return (line[2 * index] << 8) | line[2 * index + 1];
-            }
-
-            int bitOffset = index * bitsPerComponent;
-            int shift = 8 - bitsPerComponent - (bitOffset & 7);
-            return (line[bitOffset >> 3] >> shift) & ((1 << bitsPerComponent) - 1);
-        }
-
         private PdfCosStream CreateCmykImage(PdfVisualImage image, bool compress)
         {
             // Each converted pixel overwrites the input bytes in the same buffer. This works
@@ -522,7 +510,7 @@ namespace Mivoza.Pdf.Transforms
                     {
                         for (int i = 0; i < unit; i++)
                         {
-                            data[i] = ReadSample(line, x * unit + i, bpc) / maxValue;
+                            data[i] = PdfConvertToGrayTransform.ReadSample(line, x * unit + i, bpc) / maxValue;
                         }
 
                         image.ColorSpace.NormalizeComponents(data, 0, componentBuffer, 0);

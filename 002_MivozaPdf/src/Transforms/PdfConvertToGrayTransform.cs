@@ -492,7 +492,7 @@ namespace Mivoza.Pdf.Transforms
             return source;
         }
 
-        private static int ReadSample(byte[] line, int index, int bitsPerComponent)
+        internal static int ReadSample(byte[] line, int index, int bitsPerComponent)
         {
             if (bitsPerComponent == 16)
             {

@@ -380,17 +380,6 @@ namespace Mivoza.Pdf.Transforms
             }
             return resource;
         }
-        static int ReadSample(byte[] line, int index, int bitsPerComponent)
-        {
-            if (bitsPerComponent == 16)
-            {
-                return (line[2 * index] << 8) | line[2 * index + 1];
-            }
-
-            int bitOffset = index * bitsPerComponent;
-            int shift = 8 - bitsPerComponent - (bitOffset & 7);
-            return (line[bitOffset >> 3] >> shift) & ((1 << bitsPerComponent) - 1);
-        }
         PdfCosStream CreateRgbImage(PdfVisualImage testImage, bool compress)
         {
             PdfBlockStream newImage = new PdfBlockStream();
@@ -432,7 +421,7 @@ namespace Mivoza.Pdf.Transforms
                     {
                         for (int i = 0; i < numComponents; i++)
                         {
-                            colorComponents[i] = ReadSample(line, x * numComponents + i, bpc) / maxValue;
+                            colorComponents[i] = PdfConvertToGrayTransform.ReadSample(line, x * numComponents + i, bpc) / maxValue;
                         }
 
                         testImage.ColorSpace.ConvertToRgb(colorComponents, 0, this.workBuffer, 0);
