@@ -551,7 +551,8 @@ namespace BelsaBex.Helpers{
                 int defconId = Convert.ToInt32( AppSettings.GetSetting("default_contractor_id"));
                 // The setting holds the local contractor id, so the match goes through that
                 // contractor's external reference.
-                var defaultcontractor = companies.FirstOrDefault(c => c.ExternalReference == relatedCompanies.FirstOrDefault(r => r.id == defconId)?.ExternalReference);
+                var defconRef = relatedCompanies.FirstOrDefault(r => r.id == defconId)?.ExternalReference;
+                var defaultcontractor = companies.FirstOrDefault(c => c.ExternalReference == defconRef);
                 if(defaultcontractor !=null)
                 {
                     defaultcontractor.IsDefaultAccountContractor = true;
